@@ -1,0 +1,118 @@
+namespace ActionEnumeration
+{
+    using Tordaza.BowTieXP.Data;
+    using System;
+
+    /// <summary>
+    /// Reports escalation factors for one control type only, taken from SelectedControlType.
+    /// </summary>
+    public sealed class EscalationFactorsByControlReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
+    {
+        private ControlType selectedControlType = null;
+
+        private EscalationFactorsByControlReport()
+            : this(BowTieReportSectionBase.NewCaseFile())
+        {
+        }
+
+        public EscalationFactorsByControlReport(BowTieCaseFile caseFile) : base(caseFile)
+        {
+        }
+
+        private void Init()
+        {
+            // Defaults to the first control type in the case file, so at least one control type
+            // must exist when this runs.
+            SelectedControlType = CaseFile.ControlTypes.ControlTypes[0];
+            GenerateReport();
+        }
+
+        public override string ReportTitle
+        {
+            get { return ReportStrings.RptEscalationFactorsWithControlsOfType_Title; }
+        }
+
+        public override string ReportCategory
+        {
+            get { return StringTable.GetResourceString(382020); }
+        }
+
+        public override string ReportNotes
+        {
+            get { return @""; }
+        }
+
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
+        {
+            get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
+        }
+
+        public override string ReportKey
+        {
+            get { return StringTable.GetResourceString(411699); }
+        }
+
+        public override void GenerateReport()
+        {
+            // The field is passed as it is. A null value is allowed and is replaced inside the
+            // export method.
+            ExportReportOneFileSingleControlType(CaseFile, selectedControlType, CaseFileTitle);
+        }
+
+        public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
+        {
+            get
+            {
+                TreeViewFilterTopLevelCrit tvwFilterTopLevelCrit = new TreeViewFilterTopLevelCrit();
+                tvwFilterTopLevelCrit.Required = new Type[] {typeof(BowTieGroupContainer), typeof(ControlTypeContainer)};
+                return tvwFilterTopLevelCrit;
+            }
+        }
+
+        public ControlType SelectedControlType
+        {
+            get { return selectedControlType; }
+            set { selectedControlType = value; }
+        }
+
+        private void ExportReportOneFileSingleControlType(BowTieCaseFile caseFile, ControlType controlType, string caseFileTitle)
+        {
+            // A null selection falls back to the case file's null-value control type. This keeps
+            // the Description lookup below from failing.
+            if(controlType == null)
+                controlType = caseFile.ControlTypeNullValue;
+
+            TypeDescription tdBowTieControl = caseFile.GetTypeDescriptionObject(typeof (BowTieControl));
+            TypeDescription tdEscFact = caseFile.GetTypeDescriptionObject(typeof (EscalationFactor));
+            string[] caseFileArr = new string[] { string.Format(ReportStrings.Report_CasePrefixWithTitle, caseFileTitle) };
+            // The control type's description is formatted into the subtitle before the case file's
+            // terminology is applied.
+            string rptSubTitle = caseFile.ToTerm(string.Format(ReportStrings.Report_EscFactorsWithControlsOfType, controlType.Description));
+            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocx();
+            string fileName = BowTieReportSectionBase.GetTempFilePath() + docx.FileExtension;
+
+            docx.CaseFileName = caseFileTitle;
+            docx.SubTitle = rptSubTitle;
+            docx.SetFontBaseProperties(9f);
+            DocxHelperFactory.SetCoverPageTitleAndSubTitle(docx, true);
+            docx.SetFont(docx.FontHeader1);
+            docx.Write(rptSubTitle);
+            docx.NewLine();
+            docx.SetFont(docx.FontSubTitle);
+            docx.Write(string.Format(ReportStrings.Report_CasePrefixWithTitle, caseFileTitle));
+            docx.NewLine();
+            // The returned count is the only thing that decides whether the "no result" line is
+            // added.
+            int c = ExportSingleControlTypeEscalationFactors(caseFile, controlType, docx, false);
+            if (c == 0)
+            {
+                string nr_None = caseFile.ToTerm(ReportStrings.RptEscalationFactorsOrderedByControlType_NoResultForThisControlType);
+                WriteReport(ReportStrings.Report_Result, nr_None, 10, docx);
+                docx.NewLine();
+            }
+
+            docx.SaveDocument(fileName);
+            BowTieReportSectionBase.OpenExportedReport(fileName);
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using Tordaza.BowTieXP.Data;
+using System;
+
+namespace ActionEnumeration
+{
+    /// <summary>
+    /// Lists every hazard, across all bow-tie groups, whose HasAnyInitialRisksAssessed is false.
+    /// </summary>
+    public sealed class HazardsWithoutInitialRisksCheck : BowTieXPQualityCheck<Hazard>, IHasTreeViewFilterTopLevelCriteria
+    {
+        public override string GetCheckDescription(BowTieCaseFile file)
+        {
+            // The second format argument is a resource string followed directly by
+            // Checks_RiskAssessments, with no separator added here.
+            return file.ToTerm(string.Format(CheckMessages.FormMain_Without1, StringTable.GetResourceString(259198), StringTable.GetResourceString(382122) + CheckMessages.Checks_RiskAssessments));
+        }
+
+        public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
+        {
+            get
+            {
+                var crit = new TreeViewFilterTopLevelCrit();
+
+                // A new criteria object is built on each read, requiring BowTieGroupContainer as
+                // the top-level type.
+                crit.Required = new System.Type[] { typeof(Tordaza.BowTieXP.Data.BowTieGroupContainer) };
+
+                return crit;
+            }
+        }
+
+        public override EntityList<Entity> GetEntities(BowTieCaseFile file)
+        {
+            var ret = new EntityList<Entity>();
+
+            foreach (var child in file.BowTieGroupContainer.BowTieGroups)
+            {
+                foreach (var grandChild in child.Hazards)
+                {
+                    // The empty branch drops assessed hazards; all others are added.
+                    if (grandChild.HasAnyInitialRisksAssessed) { }
+                    else ret.Add(grandChild);
+                }
+            }
+
+            return ret;
+        }
+
+    }
+}

@@ -1,0 +1,11 @@
+using System.Reflection;
+
+namespace BowTieServer.Shared
+{
+    [Obfuscation(ApplyToMembers=true, Exclude=true)]
+    public interface IHasRiskBoxes
+    {
+        RiskBox[] InherentRiskBoxes { get; set; }
+        RiskBox[] ResidualRiskBoxes { get; set; }
+    }
+}

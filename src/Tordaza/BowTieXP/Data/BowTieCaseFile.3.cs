@@ -1,0 +1,330 @@
+using Tordaza.BowTieXP.Data.Incidents;
+using Tordaza.BowTieXP.Data.Incidents.Bfa;
+using Tordaza.BowTieXP.Data.Incidents.Bscat;
+using Tordaza.BowTieXP.Data.Incidents.Tripod;
+using Tordaza.BowTieXP.Data.Lopa;
+using Tordaza.BowTieXP.Notifications;
+using System;
+using System.Linq;
+
+namespace Tordaza.BowTieXP.Data
+{
+	public partial class BowTieCaseFile
+	{
+		/// <summary>
+		/// Reads the header and settings first, then each reference list and container. They come
+		/// in the same relative order that WriteToXml writes them, so a list added to one method
+		/// belongs at the matching place in the other.
+		/// </summary>
+		private void ReadContainers(BowTieXmlWriter info)
+		{
+			ReadCaseFileHeader(info);
+			ReadCaseFileSettings(info);
+
+			SystemCategories.Read(info);
+
+			SystemTypes.Read(info);
+
+			ActionCategories.Read(info);
+
+			ActivityCategories.Read(info);
+
+			ActivityTypes.Read(info);
+
+			BrfCodes.Read(info);
+
+			HazardCategories.Read(info);
+
+			HazardBuildPhases.Read(info);
+
+			HazardTypes.Read(info);
+
+			Priorities.Read(info);
+
+			TaskFrequencies.Read(info);
+
+			Effectiveness.Read(info);
+
+			Criticalities.Read(info);
+
+			ControlTypes.Read(info);
+
+			OperationCategories.Read(info);
+
+			OperationTypes.Read(info);
+
+			PlotPlans.Read(info);
+
+			OrgUnitTypes.Read(info);
+
+			OrgUnits2.Read(info);
+
+			JobTitles.Read(info);
+
+			//BSCAT
+			BscatLevel1CauseContainer.Read(info);
+			BscatLevel2CauseContainer.Read(info);
+			BscatLevel3CauseContainer.Read(info);
+
+			//BFA
+			BfaLevel1CauseContainer.Read(info);
+			BfaLevel2CauseContainer.Read(info);
+			BfaLevel3CauseContainer.Read(info);
+
+			//TRIPOD
+			TripodLevel1CauseContainer.Read(info);
+			TripodLevel2CauseContainer.Read(info);
+			TripodLevel3CauseContainer.Read(info);
+			RcaEventCategoryContainer.Read(info);
+			TimelineCategoryContainer.Read(info);
+			TimelineConfidenceLevelContainer.Read(info);
+
+			IncidentTypeContainer.Read(info);
+			IncidentCategoryContainer.Read(info);
+			IncidentTierContainer.Read(info);
+
+			ThreatCategories.Read(info);
+			ConsequenceCategories.Read(info);
+			EscalationFactorCategories.Read(info);
+			ThreatTypes.Read(info);
+			ConsequenceTypes.Read(info);
+			EscalationFactorTypes.Read(info);
+			ControlCategories.Read(info);
+
+			SurveyTypes.Read(info);
+			DocumentLinkGroupContainer.Read(info);
+			WikiGroupContainer.Read(info);
+
+			SystemGroupContainer.Read(info);
+			UserSystemContainer.Read(info);
+
+			ComplianceFrameworks.Read(info);
+
+			OperationalRiskFactorContainer.Read(info);
+
+			CompetencyContainer.Read(info);
+
+			ManagementSystemContainer.Read(info);
+
+			OperationContainer.Read(info);
+			Incidents.Read(info);
+
+			BowTieGroupContainer.Read(info);
+
+			SoobCategories.Read(info);
+
+			SoobMatrixContainer.Read(info);
+
+			Audits.Read(info);
+		}
+
+		/// <summary>
+		///   Writes the case file settings and all containers to the XML writer.
+		/// </summary>
+		/// <param name="info">
+		///   The XML writer to write to.
+		/// </param>
+		internal void WriteToXml(BowTieXmlWriter info)
+		{
+			// The version is written first so a reader knows the file format before any other
+			// value.
+			const string FileFormatVersion = "FileFormatVersion";
+			info.WriteValue(FileFormatVersion, FileVersion.Current2.ToString(4));
+			// After saving, the in-memory format version matches what was just written.
+			fileFormatVersion = FileVersion.Current2;
+
+			info.WriteValue("ActionRegisterKey", actionRegisterKeyMode.ToString());
+			info.WriteValue("BowTieControlRegisterKey", bowTieControlRegisterKeyMode.ToString());
+			info.WriteValue("Author", Author);
+			info.WriteValue("AuthorEmail", AuthorEmail);
+			info.WriteValue("Company", Company);
+			info.WriteValue("CaseFileSummary", CaseFileSummary);
+			info.WriteValue("ShowCaseFileMetaDataOnOpening", ShowCaseFileMetaDataOnOpening);
+
+			info.WriteValue("HeaderAndFooterFont", HeaderAndFooterFont);
+			info.WriteValue("HeaderAndFooterColor", HeaderAndFooterColor);
+
+			WriteContainersToXml(info);
+			WriteUserDataKeyRegistry(info);
+			// This has to run right before SerializedSpreadsheet is written, so the saved value
+			// holds the current spreadsheet content and not an older one.
+			OnSpreadsheetSerializationRequest();
+			info.WriteValue("SerializedSpreadsheet", SerializedSpreadsheet);
+			info.WriteValue("AddEscalationFactorsAndControlsToSpreadsheet", AddEscalationFactorsAndControlsToSpreadsheet);
+			WriteNonSpreadsheetData(info);
+
+			// From here on the lists are written in the order ReadContainers reads them, with the
+			// risk matrices and the other extra sections placed in between.
+			SystemCategories.WriteToXml(info);
+
+			SystemTypes.WriteToXml(info);
+
+			ActionCategories.SerializeFields(info);
+
+			ActivityCategories.WriteData(info);
+
+			ActivityTypes.WriteToXml(info);
+
+			BrfCodes.WriteData(info);
+
+			HazardCategories.SaveTo(info);
+
+			HazardBuildPhases.Serialize(info);
+
+			HazardTypes.Serialize(info);
+
+			Priorities.WriteXml(info);
+
+			TaskFrequencies.WriteProperties(info);
+
+			Effectiveness.SaveTo(info);
+
+			Criticalities.WriteContent(info);
+
+			ControlTypes.Serialize(info);
+
+			OperationCategories.WriteTo(info);
+
+			OperationTypes.WriteXml(info);
+
+			PlotPlans.WriteEntity(info);
+
+			OrgUnitTypes.SerializeFields(info);
+
+			OrgUnits2.WriteData(info);
+
+			JobTitles.WriteTo(info);
+
+			//BSCAT
+			BscatLevel1CauseContainer.Serialize(info);
+			BscatLevel2CauseContainer.Serialize(info);
+			BscatLevel3CauseContainer.Serialize(info);
+
+			//BFA
+			BfaLevel1CauseContainer.SerializeTo(info);
+			BfaLevel2CauseContainer.Serialize(info);
+			BfaLevel3CauseContainer.Serialize(info);
+
+			//TRIPOD
+			TripodLevel1CauseContainer.WriteToXml(info);
+			TripodLevel2CauseContainer.WriteToXml(info);
+			TripodLevel3CauseContainer.WriteToXml(info);
+			RcaEventCategoryContainer.SerializeTo(info);
+			TimelineCategoryContainer.WriteContent(info);
+			TimelineConfidenceLevelContainer.SaveTo(info);
+
+			IncidentTypeContainer.WriteTo(info);
+			IncidentCategoryContainer.WriteTo(info);
+			IncidentTierContainer.WriteTo(info);
+
+			ThreatCategories.Serialize(info);
+			ConsequenceCategories.WriteContent(info);
+			EscalationFactorCategories.Serialize(info);
+			ThreatTypes.WriteEntity(info);
+			ConsequenceTypes.SerializeTo(info);
+			EscalationFactorTypes.SerializeTo(info);
+			ControlCategories.Serialize(info);
+
+			SurveyTypes.SaveTo(info);
+
+			RiskMatrix1.WriteToXml(info);
+			RiskMatrix2.WriteToXml(info);
+			RiskMatrix3.WriteToXml(info);
+			RiskMatrix4.WriteToXml(info);
+			RiskMatrix5.WriteToXml(info);
+			RiskMatrix6.WriteToXml(info);
+			RiskMatrix7.WriteToXml(info);
+			RiskMatrix8.WriteToXml(info);
+
+			DocumentLinkGroupContainer.WriteXml(info);
+			WikiGroupContainer.Serialize(info);
+
+			SystemGroupContainer.WriteToXml(info);
+			UserSystemContainer.WriteToXml(info);
+
+			ComplianceFrameworks.SaveTo(info);
+
+			OperationalRiskFactorContainer.WriteToXml(info);
+
+			CompetencyContainer.WriteToXml(info);
+
+			ManagementSystemContainer.WriteContents(info);
+
+			OperationContainer.WriteToXml(info);
+			Incidents.WriteContent(info);
+
+			BowTieGroupContainer.WriteToXml(info);
+
+			SerializeTypeDescriptions(info);
+
+			SerializeTreeViewFilterProfiles(info);
+
+			SerializeTreeViewToolTipItems(info);
+
+			SoobCategories.WriteProperties(info);
+
+			SoobMatrixContainer.WriteToXml(info);
+
+			Audits.Serialize(info);
+
+			// Display profiles are stored together with the case file, so they reopen with it.
+			DiagramDisplayOptionsProfile.WriteDisplayOptionsProfilesToXml(info, DisplayOptionsProfiles);
+
+			WriteCLocal(info);
+			WriteCaseState(info);
+
+			WriteRecoverableFile(info);
+
+			WriteCachedControlEffectiveness(info);
+
+			// The server check-out state is saved with the file. It records whether the file was
+			// saved with offline changes.
+			info.WriteValue("ServerCheckOutSpec", ServerCheckOutSpec);
+			info.WriteValue("Server", Server);
+			info.WriteValue("CustomizedServerPermissions", CustomizedServerPermissions);
+			info.WriteValue("ServerMandatedPluginIds", serverMandatedPluginIds);
+			info.WriteValue("SavedWithOfflineChanges", SavedWithOfflineChanges);
+
+			lopaConfig.WriteToXml(info);
+
+			WriteSnapshotData(info);
+		}
+
+		#region User data
+
+		private void WriteUserDataKeyRegistry(BowTieXmlWriter info)
+		{
+			// A registry with no types still writes this element, with a Count of 0.
+			info.BeginElement("UserDataKeyRegistry");
+			{
+				// The number of types is written before the entries, so it must equal the number
+				// of UserDataKeyRegistryType elements written below.
+				int typesWithKeysInRegistry = userDataKeysByType.Keys.Count;
+				info.WriteValue("Count", typesWithKeysInRegistry);
+				foreach (var kvp in userDataKeysByType)
+				{
+					var type = kvp.Key;
+					var userDataDefinitions = kvp.Value;
+
+					info.BeginElement("UserDataKeyRegistryType");
+					{
+						// FullName includes the namespace. Renaming or moving a type therefore
+						// changes the key stored here.
+						info.WriteValue("Type", type.FullName);
+						// The key count comes before the definitions, so a reader knows how many
+						// definitions follow for this type.
+						info.WriteValue("TypeKeyCount", userDataDefinitions.Count);
+						foreach (var userDataDefinition in userDataDefinitions)
+						{
+							userDataDefinition.WriteToXml(info);
+						}
+					}
+					info.EndElement();
+				}
+			}
+			info.EndElement();
+		}
+
+		#endregion User data
+	}
+}

@@ -1,0 +1,79 @@
+using System.Windows.Forms;
+using System.Drawing.Drawing2D;
+using Tordaza.BowTieXP.Tasks;
+using Tordaza.BowTieXP.Exporters;
+using Northwoods.Go;
+using Tordaza.BowTieXP.Diagram;
+using Tordaza.BowTieXP.Forms;
+using Tordaza.BowTieXP.Language;
+using Tordaza.BowTieXP.Quantification.Lopa;
+using Tordaza.BowTieXP.Quantification;
+using Tordaza.BowTieXP.Quantification.Arm;
+using Tordaza.BowTieXP.Solvers;
+using Tordaza.BowTieXP.Dependency;
+
+using Tordaza.BowTieXP.Controls;
+using Tordaza.BowTieXP.Notifications;
+
+
+namespace Tordaza.BowTieXP.Data
+{
+    /// <summary>
+    /// Effectiveness container
+    /// </summary>
+    [TypeDescription("Effectiveness Container", "Effectiveness Containers", "Eff. cont.")]
+    public class EffectivenessContainer : ContainerEntity
+    {
+        private EntityList<Effectiveness> effectivenesses;
+
+        public EffectivenessContainer(BowTieCaseFile b) : base(b)
+        {
+            effectivenesses = new EntityList<Effectiveness>(this, false);
+        }
+
+        [PropertyDescription("#ItemType@m#", PropertyCategory.None)]
+        [CollectionType(typeof(Effectiveness))]
+        public EntityList<Effectiveness> Effectivenesses
+        {
+            get { return effectivenesses; }
+        }
+
+        internal override void SaveTo(BowTieXmlWriter writer)
+        {
+            writer.BeginElement("Effectivenesses");
+
+            base.SaveTo(writer);
+            // Saved as Effectivenesses with an Entries list. LoadFrom expects exactly these names.
+            writer.WriteEntityList(Effectivenesses, "Entries");
+
+            writer.EndElement();
+        }
+
+        internal override void LoadFrom(XmlCaseReader reader)
+        {
+            reader.BeginElement("Effectivenesses");
+
+            base.LoadFrom(reader);
+            reader.ReadEntityList(Effectivenesses, "Entries");
+            // Must run after ReadEntityList because it is given the loaded entries. Files from
+            // Version_2012_07_20_ExtraFieldsAndTextFormatting onward skip this step.
+            if (reader.fileVersion < FileVersion.Version_2012_07_20_ExtraFieldsAndTextFormatting)
+                OwningBowTieCaseFile._AcceptEntities(Effectivenesses, reader);
+
+            reader.EndElement();
+        }
+
+        public override bool IsReadOnly
+        {
+            get
+            {
+                // With no owning case file the list stays editable. Otherwise it follows the
+                // lookup table container, as other lookup lists reading that flag do.
+                if (OwningBowTieCaseFile == null)
+                    return false;
+                return OwningBowTieCaseFile.LookupTableContainer.IsReadOnly;
+            }
+        }
+    }
+
+}
