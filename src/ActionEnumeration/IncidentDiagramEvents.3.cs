@@ -28,13 +28,6 @@ using Tordaza.BowTieXP.Data.Incidents.Tripod;
 namespace ActionEnumeration {
 		public sealed partial class IncidentDiagramEvents: BaseDiagramForm {
 			
-			/// <summary>
-			/// Null once the diagram has reported its deletion, so readers of Diagram must allow
-			/// for null.
-			/// </summary>
-			public Tordaza.BowTieXP.Data.Incidents.IncidentDiagram Diagram {
-				
-				get; set; }
 			  /// <summary>
 			  /// Undoes the edge's subscriptions. Removing a handler that was never added is a
 			  /// no-op, but a handler added twice needs two removals, so each Attach must be

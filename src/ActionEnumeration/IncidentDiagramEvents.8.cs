@@ -6,7 +6,7 @@ using System.Web.UI;
 
 namespace ActionEnumeration
 {
-    public sealed partial class IncidentDiagramEvents : DiagramEventBase
+    public sealed partial class IncidentDiagramEvents
     {
         #region Helper-Classes
 

@@ -14,13 +14,9 @@ namespace ActionEnumeration
 	public sealed partial class MainForm2 : Form
 	{
 		#region Internal fields
-		private ScrollHost entityTree;
-		private ToolStripSplitButton offlineStoreButton;
-		private string lastLayoutText;
 		#endregion
 
 		#region Internal properties
-		public static MainForm2 Instance { get; }
 		#endregion
 
 		#region Event handlers

@@ -1,5 +1,5 @@
 using Ed = BowTieReports.StringTable;
-namespace BowTieReports
+namespace ActionEnumeration
 {
     public sealed partial class BowTieTreeControl : System.Windows.Forms.UserControl, Tordaza.BowTieXP.Data.UI.IBowTieDockableControl, Tordaza.BowTieXP.Data.UI.IEntitySelector
     {

@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace BowTieReports
+namespace ActionEnumeration
 {
     #region Using Directives
 

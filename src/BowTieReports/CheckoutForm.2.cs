@@ -5,21 +5,8 @@ using System.Windows.Forms;
 
 using Tordaza.Windows.Forms;
 
-namespace BowTieReports {
+namespace ActionEnumeration {
     public sealed partial class CheckoutForm : Form {
-        private ClvItem bowTieSystemGroupItem, documentLinkGroupItem, complianceItem, auditNode, auditItem, consequencesRow, bowTieGroupNode, auditsNode;
-        private ClvListView itemListView;
-        private ToolStripMenuItem checkOutMenuItem, addNewMenuItem;
-        private ToolStripButton checkOutButton;
-        private ToolStripMenuItem blankMenuItem, addMenuItem, editMenuItem, deleteMenuItem;
-        private ClvItem checkOutTargetNode, addParentNode;
-        private Type entityType;
-        private Guid pendingItemId;
-        private ClvItem lastSelectedItem;
-        private List<BowTieDb.WeakLinkMatrixRow> weakLinkMatrixRows;
-        private readonly List<Guid> lockedItemIds;
-        public static CheckoutForm Instance { get; }
-        private Tordaza.BowTieXP.Data.BowTieCaseFile CaseFile { get; }
         private void CheckInNode(ClvItem item) {
             if (item == null) return;
             // The tag is read from checkOutTargetNode, not from item. Both click handlers pass

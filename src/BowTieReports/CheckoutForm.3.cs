@@ -11,11 +11,10 @@ using BowTieServer.Shared.Cfe;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
 
-namespace BowTieReports
+namespace ActionEnumeration
 {
     public sealed partial class CheckoutForm : Form
     {
-        private SelectableItemList selectableItems;
 
         /// <summary>
         /// True when HasNoIntendedPurpose is false for this hazard.

@@ -4,7 +4,7 @@ using System.Data;
 using System.Windows.Forms;
 using System.Linq;
 
-namespace BowTieReports
+namespace ActionEnumeration
 {
 	public sealed partial class CheckoutForm : Form
 	{

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using Tordaza.BowTieXP.Data;
 using Tordaza.Windows.Forms;
 
-namespace BowTieReports {
+namespace ActionEnumeration {
     public sealed partial class DiagramOptionsPanel : UserControl {
         private void RebuildTree() {
             this.ListCaseFiles.BeginUpdate();

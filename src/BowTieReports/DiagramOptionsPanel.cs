@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using Tordaza.Windows.Forms;
 using Tordaza.BowTieXP.Data;
 
-namespace BowTieReports
+namespace ActionEnumeration
 {
     public sealed partial class DiagramOptionsPanel : UserControl
     {

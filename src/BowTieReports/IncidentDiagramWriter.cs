@@ -7,7 +7,7 @@ using DocumentFormat.OpenXml.Wordprocessing;
 using Ralnono.Reporting;
 using Ralnono.OpenXml.Docx;
 
-namespace BowTieReports;
+namespace ActionEnumeration;
 
 /// <summary>
 /// Provides a DOCX report of one or more incidents.

@@ -16,7 +16,7 @@ using Tordaza.Service.License;
 using Tordaza.Library.IO;
 using System.Linq;
 
-namespace BowTieReports
+namespace ActionEnumeration
 {
     public sealed partial class MainForm2 : Form
     {

@@ -6,7 +6,7 @@ using Tordaza.BowTieXP.Data.Incidents;
 using Tordaza.BowTieXP.Data.UI;
 using Tordaza.Windows.Forms;
 
-namespace BowTieReports
+namespace ActionEnumeration
 {
 	public sealed partial class UnplacedItemsPad : UserControl, IBowTieDockableControl
 	{

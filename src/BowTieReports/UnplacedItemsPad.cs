@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MethodologyTypes = Tordaza.BowTieXP.Data.Incidents.IncidentDiagram.MethodologyTypes;
 
-namespace BowTieReports
+namespace ActionEnumeration
 {
     public sealed partial class UnplacedItemsPad : System.Windows.Forms.UserControl, IBowTieDockableControl
     {

@@ -1,0 +1,4 @@
+// The two program namespaces use each other's types throughout.
+global using ActionEnumeration;
+global using BowTieReports;
+global using StringTable = ActionEnumeration.StringTable;
