@@ -331,11 +331,12 @@ namespace Northwoods.Go
         IEnumerator<GoObject> IEnumerable<GoObject>.GetEnumerator() { return GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
-        /// <summary>The object at p, topmost first.</summary>
+        /// <summary>The object at p, topmost first; selection handles are not picked.</summary>
         internal GoObject Pick(PointF p, bool selectableOnly)
         {
             for (int i = items.Count - 1; i >= 0; i--)
             {
+                if (items[i] is IGoHandle) continue;
                 GoObject hit = items[i].Pick(p, selectableOnly);
                 if (hit != null) return hit;
             }

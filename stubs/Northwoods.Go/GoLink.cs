@@ -186,7 +186,7 @@ namespace Northwoods.Go
                     SizeF off = GetShadowOffset(view);
                     GraphicsState st = g.Save();
                     g.TranslateTransform(off.Width, off.Height);
-                    using (Pen sp = GetShadowPen(view, Pen.Width)) g.DrawPath(sp, path);
+                    g.DrawPath(GetShadowPen(view, Pen.Width), path);
                     g.Restore(st);
                 }
                 if (HighlightWhenSelected && view != null && view.Selection.Contains(this))

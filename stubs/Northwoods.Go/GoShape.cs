@@ -68,7 +68,7 @@ namespace Northwoods.Go
             GraphicsState st = g.Save();
             g.TranslateTransform(off.Width, off.Height);
             if (Brush != null) g.FillPath(GetShadowBrush(view), p);
-            else if (Pen != null) using (Pen sp = GetShadowPen(view, Pen.Width)) g.DrawPath(sp, p);
+            else if (Pen != null) g.DrawPath(GetShadowPen(view, Pen.Width), p);
             g.Restore(st);
         }
 
@@ -147,7 +147,7 @@ namespace Northwoods.Go
             {
                 SizeF off = GetShadowOffset(view);
                 if (Brush != null) DrawRectangle(g, view, null, GetShadowBrush(view), b.X + off.Width, b.Y + off.Height, b.Width, b.Height);
-                else if (Pen != null) using (Pen sp = GetShadowPen(view, Pen.Width)) DrawRectangle(g, view, sp, null, b.X + off.Width, b.Y + off.Height, b.Width, b.Height);
+                else if (Pen != null) DrawRectangle(g, view, GetShadowPen(view, Pen.Width), null, b.X + off.Width, b.Y + off.Height, b.Width, b.Height);
             }
             DrawRectangle(g, view, Pen, Brush, b.X, b.Y, b.Width, b.Height);
         }

@@ -416,12 +416,10 @@ namespace Northwoods.Go
         {
             if (view)
                 for (int i = layers.Count - 1; i >= 0; i--)
-                    foreach (GoObject o in Reverse(layers[i]))
-                    {
-                        if (o is IGoHandle) continue;
-                        GoObject hit = o.Pick(p, selectableOnly);
-                        if (hit != null) return hit;
-                    }
+                {
+                    GoObject hit = layers[i].Pick(p, selectableOnly);
+                    if (hit != null) return hit;
+                }
             if (doc)
             {
                 List<GoLayer> docLayers = new List<GoLayer>(document.Layers);
@@ -432,13 +430,6 @@ namespace Northwoods.Go
                 }
             }
             return null;
-        }
-
-        private static IEnumerable<GoObject> Reverse(GoLayer l)
-        {
-            List<GoObject> list = new List<GoObject>(l);
-            list.Reverse();
-            return list;
         }
 
         /// <summary>Adds every selectable object lying wholly inside r to the selection.</summary>
