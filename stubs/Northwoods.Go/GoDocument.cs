@@ -47,8 +47,6 @@ namespace Northwoods.Go
             for (int i = children.Count - 1; i >= 0; i--) Remove(children[i]);
         }
 
-        public int Count { get { return children.Count; } }
-
         public GoCollectionEnumerator GetEnumerator()
         {
             return new GoCollectionEnumerator(children.ToArray());
@@ -194,7 +192,7 @@ namespace Northwoods.Go
         }
 
         /// <summary>Makes obj the only selected object.</summary>
-        public void Select(GoObject obj)
+        internal void Select(GoObject obj)
         {
             foreach (GoObject o in this) if (o != obj) Remove(o);
             Add(obj);

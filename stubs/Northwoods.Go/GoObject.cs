@@ -21,7 +21,6 @@ namespace Northwoods.Go
     public interface IGoLink : IGoGraphPart
     {
         IGoPort FromPort { get; set; }
-        IGoPort ToPort { get; set; }
     }
 
     /// <summary>Base of everything in a document: bounds, flags, parent group, layer and painting.</summary>
@@ -252,7 +251,10 @@ namespace Northwoods.Go
                 if (l == null) return null;
                 if (l.View != null) return l.View;
                 GoDocument doc = l.Document;
-                return doc != null && doc.Views.Count > 0 ? doc.Views[0] : null;
+                if (doc == null) return null;
+                foreach (GoView v in doc.Views)
+                    if (!(v is GoOverview)) return v;
+                return doc.Views.Count > 0 ? doc.Views[0] : null;
             }
         }
 
@@ -451,7 +453,6 @@ namespace Northwoods.Go
         public System.Windows.Forms.MouseEventArgs MouseEventArgs { get; set; }
         public System.Windows.Forms.MouseButtons Buttons { get; set; }
         public System.Windows.Forms.Keys Modifiers { get; set; }
-        public int Delta { get; set; }
         public bool Shift { get { return (Modifiers & System.Windows.Forms.Keys.Shift) != 0; } }
         public bool Control { get { return (Modifiers & System.Windows.Forms.Keys.Control) != 0; } }
         public bool Alt { get { return (Modifiers & System.Windows.Forms.Keys.Alt) != 0; } }

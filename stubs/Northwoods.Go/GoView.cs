@@ -492,8 +492,7 @@ namespace Northwoods.Go
                 DocPoint = ConvertViewToDoc(e.Location),
                 MouseEventArgs = e,
                 Buttons = e.Button,
-                Modifiers = ModifierKeys,
-                Delta = e.Delta
+                Modifiers = ModifierKeys
             };
         }
 
