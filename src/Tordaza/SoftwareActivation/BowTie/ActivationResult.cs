@@ -28,6 +28,17 @@ namespace Tordaza.SoftwareActivation.BowTie
             internal uint FeatureSet = 0;
             public bool UseCustomerLock = false;
 
+            /// <summary>
+            /// Host id parts that many hosts report alike (unset or all ones), so they cannot tell
+            /// one host from another: board ids, processor ids and drive ids, as HostInfo gives them.
+            /// </summary>
+            internal const string HOST_ID_BANNED_U = "00:00:00:00:00:00";
+            internal const string HOST_ID_BANNED_P = "FF:FF:FF:FF:FF:FF";
+            internal const string HOST_ID_BANNED_CORE = "0000000000000000";
+            internal const string HOST_ID_BANNED_PENTIUM = "FFFFFFFFFFFFFFFF";
+            internal const string HOST_ID_BANNED_WIN2003 = "0000000000000000";
+            internal const string HOST_ID_BANNED_WINXP = "FFFFFFFFFFFFFFFF";
+
 
             public ActivationResult() { }
 
