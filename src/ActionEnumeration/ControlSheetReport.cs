@@ -216,7 +216,7 @@ namespace ActionEnumeration
 			, DocxHelper helper
 			, List<BowTieControl> listBowTieControl)
 		{
-			BowTieCaseFile.LicenseEnum license = FeatureFlags.Options.CurrentLicense;
+			BowTieCaseFile.LicenseEnum license = FeatureFlags.Options.License;
 
 			// Every group after the first starts on a new page.
 			if (!IsFirstPage) { helper.NewPage(); helper.NewLine(); }

@@ -106,13 +106,13 @@ namespace ActionEnumeration
             // features enabled the list is filled empty.
             if (FeatureFlags.Options.IsRuntime)
                 items.Add((IncidentDiagram.MethodologyTypes.Timeline, UiText.IncidentDiagramEditor_Timeline));
-            if (FeatureFlags.Options.IsBscat)
+            if (FeatureFlags.Options.BscatEnabled)
                 items.Add((IncidentDiagram.MethodologyTypes.Bscat, StringTable.GetResourceString(333970)));
-            if (FeatureFlags.Options.IsTripod)
+            if (FeatureFlags.Options.TripodEnabled)
                 items.Add((IncidentDiagram.MethodologyTypes.Tripod, StringTable.GetResourceString(333989)));
-            if (FeatureFlags.Options.IsBfa)
+            if (FeatureFlags.Options.BfaEnabled)
                 items.Add((IncidentDiagram.MethodologyTypes.Bfa, StringTable.GetResourceString(195598)));
-            if (FeatureFlags.Options.IsRca)
+            if (FeatureFlags.Options.RcaEnabled)
                 items.Add((IncidentDiagram.MethodologyTypes.Rca, StringTable.GetResourceString(195612)));
             if (FeatureFlags.Options.IsTopSetRca)
                 items.Add((IncidentDiagram.MethodologyTypes.TopSetRca, StringTable.GetResourceString(195772)));

@@ -99,7 +99,7 @@ namespace ActionEnumeration
 
             // Needs a non-empty list that the editor form can edit as a whole. UpdateEditItems
             // runs afterwards and sees this value.
-            List<Entity> oEditList = entitySelectionContext.GetValidListForEditing(FeatureFlags.Options.EditableList);
+            List<Entity> oEditList = entitySelectionContext.GetValidListForEditing(FeatureFlags.Options.EditLinkedEntities);
             editInPopUpItem.Enabled = oEditList.Count > 0 && EntityEditorForm.CanEditAll(oEditList.ToArray());
             UpdateEditItems(enumSelectionKind, entitySelectionContext);
 

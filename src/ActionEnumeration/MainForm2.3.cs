@@ -294,7 +294,7 @@ namespace ActionEnumeration
                         // collection. A single selection passes the entity and its collection.
                         if (context.IsMultipleSelection)
                         {
-                            DialogResult result = EntityEditorForm.ShowEditor(this, context.GetValidListForEditing(FeatureFlags.Options.CurrentFile), null);
+                            DialogResult result = EntityEditorForm.ShowEditor(this, context.GetValidListForEditing(FeatureFlags.Options.EditLinkedEntities), null);
                         }
                         else
                         {

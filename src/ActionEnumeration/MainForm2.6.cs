@@ -351,7 +351,7 @@ namespace ActionEnumeration
 			SpellingSettingsHost.Instance.Spelling.MaxSuggestions = Config.Inst.SpellingMaxSuggestions;
 			AutoSaveHost.Instance.Interval = Config.Inst.AutoSaveInterval;
 			// The IPC clipboard is used only when both the user setting and the licence allow it.
-			if(Config.Inst.UseIpcClipboard && FeatureFlags.Options.IpcClipboardEnabled) EntityClipboard.Inst.UseIpcClipboard(this);
+			if(Config.Inst.UseIpcClipboard && FeatureFlags.Options.IpcClipboardAvailable) EntityClipboard.Inst.UseIpcClipboard(this);
 
 			DisplayOptionsAutoAdapter.Inst.Enabled = Config.Inst.ShowDisplayUpdateSuggestions;
 

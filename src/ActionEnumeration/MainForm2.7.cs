@@ -58,7 +58,7 @@ namespace ActionEnumeration
             // control's other events, the spreadsheet's value changes and the unplaced-items pad's
             // remaining events further down are hooked whatever the options say.
             if (FeatureFlags.Options.ShowTreeControl) BowTieTreeControl.Instance.SelectionChanged += OnSelectionChanged;
-            if (FeatureFlags.Options.ShowSpreadsheet) SpreadsheetPanel.Instance.SelectionChanged += OnSelectionChanged;
+            if (FeatureFlags.Options.SpreadsheetEnabled) SpreadsheetPanel.Instance.SelectionChanged += OnSelectionChanged;
             if (FeatureFlags.Options.ShowUnplacedItems) UnplacedItemsPad.Instance.SelectionChanged += OnSelectionChanged;
             // This is added after OnSelectionChanged for the same event. With a plain field-like
             // event, a diagram selection reaches OnSelectionChanged first and UpdateDiagramState

@@ -304,11 +304,11 @@ namespace ActionEnumeration
 
             // Rule: Only display provisioned items.
             if (FeatureFlags.Options.IsRuntime) methodologyItems.Add((IncidentDiagram.MethodologyTypes.Timeline, UiText.IncidentDiagramEditor_Timeline));
-            if (FeatureFlags.Options.TRIPOD)    methodologyItems.Add((IncidentDiagram.MethodologyTypes.Tripod, "Tripod Beta"));
-            if (FeatureFlags.Options.BSCAT)     methodologyItems.Add((IncidentDiagram.MethodologyTypes.Bscat, "BSCAT"));
-            if (FeatureFlags.Options.BFA)       methodologyItems.Add((IncidentDiagram.MethodologyTypes.Bfa, "Basic Factors Analysis"));
-            if (FeatureFlags.Options.RCA)       methodologyItems.Add((IncidentDiagram.MethodologyTypes.Rca, "RCA"));
-            if (FeatureFlags.Options.TOPSET)    methodologyItems.Add((IncidentDiagram.MethodologyTypes.TopSetRca, "TopSET RCA"));
+            if (FeatureFlags.Options.TripodEnabled)    methodologyItems.Add((IncidentDiagram.MethodologyTypes.Tripod, "Tripod Beta"));
+            if (FeatureFlags.Options.BscatEnabled)     methodologyItems.Add((IncidentDiagram.MethodologyTypes.Bscat, "BSCAT"));
+            if (FeatureFlags.Options.BfaEnabled)       methodologyItems.Add((IncidentDiagram.MethodologyTypes.Bfa, "Basic Factors Analysis"));
+            if (FeatureFlags.Options.RcaEnabled)       methodologyItems.Add((IncidentDiagram.MethodologyTypes.Rca, "RCA"));
+            if (FeatureFlags.Options.IsTopSetRca)    methodologyItems.Add((IncidentDiagram.MethodologyTypes.TopSetRca, "TopSET RCA"));
 
             guiDiagramTypeDropdown.Fill(methodologyItems, true);
 
@@ -325,19 +325,19 @@ namespace ActionEnumeration
                             if (FeatureFlags.Options.IsRuntime) diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Timeline);
                             break;
                         case nameof(IncidentDiagram.MethodologyTypes.Tripod):
-                            if (FeatureFlags.Options.TRIPOD) diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Tripod);
+                            if (FeatureFlags.Options.TripodEnabled) diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Tripod);
                             break;
                         case nameof(IncidentDiagram.MethodologyTypes.Bscat):
-                            if (FeatureFlags.Options.BSCAT) diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Bscat);
+                            if (FeatureFlags.Options.BscatEnabled) diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Bscat);
                             break;
                         case nameof(IncidentDiagram.MethodologyTypes.Bfa):
-                            if (FeatureFlags.Options.BFA) diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Bfa);
+                            if (FeatureFlags.Options.BfaEnabled) diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Bfa);
                             break;
                         case nameof(IncidentDiagram.MethodologyTypes.Rca):
-                            if (FeatureFlags.Options.RCA) diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Rca);
+                            if (FeatureFlags.Options.RcaEnabled) diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Rca);
                             break;
                         case nameof(IncidentDiagram.MethodologyTypes.TopSetRca):
-                            if (FeatureFlags.Options.TOPSET) diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.TopSetRca);
+                            if (FeatureFlags.Options.IsTopSetRca) diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.TopSetRca);
                             break;
                     }
 
@@ -369,27 +369,27 @@ namespace ActionEnumeration
             {
                 diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Timeline);
             }
-            if (FeatureFlags.Options.TRIPOD && diagramsAdded == 0)
+            if (FeatureFlags.Options.TripodEnabled && diagramsAdded == 0)
             {
                 diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Tripod);
                 diagramsAdded++;
             }
-            if (FeatureFlags.Options.BSCAT && diagramsAdded == 0)
+            if (FeatureFlags.Options.BscatEnabled && diagramsAdded == 0)
             {
                 diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Bscat);
                 diagramsAdded++;
             }
-            if (FeatureFlags.Options.BFA && diagramsAdded == 0)
+            if (FeatureFlags.Options.BfaEnabled && diagramsAdded == 0)
             {
                 diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Bfa);
                 diagramsAdded++;
             }
-            if (FeatureFlags.Options.RCA && diagramsAdded == 0)
+            if (FeatureFlags.Options.RcaEnabled && diagramsAdded == 0)
             {
                 diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.Rca);
                 diagramsAdded++;
             }
-            if (FeatureFlags.Options.TOPSET && diagramsAdded == 0)
+            if (FeatureFlags.Options.IsTopSetRca && diagramsAdded == 0)
             {
                 diagramTypesEnabled.Add(IncidentDiagram.MethodologyTypes.TopSetRca);
             }

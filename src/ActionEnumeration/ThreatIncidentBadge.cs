@@ -127,7 +127,7 @@ namespace ActionEnumeration
 			incidentLabel = new ActionHandle(DiagramView, Entity, new Action(this.DoOnEditing), typeof(BowTieControl));
 			adornments.Add(incidentLabel);
 
-			if (FeatureFlags.Options.ShowEditGroups)
+			if (FeatureFlags.Options.EditGroupsEnabled)
 			{
 				expandButton = new EditGroupIndicator(DiagramView, this);
 				expandButton.IsInteractive = false;
@@ -148,7 +148,7 @@ namespace ActionEnumeration
 			// its top.
 			incidentLabel.Location = new PointF(Location.X + this.Width + 26 - incidentLabel.Width / 2, Location.Y + 26 - incidentLabel.Height / 2);
 
-			if (FeatureFlags.Options.ShowEditGroups)
+			if (FeatureFlags.Options.EditGroupsEnabled)
 			{
 				float left = TextFrame.Position.X + 4;
 				// Places the indicator 4 in from the text frame's left, with its bottom 1 above
@@ -168,7 +168,7 @@ namespace ActionEnumeration
 			incidentLabel.Visible = CanModifyGraph(incidentLabel);
 			// expandButton exists only when ShowEditGroups is on, so every use of it checks the
 			// same flag.
-			if (FeatureFlags.Options.ShowEditGroups) expandButton.RefreshVisibility();
+			if (FeatureFlags.Options.EditGroupsEnabled) expandButton.RefreshVisibility();
 			base.UpdateAdornmentVisibility();
 		}
 

@@ -159,7 +159,7 @@ namespace ActionEnumeration {
             lastSelectedItem = null;
             // Group menus are offered only when group editing is switched on and the row has a
             // server item.
-            if (!FeatureFlags.Options.EditGroups) return;
+            if (!FeatureFlags.Options.EditGroupsEnabled) return;
             var tag = item.Tag as ItemTag;
             if (tag == null) return;
             if (tag.Item == null) return;

@@ -203,7 +203,7 @@ namespace ActionEnumeration
                                               typeof(BbmEdge)
                                           };
             var typeForTripodAndMors = new List<Type>();
-            if (FeatureFlags.Options.Tripod)
+            if (FeatureFlags.Options.TripodEnabled)
             {
                 typeForTripodAndMors = new List<Type>()
                                            {
@@ -226,7 +226,7 @@ namespace ActionEnumeration
             }
 
             var typeForBscat = new List<Type>();
-            if (FeatureFlags.Options.Bscat)
+            if (FeatureFlags.Options.BscatEnabled)
             {
                 typeForBscat = new List<Type>
                                    {
@@ -235,7 +235,7 @@ namespace ActionEnumeration
             }
 
             var typeForBfa = new List<Type>();
-            if (FeatureFlags.Options.Bfa)
+            if (FeatureFlags.Options.BfaEnabled)
             {
                 typeForBfa = new List<Type>
                                  {
@@ -244,7 +244,7 @@ namespace ActionEnumeration
             }
 
             var typeForRca = new List<Type>();
-            if (FeatureFlags.Options.Rca)
+            if (FeatureFlags.Options.RcaEnabled)
             {
                 typeForRca = new List<Type>
                                  {
