@@ -189,7 +189,7 @@ namespace ActionEnumeration
             if (!Entity.AreOfSameEntityType(e.Entities))
                 return;
 
-            Telemetry.EventLog.LogApplicationEvent(StringTable.GetResourceString(36363), StringTable.GetResourceString(36394));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(36363), StringTable.GetResourceString(36394));
 
 			Cursor oldCursor = Cursor.Current;
 			Cursor.Current = Cursors.WaitCursor;
@@ -329,7 +329,7 @@ namespace ActionEnumeration
                     dockedControl = dockable;
 
                     string name = ((Control) dockedControl).Name;
-                    Telemetry.EventLog.LogApplicationEvent("SetFocusedControl", string.Format("Name({0})", name));
+                    Analytics.Instance.TrackEvent("SetFocusedControl", string.Format("Name({0})", name));
 
                     if (dockedControl is BaseDiagramForm)
                     {

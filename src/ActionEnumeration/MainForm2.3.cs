@@ -17,7 +17,7 @@ namespace ActionEnumeration
 
         private void OnOpenFileClick(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemFileLoad_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemFileLoad_Click");
             string str = FileDialogHelper.Instance.ShowOpenDialog(this, FileDialogHelper.FileDialogKind.ImportEntities);
             if (str == null) return;
 
@@ -79,7 +79,7 @@ namespace ActionEnumeration
 
         private void OnAboutClick(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemFileCreateFromTemplate_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemFileCreateFromTemplate_Click");
             using (AboutBox frm = new AboutBox())
             {
                 frm.ShowDialog(this);
@@ -94,25 +94,25 @@ namespace ActionEnumeration
             {
                 focusButton.GetCurrentParent().Focus();
             }
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemFileSave_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemFileSave_Click");
             ExportHtml();
         }
 
         private void OnRunPrimaryAction(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemFileSaveAs_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemFileSaveAs_Click");
             SaveToBowtieFile();
         }
 
         private void OnValidateClick(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemValidate_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemValidate_Click");
             bool valid = ValidateCurrentFile();
         }
 
         void OnExitClick(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemFileExit_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemFileExit_Click");
             // If the save-or-discard prompt returns false, the exit stops before the confirmation
             // box is shown.
             if (!ensureTieInSavedOrDiscarded(PromptReason.Exit, false))
@@ -160,7 +160,7 @@ namespace ActionEnumeration
 
         private void OnRecentFileClick(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.treeView_AfterSelect");
+            Analytics.Instance.TrackEvent("UI", "FormMain.treeView_AfterSelect");
             if (!ensureTieInSavedOrDiscarded(PromptReason.OpenRecentFile, false))
                 return;
 
@@ -195,7 +195,7 @@ namespace ActionEnumeration
 
         void ShowSettingsDialog(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemFileAppOptions_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemFileAppOptions_Click");
             using (OptionsDialog frm = new OptionsDialog())
             {
                 DialogResult result = frm.ShowDialog(this);
@@ -204,7 +204,7 @@ namespace ActionEnumeration
 
         private void RefreshDockableControl(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemRefreshLayout_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemRefreshLayout_Click");
             // A null dockableControl is skipped. A non-null one must be a BaseDiagramForm, or the
             // cast throws.
             if (dockableControl != null)
@@ -213,21 +213,21 @@ namespace ActionEnumeration
 
         private void ActivateDockableControl(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemReloadLayout_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemReloadLayout_Click");
             if (dockableControl != null)
                 ((BaseDiagramForm)dockableControl).ReloadLayout();
         }
 
         private void ResetDockableControl(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemRebuildLayout_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemRebuildLayout_Click");
             if (dockableControl != null)
                 ((BaseDiagramForm)dockableControl).RebuildLayout();
         }
 
         private void OnUndoClick(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemFileUndo_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemFileUndo_Click");
             // While the entity editor is dirty or has unsaved changes, Undo reloads the editor's
             // entities and leaves the CommandManager history untouched.
             if (EntityEditorHostControl.Instance.IsDirty || EntityEditorHostControl.Instance.HasUnsavedChanges)
@@ -238,7 +238,7 @@ namespace ActionEnumeration
 
         void OnRedoClick(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemFileRedo_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemFileRedo_Click");
             // Redo follows the same rule as Undo.
             if (EntityEditorHostControl.Instance.IsDirty || EntityEditorHostControl.Instance.HasUnsavedChanges)
                 EntityEditorHostControl.Instance.RefreshEntities();
@@ -270,7 +270,7 @@ namespace ActionEnumeration
 
         private void OnEditSelectedEntity(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.BowTieUserControl_UnifiedItemInvoked");
+            Analytics.Instance.TrackEvent("UI", "FormMain.BowTieUserControl_UnifiedItemInvoked");
             Cursor cur = Cursor.Current;
             Cursor.Current = Cursors.WaitCursor;
             EntitySelectionContext context;
@@ -308,7 +308,7 @@ namespace ActionEnumeration
 
         private void OnShowEntityList(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemShowEntityList_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemShowEntityList_Click");
             List<Entity> entities = GetSelectedEntities();
             // The popup editor opens only for more than one entity. An empty or single selection
             // does nothing.
@@ -318,7 +318,7 @@ namespace ActionEnumeration
 
         private void OnShowEntityDiagram(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemShowEntityDiagram_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemShowEntityDiagram_Click");
             EntitySelectionContext context;
             SelectionKind currentApp;
             GetContextFromForm(out currentApp, out context);
@@ -348,7 +348,7 @@ namespace ActionEnumeration
 
         private void OnAddAction(object sender, EventArgs e)
         {
-            Analytics.Instance.RegisterEvent("UI", "FormMain.menuItemAddAction_Click");
+            Analytics.Instance.TrackEvent("UI", "FormMain.menuItemAddAction_Click");
             EntitySelectionContext context;
             SelectionKind currentApp;
             Instance.GetContextFromForm(out currentApp, out context);

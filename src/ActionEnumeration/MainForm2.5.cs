@@ -99,7 +99,7 @@ namespace ActionEnumeration
 
         private void OnAddLocalHazardClick(object sender, EventArgs e)
         {
-            Analytics.Instance.TrackDotComAnalyticsEvent(StringTable.GetResourceString(17425), StringTable.GetResourceString(32773));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(17425), StringTable.GetResourceString(32773));
 
             var currentFile = Config.Inst.CurrentFile;
             if (currentFile == null) return;

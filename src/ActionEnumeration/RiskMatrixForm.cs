@@ -734,32 +734,32 @@ namespace ActionEnumeration
 
         private void editCategoryMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(447914));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(447914));
             activeCategory.BeginEdit();
         }
 
         private void editXLabelMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(447947));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(447947));
             InlineEditLabel.activeControl.BeginEdit();
         }
 
         private void editYLabelMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(447968));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(447968));
             InlineEditLabel.activeControl.BeginEdit();
         }
 
         private void insertYLabelBeforeMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(447989));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(447989));
             this.Focus();
             InsertYLabel(yLabelPanel.Controls.IndexOf(InlineEditLabel.activeControl), StringTable.GetResourceString(448024));
         }
 
         private void insertYLabelAfterMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448031));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448031));
             this.Focus();
             // Inserting after the last label gives an index equal to the count, which appends.
             InsertYLabel(yLabelPanel.Controls.IndexOf(InlineEditLabel.activeControl) + 1, StringTable.GetResourceString(448024));
@@ -767,48 +767,48 @@ namespace ActionEnumeration
 
         private void deleteYLabelMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448066));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448066));
             this.Focus();
             DeleteYLabel(yLabelPanel.Controls.IndexOf(InlineEditLabel.activeControl));
         }
 
         private void insertXLabelBeforeMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448091));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448091));
             this.Focus();
             InsertXLabel(xLabelPanel.Controls.IndexOf(InlineEditLabel.activeControl), StringTable.GetResourceString(448024));
         }
 
         private void insertXLabelAfterMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448124));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448124));
             this.Focus();
             InsertXLabel(xLabelPanel.Controls.IndexOf(InlineEditLabel.activeControl) + 1, StringTable.GetResourceString(448024));
         }
 
         private void deleteXLabelMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448159));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448159));
             this.Focus();
             DeleteXLabel(xLabelPanel.Controls.IndexOf(InlineEditLabel.activeControl));
         }
 
         private void addCategoryMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448184));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448184));
             AddCategory(StringTable.GetResourceString(448024), Color.Green);
         }
 
         private void deleteCategoryMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448207));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448207));
             int index = categoryPanel.Controls.IndexOf(activeCategory);
             DeleteCategory(index);
         }
 
         private void categoryColorMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448236));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448236));
             int index = categoryPanel.Controls.IndexOf(activeCategory);
             using (ColorDialog dialog = new ColorDialog())
             {
@@ -833,7 +833,7 @@ namespace ActionEnumeration
 
         private void categoryTextColorMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448275));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448275));
             int index = categoryPanel.Controls.IndexOf(activeCategory);
             using (ColorDialog dialog = new ColorDialog())
             {
@@ -1241,7 +1241,7 @@ namespace ActionEnumeration
 
         private void copyFromButton_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448376));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448376));
             MatrixListItem item = matrixComboBox.SelectedItem as MatrixListItem;
             if (item != null && CurrentMatrix != null)
             {
@@ -1261,7 +1261,7 @@ namespace ActionEnumeration
 
         private void editCellCodeMenuItem_Click(object sender, EventArgs e)
         {
-            Telemetry.EventLog.LogEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448415));
+            Analytics.Instance.TrackEvent(StringTable.GetResourceString(447871), StringTable.GetResourceString(448415));
             if (!IsEditable) return;
             if (activeCell == null) return;
             // activeCell is cleared on every rebuild. This check also confirms the control is
