@@ -41,14 +41,14 @@ namespace Tordaza.SoftwareActivation
 
             /// <summary>
             /// Sixteen hex digits made from the processor description (vendor, family, model,
-            /// stepping).
+            /// stepping; on ARM implementer, architecture, variant, part, revision).
             /// </summary>
             public static string GetProcessorId()
             {
                 string description = Environment.GetEnvironmentVariable("PROCESSOR_IDENTIFIER");
                 if (string.IsNullOrEmpty(description) && File.Exists("/proc/cpuinfo"))
                 {
-                    var keys = new[] { "vendor_id", "cpu family", "model", "stepping" };
+                    var keys = new[] { "vendor_id", "cpu family", "model", "stepping", "CPU implementer", "CPU architecture", "CPU variant", "CPU part", "CPU revision" };
                     description = string.Join(",", File.ReadLines("/proc/cpuinfo")
                         .TakeWhile(line => line.Trim().Length > 0)
                         .Where(line => keys.Contains(line.Split(':')[0].Trim()))
