@@ -8,7 +8,7 @@ namespace ActionEnumeration
 {
     public sealed partial class MainForm2 : System.Windows.Forms.Form
     {
-        public static MainForm2 Instance { get; }
+        public static MainForm2 Instance { get; private set; }
         /// <summary>
         /// Call this once per form. Each += adds another delegate, so a second call makes every
         /// handler run twice per event. The singletons and static events below keep a reference to
