@@ -131,8 +131,8 @@ namespace Tordaza.BowTieXP
         #region Reading and writing the settings file
 
         /// <summary>
-        /// Reads the settings file; a missing file leaves the defaults. Save writes back to the
-        /// same file.
+        /// Reads the settings file; a missing or unreadable file leaves the defaults. Save
+        /// writes back to the same file.
         /// </summary>
         public void Load(string fileName)
         {
@@ -140,7 +140,14 @@ namespace Tordaza.BowTieXP
             XmlFragmentDictionary.Clear();
             if (!File.Exists(fileName)) return;
             var document = new XmlDocument();
-            document.Load(fileName);
+            try
+            {
+                document.Load(fileName);
+            }
+            catch (XmlException)
+            {
+                return;
+            }
             foreach (XmlElement element in document.DocumentElement.SelectNodes("value"))
                 XmlFragmentDictionary[element.GetAttribute("key")] = element.InnerText;
         }
