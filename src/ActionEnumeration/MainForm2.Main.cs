@@ -15,8 +15,8 @@ namespace ActionEnumeration
     {
         /// <summary>
         /// Reads the settings, shows the first-run wizard until the licence terms are accepted
-        /// (declining them ends the program), runs the licence check and says why when it
-        /// refuses, then runs the main window with the case file named on the command line.
+        /// (declining them ends the program), runs the licence check, then runs the main window
+        /// with the case file named on the command line, saying over it why the check refused.
         /// </summary>
         [STAThread]
         static void Main(string[] args)
@@ -40,12 +40,14 @@ namespace ActionEnumeration
             }
 
             ActivationResult licence = FeatureFlags.Activate();
-            if (licence.Status != Status.Activated)
-                MessageBox.Show(licence.Reason, Application.ProductName, MessageBoxButtons.OK,
-                    licence.IsActivated() ? MessageBoxIcon.Information : MessageBoxIcon.Warning);
 
             Instance = new MainForm2();
             Instance.CommandLineArgs = args;
+            // A refusal or a warning is told over the window, once it is up (it runs restricted
+            // after a refusal).
+            if (licence.Status != Status.Activated)
+                Instance.Shown += (sender, e) => MessageBox.Show(Instance, licence.Reason, Application.ProductName, MessageBoxButtons.OK,
+                    licence.IsActivated() ? MessageBoxIcon.Information : MessageBoxIcon.Warning);
             Application.Run(Instance);
         }
     }
