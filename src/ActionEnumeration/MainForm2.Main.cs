@@ -28,6 +28,9 @@ namespace ActionEnumeration
 
             Config.Inst.Load(Path.Combine(Config.AppDataFolder, SettingsFileName));
             Thread.CurrentThread.CurrentUICulture = Config.Inst.UICulture;
+            // Creating the loader gives DpiTools its image callbacks, which every form's icons
+            // and headers need.
+            ResourceLoader resources = ResourceLoader.Instance;
 
             if (!Config.Inst.LicenseTermsAccepted)
             {
