@@ -8,7 +8,7 @@ namespace ActionEnumeration
 {
     public sealed partial class MainForm2 : System.Windows.Forms.Form
     {
-        public static MainForm2 Instance { get; }
+        public static MainForm2 Instance { get; private set; }
         /// <summary>
         /// Call this once per form. Each += adds another delegate, so a second call makes every
         /// handler run twice per event. The singletons and static events below keep a reference to
@@ -58,7 +58,7 @@ namespace ActionEnumeration
             // control's other events, the spreadsheet's value changes and the unplaced-items pad's
             // remaining events further down are hooked whatever the options say.
             if (FeatureFlags.Options.ShowTreeControl) BowTieTreeControl.Instance.SelectionChanged += OnSelectionChanged;
-            if (FeatureFlags.Options.ShowSpreadsheet) SpreadsheetPanel.Instance.SelectionChanged += OnSelectionChanged;
+            if (FeatureFlags.Options.SpreadsheetEnabled) SpreadsheetPanel.Instance.SelectionChanged += OnSelectionChanged;
             if (FeatureFlags.Options.ShowUnplacedItems) UnplacedItemsPad.Instance.SelectionChanged += OnSelectionChanged;
             // This is added after OnSelectionChanged for the same event. With a plain field-like
             // event, a diagram selection reaches OnSelectionChanged first and UpdateDiagramState
