@@ -139,7 +139,7 @@ namespace ActionEnumeration {
             if (createItem != null)
                 item = createItem(entity);
             else
-                item = ListItemHelper.c08d9387635254b323986e6d2fe02bd03(entity.CreateListViewItem());
+                item = ListItemHelper.ToClvItem(entity.CreateListViewItem());
             // Image indices are set after creation, so they replace any set by createItem.
             item.ImageIndex = (int) entity.TreeViewImageIndex;
             item.SelectedImageIndex = item.ImageIndex;

@@ -168,7 +168,7 @@ namespace ActionEnumeration
 
         private Tordaza.Windows.Forms.ClvColumnHeader[] CreateHdrs()
         {
-            return ListItemHelper.MakeNonRedundantHeaders(this._column_definition);
+            return ListItemHelper.ToColumnHeaders(this._column_definition);
         }
 
         private ClvItem CreateCLVItem(EntityItem item, Type NodeType, int number_of_columns)
@@ -196,7 +196,7 @@ namespace ActionEnumeration
             // entities show only their text.
             if (NodeType.IsAssignableFrom(ett.GetType()))
             {
-                item = ListItemHelper.MakeNonRedundantItem(ett.CreateListViewItem());
+                item = ListItemHelper.ToClvItem(ett.CreateListViewItem());
 
                 // True only when the tree's extra Path column is present. The entity text is put
                 // first to fill it; for example, 3 defined columns plus Path gives 4, and the text

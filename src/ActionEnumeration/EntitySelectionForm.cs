@@ -164,7 +164,7 @@ namespace ActionEnumeration
 
             Entity firstEntity = this.entitiesToShow[0];
             firstEntity.CreateColumnHeaders();
-            lvEntities.Columns.AddRange(ListItemHelper.ToColumnHeaderArray(firstEntity.CreateColumnHeaders()));
+            lvEntities.Columns.AddRange(ListItemHelper.ToColumnHeaders(firstEntity.CreateColumnHeaders()));
             // The first column header is shown blank.
             if (lvEntities.Columns.Count > 0)
                 lvEntities.Columns[0].Text = "";

@@ -379,7 +379,7 @@ namespace ActionEnumeration
         }
 
         private ClvColumnHeader[] CreateColumnHeaders() {
-            return ListItemHelper.CreateColumnHeaders(_columns); 
+            return ListItemHelper.ToColumnHeaders(_columns); 
         }
 
         private ClvItem[] CreateTreeItems(List<EntityItem> entitiesInTree, int columnCount) {
@@ -410,7 +410,7 @@ namespace ActionEnumeration
             // path get only their text.
             var isOfType = type.IsAssignableFrom(ent.GetType());
             if (isOfType) {
-                item = ListItemHelper.CreateClvItem(ent.CreateListViewItem());
+                item = ListItemHelper.ToClvItem(ent.CreateListViewItem());
                 if (columnCountToPopulate > _columns.Length)
                     item.SubItems.Insert(0, new ClvSubItem(ent.Text));
                 item.Tag = ent;

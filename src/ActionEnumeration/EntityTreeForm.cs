@@ -186,7 +186,7 @@ namespace ActionEnumeration
 
 			AbstractListViewColumn[] columns = entity.CreateColumnHeaders();
 
-			m_clvEntities.Columns.AddRange(ClvConvert.Convert(entity.CreateColumnHeaders()));
+			m_clvEntities.Columns.AddRange(ListItemHelper.ToColumnHeaders(entity.CreateColumnHeaders()));
 
 			if (m_clvEntities.Columns.Count > 0)
 				m_clvEntities.Columns[0].Text = "";
@@ -246,7 +246,7 @@ namespace ActionEnumeration
 				// cells, one for each column, so their row lines up with the header.
 				if(m_lstItems.Contains(entity))
 				{
-					item = ClvConvert.Convert(entity.CreateListViewItem());
+					item = ListItemHelper.ToClvItem(entity.CreateListViewItem());
 					added = true;
 				}
                 else

@@ -546,7 +546,7 @@ namespace ActionEnumeration
 
         private ClvColumnHeader[] ConvertToClvColumns()
         {
-            return ListItemHelper.ConvertToClvColumns(m_aColHeadersForTargets);
+            return ListItemHelper.ToColumnHeaders(m_aColHeadersForTargets);
         }
 
         private ClvItem CreateAssignedClvItem(Entity entity)
