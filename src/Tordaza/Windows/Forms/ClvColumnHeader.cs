@@ -49,8 +49,7 @@ namespace Tordaza.Windows.Forms
 
         public ClvColumnHeader(string text, int width) : this(text) { this.width = width; }
 
-        [Browsable(false)]
-        public ClvListView ListView { get; internal set; }
+        internal ClvListView ListView { get; set; }
 
         public string Text
         {
@@ -94,8 +93,7 @@ namespace Tordaza.Windows.Forms
             set { visible = value; Changed(); }
         }
 
-        [Browsable(false)]
-        public int Index
+        internal int Index
         {
             get { return ListView == null ? -1 : ListView.Columns.IndexOf(this); }
         }

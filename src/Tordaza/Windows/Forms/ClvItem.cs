@@ -42,7 +42,7 @@ namespace Tordaza.Windows.Forms
         public Font Font { get; set; }
         public Color BackColor { get; set; } = Color.Empty;
         public Color ForeColor { get; set; } = Color.Empty;
-        /// <summary>Object handed to DoDragDrop when the row is dragged (the row itself when null).</summary>
+        /// <summary>The data object the row stands for.</summary>
         public object DataObject { get; set; }
 
         /// <summary>The list the row is shown in, through its top-level ancestor.</summary>
@@ -222,14 +222,15 @@ namespace Tordaza.Windows.Forms
         /// <summary>Sorts the rows, and with recursive their child rows too.</summary>
         public void Sort(IComparer<ClvItem> comparer, bool recursive)
         {
-            List<ClvItem> list = new List<ClvItem>(Items);
+            ClvListView lv = ListView;
+            lv?.BeginUpdate();
             // A stable sort keeps equal rows in their current order.
-            List<ClvItem> sorted = new List<ClvItem>(System.Linq.Enumerable.OrderBy(list, i => i, comparer));
+            List<ClvItem> sorted = new List<ClvItem>(System.Linq.Enumerable.OrderBy(Items, i => i, comparer));
             Items.Clear();
             foreach (ClvItem item in sorted) Items.Add(item);
             if (recursive)
                 foreach (ClvItem item in sorted) item.Items.Sort(comparer, true);
-            ListView?.OnItemsChanged(true);
+            lv?.EndUpdate();
         }
 
         protected override void InsertItem(int index, ClvItem item)
@@ -259,7 +260,9 @@ namespace Tordaza.Windows.Forms
             ClvListView lv = ListView;
             List<ClvItem> old = new List<ClvItem>(Items);
             base.ClearItems();
+            lv?.BeginUpdate();
             foreach (ClvItem item in old) Detach(item, lv);
+            lv?.EndUpdate();
         }
 
         private void Attach(ClvItem item)

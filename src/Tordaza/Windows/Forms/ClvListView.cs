@@ -338,7 +338,7 @@ namespace Tordaza.Windows.Forms
 
         internal void OnExpandedChanged(ClvItem item)
         {
-            ClvEventArgs e = new ClvEventArgs(this, item, PointToClient(MousePosition), MouseButtons.None);
+            ClvEventArgs e = new ClvEventArgs(this, item, IsHandleCreated ? PointToClient(MousePosition) : Point.Empty, MouseButtons.None);
             if (item.Expanded) ItemExpanded?.Invoke(this, e); else ItemCollapsed?.Invoke(this, e);
         }
 
@@ -676,7 +676,7 @@ namespace Tordaza.Windows.Forms
                 && (Math.Abs(e.X - mouseDownPoint.X) > SystemInformation.DragSize.Width || Math.Abs(e.Y - mouseDownPoint.Y) > SystemInformation.DragSize.Height))
             {
                 dragStarted = true;
-                ItemDrag?.Invoke(this, new ItemDragEventArgs(e.Button, SelectedItems.ToArray()));
+                ItemDrag?.Invoke(this, new ItemDragEventArgs(e.Button, mouseDownItem));
             }
             else
             {
