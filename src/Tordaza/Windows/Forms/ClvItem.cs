@@ -14,6 +14,7 @@ namespace Tordaza.Windows.Forms
         private bool expanded;
         private bool selected;
         private int height = -1;
+        private Font font;
         internal bool filtered = true;
 
         public ClvItem() : this("") { }
@@ -39,7 +40,13 @@ namespace Tordaza.Windows.Forms
         /// <summary>Image shown while selected; -1 uses ImageIndex.</summary>
         public int SelectedImageIndex { get; set; }
         public bool DrawImageDisabled { get; set; }
-        public Font Font { get; set; }
+        /// <summary>The row's font; the list's font (or the default font) unless set.</summary>
+        public Font Font
+        {
+            get { return font ?? ListView?.Font ?? Control.DefaultFont; }
+            set { font = value; Changed(false); }
+        }
+
         public Color BackColor { get; set; } = Color.Empty;
         public Color ForeColor { get; set; } = Color.Empty;
         /// <summary>The data object the row stands for.</summary>
