@@ -20,7 +20,7 @@ namespace SpreadsheetGear
     public enum BordersIndex { EdgeLeft, EdgeTop, EdgeBottom, EdgeRight }
     public enum LineStyle { None, Continuous }
     public enum BorderWeight { Thin, Medium, Thick }
-    public enum SortOrientation { Rows, Columns }
+    public enum SortOrientation { Rows }
     public enum SortOrder { Ascending, Descending }
     public enum SortDataOption { Normal }
     public enum ValidationType { List }

@@ -23,7 +23,6 @@ namespace SpreadsheetGear
 
     public interface IWorkbooks : IEnumerable
     {
-        IWorkbook Add();
         void Close();
     }
 
@@ -33,7 +32,6 @@ namespace SpreadsheetGear
         ISheets Sheets { get; }
         IWorksheet ActiveWorksheet { get; }
         ISheet ActiveSheet { get; }
-        IWorkbookSet WorkbookSet { get; }
         IRange GetNamedRange(string name);
         IRange AddNamedRange(string name, IRange range);
         void SaveAs(string fileName);
@@ -44,14 +42,12 @@ namespace SpreadsheetGear
     {
         ISheet this[int index] { get; }
         ISheet this[string name] { get; }
-        int Count { get; }
     }
 
     public interface IWorksheets : IEnumerable
     {
         IWorksheet this[int index] { get; }
         IWorksheet this[string name] { get; }
-        int Count { get; }
         IWorksheet Add();
     }
 
@@ -60,8 +56,6 @@ namespace SpreadsheetGear
         string Name { get; set; }
         SheetVisibility Visible { get; set; }
         bool ProtectContents { get; set; }
-        int Index { get; }
-        IWorkbook Workbook { get; }
         void Delete();
         void Select();
         ISheet MoveAfter(ISheet sheet);
@@ -95,7 +89,7 @@ namespace SpreadsheetGear
         int SplitRows { get; set; }
         int SplitColumns { get; set; }
         bool FreezePanes { get; set; }
-        double Zoom { get; set; }
+        int Zoom { get; }
         void SetSelection(IRange selection, IRange activeCell, int activeCellIndex);
     }
 
@@ -104,7 +98,7 @@ namespace SpreadsheetGear
     {
         public static IWorkbookSet GetWorkbookSet() { return new WorkbookSet(CultureInfo.CurrentCulture); }
         public static IWorkbookSet GetWorkbookSet(CultureInfo culture) { return new WorkbookSet(culture); }
-        public static IWorkbook GetWorkbook() { return GetWorkbookSet().Workbooks.Add(); }
+        public static IWorkbook GetWorkbook() { return new WorkbookSet(CultureInfo.CurrentCulture).Add(); }
         public static IWorkbook GetWorkbook(string fileName)
         {
             WorkbookSet set = new WorkbookSet(CultureInfo.CurrentCulture);
@@ -131,7 +125,7 @@ namespace SpreadsheetGear
         public void CalculateFull() { Calculate(); }
         public void CalculateFullRebuild() { Calculate(); }
 
-        public IWorkbook Add()
+        internal IWorkbook Add()
         {
             XLWorkbook xl = new XLWorkbook();
             xl.AddWorksheet("Sheet1");
@@ -184,13 +178,10 @@ namespace SpreadsheetGear
             if (active == ws) active = Book.Worksheets.FirstOrDefault();
         }
 
-        public IWorkbookSet WorkbookSet { get { return Set; } }
         public IWorksheets Worksheets { get { return this; } }
         public ISheets Sheets { get { return this; } }
         public IWorksheet ActiveWorksheet { get { return Wrap(active); } }
         public ISheet ActiveSheet { get { return ActiveWorksheet; } }
-
-        public int Count { get { return Book.Worksheets.Count; } }
 
         public IWorksheet this[int index] { get { return Wrap(Book.Worksheet(index + 1)); } }
         public IWorksheet this[string name]
@@ -258,9 +249,7 @@ namespace SpreadsheetGear
             window = new WindowInfo(this);
         }
 
-        public IWorkbook Workbook { get { return Owner; } }
         public string Name { get { return Sheet.Name; } set { Sheet.Name = value; } }
-        public int Index { get { return Sheet.Position - 1; } }
 
         public SheetVisibility Visible
         {
@@ -375,11 +364,7 @@ namespace SpreadsheetGear
         public int SplitColumns { get { return splitColumns; } set { splitColumns = value; Apply(); } }
         public bool FreezePanes { get { return freeze; } set { freeze = value; Apply(); } }
 
-        public double Zoom
-        {
-            get { return ws.Sheet.SheetView.ZoomScale; }
-            set { ws.Sheet.SheetView.ZoomScale = (int)value; }
-        }
+        public int Zoom { get { return ws.Sheet.SheetView.ZoomScale; } }
 
         void Apply()
         {

@@ -95,7 +95,6 @@ namespace SpreadsheetGear.Windows.Forms
         readonly TabControl tabs = new TabControl();
         readonly SpreadsheetGear.Commands.CommandManager commandManager;
         IWorkbookSet workbookSet;
-        IWorkbook workbook;
         bool updating;
 
         public WorkbookView()
@@ -147,25 +146,14 @@ namespace SpreadsheetGear.Windows.Forms
             set
             {
                 workbookSet = value;
-                workbook = null;
                 RefreshGrid();
             }
         }
 
-        /// <summary>The workbook shown: the one set, else the workbook set's first.</summary>
+        /// <summary>The workbook shown: the workbook set's first.</summary>
         public IWorkbook ActiveWorkbook
         {
-            get
-            {
-                if (workbook == null && workbookSet != null) workbook = workbookSet.Workbooks.Cast<IWorkbook>().FirstOrDefault();
-                return workbook;
-            }
-            set
-            {
-                workbook = value;
-                if (value != null) workbookSet = value.WorkbookSet;
-                RefreshGrid();
-            }
+            get { return workbookSet == null ? null : workbookSet.Workbooks.Cast<IWorkbook>().FirstOrDefault(); }
         }
 
         public IWorksheet ActiveWorksheet { get { return ActiveWorkbook == null ? null : ActiveWorkbook.ActiveWorksheet; } }
