@@ -164,7 +164,6 @@ namespace Ralnono.XL
             cell.Value = Clip(text, ref truncated);
             if (truncated) ContentTruncatedFlag = true;
             SetFontOf(cell, _runningFont ?? FontNormal);
-            cell.WrapText = false;
             RunningCell = new Point(RunningCell.X + 1, RunningCell.Y);
         }
 
