@@ -474,7 +474,7 @@ namespace SpreadsheetGear
             get
             {
                 double h = 0;
-                for (int r = r1; r <= Math.Min(r2, r1 + 10000); r++) h += S.Row(r + 1).IsHidden ? 0 : S.Row(r + 1).Height;
+                for (int r = r1; r <= r2; r++) h += S.Row(r + 1).IsHidden ? 0 : S.Row(r + 1).Height;
                 return h;
             }
         }
@@ -504,31 +504,25 @@ namespace SpreadsheetGear
         }
 
         /// <summary>
-        /// For a summary row: whether the outline rows above it (one level deeper) are shown. For a
-        /// summary column, the same for the columns to its left.
+        /// Whether the outline group holding this row is shown: the rows around it at its outline
+        /// level or deeper. Hiding hides them all; showing shows the rows of this level and leaves
+        /// deeper groups as they were.
         /// </summary>
         public bool ShowDetail
         {
-            get
-            {
-                int r = r1;
-                return r == 0 || !S.Row(r).IsHidden;
-            }
+            get { return !S.Row(r1 + 1).IsHidden; }
             set
             {
-                if (WholeColumns && !WholeRows)
+                int level = S.Row(r1 + 1).OutlineLevel;
+                if (level == 0) return;
+                int first = r1, last = r1;
+                while (first > 0 && S.Row(first).OutlineLevel >= level) first--;
+                while (last < MaxRow && S.Row(last + 2).OutlineLevel >= level) last++;
+                for (int r = first; r <= last; r++)
                 {
-                    int level = S.Column(c1 + 1).OutlineLevel;
-                    for (int c = c1; c > 0 && S.Column(c).OutlineLevel > level; c--)
-                    {
-                        if (value) S.Column(c).Unhide(); else S.Column(c).Hide();
-                    }
-                    return;
-                }
-                int rowLevel = S.Row(r1 + 1).OutlineLevel;
-                for (int r = r1; r > 0 && S.Row(r).OutlineLevel > rowLevel; r--)
-                {
-                    if (value) S.Row(r).Unhide(); else S.Row(r).Hide();
+                    IXLRow row = S.Row(r + 1);
+                    if (!value) row.Hide();
+                    else if (row.OutlineLevel == level) row.Unhide();
                 }
             }
         }

@@ -292,7 +292,7 @@ namespace SpreadsheetGear
         public IRange Cells { get { return new Range(this, 0, 0, SpreadsheetGear.Range.MaxRow, SpreadsheetGear.Range.MaxColumn); } }
         public IRange Range { get { return Cells; } }
 
-        /// <summary>From A1-based cell (0,0) to the last used cell; a blank sheet gives A1.</summary>
+        /// <summary>From the first to the last cell with a value or a format; a blank sheet gives A1.</summary>
         public IRange UsedRange
         {
             get
