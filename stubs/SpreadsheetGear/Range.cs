@@ -385,7 +385,7 @@ namespace SpreadsheetGear
             set
             {
                 if (value.IsEmpty || value.A == 0) WriteStyle.Fill.PatternType = XLFillPatternValues.None;
-                else WriteStyle.Fill.BackgroundColor = XLColor.FromColor(value);
+                else WriteStyle.Fill.BackgroundColor = XLColor.FromArgb(value.ToArgb());
             }
         }
 
@@ -658,7 +658,7 @@ namespace SpreadsheetGear
                 set { Write.Underline = value == UnderlineStyle.None ? XLFontUnderlineValues.None : XLFontUnderlineValues.Single; }
             }
 
-            public Color Color { get { return ToColor(Read.FontColor); } set { Write.FontColor = XLColor.FromColor(value); } }
+            public Color Color { get { return ToColor(Read.FontColor); } set { Write.FontColor = XLColor.FromArgb(value.ToArgb()); } }
         }
 
         sealed class BorderRef : IBorder
@@ -741,7 +741,7 @@ namespace SpreadsheetGear
                         : index == BordersIndex.EdgeRight ? b.RightBorderColor : b.BottomBorderColor;
                     return ToColor(c);
                 }
-                set { Set(null, XLColor.FromColor(value)); }
+                set { Set(null, XLColor.FromArgb(value.ToArgb())); }
             }
         }
     }
