@@ -70,7 +70,7 @@ Data
 			get { return codeVal; }
 			set
 			{
-				CheckIsReadOnly();
+				EnsureWritable();
 				codeVal = value;
 					
 			}
@@ -86,7 +86,7 @@ Data
 			get { return nameVal; }
 			set
 			{
-				CheckIsReadOnly();
+				EnsureWritable();
 				nameVal = value;
 					
 			}
@@ -102,7 +102,7 @@ Data
 			get { return descriptionVal; }
 			set
 			{
-				CheckIsReadOnly();
+				EnsureWritable();
 				descriptionVal = value;
 
 			}
@@ -117,7 +117,7 @@ Data
 			get { return externalReferenceVal; }
 			set
 			{
-				CheckIsReadOnly();
+				EnsureWritable();
 				externalReferenceVal = value;
 					
 			}
@@ -132,7 +132,7 @@ Data
 			get { return completedVal; }
 			set
 			{
-				CheckIsReadOnly();
+				EnsureWritable();
 				completedVal = value;
 					
 			}
@@ -147,7 +147,7 @@ Data
 			get { return dateTargetVal; }
 			set
 			{
-				CheckIsReadOnly();
+				EnsureWritable();
 				// The value is validated before it is stored, so a rejected date leaves the
 				// previous one unchanged.
 				ValidateDateTime(value);
@@ -165,7 +165,7 @@ Data
 			get { return actionPartyVal; }
 			set
 			{
-				ValidateType(GetType(), value);
+				AssertSetAllowed(GetType(), value);
 				// Order matters here. The old value is told it is losing this action and is
 				// unsubscribed before the field changes. Only then is the new value subscribed and
 				// notified. ValidateNewPropertyValue runs first, so a rejected value leaves the
@@ -173,11 +173,11 @@ Data
 				if (value != actionPartyVal) 
 				{
 					ValidateNewPropertyValue(value);
-					actionPartyVal.OnOwnedPropertyAboutToBeRemoved(this, "ActionParty");
+					actionPartyVal.NotifyBeforePropertyChanged(this, "ActionParty");
 					UnsubscribePropertiesChangedHandler(actionPartyVal);
 					actionPartyVal = value;
 					SubscribePropertiesChangedHandler(actionPartyVal);
-					actionPartyVal.OnOwnedPropertyJustBeenAdded(this, "ActionParty");
+					actionPartyVal.NotifyAfterPropertyChanged(this, "ActionParty");
 		
 				}
 			}
@@ -193,15 +193,15 @@ Data
 			get { return priorityVal; }
 			set
 			{
-				ValidateType(GetType(), value);
+				AssertSetAllowed(GetType(), value);
 				if (value != priorityVal) 
 				{
 					ValidateNewPropertyValue(value);
-					priorityVal.OnOwnedPropertyAboutToBeRemoved(this, "Priority");
+					priorityVal.NotifyBeforePropertyChanged(this, "Priority");
 					UnsubscribePropertiesChangedHandler(priorityVal);
 					priorityVal = value;
 					SubscribePropertiesChangedHandler(priorityVal);
-					priorityVal.OnOwnedPropertyJustBeenAdded(this, "Priority");
+					priorityVal.NotifyAfterPropertyChanged(this, "Priority");
 		
 				}
 			}
@@ -217,7 +217,7 @@ Data
 			get { return signOffCommentVal; }
 			set
 			{
-				CheckIsReadOnly();
+				EnsureWritable();
 				signOffCommentVal = value;
 					
 			}
@@ -232,7 +232,7 @@ Data
 			get { return signOffDateVal; }
 			set
 			{
-				CheckIsReadOnly();
+				EnsureWritable();
 				ValidateDateTime(value);
 				signOffDateVal = StripTime(value);		
 			}
@@ -248,15 +248,15 @@ Data
 			get { return signOffAuthorizedVal; }
 			set
 			{
-				ValidateType(GetType(), value);
+				AssertSetAllowed(GetType(), value);
 				if (value != signOffAuthorizedVal) 
 				{
 					ValidateNewPropertyValue(value);
-					signOffAuthorizedVal.OnOwnedPropertyAboutToBeRemoved(this, "SignOffAuthorized");
+					signOffAuthorizedVal.NotifyBeforePropertyChanged(this, "SignOffAuthorized");
 					UnsubscribePropertiesChangedHandler(signOffAuthorizedVal);
 					signOffAuthorizedVal = value;
 					SubscribePropertiesChangedHandler(signOffAuthorizedVal);
-					signOffAuthorizedVal.OnOwnedPropertyJustBeenAdded(this, "SignOffAuthorized");
+					signOffAuthorizedVal.NotifyAfterPropertyChanged(this, "SignOffAuthorized");
 		
 				}
 			}
@@ -272,15 +272,15 @@ Data
 			get { return categoryVal; }
 			set
 			{
-				ValidateType(GetType(), value);
+				AssertSetAllowed(GetType(), value);
 				if (value != categoryVal) 
 				{
 					ValidateNewPropertyValue(value);
-					categoryVal.OnOwnedPropertyAboutToBeRemoved(this, "Category");
+					categoryVal.NotifyBeforePropertyChanged(this, "Category");
 					UnsubscribePropertiesChangedHandler(categoryVal);
 					categoryVal = value;
 					SubscribePropertiesChangedHandler(categoryVal);
-					categoryVal.OnOwnedPropertyJustBeenAdded(this, "Category");
+					categoryVal.NotifyAfterPropertyChanged(this, "Category");
 		
 				}
 			}
@@ -296,15 +296,15 @@ Data
 			get { return OrgUnitVal; }
 			set
 			{
-				ValidateType(GetType(), value);
+				AssertSetAllowed(GetType(), value);
 				if (value != OrgUnitVal) 
 				{
 					ValidateNewPropertyValue(value);
-					OrgUnitVal.OnOwnedPropertyAboutToBeRemoved(this, "OrgUnit");
+					OrgUnitVal.NotifyBeforePropertyChanged(this, "OrgUnit");
 					UnsubscribePropertiesChangedHandler(this.OrgUnit);
 					OrgUnitVal = value;
 					SubscribePropertiesChangedHandler(this.OrgUnit);
-					OrgUnitVal.OnOwnedPropertyJustBeenAdded(this, "OrgUnit");
+					OrgUnitVal.NotifyAfterPropertyChanged(this, "OrgUnit");
 		
 				}
 			}
@@ -319,7 +319,7 @@ Data
 			get { return supervisorVal; }
 			set
 			{
-				CheckIsReadOnly();
+				EnsureWritable();
 				supervisorVal = value;
 			}
 		}
@@ -333,7 +333,7 @@ Data
 			get { return ownerVal; }
 			set
 			{
-				CheckIsReadOnly();
+				EnsureWritable();
 				ownerVal = value;
 			}
 		}

@@ -52,7 +52,7 @@ namespace ActionEnumeration
             // A license value with IncidentXp and none of the other methodology flags unlocks all
             // six methodologies. IncidentXp|Bfa falls through to the per-flag path and yields Bfa
             // and Timeline only.
-            if (licenses.Any(license => license.HasFlag(BowTieCaseFile.LicenseEnum.IncidentXp) && (license & otherLicenses) == 0))
+            if (licenses.Any(license => license.HasFlag(BowTieCaseFile.LicenseEnum.IncidentXP) && (license & otherLicenses) == 0))
             {
                 return new[]
                 {
@@ -78,7 +78,7 @@ namespace ActionEnumeration
                 methodologies.Add(IncidentDiagram.MethodologyTypes.TopSetRca);
             if (licenses.Any(license => license.HasFlag(BowTieCaseFile.LicenseEnum.Tripod)))
                 methodologies.Add(IncidentDiagram.MethodologyTypes.Tripod);
-            if (licenses.Any(license => license.HasFlag(BowTieCaseFile.LicenseEnum.IncidentXp)))
+            if (licenses.Any(license => license.HasFlag(BowTieCaseFile.LicenseEnum.IncidentXP)))
                 methodologies.Add(IncidentDiagram.MethodologyTypes.Timeline);
             return methodologies;
         }

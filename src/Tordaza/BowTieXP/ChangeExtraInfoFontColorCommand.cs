@@ -49,7 +49,7 @@ namespace Tordaza.BowTieXP
             {
                 // Built on every read, so the entity's current type description is appended after
                 // a single space.
-                return Strings.Commands_DiagramExtraInfoColorChangedFor
+                return LocalizedStrings.Commands_DiagramExtraInfoColorChangedFor
                     + " " + graphableEntity.GetTypeDescription();
             }
         }

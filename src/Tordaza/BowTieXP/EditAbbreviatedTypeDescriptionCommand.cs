@@ -47,7 +47,7 @@ namespace Tordaza.BowTieXP
 
         public override string Description
         {
-            get { return Strings.Commands_EditTypeDescription; }
+            get { return LocalizedStrings.Commands_EditTypeDescription; }
         }
     }
 }

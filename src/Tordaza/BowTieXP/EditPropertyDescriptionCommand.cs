@@ -44,7 +44,7 @@ namespace Tordaza.BowTieXP
 
         public override string Description
         {
-            get { return Strings.Commands_EditPropertyDescription; }
+            get { return LocalizedStrings.Commands_EditPropertyDescription; }
         }
     }
 }

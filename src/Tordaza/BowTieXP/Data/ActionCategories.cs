@@ -39,18 +39,18 @@ namespace Tordaza.BowTieXP.Data
         /// Writes an "ActionCategories" element with the base fields first and the entries under
         /// "Entries" after them. DeserializeFields must read the same names in the same order.
         /// </summary>
-        internal override void SerializeFields(BowTieXmlWriter xmlSaver)
+        internal override void Serialize(BowTieXmlWriter xmlSaver)
         {
             xmlSaver.BeginElement("ActionCategories");
-            base.SerializeFields(xmlSaver);
+            base.Serialize(xmlSaver);
             xmlSaver.WriteEntityList(ActionCategories, "Entries");
             xmlSaver.EndElement();
         }
 
-        internal override void DeserializeFields(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("ActionCategories");
-            base.DeserializeFields(reader);
+            base.Deserialize(reader);
             reader.ReadEntityList(ActionCategories, "Entries");
             reader.EndElement();
         }
@@ -113,7 +113,7 @@ namespace Tordaza.BowTieXP.Data
                 // Every setter runs the read-only check before assigning, even for an unchanged
                 // value. Loading in DeserializeFields goes through these setters and therefore
                 // through the check.
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 m_code = value;
             }
@@ -126,7 +126,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_description; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 m_description = value;
             }
@@ -138,7 +138,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_longDescription; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 m_longDescription = value;
             }
@@ -151,7 +151,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_color; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 // The comparison only avoids a redundant store; the read-only check has already
                 // run.
@@ -169,7 +169,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_colorText; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 if (value != m_colorText)
                 {
@@ -185,7 +185,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_PatternColor; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 if (value != m_PatternColor)
                 {
@@ -201,7 +201,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_pattern; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 if (value != m_pattern)
                 {
@@ -273,10 +273,10 @@ namespace Tordaza.BowTieXP.Data
         /// Element names and order must match DeserializeFields exactly: base fields, text fields,
         /// then colors and pattern.
         /// </summary>
-        internal override void SerializeFields(BowTieXmlWriter xmlSaver)
+        internal override void Serialize(BowTieXmlWriter xmlSaver)
         {
             xmlSaver.BeginElement("ActionCategory");
-            base.SerializeFields(xmlSaver);
+            base.Serialize(xmlSaver);
 
             xmlSaver.WriteValue("Code", Code);
             xmlSaver.WriteValue("Description", Description);
@@ -295,10 +295,10 @@ namespace Tordaza.BowTieXP.Data
         /// Reads in the order SerializeFields writes, assigning through the setters, so the
         /// read-only check applies while loading.
         /// </summary>
-        internal override void DeserializeFields(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("ActionCategory");
-            base.DeserializeFields(reader);
+            base.Deserialize(reader);
 
             Code = reader.ReadStringElement("Code");
             Description = reader.ReadStringElement("Description");

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Northwoods.Go;
-using Tordaza.BowTieXP.GraphUtilities;
-using Tordaza.BowTieXP.GraphUtilities.TopBowTieView;
 using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data
@@ -64,24 +62,24 @@ namespace Tordaza.BowTieXP.Data
             throw new ApplicationException("CreateListViewItem Should never be called on a container.");
         }
 
-        internal override void  WriteContents(BowTieXmlWriter wtr)
+        internal override void  Serialize(BowTieXmlWriter wtr)
         {
             wtr.BeginElement("ManagementSystemContainer");
 
-            base.WriteContents(wtr);
+            base.Serialize(wtr);
             wtr.WriteEntityList(this.ManagementSystems, "ManagementSystems");
 
             wtr.EndElement();
         }
 
-        internal override void  ReadContents(XmlCaseReader rdr)
+        internal override void  Deserialize(XmlCaseReader rdr)
         {
             // Newer files store management systems directly. The element order here must match
             // WriteContents.
             if (rdr.fileVersion >= FileVersion.FirstTextFileVersion)
             {
                 rdr.BeginElement("ManagementSystemContainer");
-                base.ReadContents(rdr);
+                base.Deserialize(rdr);
                 rdr.ReadEntityList(this.ManagementSystems, "ManagementSystems");
                 rdr.EndElement();
             }
@@ -89,7 +87,7 @@ namespace Tordaza.BowTieXP.Data
             // They are wrapped in a default ManagementSystem which will encompass all the Activity objects.
             {
                 rdr.BeginElement("ActivityContainer");
-                base.ReadContents(rdr);
+                base.Deserialize(rdr);
                 // Every activity from an old file lands in this one generated system, whose
                 // localized name is built from the default label and the singular term.
                 ManagementSystem ms = new ManagementSystem(rdr.caseFile) { Name = LocalizedStrings.BowTieCaseFile_Default + " " + rdr.caseFile.ToTerm("#ManagementSystem@s#") };
@@ -103,8 +101,8 @@ namespace Tordaza.BowTieXP.Data
         {
             // Setting the same value again returns early, so the case file is not marked dirty
             // without a change.
-            if (value == _readOnly) return;
-            _readOnly = value;
+            if (value == readOnlyOverride) return;
+            readOnlyOverride = value;
             OwningBowTieCaseFile.SetToDirty(this, new EventArgs());
         }
 
@@ -156,7 +154,7 @@ namespace Tordaza.BowTieXP.Data
             {
                 // The prerequisite check runs before the field is assigned, so if it throws, the
                 // old value stays.
-                PrerequesitesForSettingPropertyValue();
+                EnsureWritable();
 
                 _code = value;
             }
@@ -172,7 +170,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                PrerequesitesForSettingPropertyValue();
+                EnsureWritable();
 
                 _name = value;
             }
@@ -188,7 +186,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                PrerequesitesForSettingPropertyValue();
+                EnsureWritable();
 
                 _description = value;
             }
@@ -281,12 +279,12 @@ namespace Tordaza.BowTieXP.Data
         }
         #endregion
 
-        internal override void WriteContents(BowTieXmlWriter wtr)
+        internal override void Serialize(BowTieXmlWriter wtr)
         {
             wtr.BeginElement("ManagementSystem");
 
             // The element order Code, Name, Description, Activities must match ReadContents.
-            base.WriteContents(wtr);
+            base.Serialize(wtr);
             wtr.WriteValue("Code", Code);
             wtr.WriteValue("Name", Name);
             wtr.WriteValue("Description", Description);
@@ -295,11 +293,11 @@ namespace Tordaza.BowTieXP.Data
             wtr.EndElement();
         }
 
-        internal override void ReadContents(XmlCaseReader rdr)
+        internal override void Deserialize(XmlCaseReader rdr)
         {
             rdr.BeginElement("ManagementSystem");
 
-            base.ReadContents(rdr);
+            base.Deserialize(rdr);
 
             Code = rdr.ReadStringElement("Code");
             Name = rdr.ReadStringElement("Name");
@@ -312,8 +310,8 @@ namespace Tordaza.BowTieXP.Data
 
         public void SetReadOnly(bool? value)
         {
-            if (value == _readOnly) return;
-            _readOnly = value;
+            if (value == readOnlyOverride) return;
+            readOnlyOverride = value;
             OwningBowTieCaseFile.SetToDirty(this, new EventArgs());
         }
     }

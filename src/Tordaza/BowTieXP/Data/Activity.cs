@@ -46,7 +46,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.code; }
             set
             {
-                this.BeforeChange();
+                this.EnsureWritable();
                 this.code = value;
             }
         }
@@ -60,7 +60,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.Name; }
             set
             {
-                this.BeforeChange();
+                this.EnsureWritable();
                 this.Name = value;
             }
         }
@@ -77,7 +77,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.name; }
             set
             {
-                this.BeforeChange();
+                this.EnsureWritable();
                 this.name = value;
             }
         }
@@ -94,7 +94,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.description; }
             set
             {
-                this.BeforeChange();
+                this.EnsureWritable();
                 this.description = value;
             }
         }
@@ -111,7 +111,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.signOffComment; }
             set
             {
-                this.BeforeChange();
+                this.EnsureWritable();
                 this.signOffComment = value;
             }
         }
@@ -128,7 +128,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.signOffBuildComplete; }
             set
             {
-                this.BeforeChange();
+                this.EnsureWritable();
                 this.signOffBuildComplete = value;
             }
         }
@@ -149,7 +149,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.signOffDate; }
             set
             {
-                this.BeforeChange();
+                this.EnsureWritable();
                 // ValidateDateTime sees the value as given, before StripTime alters it.
                 Entity.ValidateDateTime(value);
                 this.signOffDate = Entity.StripTime(value);
@@ -168,7 +168,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.verification; }
             set
             {
-                this.BeforeChange();
+                this.EnsureWritable();
                 this.verification = value;
             }
         }
@@ -185,7 +185,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.frequency; }
             set
             {
-                this.CheckDoCommand(this.GetType(), value);
+                this.AssertSetAllowed(this.GetType(), value);
                 // CheckDoCommand runs even when the value is unchanged. Only a different value is
                 // validated and notified.
                 if (value != this.frequency)
@@ -196,11 +196,11 @@ namespace Tordaza.BowTieXP.Data
                     // is replaced, and only after that is the new value subscribed and notified.
                     // The old value is dereferenced without a null check, which relies on the
                     // null-value entries set in the constructor.
-                    this.frequency.OnPropertiesChange(this, "Frequency");
+                    this.frequency.NotifyBeforePropertyChanged(this, "Frequency");
                     this.UnsubscribePropertiesChangedHandler(this.frequency);
                     this.frequency = value;
                     this.SubscribePropertiesChangedHandler(this.frequency);
-                    this.frequency.OnPropertiesChanged(this, "Frequency");
+                    this.frequency.NotifyAfterPropertyChanged(this, "Frequency");
                 }
             }
         }
@@ -217,17 +217,17 @@ namespace Tordaza.BowTieXP.Data
             get { return this.category; }
             set
             {
-                this.CheckDoCommand(this.GetType(), value);
+                this.AssertSetAllowed(this.GetType(), value);
                 // This uses the same check, validate, notify and swap sequence as Frequency, and
                 // the steps must keep that order.
                 if (value != this.category)
                 {
                     this.ValidateNewPropertyValue(value);
-                    this.category.OnPropertiesChange(this, "Category");
+                    this.category.NotifyBeforePropertyChanged(this, "Category");
                     this.UnsubscribePropertiesChangedHandler(this.category);
                     this.category = value;
                     this.SubscribePropertiesChangedHandler(this.category);
-                    this.category.OnPropertiesChanged(this, "Category");
+                    this.category.NotifyAfterPropertyChanged(this, "Category");
                 }
             }
         }
@@ -244,17 +244,17 @@ namespace Tordaza.BowTieXP.Data
             get { return this.type; }
             set
             {
-                this.CheckDoCommand(this.GetType(), value);
+                this.AssertSetAllowed(this.GetType(), value);
                 // This uses the same check, validate, notify and swap sequence as Frequency, and
                 // the steps must keep that order.
                 if (value != this.type)
                 {
                     this.ValidateNewPropertyValue(value);
-                    this.type.OnPropertiesChange(this, "Type");
+                    this.type.NotifyBeforePropertyChanged(this, "Type");
                     this.UnsubscribePropertiesChangedHandler(this.type);
                     this.type = value;
                     this.SubscribePropertiesChangedHandler(this.type);
-                    this.type.OnPropertiesChanged(this, "Type");
+                    this.type.NotifyAfterPropertyChanged(this, "Type");
                 }
             }
         }
@@ -271,17 +271,17 @@ namespace Tordaza.BowTieXP.Data
             get { return this.responsible; }
             set
             {
-                this.CheckDoCommand(this.GetType(), value);
+                this.AssertSetAllowed(this.GetType(), value);
                 // This uses the same check, validate, notify and swap sequence as Frequency, and
                 // the steps must keep that order.
                 if (value != this.responsible)
                 {
                     this.ValidateNewPropertyValue(value);
-                    this.responsible.OnPropertiesChange(this, "Responsible");
+                    this.responsible.NotifyBeforePropertyChanged(this, "Responsible");
                     this.UnsubscribePropertiesChangedHandler(this.responsible);
                     this.responsible = value;
                     this.SubscribePropertiesChangedHandler(this.responsible);
-                    this.responsible.OnPropertiesChanged(this, "Responsible");
+                    this.responsible.NotifyAfterPropertyChanged(this, "Responsible");
                 }
             }
         }
@@ -298,17 +298,17 @@ namespace Tordaza.BowTieXP.Data
             get { return this.signOffAuthorized; }
             set
             {
-                this.CheckDoCommand(this.GetType(), value);
+                this.AssertSetAllowed(this.GetType(), value);
                 // This uses the same check, validate, notify and swap sequence as Frequency, and
                 // the steps must keep that order.
                 if (value != this.signOffAuthorized)
                 {
                     this.ValidateNewPropertyValue(value);
-                    this.signOffAuthorized.OnPropertiesChange(this, "SignOffAuthorized");
+                    this.signOffAuthorized.NotifyBeforePropertyChanged(this, "SignOffAuthorized");
                     this.UnsubscribePropertiesChangedHandler(this.signOffAuthorized);
                     this.signOffAuthorized = value;
                     this.SubscribePropertiesChangedHandler(this.signOffAuthorized);
-                    this.signOffAuthorized.OnPropertiesChanged(this, "SignOffAuthorized");
+                    this.signOffAuthorized.NotifyAfterPropertyChanged(this, "SignOffAuthorized");
                 }
             }
         }

@@ -39,7 +39,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                EnsureEditable();
+                EnsureWritable();
                 description = value;
             }
         }
@@ -54,7 +54,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                EnsureEditable();
+                EnsureWritable();
                 hash = value;
             }
         }
@@ -69,7 +69,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                EnsureEditable();
+                EnsureWritable();
                 isReport = value;
             }
         }
@@ -84,7 +84,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                EnsureEditable();
+                EnsureWritable();
                 modified = value;
             }
         }
@@ -105,7 +105,7 @@ namespace Tordaza.BowTieXP.Data
                 {
                     return;
                 }
-                EnsureEditable();
+                EnsureWritable();
                 data = value;
                 UpdateHash();
                 UpdateModified();
@@ -122,7 +122,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                EnsureEditable();
+                EnsureWritable();
                 fileName = value;
             }
         }

@@ -311,9 +311,9 @@ namespace Tordaza.BowTieXP.Data
         /// </summary>
         public void SetReadOnly(bool? value)
         {
-            if (value != readOnlyState)
+            if (value != readOnlyOverride)
             {
-                readOnlyState = value;
+                readOnlyOverride = value;
                 OwningBowTieCaseFile.FireChildChanged(this, new EventArgs());
             }
         }

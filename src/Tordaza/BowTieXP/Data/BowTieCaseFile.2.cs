@@ -53,9 +53,8 @@ namespace Tordaza.BowTieXP.Data
                 this.currentControlCategory.Deserialize(reader);
 
             this.currentCriticality.Deserialize(reader);
-            // Effectiveness is read through LoadFrom rather than Deserialize, but its fixed
-            // position in the sequence still applies.
-            this.currentEffectiveness.LoadFrom(reader);
+            // Effectiveness keeps its fixed position in the sequence.
+            this.currentEffectiveness.Deserialize(reader);
             this.currentHazardCategory.Deserialize(reader);
             if (reader.fileVersion >= FileVersion.HazardBuildPhasesAdded)
                 this.currentHazardBuildPhase.Deserialize(reader);

@@ -155,45 +155,45 @@ namespace Tordaza.BowTieXP.Data
 
 			// From here on the lists are written in the order ReadContainers reads them, with the
 			// risk matrices and the other extra sections placed in between.
-			SystemCategories.WriteToXml(info);
+			SystemCategories.Serialize(info);
 
-			SystemTypes.WriteToXml(info);
+			SystemTypes.Serialize(info);
 
-			ActionCategories.SerializeFields(info);
+			ActionCategories.Serialize(info);
 
-			ActivityCategories.WriteData(info);
+			ActivityCategories.Serialize(info);
 
-			ActivityTypes.WriteToXml(info);
+			ActivityTypes.Serialize(info);
 
-			BrfCodes.WriteData(info);
+			BrfCodes.Serialize(info);
 
-			HazardCategories.SaveTo(info);
+			HazardCategories.Serialize(info);
 
 			HazardBuildPhases.Serialize(info);
 
 			HazardTypes.Serialize(info);
 
-			Priorities.WriteXml(info);
+			Priorities.Serialize(info);
 
-			TaskFrequencies.WriteProperties(info);
+			TaskFrequencies.Serialize(info);
 
-			Effectiveness.SaveTo(info);
+			Effectiveness.Serialize(info);
 
-			Criticalities.WriteContent(info);
+			Criticalities.Serialize(info);
 
 			ControlTypes.Serialize(info);
 
-			OperationCategories.WriteTo(info);
+			OperationCategories.Serialize(info);
 
-			OperationTypes.WriteXml(info);
+			OperationTypes.Serialize(info);
 
-			PlotPlans.WriteEntity(info);
+			PlotPlans.Serialize(info);
 
-			OrgUnitTypes.SerializeFields(info);
+			OrgUnitTypes.Serialize(info);
 
-			OrgUnits2.WriteData(info);
+			OrgUnits2.Serialize(info);
 
-			JobTitles.WriteTo(info);
+			JobTitles.Serialize(info);
 
 			//BSCAT
 			BscatLevel1CauseContainer.Serialize(info);
@@ -201,31 +201,31 @@ namespace Tordaza.BowTieXP.Data
 			BscatLevel3CauseContainer.Serialize(info);
 
 			//BFA
-			BfaLevel1CauseContainer.SerializeTo(info);
+			BfaLevel1CauseContainer.Serialize(info);
 			BfaLevel2CauseContainer.Serialize(info);
 			BfaLevel3CauseContainer.Serialize(info);
 
 			//TRIPOD
-			TripodLevel1CauseContainer.WriteToXml(info);
-			TripodLevel2CauseContainer.WriteToXml(info);
-			TripodLevel3CauseContainer.WriteToXml(info);
-			RcaEventCategoryContainer.SerializeTo(info);
-			TimelineCategoryContainer.WriteContent(info);
-			TimelineConfidenceLevelContainer.SaveTo(info);
+			TripodLevel1CauseContainer.Serialize(info);
+			TripodLevel2CauseContainer.Serialize(info);
+			TripodLevel3CauseContainer.Serialize(info);
+			RcaEventCategoryContainer.Serialize(info);
+			TimelineCategoryContainer.Serialize(info);
+			TimelineConfidenceLevelContainer.Serialize(info);
 
-			IncidentTypeContainer.WriteTo(info);
-			IncidentCategoryContainer.WriteTo(info);
-			IncidentTierContainer.WriteTo(info);
+			IncidentTypeContainer.Serialize(info);
+			IncidentCategoryContainer.Serialize(info);
+			IncidentTierContainer.Serialize(info);
 
 			ThreatCategories.Serialize(info);
-			ConsequenceCategories.WriteContent(info);
+			ConsequenceCategories.Serialize(info);
 			EscalationFactorCategories.Serialize(info);
-			ThreatTypes.WriteEntity(info);
-			ConsequenceTypes.SerializeTo(info);
-			EscalationFactorTypes.SerializeTo(info);
+			ThreatTypes.Serialize(info);
+			ConsequenceTypes.Serialize(info);
+			EscalationFactorTypes.Serialize(info);
 			ControlCategories.Serialize(info);
 
-			SurveyTypes.SaveTo(info);
+			SurveyTypes.Serialize(info);
 
 			RiskMatrix1.WriteToXml(info);
 			RiskMatrix2.WriteToXml(info);
@@ -236,24 +236,24 @@ namespace Tordaza.BowTieXP.Data
 			RiskMatrix7.WriteToXml(info);
 			RiskMatrix8.WriteToXml(info);
 
-			DocumentLinkGroupContainer.WriteXml(info);
+			DocumentLinkGroupContainer.Serialize(info);
 			WikiGroupContainer.Serialize(info);
 
-			SystemGroupContainer.WriteToXml(info);
-			UserSystemContainer.WriteToXml(info);
+			SystemGroupContainer.Serialize(info);
+			UserSystemContainer.Serialize(info);
 
-			ComplianceFrameworks.SaveTo(info);
+			ComplianceFrameworks.Serialize(info);
 
-			OperationalRiskFactorContainer.WriteToXml(info);
+			OperationalRiskFactorContainer.Serialize(info);
 
-			CompetencyContainer.WriteToXml(info);
+			CompetencyContainer.Serialize(info);
 
-			ManagementSystemContainer.WriteContents(info);
+			ManagementSystemContainer.Serialize(info);
 
-			OperationContainer.WriteToXml(info);
-			Incidents.WriteContent(info);
+			OperationContainer.Serialize(info);
+			Incidents.Serialize(info);
 
-			BowTieGroupContainer.WriteToXml(info);
+			BowTieGroupContainer.Serialize(info);
 
 			SerializeTypeDescriptions(info);
 
@@ -261,9 +261,9 @@ namespace Tordaza.BowTieXP.Data
 
 			SerializeTreeViewToolTipItems(info);
 
-			SoobCategories.WriteProperties(info);
+			SoobCategories.Serialize(info);
 
-			SoobMatrixContainer.WriteToXml(info);
+			SoobMatrixContainer.Serialize(info);
 
 			Audits.Serialize(info);
 

@@ -1,10 +1,6 @@
 // ReSharper disable once CheckNamespace
 using Tordaza.BowTieXP.Notifications;
-using BowTie;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.ui.Interfaces;
-using Tordaza.BowTieXP.ui.Mitigations;
-using Tordaza.BowTieXP.ui.Models;
 using System;
 using System.Collections;
 using System.Collections.Generic;

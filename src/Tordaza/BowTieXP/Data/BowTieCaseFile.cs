@@ -6,17 +6,8 @@ using Northwoods.Go;
 using Newtonsoft.Json;
 using SpreadsheetGear;
 using Tordaza;
-using Tordaza.BowTieXP.UITypes;
-using Tordaza.BowTieXP.Wiki;
 using Tordaza.BowTieXP.Notifications;
-using Tordaza.BowTieXP.Data.UserManagement;
-using Tordaza.BowTieXP.Data.Notifications;
 using Tordaza.BowTieXP.Data.Incidents;
-using Tordaza.BowTieXP.Data.UserData;
-using Tordaza.BowTieXP.Data.MultipleDiagrams;
-using Tordaza.BowTieXP.Data.SurveyResponse;
-using Tordaza.BowTieXP.Data.QueryResult;
-using Tordaza.BowTieXP.Data.Monitoring;
 using Tordaza.BowTieXP.Data.Lopa;
 
 namespace Tordaza.BowTieXP.Data

@@ -8,7 +8,6 @@ using Northwoods.Go;
 using Newtonsoft.Json;
 
 using Tordaza.BowTieXP.Notifications;
-using Tordaza.BowTieXP.CaseFileExplorer;
 using Tordaza.BowTieXP.Data.Lopa;
 
 namespace Tordaza.BowTieXP.Data {
@@ -111,35 +110,35 @@ namespace Tordaza.BowTieXP.Data {
         [Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
         public string Code {
             get { return code_; }
-            set { OnSetProperty(); code_ = value; }
+            set { EnsureWritable(); code_ = value; }
         }
 
         [Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
         [PropertyDescription("Name", PropertyCategory.None)]
         public string Name {
             get { return name_; }
-            set { OnSetProperty(); this.name_ = value; }
+            set { EnsureWritable(); this.name_ = value; }
         }
 
         [PropertyDescription("Description", PropertyCategory.None)]
         [Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
         public string Description {
             get { return description_; }
-            set { OnSetProperty();  this.description_ = value; }
+            set { EnsureWritable();  this.description_ = value; }
         }
 
         [PropertyDescription("Verification", PropertyCategory.None)]
         [Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
         public string Verification {
             get { return verification_; }
-            set { OnSetProperty(); this.verification_ = value; }
+            set { EnsureWritable(); this.verification_ = value; }
         }
 
         [PropertyDescription("Family", PropertyCategory.None)]
         [Searchable(UseAutoComplete = true, UseInSpellCheck = false, UseInTextSearch = true)]
         public string Family {
             get { return family_; }
-            set { OnSetProperty(); this.family_ = value; }
+            set { EnsureWritable(); this.family_ = value; }
         }
 
 
@@ -148,7 +147,7 @@ namespace Tordaza.BowTieXP.Data {
         [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
         public bool AcceptanceCriteriaMet {
           get { return acceptanceCriteriaMet_; }
-          set { OnSetProperty(); this.acceptanceCriteriaMet_ = value; }
+          set { EnsureWritable(); this.acceptanceCriteriaMet_ = value; }
         }
 
         private string owner_ = "";
@@ -156,7 +155,7 @@ namespace Tordaza.BowTieXP.Data {
         [Searchable(UseAutoComplete = true, UseInSpellCheck = false, UseInTextSearch = true)]
         public string Owner {
             get { return owner_; }
-            set { OnSetProperty(); this.owner_ = value; }
+            set { EnsureWritable(); this.owner_ = value; }
         }
 
         [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
@@ -329,7 +328,7 @@ namespace Tordaza.BowTieXP.Data {
         [PropertyDescription("Current PFD", PropertyCategory.Lopa)]
         public double LP_CurBarrierPFD {
         	get { return lp_CurBarrierPFD_; }
-        	set { OnSetProperty(); this.lp_CurBarrierPFD_ = value; }
+        	set { EnsureWritable(); this.lp_CurBarrierPFD_ = value; }
         }
 
 
@@ -339,7 +338,7 @@ namespace Tordaza.BowTieXP.Data {
         		                 LicenseInfo = new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.Lopa })]
         public double LP_FutBarrierPFD {
         	get { return lp_FutBarrierPFD_; }
-        	set { OnSetProperty(); this.lp_FutBarrierPFD_ = value; }
+        	set { EnsureWritable(); this.lp_FutBarrierPFD_ = value; }
         }
 
         [PropertyDescription("Lopa comments", PropertyCategory.Lopa)]
@@ -347,7 +346,7 @@ namespace Tordaza.BowTieXP.Data {
         		                 LicenseInfo = new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.Lopa })]
         public string LP_Comments {
         	get { return lp_Comments_; }
-        	set { OnSetProperty(); this.lp_Comments_ = value; }
+        	set { EnsureWritable(); this.lp_Comments_ = value; }
         }
 
         [PropertyDescription("The PFD value is the Probability of Failure on Demand of the #BowTieControl@s#. For safety instrumented systems it is equivalent to the SIL level.", PropertyCategory.Lopa)]

@@ -94,7 +94,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _Description; }
             set
             {
-                VerifyEditable();
+                EnsureWritable();
                 _Description = value;
             }
         }
@@ -105,7 +105,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _LongDescription; }
             set
             {
-                VerifyEditable();
+                EnsureWritable();
                 _LongDescription = value;
             }
         }
@@ -119,7 +119,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _Code; }
             set
             {
-                VerifyEditable();
+                EnsureWritable();
                 _Code = value;
             }
         }
@@ -130,7 +130,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _Color; }
             set
             {
-                VerifyEditable();
+                EnsureWritable();
                 if (value != _Color)
                 {
                     _Color = value;
@@ -144,7 +144,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _TextColor; }
             set
             {
-                VerifyEditable();
+                EnsureWritable();
                 if (value != _TextColor)
                 {
                     _TextColor = value;
@@ -158,7 +158,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _PatternColor; }
             set
             {
-                VerifyEditable();
+                EnsureWritable();
                 if (value != _PatternColor)
                 {
                     _PatternColor = value;
@@ -172,7 +172,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _Pattern; }
             set
             {
-                VerifyEditable();
+                EnsureWritable();
                 if (value != _Pattern)
                 {
                     _Pattern = value;
@@ -188,18 +188,18 @@ namespace Tordaza.BowTieXP.Data
             {
                 // The setter dereferences both the old and the new value. Pass the case file's
                 // null value rather than null. Setting the current value again does nothing.
-                VerifyPropertyMayBeSet(this.GetType(), value);
+                AssertSetAllowed(this.GetType(), value);
                 if (value != _Responsible)
                 {
                     ValidateNewPropertyValue(value);
                     // The old target is unsubscribed before the field changes and the new one
                     // subscribed after it. In any other order, changes to the old target would
                     // still reach this system, or the new target would be missed.
-                    _Responsible.RemovePropertyChangedHandler(this, "Responsible");
+                    _Responsible.NotifyBeforePropertyChanged(this, "Responsible");
                     UnsubscribePropertiesChangedHandler(_Responsible);
                     _Responsible = value;
                     SubscribePropertiesChangedHandler(_Responsible);
-                    _Responsible.AddPropertyChangedHandler(this, "Responsible");
+                    _Responsible.NotifyAfterPropertyChanged(this, "Responsible");
                 }
             }
         }
@@ -210,15 +210,15 @@ namespace Tordaza.BowTieXP.Data
             get { return _Category; }
             set
             {
-                VerifyPropertyMayBeSet(this.GetType(), value);
+                AssertSetAllowed(this.GetType(), value);
                 if (value != _Category)
                 {
                     ValidateNewPropertyValue(value);
-                    _Category.RemovePropertyChangedHandler(this, "Category");
+                    _Category.NotifyBeforePropertyChanged(this, "Category");
                     UnsubscribePropertiesChangedHandler(_Category);
                     _Category = value;
                     SubscribePropertiesChangedHandler(_Category);
-                    _Category.AddPropertyChangedHandler(this, "Category");
+                    _Category.NotifyAfterPropertyChanged(this, "Category");
                 }
             }
         }
@@ -229,15 +229,15 @@ namespace Tordaza.BowTieXP.Data
             get { return _Type; }
             set
             {
-                VerifyPropertyMayBeSet(this.GetType(), value);
+                AssertSetAllowed(this.GetType(), value);
                 if (value != _Type)
                 {
                     ValidateNewPropertyValue(value);
-                    _Type.RemovePropertyChangedHandler(this, "SystemType");
+                    _Type.NotifyBeforePropertyChanged(this, "SystemType");
                     UnsubscribePropertiesChangedHandler(_Type);
                     _Type = value;
                     SubscribePropertiesChangedHandler(_Type);
-                    _Type.AddPropertyChangedHandler(this, "SystemType");
+                    _Type.NotifyAfterPropertyChanged(this, "SystemType");
                 }
             }
         }
@@ -418,7 +418,7 @@ namespace Tordaza.BowTieXP.Data
             UseAutoComplete = false,
             UseInSpellCheck = false,
             UseInTextSearch = false)]
-        public bool AtLeastOnlineRuleActive { get { return _AtLeastOnlineRuleActive; } set { VerifyEditable(); _AtLeastOnlineRuleActive = value; } }
+        public bool AtLeastOnlineRuleActive { get { return _AtLeastOnlineRuleActive; } set { EnsureWritable(); _AtLeastOnlineRuleActive = value; } }
 
         [PropertyDescription("AtLeastOnlineIsPercentage", PropertyCategory.None)]
         [Searchable(
@@ -426,7 +426,7 @@ namespace Tordaza.BowTieXP.Data
             UseAutoComplete = false,
             UseInSpellCheck = false,
             UseInTextSearch = false)]
-        public bool AtLeastOnlineIsPercentage { get { return _AtLeastOnlineIsPercentage; } set { VerifyEditable(); _AtLeastOnlineIsPercentage = value; } }
+        public bool AtLeastOnlineIsPercentage { get { return _AtLeastOnlineIsPercentage; } set { EnsureWritable(); _AtLeastOnlineIsPercentage = value; } }
 
         [PropertyDescription("AtLeastOnline", PropertyCategory.None)]
         [Searchable(
@@ -434,7 +434,7 @@ namespace Tordaza.BowTieXP.Data
             UseAutoComplete = false,
             UseInSpellCheck = false,
             UseInTextSearch = false)]
-        public decimal AtLeastOnline { get { return _AtLeastOnline; } set { VerifyEditable(); _AtLeastOnline = value; } }
+        public decimal AtLeastOnline { get { return _AtLeastOnline; } set { EnsureWritable(); _AtLeastOnline = value; } }
 
         [PropertyDescription("NoMoreThanOfflineRuleActive", PropertyCategory.None)]
         [Searchable(
@@ -442,7 +442,7 @@ namespace Tordaza.BowTieXP.Data
             UseAutoComplete = false,
             UseInSpellCheck = false,
             UseInTextSearch = false)]
-        public bool NoMoreThanOfflineRuleActive { get { return _NoMoreThanOfflineRuleActive; } set { VerifyEditable(); _NoMoreThanOfflineRuleActive = value; } }
+        public bool NoMoreThanOfflineRuleActive { get { return _NoMoreThanOfflineRuleActive; } set { EnsureWritable(); _NoMoreThanOfflineRuleActive = value; } }
 
         [PropertyDescription("NoMoreThanOfflineIsPercentage", PropertyCategory.None)]
         [Searchable(
@@ -450,7 +450,7 @@ namespace Tordaza.BowTieXP.Data
             UseAutoComplete = false,
             UseInSpellCheck = false,
             UseInTextSearch = false)]
-        public bool NoMoreThanOfflineIsPercentage { get { return _NoMoreThanOfflineIsPercentage; } set { VerifyEditable(); _NoMoreThanOfflineIsPercentage = value; } }
+        public bool NoMoreThanOfflineIsPercentage { get { return _NoMoreThanOfflineIsPercentage; } set { EnsureWritable(); _NoMoreThanOfflineIsPercentage = value; } }
 
         [PropertyDescription("NoMoreThanOffline", PropertyCategory.None)]
         [Searchable(
@@ -458,7 +458,7 @@ namespace Tordaza.BowTieXP.Data
             UseAutoComplete = false,
             UseInSpellCheck = false,
             UseInTextSearch = false)]
-        public decimal NoMoreThanOffline { get { return _NoMoreThanOffline; } set { VerifyEditable(); _NoMoreThanOffline = value; } }
+        public decimal NoMoreThanOffline { get { return _NoMoreThanOffline; } set { EnsureWritable(); _NoMoreThanOffline = value; } }
 
         [PropertyDescription("OnlineCriteriaCombiningRule", PropertyCategory.None)]
         [Searchable(
@@ -469,7 +469,7 @@ namespace Tordaza.BowTieXP.Data
         public OnlineCriteriaCombiningRuleEnum OnlineCriteriaCombiningRule
         {
             get { return _OnlineCriteriaCombiningRule; }
-            set { VerifyEditable(); _OnlineCriteriaCombiningRule = value; }
+            set { EnsureWritable(); _OnlineCriteriaCombiningRule = value; }
         }
         [PropertyDescription("Available", PropertyCategory.None)]
         [Searchable(
@@ -480,7 +480,7 @@ namespace Tordaza.BowTieXP.Data
         public bool IsAvailable
         {
             get { return _IsAvailable; }
-            set { VerifyEditable(); _IsAvailable = value; }
+            set { EnsureWritable(); _IsAvailable = value; }
         }
 
         [PropertyDescription("Out of service message", PropertyCategory.None)]
@@ -492,7 +492,7 @@ namespace Tordaza.BowTieXP.Data
         public string NotAvailableMessage
         {
             get { return _NotAvailableMessage; }
-            set { VerifyEditable(); _NotAvailableMessage = value; }
+            set { EnsureWritable(); _NotAvailableMessage = value; }
         }
         // ------------------
         // Updatable BowTieSystem Properties
@@ -616,10 +616,10 @@ namespace Tordaza.BowTieXP.Data
         // ---------------
         // Serialization
         // ---------------
-        internal override void WriteTo( BowTieXmlWriter writer )
+        internal override void Serialize( BowTieXmlWriter writer )
         {
             writer.BeginElement( "System" );
-            base.WriteTo( writer );
+            base.Serialize( writer );
             writer.WriteValue( "Description", this.Description );
             writer.WriteValue("LongDescription", this.LongDescription);
             writer.WriteValue( "Code", this.Code );
@@ -646,10 +646,10 @@ namespace Tordaza.BowTieXP.Data
         /// place. The Responsible and Positions gates are nested inside the Colors gate. A file
         /// older than ColorsAdded therefore loads none of them, whatever its other versions say.
         /// </summary>
-        internal override void ReadFrom( XmlCaseReader reader )
+        internal override void Deserialize( XmlCaseReader reader )
         {
             reader.BeginElement( "System" );
-            base.ReadFrom( reader );
+            base.Deserialize( reader );
             // Values go through the public setters, so VerifyEditable runs during loading as well.
             this.Description = reader.ReadStringElement( "Description" );
             if (reader.fileVersion >= FileVersion.LongDescriptionAdded) 

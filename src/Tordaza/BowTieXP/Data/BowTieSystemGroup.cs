@@ -45,7 +45,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _Code; }
             // RecordUndo runs before the field changes, so it is called while the old value is
             // still in place. It is called even when the new value equals the old one.
-            set { RecordUndo();  _Code = value; }
+            set { EnsureWritable();  _Code = value; }
         }
 
         [PropertyDescription("Name", PropertyCategory.None)]
@@ -53,7 +53,7 @@ namespace Tordaza.BowTieXP.Data
         public string Name
         {
             get { return _Name; }
-            set { RecordUndo(); _Name = value; }
+            set { EnsureWritable(); _Name = value; }
         }
 
         [PropertyDescription("Description", PropertyCategory.None)]
@@ -61,7 +61,7 @@ namespace Tordaza.BowTieXP.Data
         public string Description
         {
             get { return _Description; }
-            set { RecordUndo();  _Description = value; }
+            set { EnsureWritable();  _Description = value; }
         }
 
         [PropertyDescription("#ItemType@m#", PropertyCategory.None)]
@@ -159,13 +159,13 @@ namespace Tordaza.BowTieXP.Data
 
         #region Package methods
 
-        internal override void WriteSerialized(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             // Element names and their order must match ReadSerialized exactly: base fields, Code,
             // Name, Description, Parts, BowTieSystems.
             writer.BeginElement("BowTieSystemGroup");
 
-            base.WriteSerialized(writer);
+            base.Serialize(writer);
 
             writer.WriteValue("Code", Code);
             writer.WriteValue("Name", Name);
@@ -175,11 +175,11 @@ namespace Tordaza.BowTieXP.Data
             writer.EndElement();
         }
 
-        internal override void ReadSerialized(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("BowTieSystemGroup");
 
-            base.ReadSerialized(reader);
+            base.Deserialize(reader);
 
             // Values are assigned through the property setters, so loading also goes through
             // RecordUndo.
@@ -199,9 +199,9 @@ namespace Tordaza.BowTieXP.Data
         {
             // Null is a separate state from true and false. The structure-changed notification
             // fires only on an actual change, including to or from null.
-            if (value != readOnlyFlag)
+            if (value != readOnlyOverride)
             {
-                readOnlyFlag = value;
+                readOnlyOverride = value;
                 OwningBowTieCaseFile.OnCaseFileStructureChanged(this, new EventArgs());
             }
         }

@@ -27,7 +27,7 @@ namespace Tordaza.BowTieXP.Data
 			set {
 				// The undo snapshot is taken before the field changes, so it holds the previous
 				// description.
-				this.SaveForUndo();
+				this.EnsureWritable();
 				description = value;
 			}
 		}
@@ -95,21 +95,21 @@ namespace Tordaza.BowTieXP.Data
 		#endregion
 		#region Storeable Implementation
 
-		internal override void WriteData(BowTieXmlWriter context)
+		internal override void Serialize(BowTieXmlWriter context)
 		{
 			// The order here must match ReadData: base data, Description, then Competencies. The
 			// list is always written, but read only from Version370.
 			context.BeginElement("Competency");
-			base.WriteData(context);
+			base.Serialize(context);
 			context.WriteValue("Description", this.Description);
 			context.WriteEntityList(this.Competencies, "Competencies");
 			context.EndElement();
 		}
 
-		internal override void ReadData(XmlCaseReader context)
+		internal override void Deserialize(XmlCaseReader context)
 		{
 			context.BeginElement("Competency");
-			base.ReadData(context);
+			base.Deserialize(context);
 			this.Description = context.ReadStringElement("Description");
 			// The nested Competencies element exists only in files from Version370 on. For older
 			// files the list stays as the constructor created it.
@@ -153,20 +153,20 @@ namespace Tordaza.BowTieXP.Data
 
 		#region Storeable Implementation
 
-		internal override void WriteData(BowTieXmlWriter context)
+		internal override void Serialize(BowTieXmlWriter context)
 		{
 			// The container writes its entries under "Entries"; ReadData reads the same element
 			// name back.
 			context.BeginElement("ActivityCategories");
-			base.WriteData(context);
+			base.Serialize(context);
 			context.WriteEntityList(this.ActivityCategories, "Entries");
 			context.EndElement();
 		}
 
-		internal override void ReadData(XmlCaseReader context)
+		internal override void Deserialize(XmlCaseReader context)
 		{
 			context.BeginElement("ActivityCategories");
-			base.ReadData(context);
+			base.Deserialize(context);
 			context.ReadEntityList(this.ActivityCategories, "Entries");
 			// For files older than Version200, UpdateList is called only after all entries have
 			// been read, so it sees the complete list.
@@ -207,7 +207,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return this.code; }
 			set
 			{
-				this.SaveForUndo();
+				this.EnsureWritable();
 				this.code = value;
 			}
 		}
@@ -219,7 +219,7 @@ namespace Tordaza.BowTieXP.Data
 		{
 			get { return description; }
 			set {
-				this.SaveForUndo();
+				this.EnsureWritable();
 				description = value;
 			}
 		}
@@ -232,7 +232,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return this.longDescription; }
 			set
 			{
-				this.SaveForUndo();
+				this.EnsureWritable();
 				this.longDescription = value;
 			}
 		}
@@ -244,7 +244,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return this.color; }
 			set
 			{
-				this.SaveForUndo();
+				this.EnsureWritable();
 				// SaveForUndo runs before the comparison, so assigning the current colour still
 				// records an undo step. Only the assignment itself is skipped.
 				if (value != this.color)
@@ -259,7 +259,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return this.textColor; }
 			set
 			{
-				this.SaveForUndo();
+				this.EnsureWritable();
 				if (value != this.textColor)
 					this.textColor = value;
 			}
@@ -272,7 +272,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return this.patternColor; }
 			set
 			{
-				this.SaveForUndo();
+				this.EnsureWritable();
 				if (value != this.patternColor)
 					this.patternColor = value;
 			}
@@ -289,7 +289,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return this.pattern; }
 			set
 			{
-				this.SaveForUndo();
+				this.EnsureWritable();
 				if (value != this.pattern)
 					this.pattern = value;
 			}
@@ -344,12 +344,12 @@ namespace Tordaza.BowTieXP.Data
 		#endregion
 		#region Storeable Implementation
 
-		internal override void WriteData(BowTieXmlWriter context)
+		internal override void Serialize(BowTieXmlWriter context)
 		{
 			// Every field is always written. ReadData expects the same order and reads the fields
 			// after Description only from Version310.
 			context.BeginElement("ActivityCategory");
-			base.WriteData(context);
+			base.Serialize(context);
 			context.WriteValue("Description", this.Description);
 			context.WriteValue("Code", this.Code);
 			context.WriteValue("LongDescription", this.LongDescription);
@@ -360,10 +360,10 @@ namespace Tordaza.BowTieXP.Data
 			context.EndElement();
 		}
 
-		internal override void ReadData(XmlCaseReader context)
+		internal override void Deserialize(XmlCaseReader context)
 		{
 			context.BeginElement("ActivityCategory");
-			base.ReadData(context);
+			base.Deserialize(context);
 			this.Description = context.ReadStringElement("Description");
 			// Before Version310 only Description was stored. Code and LongDescription stay empty,
 			// Color and TextColor black, PatternColor white and Pattern at its -1 default.
@@ -414,18 +414,18 @@ namespace Tordaza.BowTieXP.Data
 
 		#region Storeable Implementation
 
-		internal override void WriteData(BowTieXmlWriter context)
+		internal override void Serialize(BowTieXmlWriter context)
 		{
 			context.BeginElement("BrfCodes");
-			base.WriteData(context);
+			base.Serialize(context);
 			context.WriteEntityList(this.BrfCodes, "Entries");
 			context.EndElement();
 		}
 
-		internal override void ReadData(XmlCaseReader context)
+		internal override void Deserialize(XmlCaseReader context)
 		{
 			context.BeginElement("BrfCodes");
-			base.ReadData(context);
+			base.Deserialize(context);
 			context.ReadEntityList(this.BrfCodes, "Entries");
 			// For files older than Version200, UpdateList is called only after all entries have
 			// been read, so it sees the complete list.
@@ -466,7 +466,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return this.code; }
 			set
 			{
-				this.SaveForUndo();
+				this.EnsureWritable();
 				this.code = value;
 			}
 		}
@@ -478,7 +478,7 @@ namespace Tordaza.BowTieXP.Data
 		{
 			get { return description; }
 			set {
-				this.SaveForUndo();
+				this.EnsureWritable();
 				description = value;
 			}
 		}
@@ -490,7 +490,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return this.longDescription; }
 			set
 			{
-				this.SaveForUndo();
+				this.EnsureWritable();
 				this.longDescription = value;
 			}
 		}
@@ -502,7 +502,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return this.color; }
 			set
 			{
-				this.SaveForUndo();
+				this.EnsureWritable();
 				if (value != this.color)
 					this.color = value;
 			}
@@ -515,7 +515,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return this.textColor; }
 			set
 			{
-				this.SaveForUndo();
+				this.EnsureWritable();
 				if (value != this.textColor)
 					this.textColor = value;
 			}
@@ -528,7 +528,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return this.patternColor; }
 			set
 			{
-				this.SaveForUndo();
+				this.EnsureWritable();
 				if (value != this.patternColor)
 					this.patternColor = value;
 			}
@@ -545,7 +545,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return this.pattern; }
 			set
 			{
-				this.SaveForUndo();
+				this.EnsureWritable();
 				if (value != this.pattern)
 					this.pattern = value;
 			}
@@ -609,12 +609,12 @@ namespace Tordaza.BowTieXP.Data
 		#endregion
 		#region Storeable Implementation
 
-		internal override void WriteData(BowTieXmlWriter context)
+		internal override void Serialize(BowTieXmlWriter context)
 		{
 			// Every field is always written. ReadData expects the same order; before Version400 it
 			// reads only ID, Description and Code.
 			context.BeginElement("BrfCode");
-			base.WriteData(context);
+			base.Serialize(context);
 			context.WriteValue("Description", this.Description);
 			context.WriteValue("Code", this.Code);
 			context.WriteValue("LongDescription", this.LongDescription);
@@ -625,7 +625,7 @@ namespace Tordaza.BowTieXP.Data
 			context.EndElement();
 		}
 
-		internal override void ReadData(XmlCaseReader context)
+		internal override void Deserialize(XmlCaseReader context)
 		{
 			context.BeginElement("BrfCode");
 			// Files older than Version400 store a BRF code as an optional ID, Description and Code
@@ -643,7 +643,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			else
 			{
-				base.ReadData(context);
+				base.Deserialize(context);
 				this.Description = context.ReadStringElement("Description");
 				this.Code = context.ReadStringElement("Code");
 				this.LongDescription = context.ReadStringElement("LongDescription");

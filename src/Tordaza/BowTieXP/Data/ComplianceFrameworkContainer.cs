@@ -100,22 +100,22 @@ namespace Tordaza.BowTieXP.Data
       throw new ApplicationException("CreateListViewItem Should never be called on a container.");
     }
 
-    internal override void SaveTo(BowTieXmlWriter writer)
+    internal override void Serialize(BowTieXmlWriter writer)
     {
       writer.BeginElement("ComplianceFrameworkContainer");
 
-      base.SaveTo(writer);
+      base.Serialize(writer);
 
       writer.WriteEntityList(Frameworks, "Frameworks");
 
       writer.EndElement();
     }
 
-    internal override void LoadFrom(XmlCaseReader reader)
+    internal override void Deserialize(XmlCaseReader reader)
     {
       reader.BeginElement("ComplianceFrameworkContainer");
 
-      base.LoadFrom(reader);
+      base.Deserialize(reader);
 
       reader.ReadEntityList((IBowTieList)Frameworks, "Frameworks");
 
@@ -125,9 +125,9 @@ namespace Tordaza.BowTieXP.Data
     public void SetReadOnly(bool? value)
     {
       // Null is allowed, and the event fires only on a real change.
-      if (value != ReadOnly)
+      if (value != readOnlyOverride)
       {
-        ReadOnly = value;
+        readOnlyOverride = value;
         OwningBowTieCaseFile.OnReadOnlyChanged(this, new EventArgs());
       }
     }

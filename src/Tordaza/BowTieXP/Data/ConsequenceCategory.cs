@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using Tordaza.BowTieXP.Notifications;
-using Tordaza.BowTieXP.Util.Doc;
 using Tordaza.BowTieXP.Data.Lopa;
 
 namespace Tordaza.BowTieXP.Data
@@ -39,7 +38,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_code; }
             set 
             {
-                PreValueEdited();
+                EnsureWritable();
                 m_code = value; 
             }
         }
@@ -50,7 +49,7 @@ namespace Tordaza.BowTieXP.Data
         {
             get { return m_description; }
             set {
-                PreValueEdited();
+                EnsureWritable();
                 m_description = value;
             }
         }
@@ -63,7 +62,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_longDescription; }
             set 
             {
-                PreValueEdited();
+                EnsureWritable();
                 m_longDescription = value; 
             }
         }
@@ -75,7 +74,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_color; }
             set 
             { 
-                PreValueEdited();
+                EnsureWritable();
                 if (value != m_color)
                 {
                     m_color = value; 
@@ -90,7 +89,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_textColor; }
             set 
             { 
-                PreValueEdited();
+                EnsureWritable();
                 if (value != m_textColor)
                 {
                     m_textColor = value; 
@@ -105,7 +104,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_patternColor; }
             set 
             {
-                PreValueEdited();
+                EnsureWritable();
                 if (value != m_patternColor)
                 {
                     m_patternColor = value; 
@@ -120,7 +119,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_pattern; }
             set 
             {
-                PreValueEdited();
+                EnsureWritable();
                 if (value != m_pattern)
                 {
                      m_pattern = value; 
@@ -142,7 +141,7 @@ namespace Tordaza.BowTieXP.Data
             set 
             {
                 // No range check: any double is stored, including zero and negative values.
-                PreValueEdited();
+                EnsureWritable();
                 m_criteria = value; 
             }
         }
@@ -217,10 +216,10 @@ namespace Tordaza.BowTieXP.Data
         }
 
         #region Public Xml Serialization Methods
-        override internal void WriteContent(BowTieXmlWriter writer)
+        override internal void Serialize(BowTieXmlWriter writer)
         {
             writer.BeginElement("ConsequenceCategory");
-            base.WriteContent(writer);
+            base.Serialize(writer);
 
             writer.WriteValue("Description", Description);
             writer.WriteValue("Code", Code);
@@ -236,10 +235,10 @@ namespace Tordaza.BowTieXP.Data
             writer.EndElement();
         }
 
-        override internal void ReadContent(XmlCaseReader reader)
+        override internal void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("ConsequenceCategory");
-            base.ReadContent(reader);
+            base.Deserialize(reader);
             // Read order must match the write order in WriteContent.
             Description = reader.ReadStringElement("Description");
             Code = reader.ReadStringElement("Code");

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using Tordaza.BowTieXP.Utilities;
 using Tordaza.BowTieXP.Notifications;
 
 
@@ -45,7 +44,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			set
 			{
-				ValidateSetter();
+				EnsureWritable();
 				this.m_Code = value;
 			}
 		}
@@ -60,7 +59,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			set
 			{
-				ValidateSetter();
+				EnsureWritable();
 				this.m_Description = value;
 			}
 		}
@@ -76,7 +75,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			set
 			{
-				ValidateSetter();
+				EnsureWritable();
 				this.m_LongDescription = value;
 			}
 		}
@@ -91,7 +90,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			set
 			{
-				ValidateSetter();
+				EnsureWritable();
 				if(value != this.m_Color)
 				{
 					this.m_Color = value;
@@ -110,7 +109,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			set
 			{
-				ValidateSetter();
+				EnsureWritable();
 				if(value != this.m_TextColor)
 				{
 					this.m_TextColor = value;
@@ -129,7 +128,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			set
 			{
-				ValidateSetter();
+				EnsureWritable();
 				if(value != this.m_PatternColor)
 				{
 					this.m_PatternColor = value;
@@ -151,7 +150,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			set
 			{
-				ValidateSetter();
+				EnsureWritable();
 				if(value != this.m_Pattern)
 				{
 					this.m_Pattern = value;
@@ -209,10 +208,10 @@ namespace Tordaza.BowTieXP.Data
 		 * Freezing and Thawing
 		 * 
 		 *************************************************************************/
-		internal override void WriteEntity(BowTieXmlWriter writer)
+		internal override void Serialize(BowTieXmlWriter writer)
 		{
 			writer.BeginElement("ConsequenceType");
-			base.WriteEntity(writer);
+			base.Serialize(writer);
 
 			writer.WriteValue("Description", Description);
 			writer.WriteValue("Code", Code);
@@ -223,12 +222,12 @@ namespace Tordaza.BowTieXP.Data
 			writer.WriteValue("Pattern", Pattern);
 			writer.EndElement();
 		}
-		internal override void ReadEntity(XmlCaseReader reader)
+		internal override void Deserialize(XmlCaseReader reader)
 		{
 			// Elements are read in the order WriteEntity writes them, so a field added to one must
 			// be added to the other at the same position.
 			reader.BeginElement("ConsequenceType");
-			base.ReadEntity(reader);
+			base.Deserialize(reader);
 
 			this.Description = reader.ReadStringElement("Description");
 			this.Code = reader.ReadStringElement("Code");

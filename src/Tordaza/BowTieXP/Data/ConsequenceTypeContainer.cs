@@ -22,18 +22,18 @@ namespace Tordaza.BowTieXP.Data
             get { return consequenceTypes; }
         }
 
-        internal override void SerializeTo(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             writer.BeginElement("ConsequenceTypes");
-            base.SerializeTo(writer);
+            base.Serialize(writer);
             writer.WriteEntityList(this.ConsequenceTypes, "Entries");
             writer.EndElement();
         }
 
-        internal override void DeserializeFrom(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("ConsequenceTypes");
-            base.DeserializeFrom(reader);
+            base.Deserialize(reader);
             reader.ReadEntityList(this.ConsequenceTypes, "Entries");
             reader.EndElement();
         }

@@ -48,11 +48,11 @@ namespace Tordaza.BowTieXP.Data
         /// Writes nothing, and ReadSerialized consumes nothing, so the two stay symmetric. Adding
         /// output here needs a matching read.
         /// </summary>
-        internal override void WriteSerialized(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
         }
 
-        internal override void ReadSerialized(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
         }
     }
@@ -106,23 +106,23 @@ namespace Tordaza.BowTieXP.Data
 
         #region Package methods
 
-        internal override void WriteSerialized(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             // Element names and their order must match ReadSerialized: base fields, then the
             // Competencies list.
             writer.BeginElement("CompetencyContainer");
 
-            base.WriteSerialized(writer);
+            base.Serialize(writer);
 
             writer.WriteEntityList(Competencies, "Competencies");
 
             writer.EndElement();
         }
 
-        internal override void ReadSerialized(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("CompetencyContainer");
-            base.ReadSerialized(reader);
+            base.Deserialize(reader);
 
             reader.ReadEntityList(Competencies, "Competencies");
 
@@ -178,11 +178,11 @@ namespace Tordaza.BowTieXP.Data
             throw new ApplicationException("CreateListViewItem Should never be called on a container.");
         }
 
-        internal override void WriteSerialized(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
         }
 
-        internal override void ReadSerialized(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
         }
 
@@ -283,23 +283,23 @@ namespace Tordaza.BowTieXP.Data
 
         #region Package methods
 
-        internal override void WriteSerialized(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             // Element names and their order must match ReadSerialized: base fields, then the
             // UserSystems list.
             writer.BeginElement("UserSystemContainer");
 
-            base.WriteSerialized(writer);
+            base.Serialize(writer);
 
             writer.WriteEntityList(UserSystems, "UserSystems");
 
             writer.EndElement();
         }
 
-        internal override void ReadSerialized(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("UserSystemContainer");
-            base.ReadSerialized(reader);
+            base.Deserialize(reader);
 
             reader.ReadEntityList(UserSystems, "UserSystems");
 

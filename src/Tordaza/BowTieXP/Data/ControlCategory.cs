@@ -29,7 +29,7 @@ namespace Tordaza.BowTieXP.Data
             get { return code; }
             // OnBeforeChange runs on every assignment, including null. Code is not checked at this
             // point.
-            set { OnBeforeChange(); code = value; }
+            set { EnsureWritable(); code = value; }
         }
 
         [Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
@@ -37,7 +37,7 @@ namespace Tordaza.BowTieXP.Data
         public string Description
         {
             get { return description; }
-            set { OnBeforeChange(); description = value; }
+            set { EnsureWritable(); description = value; }
         }
 
         [Searchable(UseAutoComplete = false, UseInSpellCheck = true, UseInTextSearch = true)]
@@ -45,7 +45,7 @@ namespace Tordaza.BowTieXP.Data
         public string LongDescription
         {
             get { return longDescription; }
-            set { OnBeforeChange(); longDescription = value; }
+            set { EnsureWritable(); longDescription = value; }
         }
 
         [PropertyDescription("Color", PropertyCategory.None)]
@@ -55,7 +55,7 @@ namespace Tordaza.BowTieXP.Data
             get { return color; }
             // OnBeforeChange runs before the comparison, so assigning the current colour still
             // raises it; only the store is skipped.
-            set { OnBeforeChange(); if (value != color) { color = value; } }
+            set { EnsureWritable(); if (value != color) { color = value; } }
         }
 
         [PropertyDescription("Text Color", PropertyCategory.None)]
@@ -63,7 +63,7 @@ namespace Tordaza.BowTieXP.Data
         public Color TextColor
         {
             get { return textColor; }
-            set { OnBeforeChange(); if (value != textColor) { textColor = value; } }
+            set { EnsureWritable(); if (value != textColor) { textColor = value; } }
         }
 
         [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
@@ -71,7 +71,7 @@ namespace Tordaza.BowTieXP.Data
         public Color PatternColor
         {
             get { return patternColor; }
-            set { OnBeforeChange(); if (value != patternColor) { patternColor = value; } }
+            set { EnsureWritable(); if (value != patternColor) { patternColor = value; } }
         }
 
         [PropertyDescription("Pattern", PropertyCategory.None)]
@@ -79,7 +79,7 @@ namespace Tordaza.BowTieXP.Data
         public HatchStyle Pattern
         {
             get { return pattern; }
-            set { OnBeforeChange(); if (!(value == pattern)) { pattern = value; } }
+            set { EnsureWritable(); if (!(value == pattern)) { pattern = value; } }
         }
 
         /// <summary>
@@ -124,12 +124,12 @@ namespace Tordaza.BowTieXP.Data
             return a;
         }
 
-        internal override void SerializeTo(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             // Element names and their order make up the file format. DeserializeFrom reads the
             // same sequence, so change both together.
             writer.BeginElement("ControlCategory");
-            base.SerializeTo(writer);
+            base.Serialize(writer);
             writer.WriteValue("Description", Description);
             writer.WriteValue("Code", Code);
             writer.WriteValue("LongDescription", LongDescription);
@@ -140,10 +140,10 @@ namespace Tordaza.BowTieXP.Data
             writer.EndElement();
         }
 
-        internal override void DeserializeFrom(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("ControlCategory");
-            base.DeserializeFrom(reader);
+            base.Deserialize(reader);
             // Values go through the setters, so each one raises OnBeforeChange while loading.
             Description = reader.ReadStringElement("Description");
             Code = reader.ReadStringElement("Code");

@@ -38,7 +38,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 this.code = value;
             }
         }
@@ -53,7 +53,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 this.description = value;
             }
         }
@@ -68,7 +68,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 this.longDescription = value;
             }
         }
@@ -83,7 +83,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 if (value != backColor)
                 {
                     backColor = value;
@@ -98,7 +98,7 @@ namespace Tordaza.BowTieXP.Data
             get { return textColor; }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 if (value != textColor)
                 {
                     textColor = value;
@@ -113,7 +113,7 @@ namespace Tordaza.BowTieXP.Data
             get { return patternColor; }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 if (value != patternColor)
                 {
                     patternColor = value;
@@ -128,7 +128,7 @@ namespace Tordaza.BowTieXP.Data
             get { return pattern; }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 if (value != pattern)
                 {
                     pattern = value;

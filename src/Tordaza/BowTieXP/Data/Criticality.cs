@@ -3,17 +3,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using System.Drawing;
-using Tordaza.BowTieXP.Tasks;
-using Tordaza.BowTieXP.Exporters;
 using Northwoods.Go;
 using Tordaza.BowTieXP.Diagram;
-using Tordaza.BowTieXP.Forms;
-using Tordaza.BowTieXP.Language;
-using Tordaza.BowTieXP.Quantification.Lopa;
-using Tordaza.BowTieXP.Quantification;
-using Tordaza.BowTieXP.Quantification.Arm;
-using Tordaza.BowTieXP.Solvers;
-using Tordaza.BowTieXP.Dependency;
 using Tordaza.BowTieXP.Controls;
 using Tordaza.BowTieXP.Notifications;
 
@@ -48,14 +39,14 @@ namespace Tordaza.BowTieXP.Data
         public string Code
         {
             get { return code; }
-            set { GuardBindingList(); code = value;  }
+            set { EnsureWritable(); code = value;  }
         }
         [Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
         [PropertyDescription("Name", PropertyCategory.None)]
         public string Description
         {
             get { return description; }
-            set { GuardBindingList(); description = value;  }
+            set { EnsureWritable(); description = value;  }
         }
         
         [Searchable(UseAutoComplete = false, UseInSpellCheck = true, UseInTextSearch = true)]
@@ -63,7 +54,7 @@ namespace Tordaza.BowTieXP.Data
         public string LongDescription
         {
             get { return longDescription; }
-            set { GuardBindingList(); longDescription = value;  }
+            set { EnsureWritable(); longDescription = value;  }
         }
         [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
         [PropertyDescription("Color", PropertyCategory.None)]
@@ -72,28 +63,28 @@ namespace Tordaza.BowTieXP.Data
             get { return color; }
             // Assigns only on a change, but GuardBindingList runs either way. Color equality also
             // compares named state, so Color.Black and Color.FromArgb(0, 0, 0) count as different.
-            set { GuardBindingList(); if (value != color) { color = value; } }
+            set { EnsureWritable(); if (value != color) { color = value; } }
         }
         [PropertyDescription("Text Color", PropertyCategory.None)]
         [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
         public Color TextColor
         {
             get { return textColor; }
-            set { GuardBindingList(); if (value != textColor) { textColor = value; } }
+            set { EnsureWritable(); if (value != textColor) { textColor = value; } }
         }
         [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
         [PropertyDescription("Pattern color", PropertyCategory.None)]
         public Color PatternColor
         {
             get { return patternColor; }
-            set { GuardBindingList(); if (value != patternColor) { patternColor = value; } }
+            set { EnsureWritable(); if (value != patternColor) { patternColor = value; } }
         }
         [PropertyDescription("Pattern", PropertyCategory.None)]
         [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
         public HatchStyle Pattern
         {
             get { return pattern; }
-            set { GuardBindingList(); if (value != pattern) { pattern = value; } }
+            set { EnsureWritable(); if (value != pattern) { pattern = value; } }
         } 
 
         /// <summary>
@@ -140,13 +131,13 @@ namespace Tordaza.BowTieXP.Data
         }
 
 
-        internal override void SaveTo(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             writer.BeginElement("Criticality");
 
             // The base entity data goes first. LoadFrom reads the same elements in this order, so
             // a change here must be matched there.
-            base.SaveTo(writer);
+            base.Serialize(writer);
             writer.WriteValue("Description", Description);
             writer.WriteValue("Code", Code);
             writer.WriteValue("LongDescription", LongDescription);
@@ -158,7 +149,7 @@ namespace Tordaza.BowTieXP.Data
             writer.EndElement();
         }
 
-        internal override void LoadFrom(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("Criticality");
 
@@ -171,13 +162,13 @@ namespace Tordaza.BowTieXP.Data
                 UniqueID = reader.ReadOptionalInt("ID");
                 if (UniqueID >= 0) reader.AddEntity(this);
                 if (reader.fileVersion >= FileVersion.VersionWithUserData)
-                    UserData.LoadFrom(reader);
+                    UserData.Deserialize(reader);
                 Description = reader.ReadStringElement("Description");
                 Code = reader.ReadStringElement("Code");
             }
             else
             {
-                base.LoadFrom(reader);
+                base.Deserialize(reader);
                 Description = reader.ReadStringElement("Description");
                 Code = reader.ReadStringElement("Code");
                 LongDescription = reader.ReadStringElement("LongDescription");

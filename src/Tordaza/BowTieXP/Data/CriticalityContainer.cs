@@ -1,5 +1,4 @@
 using Tordaza.BowTieXP.Notifications;
-using Tordaza.BowTieXP.Util.Doc;
 
 namespace Tordaza.BowTieXP.Data
 {
@@ -35,10 +34,10 @@ namespace Tordaza.BowTieXP.Data
         #endregion
 
         #region Actual XML Processing
-        internal override void WriteContent(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             writer.BeginElement("Criticalities");
-            base.WriteContent(writer);
+            base.Serialize(writer);
 
             // "Entries" must match the name passed to ReadEntityList in ReadContent.
             writer.WriteEntityList(Criticalities, "Entries");
@@ -46,11 +45,11 @@ namespace Tordaza.BowTieXP.Data
             writer.EndElement();
         }
 
-        internal override void ReadContent(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("Criticalities");
             
-            base.ReadContent(reader);
+            base.Deserialize(reader);
             
             // The list is read before the older-file correction below runs, so that correction
             // works on the entries just loaded.

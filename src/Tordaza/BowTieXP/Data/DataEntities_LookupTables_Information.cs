@@ -39,7 +39,7 @@ namespace Tordaza.BowTieXP.Data
       get { return _code; }
       set
       {
-        EnsureThisObjectCanBeChanged();
+        EnsureWritable();
         _code = value;
       }
     }
@@ -51,7 +51,7 @@ namespace Tordaza.BowTieXP.Data
       get { return _description; }
       set
       {
-        EnsureThisObjectCanBeChanged();
+        EnsureWritable();
         _description = value;
       }
     }
@@ -63,7 +63,7 @@ namespace Tordaza.BowTieXP.Data
       get { return _longDescription; }
       set
       {
-        EnsureThisObjectCanBeChanged();
+        EnsureWritable();
         _longDescription = value;
       }
     }
@@ -75,7 +75,7 @@ namespace Tordaza.BowTieXP.Data
       get { return _color; }
       set
       {
-        EnsureThisObjectCanBeChanged();
+        EnsureWritable();
         if (value != _color)
         {
           _color = value;
@@ -90,7 +90,7 @@ namespace Tordaza.BowTieXP.Data
       get { return _textColor; }
       set
       {
-        EnsureThisObjectCanBeChanged();
+        EnsureWritable();
         if (value != _textColor)
         {
           _textColor = value;
@@ -105,7 +105,7 @@ namespace Tordaza.BowTieXP.Data
       get { return _patternColor; }
       set
       {
-        EnsureThisObjectCanBeChanged();
+        EnsureWritable();
         if (value != _patternColor)
         {
           _patternColor = value;
@@ -120,7 +120,7 @@ namespace Tordaza.BowTieXP.Data
       get { return _pattern; }
       set
       {
-        EnsureThisObjectCanBeChanged();
+        EnsureWritable();
         if (value != _pattern)
         {
           _pattern = value;
@@ -182,10 +182,10 @@ namespace Tordaza.BowTieXP.Data
     /// The element order here must match the newest branch of ReadFrom, which reads the values back
     /// in the same sequence.
     /// </summary>
-    internal override void WriteTo(BowTieXmlWriter writer)
+    internal override void Serialize(BowTieXmlWriter writer)
     {
       writer.BeginElement("HazardCategory");
-      base.WriteTo(writer);
+      base.Serialize(writer);
       writer.WriteValue("Description", Description);
       writer.WriteValue("Code", Code);
       writer.WriteValue("LongDescription", LongDescription);
@@ -195,7 +195,7 @@ namespace Tordaza.BowTieXP.Data
       writer.WriteValue("Pattern", Pattern);
       writer.EndElement();
     }
-    internal override void ReadFrom(XmlCaseReader reader)
+    internal override void Deserialize(XmlCaseReader reader)
     {
       reader.BeginElement("HazardCategory");
       // Files older than ExtendedHazardCategories have no base entity block, so the ID is read
@@ -218,7 +218,7 @@ namespace Tordaza.BowTieXP.Data
       }
       else
       {
-        base.ReadFrom(reader);
+        base.Deserialize(reader);
         Description = reader.ReadStringElement("Description");
         Code = reader.ReadStringElement("Code");
         LongDescription = reader.ReadStringElement("LongDescription");
@@ -289,14 +289,14 @@ namespace Tordaza.BowTieXP.Data
     /// Saving always uses the Version3+ layout ("JobTitles" with "Entries"), so an older file is
     /// written back in the newer form.
     /// </summary>
-    internal override void WriteTo(BowTieXmlWriter writer)
+    internal override void Serialize(BowTieXmlWriter writer)
     {
       writer.BeginElement("JobTitles");
-      base.WriteTo(writer);
+      base.Serialize(writer);
       writer.WriteEntityList(JobTitles, "Entries");
       writer.EndElement();
     }
-    internal override void ReadFrom(XmlCaseReader reader)
+    internal override void Deserialize(XmlCaseReader reader)
     {
       // Before Version3 the element was named "JobTitleContainer", held its list under "JobTitles"
       // and had no base entity block.
@@ -311,7 +311,7 @@ namespace Tordaza.BowTieXP.Data
       else
       {
         reader.BeginElement("JobTitles");
-        base.ReadFrom(reader);
+        base.Deserialize(reader);
         reader.ReadEntityList(JobTitles, "Entries");
         if (reader.fileVersion < FileVersion.Version6) OwningBowTieCaseFile.AddEntriesToEntityList(JobTitles, reader);
       }
@@ -354,7 +354,7 @@ namespace Tordaza.BowTieXP.Data
       get { return _code; }
       set
       {
-        EnsureThisObjectCanBeChanged();
+        EnsureWritable();
         _code = value;
       }
     }
@@ -366,7 +366,7 @@ namespace Tordaza.BowTieXP.Data
       get { return _description; }
       set
       {
-        EnsureThisObjectCanBeChanged();
+        EnsureWritable();
         _description = value;
       }
     }
@@ -381,7 +381,7 @@ namespace Tordaza.BowTieXP.Data
       get { return _longDescription; }
       set
       {
-        EnsureThisObjectCanBeChanged();
+        EnsureWritable();
         _longDescription = value;
       }
     }
@@ -440,17 +440,17 @@ namespace Tordaza.BowTieXP.Data
     /// JobTitle nests itself: each child is written through this same method inside "JobTitles", so
     /// the XML depth follows the tree depth.
     /// </summary>
-    internal override void WriteTo(BowTieXmlWriter writer)
+    internal override void Serialize(BowTieXmlWriter writer)
     {
       writer.BeginElement("JobTitle");
-      base.WriteTo(writer);
+      base.Serialize(writer);
       writer.WriteValue("Description", Description);
       writer.WriteValue("Code", Code);
       writer.WriteValue("LongDescription", LongDescription);
       writer.WriteEntityList(_jobTitles, "JobTitles");
       writer.EndElement();
     }
-    internal override void ReadFrom(XmlCaseReader reader)
+    internal override void Deserialize(XmlCaseReader reader)
     {
       reader.BeginElement("JobTitle");
       // Before Version3 the ID is read directly and Code comes before Description. That is the
@@ -465,7 +465,7 @@ namespace Tordaza.BowTieXP.Data
       }
       else
       {
-        base.ReadFrom(reader);
+        base.Deserialize(reader);
         Description = reader.ReadStringElement("Description");
         Code = reader.ReadStringElement("Code");
         // LongDescription is present only from Version4 on; older files leave it empty.
@@ -510,10 +510,10 @@ namespace Tordaza.BowTieXP.Data
     #endregion
 
     #region Overridden Codec Support Methods
-    internal override void WriteTo(BowTieXmlWriter writer)
+    internal override void Serialize(BowTieXmlWriter writer)
     {
       writer.BeginElement("OperationCategories");
-      base.WriteTo(writer);
+      base.Serialize(writer);
       writer.WriteEntityList(OperationCategories, "Entries");
       writer.EndElement();
     }
@@ -521,10 +521,10 @@ namespace Tordaza.BowTieXP.Data
     /// Unlike the job title container, there is no pre-Version3 layout to handle here; every
     /// supported file uses "OperationCategories" with "Entries".
     /// </summary>
-    internal override void ReadFrom(XmlCaseReader reader)
+    internal override void Deserialize(XmlCaseReader reader)
     {
       reader.BeginElement("OperationCategories");
-      base.ReadFrom(reader);
+      base.Deserialize(reader);
       reader.ReadEntityList(OperationCategories, "Entries");
       if (reader.fileVersion < FileVersion.Version6) OwningBowTieCaseFile.AddEntriesToEntityList(OperationCategories, reader);
       reader.EndElement();

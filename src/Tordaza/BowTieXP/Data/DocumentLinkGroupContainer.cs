@@ -77,11 +77,11 @@ namespace Tordaza.BowTieXP.Data
 		}
 
 		// XML serialization
-		internal override void WriteXml(BowTieXmlWriter writer)
+		internal override void Serialize(BowTieXmlWriter writer)
 		{
 			// Save all the data from this object to an Xml file
 			writer.BeginElement("DocumentLinkGroupContainer");
-			base.WriteXml(writer);
+			base.Serialize(writer);
 
 			// Save the groups.
 			writer.WriteEntityList(DocumentLinkGroups, "DocumentLinkGroups");
@@ -187,7 +187,7 @@ namespace Tordaza.BowTieXP.Data
 
 			// Need these for backwards compatibility
 			int id = reader.ReadOptionalInt("ID");
-			if (reader.fileVersion >= FileVersion.UserDataAdded) UserData.ReadXml(reader);
+			if (reader.fileVersion >= FileVersion.UserDataAdded) UserData.Deserialize(reader);
 			reader.MoveToContentElement();
 
 			//---------------------------------------------------
@@ -211,7 +211,7 @@ namespace Tordaza.BowTieXP.Data
 						reader.BeginElement("Product");
                         DocumentLink document = new DocumentLink(reader.CaseFile);
 						document.UniqueID = reader.ReadOptionalInt("ID");
-						if (reader.fileVersion >= FileVersion.UserDataAdded) UserData.ReadXml(reader);
+						if (reader.fileVersion >= FileVersion.UserDataAdded) UserData.Deserialize(reader);
 						// For example, description "Valve" gives the name "(Product) Valve".
 						document.Name = "(Product) " + reader.ReadStringElement("Description");
 
@@ -240,21 +240,21 @@ namespace Tordaza.BowTieXP.Data
 		// Older files hold a single document link container; its
 		// links are placed in one default group.
 		//==========================================================
-		internal override void ReadXml(XmlCaseReader reader)
+		internal override void Deserialize(XmlCaseReader reader)
 		{
 			// Newer files hold a list of groups. Older ones hold a flat DocumentLinkContainer
 			// whose links are wrapped in one new group.
 			if (reader.fileVersion >= FileVersion.DocumentLinkGroupsAdded)
 			{
 				reader.BeginElement("DocumentLinkGroupContainer");
-				base.ReadXml(reader);
+				base.Deserialize(reader);
 				reader.ReadEntityList(DocumentLinkGroups, "DocumentLinkGroups");
 				reader.EndElement();
 			}
 			else
 			{
 				reader.BeginElement("DocumentLinkContainer");
-				base.ReadXml(reader);
+				base.Deserialize(reader);
 				DocumentLinkGroup group = new DocumentLinkGroup(reader.caseFile);
 				// The name is built from the localized "Default" plus the case file's term for a
 				// single group.
@@ -269,9 +269,9 @@ namespace Tordaza.BowTieXP.Data
 		/// </summary>
 		public void SetReadOnly(bool? value)
 		{
-			if (value != m_readOnlyProperty)
+			if (value != readOnlyOverride)
 			{
-				m_readOnlyProperty = value;
+				readOnlyOverride = value;
 				OwningBowTieCaseFile.OnTreeViewNodeNeedsUpdate(this, new EventArgs());
 			}
 		}

@@ -3,17 +3,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using System.Drawing;
-using Tordaza.BowTieXP.Tasks;
-using Tordaza.BowTieXP.Exporters;
 using Northwoods.Go;
 using Tordaza.BowTieXP.Diagram;
-using Tordaza.BowTieXP.Forms;
-using Tordaza.BowTieXP.Language;
-using Tordaza.BowTieXP.Quantification.Lopa;
-using Tordaza.BowTieXP.Quantification;
-using Tordaza.BowTieXP.Quantification.Arm;
-using Tordaza.BowTieXP.Solvers;
-using Tordaza.BowTieXP.Dependency;
 
 using Tordaza.BowTieXP.Controls;
 using Tordaza.BowTieXP.Notifications;
@@ -54,14 +45,14 @@ namespace Tordaza.BowTieXP.Data
         public string Code
         {
             get { return code; }
-            set { GuardBindingList(); code = value;  }
+            set { EnsureWritable(); code = value;  }
         }
         [Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
         [PropertyDescription("Name", PropertyCategory.None)]
         public string Description
         {
             get { return description; }
-            set { GuardBindingList(); description = value;  }
+            set { EnsureWritable(); description = value;  }
         }
         
         [Searchable(UseAutoComplete = false, UseInSpellCheck = true, UseInTextSearch = true)]
@@ -69,7 +60,7 @@ namespace Tordaza.BowTieXP.Data
         public string LongDescription
         {
             get { return longDescription; }
-            set { GuardBindingList(); longDescription = value;  }
+            set { EnsureWritable(); longDescription = value;  }
         }
         [PropertyDescription("Color", PropertyCategory.None)]
         [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
@@ -78,28 +69,28 @@ namespace Tordaza.BowTieXP.Data
             get { return color; }
             // Assigns only on a change, but GuardBindingList runs either way. Color equality also
             // compares named state, so Color.Black differs from Color.FromArgb(0, 0, 0).
-            set { GuardBindingList(); if (value != color) { color = value; } }
+            set { EnsureWritable(); if (value != color) { color = value; } }
         }
         [PropertyDescription("Text Color", PropertyCategory.None)]
         [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
         public Color TextColor
         {
             get { return textColor; }
-            set { GuardBindingList(); if (value != textColor) { textColor = value; } }
+            set { EnsureWritable(); if (value != textColor) { textColor = value; } }
         }
         [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
         [PropertyDescription("Pattern color", PropertyCategory.None)]
         public Color PatternColor
         {
             get { return patternColor; }
-            set { GuardBindingList(); if (value != patternColor) { patternColor = value; } }
+            set { EnsureWritable(); if (value != patternColor) { patternColor = value; } }
         }
         [PropertyDescription("Pattern", PropertyCategory.None)]
         [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
         public HatchStyle Pattern
         {
             get { return pattern; }
-            set { GuardBindingList(); if (value != pattern) { pattern = value; } }
+            set { EnsureWritable(); if (value != pattern) { pattern = value; } }
         }
 
 
@@ -113,7 +104,7 @@ namespace Tordaza.BowTieXP.Data
         public double LP_DefaultPFD
         {
             get { return lpDefaultPFD; }
-            set { GuardBindingList(); lpDefaultPFD = value; }
+            set { EnsureWritable(); lpDefaultPFD = value; }
         }
 
         [PropertyDescription("The #Effectiveness@p:LP_DefaultPFD# is the #BowTieControl@p:LP_CurBarrierPFD# for #BowTieControl@ml# when no specific #BowTieControl@sl# #BowTieControl@p:LP_CurBarrierPFD# has been set", PropertyCategory.None)]
@@ -166,13 +157,13 @@ namespace Tordaza.BowTieXP.Data
         }
 
 
-        internal override void SaveTo(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             writer.BeginElement("Effectiveness");
 
             // LoadFrom reads these in the same order, with LP_DefaultPFD last and read only for
             // newer files. Any change here must be matched there.
-            base.SaveTo(writer);
+            base.Serialize(writer);
             writer.WriteValue("Description", Description);
             writer.WriteValue("Code", Code);
             writer.WriteValue("LongDescription", LongDescription);
@@ -187,7 +178,7 @@ namespace Tordaza.BowTieXP.Data
             writer.EndElement();
         }
 
-        internal override void LoadFrom(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("Effectiveness");
 
@@ -213,7 +204,7 @@ namespace Tordaza.BowTieXP.Data
             }
             else
             {
-                base.LoadFrom(reader);
+                base.Deserialize(reader);
                 Description = reader.ReadStringElement("Description");
                 Code = reader.ReadStringElement("Code");
                 LongDescription = reader.ReadStringElement("LongDescription");

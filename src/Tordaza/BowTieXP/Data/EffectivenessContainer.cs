@@ -1,16 +1,7 @@
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
-using Tordaza.BowTieXP.Tasks;
-using Tordaza.BowTieXP.Exporters;
 using Northwoods.Go;
 using Tordaza.BowTieXP.Diagram;
-using Tordaza.BowTieXP.Forms;
-using Tordaza.BowTieXP.Language;
-using Tordaza.BowTieXP.Quantification.Lopa;
-using Tordaza.BowTieXP.Quantification;
-using Tordaza.BowTieXP.Quantification.Arm;
-using Tordaza.BowTieXP.Solvers;
-using Tordaza.BowTieXP.Dependency;
 
 using Tordaza.BowTieXP.Controls;
 using Tordaza.BowTieXP.Notifications;
@@ -38,22 +29,22 @@ namespace Tordaza.BowTieXP.Data
             get { return effectivenesses; }
         }
 
-        internal override void SaveTo(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             writer.BeginElement("Effectivenesses");
 
-            base.SaveTo(writer);
+            base.Serialize(writer);
             // Saved as Effectivenesses with an Entries list. LoadFrom expects exactly these names.
             writer.WriteEntityList(Effectivenesses, "Entries");
 
             writer.EndElement();
         }
 
-        internal override void LoadFrom(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("Effectivenesses");
 
-            base.LoadFrom(reader);
+            base.Deserialize(reader);
             reader.ReadEntityList(Effectivenesses, "Entries");
             // Must run after ReadEntityList because it is given the loaded entries. Files from
             // Version_2012_07_20_ExtraFieldsAndTextFormatting onward skip this step.

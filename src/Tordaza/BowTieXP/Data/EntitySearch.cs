@@ -1,6 +1,5 @@
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data.Incidents;
-using Tordaza.BowTieXP.Licensing;
 using Tordaza.BowTieXP.Notifications;
 using System;
 using System.Collections;

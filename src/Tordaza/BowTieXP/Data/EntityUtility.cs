@@ -5,11 +5,9 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Tordaza.BowTieXP.Data.Event;
 using Tordaza.BowTieXP.Data.Incidents;
 using Tordaza.BowTieXP.Data.Incidents.Bfa;
 using Tordaza.BowTieXP.Data.Incidents.Bscat;
-using Tordaza.BowTieXP.Data.Incidents.PrimaryLoss;
 using Tordaza.BowTieXP.Data.Incidents.Tripod;
 using Tordaza.BowTieXP.Notifications;
 

@@ -39,7 +39,7 @@ namespace Tordaza.BowTieXP.Data
             set
             {
                 // Setting this on an archived entity throws before anything changes.
-                this.ThrowErrorIfInArchivedState();
+                this.EnsureWritable();
                 this.mCode = value;
             }
         }
@@ -51,7 +51,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.mName; }
             set
             {
-                this.ThrowErrorIfInArchivedState();
+                this.EnsureWritable();
                 this.mName = value;
             }
         }
@@ -63,7 +63,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.mDescription; }
             set
             {
-                this.ThrowErrorIfInArchivedState();
+                this.EnsureWritable();
                 this.mDescription = value;
             }
         }
@@ -75,7 +75,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.mAcceptanceCriteriaMet; }
             set
             {
-                this.ThrowErrorIfInArchivedState();
+                this.EnsureWritable();
                 this.mAcceptanceCriteriaMet = value;
             }
         }
@@ -94,11 +94,11 @@ namespace Tordaza.BowTieXP.Data
                 if (value != this.mCategory)
                 {
                     this.ValidateNewPropertyValue(value);
-                    this.mCategory.OnPrePropertyChanged(this, "Category");
+                    this.mCategory.NotifyBeforePropertyChanged(this, "Category");
                     this.UnsubscribePropertiesChangedHandler(this.mCategory);
                     this.mCategory = value;
                     this.SubscribePropertiesChangedHandler(this.mCategory);
-                    this.mCategory.OnPropertyChanged(this, "Category");
+                    this.mCategory.NotifyAfterPropertyChanged(this, "Category");
                 }
             }
         }
@@ -114,11 +114,11 @@ namespace Tordaza.BowTieXP.Data
                 if (value != this.mType)
                 {
                     this.ValidateNewPropertyValue(value);
-                    this.mType.OnPrePropertyChanged(this, "Type");
+                    this.mType.NotifyBeforePropertyChanged(this, "Type");
                     this.UnsubscribePropertiesChangedHandler(this.mType);
                     this.mType = value;
                     this.SubscribePropertiesChangedHandler(this.mType);
-                    this.mType.OnPropertyChanged(this, "Type");
+                    this.mType.NotifyAfterPropertyChanged(this, "Type");
                 }
             }
         }

@@ -39,7 +39,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 this.code = value;
             }
         }
@@ -54,7 +54,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 this.description = value;
             }
         }
@@ -69,7 +69,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 this.longDescription = value;
             }
         }
@@ -84,7 +84,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 if (value != backColor)
                 {
                     backColor = value;
@@ -99,7 +99,7 @@ namespace Tordaza.BowTieXP.Data
             get { return textColor; }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 if (value != textColor)
                 {
                     textColor = value;
@@ -114,7 +114,7 @@ namespace Tordaza.BowTieXP.Data
             get { return patternColor; }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 if (value != patternColor)
                 {
                     patternColor = value;
@@ -129,7 +129,7 @@ namespace Tordaza.BowTieXP.Data
             get { return pattern; }
             set
             {
-                base.AssertNotReadOnly();
+                base.EnsureWritable();
                 if (value != pattern)
                 {
                     pattern = value;

@@ -24,20 +24,20 @@ namespace Tordaza.BowTieXP.Data
             get { return escalationFactorTypes; }
         }
 
-        internal override void SerializeTo(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             // The base data is written before the entries and read back in the same order; the
             // element names must match DeserializeFrom.
             writer.BeginElement("EscalationFactorTypes");
-            base.SerializeTo(writer);
+            base.Serialize(writer);
             writer.WriteEntityList(this.EscalationFactorTypes, "Entries");
             writer.EndElement();
         }
 
-        internal override void DeserializeFrom(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("EscalationFactorTypes");
-            base.DeserializeFrom(reader);
+            base.Deserialize(reader);
             reader.ReadEntityList(this.EscalationFactorTypes, "Entries");
             reader.EndElement();
         }
@@ -80,7 +80,7 @@ namespace Tordaza.BowTieXP.Data
             get { return code; }
             // No null check is made, and Validate does not require a code, so an empty code is
             // normal here.
-            set { OnBeforeChange(); code = value; }
+            set { EnsureWritable(); code = value; }
         }
 
         [PropertyDescription("Name", PropertyCategory.None)]
@@ -88,7 +88,7 @@ namespace Tordaza.BowTieXP.Data
         public string Description
         {
             get { return description; }
-            set { OnBeforeChange(); description = value; }
+            set { EnsureWritable(); description = value; }
         }
 
         [PropertyDescription("Description", PropertyCategory.None)]
@@ -96,7 +96,7 @@ namespace Tordaza.BowTieXP.Data
         public string LongDescription
         {
             get { return longDescription; }
-            set { OnBeforeChange(); longDescription = value; }
+            set { EnsureWritable(); longDescription = value; }
         }
 
         [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
@@ -106,7 +106,7 @@ namespace Tordaza.BowTieXP.Data
             get { return color; }
             // OnBeforeChange runs before the comparison, so assigning an unchanged colour still
             // raises it.
-            set { OnBeforeChange(); if (value != color) { color = value; } }
+            set { EnsureWritable(); if (value != color) { color = value; } }
         }
 
         [PropertyDescription("Text Color", PropertyCategory.None)]
@@ -114,7 +114,7 @@ namespace Tordaza.BowTieXP.Data
         public Color TextColor
         {
             get { return textColor; }
-            set { OnBeforeChange(); if (value != textColor) { textColor = value; } }
+            set { EnsureWritable(); if (value != textColor) { textColor = value; } }
         }
 
         [PropertyDescription("Pattern color", PropertyCategory.None)]
@@ -122,7 +122,7 @@ namespace Tordaza.BowTieXP.Data
         public Color PatternColor
         {
             get { return patternColor; }
-            set { OnBeforeChange(); if (value != patternColor) { patternColor = value; } }
+            set { EnsureWritable(); if (value != patternColor) { patternColor = value; } }
         }
 
         [PropertyDescription("Pattern", PropertyCategory.None)]
@@ -130,7 +130,7 @@ namespace Tordaza.BowTieXP.Data
         public HatchStyle Pattern
         {
             get { return pattern; }
-            set { OnBeforeChange(); if (!(value == pattern)) { pattern = value; } }
+            set { EnsureWritable(); if (!(value == pattern)) { pattern = value; } }
         }
 
         /// <summary>
@@ -171,12 +171,12 @@ namespace Tordaza.BowTieXP.Data
             return a;
         }
 
-        internal override void SerializeTo(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             // Element names and order make up the file format. DeserializeFrom reads them in this
             // same order.
             writer.BeginElement("EscalationFactorType");
-            base.SerializeTo(writer);
+            base.Serialize(writer);
             writer.WriteValue("Description", Description);
             writer.WriteValue("Code", Code);
             writer.WriteValue("LongDescription", LongDescription);
@@ -187,10 +187,10 @@ namespace Tordaza.BowTieXP.Data
             writer.EndElement();
         }
 
-        internal override void DeserializeFrom(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("EscalationFactorType");
-            base.DeserializeFrom(reader);
+            base.Deserialize(reader);
             // Loading assigns through the setters, so each field raises OnBeforeChange.
             Description = reader.ReadStringElement("Description");
             Code = reader.ReadStringElement("Code");

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Linq;
 using System.Text;
-using Tordaza.BowTieXP.Utilities;
 using Tordaza.BowTieXP.Notifications;
 using System.Data;
 using System.ComponentModel;
@@ -72,7 +71,7 @@ namespace Tordaza.BowTieXP.Data
             get { return orgUnit; }
             set
             {
-                CheckReadOnlyAndViewPermission( GetType(), value );
+                AssertSetAllowed( GetType(), value );
 
                 // Setting the same unit again sends no notifications.
                 if ( value == orgUnit ) return;
@@ -81,11 +80,11 @@ namespace Tordaza.BowTieXP.Data
                 // after it. The handler is unsubscribed before assignment so it moves from the old
                 // unit to the new one.
                 ValidateNewPropertyValue( value );
-                orgUnit.AboutToModify( this, "OrgUnit" );
+                orgUnit.NotifyBeforePropertyChanged( this, "OrgUnit" );
                 UnsubscribePropertiesChangedHandler( this.OrgUnit );
                 orgUnit = value;
                 SubscribePropertiesChangedHandler( this.OrgUnit );
-                orgUnit.Modified( this, "OrgUnit" );
+                orgUnit.NotifyAfterPropertyChanged( this, "OrgUnit" );
             }
         }
 
@@ -256,11 +255,11 @@ namespace Tordaza.BowTieXP.Data
         #endregion
 
         #region FileImportable & FileExportable
-        internal override void WriteProperties( BowTieXmlWriter createElement )
+        internal override void Serialize( BowTieXmlWriter createElement )
         {
             createElement.BeginElement( "FillOut" );
 
-            base.WriteProperties( createElement );
+            base.Serialize( createElement );
 
             createElement.WriteValue( "Date", Date );
             createElement.WriteValue( "Description", Description );
@@ -304,13 +303,13 @@ namespace Tordaza.BowTieXP.Data
             createElement.Writer.WriteEndElement();
         }
 
-        internal override void ReadProperties( XmlCaseReader readElement )
+        internal override void Deserialize( XmlCaseReader readElement )
         {
             readElement.BeginElement( "FillOut" );
 
             // Reads must follow the element order that WriteProperties produces. Values go through
             // the property setters, so Date loses its time part and both dates are validated.
-            base.ReadProperties( readElement );
+            base.Deserialize( readElement );
 
             Date = readElement.ReadDateTimeElement( "Date" );
             Description = readElement.ReadStringElement( "Description" );

@@ -139,7 +139,7 @@ namespace Tordaza.BowTieXP.Data {
 				if (value != null && value.Equals(OwningBowTieCaseFile.DisplayOptions.DefaultFont.Font))
 					value = null;
 
-				ThrowIfReadOnly();
+				EnsureWritable();
 
 				// The undo command captures the new and old override before the field is
 				// overwritten. No command or event is produced when nothing changes, including a
@@ -176,7 +176,7 @@ namespace Tordaza.BowTieXP.Data {
 				if (value.ToArgb() == OwningBowTieCaseFile.DisplayOptions.DefaultFont.Color.ToArgb())
 					value = Color.Empty;
 
-				ThrowIfReadOnly();
+				EnsureWritable();
 
 				if (value != fontColorOverride) {
 					CommandManager.Inst.AddCommand(
@@ -220,7 +220,7 @@ namespace Tordaza.BowTieXP.Data {
 				if (value != null && value.Equals(OwningBowTieCaseFile.DisplayOptions.DefaultExtraInfoFont.Font))
 					value = null;
 
-				ThrowIfReadOnly();
+				EnsureWritable();
 
 				if (value != extraInfoFontOverride) {
 					CommandManager.Inst.AddCommand(
@@ -252,7 +252,7 @@ namespace Tordaza.BowTieXP.Data {
 				if (value.ToArgb() == OwningBowTieCaseFile.DisplayOptions.DefaultExtraInfoFont.Color.ToArgb())
 					value = Color.Empty;
 
-				ThrowIfReadOnly();
+				EnsureWritable();
 
 				if (value != extraInfoFontColorOverride) {
 					CommandManager.Inst.AddCommand(

@@ -172,21 +172,21 @@ namespace Tordaza.BowTieXP.Data
 		/// </summary>
 		[Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
 		[PropertyDescription("Hazard code")]
-		public String Code { get { return code; } set { assertNotReadOnly(); code = value; } }
+		public String Code { get { return code; } set { EnsureWritable(); code = value; } }
 
 		/// <summary>
 		/// Gets or sets the name of this <see cref="Hazard"/>
 		/// </summary>
 		[Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
 		[PropertyDescription("Hazard name")]
-		public String Name { get { return name; } set { assertNotReadOnly(); name = value; } }
+		public String Name { get { return name; } set { EnsureWritable(); name = value; } }
 
 		/// <summary>
 		/// Gets or sets a description for this <see cref="Hazard"/>
 		/// </summary>
 		[Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
 		[PropertyDescription("Description")]
-		public String Description { get { return description; } set { assertNotReadOnly(); description = value; } }
+		public String Description { get { return description; } set { EnsureWritable(); description = value; } }
 
 		/// <summary>
 		/// Gets or sets the description of the top event used at the center of the diagram
@@ -194,7 +194,7 @@ namespace Tordaza.BowTieXP.Data
 		[Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
 		[PropertyDescription("Top event")]
 
-		public String TopEvent { get { return topEvent; } set { assertNotReadOnly(); topEvent = value; } }
+		public String TopEvent { get { return topEvent; } set { EnsureWritable(); topEvent = value; } }
 
 		/// <summary>
 		/// Gets or sets the description of unplaced barriers such as messages that are not directly related to <see cref="Threat"/>s or <see cref="Consequence"/>s
@@ -203,7 +203,7 @@ namespace Tordaza.BowTieXP.Data
 		[PropertyDescription("Unplaced #BowTieControl@m#")]
 		public String UnplacedBarriers
 		{
-			get { return unplacedBarriers; } set { assertNotReadOnly(); unplacedBarriers = value; }
+			get { return unplacedBarriers; } set { EnsureWritable(); unplacedBarriers = value; }
 		}
 		#endregion
 
@@ -215,7 +215,7 @@ namespace Tordaza.BowTieXP.Data
 		[PropertyDescription("Header & Footer Alignment")]
 		public BowTieAlignment HeaderAndFooterAlignment
 		{
-			get { return headerAndFooterAlignment; } set { assertNotReadOnly(); headerAndFooterAlignment = value; }
+			get { return headerAndFooterAlignment; } set { EnsureWritable(); headerAndFooterAlignment = value; }
 		}
 
 		/// <summary>
@@ -226,7 +226,7 @@ namespace Tordaza.BowTieXP.Data
 		[PropertyDescription("Header For Diagram")]
 		public String HeaderForDiagram
 		{
-			get { return headerForDiagram; } set { assertNotReadOnly(); headerForDiagram = value; }
+			get { return headerForDiagram; } set { EnsureWritable(); headerForDiagram = value; }
 		}
 
 		/// <summary>
@@ -236,7 +236,7 @@ namespace Tordaza.BowTieXP.Data
 		[PropertyDescription("Footer for diagram")]
 		public String FooterForDiagram
 		{
-			get { return footerForDiagram; } set { assertNotReadOnly(); footerForDiagram = value; }
+			get { return footerForDiagram; } set { EnsureWritable(); footerForDiagram = value; }
 		}
 		#endregion
 
@@ -248,7 +248,7 @@ namespace Tordaza.BowTieXP.Data
 		[PropertyDescription("Revision Information Box Alignment")]
 		public BowTieAlignment InfoBoxAlignment
 		{
-			get { return infoBoxAlignment; } set { assertNotReadOnly(); infoBoxAlignment = value; }
+			get { return infoBoxAlignment; } set { EnsureWritable(); infoBoxAlignment = value; }
 		}
 
 		/// <summary>
@@ -258,7 +258,7 @@ namespace Tordaza.BowTieXP.Data
 		[PropertyDescription("Author")]
 		public String InfoBoxAuthor
 		{
-			get { return infoBoxAuthor; } set { assertNotReadOnly(); infoBoxAuthor = value; }
+			get { return infoBoxAuthor; } set { EnsureWritable(); infoBoxAuthor = value; }
 		}
 
 		/// <summary>
@@ -268,7 +268,7 @@ namespace Tordaza.BowTieXP.Data
 		[PropertyDescription("Revision #")]
 		public String InfoBoxRevNumber
 		{
-			get { return infoBoxRevNumber; } set { assertNotReadOnly(); infoBoxRevNumber = value; }
+			get { return infoBoxRevNumber; } set { EnsureWritable(); infoBoxRevNumber = value; }
 		}
 
 		/// <summary>
@@ -281,7 +281,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return infoBoxRevDate; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				// ValidateDateTime sees the raw value. The field stores the StripTime result.
 				ValidateDateTime(value);
 				infoBoxRevDate = StripTime(value);
@@ -295,7 +295,7 @@ namespace Tordaza.BowTieXP.Data
 		[PropertyDescription("Reference #")]
 		public String InfoBoxRefNumber
 		{
-			get { return infoBoxRefNumber; } set { assertNotReadOnly(); infoBoxRefNumber = value; }
+			get { return infoBoxRefNumber; } set { EnsureWritable(); infoBoxRefNumber = value; }
 		}
 
 		/// <summary>
@@ -305,7 +305,7 @@ namespace Tordaza.BowTieXP.Data
 		[PropertyDescription("Notes")]
 		public String InfoBoxNotes
 		{
-			get { return infoBoxNotes; } set { assertNotReadOnly(); infoBoxNotes = value; }
+			get { return infoBoxNotes; } set { EnsureWritable(); infoBoxNotes = value; }
 		}
 
 		#endregion
@@ -318,7 +318,7 @@ namespace Tordaza.BowTieXP.Data
 		[PropertyDescription("Sign off comment")]
 		public String SignOffComment
 		{
-			get { return signOffComment; } set { assertNotReadOnly(); signOffComment = value; }
+			get { return signOffComment; } set { EnsureWritable(); signOffComment = value; }
 		}
 
 		/// <summary>
@@ -328,7 +328,7 @@ namespace Tordaza.BowTieXP.Data
 		[PropertyDescription("Build complete")]
 		public bool SignOffBuildComplete
 		{
-			get { return signOffBuildComplete; } set { assertNotReadOnly(); signOffBuildComplete = value; }
+			get { return signOffBuildComplete; } set { EnsureWritable(); signOffBuildComplete = value; }
 		}
 
 		/// <summary>
@@ -341,7 +341,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return signOffDate; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				ValidateDateTime(value);
 				signOffDate = StripTime(value);
 			}
@@ -357,7 +357,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return signOffAuthorized; }
 			set
 			{
-				verifyNotNullValue(this.GetType(), value);
+				AssertSetAllowed(this.GetType(), value);
 				// Assigning the current value does nothing, so a back-link is never added twice.
 				if (value != signOffAuthorized)
 				{
@@ -366,11 +366,11 @@ namespace Tordaza.BowTieXP.Data
 					// still points at it, and then the new value gains both. The name string must
 					// match the property name, because back-link lookups such as
 					// LocalImplementations filter on it.
-					signOffAuthorized.RemovePropertyBackLink(this, "SignOffAuthorized");
+					signOffAuthorized.NotifyBeforePropertyChanged(this, "SignOffAuthorized");
 					UnsubscribePropertiesChangedHandler(signOffAuthorized);
 					signOffAuthorized = value;
 					SubscribePropertiesChangedHandler(signOffAuthorized);
-					signOffAuthorized.AddPropertyBackLink(this, "SignOffAuthorized");
+					signOffAuthorized.NotifyAfterPropertyChanged(this, "SignOffAuthorized");
 				}
 			}
 		}
@@ -387,16 +387,16 @@ namespace Tordaza.BowTieXP.Data
 			get { return buildPhase; }
 			set
 			{
-				verifyNotNullValue(this.GetType(), value);
+				AssertSetAllowed(this.GetType(), value);
 				if (value != buildPhase)
 				{
 					ValidateNewPropertyValue(value);
 					// Same back-link swap as SignOffAuthorized, with the matching property name.
-					buildPhase.RemovePropertyBackLink(this, "BuildPhase");
+					buildPhase.NotifyBeforePropertyChanged(this, "BuildPhase");
 					UnsubscribePropertiesChangedHandler(buildPhase);
 					buildPhase = value;
 					SubscribePropertiesChangedHandler(buildPhase);
-					buildPhase.AddPropertyBackLink(this, "BuildPhase");
+					buildPhase.NotifyAfterPropertyChanged(this, "BuildPhase");
 				}
 			}
 		}
@@ -411,15 +411,15 @@ namespace Tordaza.BowTieXP.Data
 			get { return category; }
 			set
 			{
-				verifyNotNullValue(this.GetType(), value);
+				AssertSetAllowed(this.GetType(), value);
 				if (value != category)
 				{
 					ValidateNewPropertyValue(value);
-					category.RemovePropertyBackLink(this, "Category");
+					category.NotifyBeforePropertyChanged(this, "Category");
 					UnsubscribePropertiesChangedHandler(category);
 					category = value;
 					SubscribePropertiesChangedHandler(category);
-					category.AddPropertyBackLink(this, "Category");
+					category.NotifyAfterPropertyChanged(this, "Category");
 				}
 			}
 		}
@@ -434,15 +434,15 @@ namespace Tordaza.BowTieXP.Data
 			get { return type; }
 			set
 			{
-				verifyNotNullValue(this.GetType(), value);
+				AssertSetAllowed(this.GetType(), value);
 				if (value != type)
 				{
 					ValidateNewPropertyValue(value);
-					type.RemovePropertyBackLink(this, "Type");
+					type.NotifyBeforePropertyChanged(this, "Type");
 					UnsubscribePropertiesChangedHandler(type);
 					type = value;
 					SubscribePropertiesChangedHandler(type);
-					type.AddPropertyBackLink(this, "Type");
+					type.NotifyAfterPropertyChanged(this, "Type");
 				}
 			}
 		}
@@ -457,15 +457,15 @@ namespace Tordaza.BowTieXP.Data
 			get { return accountable; }
 			set
 			{
-				verifyNotNullValue(this.GetType(), value);
+				AssertSetAllowed(this.GetType(), value);
 				if (value != accountable)
 				{
 					ValidateNewPropertyValue(value);
-					accountable.RemovePropertyBackLink(this, "Accountable");
+					accountable.NotifyBeforePropertyChanged(this, "Accountable");
 					UnsubscribePropertiesChangedHandler(accountable);
 					accountable = value;
 					SubscribePropertiesChangedHandler(accountable);
-					accountable.AddPropertyBackLink(this, "Accountable");
+					accountable.NotifyAfterPropertyChanged(this, "Accountable");
 				}
 			}
 		}
@@ -501,7 +501,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return riskAssessment1; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				// Assigning the current value is accepted even while SetRAFromConsequences is on.
 				// Only a real change is checked. The read-only check runs either way.
 				if (riskAssessment1 != value)
@@ -522,7 +522,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return riskAssessment2; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (riskAssessment2 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -541,7 +541,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return riskAssessment3; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (riskAssessment3 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -560,7 +560,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return riskAssessment4; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (riskAssessment4 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -579,7 +579,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return riskAssessment5; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (riskAssessment5 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -598,7 +598,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return riskAssessment6; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (riskAssessment6 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -617,7 +617,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return riskAssessment7; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (riskAssessment7 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -636,7 +636,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return riskAssessment8; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (riskAssessment8 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -655,7 +655,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return residualRiskAssessment1; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (residualRiskAssessment1 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -674,7 +674,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return residualRiskAssessment2; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (residualRiskAssessment2 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -693,7 +693,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return residualRiskAssessment3; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (residualRiskAssessment3 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -712,7 +712,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return residualRiskAssessment4; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (residualRiskAssessment4 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -731,7 +731,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return residualRiskAssessment5; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (residualRiskAssessment5 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -750,7 +750,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return residualRiskAssessment6; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (residualRiskAssessment6 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -769,7 +769,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return residualRiskAssessment7; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (residualRiskAssessment7 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -788,7 +788,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return residualRiskAssessment8; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (residualRiskAssessment8 != value)
 				{
 					assertAllowedToSetExplicitRiskAssessment();
@@ -807,7 +807,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return setRAFromConsequences; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				if (value != setRAFromConsequences)
 				{
 					// Turning the flag on recalculates at once and overwrites any explicit values.
@@ -879,7 +879,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return intendedPurpose; }
 			set
 			{
-				assertNotReadOnly();
+				EnsureWritable();
 				// Every assignment, including loading, is filtered.
 				intendedPurpose = FilterOutWbt(value);
 			}
@@ -894,7 +894,7 @@ namespace Tordaza.BowTieXP.Data
 		[PropertyDescription("Owner")]
 		public string Owner
 		{
-			get { return owner; } set { assertNotReadOnly(); owner = value; }
+			get { return owner; } set { EnsureWritable(); owner = value; }
 		}
 
 		/// <summary>
@@ -952,14 +952,14 @@ namespace Tordaza.BowTieXP.Data
 			get { return globalHazard; }
 			set
 			{
-				verifyNotNullValue(this.GetType(), value);
+				AssertSetAllowed(this.GetType(), value);
 				if (value != globalHazard)
 				{
 					ValidateNewPropertyValue(value);
 					assertValidGlobalHazard(value);
 					// The back-link named "GlobalHazard" is what LocalImplementations and
 					// HasLocalHazard read on the target hazard.
-					globalHazard.RemovePropertyBackLink(this, "GlobalHazard");
+					globalHazard.NotifyBeforePropertyChanged(this, "GlobalHazard");
 					UnsubscribePropertiesChangedHandler(globalHazard);
 					globalHazard = value;
 					// Inside an edit the cleanup is left to EndEdit or EndEditWithoutUndo, so it
@@ -967,7 +967,7 @@ namespace Tordaza.BowTieXP.Data
 					if (!InEdit)
 						ClearGlobalBowTieControlLinks();
 					SubscribePropertiesChangedHandler(globalHazard);
-					globalHazard.AddPropertyBackLink(this, "GlobalHazard");
+					globalHazard.NotifyAfterPropertyChanged(this, "GlobalHazard");
 				}
 			}
 		}
@@ -1129,7 +1129,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return lopaHazardAcceptanceCriteria; }
 			// The setter only stores the target. lopaCurResult and lopaFutResult are not touched
 			// here.
-			set { assertNotReadOnly(); lopaHazardAcceptanceCriteria = value; }
+			set { EnsureWritable(); lopaHazardAcceptanceCriteria = value; }
 		}
 
 		/// <summary>
@@ -2313,9 +2313,9 @@ namespace Tordaza.BowTieXP.Data
 		public void SetReadOnly(Boolean? value)
 		{
 			// The cache-flush event fires only when the value actually changes.
-			if (value != readOnly)
+			if (value != readOnlyOverride)
 			{
-				readOnly = value;
+				readOnlyOverride = value;
 				OwningBowTieCaseFile.fireReadOnlyCacheFlushPleaseEvent(this, new EventArgs());
 			}
 		}

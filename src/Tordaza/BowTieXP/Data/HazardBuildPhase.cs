@@ -88,7 +88,7 @@ namespace Tordaza.BowTieXP.Data
             get { return mCode; }
             set
             {
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 mCode = value;
             }
         }
@@ -101,7 +101,7 @@ namespace Tordaza.BowTieXP.Data
             get { return mDescription; }
             set
             {
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 mDescription = value;
             }
         }
@@ -114,7 +114,7 @@ namespace Tordaza.BowTieXP.Data
             get { return mLongDescription; }
             set
             {
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 mLongDescription = value;
             }
         }
@@ -129,7 +129,7 @@ namespace Tordaza.BowTieXP.Data
             // still raises it.
             set
             {
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 if (value != mColor)
                 {
                     mColor = value;
@@ -145,7 +145,7 @@ namespace Tordaza.BowTieXP.Data
             get { return mTextColor; }
             set
             {
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 if (value != mTextColor)
                 {
                     mTextColor = value;
@@ -161,7 +161,7 @@ namespace Tordaza.BowTieXP.Data
             get { return mPatternColor; }
             set
             {
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 if (value != mPatternColor)
                 {
                     mPatternColor = value;
@@ -181,7 +181,7 @@ namespace Tordaza.BowTieXP.Data
             get { return mPattern; }
             set
             {
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 if (value != mPattern)
                 {
                     mPattern = value;

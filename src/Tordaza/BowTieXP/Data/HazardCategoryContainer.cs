@@ -1,16 +1,7 @@
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
-using Tordaza.BowTieXP.Tasks;
-using Tordaza.BowTieXP.Exporters;
 using Northwoods.Go;
 using Tordaza.BowTieXP.Diagram;
-using Tordaza.BowTieXP.Forms;
-using Tordaza.BowTieXP.Language;
-using Tordaza.BowTieXP.Quantification.Lopa;
-using Tordaza.BowTieXP.Quantification;
-using Tordaza.BowTieXP.Quantification.Arm;
-using Tordaza.BowTieXP.Solvers;
-using Tordaza.BowTieXP.Dependency;
 
 using Tordaza.BowTieXP.Controls;
 using Tordaza.BowTieXP.Notifications;
@@ -38,11 +29,11 @@ namespace Tordaza.BowTieXP.Data
             get { return hazardCategory; }
         }
 
-        internal override void SaveTo(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             writer.BeginElement("HazardCategories");
 
-            base.SaveTo(writer);
+            base.Serialize(writer);
             // Saved as HazardCategories with an Entries list. LoadFrom expects exactly these
             // element names.
             writer.WriteEntityList(HazardCategories, "Entries");
@@ -50,11 +41,11 @@ namespace Tordaza.BowTieXP.Data
             writer.EndElement();
         }
 
-        internal override void LoadFrom(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("HazardCategories");
 
-            base.LoadFrom(reader);
+            base.Deserialize(reader);
             reader.ReadEntityList(HazardCategories, "Entries");
             // Must run after ReadEntityList because it is given the entries just loaded. Files
             // from Version_2012_07_20_ExtraFieldsAndTextFormatting onward skip it.

@@ -90,7 +90,7 @@ namespace Tordaza.BowTieXP.Data
             get { return mCode; }
             set
             {
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 mCode = value;
             }
         }
@@ -103,7 +103,7 @@ namespace Tordaza.BowTieXP.Data
             get { return mDescription; }
             set
             {
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 mDescription = value;
             }
         }
@@ -116,7 +116,7 @@ namespace Tordaza.BowTieXP.Data
             get { return mLongDescription; }
             set
             {
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 mLongDescription = value;
             }
         }
@@ -131,7 +131,7 @@ namespace Tordaza.BowTieXP.Data
             {
                 // Raised before the equality check, so setting the same colour still counts as a
                 // modification.
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 if (value != mColor)
                 {
                     mColor = value;
@@ -147,7 +147,7 @@ namespace Tordaza.BowTieXP.Data
             get { return mTextColor; }
             set
             {
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 if (value != mTextColor)
                 {
                     mTextColor = value;
@@ -163,7 +163,7 @@ namespace Tordaza.BowTieXP.Data
             get { return mPatternColor; }
             set
             {
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 if (value != mPatternColor)
                 {
                     mPatternColor = value;
@@ -183,7 +183,7 @@ namespace Tordaza.BowTieXP.Data
             get { return mPattern; }
             set
             {
-                this.OnEntityModifying();
+                this.EnsureWritable();
                 if (value != mPattern)
                 {
                     mPattern = value;

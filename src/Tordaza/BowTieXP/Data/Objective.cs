@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using HiddenTools;
-using Tordaza.HiddenTools;
 using System.ComponentModel;
 using Tordaza.BowTieXP.Notifications;
 
@@ -39,7 +37,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _Description; }
             set
             {
-                this.RaisePropertyChanging();
+                this.EnsureWritable();
                 this._Description = value;
             }
         }
@@ -52,7 +50,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _Code; }
             set
             {
-                this.RaisePropertyChanging();
+                this.EnsureWritable();
                 this._Code = value;
             }
         }
@@ -65,7 +63,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _LongDescription; }
             set
             {
-                this.RaisePropertyChanging();
+                this.EnsureWritable();
                 this._LongDescription = value;
             }
         }
@@ -78,7 +76,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _MaturityLevel; }
             set
             {
-                this.RaisePropertyChanging(this.GetType(), value);
+                this.AssertSetAllowed(this.GetType(), value);
                 if (value != _MaturityLevel)
                 {
                     // The old level is detached and unsubscribed before the field changes, and the
@@ -86,11 +84,11 @@ namespace Tordaza.BowTieXP.Data
                     // attach call, so to clear the link pass the case file's null-value level
                     // instead.
                     this.ValidateNewPropertyValue(value);
-                    _MaturityLevel.RaiseEntityIsBeingDetachedFromParent(this, "MaturityLevel");
+                    _MaturityLevel.NotifyBeforePropertyChanged(this, "MaturityLevel");
                     this.UnsubscribePropertiesChangedHandler(_MaturityLevel);
                     _MaturityLevel = value;
                     this.SubscribePropertiesChangedHandler(_MaturityLevel);
-                    _MaturityLevel.RaiseEntityHasBeenAttachedToParent(this, "MaturityLevel");
+                    _MaturityLevel.NotifyAfterPropertyChanged(this, "MaturityLevel");
                 }
             }
         }
@@ -238,11 +236,11 @@ namespace Tordaza.BowTieXP.Data
         }
 
         #region Load n Save
-        internal override void WriteFields(BowTieXmlWriter arg_TagSaver)
+        internal override void Serialize(BowTieXmlWriter arg_TagSaver)
         {
             arg_TagSaver.BeginElement("Objective");
 
-            base.WriteFields(arg_TagSaver);
+            base.Serialize(arg_TagSaver);
 
             arg_TagSaver.WriteValue("Code", this.Code);
             arg_TagSaver.WriteValue("Description", this.Description);
@@ -257,13 +255,13 @@ namespace Tordaza.BowTieXP.Data
             arg_TagSaver.EndElement();
         }
 
-        internal override void ReadFields(XmlCaseReader l)
+        internal override void Deserialize(XmlCaseReader l)
         {
             l.BeginElement("Objective");
 
             // Reads must follow the order WriteFields uses: base fields, Code, Description,
             // LongDescription, MaturityLevel, then the three lists.
-            base.ReadFields(l);
+            base.Deserialize(l);
 
             this.Code = l.ReadStringElement("Code");
             this.Description = l.ReadStringElement("Description");

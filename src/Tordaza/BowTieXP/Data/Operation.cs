@@ -40,7 +40,7 @@ namespace Tordaza.BowTieXP.Data
             get { return code; }
             set
             {
-                ValidateIsInEdit();
+                EnsureWritable();
                 code = value;
             }
         }
@@ -53,7 +53,7 @@ namespace Tordaza.BowTieXP.Data
             get { return description; }
             set
             {
-                ValidateIsInEdit();
+                EnsureWritable();
                 description = value;
             }
         }
@@ -65,7 +65,7 @@ namespace Tordaza.BowTieXP.Data
             get { return category; }
             set
             {
-                ValidateIsInEdit(this.GetType(), value);
+                AssertSetAllowed(this.GetType(), value);
                 // Assigning the same value again returns early, so the back link and subscription
                 // are not removed and re-added.
                 if (value == category)
@@ -74,11 +74,11 @@ namespace Tordaza.BowTieXP.Data
                 // Detach from the old value before assigning and attach to the new one after. This
                 // keeps exactly one back link and one change subscription, both on the current
                 // value.
-                category.RemoveBackLink(this, "Category");
+                category.NotifyBeforePropertyChanged(this, "Category");
                 UnsubscribePropertiesChangedHandler(category);
                 category = value;
                 SubscribePropertiesChangedHandler(category);
-                category.AddBackLink(this, "Category");
+                category.NotifyAfterPropertyChanged(this, "Category");
             }
         }
 
@@ -90,15 +90,15 @@ namespace Tordaza.BowTieXP.Data
             get { return type; }
             set
             {
-                ValidateIsInEdit(this.GetType(), value);
+                AssertSetAllowed(this.GetType(), value);
                 if (value == type)
                     return;
                 ValidateNewPropertyValue(value);
-                type.RemoveBackLink(this, "Type");
+                type.NotifyBeforePropertyChanged(this, "Type");
                 UnsubscribePropertiesChangedHandler(type);
                 type = value;
                 SubscribePropertiesChangedHandler(type);
-                type.AddBackLink(this, "Type");
+                type.NotifyAfterPropertyChanged(this, "Type");
             }
         }
 
@@ -109,7 +109,7 @@ namespace Tordaza.BowTieXP.Data
             get { return soobColumnWidth; }
             set
             {
-                ValidateIsInEdit();
+                EnsureWritable();
                 soobColumnWidth = value;
             }
         }
@@ -121,15 +121,15 @@ namespace Tordaza.BowTieXP.Data
             get { return responsible; }
             set
             {
-                ValidateIsInEdit(this.GetType(), value);
+                AssertSetAllowed(this.GetType(), value);
                 if (value == responsible)
                     return;
                 ValidateNewPropertyValue(value);
-                responsible.RemoveBackLink(this, "Responsible");
+                responsible.NotifyBeforePropertyChanged(this, "Responsible");
                 UnsubscribePropertiesChangedHandler(responsible);
                 responsible = value;
                 SubscribePropertiesChangedHandler(responsible);
-                responsible.AddBackLink(this, "Responsible");
+                responsible.NotifyAfterPropertyChanged(this, "Responsible");
             }
         }
 
@@ -620,10 +620,10 @@ namespace Tordaza.BowTieXP.Data
         /// the read order in DeserializeFrom. Risk factors are stored under the element name
         /// "Equipment", which DeserializeFrom also reads.
         /// </summary>
-        internal override void SerializeTo(BowTieXmlWriter mainnode)
+        internal override void Serialize(BowTieXmlWriter mainnode)
         {
             mainnode.BeginElement("Operation");
-            base.SerializeTo(mainnode);
+            base.Serialize(mainnode);
 
             mainnode.WriteValue("Description", Description);
 
@@ -639,10 +639,10 @@ namespace Tordaza.BowTieXP.Data
             mainnode.EndElement();
         }
 
-        internal override void DeserializeFrom(XmlCaseReader mainnode)
+        internal override void Deserialize(XmlCaseReader mainnode)
         {
             mainnode.BeginElement("Operation");
-            base.DeserializeFrom(mainnode);
+            base.Deserialize(mainnode);
 
             this.Description = mainnode.ReadStringElement("Description");
 

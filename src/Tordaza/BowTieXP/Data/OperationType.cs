@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using Geometry;
 using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data {
@@ -23,7 +22,7 @@ namespace Tordaza.BowTieXP.Data {
 		public string Code {
 			get { return code; }
 			set { 
-				EnsureNotReadOnly ();
+				EnsureWritable();
 				this.code = value;
 			}
 		}
@@ -34,7 +33,7 @@ namespace Tordaza.BowTieXP.Data {
 		public string Description {
 			get { return description; }
 			set { 
-				EnsureNotReadOnly ();
+				EnsureWritable();
 				this.description = value;
 			}
 		}
@@ -45,7 +44,7 @@ namespace Tordaza.BowTieXP.Data {
 		public string LongDescription {
 			get { return longDescription; }
 			set { 
-				EnsureNotReadOnly ();
+				EnsureWritable();
 				this.longDescription = value;
 			}
 		}
@@ -58,7 +57,7 @@ namespace Tordaza.BowTieXP.Data {
 			set {
 				// Read-only is checked before the value is compared, so assigning the same colour
 				// is still checked.
-				EnsureNotReadOnly ();
+				EnsureWritable();
 				if (value != color) {
 					color = value;
 				}
@@ -71,7 +70,7 @@ namespace Tordaza.BowTieXP.Data {
 		public Color TextColor {
 			get { return textColor; }
 			set { 
-				EnsureNotReadOnly ();
+				EnsureWritable();
 				if (value != textColor) {
 					textColor = value;
 				}
@@ -84,7 +83,7 @@ namespace Tordaza.BowTieXP.Data {
 		public Color PatternColor {
 			get { return patternColor; }
 			set { 
-				EnsureNotReadOnly ();
+				EnsureWritable();
 				if (value != patternColor) {
 					patternColor = value;
 				}
@@ -97,7 +96,7 @@ namespace Tordaza.BowTieXP.Data {
 		public HatchStyle Pattern {
 			get { return pattern; } 	
 			set { 
-				EnsureNotReadOnly ();
+				EnsureWritable();
 				if (value != pattern) {
 					pattern = value;
 				}
@@ -153,9 +152,9 @@ namespace Tordaza.BowTieXP.Data {
 		/// <summary>
 		/// ReadXml for the current format reads the fields in this same order.
 		/// </summary>
-		internal override void WriteXml (BowTieXmlWriter w) {
+		internal override void Serialize (BowTieXmlWriter w) {
 			w.BeginElement ("OperationType");
-			base.WriteXml (w);
+			base.Serialize(w);
 			w.WriteValue ("Description", Description);
 			w.WriteValue ("Code", Code);
 			w.WriteValue ("LongDescription", LongDescription);
@@ -166,7 +165,7 @@ namespace Tordaza.BowTieXP.Data {
 			w.EndElement ();
 		}
 
-		internal override void ReadXml (XmlCaseReader r) {
+		internal override void Deserialize (XmlCaseReader r) {
 			r.BeginElement ("OperationType");
 			// Before v13_2_0 the ID is read as an optional element and registered only when
 			// non-negative. Unlike categories, colours and pattern are read for every such
@@ -186,7 +185,7 @@ namespace Tordaza.BowTieXP.Data {
 				// In the old layout LongDescription comes last, after the pattern.
 				LongDescription = r.ReadStringElement ("LongDescription");
 			} else {
-				base.ReadXml (r);
+				base.Deserialize(r);
 				Description = r.ReadStringElement ("Description");
 				Code = r.ReadStringElement ("Code");
 				LongDescription = r.ReadStringElement ("LongDescription");

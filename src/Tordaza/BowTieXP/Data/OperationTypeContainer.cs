@@ -1,6 +1,5 @@
 using System;
 
-using Geometry;
 using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data {
@@ -26,16 +25,16 @@ namespace Tordaza.BowTieXP.Data {
 		}
 
 
-		internal override void WriteXml (BowTieXmlWriter w) {
+		internal override void Serialize (BowTieXmlWriter w) {
 			w.BeginElement ("OperationTypes");
-			base.WriteXml (w);
+			base.Serialize(w);
 			w.WriteEntityList (this.OperationTypes, "Entries");
 			w.EndElement ();
 		}
 
-		internal override void ReadXml (XmlCaseReader r) {
+		internal override void Deserialize (XmlCaseReader r) {
 			r.BeginElement ("OperationTypes");
-			base.ReadXml(r);
+			base.Deserialize(r);
 			r.ReadEntityList (this.OperationTypes, "Entries");
 			// Files before v10_0_5 need the list linked through LinkListCopyToDestination after
 			// reading.

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Collections.Generic;
 
-using Tordaza.BowTieXP.Common;
 using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data
@@ -42,7 +41,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			set
 			{
-				DoChangingPropertyValue();
+				EnsureWritable();
 				m_Code = value;
 			}
 		}
@@ -57,7 +56,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			set
 			{
-				DoChangingPropertyValue();
+				EnsureWritable();
 				m_Description = value;
 			}
 		}
@@ -72,7 +71,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			set
 			{
-				DoChangingProperty(GetType(), value);
+				AssertSetAllowed(GetType(), value);
 				// Compares references through object so that any overloaded equality is bypassed;
 				// notifications run only when a different Criticality instance is assigned.
 				if ((object)value != (object)m_Consequence)
@@ -80,11 +79,11 @@ namespace Tordaza.BowTieXP.Data
 					ValidateNewPropertyValue(value);
 					// The old criticality is told of the change and unsubscribed before the swap,
 					// and the new one is subscribed and told after it.
-					m_Consequence.DoChangingOwnerProperty(this, "Criticality");
+					m_Consequence.NotifyBeforePropertyChanged(this, "Criticality");
 					UnsubscribePropertiesChangedHandler(m_Consequence);
 					m_Consequence = value;
 					SubscribePropertiesChangedHandler(m_Consequence);
-					m_Consequence.DoOwnerPropertyChanged(this, "Criticality");
+					m_Consequence.NotifyAfterPropertyChanged(this, "Criticality");
 				}
 			}
 		}

@@ -36,7 +36,7 @@ namespace Tordaza.BowTieXP.Data
         public string Code
         {
             get { return _code; }
-            set { CheckWritableElseThrow(); _code = value; }
+            set { EnsureWritable(); _code = value; }
         }
 
         private string _description = "";
@@ -48,7 +48,7 @@ namespace Tordaza.BowTieXP.Data
         public string Description
         {
             get { return _description; }
-            set { CheckWritableElseThrow(); _description = value; }
+            set { EnsureWritable(); _description = value; }
         }
 
         private OrgUnitType type;
@@ -62,7 +62,7 @@ namespace Tordaza.BowTieXP.Data
             get { return type; }
             set
             {
-                CheckPropertyChangedArguments(GetType(), value);
+                AssertSetAllowed(GetType(), value);
 
                 // Assigning the current value returns here, before validation, so no handlers are
                 // removed or added again.
@@ -73,11 +73,11 @@ namespace Tordaza.BowTieXP.Data
                 // Handlers are detached from the old type before the field is swapped, then
                 // attached to the new one. In another order, the old type would keep notifying
                 // this unit, or the new type's handlers would be removed.
-                type.RemovePropertiesChangedHandlerForProperty(this, "Type");
+                type.NotifyBeforePropertyChanged(this, "Type");
                 UnsubscribePropertiesChangedHandler(type);
                 type = value;
                 SubscribePropertiesChangedHandler(type);
-                type.SubscribePropertiesChangedHandlerForProperty(this, "Type");
+                type.NotifyAfterPropertyChanged(this, "Type");
             }
         }
 
@@ -91,7 +91,7 @@ namespace Tordaza.BowTieXP.Data
         public string Latitude 
         {
             get { return _latitude; }
-            set { CheckWritableElseThrow(); _latitude = value; }
+            set { EnsureWritable(); _latitude = value; }
         }
 
         private string _longitude = "";
@@ -104,7 +104,7 @@ namespace Tordaza.BowTieXP.Data
         public string Longitude 
         {
             get { return _longitude; }
-            set { CheckWritableElseThrow(); _longitude = value; }
+            set { EnsureWritable(); _longitude = value; }
         }
 
         /// <summary>
@@ -152,17 +152,17 @@ namespace Tordaza.BowTieXP.Data
             {
                 // Same detach, swap and attach order as Type, so notifications follow only the
                 // plot plan currently assigned.
-                CheckPropertyChangedArguments(GetType(), value);
+                AssertSetAllowed(GetType(), value);
 
                 if (plotPlan == value)
                     return;
 
                 ValidateNewPropertyValue(value);
-                plotPlan.RemovePropertiesChangedHandlerForProperty(this, "PlotPlan");
+                plotPlan.NotifyBeforePropertyChanged(this, "PlotPlan");
                 UnsubscribePropertiesChangedHandler(plotPlan);
                 plotPlan = value;
                 SubscribePropertiesChangedHandler(plotPlan);
-                plotPlan.SubscribePropertiesChangedHandlerForProperty(this, "PlotPlan");
+                plotPlan.NotifyAfterPropertyChanged(this, "PlotPlan");
             }
         }
 
@@ -176,7 +176,7 @@ namespace Tordaza.BowTieXP.Data
         public float PPL_X
         {
             get { return _PlotplanX; }
-            set { CheckWritableElseThrow(); _PlotplanX = value; }
+            set { EnsureWritable(); _PlotplanX = value; }
         }
 
         private float _PlotplanY;
@@ -189,7 +189,7 @@ namespace Tordaza.BowTieXP.Data
         public float PPL_Y
         {
             get { return _PlotplanY; }
-            set { CheckWritableElseThrow(); _PlotplanY = value; }
+            set { EnsureWritable(); _PlotplanY = value; }
         }
 
 
@@ -203,7 +203,7 @@ namespace Tordaza.BowTieXP.Data
         public float PPL_S
         {
             get { return _PlotplanS; }
-            set { CheckWritableElseThrow(); _PlotplanS = value; }
+            set { EnsureWritable(); _PlotplanS = value; }
         }
 
 
@@ -358,11 +358,11 @@ namespace Tordaza.BowTieXP.Data
 
         #region XML Load and Save Methods
 
-        internal override void WriteProperties(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             // The element order here must match the order ReadProperties consumes.
             writer.BeginElement("OrgUnit");
-            base.WriteProperties(writer);
+            base.Serialize(writer);
             writer.WriteValue("Code", this.Code);
             writer.WriteValue("Description", this.Description);
             writer.WriteLink("Type", this.Type);
@@ -373,10 +373,10 @@ namespace Tordaza.BowTieXP.Data
             writer.EndElement();
         }
 
-        internal override void ReadProperties(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("OrgUnit");
-            base.ReadProperties(reader);
+            base.Deserialize(reader);
             Code = reader.ReadStringElement("Code");
             Description = reader.ReadStringElement("Description");
             Type = (OrgUnitType) reader.ReadLinkedEntity("Type", typeof(OrgUnitType));

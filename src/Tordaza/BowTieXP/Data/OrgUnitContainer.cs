@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Notifications;
-using Tordaza.BowTieXP.Utilities;
 
 
 namespace Tordaza.BowTieXP.Data
@@ -82,19 +81,19 @@ namespace Tordaza.BowTieXP.Data
       }
     }
 
-    internal override void WriteData(BowTieXmlWriter Writer)
+    internal override void Serialize(BowTieXmlWriter Writer)
     {
       Writer.BeginElement("OrgUnitContainer");
-      base.WriteData(Writer);
+      base.Serialize(Writer);
       Writer.WriteEntityList(OrgUnits, "OrgUnits");
       
       Writer.EndElement();
     }
 
-    internal override void ReadData(XmlCaseReader Reader)
+    internal override void Deserialize(XmlCaseReader Reader)
     {
       Reader.BeginElement("OrgUnitContainer");
-      base.ReadData(Reader);
+      base.Deserialize(Reader);
       Reader.ReadEntityList(OrgUnits, "OrgUnits");
       
       Reader.EndElement();

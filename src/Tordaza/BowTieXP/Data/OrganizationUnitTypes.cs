@@ -41,18 +41,18 @@ namespace Tordaza.BowTieXP.Data
         /// "Entries" after them. DeserializeFields reads the same names in the same order, so any
         /// change here must be mirrored there.
         /// </summary>
-        internal override void SerializeFields(BowTieXmlWriter xmlSaver)
+        internal override void Serialize(BowTieXmlWriter xmlSaver)
         {
             xmlSaver.BeginElement("OrgUnitTypes");
-            base.SerializeFields(xmlSaver);
+            base.Serialize(xmlSaver);
             xmlSaver.WriteEntityList(OrgUnitTypes, "Entries");
             xmlSaver.EndElement();
         }
 
-        internal override void DeserializeFields(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("OrgUnitTypes");
-            base.DeserializeFields(reader);
+            base.Deserialize(reader);
             reader.ReadEntityList(OrgUnitTypes, "Entries");
             reader.EndElement();
         }
@@ -110,7 +110,7 @@ namespace Tordaza.BowTieXP.Data
                 // Every setter runs the read-only check before assigning, even when the new value
                 // equals the old one. DeserializeFields loads through these setters, so loading
                 // also goes through this check.
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 m_code = value;
             }
@@ -123,7 +123,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_description; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 m_description = value;
             }
@@ -136,7 +136,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_longDescription; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 m_longDescription = value;
             }
@@ -149,7 +149,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_color; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 // The comparison only skips a redundant store; the read-only check above has
                 // already run either way.
@@ -167,7 +167,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_colorText; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 if (value != m_colorText)
                 {
@@ -184,7 +184,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_PatternColor; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 if (value != m_PatternColor)
                 {
@@ -200,7 +200,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_pattern; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 if (value != m_pattern)
                 {
@@ -273,10 +273,10 @@ namespace Tordaza.BowTieXP.Data
         /// Element names and order here must match DeserializeFields exactly: base fields first,
         /// then the text fields, then the three colors and the pattern.
         /// </summary>
-        internal override void SerializeFields(BowTieXmlWriter xmlSaver)
+        internal override void Serialize(BowTieXmlWriter xmlSaver)
         {
             xmlSaver.BeginElement("OrgUnitType");
-            base.SerializeFields(xmlSaver);
+            base.Serialize(xmlSaver);
 
             xmlSaver.WriteValue("Code", Code);
             xmlSaver.WriteValue("Description", Description);
@@ -295,10 +295,10 @@ namespace Tordaza.BowTieXP.Data
         /// Reads in the same order SerializeFields writes. Each value goes through its property
         /// setter, so the read-only check also applies while loading.
         /// </summary>
-        internal override void DeserializeFields(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("OrgUnitType");
-            base.DeserializeFields(reader);
+            base.Deserialize(reader);
 
             Code = reader.ReadStringElement("Code");
             Description = reader.ReadStringElement("Description");

@@ -27,7 +27,7 @@ namespace Tordaza.BowTieXP.Data
         public string Code
         {
             get { return this._code; }
-            set {this.CheckWritableElseThrow(); this._code = value; }
+            set {this.EnsureWritable(); this._code = value; }
         }
 
         private string _description = "";
@@ -39,7 +39,7 @@ namespace Tordaza.BowTieXP.Data
         public string Description
         {
             get { return this._description; }
-            set { this.CheckWritableElseThrow();  this._description = value; }
+            set { this.EnsureWritable();  this._description = value; }
         }
 
         private OnlineStatus _status = OnlineStatus.Unknown;
@@ -55,7 +55,7 @@ namespace Tordaza.BowTieXP.Data
             // assigning the same value again still moves OnlineLastModified.
             set 
             { 
-                this.CheckWritableElseThrow();
+                this.EnsureWritable();
                 if (value != this._status)
                     this._status = value;
                 this.OnlineLastModified = DateTimeOffset.Now; 
@@ -186,11 +186,11 @@ namespace Tordaza.BowTieXP.Data
 
         #region XML Load and Save Methods
 
-        internal override void WriteProperties(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             // The element order here must match the order ReadProperties consumes.
             writer.BeginElement("Part");
-            base.WriteProperties(writer);
+            base.Serialize(writer);
             writer.WriteValue("Description", this.Description);
             writer.WriteValue("Code", this.Code);
             writer.WriteValue("Status", this.Status.ToString());
@@ -199,10 +199,10 @@ namespace Tordaza.BowTieXP.Data
         }
 
 
-        internal override void ReadProperties(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("Part");
-            base.ReadProperties(reader);
+            base.Deserialize(reader);
             this.Description = reader.ReadStringElement("Description");
             this.Code = reader.ReadStringElement("Code");
             // Files older than LongDescriptionAdded store only a bool IsOnline. So a part read

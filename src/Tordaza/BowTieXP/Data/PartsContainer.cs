@@ -45,15 +45,15 @@ namespace Tordaza.BowTieXP.Data
         /// Writing always throws. This type is only read from older files, where its parts sit
         /// under "Entries".
         /// </summary>
-        internal override void WriteProperties(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             throw new System.ApplicationException("PartsContainer not used anymore since File version 9100");
         }
 
-        internal override void ReadProperties(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("Parts");
-            base.ReadProperties(reader);
+            base.Deserialize(reader);
             reader.ReadEntityList(this.Parts, "Entries");
             reader.EndElement();
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
-using Tordaza.HiddenTools;
 using Tordaza.BowTieXP.Notifications;
 
 
@@ -33,14 +32,14 @@ namespace Tordaza.BowTieXP.Data
             get { return _OrgUnit; }
             set
             {
-                this.RaisePropertyChanging(this.GetType(), value);
+                this.AssertSetAllowed(this.GetType(), value);
                 if (value != _OrgUnit)
                 {
                     this.ValidateNewPropertyValue(value);
-                    _OrgUnit.RaiseEntityIsBeingDetachedFromParent(this, "OrgUnit");
+                    _OrgUnit.NotifyBeforePropertyChanged(this, "OrgUnit");
                     this.UnsubscribePropertiesChangedHandler(_OrgUnit);
                     _OrgUnit = value;
-                    _OrgUnit.RaiseEntityHasBeenAttachedToParent(this, "OrgUnit");
+                    _OrgUnit.NotifyAfterPropertyChanged(this, "OrgUnit");
                 }
             }
         }
@@ -52,7 +51,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _Effectiveness; }
             set
             {
-                this.RaisePropertyChanging(this.GetType(), value);
+                this.AssertSetAllowed(this.GetType(), value);
                 if (value != _Effectiveness)
                 {
                     // The old effectiveness is detached and unsubscribed before the field changes,
@@ -60,11 +59,11 @@ namespace Tordaza.BowTieXP.Data
                     // at the attach call, so to clear it pass the case file's null-value
                     // effectiveness.
                     this.ValidateNewPropertyValue(value);
-                    _Effectiveness.RaiseEntityIsBeingDetachedFromParent(this, "Effectiveness");
+                    _Effectiveness.NotifyBeforePropertyChanged(this, "Effectiveness");
                     this.UnsubscribePropertiesChangedHandler(_Effectiveness);
                     _Effectiveness = value;
                     this.SubscribePropertiesChangedHandler(_Effectiveness);
-                    _Effectiveness.RaiseEntityHasBeenAttachedToParent(this, "Effectiveness");
+                    _Effectiveness.NotifyAfterPropertyChanged(this, "Effectiveness");
                 }
             }
         }
@@ -220,25 +219,25 @@ namespace Tordaza.BowTieXP.Data
         }
 
         #region Load n Save
-        internal override void WriteFields(BowTieXmlWriter arg_TagSaver)
+        internal override void Serialize(BowTieXmlWriter arg_TagSaver)
         {
             arg_TagSaver.BeginElement("Performance");
 
-            base.WriteFields(arg_TagSaver);
+            base.Serialize(arg_TagSaver);
 
             arg_TagSaver.WriteLink("OrgUnit", this.OrgUnit);
             arg_TagSaver.WriteLink("Effectiveness", this.Effectiveness);
             arg_TagSaver.EndElement();
         }
 
-        internal override void ReadFields(XmlCaseReader l)
+        internal override void Deserialize(XmlCaseReader l)
         {
             l.BeginElement("Performance");
 
             // Reads must follow WriteFields order: base fields, OrgUnit, then Effectiveness.
             // Assigning through the setters fires the detach and attach notifications for the
             // loaded links.
-            base.ReadFields(l);
+            base.Deserialize(l);
 
             this.OrgUnit = (OrgUnit)l.ReadLinkedEntity("OrgUnit", typeof(OrgUnit));
             this.Effectiveness = (Effectiveness)l.ReadLinkedEntity("Effectiveness", typeof(Effectiveness));

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 
 using Tordaza.BowTieXP;
-using Tordaza.BowTieXP.Utilities;
 using Tordaza.BowTieXP.Notifications;
 using System.Windows.Forms;
 using System.Drawing;
@@ -40,17 +39,17 @@ namespace Tordaza.BowTieXP.Data
 			}
 		}
 		
-		internal override void WriteEntity(BowTieXmlWriter writer)
+		internal override void Serialize(BowTieXmlWriter writer)
 		{
 			writer.BeginElement("PlotPlans");
-			base.WriteEntity(writer);
+			base.Serialize(writer);
 			writer.WriteEntityList(this.PlotPlans, "Entries");
 			writer.EndElement();
 		}
-		internal override void ReadEntity(XmlCaseReader reader)
+		internal override void Deserialize(XmlCaseReader reader)
 		{
 			reader.BeginElement("PlotPlans");
-			base.ReadEntity(reader);
+			base.Deserialize(reader);
 			reader.ReadEntityList(this.PlotPlans, "Entries");
 			reader.EndElement();
 		}
@@ -130,7 +129,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			set
 			{
-				ValidateSetter();
+				EnsureWritable();
 				this.m_Code = value;
 			}
 		}		
@@ -145,7 +144,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			set
 			{
-				ValidateSetter();
+				EnsureWritable();
 				this.m_Description = value;
 			}
 		}		
@@ -160,7 +159,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			set
 			{
-				ValidateSetter();
+				EnsureWritable();
 				this.m_Hash = value;
 			}
 		}
@@ -180,7 +179,7 @@ namespace Tordaza.BowTieXP.Data
 				if(value.Length == 0 && m_ImageAsBytes.Length == 0)
 					return;
 
-				ValidateSetter();
+				EnsureWritable();
 				ValidateImageData(value);
 
 				this.m_ImageAsBytes = value;
@@ -350,10 +349,10 @@ namespace Tordaza.BowTieXP.Data
 			}
 		}
 
-		internal override void WriteEntity(BowTieXmlWriter writer)
+		internal override void Serialize(BowTieXmlWriter writer)
 		{
 			writer.BeginElement("PlotPlan");
-			base.WriteEntity(writer);
+			base.Serialize(writer);
 
 			writer.WriteValue("Description", Description);
 			writer.WriteValue("Code", Code);
@@ -361,10 +360,10 @@ namespace Tordaza.BowTieXP.Data
 			writer.WriteValue("ImageBytes", ImageBytes);
 			writer.EndElement();
 		}
-		internal override void ReadEntity(XmlCaseReader reader)
+		internal override void Deserialize(XmlCaseReader reader)
 		{
 			reader.BeginElement("PlotPlan");
-			base.ReadEntity(reader);
+			base.Deserialize(reader);
 
 			this.Description = reader.ReadStringElement("Description");
 			this.Code = reader.ReadStringElement("Code");

@@ -36,7 +36,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return fieldCode; }
 			set
 			{
-				CheckIfModifiable();
+				EnsureWritable();
 				fieldCode = value;
 			}
 		}
@@ -48,7 +48,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return fieldDescription; }
 			set
 			{
-				CheckIfModifiable();
+				EnsureWritable();
 				fieldDescription = value;
 			}
 		}
@@ -60,7 +60,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return fieldLongDescription; }
 			set
 			{
-				CheckIfModifiable();
+				EnsureWritable();
 				fieldLongDescription = value;
 			}
 		}
@@ -72,7 +72,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return fieldColor; }
 			set
 			{
-				CheckIfModifiable();
+				EnsureWritable();
 				if (value != fieldColor)
 				{
 					fieldColor = value;
@@ -101,7 +101,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return fieldPatternColor; }
 			set
 			{
-				CheckIfModifiable();
+				EnsureWritable();
 				if (value != fieldPatternColor)
 				{
 					fieldPatternColor = value;
@@ -116,7 +116,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return fieldPattern; }
 			set
 			{
-				CheckIfModifiable();
+				EnsureWritable();
 				if (value != fieldPattern)
 				{
 					fieldPattern = value;
@@ -180,10 +180,10 @@ namespace Tordaza.BowTieXP.Data
 		/// Elements are written in the same order that ReadProperties reads them for current file
 		/// versions.
 		/// </summary>
-		internal override void WriteProperties(BowTieXmlWriter writer)
+		internal override void Serialize(BowTieXmlWriter writer)
 		{
 			writer.BeginElement("Priority");
-			base.WriteProperties(writer);
+			base.Serialize(writer);
 			writer.WriteValue("Code", Code);
 			writer.WriteValue("Description", Description);
 			writer.WriteValue("LongDescription", LongDescription);
@@ -198,10 +198,10 @@ namespace Tordaza.BowTieXP.Data
 		/// Loading assigns through the property setters, so each value passes CheckIfModifiable.
 		/// Fields missing from older files keep their field defaults.
 		/// </summary>
-		internal override void ReadProperties(XmlCaseReader reader)
+		internal override void Deserialize(XmlCaseReader reader)
 		{
 			reader.BeginElement("Priority");
-			base.ReadProperties(reader);
+			base.Deserialize(reader);
 			// Files before 2.2.1 have no Code or LongDescription, so both stay empty.
 			if (reader.fileVersion >= FileVersion.Version02_2_1_comp)
 				Code = reader.ReadStringElement("Code");

@@ -1,4 +1,3 @@
-using Geometry;
 using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data {
@@ -23,16 +22,16 @@ namespace Tordaza.BowTieXP.Data {
 		}
 
 
-		internal override void WriteXml (BowTieXmlWriter w) {
+		internal override void Serialize (BowTieXmlWriter w) {
 			w.BeginElement ("Priorities");
-			base.WriteXml (w);
+			base.Serialize(w);
 			w.WriteEntityList (this.Priorities, "Entries");
 			w.EndElement ();
 		}
 
-		internal override void ReadXml (XmlCaseReader r) {
+		internal override void Deserialize (XmlCaseReader r) {
 			r.BeginElement ("Priorities");
-			base.ReadXml (r);
+			base.Deserialize(r);
 			r.ReadEntityList (this.Priorities, "Entries");
 			// Lists from files before v10_0_5 are linked with LinkListCopyToDestination once read.
 			if (r.fileVersion < FileVersion.v10_0_5)

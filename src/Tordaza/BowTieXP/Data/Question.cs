@@ -5,13 +5,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
-using Tordaza.BowTieXP.Language;
-using Tordaza.BowTieXP.Common;
 using Tordaza.BowTieXP.Notifications;
-using Tordaza.BowTieXP.Utilities;
-using Tordaza.BowTieXP.Utilities.ListView;
-using Tordaza.CommonApp.Controls;
-using Tordaza.BowTieXP.Utilities.JSON;
 
 namespace Tordaza.BowTieXP.Data
 {
@@ -814,11 +808,11 @@ namespace Tordaza.BowTieXP.Data
         /// <summary>
         /// DeserializeFrom reads the elements in this same order, so the two must change together.
         /// </summary>
-        internal override void SerializeTo(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             writer.BeginElement("Question");
 
-            base.SerializeTo(writer);
+            base.Serialize(writer);
             // Properties
             writer.WriteValue("Description", Description);
             writer.WriteValue("LongDescription", LongDescription);
@@ -838,11 +832,11 @@ namespace Tordaza.BowTieXP.Data
             writer.EndElement();
         }
 
-        internal override void DeserializeFrom(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("Question");
 
-            base.DeserializeFrom(reader);
+            base.Deserialize(reader);
             Description = reader.ReadStringElement("Description");
             LongDescription = reader.ReadStringElement("LongDescription");
             Code = reader.ReadStringElement("Code");

@@ -40,16 +40,16 @@ namespace Tordaza.BowTieXP.Data
          {
             // Validation runs before the reference check, so an invalid value is rejected even
             // when it equals the current question.
-            ValidateNodeChange(this.GetType(), value);
+            AssertSetAllowed(this.GetType(), value);
             if (!ReferenceEquals(value, m_Question))
             {
                ValidateNewPropertyValue(value);
                // The old question must be unlinked before the field is overwritten. Then it loses
                // this connection and the new question gains it, and the aggregated connections
                // stay in step.
-               m_Question.RemoveFromAggregatedEntityConnections(this, "Question");
+               m_Question.NotifyBeforePropertyChanged(this, "Question");
                this.m_Question = value;
-               m_Question.AddToAggregatedEntityConnections(this, "Question");
+               m_Question.NotifyAfterPropertyChanged(this, "Question");
             }
          }
       }
@@ -226,7 +226,7 @@ namespace Tordaza.BowTieXP.Data
          }
          return null;
       }
-      internal override void ReadData(XmlCaseReader reader)
+      internal override void Deserialize(XmlCaseReader reader)
       {
          // This reader handles only files older than FirstFootprintVersion.
          if (reader.fileVersion >= FileVersion.FirstFootprintVersion)
@@ -234,7 +234,7 @@ namespace Tordaza.BowTieXP.Data
  
          // The Question element opened here is closed at the end of this method.
          reader.BeginElement("Question");  
-         base.ReadData(reader);
+         base.Deserialize(reader);
 
          this.AnswerValue = reader.ReadStringElement("AnswerValue");
          this.Remarks = reader.ReadStringElement("Remarks");

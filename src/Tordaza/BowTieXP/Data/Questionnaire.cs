@@ -155,18 +155,18 @@ namespace Tordaza.BowTieXP.Data
       get { return surveyType; }
       set 
       {
-        CheckSetAllowed(this.GetType(),value );
+        AssertSetAllowed(this.GetType(),value );
         // Setting the same type again sends no notifications. The old type is told and
         // unsubscribed before the field changes, and the new one only after, so each call reaches
         // the right object.
         if (value != surveyType)
         {
           ValidateNewPropertyValue(value);
-          surveyType.CallAboutToBeRemoved(this, "Type");
+          surveyType.NotifyBeforePropertyChanged(this, "Type");
           UnsubscribePropertiesChangedHandler(surveyType);
           surveyType = value;
           SubscribePropertiesChangedHandler(surveyType);
-          surveyType.CallJustAdded(this, "Type");
+          surveyType.NotifyAfterPropertyChanged(this, "Type");
         }
       }
     }
@@ -371,12 +371,12 @@ namespace Tordaza.BowTieXP.Data
 
     #region virtual methods
 
-    internal override void SaveData(BowTieXmlWriter writer)
+    internal override void Serialize(BowTieXmlWriter writer)
     {
       // Element names and their order must match LoadData exactly.
       writer.BeginElement("Questionnaire");
 
-      base.SaveData(writer);
+      base.Serialize(writer);
       writer.WriteValue("Code", Code);
       writer.WriteValue("Description", Description);
       writer.WriteValue("LongDescription", LongDescription);
@@ -389,11 +389,11 @@ namespace Tordaza.BowTieXP.Data
       writer.EndElement();
     }
 
-    internal override void LoadData(XmlCaseReader reader)
+    internal override void Deserialize(XmlCaseReader reader)
     {
       reader.BeginElement("Questionnaire");
 
-      base.LoadData(reader);
+      base.Deserialize(reader);
       Code = reader.ReadStringElement("Code");
       Description = reader.ReadStringElement("Description");
       LongDescription = reader.ReadStringElement("LongDescription");

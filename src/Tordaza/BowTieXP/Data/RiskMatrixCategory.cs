@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 
-using Tordaza.BowTieXP.Chef;
 using Tordaza.BowTieXP.Data.UI;
 
 namespace Tordaza.BowTieXP.Data

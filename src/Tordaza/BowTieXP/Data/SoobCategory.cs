@@ -26,17 +26,17 @@ namespace Tordaza.BowTieXP.Data
 		{
 			get { return multiSoobCategory; }
 		}
-		internal override void WriteProperties(BowTieXmlWriter writer)
+		internal override void Serialize(BowTieXmlWriter writer)
 		{
 			writer.BeginElement("SoobCategories");
-			base.WriteProperties(writer);
+			base.Serialize(writer);
 			writer.WriteEntityList(SoobCategories, "Entries");
 			writer.EndElement();
 		}
-		internal override void ReadProperties(XmlCaseReader reader)
+		internal override void Deserialize(XmlCaseReader reader)
 		{
 			reader.BeginElement("SoobCategories");
-			base.ReadProperties(reader);
+			base.Deserialize(reader);
 			reader.ReadEntityList(SoobCategories, "Entries");
 			// Only for files before 3.0.0 are the entries just read passed to RepairContainer.
 			if (reader.fileVersion < FileVersion.Version03_0_0_comp) 
@@ -86,7 +86,7 @@ namespace Tordaza.BowTieXP.Data
       get { return fieldCode; }
       set
       {
-        CheckIfModifiable();
+        EnsureWritable();
         fieldCode = value;
       }
     }
@@ -99,7 +99,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return fieldDescription; }
 			set
 			{
-				CheckIfModifiable();
+				EnsureWritable();
 				fieldDescription = value;
 			}
 		}
@@ -111,7 +111,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return fieldLongDescription; }
 			set
 			{
-				CheckIfModifiable();
+				EnsureWritable();
 				fieldLongDescription = value;
 			}
 		}
@@ -123,7 +123,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return fieldColor; }
 			set
 			{
-				CheckIfModifiable();
+				EnsureWritable();
 				if (value != fieldColor)
 				{
 					fieldColor = value;
@@ -138,7 +138,7 @@ namespace Tordaza.BowTieXP.Data
 				get { return fieldTextColor; }
 				set
 				{
-          CheckIfModifiable();
+          EnsureWritable();
 					if (value != fieldTextColor)
 					{
 						fieldTextColor = value;
@@ -153,7 +153,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return fieldPatternColor; }
 			set
 			{
-				CheckIfModifiable();
+				EnsureWritable();
 				if (value != fieldPatternColor)
 				{
 					fieldPatternColor = value;
@@ -168,7 +168,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return fieldPattern; }
 			set
 			{
-				CheckIfModifiable();
+				EnsureWritable();
 				if (value != fieldPattern)
 				{
 					fieldPattern = value;
@@ -225,10 +225,10 @@ namespace Tordaza.BowTieXP.Data
 		/// <summary>
 		/// Description is written before Code, and ReadProperties reads them in that same order.
 		/// </summary>
-		internal override void WriteProperties(BowTieXmlWriter writer)
+		internal override void Serialize(BowTieXmlWriter writer)
 		{
 			writer.BeginElement("SoobCategory");
-			base.WriteProperties(writer);
+			base.Serialize(writer);
 			writer.WriteValue("Description", Description);
 			writer.WriteValue("Code", Code);
 			writer.WriteValue("LongDescription", LongDescription);
@@ -243,7 +243,7 @@ namespace Tordaza.BowTieXP.Data
 		/// Files before 2.0.0 beta5 use an older layout in which the ID is read here instead of
 		/// through base.ReadProperties.
 		/// </summary>
-		internal override void ReadProperties(XmlCaseReader reader)
+		internal override void Deserialize(XmlCaseReader reader)
 		{
 			reader.BeginElement("SoobCategory");
 			if (reader.fileVersion < FileVersion.Version02_0_0_beta5)
@@ -277,7 +277,7 @@ namespace Tordaza.BowTieXP.Data
 			}
 			else
 			{
-				base.ReadProperties(reader);
+				base.Deserialize(reader);
 				Description = reader.ReadStringElement("Description");
 				Code = reader.ReadStringElement("Code");
 				LongDescription = reader.ReadStringElement("LongDescription");

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Tordaza.BowTieXP.Data.GoClasses;
 using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data

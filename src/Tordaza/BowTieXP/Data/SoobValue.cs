@@ -47,7 +47,7 @@ namespace Tordaza.BowTieXP.Data
 
             set
             {
-                SetPropertyContextHint(GetType(), value);
+                AssertSetAllowed(GetType(), value);
                 xEntity = value;
             }
         }
@@ -64,7 +64,7 @@ namespace Tordaza.BowTieXP.Data
 
             set
             {
-                SetPropertyContextHint(GetType(), value);
+                AssertSetAllowed(GetType(), value);
                 yEntity = value;
             }
         }
@@ -102,7 +102,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                SetPropertyContextHint(GetType(), value);
+                AssertSetAllowed(GetType(), value);
                 // Assigning the current category again returns early, so no change or access
                 // notifications are raised.
                 if (value == category)
@@ -110,7 +110,7 @@ namespace Tordaza.BowTieXP.Data
                     return;
                 }
                 ValidateNewPropertyValue(value);
-                category.NotifyPropertyChanged(this, "Category");
+                category.NotifyBeforePropertyChanged(this, "Category");
                 UnsubscribePropertiesChangedHandler(category);
                 // A cell whose X and Y are the same entity lies on the diagonal and may not take a
                 // category. This check only applies once both X and Y are set.
@@ -120,7 +120,7 @@ namespace Tordaza.BowTieXP.Data
                 }
                 category = value;
                 SubscribePropertiesChangedHandler(category);
-                category.NotifyPropertyAccessed(this, "Category");
+                category.NotifyAfterPropertyChanged(this, "Category");
             }
         }
 
@@ -202,11 +202,11 @@ namespace Tordaza.BowTieXP.Data
         /// <summary>
         /// Serializes this instance to the specified writer.
         /// </summary>
-        internal override void WriteFields(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             // The element order written here must match the order read in ReadFields.
             writer.BeginElement("SoobValue");
-            base.WriteFields(writer);
+            base.Serialize(writer);
             writer.WriteValue("Description", Description);
             writer.WriteLink("X", X);
             writer.WriteLink("Y", Y);
@@ -218,10 +218,10 @@ namespace Tordaza.BowTieXP.Data
         /// <summary>
         /// De-serializes this instance from the specified reader.
         /// </summary>
-        internal override void ReadFields(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("SoobValue");
-            base.ReadFields(reader);
+            base.Deserialize(reader);
             Description = reader.ReadStringElement("Description");
             // X and Y are read before Category so that the diagonal check in the Category setter
             // sees both of them.

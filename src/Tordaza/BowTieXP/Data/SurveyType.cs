@@ -42,7 +42,7 @@ namespace Tordaza.BowTieXP.Data
       set
       {
         // Called before the field changes, so the old value is still in place when it runs.
-        PreChangeProperty();
+        EnsureWritable();
         _code = value;
       }
     }
@@ -57,7 +57,7 @@ namespace Tordaza.BowTieXP.Data
       }
       set
       {
-        PreChangeProperty();
+        EnsureWritable();
         _description = value;
       }
     }
@@ -72,7 +72,7 @@ namespace Tordaza.BowTieXP.Data
       }
       set
       {
-        PreChangeProperty();
+        EnsureWritable();
         _longDescription = value;
       }
     }
@@ -89,7 +89,7 @@ namespace Tordaza.BowTieXP.Data
       {
         // PreChangeProperty runs even when the colour is unchanged; only the field write is
         // skipped. The other colour and pattern setters work the same way.
-        PreChangeProperty();
+        EnsureWritable();
         if (value != _color)
         {
           _color = value;
@@ -107,7 +107,7 @@ namespace Tordaza.BowTieXP.Data
       }
       set
       {
-        PreChangeProperty();
+        EnsureWritable();
         if (value != _textColor)
         {
           _textColor = value;
@@ -125,7 +125,7 @@ namespace Tordaza.BowTieXP.Data
       }
       set
       {
-        PreChangeProperty();
+        EnsureWritable();
         if (value != _patternColor)
         {
           _patternColor = value;
@@ -143,7 +143,7 @@ namespace Tordaza.BowTieXP.Data
       }
       set
       {
-        PreChangeProperty();
+        EnsureWritable();
         if (value != _pattern)
         {
           _pattern = value;
@@ -193,11 +193,11 @@ namespace Tordaza.BowTieXP.Data
       return itm;
     }
 
-    internal override void SaveTo(BowTieXmlWriter writer)
+    internal override void Serialize(BowTieXmlWriter writer)
     {
       writer.BeginElement("SurveyType");
 
-      base.SaveTo(writer);
+      base.Serialize(writer);
 
       // The name is written before Code, and LoadFrom reads in the same order, so keep the two
       // lists matched.
@@ -212,13 +212,13 @@ namespace Tordaza.BowTieXP.Data
       writer.EndElement();
     }
 
-    internal override void LoadFrom(XmlCaseReader reader)
+    internal override void Deserialize(XmlCaseReader reader)
     {
       reader.BeginElement("SurveyType");
 
       // Values go through the property setters, so PreChangeProperty runs for each one while
       // loading.
-      base.LoadFrom(reader);
+      base.Deserialize(reader);
 
       Description = reader.ReadStringElement("Description");
       Code = reader.ReadStringElement("Code");

@@ -29,23 +29,23 @@ namespace Tordaza.BowTieXP.Data
       }
     }
 
-    internal override void SaveTo(BowTieXmlWriter writer)
+    internal override void Serialize(BowTieXmlWriter writer)
     {
       writer.BeginElement("SurveyTypes");
 
-      base.SaveTo(writer);
+      base.Serialize(writer);
 
       writer.WriteEntityList(SurveyTypes, "Entries");
 
       writer.EndElement();
     }
 
-    internal override void LoadFrom(XmlCaseReader reader)
+    internal override void Deserialize(XmlCaseReader reader)
     {
       // Must mirror SaveTo: same element names, with base data first and then the entries.
       reader.BeginElement("SurveyTypes");
 
-      base.LoadFrom(reader);
+      base.Deserialize(reader);
 
       reader.ReadEntityList((IBowTieList)SurveyTypes, "Entries");
 

@@ -41,7 +41,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _code; }
             set
             {
-				Set();
+				EnsureWritable();
 				_code = value;
             }
         }
@@ -53,7 +53,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _description; }
             set
             {
-				Set();
+				EnsureWritable();
 				_description = value;
             }
         }
@@ -65,7 +65,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _longDescription; }
             set
             {
-				Set();
+				EnsureWritable();
 				_longDescription = value;
             }
         }
@@ -77,9 +77,9 @@ namespace Tordaza.BowTieXP.Data
             get { return _color; }
             set
             {
-				// Set() runs before the field changes, even when the new colour equals the old
+				// EnsureWritable() runs before the field changes, even when the new colour equals the old
 				// one.
-				Set();
+				EnsureWritable();
 				if (value != _color)
 				{
 					_color = value;
@@ -93,7 +93,7 @@ namespace Tordaza.BowTieXP.Data
             get { return _textColor; }
             set
             {
-				Set();
+				EnsureWritable();
 				if (value != _textColor)
 				{
 					_textColor = value;
@@ -107,7 +107,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return _patternColor; }
 			set
 			{
-				Set();
+				EnsureWritable();
 				if (value != _patternColor)
 				{
 					_patternColor = value;
@@ -121,7 +121,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return _pattern; }
 			set
 			{
-				Set();
+				EnsureWritable();
 				if (value != _pattern)
 				{
 					_pattern = value;
@@ -137,7 +137,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return _freqvalue; }
 			set
 			{
-				Set();
+				EnsureWritable();
 				_freqvalue = value;
 			}
 		}
@@ -204,11 +204,11 @@ namespace Tordaza.BowTieXP.Data
             return lvi;
         }
 
-		internal override void SaveState(BowTieXmlWriter o)
+		internal override void Serialize(BowTieXmlWriter o)
 		{
 			// Base state goes first, then the fields in the order LoadState expects them.
 			o.BeginElement("TaskFrequency");
-			base.SaveState(o);
+			base.Serialize(o);
 			o.WriteValue("Description", Description);
 			o.WriteValue("Code", Code);
 			o.WriteValue("LongDescription", LongDescription);
@@ -220,7 +220,7 @@ namespace Tordaza.BowTieXP.Data
 			o.EndElement();
 		}
 
-		internal override void LoadState(XmlCaseReader o)
+		internal override void Deserialize(XmlCaseReader o)
 		{
 			o.BeginElement("TaskFrequency");
 			// Files before FILEVERSION_04 hold no Code, LongDescription, colours or pattern, so
@@ -236,7 +236,7 @@ namespace Tordaza.BowTieXP.Data
 
 
 				if (o.fileVersion >= FileVersion.FILEVERSION_09)
-					UserData.LoadState(o);
+					UserData.Deserialize(o);
 
 				Description = o.ReadStringElement("Description");
 			}
@@ -251,7 +251,7 @@ namespace Tordaza.BowTieXP.Data
 
 				// Elements are read in the same order SaveState writes them, so changing one
 				// method's order means changing the other's.
-				base.LoadState(o);
+				base.Deserialize(o);
 				Description = o.ReadStringElement("Description");
 				Code = o.ReadStringElement("Code");
 				LongDescription = o.ReadStringElement("LongDescription");

@@ -24,18 +24,18 @@ namespace Tordaza.BowTieXP.Data
 			get { return multiTaskFrequency; }
 		}
 
-		internal override void WriteProperties(BowTieXmlWriter writer)
+		internal override void Serialize(BowTieXmlWriter writer)
 		{
 			writer.BeginElement("TaskFrequencies");
-			base.WriteProperties(writer);
+			base.Serialize(writer);
 			writer.WriteEntityList(TaskFrequencies, "Entries");
 			writer.EndElement();
 		}
 
-		internal override void ReadProperties(XmlCaseReader reader)
+		internal override void Deserialize(XmlCaseReader reader)
 		{
 			reader.BeginElement("TaskFrequencies");
-			base.ReadProperties(reader);
+			base.Deserialize(reader);
 			reader.ReadEntityList(TaskFrequencies, "Entries");
 			if (reader.fileVersion < FileVersion.Version03_0_0_comp) 
 				OwningBowTieCaseFile.RepairContainer(TaskFrequencies, reader);

@@ -57,7 +57,7 @@ namespace Tordaza.BowTieXP.Data
         public string Code
         {
             get { return _code;  }
-            set { ThrowIfEntityIsReadOnly();
+            set { EnsureWritable();
                     _code = value; }
         }
         /// <summary>
@@ -68,7 +68,7 @@ namespace Tordaza.BowTieXP.Data
         public string Name        
         {
             get { return _name;  }
-            set { ThrowIfEntityIsReadOnly();
+            set { EnsureWritable();
                     _name = value; }
         }
         [Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
@@ -76,7 +76,7 @@ namespace Tordaza.BowTieXP.Data
 		public string Description 
 		{
 			get { return _description;  }
-			set { ThrowIfEntityIsReadOnly();
+			set { EnsureWritable();
 					_description = value; }
 		}
         /// <summary>
@@ -87,7 +87,7 @@ namespace Tordaza.BowTieXP.Data
 		public bool AcceptanceCriteriaMet 
 		{
 			get { return _acceptancecriteriamet;  }
-			set { ThrowIfEntityIsReadOnly();
+			set { EnsureWritable();
 					_acceptancecriteriamet = value; }
 		}
         /// <summary>
@@ -104,16 +104,16 @@ namespace Tordaza.BowTieXP.Data
 			// constructor starts each link at the null-value object, so there is always an old
 			// value to notify.
 			set { 
-                    ThrowIfPropertyValueIsNull(GetType(), value);
+                    AssertSetAllowed(GetType(), value);
 			
                     if (value != _category)
                     {
                         ValidateNewPropertyValue(value);
-						_category.OverridingParent_NotifyOfRemoval(this, "Category");
+						_category.NotifyBeforePropertyChanged(this, "Category");
                         UnsubscribePropertiesChangedHandler(_category);
                         _category = value;
                         SubscribePropertiesChangedHandler(_category);
-						_category.OverridingParent_NotifyOfInsertion(this, "Category");
+						_category.NotifyAfterPropertyChanged(this, "Category");
                     }
                 }
 		}
@@ -126,16 +126,16 @@ namespace Tordaza.BowTieXP.Data
 		{
 			get { return _type; }
 			set {
-					ThrowIfPropertyValueIsNull(GetType(), value);
+					AssertSetAllowed(GetType(), value);
 			
                     if (value != _type)
                     {
                         ValidateNewPropertyValue(value);
-                        _type.OverridingParent_NotifyOfRemoval(this, "Type");
+                        _type.NotifyBeforePropertyChanged(this, "Type");
                         UnsubscribePropertiesChangedHandler(_type);
                         _type = value;
                         SubscribePropertiesChangedHandler(_type);
-                        _type.OverridingParent_NotifyOfInsertion(this, "Type");
+                        _type.NotifyAfterPropertyChanged(this, "Type");
                     }
                 }
 		}
@@ -148,16 +148,16 @@ namespace Tordaza.BowTieXP.Data
 		{
 			get { return _frequency;	}
 			set {   
-					ThrowIfPropertyValueIsNull(GetType(), value);
+					AssertSetAllowed(GetType(), value);
 			
                     if (value != _frequency)
                     {
                         ValidateNewPropertyValue(value);
-                        _frequency.OverridingParent_NotifyOfRemoval(this, "Frequency");
+                        _frequency.NotifyBeforePropertyChanged(this, "Frequency");
                         UnsubscribePropertiesChangedHandler(_frequency);
                         _frequency = value;
                         SubscribePropertiesChangedHandler(_frequency);
-                        _frequency.OverridingParent_NotifyOfInsertion(this, "Frequency");
+                        _frequency.NotifyAfterPropertyChanged(this, "Frequency");
                     }
                 }
 		}
@@ -168,16 +168,16 @@ namespace Tordaza.BowTieXP.Data
 		{
 			get { return _equivalentTopEvent; }
 			set {   
-					ThrowIfPropertyValueIsNull(GetType(), value);
+					AssertSetAllowed(GetType(), value);
 			
                     if (value != _equivalentTopEvent)
                     {
                         ValidateNewPropertyValue(value);
-                        _equivalentTopEvent.OverridingParent_NotifyOfRemoval(this, "EquivalentTopEvent");
+                        _equivalentTopEvent.NotifyBeforePropertyChanged(this, "EquivalentTopEvent");
                         UnsubscribePropertiesChangedHandler(_equivalentTopEvent);
                         _equivalentTopEvent = value;
                         SubscribePropertiesChangedHandler(_equivalentTopEvent);
-                        _equivalentTopEvent.OverridingParent_NotifyOfInsertion(this, "EquivalentTopEvent");
+                        _equivalentTopEvent.NotifyAfterPropertyChanged(this, "EquivalentTopEvent");
                     }
                 }
 		}
@@ -216,7 +216,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                ThrowIfEntityIsReadOnly();
+                EnsureWritable();
                 _LP_ExcludeFromLopaCalc = value;
             }
         }
@@ -234,7 +234,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                ThrowIfEntityIsReadOnly();
+                EnsureWritable();
                 _LP_CurThreatIniFrequency = value;
             }
         }
@@ -253,7 +253,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                ThrowIfEntityIsReadOnly();
+                EnsureWritable();
                 _LP_CurThreatEnablingFactor = value;
             }
         }
@@ -287,7 +287,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                ThrowIfEntityIsReadOnly();
+                EnsureWritable();
                 _LP_FutThreatIniFrequency = value;
             }
         }
@@ -305,7 +305,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                ThrowIfEntityIsReadOnly();
+                EnsureWritable();
                 _LP_FutThreatEnablingFactor = value;
             }
         }
@@ -338,7 +338,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                ThrowIfEntityIsReadOnly();
+                EnsureWritable();
                 _LP_ThreatComments = value;
             }
         }

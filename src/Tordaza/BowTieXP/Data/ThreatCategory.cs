@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using Tordaza.BowTieXP.Notifications;
-using Tordaza.BowTieXP.Util.Doc;
 using Northwoods.Go;
 
 namespace Tordaza.BowTieXP.Data
@@ -42,7 +41,7 @@ namespace Tordaza.BowTieXP.Data
             { 
                 // PreValueEdited runs before the field is assigned, so it sees the old value. It
                 // also runs when the new value equals the old one.
-                PreValueEdited();
+                EnsureWritable();
                 m_code = value; 
             }
         }
@@ -54,7 +53,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_description; }
             set 
             {
-                PreValueEdited();
+                EnsureWritable();
                 m_description = value;
             }
         }
@@ -67,7 +66,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_longDescription; }
             set 
             { 
-                PreValueEdited();
+                EnsureWritable();
                 m_longDescription = value; 
             }
         }
@@ -81,7 +80,7 @@ namespace Tordaza.BowTieXP.Data
             { 
                 // PreValueEdited still runs when the colour is unchanged. The equality check only
                 // skips storing the same value.
-                PreValueEdited();
+                EnsureWritable();
                 if (value != m_color)
                 {
                     m_color = value; 
@@ -96,7 +95,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_textColor; }
             set
             { 
-                PreValueEdited();
+                EnsureWritable();
                 if (value != m_textColor)
                 {
                     m_textColor = value; 
@@ -111,7 +110,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_patternColor; }
             set
             { 
-                PreValueEdited();
+                EnsureWritable();
                 if (value != m_patternColor)
                 {
                     m_patternColor = value; 
@@ -126,7 +125,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_pattern; }
             set 
             {
-                PreValueEdited();
+                EnsureWritable();
                 if (value != m_pattern)
                 {
                      m_pattern = value; 
@@ -192,10 +191,10 @@ namespace Tordaza.BowTieXP.Data
         /// Elements are written in a fixed order, Description before Code. ReadContent reads them
         /// in the same order, so change both together.
         /// </summary>
-        override internal void WriteContent(BowTieXmlWriter writer)
+        override internal void Serialize(BowTieXmlWriter writer)
         {
             writer.BeginElement("ThreatCategory");
-            base.WriteContent(writer);
+            base.Serialize(writer);
 
             writer.WriteValue("Description", Description);
             writer.WriteValue("Code", Code);
@@ -208,10 +207,10 @@ namespace Tordaza.BowTieXP.Data
             writer.EndElement();
         }
 
-        override internal void ReadContent(XmlCaseReader reader)
+        override internal void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("ThreatCategory");
-            base.ReadContent(reader);
+            base.Deserialize(reader);
             // Loading goes through the property setters, so PreValueEdited fires once for each
             // field read.
             Description = reader.ReadStringElement("Description");

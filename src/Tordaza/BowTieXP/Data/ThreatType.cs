@@ -29,7 +29,7 @@ namespace Tordaza.BowTieXP.Data{
       }
       set{
         // Every setter checks read-only state before storing the new value.
-        this.CheckIfReadOnly();
+        this.EnsureWritable();
         this._Code = value;
       }
     }
@@ -41,7 +41,7 @@ namespace Tordaza.BowTieXP.Data{
         return this._Description;
       }
       set{
-        this.CheckIfReadOnly();
+        this.EnsureWritable();
         this._Description = value;
       }
     }
@@ -53,7 +53,7 @@ namespace Tordaza.BowTieXP.Data{
         return this._LongDescription;
       }
       set{
-        this.CheckIfReadOnly();
+        this.EnsureWritable();
         this._LongDescription = value;
       }
     }
@@ -65,7 +65,7 @@ namespace Tordaza.BowTieXP.Data{
         return this._Color;
       }
       set{
-        this.CheckIfReadOnly();
+        this.EnsureWritable();
         if(value!=this._Color){
           this._Color = value;
         }
@@ -80,7 +80,7 @@ namespace Tordaza.BowTieXP.Data{
         return this._TextColor;
       }
       set{
-        this.CheckIfReadOnly();
+        this.EnsureWritable();
         if(value!=this._TextColor){
           this._TextColor = value;
         }
@@ -96,7 +96,7 @@ namespace Tordaza.BowTieXP.Data{
         return this._PatternColor;
       }
       set{
-        this.CheckIfReadOnly();
+        this.EnsureWritable();
         if(value!=this._PatternColor){
           this._PatternColor= value;
         }
@@ -112,7 +112,7 @@ namespace Tordaza.BowTieXP.Data{
         return this._Pattern;
       }
       set{
-        this.CheckIfReadOnly();
+        this.EnsureWritable();
         if(value!=this._Pattern){
           this._Pattern = value;
         }

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using Tordaza.BowTieXP;
-using Tordaza.BowTieXP.Utilities;
 using Tordaza.BowTieXP.Notifications;
 
 
@@ -32,17 +31,17 @@ namespace Tordaza.BowTieXP.Data
 			}
 		}
 		
-		internal override void WriteEntity(BowTieXmlWriter writer)
+		internal override void Serialize(BowTieXmlWriter writer)
 		{
 			writer.BeginElement("ThreatTypes");
-			base.WriteEntity(writer);
+			base.Serialize(writer);
 			writer.WriteEntityList(this.ThreatTypes, "Entries");
 			writer.EndElement();
 		}
-		internal override void ReadEntity(XmlCaseReader reader)
+		internal override void Deserialize(XmlCaseReader reader)
 		{
 			reader.BeginElement("ThreatTypes");
-			base.ReadEntity(reader);
+			base.Deserialize(reader);
 			reader.ReadEntityList(this.ThreatTypes, "Entries");
 			reader.EndElement();
 		}

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Tordaza.BowTieXP.Data.Validation;
 using Tordaza.BowTieXP.Notifications;
 using System.ComponentModel;
 using System.Xml;
@@ -55,7 +54,7 @@ namespace Tordaza.BowTieXP.Data
         public string Description
         {
             get { return m_id; }
-            set { Changing(); m_id = value; }
+            set { EnsureWritable(); m_id = value; }
         }
 
 		[PropertyDescription("Code", PropertyCategory.None)]
@@ -63,7 +62,7 @@ namespace Tordaza.BowTieXP.Data
         public string Code
 		{
             get { return m_code; }
-            set { Changing(); m_code = value; }
+            set { EnsureWritable(); m_code = value; }
 		}
 
 		[PropertyDescription("Color", PropertyCategory.None)]
@@ -73,9 +72,9 @@ namespace Tordaza.BowTieXP.Data
 			get { return m_backColor; }
 			set
 			{
-				// Changing() runs before the equality check, so assigning the current value still
+				// EnsureWritable() runs before the equality check, so assigning the current value still
 				// raises the change notification; only the stored field is left alone.
-				Changing();
+				EnsureWritable();
 				if (value != m_backColor)
 				{
 					m_backColor = value;
@@ -90,7 +89,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return m_textColor; }
 			set
 			{
-				Changing();
+				EnsureWritable();
 				if (value != m_textColor)
 				{
 					m_textColor = value;
@@ -105,7 +104,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return m_patternColor; }
 			set
 			{
-				Changing();
+				EnsureWritable();
 				if (value != m_patternColor)
 				{
 					m_patternColor = value;
@@ -120,7 +119,7 @@ namespace Tordaza.BowTieXP.Data
 			get { return m_hatchStyle; }
 			set
 			{
-				Changing();
+				EnsureWritable();
 				if (value != m_hatchStyle)
 				{
 					m_hatchStyle = value;
@@ -215,7 +214,7 @@ namespace Tordaza.BowTieXP.Data
 
 		#region Serialization
 
-        internal override void WriteXml(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
 		{
 			//=======================================================
 			// Save all the data from this object to an Xml file
@@ -223,7 +222,7 @@ namespace Tordaza.BowTieXP.Data
 			writer.BeginElement("UserSystem");
 
 			// save common parts
-			base.WriteXml(writer);
+			base.Serialize(writer);
 
 			// save local property
 			writer.WriteValue("Description", Description);
@@ -242,17 +241,17 @@ namespace Tordaza.BowTieXP.Data
 			writer.EndElement();
 		}
 
-		internal override void ReadXml(XmlCaseReader reader)
+		internal override void Deserialize(XmlCaseReader reader)
 		{
             reader.BeginElement("UserSystem");
 
 			// First to common properties
-			base.ReadXml(reader);
+			base.Deserialize(reader);
 
 			// Now the local properties
 			Description = reader.ReadStringElement("Description");
 			// This order mirrors WriteXml. Each value goes through its property setter, so
-			// Changing() is raised during load as well.
+			// EnsureWritable() is raised during load as well.
 			Code = reader.ReadStringElement("Code");
 			Color = reader.ReadColorElement("Color");
 			TextColor = reader.ReadColorElement("TextColor");

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Notifications;
-using Tordaza.BowTieXP.Utilities;
 
 
 namespace Tordaza.BowTieXP.Data
@@ -23,7 +22,7 @@ namespace Tordaza.BowTieXP.Data
     public string Code
     {
       get {return _Code;}
-      set {CheckReadOnly(); _Code = value; }
+      set {EnsureWritable(); _Code = value; }
     }
     
     private string _Name = "";
@@ -32,7 +31,7 @@ namespace Tordaza.BowTieXP.Data
     public string Name
     {
       get {return _Name;}
-      set {CheckReadOnly(); _Name = value; }
+      set {EnsureWritable(); _Name = value; }
     }
     
     private string _Description = "";
@@ -41,7 +40,7 @@ namespace Tordaza.BowTieXP.Data
     public string Description
     {
       get {return _Description;}
-      set {CheckReadOnly(); _Description = value; }
+      set {EnsureWritable(); _Description = value; }
     }
 
     private readonly EntityList<Attachment> _Attachments;
@@ -143,10 +142,10 @@ namespace Tordaza.BowTieXP.Data
     /// Element order here must match ReadData exactly, since the reader expects Code, Name,
     /// Description, Attachments and WikiPages in this sequence.
     /// </summary>
-    internal override void WriteData(BowTieXmlWriter Writer)
+    internal override void Serialize(BowTieXmlWriter Writer)
     {
       Writer.BeginElement("WikiGroup");
-      base.WriteData(Writer);
+      base.Serialize(Writer);
       Writer.WriteValue("Code", Code);
       
       Writer.WriteValue("Name", Name);
@@ -160,10 +159,10 @@ namespace Tordaza.BowTieXP.Data
       Writer.EndElement();
     }
 
-    internal override void ReadData(XmlCaseReader Reader)
+    internal override void Deserialize(XmlCaseReader Reader)
     {
       Reader.BeginElement("WikiGroup");
-      base.ReadData(Reader);
+      base.Deserialize(Reader);
       // These assignments go through the setters, so CheckReadOnly also runs while loading.
       Code = Reader.ReadStringElement("Code");
       
@@ -184,9 +183,9 @@ namespace Tordaza.BowTieXP.Data
     /// </summary>
     public void SetReadOnly(bool? value)
     {
-      if (value != _ReadOnly)
+      if (value != readOnlyOverride)
       {
-        _ReadOnly = value;
+        readOnlyOverride = value;
         OwningBowTieCaseFile.OnSetReadOnlyDone(this, new EventArgs());
       }
     }

@@ -33,8 +33,8 @@ namespace Tordaza.BowTieXP.Data{
     /// changes, including changes to or from null.
     /// </summary>
     public void SetReadOnly(bool? value){
-      if(value != this._ReadOnly){
-        this._ReadOnly = value;
+      if(value != this.readOnlyOverride){
+        this.readOnlyOverride = value;
         this.OwningBowTieCaseFile.InvokeEntityModified(this, new EventArgs());
       }
     }

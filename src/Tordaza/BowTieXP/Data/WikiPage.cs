@@ -48,7 +48,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_code; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 m_code = value;
             }
@@ -61,7 +61,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_name; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 m_name = value;
             }
@@ -74,7 +74,7 @@ namespace Tordaza.BowTieXP.Data
             get { return m_description; }
             set
             {
-                AssertIsNOTReadOnly();
+                EnsureWritable();
 
                 m_description = value;
             }
@@ -171,10 +171,10 @@ namespace Tordaza.BowTieXP.Data
         /// Attachments are written before child pages, and each child page writes its own WikiPage
         /// element inside "WikiPages". DeserializeFields must read in exactly this order.
         /// </summary>
-        internal override void SerializeFields(BowTieXmlWriter xmlSaver)
+        internal override void Serialize(BowTieXmlWriter xmlSaver)
         {
             xmlSaver.BeginElement("WikiPage");
-            base.SerializeFields(xmlSaver);
+            base.Serialize(xmlSaver);
 
             xmlSaver.WriteValue("Code", Code);
             xmlSaver.WriteValue("Name", Name);
@@ -190,10 +190,10 @@ namespace Tordaza.BowTieXP.Data
         /// Reads in the order written. ReadEntityList fills the child pages, so the nesting depth
         /// follows the file, and every value passes through a setter with its read-only check.
         /// </summary>
-        internal override void DeserializeFields(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("WikiPage");
-            base.DeserializeFields(reader);
+            base.Deserialize(reader);
 
             Code = reader.ReadStringElement("Code");
             Name = reader.ReadStringElement("Name");

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Tordaza.BowTieXP.Data;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml;
-using Tordaza.BowTieXP.Forms;
 
 namespace Tordaza.BowTieXP.Notifications {
     /// <summary>

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Data.Reviews;
 
 namespace Tordaza.BowTieXP.Notifications
 {

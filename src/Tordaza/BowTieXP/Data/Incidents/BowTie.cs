@@ -1,18 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Tordaza.BowTieXP.Action;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
-using Tordaza.BowTieXP.Data.Incidents.Analyzers;
-using Tordaza.BowTieXP.DiagramUI;
-using Tordaza.BowTieXP.Docking;
-using Tordaza.BowTieXP.FileFormat;
-using Tordaza.BowTieXP.IncidentExport;
 using Tordaza.BowTieXP.Notifications;
-using Tordaza.BowTieXP.PrintExport;
-using Tordaza.BowTieXP.Properties;
-using Tordaza.BowTieXP.Tree;
 using Northwoods.Go;
 using SpreadsheetGear;
 
@@ -64,20 +55,20 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			}
 		}
 
-		internal override void WriteTo(BowTieXmlWriter p)
+		internal override void Serialize(BowTieXmlWriter p)
 		{
 			// The element names are part of the file format and stay "Bscat…" whatever the class
 			// is called. ReadFrom must read the same names in the same order.
 			p.BeginElement("BscatEdge");
-			base.WriteTo(p);
+			base.Serialize(p);
 			p.WriteEntityList(IncidentControls, "BscatControls");
 			p.EndElement();
 		}
 
-		internal override void ReadFrom(XmlCaseReader up)
+		internal override void Deserialize(XmlCaseReader up)
 		{
 			up.BeginElement("BscatEdge");
-			base.ReadFrom(up);
+			base.Deserialize(up);
 			up.ReadEntityList(IncidentControls, "BscatControls");
 			up.EndElement();
 		}
@@ -180,7 +171,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			}
 			set
 			{
-				PropertyChanging();
+				EnsureWritable();
 				m_appear = value;
 			}
 		}
@@ -294,10 +285,10 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			return bbmEvent;
 		}
 
-		internal override void WriteTo(BowTieXmlWriter p)
+		internal override void Serialize(BowTieXmlWriter p)
 		{
 			p.BeginElement("BscatEvent");
-			base.WriteTo(p);
+			base.Serialize(p);
 			p.WriteValue("Appearance", Appearance.ToString());
 			// Empty lists are left out of the file.
 			p.WriteNonEmptyList(EquivalentHazards, "EquivalentHazards");
@@ -308,7 +299,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			p.EndElement();
 		}
 
-		internal override void ReadFrom(XmlCaseReader up)
+		internal override void Deserialize(XmlCaseReader up)
 		{
 			// Files older than 10.1 use the older layout, where name, description, time, position,
 			// fonts, actions and links sit directly inside the event element.
@@ -318,7 +309,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 				return;
 			}
 			up.BeginElement("BscatEvent");
-			base.ReadFrom(up);
+			base.Deserialize(up);
 			// The parse is case-sensitive and throws on an unknown name. Appearance is written
 			// with ToString, so renaming an enum member makes existing files unreadable.
 			Appearance = (Appearances)Enum.Parse(typeof(Appearances), up.ReadStringElement("Appearance"), ignoreCase: false);
@@ -333,7 +324,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 		private void ParseV400XmlElement(XmlCaseReader up)
 		{
 			up.BeginElement("BscatEvent");
-			base.ReadFrom(up);
+			base.Deserialize(up);
 			Name = up.ReadStringElement("Name");
 			Description = up.ReadStringElement("Description");
 			// The stored ticks are taken as UTC whatever their Kind, so a stored 10:00 becomes
@@ -382,18 +373,18 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			m_tiers = new EntityList<IncidentTier>(this, allowDuplicateNames: false);
 		}
 
-		internal override void WriteTo(BowTieXmlWriter p)
+		internal override void Serialize(BowTieXmlWriter p)
 		{
 			p.BeginElement("IncidentTiers");
-			base.WriteTo(p);
+			base.Serialize(p);
 			p.WriteEntityList(IncidentTiers, "Entries");
 			p.EndElement();
 		}
 
-		internal override void ReadFrom(XmlCaseReader up)
+		internal override void Deserialize(XmlCaseReader up)
 		{
 			up.BeginElement("IncidentTiers");
-			base.ReadFrom(up);
+			base.Deserialize(up);
 			up.ReadEntityList(IncidentTiers, "Entries");
 			up.EndElement();
 		}

@@ -79,7 +79,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_code; }
 			set
 			{
-				ValidateWrite();
+				EnsureWritable();
 				m_code = value;
 			}
 		}
@@ -91,7 +91,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_description; }
 			set
 			{
-				ValidateWrite();
+				EnsureWritable();
 				m_description = value;
 			}
 		}
@@ -103,7 +103,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_longDescription; }
 			set
 			{
-				ValidateWrite();
+				EnsureWritable();
 				m_longDescription = value;
 			}
 		}
@@ -115,7 +115,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_whatHappened; }
 			set
 			{
-				ValidateWrite();
+				EnsureWritable();
 				m_whatHappened = value;
 			}
 		}
@@ -127,7 +127,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_dateAndTime; }
 			set
 			{
-				ValidateWrite();
+				EnsureWritable();
 				m_dateAndTime = value;
 			}
 		}
@@ -139,7 +139,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_dateAndTimeTimeZoneId; }
 			set
 			{
-				ValidateWrite();
+				EnsureWritable();
 				m_dateAndTimeTimeZoneId = value;
 			}
 		}
@@ -151,7 +151,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_dateAndTimeFormat; }
 			set
 			{
-				ValidateWrite();
+				EnsureWritable();
 				m_dateAndTimeFormat = value;
 			}
 		}
@@ -163,7 +163,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_incidentType; }
 			set
 			{
-				ValidateWrite( GetType(), value );
+				AssertSetAllowed( GetType(), value );
 				if( value != m_incidentType )
 				{
 					ValidateNewPropertyValue( value );
@@ -171,11 +171,11 @@ namespace Tordaza.BowTieXP.Data.Incidents
 					// null; the constructor seeds it with the case file's null-value entity. The
 					// order is fixed: release the old value, move the change handler from old to
 					// new, then let the new value take ownership.
-					m_incidentType.SetOwningEntity( this, "IncidentType" );
+					m_incidentType.NotifyBeforePropertyChanged( this, "IncidentType" );
 					UnsubscribePropertiesChangedHandler( m_incidentType );
 					m_incidentType = value;
 					SubscribePropertiesChangedHandler( m_incidentType );
-					m_incidentType.AssumedOwnershipFrom( this, "IncidentType" );
+					m_incidentType.NotifyAfterPropertyChanged( this, "IncidentType" );
 				}
 			}
 		}
@@ -187,15 +187,15 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_incidentCategory; }
 			set
 			{
-				ValidateWrite( GetType(), value );
+				AssertSetAllowed( GetType(), value );
 				if( value != m_incidentCategory )
 				{
 					ValidateNewPropertyValue( value );
-					m_incidentCategory.SetOwningEntity( this, "IncidentCategory" );
+					m_incidentCategory.NotifyBeforePropertyChanged( this, "IncidentCategory" );
 					UnsubscribePropertiesChangedHandler( m_incidentCategory );
 					m_incidentCategory = value;
 					SubscribePropertiesChangedHandler( m_incidentCategory );
-					m_incidentCategory.AssumedOwnershipFrom( this, "IncidentCategory" );
+					m_incidentCategory.NotifyAfterPropertyChanged( this, "IncidentCategory" );
 				}
 			}
 		}
@@ -207,15 +207,15 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_incidentTier; }
 			set
 			{
-				ValidateWrite( GetType(), value );
+				AssertSetAllowed( GetType(), value );
 				if( value != m_incidentTier )
 				{
 					ValidateNewPropertyValue( value );
-					m_incidentTier.SetOwningEntity( this, "IncidentTier" );
+					m_incidentTier.NotifyBeforePropertyChanged( this, "IncidentTier" );
 					UnsubscribePropertiesChangedHandler( m_incidentTier );
 					m_incidentTier = value;
 					SubscribePropertiesChangedHandler( m_incidentTier );
-					m_incidentTier.AssumedOwnershipFrom( this, "IncidentTier" );
+					m_incidentTier.NotifyAfterPropertyChanged( this, "IncidentTier" );
 				}
 			}
 		}
@@ -227,15 +227,15 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_orgUnit; }
 			set
 			{
-				ValidateWrite( GetType(), value );
+				AssertSetAllowed( GetType(), value );
 				if( value != m_orgUnit )
 				{
 					ValidateNewPropertyValue( value );
-					m_orgUnit.SetOwningEntity( this, "OrgUnit" );
+					m_orgUnit.NotifyBeforePropertyChanged( this, "OrgUnit" );
 					UnsubscribePropertiesChangedHandler( this.OrgUnit );
 					m_orgUnit = value;
 					SubscribePropertiesChangedHandler( this.OrgUnit );
-					m_orgUnit.AssumedOwnershipFrom( this, "OrgUnit" );
+					m_orgUnit.NotifyAfterPropertyChanged( this, "OrgUnit" );
 				}
 			}
 		}
@@ -247,7 +247,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_latitude; }
 			set
 			{
-				ValidateWrite();
+				EnsureWritable();
 				m_latitude = value;
 			}
 		}
@@ -259,7 +259,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_longitude; }
 			set
 			{
-				ValidateWrite();
+				EnsureWritable();
 				m_longitude = value;
 			}
 		}
@@ -271,15 +271,15 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_plotPlan; }
 			set
 			{
-				ValidateWrite( GetType(), value );
+				AssertSetAllowed( GetType(), value );
 				if( value != m_plotPlan )
 				{
 					ValidateNewPropertyValue( value );
-					m_plotPlan.SetOwningEntity( this, "PlotPlan" );
+					m_plotPlan.NotifyBeforePropertyChanged( this, "PlotPlan" );
 					UnsubscribePropertiesChangedHandler( m_plotPlan );
 					m_plotPlan = value;
 					SubscribePropertiesChangedHandler( m_plotPlan );
-					m_plotPlan.AssumedOwnershipFrom( this, "PlotPlan" );
+					m_plotPlan.NotifyAfterPropertyChanged( this, "PlotPlan" );
 				}
 			}
 		}
@@ -291,7 +291,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_ppLocX; }
 			set
 			{
-				ValidateWrite();
+				EnsureWritable();
 				m_ppLocX = value;
 			}
 		}
@@ -303,7 +303,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_ppLocY; }
 			set
 			{
-				ValidateWrite();
+				EnsureWritable();
 				m_ppLocY = value;
 			}
 		}
@@ -315,7 +315,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get { return m_ppLocS; }
 			set
 			{
-				ValidateWrite();
+				EnsureWritable();
 				m_ppLocS = value;
 			}
 		}
@@ -446,10 +446,10 @@ namespace Tordaza.BowTieXP.Data.Incidents
 		/// Elements must stay in the order ReadFrom reads them. The default diagram list and the
 		/// temporary images are not written, so they do not survive a save.
 		/// </summary>
-		internal override void WriteTo( BowTieXmlWriter writer )
+		internal override void Serialize( BowTieXmlWriter writer )
 		{
 			writer.BeginElement( "Incident" );
-			base.WriteTo( writer );
+			base.Serialize( writer );
 
 			writer.WriteValue( "Code", Code );
 			writer.WriteValue( "Description", Description );
@@ -486,7 +486,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 		/// version in which that element first appeared, or the reader falls out of step with the
 		/// file.
 		/// </summary>
-		internal override void ReadFrom( XmlCaseReader reader )
+		internal override void Deserialize( XmlCaseReader reader )
 		{
 			// Files older than SummarySectionsRemoved hold a "BscatIncident" element instead of
 			// "Incident", so they take the upgrade path and return before any "Incident" element
@@ -497,7 +497,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 				return;
 			}
 			reader.BeginElement( "Incident" );
-			base.ReadFrom( reader );
+			base.Deserialize( reader );
 
 			if( reader.fileVersion >= FileVersion.PositionsAdded ) Code = reader.ReadStringElement( "Code" );
 			Description = reader.ReadStringElement( "Description" );
@@ -557,7 +557,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 		private void ReadDataProvidersDBCAT(XmlCaseReader reader)
 		{
 			reader.BeginElement("BscatIncident");
-			base.ReadFrom(reader);
+			base.Deserialize(reader);
 			Description = reader.ReadStringElement("Description");
 			LongDescription = reader.ReadStringElement("LongDescription");
 			DateAndTime = new DateTimeOffset(reader.ReadDateTimeElement("Date"), TimeSpan.Zero);
@@ -666,9 +666,9 @@ namespace Tordaza.BowTieXP.Data.Incidents
 		public void SetReadOnly( bool? value )
 		{
 			// The event is sent only when the value actually changes.
-			if( value != m_isReadOnlyOrNull )
+			if( value != readOnlyOverride )
 			{
-				m_isReadOnlyOrNull = value;
+				readOnlyOverride = value;
 				OwningBowTieCaseFile.SendBowTieEvent( this, new EventArgs() );
 			}
 		}

@@ -6,7 +6,7 @@ using System.Drawing;
 
 namespace Tordaza.BowTieXP.Data.Incidents
 {
-    [EntityNames("Incident Category", "Incident Categories", "Cat.")]
+    [TypeDescription("Incident Category", "Incident Categories", "Cat.")]
     public class IncidentCategory : Entity, ISerializableEntity, IHasCode, IHasDescription, IHasLongDescription, 
         IHasColors
     {
@@ -33,8 +33,8 @@ namespace Tordaza.BowTieXP.Data.Incidents
         {}
 
 
-        [PropertyDisplay("Code", PropertyCategory.None)]
-        [SearchOptions(UseAutoComplete = true, UseInSpellCheck = false, UseInTextSearch = true)]
+        [PropertyDescription("Code", PropertyCategory.None)]
+        [Searchable(UseAutoComplete = true, UseInSpellCheck = false, UseInTextSearch = true)]
         public string Code
         {
             get
@@ -45,13 +45,13 @@ namespace Tordaza.BowTieXP.Data.Incidents
             {
                 // The check runs before the field changes. It also runs during ReadFrom, since
                 // loading assigns through these setters.
-                CheckValueCanBeModified();
+                EnsureWritable();
                 _Code = value;
             }
         }
 
-        [SearchOptions(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
-        [PropertyDisplay("Name", PropertyCategory.None)]
+        [Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
+        [PropertyDescription("Name", PropertyCategory.None)]
         public string Description
         {
             get
@@ -60,13 +60,13 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                CheckValueCanBeModified();
+                EnsureWritable();
                 _Description = value;
             }
         }
 
-        [SearchOptions(UseAutoComplete = false, UseInSpellCheck = true, UseInTextSearch = true)]
-        [PropertyDisplay("Description", PropertyCategory.None)]
+        [Searchable(UseAutoComplete = false, UseInSpellCheck = true, UseInTextSearch = true)]
+        [PropertyDescription("Description", PropertyCategory.None)]
         public string LongDescription
         {
             get
@@ -75,13 +75,13 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                CheckValueCanBeModified();
+                EnsureWritable();
                 _LongDescription = value;
             }
         }
 
-        [PropertyDisplay("Color", PropertyCategory.None)]
-        [SearchOptions(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
+        [PropertyDescription("Color", PropertyCategory.None)]
+        [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
         public System.Drawing.Color Color
         {
             get
@@ -90,7 +90,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                CheckValueCanBeModified();
+                EnsureWritable();
                 // Assigning the value a property already holds leaves the field untouched, though
                 // the modification check above has still run.
                 if (value != _Color)
@@ -100,8 +100,8 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
         }
 
-        [PropertyDisplay("Text Color", PropertyCategory.None)]
-        [SearchOptions(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
+        [PropertyDescription("Text Color", PropertyCategory.None)]
+        [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
         public System.Drawing.Color TextColor
         {
             get
@@ -110,7 +110,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                CheckValueCanBeModified();
+                EnsureWritable();
                 if (value != _TextColor)
                 {
                     _TextColor = value;
@@ -118,8 +118,8 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
         }
 
-        [PropertyDisplay("Pattern color", PropertyCategory.None)]
-        [SearchOptions(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
+        [PropertyDescription("Pattern color", PropertyCategory.None)]
+        [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
         public System.Drawing.Color PatternColor
         {
             get
@@ -128,7 +128,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                CheckValueCanBeModified();
+                EnsureWritable();
                 if (value != _PatternColor)
                 {
                     _PatternColor = value;
@@ -136,8 +136,8 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
         }
 
-        [PropertyDisplay("Pattern", PropertyCategory.None)]
-        [SearchOptions(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
+        [PropertyDescription("Pattern", PropertyCategory.None)]
+        [Searchable(UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
         public System.Drawing.Drawing2D.HatchStyle Pattern
         {
             get
@@ -146,7 +146,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                CheckValueCanBeModified();
+                EnsureWritable();
                 if (value != _Pattern)
                 {
                     _Pattern = value;
@@ -162,8 +162,8 @@ namespace Tordaza.BowTieXP.Data.Incidents
         {
             List<ValidationError> l = new List<ValidationError>();
             if (Description == null || Description.Length == 0) 
-                l.Add(new ValidationError(this, "Description", ValidationMessages.Validation_CannotBeEmpty));
-            if (Code == null || Code.Length == 0) l.Add(new ValidationError(this, "Code", ValidationMessages.Validation_CannotBeEmpty));
+                l.Add(new ValidationError(this, "Description", LocalizedStrings.Validation_CannotBeEmpty));
+            if (Code == null || Code.Length == 0) l.Add(new ValidationError(this, "Code", LocalizedStrings.Validation_CannotBeEmpty));
             return l.ToArray();
         }
 
@@ -204,14 +204,14 @@ namespace Tordaza.BowTieXP.Data.Incidents
         }
 
         #region Save and loading routines
-        internal override void WriteTo(IEntityWriter writer)
+        internal override void Serialize(IEntityWriter writer)
         {
             writer.BeginElement("IncidentCategory");
 
             // Base data comes first and ReadFrom reads it first. Each value after it is read back
             // in the same order under the same name, so a new value must go into both methods at
             // matching positions.
-            base.WriteTo(writer);
+            base.Serialize(writer);
 
             writer.WriteValue("Description", Description);
             writer.WriteValue("Code", Code);
@@ -224,11 +224,11 @@ namespace Tordaza.BowTieXP.Data.Incidents
             writer.EndElement();
         }
 
-        internal override void ReadFrom(IEntityReader reader)
+        internal override void Deserialize(IEntityReader reader)
         {
             reader.BeginElement("IncidentCategory");
 
-            base.ReadFrom(reader);
+            base.Deserialize(reader);
 
             this.Description = reader.ReadStringElement("Description");
             this.Code = reader.ReadStringElement("Code");

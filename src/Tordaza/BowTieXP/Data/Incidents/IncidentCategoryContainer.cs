@@ -3,7 +3,7 @@ using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data.Incidents
 {
-    [EntityNames("Incident Categories", "Incident Category Containers", "Cat. cont.")]
+    [TypeDescription("Incident Categories", "Incident Category Containers", "Cat. cont.")]
     public class IncidentCategoryContainer : ContainerEntity
     {
         private EntityList<IncidentCategory> _IncidentCategories;
@@ -18,8 +18,8 @@ namespace Tordaza.BowTieXP.Data.Incidents
             _IncidentCategories = new EntityList<IncidentCategory>(this, false);
         }
 
-        [ItemType(typeof(IncidentCategory))]
-        [PropertyDisplay("#ItemType@m#", PropertyCategory.None)]
+        [CollectionType(typeof(IncidentCategory))]
+        [PropertyDescription("#ItemType@m#", PropertyCategory.None)]
         public EntityList<IncidentCategory> IncidentCategories
         {
             get
@@ -29,13 +29,13 @@ namespace Tordaza.BowTieXP.Data.Incidents
         }
 
         #region Save and loading routines
-        internal override void WriteTo(IEntityWriter writer)
+        internal override void Serialize(IEntityWriter writer)
         {
             // Begin the element
             writer.BeginElement("IncidentCategories");
             // Base data goes before the entries, and ReadFrom reads them back in this same order.
             // The element and list names must match between the two methods.
-            base.WriteTo(writer);
+            base.Serialize(writer);
 
             // Save the list of children
             writer.WriteEntityList(IncidentCategories, "Entries");
@@ -44,12 +44,12 @@ namespace Tordaza.BowTieXP.Data.Incidents
             writer.EndElement();
         }
 
-        internal override void ReadFrom(IEntityReader reader)
+        internal override void Deserialize(IEntityReader reader)
         {
             // Begin the element
             reader.BeginElement("IncidentCategories");
 
-            base.ReadFrom(reader);
+            base.Deserialize(reader);
 
             // Load the items
             reader.ReadEntityList((IBowTieList)IncidentCategories, "Entries");

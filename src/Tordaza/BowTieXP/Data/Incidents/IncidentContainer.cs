@@ -26,19 +26,19 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return incidents; }
         }
 
-        internal override void WriteContent(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             writer.BeginElement("BscatIncidents");
             // The order written here must match the order ReadContent reads.
-            base.WriteContent(writer);
+            base.Serialize(writer);
             writer.WriteEntityList(this.Incidents, "Entries");
             writer.EndElement();
         }
 
-        internal override void ReadContent(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("BscatIncidents");
-            base.ReadContent(reader);
+            base.Deserialize(reader);
             reader.ReadEntityList(this.Incidents, "Entries");
             // Runs after the entries are loaded, and only for files older than
             // IncidentUpgradeVersion.
@@ -109,9 +109,9 @@ namespace Tordaza.BowTieXP.Data.Incidents
         {
             // Null counts as its own state, and the event fires only when the value actually
             // changes.
-            if (value != this.readOnly)
+            if (value != this.readOnlyOverride)
             {
-                this.readOnly = value;
+                this.readOnlyOverride = value;
                 this.OwningBowTieCaseFile.OnReadOnlyChanged(this, new EventArgs());
             }
         }

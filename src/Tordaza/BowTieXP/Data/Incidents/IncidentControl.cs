@@ -74,7 +74,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             set
             {
                 // The notification runs while the field still holds the old value.
-                this.NotifyPropertyChanging();
+                this.EnsureWritable();
                 this.code = value;
             }
         }
@@ -90,7 +90,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                this.NotifyPropertyChanging();
+                this.EnsureWritable();
                 this.name = value;
             }
         }
@@ -106,7 +106,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                this.NotifyPropertyChanging();
+                this.EnsureWritable();
                 this.description = value;
             }
         }
@@ -122,7 +122,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                this.NotifyPropertyChanging();
+                this.EnsureWritable();
                 this.failureDescription = value;
             }
         }
@@ -138,7 +138,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                this.NotifyPropertyChanging();
+                this.EnsureWritable();
                 this.failureDetails = value;
             }
         }
@@ -154,7 +154,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                this.NotifyPropertyChanging();
+                this.EnsureWritable();
                 this.challenge = value;
             }
         }
@@ -170,7 +170,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                this.NotifyPropertyChanging();
+                this.EnsureWritable();
                 this.response = value;
             }
         }
@@ -188,16 +188,16 @@ namespace Tordaza.BowTieXP.Data.Incidents
                 // The order matters: the old type is detached and unsubscribed before the field
                 // changes, and the new one is attached after. A type set twice to the same
                 // instance returns early, so no duplicate back link is added.
-                this.ValidateLinkTarget(this.GetType(), value);
+                this.AssertSetAllowed(this.GetType(), value);
                 if (ReferenceEquals(value, this.controlType))
                     return;
                 this.ValidateNewPropertyValue(value);
                 {
-                    this.controlType.RemoveBackLink(this, "Type");
+                    this.controlType.NotifyBeforePropertyChanged(this, "Type");
                     this.UnsubscribePropertiesChangedHandler(this.controlType);
                     this.controlType = value;
                     this.SubscribePropertiesChangedHandler(this.controlType);
-                    this.controlType.AddBackLink(this, "Type");
+                    this.controlType.NotifyAfterPropertyChanged(this, "Type");
                 }
             }
         }

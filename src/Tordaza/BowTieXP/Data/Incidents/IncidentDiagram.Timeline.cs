@@ -65,7 +65,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 this.description = value;
             }
         }
@@ -80,7 +80,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 this.dateAndTime = value;
             }
         }
@@ -95,7 +95,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 this.dateAndTimeTimeZoneId = value;
             }
         }
@@ -110,7 +110,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 this.dateTimeFormat = value;
             }
         }
@@ -125,7 +125,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 if (value != this.color)
                 {
                     this.color = value;
@@ -143,7 +143,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 if (value != this.textColor)
                 {
                     this.textColor = value;
@@ -161,7 +161,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 if (value != this.patternColor)
                 {
                     this.patternColor = value;
@@ -179,7 +179,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 if (value != this.pattern)
                 {
                     this.pattern = value;
@@ -462,7 +462,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 code = value;
             }
         }
@@ -477,7 +477,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 description = value;
             }
         }
@@ -492,7 +492,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 longDescription = value;
             }
         }
@@ -507,7 +507,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 if (value != this.color)
                 {
                     this.color = value;
@@ -525,7 +525,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 if (value != this.textColor)
                 {
                     this.textColor = value;
@@ -543,7 +543,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 if (value != this.patternColor)
                 {
                     this.patternColor = value;
@@ -561,7 +561,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                AssertCanWrite();
+                EnsureWritable();
                 if (value != this.pattern)
                 {
                     this.pattern = value;
@@ -693,7 +693,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 
                 // User data exists only in files from nine_sp1 on.
                 if (reader.fileVersion >= FileVersion.nine_sp1)
-                    this.UserData.Load(reader);
+                    this.UserData.Deserialize(reader);
             }
             else
             {

@@ -130,10 +130,10 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		/// Element names and order must match ReadFrom exactly. Base fields come first, inside the
 		/// "IncidentTier" element.
 		/// </summary>
-		internal override void WriteTo(BowTieXmlWriter op)
+		internal override void Serialize(BowTieXmlWriter op)
 		{
 			op.BeginElement("IncidentTier");
-			base.WriteTo(op);
+			base.Serialize(op);
 			op.WriteValue("Description", this.Description);
 			op.WriteValue("Code", this.Code);
 			op.WriteValue("LongDescription", this.LongDescription);
@@ -147,10 +147,10 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		/// Reads in the same order WriteTo writes. A renamed or reordered element stops existing
 		/// case files from loading.
 		/// </summary>
-		internal override void ReadFrom(XmlCaseReader op)
+		internal override void Deserialize(XmlCaseReader op)
 		{
 			op.BeginElement("IncidentTier");
-			base.ReadFrom(op);
+			base.Deserialize(op);
 			this.Description = op.ReadStringElement("Description");
 			this.Code = op.ReadStringElement("Code");
 			this.LongDescription = op.ReadStringElement("LongDescription");

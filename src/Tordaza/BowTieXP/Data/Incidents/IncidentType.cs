@@ -19,7 +19,7 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 			get { return code; }
 			// OnPropertyChanging runs before the value is stored and even when the new value
 			// equals the old one.
-			set { OnPropertyChanging(); code = value; }
+			set { EnsureWritable(); code = value; }
 		}
 
 		private string description = "";
@@ -27,7 +27,7 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		[Searchable(UseAutoComplete=true, UseInSpellCheck=true, UseInTextSearch=true)]
 		public string Description { 
 			get { return description; }
-			set { OnPropertyChanging(); description = value; }
+			set { EnsureWritable(); description = value; }
 		}
 
 		private string longDescription = "";
@@ -35,7 +35,7 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		[PropertyDescription("Description", PropertyCategory.None)]
 		public string LongDescription { 
 			get { return longDescription; }
-			set { OnPropertyChanging(); longDescription = value; }
+			set { EnsureWritable(); longDescription = value; }
 		}
 
 		Color color = Color.White;
@@ -45,7 +45,7 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 			get { return color; }
 			// The notification fires before the equality test, so setting an equal colour still
 			// raises it.
-			set { OnPropertyChanging(); if ((value != color)) {
+			set { EnsureWritable(); if ((value != color)) {
 					color = value;
 				}}
 		}
@@ -55,7 +55,7 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		[PropertyDescription("Text Color", PropertyCategory.None)]
 		public Color TextColor { 
 			get { return textColor; }
-			set { OnPropertyChanging(); 
+			set { EnsureWritable(); 
 				if ((value != textColor)) {
 					textColor = value;
 				} }
@@ -67,7 +67,7 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		[PropertyDescription("Pattern color", PropertyCategory.None)]
 		public Color PatternColor { 
 			get { return hatchColor; }
-			set { OnPropertyChanging(); if (value != hatchColor) {
+			set { EnsureWritable(); if (value != hatchColor) {
 					hatchColor = value;
 				}}
 		}
@@ -81,7 +81,7 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		[Searchable(UseAutoComplete=false, UseInSpellCheck=false, UseInTextSearch=false)]
 		public HatchStyle Pattern { 
 			get { return pattern; }
-			set { OnPropertyChanging(); 
+			set { EnsureWritable(); 
 				if ((value != pattern)) {
 					pattern = value;
 				} }
@@ -124,10 +124,10 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		/// Element names and order must match ReadFrom. Base fields come first, inside
 		/// "IncidentType".
 		/// </summary>
-		internal override void WriteTo(BowTieXmlWriter op)
+		internal override void Serialize(BowTieXmlWriter op)
 		{
 			op.BeginElement("IncidentType");
-			base.WriteTo(op);
+			base.Serialize(op);
 			op.WriteValue("Description", this.Description);
 			op.WriteValue("Code", this.Code);
 			op.WriteValue("LongDescription", this.LongDescription);
@@ -140,10 +140,10 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		/// <summary>
 		/// Values go through the setters, so loading raises OnPropertyChanging for every field.
 		/// </summary>
-		internal override void ReadFrom(XmlCaseReader op)
+		internal override void Deserialize(XmlCaseReader op)
 		{
 			op.BeginElement("IncidentType");
-			base.ReadFrom(op);
+			base.Deserialize(op);
 			this.Description = op.ReadStringElement("Description");
 			this.Code = op.ReadStringElement("Code");
 			this.LongDescription = op.ReadStringElement("LongDescription");

@@ -18,17 +18,17 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		[PropertyDescription("#ItemType@m#", PropertyCategory.None)]
 		public EntityList<IncidentType> IncidentTypes { get { return incidentTypes;} }
 		#region CopyPropertiesFrom
-		internal override void WriteTo(BowTieXmlWriter op)
+		internal override void Serialize(BowTieXmlWriter op)
 		{
 			op.BeginElement("IncidentTypes");
-			base.WriteTo(op);
+			base.Serialize(op);
 			op.WriteEntityList(this.IncidentTypes, "Entries");
 			op.EndElement();
 		}
-		internal override void ReadFrom(XmlCaseReader op)
+		internal override void Deserialize(XmlCaseReader op)
 		{
 			op.BeginElement("IncidentTypes");
-			base.ReadFrom(op);
+			base.Deserialize(op);
 			op.ReadEntityList((IBowTieList)this.IncidentTypes, "Entries");
 			op.EndElement();
 		}

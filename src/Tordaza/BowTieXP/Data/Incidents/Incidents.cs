@@ -52,7 +52,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 				// The check runs before the field changes, so if it throws, the old value stays.
 				// LoadFrom assigns through these setters, so loading passes through the same
 				// check.
-				throwNoWriteException();
+				EnsureWritable();
 				m_code = value;
 			}
 		} 
@@ -69,7 +69,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get {return m_description;}
 			set 
 			{
-                throwNoWriteException();
+                EnsureWritable();
 				m_description = value;
 			}
 		} 
@@ -87,7 +87,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get {return m_longDescription;}
 			set
 			{
-				throwNoWriteException();
+				EnsureWritable();
 				m_longDescription = value;
 			}
 		}
@@ -105,7 +105,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get {return m_color;}
 			set 
 			{
-				throwNoWriteException();
+				EnsureWritable();
 				// Color equality also compares the colour's name and kind, not only its ARGB
 				// value. A named White and FromArgb(255, 255, 255, 255) count as different, so the
 				// assignment still happens.
@@ -128,7 +128,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get {return m_textColor;}
 			set 
 			{
-				throwNoWriteException();
+				EnsureWritable();
 				if (value != m_textColor)
 				{
 					m_textColor = value;
@@ -148,7 +148,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get {return m_patternColor;}
 			set 
 			{
-				throwNoWriteException();
+				EnsureWritable();
 				if (value != m_patternColor)
 				{
 					m_patternColor = value;
@@ -168,7 +168,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			get {return m_pattern;}
 			set 
 			{
-				throwNoWriteException();
+				EnsureWritable();
 				if (value != m_pattern)
 				{
 					m_pattern = value;
@@ -245,13 +245,13 @@ namespace Tordaza.BowTieXP.Data.Incidents
         /// <summary>
         /// Saves the category to XML
         /// </summary>
-        internal override void SaveTo(BowTieXmlWriter w)
+        internal override void Serialize(BowTieXmlWriter w)
 		{
 			w.BeginElement("TimelineCategory");
 
 			// Base data is written after BeginElement, so it sits inside the TimelineCategory
 			// element. LoadFrom reads it at the same point.
-			base.SaveTo(w);
+			base.Serialize(w);
 			// The write order here must match the read order in LoadFrom: Description, Code,
 			// LongDescription, the three colours, then Pattern.
 			w.WriteValue("Description", Description);
@@ -271,11 +271,11 @@ namespace Tordaza.BowTieXP.Data.Incidents
         /// <summary>
         /// Reads the category from XML
         /// </summary>
-        internal override void LoadFrom(XmlCaseReader r)
+        internal override void Deserialize(XmlCaseReader r)
 		{
 			r.BeginElement("TimelineCategory");
 			
-			base.LoadFrom(r);
+			base.Deserialize(r);
 			// Values are read in the order SaveTo writes them. Any field added to one method needs
 			// the same position in the other.
 			Description = r.ReadStringElement("Description");
@@ -331,11 +331,11 @@ namespace Tordaza.BowTieXP.Data.Incidents
         /// Saves to XML
         /// </summary>
         /// <param name="w">The writer to save to</param>
-        internal override void SaveTo(BowTieXmlWriter w)
+        internal override void Serialize(BowTieXmlWriter w)
         {
             w.BeginElement("TimelineConfidenceLevels");
             
-            base.SaveTo(w);
+            base.Serialize(w);
             // The list element name "Entries" must match the name used in LoadFrom, or the levels
             // are not read back.
             w.WriteEntityList(TimelineConfidenceLevels, "Entries"); 
@@ -349,11 +349,11 @@ namespace Tordaza.BowTieXP.Data.Incidents
         /// Reads from XML
         /// </summary>
         /// <param name="r">The reader to read from</param>
-        internal override void LoadFrom(XmlCaseReader r)
+        internal override void Deserialize(XmlCaseReader r)
         {
             r.BeginElement("TimelineConfidenceLevels");
 
-            base.LoadFrom(r);
+            base.Deserialize(r);
             // Entries are read into the existing list owned by this container, which the
             // constructor creates.
             r.ReadEntityList(TimelineConfidenceLevels, "Entries");
@@ -426,7 +426,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return m_code; }
             set
             {
-                throwNoWriteException();
+                EnsureWritable();
                 m_code = value;
             }
         }
@@ -443,7 +443,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return m_description; }
             set
             {
-                throwNoWriteException();
+                EnsureWritable();
                 m_description = value;
             }
         }
@@ -461,7 +461,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return m_longDescription; }
             set
             {
-                throwNoWriteException();
+                EnsureWritable();
                 m_longDescription = value;
             }
         }
@@ -479,7 +479,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return m_color; }
             set
             {
-                throwNoWriteException();
+                EnsureWritable();
                 if (value != m_color)
                 {
                     m_color = value;
@@ -499,7 +499,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return m_textColor; }
             set
             {
-                throwNoWriteException();
+                EnsureWritable();
                 if (value != m_textColor)
                 {
                     m_textColor = value;
@@ -519,7 +519,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return m_patternColor; }
             set
             {
-                throwNoWriteException();
+                EnsureWritable();
                 if (value != m_patternColor)
                 {
                     m_patternColor = value;
@@ -539,7 +539,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return m_pattern; }
             set
             {
-                throwNoWriteException();
+                EnsureWritable();
                 if (value != m_pattern)
                 {
                     m_pattern = value;
@@ -609,13 +609,13 @@ namespace Tordaza.BowTieXP.Data.Incidents
         /// <summary>
         /// Saves the confidence level to XML
         /// </summary>
-        internal override void SaveTo(BowTieXmlWriter w)
+        internal override void Serialize(BowTieXmlWriter w)
         {
             w.BeginElement("TimelineConfidenceLevel");
 
             // Base data goes inside the TimelineConfidenceLevel element, and LoadFrom reads it
             // back at the same point.
-            base.SaveTo(w);
+            base.Serialize(w);
             w.WriteValue("Description", Description);
             w.WriteValue("Code", Code);
             w.WriteValue("LongDescription", LongDescription);
@@ -633,11 +633,11 @@ namespace Tordaza.BowTieXP.Data.Incidents
         /// <summary>
         /// Reads the confidence level from XML
         /// </summary>
-        internal override void LoadFrom(XmlCaseReader r)
+        internal override void Deserialize(XmlCaseReader r)
         {
             r.BeginElement("TimelineConfidenceLevel");
 
-            base.LoadFrom(r);
+            base.Deserialize(r);
             // The read order must stay in step with SaveTo; the fields are read in the sequence
             // they were written.
             Description = r.ReadStringElement("Description");

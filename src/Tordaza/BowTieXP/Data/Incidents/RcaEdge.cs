@@ -51,10 +51,10 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 
 		#region CopyPropertiesFrom
 
-        internal override void WriteTo(BowTieXmlWriter op)
+        internal override void Serialize(BowTieXmlWriter op)
         {
             op.BeginElement("RcaEdge");
-            base.WriteTo(op);
+            base.Serialize(op);
             op.WriteValue("UseOrthoMidPoint", this.UseOrthoMidPoint);
             // Written as double and read back as float, so only float precision survives a save
             // and load.
@@ -66,10 +66,10 @@ namespace Tordaza.BowTieXP.Data.Incidents {
             op.EndElement();
         }
 
-        internal override void ReadFrom(XmlCaseReader op)
+        internal override void Deserialize(XmlCaseReader op)
         {
             op.BeginElement("RcaEdge");
-            base.ReadFrom(op);
+            base.Deserialize(op);
             // Only files from Version100920 on hold all four routing values. Earlier files with
             // positions take the mid point from PositionY and keep the other defaults. Files
             // before PositionsAdded keep every default.

@@ -105,7 +105,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             {
                 // Nothing changes until this passes, so a read-only event keeps its old category
                 // and its links untouched.
-                ThrowIfReadOnly(GetType(), value);
+                AssertSetAllowed(GetType(), value);
 
                 if (_Category != value)
                 {
@@ -114,7 +114,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
                     // The old category is told first and unsubscribed before the swap, and the new
                     // one is subscribed and told last. This relies on _Category never being null,
                     // which the constructor ensures.
-                    _Category.OnRemovedAsCurrentValue(this, "RcaEventCategory");
+                    _Category.NotifyBeforePropertyChanged(this, "RcaEventCategory");
 
                     UnsubscribePropertiesChangedHandler(_Category);
 
@@ -122,7 +122,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 
                     SubscribePropertiesChangedHandler(_Category);
 
-                    _Category.OnSetAsCurrentValue(this, "RcaEventCategory");
+                    _Category.NotifyAfterPropertyChanged(this, "RcaEventCategory");
                 }
             }
         }
@@ -138,7 +138,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 
             set
             {
-                ThrowIfReadOnly(GetType(), value);
+                AssertSetAllowed(GetType(), value);
 
                 if (value != _EquivalentIncidentDiagram)
                 {
@@ -147,7 +147,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
                     // Same order as the category setter. _EquivalentIncidentDiagram always holds
                     // an object, at first the case file's null value, so no null check is needed
                     // here.
-                    _EquivalentIncidentDiagram.OnRemovedAsCurrentValue(this, "EquivalentIncidentDiagram");
+                    _EquivalentIncidentDiagram.NotifyBeforePropertyChanged(this, "EquivalentIncidentDiagram");
 
                     UnsubscribePropertiesChangedHandler(_EquivalentIncidentDiagram);
 
@@ -155,7 +155,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 
                     SubscribePropertiesChangedHandler(_EquivalentIncidentDiagram);
 
-                    _EquivalentIncidentDiagram.OnSetAsCurrentValue(this, "EquivalentIncidentDiagram");
+                    _EquivalentIncidentDiagram.NotifyAfterPropertyChanged(this, "EquivalentIncidentDiagram");
                 }
             }
         }
@@ -169,7 +169,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             set
             {
                 // Called before the value is stored and even when it is unchanged.
-                OnContentMayChange();
+                EnsureWritable();
 
                 _Appearance = value;
             }
@@ -184,11 +184,11 @@ namespace Tordaza.BowTieXP.Data.Incidents
         [CollectionType(true, typeof(BowTieControl))]
         public EntityList<BowTieControl> LinkedBowTieControls { get { return _BowTieControls; } }
 
-        internal override void SerializeTo(BowTieXmlWriter info)
+        internal override void Serialize(BowTieXmlWriter info)
         {
             info.BeginElement("RcaEvent");
 
-            base.SerializeTo(info);
+            base.Serialize(info);
 
             info.WriteValue("Appearance", Appearance.ToString());
             info.WriteLink("RcaEventCategory", RcaEventCategory);
@@ -199,13 +199,13 @@ namespace Tordaza.BowTieXP.Data.Incidents
             info.EndElement();
         }
 
-        internal override void DeserializeFrom(XmlCaseReader info)
+        internal override void Deserialize(XmlCaseReader info)
         {
             // Reads must follow the order SerializeTo writes: Appearance, category, diagram,
             // timeline events, then controls.
             info.BeginElement("RcaEvent");
 
-            base.DeserializeFrom(info);
+            base.Deserialize(info);
 
             // The name is matched case-sensitively against what Appearance.ToString() wrote, so
             // renaming an enum member stops older files from loading. An unknown name makes
@@ -243,22 +243,22 @@ namespace Tordaza.BowTieXP.Data.Incidents
         [CollectionType(typeof(RcaEventCategory))]
         public EntityList<RcaEventCategory> RcaEventCategories { get { return _EntityList; } }
 
-        internal override void SerializeTo(BowTieXmlWriter info)
+        internal override void Serialize(BowTieXmlWriter info)
         {
             info.BeginElement("RcaEventCategories");
 
-            base.SerializeTo(info);
+            base.Serialize(info);
 
             info.WriteEntityList(RcaEventCategories, "Entries");
 
             info.EndElement();
         }
 
-        internal override void DeserializeFrom(XmlCaseReader info)
+        internal override void Deserialize(XmlCaseReader info)
         {
             info.BeginElement("RcaEventCategories");
 
-            base.DeserializeFrom(info);
+            base.Deserialize(info);
 
             // The entries are read under "Entries", the element name SerializeTo writes them with.
             info.ReadEntityList((IBowTieList)RcaEventCategories, "Entries");
@@ -317,7 +317,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 
             set
             {
-                OnContentMayChange();
+                EnsureWritable();
 
                 _Code = value;
             }
@@ -331,7 +331,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 
             set
             {
-                OnContentMayChange();
+                EnsureWritable();
 
                 _Description = value;
             }
@@ -345,7 +345,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 
             set
             {
-                OnContentMayChange();
+                EnsureWritable();
 
                 _LongDescription = value;
             }
@@ -360,7 +360,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             {
                 // Notified before the comparison, so setting the same colour still counts as a
                 // possible change.
-                OnContentMayChange();
+                EnsureWritable();
 
                 if (value != _Color)
                 {
@@ -376,7 +376,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return _TextColor; }
             set
             {
-                OnContentMayChange();
+                EnsureWritable();
 
                 if (value != _TextColor)
                 {
@@ -392,7 +392,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return _PatternColor; }
             set
             {
-                OnContentMayChange();
+                EnsureWritable();
 
                 if (value != _PatternColor)
                 {
@@ -408,7 +408,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return _Pattern; }
             set
             {
-                OnContentMayChange();
+                EnsureWritable();
 
                 if (value != _Pattern)
                 {
@@ -460,11 +460,11 @@ namespace Tordaza.BowTieXP.Data.Incidents
             return item;
         }
 
-        internal override void SerializeTo(BowTieXmlWriter info)
+        internal override void Serialize(BowTieXmlWriter info)
         {
             info.BeginElement("RcaEventCategory");
 
-            base.SerializeTo(info);
+            base.Serialize(info);
 
             info.WriteValue("Description", Description);
             info.WriteValue("Code", Code);
@@ -477,11 +477,11 @@ namespace Tordaza.BowTieXP.Data.Incidents
             info.EndElement();
         }
 
-        internal override void DeserializeFrom(XmlCaseReader info)
+        internal override void Deserialize(XmlCaseReader info)
         {
             info.BeginElement("RcaEventCategory");
 
-            base.DeserializeFrom(info);
+            base.Deserialize(info);
 
             // Each value goes through its setter, so every field read raises OnContentMayChange.
             // The order matches SerializeTo.

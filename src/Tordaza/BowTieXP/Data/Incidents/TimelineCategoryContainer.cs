@@ -33,24 +33,24 @@ namespace Tordaza.BowTieXP.Data.Incidents
 
         #endregion
 
-        internal override void WriteContent(BowTieXmlWriter writer)
+        internal override void Serialize(BowTieXmlWriter writer)
         {
             writer.BeginElement("TimelineCategories");
 
             // Base content goes before the "Entries" list, in the same order ReadContent reads
             // them.
-            base.WriteContent(writer);
+            base.Serialize(writer);
 
             writer.WriteEntityList(this.timelineCategories, "Entries");
 
             writer.EndElement();
         }
 
-        internal override void ReadContent(XmlCaseReader reader)
+        internal override void Deserialize(XmlCaseReader reader)
         {
             reader.BeginElement("TimelineCategories");
 
-            base.ReadContent(reader);
+            base.Deserialize(reader);
 
             reader.ReadEntityList(this.timelineCategories, "Entries");
 

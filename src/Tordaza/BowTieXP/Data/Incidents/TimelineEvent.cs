@@ -45,7 +45,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return fName; }
             set
             {
-                PropertyHasChanging();
+                EnsureWritable();
                 fName = value;
             }
         }
@@ -57,7 +57,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return fDescription; }
             set
             {
-                PropertyHasChanging();
+                EnsureWritable();
                 fDescription = value;
             }
         }
@@ -69,7 +69,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return fTimelineActor; }
             set
             {
-                base.ValidateReferenceNotRoot(typeof(TimelineEvent), value);
+                base.AssertSetAllowed(typeof(TimelineEvent), value);
                 // Assigning the current value does nothing. Otherwise the new actor is checked
                 // before any state changes, so a throw leaves the old actor in place. The old
                 // link's back-reference and change handler are then removed before the new ones
@@ -78,11 +78,11 @@ namespace Tordaza.BowTieXP.Data.Incidents
                 {
                     ValidateNewPropertyValue(value);
                     value.ValidateActorIncident(this);
-                    fTimelineActor.RemovePropertyable(this, "TimelineActor");
+                    fTimelineActor.NotifyBeforePropertyChanged(this, "TimelineActor");
                     UnsubscribePropertiesChangedHandler(fTimelineActor);
                     fTimelineActor = value;
                     SubscribePropertiesChangedHandler(fTimelineActor);
-                    fTimelineActor.AddPropertyable(this, "TimelineActor");
+                    fTimelineActor.NotifyAfterPropertyChanged(this, "TimelineActor");
                 }
             }
         }
@@ -94,7 +94,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return fTimelineLocation; }
             set
             {
-                base.ValidateReferenceNotRoot(typeof(TimelineEvent), value);
+                base.AssertSetAllowed(typeof(TimelineEvent), value);
                 if (fTimelineLocation != value)
                 {
                     ValidateNewPropertyValue(value);
@@ -102,11 +102,11 @@ namespace Tordaza.BowTieXP.Data.Incidents
                     // different parents. It runs before the old location is detached, so a
                     // rejected location leaves the event unchanged.
                     value.ValidateEvent(this);
-                    fTimelineLocation.RemovePropertyable(this, "TimelineLocation");
+                    fTimelineLocation.NotifyBeforePropertyChanged(this, "TimelineLocation");
                     UnsubscribePropertiesChangedHandler(fTimelineLocation);
                     fTimelineLocation = value;
                     SubscribePropertiesChangedHandler(fTimelineLocation);
-                    fTimelineLocation.AddPropertyable(this, "TimelineLocation");
+                    fTimelineLocation.NotifyAfterPropertyChanged(this, "TimelineLocation");
                 }
             }
         }
@@ -118,17 +118,17 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return fTimelineCategory; }
             set
             {
-                base.ValidateReferenceNotRoot(typeof(TimelineEvent), value);
+                base.AssertSetAllowed(typeof(TimelineEvent), value);
                 if (fTimelineCategory != value)
                 {
                     // Unlike actor and location, the category gets no check against the event's
                     // place; only the generic checks above apply.
                     ValidateNewPropertyValue(value);
-                    fTimelineCategory.RemovePropertyable(this, "TimelineCategory");
+                    fTimelineCategory.NotifyBeforePropertyChanged(this, "TimelineCategory");
                     UnsubscribePropertiesChangedHandler(fTimelineCategory);
                     fTimelineCategory = value;
                     SubscribePropertiesChangedHandler(fTimelineCategory);
-                    fTimelineCategory.AddPropertyable(this, "TimelineCategory");
+                    fTimelineCategory.NotifyAfterPropertyChanged(this, "TimelineCategory");
                 }
             }
         }
@@ -140,15 +140,15 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return fTimelineConfidenceLevel; }
             set
             {
-                base.ValidateReferenceNotRoot(typeof(TimelineEvent), value);
+                base.AssertSetAllowed(typeof(TimelineEvent), value);
                 if (fTimelineConfidenceLevel != value)
                 {
                     ValidateNewPropertyValue(value);
-                    fTimelineConfidenceLevel.RemovePropertyable(this, "TimelineConfidenceLevel");
+                    fTimelineConfidenceLevel.NotifyBeforePropertyChanged(this, "TimelineConfidenceLevel");
                     UnsubscribePropertiesChangedHandler(fTimelineConfidenceLevel);
                     fTimelineConfidenceLevel = value;
                     SubscribePropertiesChangedHandler(fTimelineConfidenceLevel);
-                    fTimelineConfidenceLevel.AddPropertyable(this, "TimelineConfidenceLevel");
+                    fTimelineConfidenceLevel.NotifyAfterPropertyChanged(this, "TimelineConfidenceLevel");
                 }
             }
         }

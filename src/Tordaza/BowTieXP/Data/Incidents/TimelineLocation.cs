@@ -39,7 +39,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return fCode; }
             set
             {
-                PropertyHasChanging();
+                EnsureWritable();
                 fCode = value;
             }
         }
@@ -56,7 +56,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return fName; }
             set
             {
-                PropertyHasChanging();
+                EnsureWritable();
                 fName = value;
             }
         }
@@ -71,7 +71,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return fLongDescription; }
             set
             {
-                PropertyHasChanging();
+                EnsureWritable();
                 fLongDescription = value;
             }
         }
@@ -85,7 +85,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             {
                 // The change notice is raised before the comparison, so assigning the same colour
                 // still notifies.
-                PropertyHasChanging();
+                EnsureWritable();
                 if (value != fColor)
                 {
                     fColor = value;
@@ -100,7 +100,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return fTextColor; }
             set
             {
-                PropertyHasChanging();
+                EnsureWritable();
                 if (value != fTextColor)
                 {
                     fTextColor = value;
@@ -115,7 +115,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return fPatternColor; }
             set
             {
-                PropertyHasChanging();
+                EnsureWritable();
                 if (value != fPatternColor)
                 {
                     fPatternColor = value;
@@ -134,7 +134,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             get { return fPattern; }
             set
             {
-                PropertyHasChanging();
+                EnsureWritable();
                 if (value != fPattern)
                 {
                     fPattern = value;

@@ -12,7 +12,6 @@ using Newtonsoft.Json;
 using System.Diagnostics.Contracts;
 using System.Windows.Forms.DataVisualization.Charting;
 
-using Tordaza.BowTieXP.Data.Serialization;
 
 namespace Tordaza.BowTieXP.Data.Lopa {
   /// <summary>

@@ -16,7 +16,6 @@ using System.Diagnostics.Contracts;
 using System.Drawing;
 using System.Windows.Forms.DataVisualization.Charting;
 
-using Tordaza.BowTieXP.Data.Serialization;
 using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data.Lopa {

@@ -34,7 +34,7 @@ namespace Tordaza.BowTieXP.Data.Plugins
             textbox.TextChanged += new EventHandler(textbox_TextChanged);
             // Label shown over the edit box when the values differ
             label = new Label();
-            label.Text = "<" + Tordaza.BowTieXP.Notifications.LocalizedStrings.MultiEditHelper_MultipleValues + ">";
+            label.Text = "<" + LocalizedStrings.MultiEditHelper_MultipleValues + ">";
             // Placed once, 2 px inside the text box. A 100x20 box at (10,10) gives a 96x16 label
             // at (12,12). The label does not follow the box if it later moves or resizes.
             label.Location = new Point(textbox.Location.X + 2, textbox.Location.Y + 2);

@@ -49,7 +49,7 @@ namespace Tordaza.BowTieXP.Data.Plugins
 			}
 			if (mulitple)
 			{
-				m_textbox.Text = "<" + Tordaza.BowTieXP.Notifications.LocalizedStrings.MultiEditHelper_MultipleValues + ">";
+				m_textbox.Text = "<" + LocalizedStrings.MultiEditHelper_MultipleValues + ">";
 			}
 			else
 			{

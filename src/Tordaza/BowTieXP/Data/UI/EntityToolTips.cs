@@ -188,7 +188,7 @@ namespace Tordaza.BowTieXP.Data.UI
                 }
                 else
                 {
-                    toolTip.Append(Tordaza.BowTieXP.Notifications.LocalizedStrings.EntityToolTips_NoneAssigned);
+                    toolTip.Append(LocalizedStrings.EntityToolTips_NoneAssigned);
                 }
 
             }

@@ -3,9 +3,6 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using Tordaza.BowTieXP.Configuration.Bfa;
-	using Tordaza.BowTieXP.Exceptions;
-	using Tordaza.BowTieXP.Data.Incidents.Bfa.Sir;
 	using Tordaza.BowTieXP.Notifications;
 
 	/// <summary>
@@ -63,7 +60,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
 			{
 				// The read-only check runs before the assignment, so if it throws, the old value
 				// stays.
-				CheckReadOnly();
+				EnsureWritable();
 				descriptionLevel1 = value;
 			}
 		}
@@ -79,7 +76,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
 			get { return descriptionLevel2; }
 			set
 			{
-				CheckReadOnly();
+				EnsureWritable();
 				descriptionLevel2 = value;
 			}
 		}
@@ -95,7 +92,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
 			get { return descriptionLevel3; }
 			set
 			{
-				CheckReadOnly();
+				EnsureWritable();
 				descriptionLevel3 = value;
 			}
 		}

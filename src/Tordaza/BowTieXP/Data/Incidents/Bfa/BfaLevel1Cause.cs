@@ -3,11 +3,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Tordaza.BowTieXP.LibCode;
-    using Tordaza.BowTieXP.Forms;
     using System.Windows.Forms;
-    using Tordaza.BowTieXP.Configuration.Bfa;
-    using Tordaza.BowTieXP.Exceptions;
     using Tordaza.BowTieXP.Notifications;
 
     /// <summary>
@@ -40,7 +36,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
 			get { return codeNo; }
 			set
 			{
-				CheckReadOnly(); 
+				EnsureWritable(); 
 				codeNo = value;
 			}
 		}
@@ -55,7 +51,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
 			get { return description; }
 			set
 			{
-				CheckReadOnly(); 
+				EnsureWritable(); 
 				description = value;
 			}
 		}
@@ -70,7 +66,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
 			get { return longDescription; }
 			set
 			{
-				CheckReadOnly();
+				EnsureWritable();
 				longDescription = value;
 			}
 		}
@@ -135,10 +131,10 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
 
 		#region XmlWrite
 
-		internal override void SerializeTo(BowTieXmlWriter w)
+		internal override void Serialize(BowTieXmlWriter w)
 		{
 			w.BeginElement("BfaLevel1Cause");
-			base.SerializeTo(w);
+			base.Serialize(w);
 			w.WriteValue("Code", Code);
 			w.WriteValue("Description", Description);
 			w.WriteValue("LongDescription", LongDescription);
@@ -150,10 +146,10 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
 		#endregion
 
 		#region XmlRead
-        internal override void DeserializeFrom(XmlCaseReader r)
+        internal override void Deserialize(XmlCaseReader r)
 		{
 			r.BeginElement("BfaLevel1Cause");
-			base.DeserializeFrom(r);
+			base.Deserialize(r);
 			Code = r.ReadStringElement("Code");
 			Description = r.ReadStringElement("Description"); 
 			// LongDescription is read only from files at or after LongDescriptionAdded; older

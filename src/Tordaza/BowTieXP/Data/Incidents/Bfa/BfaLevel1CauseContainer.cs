@@ -2,7 +2,6 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
 {
 	using System.Collections.Generic;
 	using System.Linq;
-	using Tordaza.BowTieXP.Configuration.Bfa;
 	using Tordaza.BowTieXP.Notifications;
 
 	/// <summary>
@@ -63,19 +62,19 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
 
 		#region XmlWrite
 
-		internal override void SerializeTo(BowTieXmlWriter w)
+		internal override void Serialize(BowTieXmlWriter w)
 		{
 			w.BeginElement("BfaLevel1Causes");
-			base.SerializeTo(w);
+			base.Serialize(w);
 			w.WriteEntityList(BfaLevel1Causes, "Entries");
 			w.EndElement();
 		}
 		#endregion
 		#region XmlRead
-        internal override void DeserializeFrom(XmlCaseReader r)
+        internal override void Deserialize(XmlCaseReader r)
 		{
 			r.BeginElement("BfaLevel1Causes");
-			base.DeserializeFrom(r);
+			base.Deserialize(r);
 			r.ReadEntityList(BfaLevel1Causes, "Entries");
 			r.EndElement();
 		}

@@ -21,21 +21,21 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa {
     public string Code {
       get { return code; }
       // The change notification fires on every set, even when the value is the same.
-      set { FireStateChanging(); code = value; }
+      set { EnsureWritable(); code = value; }
     }
 
     [PropertyDescription("Name", PropertyCategory.None)]
     [Searchable(UseAutoComplete = true, UseInSpellCheck = true, UseInTextSearch = true)]
     public string Description {
       get { return description; }
-      set { FireStateChanging(); description = value; }
+      set { EnsureWritable(); description = value; }
     }
 
     [PropertyDescription("Description", PropertyCategory.None)]
     [Searchable(UseAutoComplete = false, UseInSpellCheck = true, UseInTextSearch = true)]
     public string LongDescription {
       get { return longDescription; }
-      set { FireStateChanging(); longDescription = value; }
+      set { EnsureWritable(); longDescription = value; }
     }
 
     [PropertyDescription("#ItemType@m#", PropertyCategory.None)]

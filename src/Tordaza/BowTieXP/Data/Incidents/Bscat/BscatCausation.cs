@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Linq;
-using Tordaza.BowTieXP.Core.Incidents;
-using Tordaza.BowTieXP.Core.Incidents.Sif;
-using Tordaza.BowTieXP.Core.Incidents.Sir;
 using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data.Incidents.Bscat {
@@ -51,7 +48,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat {
 				// The edit check runs before the field changes, so a refused edit leaves the old
 				// text in place. Deserialize also assigns through these setters, so the check runs
 				// during loading too.
-				this.CheckEditableItemEdit();
+				this.EnsureWritable();
 				this.level1Description = value;
 			}
 		}
@@ -66,7 +63,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat {
 		public string Level2Description {
 			get { return this.level2Description; }
 			set {
-				this.CheckEditableItemEdit();
+				this.EnsureWritable();
 				this.level2Description = value;
 			}
 		}
@@ -79,7 +76,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat {
 		public string Level3Description {
 			get { return this.level3Description; }
 			set {
-				this.CheckEditableItemEdit();
+				this.EnsureWritable();
 				this.level3Description = value;
 			}
 		}
@@ -120,7 +117,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat {
 		 public bool SystemInadequate {
 			get { return this.level1SystemlInadequate; }
 			set {
-				CheckEditableItemEdit();
+				EnsureWritable();
 				this.level1SystemlInadequate = value;
 			}
 		}
@@ -131,7 +128,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat {
 		public bool StandardInadequate {
 			get { return this.level2StandardInadequate; }
 			set {
-				CheckEditableItemEdit();
+				EnsureWritable();
 				this.level2StandardInadequate = value;
 			}
 		}
@@ -142,7 +139,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat {
 		public bool ComplianceInadequate {
 			get { return this.level3ComplianceInadequate; }
 			set {
-				CheckEditableItemEdit();
+				EnsureWritable();
 				this.level3ComplianceInadequate = value;
 			}
 		}

@@ -26,7 +26,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat
 			{
 				// This runs before the field is assigned, so whatever it notifies still sees the
 				// old value.
-				this.NotifyBeforePropertyChange();
+				this.EnsureWritable();
 				this.fCode = value; 
 			}
 		}
@@ -41,7 +41,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat
 			get { return this.fDescription; }
 			set 
 			{
-				this.NotifyBeforePropertyChange();
+				this.EnsureWritable();
 				this.fDescription = value; 
 			}
 		}
@@ -56,7 +56,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat
 			get { return this.fLongDescription; }
 			set 
 			{
-				this.NotifyBeforePropertyChange();
+				this.EnsureWritable();
 				this.fLongDescription = value; 
 			}
 		}
@@ -347,7 +347,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat
 			get { return this.fCode; }
 			set 
 			{
-				this.NotifyBeforePropertyChange();
+				this.EnsureWritable();
 				this.fCode = value; 
 			}
 		}
@@ -362,7 +362,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat
 			get { return this.fDescription; }
 			set 
 			{
-				this.NotifyBeforePropertyChange();
+				this.EnsureWritable();
 				this.fDescription = value; 
 			}
 		}
@@ -377,7 +377,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat
 			get { return this.fLongDescription; }
 			set 
 			{
-				this.NotifyBeforePropertyChange();
+				this.EnsureWritable();
 				this.fLongDescription = value; 
 			}
 		}
@@ -638,7 +638,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat
 			get { return this.fCode; }
 			set 
 			{
-				this.NotifyBeforePropertyChange();
+				this.EnsureWritable();
 				this.fCode = value; 
 			}
 		}
@@ -653,7 +653,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat
 			get { return this.fDescription; }
 			set 
 			{
-				this.NotifyBeforePropertyChange();
+				this.EnsureWritable();
 				this.fDescription = value; 
 			}
 		}
@@ -668,7 +668,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bscat
 			get { return this.fLongDescription; }
 			set 
 			{
-				this.NotifyBeforePropertyChange();
+				this.EnsureWritable();
 				this.fLongDescription = value; 
 			}
 		}

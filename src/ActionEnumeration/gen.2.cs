@@ -1,0 +1,294 @@
+namespace Tordaza.BowTieXP.Notifications {
+	/// <summary>
+	/// Carries property-change details for an entity through EntityPropertyChangedEventArgs.
+	/// </summary>
+	internal delegate void EntityChangedEventHandler(object sender, EntityPropertyChangedEventArgs e);
+	internal interface IBowTieListView : Tordaza.BowTieXP.Data.IBowTieList, System.Collections.IList, System.Collections.ICollection, System.Collections.IEnumerable, System.ICloneable {
+		bool IsExpanded { get; set; }
+		ListSortMode SortMode { get; set; }
+	}
+	internal delegate void CollectionChangedEventHandler(object sender, CollectionChangedEventArgs e);
+	internal interface IRegisterKeyProvider {
+		string GetRegisterKey();
+	}
+	/// <summary>
+	/// Default is 0, so an unset sort mode is Default rather than Alphabetical.
+	/// </summary>
+	internal enum ListSortMode : int {
+		Default = 0,
+		Alphabetical = 1,
+		Custom = 2,
+	}
+}
+namespace BowTieServer.Web.Shared {
+	public interface IReportTemplateInfo {
+		System.Guid Id { get; }
+		string Description { get; }
+		string Filename { get; }
+		string Keywords { get; }
+		System.DateTime Created { get; }
+	}
+}
+namespace BowTieServer.Web.Shared.Wiki {
+	/// <summary>
+	/// Follows the Try pattern: a false return means the link did not resolve, and the out uri
+	/// should not be used.
+	/// </summary>
+	public interface IWikiLinkResolver {
+		bool TryResolve(string link, out System.Uri uri);
+	}
+	/// <summary>
+	/// Begin and End calls come in matching pairs. Headers and number lists carry their arguments
+	/// on the Begin call, and headers also repeat the level on End.
+	/// </summary>
+	public interface IWikiWriter {
+		void BeginParagraph();
+		void EndParagraph();
+		void BeginHeader(int level);
+		void EndHeader(int level);
+		void BeginBulletList();
+		void EndBulletList();
+		void BeginBulletListItem();
+		void EndBulletListItem();
+		/// <summary>
+		/// start gives the number of the first item in the list.
+		/// </summary>
+		void BeginNumberList(int start);
+		void EndNumberList();
+		void BeginNumberListItem();
+		void EndNumberListItem();
+		void BeginTable();
+		void EndTable();
+		void BeginTableRow();
+		void EndTableRow();
+		void BeginTableHeadCell();
+		void EndTableHeadCell();
+		void BeginTableCell();
+		void EndTableCell();
+		void BeginBold();
+		void EndBold();
+		void BeginItalic();
+		void EndItalic();
+		void BeginUnderline();
+		void EndUnderline();
+		void BeginBlockQuote();
+		void EndBlockQuote();
+		void HorizontalRule();
+		void Newline();
+		void WriteText(string text);
+		void WriteLink(string link, string text);
+	}
+}
+namespace Ralnono.Reporting {
+	/// <summary>
+	/// The numbering differs from ParagraphAlignment and TextAlignment. Here 1 is Center and 2 is
+	/// Right, while there 1 is Right and 2 is Center. Converting between them by casting the int
+	/// turns Center into Right.
+	/// </summary>
+	public enum HorizontalAlignment : int {
+		Left = 0,
+		Center = 1,
+		Right = 2,
+	}
+	public enum ListMode : int {
+		None = 0,
+		Bullet = 1,
+		Numbered = 2,
+	}
+	/// <summary>
+	/// Left, Right, Center keep the same numbers as TextAlignment, so casting between those two
+	/// holds. Justify (3) has no counterpart in TextAlignment.
+	/// </summary>
+	public enum ParagraphAlignment : int {
+		Left = 0,
+		Right = 1,
+		Center = 2,
+		Justify = 3,
+	}
+	public enum VerticalAlignment : int {
+		Top = 0,
+		Middle = 1,
+		Bottom = 2,
+	}
+}
+namespace Tordaza.BowTieXP {
+	public enum PaperSizeValue : int {
+		A4 = 0,
+		A3 = 1,
+		A2 = 2,
+		Letter = 3,
+		Legal = 4,
+	}
+	/// <summary>
+	/// ReadWrite is 0, so an unset status means writable. The two nonzero values record why the
+	/// file is read-only.
+	/// </summary>
+	public enum ReadOnlyStatus : int {
+		ReadWrite = 0,
+		ReadOnlyDueToLockFile = 1,
+		ReadOnlyDueToFileSecurity = 2,
+	}
+}
+namespace Tordaza.BowTieXP.Data {
+	public delegate void BackLinksChangedEventHandler(object sender, BackLinksChangedEventArgs e);
+	public delegate void BackLinksReplacedEventHandler(object sender, BackLinksReplacedEventArgs e);
+	public enum BowTieAlignment : int {
+		None = 0,
+		Center = 1,
+		TopEvent = 2,
+		Left = 3,
+		Right = 4,
+	}
+	public delegate void ChildAddedEventHandler(object sender, ChildAddedEventArgs e);
+	public delegate void ChildDeletedEventHandler(object sender, ChildDeletedEventArgs e);
+	public delegate void CollectionReorderedEventHandler(object sender, CollectionReorderedEventArgs e);
+	/// <summary>
+	/// Values 3 and 5 combine the behaviours of their neighbours: hide unrelated paths plus grey
+	/// non-selected, and hide non-selected plus grey indirectly selected.
+	/// </summary>
+	public enum DiagramFilterMode : int {
+		ShowAll = 0,
+		GrayNonSelected = 1,
+		HideUnrelatedPaths = 2,
+		HideUnrelatedPathsGrayNonSelected = 3,
+		HideNonSelected = 4,
+		HideNonSelectedGrayIndirectSelected = 5,
+	}
+	public delegate void EntityAddedEventHandler(object sender, EntityAddedEventArgs e);
+	public delegate void EntityDeletedEventHandler(object sender, EntityDeletedEventArgs e);
+	public delegate void EntityInsertedEventHandler(object sender, EntityInsertedEventArgs e);
+	public delegate void EntityRegisterRebuiltHandler(object sender, EntityRegisterRebuiltEventArgs e);
+	public enum FileVersionStatus : int {
+		Current = 0,
+		Okay = 1,
+		NotReleasedForProduction = 2,
+		NotReleased = 3,
+		UnknownUnsupported = 4,
+	}
+	public enum GroupByDateOptions : int {
+		None = 0,
+		Year = 1,
+		Quarter = 2,
+		Month = 3,
+	}
+	public interface IBowTieList : System.Collections.IList, System.Collections.ICollection, System.Collections.IEnumerable, System.ICloneable {
+		System.Type ItemType { get; }
+		Entity Owner { get; }
+		object TreeViewTag { get; set; }
+	}
+	/// <summary>
+	/// Takes a nullable bool, so null is a third value besides true and false.
+	/// </summary>
+	public interface ICanSetReadOnly {
+		void SetReadOnly(System.Nullable<bool> value);
+	}
+	/// <summary>
+	/// Sorter returns a negative, zero or positive int to order two group keys. SortDescending is
+	/// settable, so the order can change after the object is built.
+	/// </summary>
+	public interface IGroupByParms {
+		System.Type ObjectType { get; }
+		System.Type PropertyType { get; }
+		string PropertyName { get; }
+		string DisplayName { get; }
+		int Sorter(object keyA, object keyB);
+		bool IsEquivalent(object b);
+		bool IsGroupingDates { get; }
+		bool IsGroupingListMultiple { get; }
+		System.Type ListMultipleCollectionItemType { get; }
+		GroupByDateOptions DateOptions { get; }
+		bool SortDescending { get; set; }
+		object Clone();
+	}
+	/// <summary>
+	/// Each item yields two outputs: a display string for the group heading and a key object used
+	/// for grouping and sorting.
+	/// </summary>
+	public interface IGroupByParms<T> : IGroupByParms {
+		void GetData(T e, out string displayKey, out object key);
+	}
+	public interface IHasCode {
+		string Code { get; set; }
+	}
+	public interface IHasColors {
+		System.Drawing.Color Color { get; set; }
+		System.Drawing.Color TextColor { get; set; }
+		System.Drawing.Color PatternColor { get; set; }
+		System.Drawing.Drawing2D.HatchStyle Pattern { get; set; }
+	}
+	public interface IHasDescription {
+		string Description { get; set; }
+	}
+	/// <summary>
+	/// Latitude and longitude are held as strings, not numbers, so any numeric use needs parsing.
+	/// </summary>
+	public interface IHasGeoLocation {
+		string Latitude { get; set; }
+		string Longitude { get; set; }
+	}
+	public interface IHasLongDescription {
+		string LongDescription { get; set; }
+	}
+	/// <summary>
+	/// Holds eight initial and eight residual assessment slots, each stored as a string. The two
+	/// description properties are read-only.
+	/// </summary>
+	public interface IHasRiskAssessments {
+		string RiskAssessment1 { get; set; }
+		string RiskAssessment2 { get; set; }
+		string RiskAssessment3 { get; set; }
+		string RiskAssessment4 { get; set; }
+		string RiskAssessment5 { get; set; }
+		string RiskAssessment6 { get; set; }
+		string RiskAssessment7 { get; set; }
+		string RiskAssessment8 { get; set; }
+		string ResidualRiskAssessment1 { get; set; }
+		string ResidualRiskAssessment2 { get; set; }
+		string ResidualRiskAssessment3 { get; set; }
+		string ResidualRiskAssessment4 { get; set; }
+		string ResidualRiskAssessment5 { get; set; }
+		string ResidualRiskAssessment6 { get; set; }
+		string ResidualRiskAssessment7 { get; set; }
+		string ResidualRiskAssessment8 { get; set; }
+		string InitialRiskAssessmentDescription { get; }
+		string ResidualRiskAssessmentDescription { get; }
+	}
+	/// <summary>
+	/// License ties each check to a case-file license level. IsValidationQualityCheck separates
+	/// validation checks from other checks.
+	/// </summary>
+	public interface IQualityCheck {
+		string GetCheckDescription(BowTieCaseFile file);
+		System.Type EntityType { get; }
+		EntityList<Entity> GetEntities(BowTieCaseFile file);
+		BowTieCaseFile.LicenseEnum License { get; }
+		bool IsValidationQualityCheck { get; }
+	}
+	public interface IReadsAndWritesXml {
+		void ReadXml(System.Xml.XmlReader reader);
+		void WriteXml(System.Xml.XmlReader writer);
+	}
+	public delegate void LinkedChildPropertiesChangedEventHandler(object sender, LinkedChildPropertiesChangedEventArgs e);
+	public enum OnlineCriteriaCombiningRuleEnum : int {
+		And = 0,
+		Or = 1,
+	}
+	public enum OnlineStatus : int {
+		Offline = 0,
+		Online = 1,
+		Unknown = 2,
+	}
+	public delegate void PropertyBacklinksChangedEventHandler(object sender, PropertyBacklinksChangedEventArgs e);
+	public enum PropertyCategory : int {
+		None = 0,
+		Lopa = 1,
+	}
+	public delegate void PropertyTraversalCallBackDelegate(Entity sender, EntityPropertyInfo property, string contents);
+	public enum TextAlignment : int {
+		Left = 0,
+		Right = 1,
+		Center = 2,
+	}
+	public delegate void UserDataKeyRenameEventHandler(object sender, UserDataKeyRenameEventArgs e);
+	public delegate void UserDataKeysDefaultSettingsModifiedEventHandler(object sender, UserDataKeysDefaultSettingsModifiedEventArgs e);
+}
