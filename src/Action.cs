@@ -609,7 +609,7 @@ Data
 			// Entities are grouped by string key. Keys are sorted with the default
 			// culture-sensitive comparison. Within a key, entities keep the order the index
 			// returns.
-			Dictionary<string, List<Entity>> dl = bc.ChildIndex.GetEntitiesByType(typeof(Action));
+			Dictionary<string, List<Entity>> dl = bc.ChildIndex.GetKeyIndex(typeof(Action));
 
 			// Build list of all Keys
 			List<string> sortMe = new List<string>();
@@ -658,7 +658,7 @@ Data
 			// An action not attached to a case file tree has no group and gets an empty array.
 			if (!IsPartOfCaseFileTree)
 				return new Entity[0];
-			return OwningBowTieCaseFile.ChildIndex.GetActionGroup(this);
+			return OwningBowTieCaseFile.ChildIndex.GetSameKeyEntities(this);
 		}
 		public List<Action> GetActionGroupMembers()
 		{

@@ -103,7 +103,7 @@ namespace Tordaza.BowTieXP.Data
             // without a change.
             if (value == readOnlyOverride) return;
             readOnlyOverride = value;
-            OwningBowTieCaseFile.SetToDirty(this, new EventArgs());
+            OwningBowTieCaseFile.OnReadOnlyChanged(this, new EventArgs());
         }
 
         /// <summary>
@@ -312,7 +312,7 @@ namespace Tordaza.BowTieXP.Data
         {
             if (value == readOnlyOverride) return;
             readOnlyOverride = value;
-            OwningBowTieCaseFile.SetToDirty(this, new EventArgs());
+            OwningBowTieCaseFile.OnReadOnlyChanged(this, new EventArgs());
         }
     }
 }

@@ -314,7 +314,7 @@ namespace Tordaza.BowTieXP.Data
             if (value != readOnlyOverride)
             {
                 readOnlyOverride = value;
-                OwningBowTieCaseFile.FireChildChanged(this, new EventArgs());
+                OwningBowTieCaseFile.OnReadOnlyChanged(this, new EventArgs());
             }
         }
 

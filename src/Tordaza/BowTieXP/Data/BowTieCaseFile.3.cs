@@ -16,106 +16,106 @@ namespace Tordaza.BowTieXP.Data
 		/// in the same relative order that WriteToXml writes them, so a list added to one method
 		/// belongs at the matching place in the other.
 		/// </summary>
-		private void ReadContainers(BowTieXmlWriter info)
+		private void ReadContainers(XmlCaseReader info)
 		{
 			ReadCaseFileHeader(info);
 			ReadCaseFileSettings(info);
 
-			SystemCategories.Read(info);
+			SystemCategories.Deserialize(info);
 
-			SystemTypes.Read(info);
+			SystemTypes.Deserialize(info);
 
-			ActionCategories.Read(info);
+			ActionCategories.Deserialize(info);
 
-			ActivityCategories.Read(info);
+			ActivityCategories.Deserialize(info);
 
-			ActivityTypes.Read(info);
+			ActivityTypes.Deserialize(info);
 
-			BrfCodes.Read(info);
+			BrfCodes.Deserialize(info);
 
-			HazardCategories.Read(info);
+			HazardCategories.Deserialize(info);
 
-			HazardBuildPhases.Read(info);
+			HazardBuildPhases.Deserialize(info);
 
-			HazardTypes.Read(info);
+			HazardTypes.Deserialize(info);
 
-			Priorities.Read(info);
+			Priorities.Deserialize(info);
 
-			TaskFrequencies.Read(info);
+			TaskFrequencies.Deserialize(info);
 
-			Effectiveness.Read(info);
+			Effectiveness.Deserialize(info);
 
-			Criticalities.Read(info);
+			Criticalities.Deserialize(info);
 
-			ControlTypes.Read(info);
+			ControlTypes.Deserialize(info);
 
-			OperationCategories.Read(info);
+			OperationCategories.Deserialize(info);
 
-			OperationTypes.Read(info);
+			OperationTypes.Deserialize(info);
 
-			PlotPlans.Read(info);
+			PlotPlans.Deserialize(info);
 
-			OrgUnitTypes.Read(info);
+			OrgUnitTypes.Deserialize(info);
 
-			OrgUnits2.Read(info);
+			OrgUnits2.Deserialize(info);
 
-			JobTitles.Read(info);
+			JobTitles.Deserialize(info);
 
 			//BSCAT
-			BscatLevel1CauseContainer.Read(info);
-			BscatLevel2CauseContainer.Read(info);
-			BscatLevel3CauseContainer.Read(info);
+			BscatLevel1CauseContainer.Deserialize(info);
+			BscatLevel2CauseContainer.Deserialize(info);
+			BscatLevel3CauseContainer.Deserialize(info);
 
 			//BFA
-			BfaLevel1CauseContainer.Read(info);
-			BfaLevel2CauseContainer.Read(info);
-			BfaLevel3CauseContainer.Read(info);
+			BfaLevel1CauseContainer.Deserialize(info);
+			BfaLevel2CauseContainer.Deserialize(info);
+			BfaLevel3CauseContainer.Deserialize(info);
 
 			//TRIPOD
-			TripodLevel1CauseContainer.Read(info);
-			TripodLevel2CauseContainer.Read(info);
-			TripodLevel3CauseContainer.Read(info);
-			RcaEventCategoryContainer.Read(info);
-			TimelineCategoryContainer.Read(info);
-			TimelineConfidenceLevelContainer.Read(info);
+			TripodLevel1CauseContainer.Deserialize(info);
+			TripodLevel2CauseContainer.Deserialize(info);
+			TripodLevel3CauseContainer.Deserialize(info);
+			RcaEventCategoryContainer.Deserialize(info);
+			TimelineCategoryContainer.Deserialize(info);
+			TimelineConfidenceLevelContainer.Deserialize(info);
 
-			IncidentTypeContainer.Read(info);
-			IncidentCategoryContainer.Read(info);
-			IncidentTierContainer.Read(info);
+			IncidentTypeContainer.Deserialize(info);
+			IncidentCategoryContainer.Deserialize(info);
+			IncidentTierContainer.Deserialize(info);
 
-			ThreatCategories.Read(info);
-			ConsequenceCategories.Read(info);
-			EscalationFactorCategories.Read(info);
-			ThreatTypes.Read(info);
-			ConsequenceTypes.Read(info);
-			EscalationFactorTypes.Read(info);
-			ControlCategories.Read(info);
+			ThreatCategories.Deserialize(info);
+			ConsequenceCategories.Deserialize(info);
+			EscalationFactorCategories.Deserialize(info);
+			ThreatTypes.Deserialize(info);
+			ConsequenceTypes.Deserialize(info);
+			EscalationFactorTypes.Deserialize(info);
+			ControlCategories.Deserialize(info);
 
-			SurveyTypes.Read(info);
-			DocumentLinkGroupContainer.Read(info);
-			WikiGroupContainer.Read(info);
+			SurveyTypes.Deserialize(info);
+			DocumentLinkGroupContainer.Deserialize(info);
+			WikiGroupContainer.Deserialize(info);
 
-			SystemGroupContainer.Read(info);
-			UserSystemContainer.Read(info);
+			SystemGroupContainer.Deserialize(info);
+			UserSystemContainer.Deserialize(info);
 
-			ComplianceFrameworks.Read(info);
+			ComplianceFrameworks.Deserialize(info);
 
-			OperationalRiskFactorContainer.Read(info);
+			OperationalRiskFactorContainer.Deserialize(info);
 
-			CompetencyContainer.Read(info);
+			CompetencyContainer.Deserialize(info);
 
-			ManagementSystemContainer.Read(info);
+			ManagementSystemContainer.Deserialize(info);
 
-			OperationContainer.Read(info);
-			Incidents.Read(info);
+			OperationContainer.Deserialize(info);
+			Incidents.Deserialize(info);
 
-			BowTieGroupContainer.Read(info);
+			BowTieGroupContainer.Deserialize(info);
 
-			SoobCategories.Read(info);
+			SoobCategories.Deserialize(info);
 
-			SoobMatrixContainer.Read(info);
+			SoobMatrixContainer.Deserialize(info);
 
-			Audits.Read(info);
+			Audits.Deserialize(info);
 		}
 
 		/// <summary>

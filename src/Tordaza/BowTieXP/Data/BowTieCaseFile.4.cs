@@ -308,8 +308,6 @@ namespace Tordaza.BowTieXP.Data
             this.SkipUserdataKeyExistAsserts = true;
             try
             {
-                // ReadContainers runs before WriteToXml.
-                ReadContainers(serializer);
                 WriteToXml(serializer);
                 serializer.Finish();
             }

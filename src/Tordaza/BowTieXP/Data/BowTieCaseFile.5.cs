@@ -17,7 +17,7 @@ namespace Tordaza.BowTieXP.Data
         private void DeleteChildren(Entity contextEntity)
         {
             TypeIndex.ContextCheck(contextEntity.GetType());
-            ChildIndex.RemoveEntity(contextEntity);
+            ChildIndex.Unregister(contextEntity);
             foreach (EntityChildCollectionInfo entityChildCollectionInfo in contextEntity.GetNonLinkedChildCollectionInfos())
             {
                 foreach (Entity child in entityChildCollectionInfo.Collection)
@@ -57,7 +57,7 @@ namespace Tordaza.BowTieXP.Data
             if (EntityPropertiesChanged != null)
                 EntityPropertiesChanged(sender, e);
             if(ChildIndex.IsIndexed((Entity)sender))
-                ChildIndex.UpdateIndex((Entity)sender);
+                ChildIndex.Reindex((Entity)sender);
         }
 
         public event BackLinksReplacedEventHandler EntityBackLinksReplaced;
@@ -177,19 +177,19 @@ namespace Tordaza.BowTieXP.Data
         public static Entity[] GetEntitiesFromGuids(BowTieCaseFile bc, List<Guid> entityGuids, List<Type> entityTypesToReturn)
         {
             var register = bc;
-            return register.ChildIndex.GetEntitiesFromGuids(entityGuids, entityTypesToReturn);
+            return register.ChildIndex.GetEntities(entityGuids, entityTypesToReturn);
         }
 
         public static Entity[] GetEntitiesFromGuids(BowTieCaseFile bc, IEnumerable<Guid> entityGuids)
         {
             var register = bc;
-            return register.ChildIndex.GetEntitiesFromGuids(entityGuids, null);
+            return register.ChildIndex.GetEntities(entityGuids, null);
         }
 
         public static Entity GetEntityFromGuid(BowTieCaseFile bc, Guid guid)
         {
             var register = bc;
-            return register.ChildIndex.GetEntitiesFromGuids(new[] { guid }, null).FirstOrDefault();
+            return register.ChildIndex.GetEntities(new[] { guid }, null).FirstOrDefault();
         }
         public static bool IsCheckLicenseEnum(BowTieCaseFile context, LicenseEnum value)
         {
@@ -251,7 +251,7 @@ namespace Tordaza.BowTieXP.Data
         private void RegisterEntityType(Type loadType)
         {
             if (typeof(IRegisterKeyProvider).IsAssignableFrom(loadType))
-                ChildIndex.RegisterType(loadType);
+                ChildIndex.RebuildEntities(loadType);
         }
 
         public RegisterKeyModeEnum ActionRegisterKeyMode

@@ -111,6 +111,11 @@ namespace Tordaza.BowTieXP.Data
             }
         }
 
+        /// <summary>
+        /// Set when the program runs the case file API itself (CaseFileFlagSetter.EnableFlag).
+        /// </summary>
+        internal static bool isPluginContext;
+
         private EntityRegister childIndex;
 
         /// <summary>

@@ -524,7 +524,7 @@ namespace Tordaza.BowTieXP.Data {
             // Returns an empty array outside the tree, where the family index does not cover this
             // barrier.
             if (!IsPartOfCaseFileTree) return new Entity[0];
-            return OwningBowTieCaseFile.ChildIndex.GetUniqueFamilyMembers(this);
+            return OwningBowTieCaseFile.ChildIndex.GetSameKeyEntities(this);
         }
 
         public List<BowTieControl> GetBowtieControlGroupMembers() {
@@ -568,7 +568,7 @@ namespace Tordaza.BowTieXP.Data {
           out_keysAndControls.Clear();
           if (caseFile == null) return;
 
-          Dictionary<string, List<Entity>> bowTieControlRegister = caseFile.ChildIndex.GetEntityRegisterDictionary(typeof(BowTieControl));
+          Dictionary<string, List<Entity>> bowTieControlRegister = caseFile.ChildIndex.GetKeyIndex(typeof(BowTieControl));
 
           foreach (string key in bowTieControlRegister.Keys) {
             List<BowTieControl> bowTieControls = new List<BowTieControl>();

@@ -202,7 +202,7 @@ namespace Tordaza.BowTieXP.Data
             if (value != readOnlyOverride)
             {
                 readOnlyOverride = value;
-                OwningBowTieCaseFile.OnCaseFileStructureChanged(this, new EventArgs());
+                OwningBowTieCaseFile.OnReadOnlyChanged(this, new EventArgs());
             }
         }
 

@@ -171,7 +171,7 @@ namespace Tordaza.BowTieXP.Data
 			// For files older than Version200, UpdateList is called only after all entries have
 			// been read, so it sees the complete list.
 			if (context.fileVersion < FileVersion.Version200)
-				this.OwningBowTieCaseFile.UpdateList(this.ActivityCategories, context);
+				this.OwningBowTieCaseFile.RebindEntityList(this.ActivityCategories, context);
 			context.EndElement();
 		}
 
@@ -430,7 +430,7 @@ namespace Tordaza.BowTieXP.Data
 			// For files older than Version200, UpdateList is called only after all entries have
 			// been read, so it sees the complete list.
 			if (context.fileVersion < FileVersion.Version200)
-				this.OwningBowTieCaseFile.UpdateList(this.BrfCodes, context);
+				this.OwningBowTieCaseFile.RebindEntityList(this.BrfCodes, context);
 			context.EndElement();
 		}
 

@@ -206,7 +206,7 @@ namespace Tordaza.BowTieXP.Data
             if (value != this.readOnlyOverride)
             {
                 this.readOnlyOverride = value;
-                OwningBowTieCaseFile.RaiseReadOnlyChanged(this, new System.EventArgs());
+                OwningBowTieCaseFile.OnReadOnlyChanged(this, new System.EventArgs());
             }
         }
 

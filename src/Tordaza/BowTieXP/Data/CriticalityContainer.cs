@@ -57,7 +57,7 @@ namespace Tordaza.BowTieXP.Data
 
             // Do these corrections if we are reading from v5 or earlier.
             if(reader.fileVersion < FileVersion.V_6_0_X_FinishRefactoring)
-                OwningBowTieCaseFile.CopyNonLicensedData(Criticalities, reader);
+                OwningBowTieCaseFile.RebindEntityList(Criticalities, reader);
 
             reader.EndElement();
         }

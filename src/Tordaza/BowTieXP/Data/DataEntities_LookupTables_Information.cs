@@ -306,14 +306,14 @@ namespace Tordaza.BowTieXP.Data
         reader.ReadEntityList(JobTitles, "JobTitles");
         // This applies to files older than Version6 in both branches, after the list itself has
         // been read.
-        if (reader.fileVersion < FileVersion.Version6) OwningBowTieCaseFile.AddEntriesToEntityList(JobTitles, reader);
+        if (reader.fileVersion < FileVersion.Version6) OwningBowTieCaseFile.RebindEntityList(JobTitles, reader);
       }
       else
       {
         reader.BeginElement("JobTitles");
         base.Deserialize(reader);
         reader.ReadEntityList(JobTitles, "Entries");
-        if (reader.fileVersion < FileVersion.Version6) OwningBowTieCaseFile.AddEntriesToEntityList(JobTitles, reader);
+        if (reader.fileVersion < FileVersion.Version6) OwningBowTieCaseFile.RebindEntityList(JobTitles, reader);
       }
       reader.EndElement();
     } 
@@ -526,7 +526,7 @@ namespace Tordaza.BowTieXP.Data
       reader.BeginElement("OperationCategories");
       base.Deserialize(reader);
       reader.ReadEntityList(OperationCategories, "Entries");
-      if (reader.fileVersion < FileVersion.Version6) OwningBowTieCaseFile.AddEntriesToEntityList(OperationCategories, reader);
+      if (reader.fileVersion < FileVersion.Version6) OwningBowTieCaseFile.RebindEntityList(OperationCategories, reader);
       reader.EndElement();
     }
     #endregion

@@ -272,7 +272,7 @@ namespace Tordaza.BowTieXP.Data
 			if (value != readOnlyOverride)
 			{
 				readOnlyOverride = value;
-				OwningBowTieCaseFile.OnTreeViewNodeNeedsUpdate(this, new EventArgs());
+				OwningBowTieCaseFile.OnReadOnlyChanged(this, new EventArgs());
 			}
 		}
 

@@ -49,7 +49,7 @@ namespace Tordaza.BowTieXP.Data
             // Must run after ReadEntityList because it is given the loaded entries. Files from
             // Version_2012_07_20_ExtraFieldsAndTextFormatting onward skip this step.
             if (reader.fileVersion < FileVersion.Version_2012_07_20_ExtraFieldsAndTextFormatting)
-                OwningBowTieCaseFile._AcceptEntities(Effectivenesses, reader);
+                OwningBowTieCaseFile.RebindEntityList(Effectivenesses, reader);
 
             reader.EndElement();
         }

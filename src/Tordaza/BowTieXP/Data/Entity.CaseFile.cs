@@ -76,6 +76,16 @@ namespace Tordaza.BowTieXP.Data
         }
 
         /// <summary>
+        /// The description of a property and the category it is shown under.
+        /// </summary>
+        public string GetPropertyDescription(string propertyName, out PropertyCategory category)
+        {
+            PropertyDescription description = OwningBowTieCaseFile.GetPropertyDescriptionObject(this, propertyName);
+            category = description == null ? PropertyCategory.None : description.Category;
+            return description == null ? propertyName : description.ActiveDescription;
+        }
+
+        /// <summary>
         /// True when the case file's licence covers this entity's type.
         /// </summary>
         public bool IsLicensedType

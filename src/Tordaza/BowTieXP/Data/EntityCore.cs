@@ -294,7 +294,7 @@ namespace Tordaza.BowTieXP.Data
                 throw new ArgumentException("The value belongs to another case file");
         }
 
-        protected void ValidateDateTime(DateTime value)
+        internal static void ValidateDateTime(DateTime value)
         {
             if (value != DateTime.MinValue && (value.Year < 1753 || value.Year > 9999))
                 throw new ArgumentOutOfRangeException("value", "Date out of range");
@@ -312,9 +312,9 @@ namespace Tordaza.BowTieXP.Data
 
         #region Back-links
 
-        public ReadOnlyCollection<BackLink> BackLinks
+        public BackLink[] BackLinks
         {
-            get { return backLinks.AsReadOnly(); }
+            get { return backLinks.ToArray(); }
         }
 
         public int BackLinkCount
@@ -322,9 +322,9 @@ namespace Tordaza.BowTieXP.Data
             get { return backLinks.Count; }
         }
 
-        public ReadOnlyCollection<PropertyBackLink> PropertyBackLinks
+        public PropertyBackLink[] PropertyBackLinks
         {
-            get { return propertyBackLinks.AsReadOnly(); }
+            get { return propertyBackLinks.ToArray(); }
         }
 
         public int PropertyBackLinkCount
@@ -939,6 +939,43 @@ namespace Tordaza.BowTieXP.Data
                     return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// The names of the properties shown as code, name and description of the type (by their
+        /// PropertyDescription); null where the type has none.
+        /// </summary>
+        public static void GetCodeNameAndDescrPropertyNames(Type type, out string codePropertyName, out string namePropertyName, out string descriptionPropertyName)
+        {
+            codePropertyName = namePropertyName = descriptionPropertyName = null;
+            foreach (PropertyInfo p in type.GetProperties(BindingFlags.Instance | BindingFlags.Public))
+            {
+                object[] attributes = p.GetCustomAttributes(typeof(PropertyDescriptionAttribute), true);
+                if (attributes.Length != 1)
+                    continue;
+                switch (((PropertyDescriptionAttribute)attributes[0]).Description)
+                {
+                    case "Code": codePropertyName = codePropertyName ?? p.Name; break;
+                    case "Name": namePropertyName = namePropertyName ?? p.Name; break;
+                    case "Description": descriptionPropertyName = descriptionPropertyName ?? p.Name; break;
+                }
+            }
+        }
+
+        public static void GetCodeNameAndDescrProperties(Type type, out EntityPropertyInfo code, out EntityPropertyInfo name, out EntityPropertyInfo description)
+        {
+            GetCodeNameAndDescrPropertyNames(type, out string c, out string n, out string d);
+            code = c == null ? null : new EntityPropertyInfo(type.GetProperty(c));
+            name = n == null ? null : new EntityPropertyInfo(type.GetProperty(n));
+            description = d == null ? null : new EntityPropertyInfo(type.GetProperty(d));
+        }
+
+        public static void GetCodeNameAndDescrPropertyValues(Entity entity, out EntityPropertyInfo code, out EntityPropertyInfo name, out EntityPropertyInfo description)
+        {
+            GetCodeNameAndDescrProperties(entity.GetType(), out code, out name, out description);
+            foreach (EntityPropertyInfo info in new[] { code, name, description })
+                if (info != null)
+                    info.PropertyValue = info.GetPropertyValue(entity);
         }
 
         #endregion

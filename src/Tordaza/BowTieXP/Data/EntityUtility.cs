@@ -474,7 +474,7 @@ namespace Tordaza.BowTieXP.Data
 
             multipleRiskFactorExclude.Add(currType);
 
-            List<EntityChildCollectionInfo> eci = Entity.GetNonLinkedChildCollectionInfosForType(currType);
+            List<EntityChildCollectionInfo> eci = Entity.GetNonLinkedChildCollectionInfosForType(currType).ToList();
 
             foreach (EntityChildCollectionInfo ec in eci)
             {
@@ -545,7 +545,7 @@ namespace Tordaza.BowTieXP.Data
                     pall[parentImp].Items.Add(ee);
                 }
 
-                List<EntityChildCollectionInfo> eci = current.GetChildCollectionInfos();
+                List<EntityChildCollectionInfo> eci = current.GetChildCollectionInfos().ToList();
 
                 foreach (EntityChildCollectionInfo ec in eci)
                     foreach (Entity etchild in ec.Collection)
@@ -559,7 +559,7 @@ namespace Tordaza.BowTieXP.Data
                 return true;
 
             List<EntityChildCollectionInfo> eci = 
-                ent.GetNonLinkedChildCollectionInfos();
+                ent.GetNonLinkedChildCollectionInfos().ToList();
 
             foreach (EntityChildCollectionInfo ec in eci)
             {

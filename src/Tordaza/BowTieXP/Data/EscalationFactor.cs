@@ -87,7 +87,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.mCategory; }
             set
             {
-                Tordaza.AssertUtil.DataPropertySetter(this.GetType(), value);
+                AssertSetAllowed(this.GetType(), value);
                 // Assigning the current value does nothing. Otherwise the old value is notified
                 // and unsubscribed before the swap, and the new one is subscribed and notified
                 // after it.
@@ -110,7 +110,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.mType; }
             set
             {
-                Tordaza.AssertUtil.DataPropertySetter(this.GetType(), value);
+                AssertSetAllowed(this.GetType(), value);
                 if (value != this.mType)
                 {
                     this.ValidateNewPropertyValue(value);
@@ -230,7 +230,7 @@ namespace Tordaza.BowTieXP.Data
             out_keysAndEscFacts.Clear();
             if (caseFile == null) 
                 return;
-            Dictionary<string, List<Entity>> escFactskeyAndMembers = caseFile.ChildIndex.GetEscalationFactorRegister(typeof(EscalationFactor));
+            Dictionary<string, List<Entity>> escFactskeyAndMembers = caseFile.ChildIndex.GetKeyIndex(typeof(EscalationFactor));
             foreach (string key in escFactskeyAndMembers.Keys)
 			{
                 List<EscalationFactor> list = new List<EscalationFactor>();
@@ -258,7 +258,7 @@ namespace Tordaza.BowTieXP.Data
             // A factor outside a case file tree has no index to look in, so it has an empty group.
             if (!this.IsPartOfCaseFileTree)
                 return new Entity[0];
-            return this.OwningBowTieCaseFile.ChildIndex.GetEscalationFactorGroupMembers(this);
+            return this.OwningBowTieCaseFile.ChildIndex.GetSameKeyEntities(this);
         }
         public List<EscalationFactor> GetEscalationFactorGroupMembers()
         {

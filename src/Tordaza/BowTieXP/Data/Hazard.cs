@@ -2316,7 +2316,7 @@ namespace Tordaza.BowTieXP.Data
 			if (value != readOnlyOverride)
 			{
 				readOnlyOverride = value;
-				OwningBowTieCaseFile.fireReadOnlyCacheFlushPleaseEvent(this, new EventArgs());
+				OwningBowTieCaseFile.OnReadOnlyChanged(this, new EventArgs());
 			}
 		}
 

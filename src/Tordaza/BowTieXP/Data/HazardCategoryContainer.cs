@@ -50,7 +50,7 @@ namespace Tordaza.BowTieXP.Data
             // Must run after ReadEntityList because it is given the entries just loaded. Files
             // from Version_2012_07_20_ExtraFieldsAndTextFormatting onward skip it.
             if (reader.fileVersion < FileVersion.Version_2012_07_20_ExtraFieldsAndTextFormatting)
-                OwningBowTieCaseFile._AcceptEntities(HazardCategories, reader);
+                OwningBowTieCaseFile.RebindEntityList(HazardCategories, reader);
 
             reader.EndElement();
         }

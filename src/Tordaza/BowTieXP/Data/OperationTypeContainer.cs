@@ -36,10 +36,10 @@ namespace Tordaza.BowTieXP.Data {
 			r.BeginElement ("OperationTypes");
 			base.Deserialize(r);
 			r.ReadEntityList (this.OperationTypes, "Entries");
-			// Files before v10_0_5 need the list linked through LinkListCopyToDestination after
+			// Files before v10_0_5 need the list linked through RebindEntityList after
 			// reading.
 			if (r.fileVersion < FileVersion.v10_0_5)
-				OwningBowTieCaseFile.LinkListCopyToDestination (this.OperationTypes, r);
+				OwningBowTieCaseFile.RebindEntityList (this.OperationTypes, r);
 			r.EndElement ();
 		}
 

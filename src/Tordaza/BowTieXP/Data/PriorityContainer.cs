@@ -33,9 +33,9 @@ namespace Tordaza.BowTieXP.Data {
 			r.BeginElement ("Priorities");
 			base.Deserialize(r);
 			r.ReadEntityList (this.Priorities, "Entries");
-			// Lists from files before v10_0_5 are linked with LinkListCopyToDestination once read.
+			// Lists from files before v10_0_5 are linked with RebindEntityList once read.
 			if (r.fileVersion < FileVersion.v10_0_5)
-				OwningBowTieCaseFile.LinkListCopyToDestination (this.Priorities, r);
+				OwningBowTieCaseFile.RebindEntityList (this.Priorities, r);
 			r.EndElement ();
 		}
 

@@ -40,7 +40,7 @@ namespace Tordaza.BowTieXP.Data
 			reader.ReadEntityList(SoobCategories, "Entries");
 			// Only for files before 3.0.0 are the entries just read passed to RepairContainer.
 			if (reader.fileVersion < FileVersion.Version03_0_0_comp) 
-				OwningBowTieCaseFile.RepairContainer(SoobCategories, reader);
+				OwningBowTieCaseFile.RebindEntityList(SoobCategories, reader);
 			reader.EndElement();
 		}
 

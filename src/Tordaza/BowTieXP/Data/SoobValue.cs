@@ -84,7 +84,7 @@ namespace Tordaza.BowTieXP.Data
             }
             set
             {
-                ValidateNewPropertyValue();
+                EnsureWritable();
                 description = value;
             }
         }

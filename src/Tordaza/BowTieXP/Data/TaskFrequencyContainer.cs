@@ -38,7 +38,7 @@ namespace Tordaza.BowTieXP.Data
 			base.Deserialize(reader);
 			reader.ReadEntityList(TaskFrequencies, "Entries");
 			if (reader.fileVersion < FileVersion.Version03_0_0_comp) 
-				OwningBowTieCaseFile.RepairContainer(TaskFrequencies, reader);
+				OwningBowTieCaseFile.RebindEntityList(TaskFrequencies, reader);
 			reader.EndElement();
 		}
 

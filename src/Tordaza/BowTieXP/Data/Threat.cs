@@ -509,7 +509,7 @@ namespace Tordaza.BowTieXP.Data
             
             if (caseFile == null) return;
 
-            Dictionary<string, List<Entity>> allByKey = caseFile.ChildIndex.GetEquivalencyLists(typeof(Threat));
+            Dictionary<string, List<Entity>> allByKey = caseFile.ChildIndex.GetKeyIndex(typeof(Threat));
 
             foreach (string key in allByKey.Keys)
             {
@@ -540,7 +540,7 @@ namespace Tordaza.BowTieXP.Data
         {
             if(!IsPartOfCaseFileTree)
                 return new Entity[] { };
-            return this.OwningBowTieCaseFile.ChildIndex.GetEquivalents(this);
+            return this.OwningBowTieCaseFile.ChildIndex.GetSameKeyEntities(this);
         }
 
         /// <summary>

@@ -105,6 +105,16 @@ namespace Tordaza.BowTieXP.Data
             return values.Where(kv => !skipEmpty || !string.IsNullOrEmpty(kv.Value)).ToDictionary(kv => kv.Key, kv => kv.Value);
         }
 
+        internal void RenameKey(string oldName, string newName)
+        {
+            string value;
+            if (values.TryGetValue(oldName, out value))
+            {
+                values.Remove(oldName);
+                values[newName] = value;
+            }
+        }
+
         internal void SetValues(Dictionary<string, string> newValues)
         {
             values.Clear();

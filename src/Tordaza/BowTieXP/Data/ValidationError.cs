@@ -18,6 +18,11 @@ namespace Tordaza.BowTieXP.Data
             this.errorMessage = errorMessage;
         }
 
+        public ValidationError(string propertyName, string errorMessage)
+            : this(null, propertyName, errorMessage)
+        {
+        }
+
         public Entity Entity
         {
             get { return entity; }

@@ -186,7 +186,7 @@ namespace Tordaza.BowTieXP.Data
       if (value != readOnlyOverride)
       {
         readOnlyOverride = value;
-        OwningBowTieCaseFile.OnSetReadOnlyDone(this, new EventArgs());
+        OwningBowTieCaseFile.OnReadOnlyChanged(this, new EventArgs());
       }
     }
   }

@@ -35,7 +35,7 @@ namespace Tordaza.BowTieXP.Data{
     public void SetReadOnly(bool? value){
       if(value != this.readOnlyOverride){
         this.readOnlyOverride = value;
-        this.OwningBowTieCaseFile.InvokeEntityModified(this, new EventArgs());
+        this.OwningBowTieCaseFile.OnReadOnlyChanged(this, new EventArgs());
       }
     }
 

@@ -116,7 +116,7 @@ namespace Tordaza.BowTieXP.Notifications
 			} // if
 			else
 			{
-				if (changedEntity.OwningBowTieCaseFile.c55dc365ce6b1ef8c31052792de041d4a)
+				if (changedEntity.OwningBowTieCaseFile.IsDeserializing)
 					return;
 				if (!changedEntity.IsPartOfCaseFileTree)
 					return;
