@@ -16,7 +16,7 @@ namespace Tordaza.BowTieXP.Data
         /// reads the null value placeholders of the case file, skipping
         /// elements that older file versions wrote and that are no longer used
         /// </summary>
-        private void SerializeCaseFile(XmlCaseReader reader)
+        internal void ReadNullValues(XmlCaseReader reader)
         {
             // Placeholders are read strictly in the order they were written, so each read must
             // keep its position. A new placeholder needs its own version gate at its place here,

@@ -417,6 +417,7 @@ namespace Tordaza.BowTieXP.Data
         /// </summary>
         private void ReadCaseFileSettings(XmlCaseReader reader)
         {
+            ReadNullValues(reader);
             ReadContainersFromXml(reader);
             ReadUserDataKeys(reader);
             SerializedSpreadsheet = reader.ReadStringElement("SerializedSpreadsheet");
@@ -425,11 +426,49 @@ namespace Tordaza.BowTieXP.Data
         }
 
         /// <summary>
+        /// Numbers every null value, container and contained entity before the file is written.
+        /// </summary>
+        internal void AssignUniqueIds(BowTieXmlWriter writer)
+        {
+            foreach (Type type in AllNullValueTypes)
+                GetNullValueForType(type).AssignUniqueIds(writer);
+            foreach (Entity container in GetTopLevelCollections().Concat(new Entity[] { caseFiles, lookupTables, operationsAndRisks, incidentLookups }))
+                container.AssignUniqueIds(writer);
+        }
+
+        /// <summary>
+        /// Writes the null values first, so that links to them can be read; ReadNullValues reads
+        /// them in this order.
+        /// </summary>
+        internal void WriteNullValues(BowTieXmlWriter writer)
+        {
+            writer.BeginElement("NullValues");
+            Entity[] inReadOrder = new Entity[]
+            {
+                currentSystemCategory, currentSystemType, currentPlotPlan, currentActionCategory, currentActivityCategory,
+                currentActivityType, currentBrfCode, currentControlType, currentControlCategory, currentCriticality,
+                currentEffectiveness, currentHazardCategory, currentHazardBuildPhase, currentHazardType, currentJobTitle,
+                currentIncidentType, currentIncidentCategory, currentIncidentTier, currentOperationCategory, currentPriority,
+                currentSoobCategory, currentTaskFrequency, currentOperationType, currentOrgUnitType, currentOrgUnit,
+                currentThreatCategory, currentThreatType, currentConsequenceCategory, currentConsequenceType,
+                currentEscalationFactorCategory, currentEscalationFactorType, currentHazard, currentBowTieControl,
+                currentRcaEventCategory, currentBaseIncidentEvent, currentTimelineActor, currentTimelineLocation,
+                currentTimelineCategory, currentTimelineConfidenceLevel, currentQuestion, currentIncidentDiagram,
+                currentMaturityLevel, currentSurveyType,
+            };
+            foreach (Entity nullValue in inReadOrder)
+                nullValue.WriteTo(writer);
+            writer.EndElement();
+        }
+
+        /// <summary>
         /// The grouping containers of the case file tree, which hold no list of their own in the
         /// file.
         /// </summary>
         private void WriteContainersToXml(BowTieXmlWriter writer)
         {
+            AssignUniqueIds(writer);
+            WriteNullValues(writer);
             writer.BeginElement("Containers");
             caseFiles.Serialize(writer);
             lookupTables.Serialize(writer);

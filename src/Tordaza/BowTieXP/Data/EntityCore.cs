@@ -595,6 +595,19 @@ namespace Tordaza.BowTieXP.Data
         }
 
         /// <summary>
+        /// Sets this entity's properties to the values of the given infos, through their setters.
+        /// </summary>
+        public void CopyEntityPropertiesFrom(EntityPropertyInfo[] properties)
+        {
+            foreach (EntityPropertyInfo p in properties)
+            {
+                PropertyInfo target = GetType().GetProperty(p.PropertyName, BindingFlags.Instance | BindingFlags.Public);
+                if (target != null && target.CanWrite && target.GetSetMethod() != null)
+                    target.SetValue(this, p.PropertyValue, null);
+            }
+        }
+
+        /// <summary>
         /// Sets a linked property while a file is read (the pending links of XmlCaseReader).
         /// </summary>
         internal void SetLinkedProperty(string propertyName, Entity value)
@@ -748,7 +761,8 @@ namespace Tordaza.BowTieXP.Data
         internal virtual void Serialize(IEntityWriter writer)
         {
             BowTieXmlWriter w = (BowTieXmlWriter)writer;
-            uniqueID = w.GetNextId();
+            if (uniqueID <= 0)
+                uniqueID = w.GetNextId();
             w.WriteValue("ID", uniqueID);
             w.WriteValue("Guid", guid);
             userData.Serialize(w);
@@ -769,6 +783,18 @@ namespace Tordaza.BowTieXP.Data
             reader.MoveToContentElement();
             if (reader.Reader.Name == "UserDataCollection")
                 userData.Deserialize(reader);
+        }
+
+        /// <summary>
+        /// Numbers this entity and every entity it owns for one write, before anything is
+        /// written, so that a link can refer to an entity written later in the file.
+        /// </summary>
+        internal void AssignUniqueIds(BowTieXmlWriter writer)
+        {
+            uniqueID = writer.GetNextId();
+            foreach (IBowTieList list in GetNonLinkedChildCollections())
+                foreach (Entity child in list)
+                    child.AssignUniqueIds(writer);
         }
 
         /// <summary>

@@ -2312,7 +2312,7 @@ namespace Tordaza.BowTieXP.Data
 
 		public void SetReadOnly(Boolean? value)
 		{
-			// The cache-flush event fires only when the value actually changes.
+			// The read-only change is reported only when the value actually changes.
 			if (value != readOnlyOverride)
 			{
 				readOnlyOverride = value;

@@ -11,7 +11,7 @@ using System.Drawing;
 namespace Tordaza.BowTieXP.Notifications
 {
 	 
- 	internal class BowTieXmlWriter 
+ 	internal class BowTieXmlWriter : IEntityWriter
 	{ 
 		 
 		 

@@ -12,7 +12,7 @@ using System.Xml;
 
 namespace Tordaza.BowTieXP.Notifications
 {
-	internal class XmlCaseReader
+	internal class XmlCaseReader : IEntityReader
 	{
 		public XmlReader reader;
 		public BowTieCaseFile caseFile;

@@ -43,7 +43,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
             // Runs after the entries are loaded, and only for files older than
             // IncidentUpgradeVersion.
             if (reader.fileVersion < FileVersion.IncidentUpgradeVersion)
-                OwningBowTieCaseFile.UpgradeIncidents(this.Incidents, reader);
+                OwningBowTieCaseFile.RebindEntityList(this.Incidents, reader);
             reader.EndElement();
         }
 
