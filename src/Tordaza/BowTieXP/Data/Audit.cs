@@ -311,10 +311,10 @@ namespace Tordaza.BowTieXP.Data
         /// </summary>
         public void SetReadOnly(bool? value)
         {
-            if (value != readOnlyState)
+            if (value != readOnlyOverride)
             {
-                readOnlyState = value;
-                OwningBowTieCaseFile.FireChildChanged(this, new EventArgs());
+                readOnlyOverride = value;
+                OwningBowTieCaseFile.OnReadOnlyChanged(this, new EventArgs());
             }
         }
 

@@ -16,7 +16,7 @@ namespace Tordaza.BowTieXP.Data
         /// reads the null value placeholders of the case file, skipping
         /// elements that older file versions wrote and that are no longer used
         /// </summary>
-        private void SerializeCaseFile(XmlCaseReader reader)
+        internal void ReadNullValues(XmlCaseReader reader)
         {
             // Placeholders are read strictly in the order they were written, so each read must
             // keep its position. A new placeholder needs its own version gate at its place here,
@@ -53,9 +53,8 @@ namespace Tordaza.BowTieXP.Data
                 this.currentControlCategory.Deserialize(reader);
 
             this.currentCriticality.Deserialize(reader);
-            // Effectiveness is read through LoadFrom rather than Deserialize, but its fixed
-            // position in the sequence still applies.
-            this.currentEffectiveness.LoadFrom(reader);
+            // Effectiveness keeps its fixed position in the sequence.
+            this.currentEffectiveness.Deserialize(reader);
             this.currentHazardCategory.Deserialize(reader);
             if (reader.fileVersion >= FileVersion.HazardBuildPhasesAdded)
                 this.currentHazardBuildPhase.Deserialize(reader);

@@ -16,106 +16,106 @@ namespace Tordaza.BowTieXP.Data
 		/// in the same relative order that WriteToXml writes them, so a list added to one method
 		/// belongs at the matching place in the other.
 		/// </summary>
-		private void ReadContainers(BowTieXmlWriter info)
+		private void ReadContainers(XmlCaseReader info)
 		{
 			ReadCaseFileHeader(info);
 			ReadCaseFileSettings(info);
 
-			SystemCategories.Read(info);
+			SystemCategories.Deserialize(info);
 
-			SystemTypes.Read(info);
+			SystemTypes.Deserialize(info);
 
-			ActionCategories.Read(info);
+			ActionCategories.Deserialize(info);
 
-			ActivityCategories.Read(info);
+			ActivityCategories.Deserialize(info);
 
-			ActivityTypes.Read(info);
+			ActivityTypes.Deserialize(info);
 
-			BrfCodes.Read(info);
+			BrfCodes.Deserialize(info);
 
-			HazardCategories.Read(info);
+			HazardCategories.Deserialize(info);
 
-			HazardBuildPhases.Read(info);
+			HazardBuildPhases.Deserialize(info);
 
-			HazardTypes.Read(info);
+			HazardTypes.Deserialize(info);
 
-			Priorities.Read(info);
+			Priorities.Deserialize(info);
 
-			TaskFrequencies.Read(info);
+			TaskFrequencies.Deserialize(info);
 
-			Effectiveness.Read(info);
+			Effectiveness.Deserialize(info);
 
-			Criticalities.Read(info);
+			Criticalities.Deserialize(info);
 
-			ControlTypes.Read(info);
+			ControlTypes.Deserialize(info);
 
-			OperationCategories.Read(info);
+			OperationCategories.Deserialize(info);
 
-			OperationTypes.Read(info);
+			OperationTypes.Deserialize(info);
 
-			PlotPlans.Read(info);
+			PlotPlans.Deserialize(info);
 
-			OrgUnitTypes.Read(info);
+			OrgUnitTypes.Deserialize(info);
 
-			OrgUnits2.Read(info);
+			OrgUnits2.Deserialize(info);
 
-			JobTitles.Read(info);
+			JobTitles.Deserialize(info);
 
 			//BSCAT
-			BscatLevel1CauseContainer.Read(info);
-			BscatLevel2CauseContainer.Read(info);
-			BscatLevel3CauseContainer.Read(info);
+			BscatLevel1CauseContainer.Deserialize(info);
+			BscatLevel2CauseContainer.Deserialize(info);
+			BscatLevel3CauseContainer.Deserialize(info);
 
 			//BFA
-			BfaLevel1CauseContainer.Read(info);
-			BfaLevel2CauseContainer.Read(info);
-			BfaLevel3CauseContainer.Read(info);
+			BfaLevel1CauseContainer.Deserialize(info);
+			BfaLevel2CauseContainer.Deserialize(info);
+			BfaLevel3CauseContainer.Deserialize(info);
 
 			//TRIPOD
-			TripodLevel1CauseContainer.Read(info);
-			TripodLevel2CauseContainer.Read(info);
-			TripodLevel3CauseContainer.Read(info);
-			RcaEventCategoryContainer.Read(info);
-			TimelineCategoryContainer.Read(info);
-			TimelineConfidenceLevelContainer.Read(info);
+			TripodLevel1CauseContainer.Deserialize(info);
+			TripodLevel2CauseContainer.Deserialize(info);
+			TripodLevel3CauseContainer.Deserialize(info);
+			RcaEventCategoryContainer.Deserialize(info);
+			TimelineCategoryContainer.Deserialize(info);
+			TimelineConfidenceLevelContainer.Deserialize(info);
 
-			IncidentTypeContainer.Read(info);
-			IncidentCategoryContainer.Read(info);
-			IncidentTierContainer.Read(info);
+			IncidentTypeContainer.Deserialize(info);
+			IncidentCategoryContainer.Deserialize(info);
+			IncidentTierContainer.Deserialize(info);
 
-			ThreatCategories.Read(info);
-			ConsequenceCategories.Read(info);
-			EscalationFactorCategories.Read(info);
-			ThreatTypes.Read(info);
-			ConsequenceTypes.Read(info);
-			EscalationFactorTypes.Read(info);
-			ControlCategories.Read(info);
+			ThreatCategories.Deserialize(info);
+			ConsequenceCategories.Deserialize(info);
+			EscalationFactorCategories.Deserialize(info);
+			ThreatTypes.Deserialize(info);
+			ConsequenceTypes.Deserialize(info);
+			EscalationFactorTypes.Deserialize(info);
+			ControlCategories.Deserialize(info);
 
-			SurveyTypes.Read(info);
-			DocumentLinkGroupContainer.Read(info);
-			WikiGroupContainer.Read(info);
+			SurveyTypes.Deserialize(info);
+			DocumentLinkGroupContainer.Deserialize(info);
+			WikiGroupContainer.Deserialize(info);
 
-			SystemGroupContainer.Read(info);
-			UserSystemContainer.Read(info);
+			SystemGroupContainer.Deserialize(info);
+			UserSystemContainer.Deserialize(info);
 
-			ComplianceFrameworks.Read(info);
+			ComplianceFrameworks.Deserialize(info);
 
-			OperationalRiskFactorContainer.Read(info);
+			OperationalRiskFactorContainer.Deserialize(info);
 
-			CompetencyContainer.Read(info);
+			CompetencyContainer.Deserialize(info);
 
-			ManagementSystemContainer.Read(info);
+			ManagementSystemContainer.Deserialize(info);
 
-			OperationContainer.Read(info);
-			Incidents.Read(info);
+			OperationContainer.Deserialize(info);
+			Incidents.Deserialize(info);
 
-			BowTieGroupContainer.Read(info);
+			BowTieGroupContainer.Deserialize(info);
 
-			SoobCategories.Read(info);
+			SoobCategories.Deserialize(info);
 
-			SoobMatrixContainer.Read(info);
+			SoobMatrixContainer.Deserialize(info);
 
-			Audits.Read(info);
+			Audits.Deserialize(info);
 		}
 
 		/// <summary>
@@ -155,45 +155,45 @@ namespace Tordaza.BowTieXP.Data
 
 			// From here on the lists are written in the order ReadContainers reads them, with the
 			// risk matrices and the other extra sections placed in between.
-			SystemCategories.WriteToXml(info);
+			SystemCategories.Serialize(info);
 
-			SystemTypes.WriteToXml(info);
+			SystemTypes.Serialize(info);
 
-			ActionCategories.SerializeFields(info);
+			ActionCategories.Serialize(info);
 
-			ActivityCategories.WriteData(info);
+			ActivityCategories.Serialize(info);
 
-			ActivityTypes.WriteToXml(info);
+			ActivityTypes.Serialize(info);
 
-			BrfCodes.WriteData(info);
+			BrfCodes.Serialize(info);
 
-			HazardCategories.SaveTo(info);
+			HazardCategories.Serialize(info);
 
 			HazardBuildPhases.Serialize(info);
 
 			HazardTypes.Serialize(info);
 
-			Priorities.WriteXml(info);
+			Priorities.Serialize(info);
 
-			TaskFrequencies.WriteProperties(info);
+			TaskFrequencies.Serialize(info);
 
-			Effectiveness.SaveTo(info);
+			Effectiveness.Serialize(info);
 
-			Criticalities.WriteContent(info);
+			Criticalities.Serialize(info);
 
 			ControlTypes.Serialize(info);
 
-			OperationCategories.WriteTo(info);
+			OperationCategories.Serialize(info);
 
-			OperationTypes.WriteXml(info);
+			OperationTypes.Serialize(info);
 
-			PlotPlans.WriteEntity(info);
+			PlotPlans.Serialize(info);
 
-			OrgUnitTypes.SerializeFields(info);
+			OrgUnitTypes.Serialize(info);
 
-			OrgUnits2.WriteData(info);
+			OrgUnits2.Serialize(info);
 
-			JobTitles.WriteTo(info);
+			JobTitles.Serialize(info);
 
 			//BSCAT
 			BscatLevel1CauseContainer.Serialize(info);
@@ -201,31 +201,31 @@ namespace Tordaza.BowTieXP.Data
 			BscatLevel3CauseContainer.Serialize(info);
 
 			//BFA
-			BfaLevel1CauseContainer.SerializeTo(info);
+			BfaLevel1CauseContainer.Serialize(info);
 			BfaLevel2CauseContainer.Serialize(info);
 			BfaLevel3CauseContainer.Serialize(info);
 
 			//TRIPOD
-			TripodLevel1CauseContainer.WriteToXml(info);
-			TripodLevel2CauseContainer.WriteToXml(info);
-			TripodLevel3CauseContainer.WriteToXml(info);
-			RcaEventCategoryContainer.SerializeTo(info);
-			TimelineCategoryContainer.WriteContent(info);
-			TimelineConfidenceLevelContainer.SaveTo(info);
+			TripodLevel1CauseContainer.Serialize(info);
+			TripodLevel2CauseContainer.Serialize(info);
+			TripodLevel3CauseContainer.Serialize(info);
+			RcaEventCategoryContainer.Serialize(info);
+			TimelineCategoryContainer.Serialize(info);
+			TimelineConfidenceLevelContainer.Serialize(info);
 
-			IncidentTypeContainer.WriteTo(info);
-			IncidentCategoryContainer.WriteTo(info);
-			IncidentTierContainer.WriteTo(info);
+			IncidentTypeContainer.Serialize(info);
+			IncidentCategoryContainer.Serialize(info);
+			IncidentTierContainer.Serialize(info);
 
 			ThreatCategories.Serialize(info);
-			ConsequenceCategories.WriteContent(info);
+			ConsequenceCategories.Serialize(info);
 			EscalationFactorCategories.Serialize(info);
-			ThreatTypes.WriteEntity(info);
-			ConsequenceTypes.SerializeTo(info);
-			EscalationFactorTypes.SerializeTo(info);
+			ThreatTypes.Serialize(info);
+			ConsequenceTypes.Serialize(info);
+			EscalationFactorTypes.Serialize(info);
 			ControlCategories.Serialize(info);
 
-			SurveyTypes.SaveTo(info);
+			SurveyTypes.Serialize(info);
 
 			RiskMatrix1.WriteToXml(info);
 			RiskMatrix2.WriteToXml(info);
@@ -236,24 +236,24 @@ namespace Tordaza.BowTieXP.Data
 			RiskMatrix7.WriteToXml(info);
 			RiskMatrix8.WriteToXml(info);
 
-			DocumentLinkGroupContainer.WriteXml(info);
+			DocumentLinkGroupContainer.Serialize(info);
 			WikiGroupContainer.Serialize(info);
 
-			SystemGroupContainer.WriteToXml(info);
-			UserSystemContainer.WriteToXml(info);
+			SystemGroupContainer.Serialize(info);
+			UserSystemContainer.Serialize(info);
 
-			ComplianceFrameworks.SaveTo(info);
+			ComplianceFrameworks.Serialize(info);
 
-			OperationalRiskFactorContainer.WriteToXml(info);
+			OperationalRiskFactorContainer.Serialize(info);
 
-			CompetencyContainer.WriteToXml(info);
+			CompetencyContainer.Serialize(info);
 
-			ManagementSystemContainer.WriteContents(info);
+			ManagementSystemContainer.Serialize(info);
 
-			OperationContainer.WriteToXml(info);
-			Incidents.WriteContent(info);
+			OperationContainer.Serialize(info);
+			Incidents.Serialize(info);
 
-			BowTieGroupContainer.WriteToXml(info);
+			BowTieGroupContainer.Serialize(info);
 
 			SerializeTypeDescriptions(info);
 
@@ -261,9 +261,9 @@ namespace Tordaza.BowTieXP.Data
 
 			SerializeTreeViewToolTipItems(info);
 
-			SoobCategories.WriteProperties(info);
+			SoobCategories.Serialize(info);
 
-			SoobMatrixContainer.WriteToXml(info);
+			SoobMatrixContainer.Serialize(info);
 
 			Audits.Serialize(info);
 

@@ -5,11 +5,9 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Tordaza.BowTieXP.Data.Event;
 using Tordaza.BowTieXP.Data.Incidents;
 using Tordaza.BowTieXP.Data.Incidents.Bfa;
 using Tordaza.BowTieXP.Data.Incidents.Bscat;
-using Tordaza.BowTieXP.Data.Incidents.PrimaryLoss;
 using Tordaza.BowTieXP.Data.Incidents.Tripod;
 using Tordaza.BowTieXP.Notifications;
 
@@ -476,7 +474,7 @@ namespace Tordaza.BowTieXP.Data
 
             multipleRiskFactorExclude.Add(currType);
 
-            List<EntityChildCollectionInfo> eci = Entity.GetNonLinkedChildCollectionInfosForType(currType);
+            List<EntityChildCollectionInfo> eci = Entity.GetNonLinkedChildCollectionInfosForType(currType).ToList();
 
             foreach (EntityChildCollectionInfo ec in eci)
             {
@@ -547,7 +545,7 @@ namespace Tordaza.BowTieXP.Data
                     pall[parentImp].Items.Add(ee);
                 }
 
-                List<EntityChildCollectionInfo> eci = current.GetChildCollectionInfos();
+                List<EntityChildCollectionInfo> eci = current.GetChildCollectionInfos().ToList();
 
                 foreach (EntityChildCollectionInfo ec in eci)
                     foreach (Entity etchild in ec.Collection)
@@ -561,7 +559,7 @@ namespace Tordaza.BowTieXP.Data
                 return true;
 
             List<EntityChildCollectionInfo> eci = 
-                ent.GetNonLinkedChildCollectionInfos();
+                ent.GetNonLinkedChildCollectionInfos().ToList();
 
             foreach (EntityChildCollectionInfo ec in eci)
             {

@@ -39,7 +39,7 @@ namespace Tordaza.BowTieXP.Data
             set
             {
                 // Setting this on an archived entity throws before anything changes.
-                this.ThrowErrorIfInArchivedState();
+                this.EnsureWritable();
                 this.mCode = value;
             }
         }
@@ -51,7 +51,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.mName; }
             set
             {
-                this.ThrowErrorIfInArchivedState();
+                this.EnsureWritable();
                 this.mName = value;
             }
         }
@@ -63,7 +63,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.mDescription; }
             set
             {
-                this.ThrowErrorIfInArchivedState();
+                this.EnsureWritable();
                 this.mDescription = value;
             }
         }
@@ -75,7 +75,7 @@ namespace Tordaza.BowTieXP.Data
             get { return this.mAcceptanceCriteriaMet; }
             set
             {
-                this.ThrowErrorIfInArchivedState();
+                this.EnsureWritable();
                 this.mAcceptanceCriteriaMet = value;
             }
         }
@@ -87,18 +87,18 @@ namespace Tordaza.BowTieXP.Data
             get { return this.mCategory; }
             set
             {
-                Tordaza.AssertUtil.DataPropertySetter(this.GetType(), value);
+                AssertSetAllowed(this.GetType(), value);
                 // Assigning the current value does nothing. Otherwise the old value is notified
                 // and unsubscribed before the swap, and the new one is subscribed and notified
                 // after it.
                 if (value != this.mCategory)
                 {
                     this.ValidateNewPropertyValue(value);
-                    this.mCategory.OnPrePropertyChanged(this, "Category");
+                    this.mCategory.NotifyBeforePropertyChanged(this, "Category");
                     this.UnsubscribePropertiesChangedHandler(this.mCategory);
                     this.mCategory = value;
                     this.SubscribePropertiesChangedHandler(this.mCategory);
-                    this.mCategory.OnPropertyChanged(this, "Category");
+                    this.mCategory.NotifyAfterPropertyChanged(this, "Category");
                 }
             }
         }
@@ -110,15 +110,15 @@ namespace Tordaza.BowTieXP.Data
             get { return this.mType; }
             set
             {
-                Tordaza.AssertUtil.DataPropertySetter(this.GetType(), value);
+                AssertSetAllowed(this.GetType(), value);
                 if (value != this.mType)
                 {
                     this.ValidateNewPropertyValue(value);
-                    this.mType.OnPrePropertyChanged(this, "Type");
+                    this.mType.NotifyBeforePropertyChanged(this, "Type");
                     this.UnsubscribePropertiesChangedHandler(this.mType);
                     this.mType = value;
                     this.SubscribePropertiesChangedHandler(this.mType);
-                    this.mType.OnPropertyChanged(this, "Type");
+                    this.mType.NotifyAfterPropertyChanged(this, "Type");
                 }
             }
         }
@@ -230,7 +230,7 @@ namespace Tordaza.BowTieXP.Data
             out_keysAndEscFacts.Clear();
             if (caseFile == null) 
                 return;
-            Dictionary<string, List<Entity>> escFactskeyAndMembers = caseFile.ChildIndex.GetEscalationFactorRegister(typeof(EscalationFactor));
+            Dictionary<string, List<Entity>> escFactskeyAndMembers = caseFile.ChildIndex.GetKeyIndex(typeof(EscalationFactor));
             foreach (string key in escFactskeyAndMembers.Keys)
 			{
                 List<EscalationFactor> list = new List<EscalationFactor>();
@@ -258,7 +258,7 @@ namespace Tordaza.BowTieXP.Data
             // A factor outside a case file tree has no index to look in, so it has an empty group.
             if (!this.IsPartOfCaseFileTree)
                 return new Entity[0];
-            return this.OwningBowTieCaseFile.ChildIndex.GetEscalationFactorGroupMembers(this);
+            return this.OwningBowTieCaseFile.ChildIndex.GetSameKeyEntities(this);
         }
         public List<EscalationFactor> GetEscalationFactorGroupMembers()
         {

@@ -33,9 +33,9 @@ namespace Tordaza.BowTieXP.Data{
     /// changes, including changes to or from null.
     /// </summary>
     public void SetReadOnly(bool? value){
-      if(value != this._ReadOnly){
-        this._ReadOnly = value;
-        this.OwningBowTieCaseFile.InvokeEntityModified(this, new EventArgs());
+      if(value != this.readOnlyOverride){
+        this.readOnlyOverride = value;
+        this.OwningBowTieCaseFile.OnReadOnlyChanged(this, new EventArgs());
       }
     }
 
