@@ -23,7 +23,7 @@ namespace ActionEnumeration
 
     private void InternalInitialize()
     {
-      Generate();
+      GenerateReport();
     }
 
     public override string Title
@@ -34,7 +34,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string ReportPrefix
+    public override string Category
     {
       get
       {
@@ -58,7 +58,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string FileNameSuffix
+    public override string ReportName
     {
       get
       {
@@ -66,7 +66,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override void Generate()
+    public override void GenerateReport()
     {
 
       Initialize(this.BowTieCaseFile, CaseFileTitle);

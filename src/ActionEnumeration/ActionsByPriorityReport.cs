@@ -24,23 +24,23 @@ namespace ActionEnumeration
         }
         private void RefreshReport()
         {
-            this.BuildReport();
+            this.GenerateReport();
         }
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
                 return ReportStrings.RptActionByPriorityThenByParty_Title;
             }
         }
-        public override string ReportCategory
+        public override string Category
         {
             get
             {
                 return StringTable.GetResourceString(4264);
             }
         }
-        public override string ReportNotes
+        public override string Description
         {
             get
             {
@@ -57,14 +57,14 @@ namespace ActionEnumeration
                 };
             }
         }
-        public override string ReportHelpText
+        public override string ReportName
         {
             get
             {
                 return StringTable.GetResourceString(410343);
             }
         }
-        public override void BuildReport()
+        public override void GenerateReport()
         {
             this.BuildPriorityReport(this.CaseContext, this.CaseFileTitle);
         }

@@ -23,23 +23,23 @@ namespace ActionEnumeration
         }
         private void RefreshReport()
         {
-            this.BuildReport();
+            this.GenerateReport();
         }
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
                 return ReportStrings.RptActionsOfASpecificParty_Title;
             }
         }
-        public override string ReportCategory
+        public override string Category
         {
             get
             {
                 return StringTable.GetResourceString(4264);
             }
         }
-        public override string ReportNotes
+        public override string Description
         {
             get
             {
@@ -56,7 +56,7 @@ namespace ActionEnumeration
                 };
             }
         }
-        public override string ReportHelpText
+        public override string ReportName
         {
             get
             {
@@ -76,7 +76,7 @@ namespace ActionEnumeration
                 };
             }
         }
-        public override void BuildReport()
+        public override void GenerateReport()
         {
             this.BuildPartyReport(this.CaseContext, this.CaseFileTitle, this.SelectedJobTitle);
         }
@@ -84,7 +84,7 @@ namespace ActionEnumeration
         {
             // The case's null job title selects the actions that have no party assigned.
             this.SelectedJobTitle = this.CaseContext.JobTitleNullValue;
-            this.BuildReport();
+            this.GenerateReport();
         }
         public Tordaza.BowTieXP.Data.JobTitle SelectedJobTitle
         {

@@ -26,7 +26,7 @@ namespace ActionEnumeration
 
     private void InternalInitialize()
     {
-      Generate();
+      GenerateReport();
     }
 
     public override string Title
@@ -37,7 +37,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string ReportPrefix
+    public override string Category
     {
       get
       {
@@ -62,7 +62,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string FileNameSuffix
+    public override string ReportName
     {
       get
       {
@@ -70,7 +70,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override void Generate()
+    public override void GenerateReport()
     {
 
       Initialize(this.BowTieCaseFile, CaseFileTitle);

@@ -25,7 +25,7 @@ namespace ActionEnumeration
             this.GenerateReport();
         }
         
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
@@ -33,7 +33,7 @@ namespace ActionEnumeration
             }
         }
         
-        public override string ReportCategory
+        public override string Category
         {
             get
             {
@@ -58,7 +58,7 @@ namespace ActionEnumeration
             }
         }
         
-        public override string ReportFileName
+        public override string ReportName
         {
             get
             {

@@ -34,7 +34,7 @@ namespace ActionEnumeration
             this.GenerateReport();
         }
         
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
@@ -42,7 +42,7 @@ namespace ActionEnumeration
             }
         }
         
-        public override string ReportCategory
+        public override string Category
         {
             get
             {
@@ -69,7 +69,7 @@ namespace ActionEnumeration
             }
         }
         
-        public override string ReportFileName
+        public override string ReportName
         {
             get
             {

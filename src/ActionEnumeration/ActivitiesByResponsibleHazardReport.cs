@@ -28,13 +28,13 @@ namespace ActionEnumeration {
             this.GenerateReport();
         }
         
-        public override string ReportTitle {
+        public override string Title {
             get {
                 return ReportStrings.RptActivitiesGroupedByResponsibleSpecificHaz_Title;
             }
         }
         
-        public override string ReportCategory {
+        public override string Category {
             get {
                 return StringTable.GetResourceString(184316);
             }
@@ -53,7 +53,7 @@ namespace ActionEnumeration {
             }
         }
         
-        public override string ReportFileName {
+        public override string ReportName {
             get {
                 return StringTable.GetResourceString(409789);
             }

@@ -43,7 +43,7 @@ public override string Title{get{return ReportStrings.RptActivitiesLinkedToContr
 /// <summary>
 /// button title
 /// </summary>
-public override string DisplayName{get{return 
+public override string Category{get{return 
 StringTable.GetResourceString(184316);}}
 
 /// <summary>
@@ -60,7 +60,7 @@ public override Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] RequiredLicen
 /// <summary>
 /// report heading
 /// </summary>
-public override string Heading{get{return StringTable.GetResourceString(410474);}}
+public override string ReportName{get{return StringTable.GetResourceString(410474);}}
 
 /// <summary>
 /// Code to specify filter levels required for ManagementSystems tree views
@@ -74,7 +74,7 @@ return t;}}
 /// <summary>
 /// Driver 
 /// </summary>
-    public override void BuildReport()
+    public override void GenerateReport()
     {
         WriteReport(CaseContext, CaseFileTitle);
     }

@@ -33,7 +33,7 @@ namespace ActionEnumeration
 
         private void _OnInitializeComplete()
         {
-            Generate();
+            GenerateReport();
         }
 
         public override string Title { get { return StringTable.GetResourceString(184316); } }
@@ -48,19 +48,19 @@ namespace ActionEnumeration
             get { return ReportStrings.RptListActivities_AFlatListOfAllActivitiesOpensInExcel; }
         }
 
-        public override BowTieCaseFile.LicenseEnum[] Licenses
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
         {
             get { return new BowTieCaseFile.LicenseEnum[] {BowTieCaseFile.LicenseEnum.BowTieXP}; }
         }
 
-        public override string DefaultFileName
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(412191); }
         }
         #endregion
 
         /// <summary>Builds the report.</summary>
-        public override void Generate()
+        public override void GenerateReport()
         {
             BuildReport(CaseContext, CaseFileTitle);
         }

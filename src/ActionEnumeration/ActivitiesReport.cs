@@ -29,17 +29,17 @@ namespace ActionEnumeration
         {
         }
 
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptActivitiesAll_Title; }
         }
 
-        public override string Heading
+        public override string Category
         {
             get { return Images.ActivityStructureBranch; }
         }
 
-        public override string Preamble
+        public override string Description
         {
             get
             {
@@ -52,7 +52,7 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string Caption
+        public override string ReportName
         {
             get { return ReportStrings.RptMedium; }
         }
@@ -68,7 +68,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             CreateDocument_AllActivities(CaseContext, CaseFileTitle, true);
         }

@@ -18,14 +18,14 @@ namespace ActionEnumeration {
     public ActivitiesTreeOrderReport (BowTieCaseFile caseFile) : base(caseFile) {
     }
     private void FormAfterAddingEventHandlers() {
-      Generate();
+      GenerateReport();
     }
     public override string Title {
       get {
         return ReportStrings.RptActivitiesLinkedToControlsTreeOrder_Title;
       }
     }
-    public override string Name {
+    public override string Category {
       get {
         return StringTable.GetResourceString(184316);
       }
@@ -36,12 +36,12 @@ namespace ActionEnumeration {
       }
     }
     public override C.LicenseEnum[] RequiredLicenses => new C.LicenseEnum[] { C.LicenseEnum.BowTieXP };
-    public override string Category {
+    public override string ReportName {
       get {
         return StringTable.GetResourceString(410660);
       }
     }
-    public override void Generate() { 
+    public override void GenerateReport() { 
       WriteReport(CaseContext, CaseFileTitle);
     }
     public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit {

@@ -38,7 +38,7 @@ namespace ActionEnumeration
 
         private void GenerateReport()
         {
-            Generate();
+            GenerateReport();
         }
         #endregion Private stuff
 
@@ -49,7 +49,7 @@ namespace ActionEnumeration
             get { return ReportStrings.RptActivitiesLinkedToControlsHierarchicalListFiltered_Title; }
         }
 
-        public override string SheetName
+        public override string Category
         {
             get { return StringTable.GetResourceString(184316); }
         }
@@ -64,12 +64,12 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Advanced }; }
         }
 
-        public override string ExportMenuText
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(410559); }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             ExportToExcel(CaseContext, CaseFileTitle);
         }

@@ -42,7 +42,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Short name for the report.
         /// </summary>
-        public override string MenuName
+        public override string Title
         {
             get
             {
@@ -53,7 +53,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Description for the report.
         /// </summary>
-        public override string Description
+        public override string Category
         {
             get
             {
@@ -61,7 +61,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string Summary
+        public override string Description
 
         {
             get
@@ -85,7 +85,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string Heading
+        public override string ReportName
         {
             get
             {
@@ -93,7 +93,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             GetNewDocumentTsLastWasSaved(
                 CaseContext,

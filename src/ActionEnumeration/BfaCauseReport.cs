@@ -19,20 +19,20 @@ base(caseFile){
 this.Icon = ReportIcons.
 ExcelReport;
 }private void GenerateReport(){
-Generate();
+GenerateReport();
 }public override string Title{
 get{return 
 ReportStrings.RptListBfaLists_BFALists;
-}}public override string CategoryListName{get{
+}}public override string Category{get{
 return 
 ReportStrings.Report_Category_Lists;}
-}public override string Caption{get{return "";}}public 
+}public override string Description{get{return "";}}public 
 override BowTieCaseFile.LicenseEnum[] RequiredLicenses{get{return 
 new BowTieCaseFile.LicenseEnum[]{BowTieCaseFile.LicenseEnum.IncidentXP|
 BowTieCaseFile.LicenseEnum.Bfa};}}public override string 
-Note{get{return 
+ReportName{get{return 
 StringTable.GetResourceString(398979);}}
-public override void Generate(){
+public override void GenerateReport(){
 CreateWorkbook(CaseContext,CaseFileTitle);
 }public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit{get{
 TreeViewFilterTopLevelCrit criteria=new 

@@ -30,17 +30,17 @@ namespace ActionEnumeration
 
         #region Public Properties
 
-        public override string ReportName
+        public override string Title
         {
             get { return StringTable.GetResourceString(409179); }
         }
 
-        public override string ReportTitle
+        public override string Category
         {
             get { return StringTable.GetResourceString(409179); }
         }
 
-        public override string CommonCausesDescription
+        public override string Description
         {
             get { return ReportStrings.RptIncidentCommonCauses_Description; }
         }
@@ -50,12 +50,12 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[1]; }
         }
 
-        public override string ReportHeading
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(409188); }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             this.FinishLoad(this.CaseContext, this.CaseFileTitle);
         }

@@ -43,26 +43,26 @@ namespace ActionEnumeration {
                     }
                 }
             }
-            Generate();
+            GenerateReport();
         }
 
-        public override string ReportTitle => ReportStrings.RptIncidentEdgeBreakdown_ReportOnAllControlM;
+        public override string Title => ReportStrings.RptIncidentEdgeBreakdown_ReportOnAllControlM;
 
-        public override string ReportCategory => StringTable.GetResourceString(392318);
+        public override string Category => StringTable.GetResourceString(392318);
 
-        public override string ReportDescription => ReportStrings.RptIncidentEdgeBreakdown_Descr_ReportOnAllControlM;
+        public override string Description => ReportStrings.RptIncidentEdgeBreakdown_Descr_ReportOnAllControlM;
 
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses => new BowTieCaseFile.LicenseEnum[] {
             BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Bfa,
             BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Tripod
         };
 
-        public override string ReportFileLabel => StringTable.GetResourceString(409283);
+        public override string ReportName => StringTable.GetResourceString(409283);
 
         /// <summary>
         /// Writes using the current selection; a null selection reports every diagram.
         /// </summary>
-        public override void Generate() => WriteReport(CaseContext, CaseFileTitle);
+        public override void GenerateReport() => WriteReport(CaseContext, CaseFileTitle);
 
         public List<IncidentDiagram> SelectedIncidentDiagrams { get => selectedIncidentDiagrams; set => selectedIncidentDiagrams = value; }
 
@@ -83,7 +83,7 @@ namespace ActionEnumeration {
             if (caseFile == null) {
                 return;
             }
-            string text = caseFile.ToTerm(ReportTitle);
+            string text = caseFile.ToTerm(Title);
             DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
             string saveFilePath = BowTieReportSectionBase.GetReportFilePath() + docxHelper.FileExtension;
             docxHelper.CaseFileName = caseFileTitle;

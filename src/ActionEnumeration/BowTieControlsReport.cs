@@ -34,10 +34,10 @@ namespace ActionEnumeration
 
     private void RunReport()
     {
-      Generate();
+      GenerateReport();
     }
 
-    public override string ReportTitle
+    public override string Title
     {
       get
       {
@@ -45,7 +45,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string SheetName
+    public override string Category
     {
       get
       {
@@ -53,7 +53,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string Remarks
+    public override string Description
     {
       get
       {
@@ -72,7 +72,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string ReportSubtitle
+    public override string ReportName
     {
       get
       {
@@ -80,7 +80,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override void Generate()
+    public override void GenerateReport()
     {
       CreateReport(CaseContext, CaseFileTitle);
     }

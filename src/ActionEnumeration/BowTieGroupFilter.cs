@@ -46,7 +46,7 @@ public sealed class BowTieGroupFilter : HazardActionReport2, IHasTreeViewFilterT
 	#endregion IHasTreeViewFilterTopLevelCriteria properties
 
 
-	public override string ActionListTitle
+	public override string Title
 	{
 		get
 		{
@@ -56,17 +56,17 @@ public sealed class BowTieGroupFilter : HazardActionReport2, IHasTreeViewFilterT
 
 	private void RunExport()
 	{
-		ExportReport();
+		GenerateReport();
 	}
 
-	public override string Caption
+	public override string Category
 	{
 		get
 		{
 			return StringTable.GetResourceString(4264);
 		}
 	}
-	public override string EmptyFillTitle
+	public override string Description
 	{
 		get
 		{
@@ -84,7 +84,7 @@ public sealed class BowTieGroupFilter : HazardActionReport2, IHasTreeViewFilterT
 		}
 	}
 
-	public override string DefaultFileName
+	public override string ReportName
 	{
 		get
 		{

@@ -48,18 +48,18 @@ namespace ActionEnumeration
 
         #region Base class methods
 
-        public override string ReportSubTitle { get { return Properties.Resources.Str540; } }
-        public override string ReportDescription { get { return Properties.Resources.Str9843; } }
-        public override string ReportTitle { get { return Properties.Resources.Str540; } }
+        public override string Title { get { return Properties.Resources.Str540; } }
+        public override string Category { get { return Properties.Resources.Str9843; } }
+        public override string Description { get { return Properties.Resources.Str540; } }
 
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
         {
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string ReportCategory { get { return StringTable.GetResourceString(398353); } }
+        public override string ReportName { get { return StringTable.GetResourceString(398353); } }
 
-        public override void ExportReport()
+        public override void GenerateReport()
         {
             RunAnalysis15(CaseFile, CaseFileTitle);
         }
@@ -91,7 +91,7 @@ namespace ActionEnumeration
             xl.SetFontBaseProperties(8f);
 
             xl.CaseFileName = caseFileName;
-            xl.SubTitle = ReportSubTitle;
+            xl.SubTitle = Title;
             xl.MarginLeft = 500;
             xl.MarginRight = 500;
             IWorkbook workbook = xl.OpenDocument(true);

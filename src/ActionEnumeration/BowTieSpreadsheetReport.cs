@@ -28,23 +28,23 @@ namespace ActionEnumeration
             Icon = ReportIcons.ECosSystemII;
         }
 
-        public override string ReportTitle => ReportStrings.RptSystemsLinkedToControlsHierarchicalList_BowTieSystemMLinked;
+        public override string Title => ReportStrings.RptSystemsLinkedToControlsHierarchicalList_BowTieSystemMLinked;
 
-        public override string ReportDescription { get => StringTable.GetResourceString(186316); }
+        public override string Category { get => StringTable.GetResourceString(186316); }
 
-        public override string ReportSubtitle => ReportStrings.RptSystemsLinkedToControlsHierarchicalList_BowTieSystemMLinked;
+        public override string Description => ReportStrings.RptSystemsLinkedToControlsHierarchicalList_BowTieSystemMLinked;
 
         /// <summary>
         /// The two licence flags are combined into one required value.
         /// </summary>
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses => new[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Advanced };
 
-        public override string ReportMenuText
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(395580); }
         }
 
-        public override void Execute()
+        public override void GenerateReport()
         {
             WriteWorkbook(CaseContext, CaseFileTitle);
         }

@@ -308,7 +308,7 @@ namespace ActionEnumeration
             report.IncludeDetails = true;
             // Uses the depth read before the prompt.
             report.TotalRows = depth;
-            report.Execute();
+            report.GenerateReport();
 
             Cursor = Cursors.Default;
         }

@@ -26,7 +26,7 @@ namespace ActionEnumeration
         //==================================================================================================
         private void GenerateWithDefaults()
         {
-            Generate();
+            GenerateReport();
         }
         //==================================================================================================
         public override string Title
@@ -45,7 +45,7 @@ namespace ActionEnumeration
             }
         }
         //==================================================================================================
-        public override string SubTitle
+        public override string Description
         {
             get
             {
@@ -61,7 +61,7 @@ namespace ActionEnumeration
             }
         }
         //==================================================================================================
-        public override string FileNamePrefix
+        public override string ReportName
         {
             get
             {
@@ -81,7 +81,7 @@ namespace ActionEnumeration
             }
         }
         //==================================================================================================
-        public override void Generate()
+        public override void GenerateReport()
         {
             GenerateReport(CaseContext, CaseFileTitle);
         }

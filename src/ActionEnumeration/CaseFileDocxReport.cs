@@ -29,7 +29,7 @@ namespace ActionEnumeration
 
     #region BowTieExporter Properties and Methods
 
-    public override string Subtitle
+    public override string Title
     {
       get { return ReportStrings.RptSystemsLinkedToControlsTreeOrder_BowTieSystemMLinkedToBowTieControlMOrderedByBowTieSystemSLookupTableOrder; }
     }
@@ -39,7 +39,7 @@ namespace ActionEnumeration
       get { return StringTable.GetResourceString(186316); }
     }
 
-    public override string Footnote
+    public override string Description
     {
       get { return ""; }
     }
@@ -49,12 +49,12 @@ namespace ActionEnumeration
       get { return new BowTieCaseFile.LicenseEnum[1] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
     }
 
-    public override string ReportFileName
+    public override string ReportName
     {
       get { return StringTable.GetResourceString(410156); }
     }
 
-    public override void Generate()
+    public override void GenerateReport()
     {
       BuildDocument(CaseContext, CaseFileTitle);
     }
@@ -91,7 +91,7 @@ namespace ActionEnumeration
 
       TypeDescription dControlTypeDescription = vCaseFile.GetTypeDescriptionObject(typeof(BowTieControl));
       TypeDescription dActivityDescription = vCaseFile.GetTypeDescriptionObject(typeof(Activity));
-      string dSubTitle = vCaseFile.ToTerm(Subtitle);
+      string dSubTitle = vCaseFile.ToTerm(Title);
 
       DocxHelper dOpenXmlHelper = DocxHelperFactory.GetNewOpenXmlHelper();
       string dFileName = CreateTrackableTemporaryFileName() + dOpenXmlHelper.FileExtension;

@@ -24,15 +24,15 @@ namespace ActionEnumeration {
 
         #region Properties
 
-        public override string SubTitleTerm {
+        public override string Title {
             get { return ReportStrings.RptQuestionnaireFilledOutFillOuts_IndividualFillOutM; }
         }
 
-        public override string ReportTitle {
+        public override string Category {
             get { return StringTable.GetResourceString(390764); }
         }
 
-        public override string FooterText {
+        public override string Description {
             get { return ""; }
         }
 
@@ -42,7 +42,7 @@ namespace ActionEnumeration {
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Audit }; }
         }
 
-        public override string Caption {
+        public override string ReportName {
             get { return StringTable.GetResourceString(406332); }
         }
 
@@ -76,7 +76,7 @@ namespace ActionEnumeration {
 
         #endregion
 
-        public override void Generate() {
+        public override void GenerateReport() {
             CreateCaseReport(CaseContext, CaseFileTitle);
         }
 
@@ -107,7 +107,7 @@ namespace ActionEnumeration {
 
             // Assign the document data
             docx.CaseFileName = caseFileTitle;
-            docx.SubTitle = caseFile.ToTerm(SubTitleTerm);
+            docx.SubTitle = caseFile.ToTerm(Title);
             docx.SetFontBaseProperties(9);
             DocxHelperFactory.ApplyDocumentSettings(docx, true);
 

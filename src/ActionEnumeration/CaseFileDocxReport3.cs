@@ -36,7 +36,7 @@ namespace ActionEnumeration
     //
     // ***   Override members used to build the report  ***
     // 
-    public override string ColorLegendLookup
+    public override string Title
     {
       get => ReportStrings.RptColorLegendAndDescription_LookupReferences;
     }
@@ -44,12 +44,12 @@ namespace ActionEnumeration
     //
     // The category of the report
     //
-    public override string CategoryName
+    public override string Category
     {
       get => ReportStrings.Report_Category_Other;
     }
 
-    public override string SummaryText
+    public override string Description
     {
       get => "";
     }
@@ -62,7 +62,7 @@ namespace ActionEnumeration
       get => new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.AnyLicense };
     }
 
-    public override string ReportTitle
+    public override string ReportName
     {
       get => StringTable.GetResourceString(390326);
     }
@@ -91,7 +91,7 @@ namespace ActionEnumeration
     //
     void Worker_Callback(BowTieCaseFile cfc, string caseFileName)
     {
-      string caseFileType = cfc.ToTerm(ColorLegendLookup);
+      string caseFileType = cfc.ToTerm(Title);
       // A blank or whitespace-only name becomes the untitled string. The name itself must not be
       // null.
       if (caseFileName.Trim().Length == 0) caseFileName = ReportStrings.Report_Untitled;

@@ -44,7 +44,7 @@ namespace ActionEnumeration
 		#region Abstract methods and properties from BowTieDocumentTemplate
 		private void RunReport()
 		{
-			this.Generate();
+			this.GenerateReport();
 		}
 
 		/// <summary>
@@ -52,7 +52,7 @@ namespace ActionEnumeration
 		/// is then displayed and can be used by users when the print manager is consulted to learn about available
 		/// documents
 		/// </summary>
-		public override string ReportTitle
+		public override string Title
 		{
 			get { return ReportStrings.RptContentsOfCaseFileOverview_Title; }
 		} //Title
@@ -71,17 +71,17 @@ namespace ActionEnumeration
 		/// Gets the licenses under which the service is available, Free or Pro.  Returning just the <i>LicenseEnum.Pro</i> 
 		/// would mark the service as only available to Pro users
 		/// </summary>
-		public override BowTieCaseFile.LicenseEnum[] Licenses
+		public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{
 			get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
 		} //AvailableInLicensedVersions
 
-		public override string DefaultFileName
+		public override string ReportName
 		{
 			get { return StringTable.GetResourceString(411183); }
 		}
 
-		public override void Generate()
+		public override void GenerateReport()
 		{
 			this.WriteOverview(this.CaseContext, this.CaseFileTitle);
 		} //print() ------------

@@ -40,9 +40,9 @@ namespace ActionEnumeration
         #endregion
 
         #region Overrides
-        public override string SubTitleTerm => ReportStrings.RptQuestionQuestionsLinkedToHazards_QuestionMLinkedToSpecific;
-        public override string ReportTitle => StringTable.GetResourceString(390764);
-        public override string LinkedQuestionsTerm => ReportStrings.RptQuestionQuestionsLinkedToHazards_QuestionMLinkedToSpecific;
+        public override string Title => ReportStrings.RptQuestionQuestionsLinkedToHazards_QuestionMLinkedToSpecific;
+        public override string Category => StringTable.GetResourceString(390764);
+        public override string Description => ReportStrings.RptQuestionQuestionsLinkedToHazards_QuestionMLinkedToSpecific;
         public override LicenseEnum[] RequiredLicenses
         {
             get
@@ -52,13 +52,13 @@ namespace ActionEnumeration
                 return new LicenseEnum[] { LicenseEnum.BowTieXP | LicenseEnum.IncidentXP | LicenseEnum.Audit };
             }
         }
-        public override string DocumentTitle => StringTable.GetResourceString(403436);
+        public override string ReportName => StringTable.GetResourceString(403436);
         #endregion
         #endregion
 
         #region Public methods
         #region Overrides
-        public override void Generate() { WriteReport(CaseContext, CaseFileTitle); }
+        public override void GenerateReport() { WriteReport(CaseContext, CaseFileTitle); }
 
         /// <summary>
         /// Executes the questions linked to hazards report.
@@ -73,7 +73,7 @@ namespace ActionEnumeration
             if ((_Hazards == null) || (_Hazards.Count == 0))
                 _Hazards = c.BowTieGroupContainer.GetAllContainedOfType<Hazard>().ToList();
 
-            string SubTitle = c.ToTerm(SubTitleTerm);
+            string SubTitle = c.ToTerm(Title);
 
             DocxHelper Docx = DocxHelperFactory.Create();
             string TempFileName = GetTempFileName() + Docx.FileExtension;

@@ -39,7 +39,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Title for the report SHORT name of report
         /// </summary>
-        public override string OverallReportName
+        public override string Category
         {
             get { return ReportStrings.RptBowTieMethodOverall_LOPA; }
         }
@@ -47,7 +47,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Title for the report LONG name of report
         /// </summary>
-        public override string PerHazardScenarioReportName
+        public override string Description
         {
             get { return ReportStrings.RptClassic_LOPAClassicScenarioAnalysisPerHazardS; }
         }
@@ -55,7 +55,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Title for analysis (separate from OverallReportName, in the case of 'Classic' that is not BowtieXP type of LOPA calc
         /// </summary>
-        public override string ScenarioAnalysisReportName
+        public override string Title
         {
             get { return ReportStrings.RptClassic_LOPAClassicScenarioAnalysis; }
         }
@@ -63,7 +63,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Title for bow-ties from/to file
         /// </summary>
-        public override string ReportTitleText
+        public override string ReportName
         {
             get { return Localization.Word.Scenarios; }
         }
@@ -128,7 +128,7 @@ namespace ActionEnumeration
             // Create the report
             DocxHelper writer = new DocxHelper();
             string filename = GetReportFileName() + writer.FileExtension;
-            string subTitle = CaseContext.ToTerm(ScenarioAnalysisReportName);
+            string subTitle = CaseContext.ToTerm(Title);
 
             // Start the document (orientation of first page)
             writer.CaseFileName = this.CaseFileTitle;

@@ -25,7 +25,7 @@ namespace ActionEnumeration
         
         private void _OnInitializeComplete()
         {
-            Generate();
+            GenerateReport();
         }
 
 
@@ -41,11 +41,11 @@ namespace ActionEnumeration
 
         /// <summary>Gets the allowable licenses.</summary>
         /// <value>The allowable licenses.</value>
-        public override BowTieCaseFile.LicenseEnum[] Licenses  {  get  {  return new BowTieCaseFile.LicenseEnum[] {BowTieCaseFile.LicenseEnum.BowTieXP};  }  }
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses  {  get  {  return new BowTieCaseFile.LicenseEnum[] {BowTieCaseFile.LicenseEnum.BowTieXP};  }  }
 
         /// <summary>Gets the default file name.</summary>
         /// <value>The default file name.</value>
-        public override string DefaultFileName  {  get  {  return StringTable.GetResourceString(412220);  }  }
+        public override string ReportName  {  get  {  return StringTable.GetResourceString(412220);  }  }
 
         #endregion
 
@@ -65,7 +65,7 @@ namespace ActionEnumeration
         #endregion
 
         /// <summary>Builds the report.</summary>
-        public override void Generate()
+        public override void GenerateReport()
         {
             BuildReport(CaseContext, CaseFileTitle);
         }

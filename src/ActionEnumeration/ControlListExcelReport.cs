@@ -33,7 +33,7 @@ namespace ActionEnumeration
     }
 
     // Strings
-    public override string Subtitle
+    public override string Title
     {
       // Used as subheading in Microsoft Excel.
       get { return StringTable.GetResourceString(9843); }
@@ -44,7 +44,7 @@ namespace ActionEnumeration
       get { return ReportStrings.Report_Category_Lists; }
     }
 
-    public override string Footnote
+    public override string Description
     {
       get { return ReportStrings.RptListControls_AFlatListOfAllBowTieControlMOpensInExcel; }
     }
@@ -54,14 +54,14 @@ namespace ActionEnumeration
       get { return new BowTieCaseFile.LicenseEnum[1] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
     }
 
-    public override string ReportFileName
+    public override string ReportName
     {
       get { return StringTable.GetResourceString(410221); }
     }
 
     // Buttons And Menu Items
 
-    public override void Generate()
+    public override void GenerateReport()
     {
       ExportTreePath(CaseContext, CaseFileTitle);
     }
@@ -94,7 +94,7 @@ namespace ActionEnumeration
       dFlatList.FontFamily = StringTable.GetResourceString(387814);
       dFlatList.SetFontBaseProperties(8.0f);
       dFlatList.CaseFileName = vCaseFileHeading;
-      dFlatList.SubTitle = Subtitle;
+      dFlatList.SubTitle = Title;
 
       dFlatList.OpenDocument(true);
       dFlatList.UseCellWidthPercentages = true;

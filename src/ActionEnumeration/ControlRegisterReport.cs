@@ -32,7 +32,7 @@ namespace ActionEnumeration
 			GenerateReport();
 		}
 
-		public override string ReportTitle
+		public override string Title
 		{
 			get
 			{
@@ -40,7 +40,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override string SheetName
+		public override string Category
 		{
 			get
 			{
@@ -48,7 +48,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override string ReportDescription
+		public override string Description
 		{
 			get
 			{
@@ -64,7 +64,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override string ReportFooter
+		public override string ReportName
 		{
 			get
 			{
@@ -103,7 +103,7 @@ namespace ActionEnumeration
 			xlr.FontFamily = "Arial";
 			xlr.SetFontBaseProperties(8);
 			xlr.CaseFileName = XlTitle;
-			xlr.SubTitle = this.ReportTitle;
+			xlr.SubTitle = this.Title;
 
 			SpreadsheetGear.IWorkbook wk = xlr.OpenDocument(true);
 

@@ -50,18 +50,18 @@ namespace ActionEnumeration {
         }
 
         private void Execute() {
-            Generate();
+            GenerateReport();
         }
 
-        public override string ReportTitle {
+        public override string Title {
             get { return ReportStrings.RptControlRegister_Title; }
         }
 
-        public override string ReportName {
+        public override string Category {
             get { return "_project"; }
         }
 
-        public override string ReportDescription {
+        public override string Description {
             get { return ReportStrings.RptControlRegister_Description; }
         }
 
@@ -71,11 +71,11 @@ namespace ActionEnumeration {
             }
         }
 
-        public override string ReportGroupName {
+        public override string ReportName {
             get { return ReportStrings.RptPackage_Other; }
         }
 
-        public override void Generate() {
+        public override void GenerateReport() {
             CreateReport(CaseContext, CaseFileTitle);
         }
 
@@ -104,7 +104,7 @@ namespace ActionEnumeration {
             helper.FontFamily = "Calibri";
             helper.SetFontBaseProperties(8);
             helper.CaseFileName = caseFileTitle;
-            helper.SubTitle = ReportTitle;
+            helper.SubTitle = Title;
             helper.OpenDocument(true);
 
             helper.UseCellWidthPercentages = true;

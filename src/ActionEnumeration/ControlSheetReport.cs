@@ -88,21 +88,21 @@ namespace ActionEnumeration
 				}
 			}
 		}
-		public override string OverviewReportTitle
+		public override string Title
 		{
 			get
 			{
 				return ReportStrings.RptControlSheet_BowTieControlSOverviewReport;
 			}
 		}
-		public override string ReportSubtitle
+		public override string Category
 		{
 			get
 			{
 				return StringTable.GetResourceString(9843);
 			}
 		}
-		public override string DetailedReportTitle
+		public override string Description
 		{
 			get
 			{
@@ -113,7 +113,7 @@ namespace ActionEnumeration
 		{
 			get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
 		}
-		public override string ReportTypeName
+		public override string ReportName
 		{
 			get
 			{
@@ -158,7 +158,7 @@ namespace ActionEnumeration
 			// If the list is null or has no entries then return immediately
 			if (BowTieControls == null || BowTieControls.Count == 0) return;
 
-			string header_title = bc.ToTerm(OverviewReportTitle);
+			string header_title = bc.ToTerm(Title);
 
 			DocxHelper helper = DocxHelperFactory.CreateDocxHelper();
 

@@ -41,14 +41,14 @@ namespace ActionEnumeration
             // Always reports on the first group, so the container must hold at least one group
             // when this runs.
             this.Group = this.Document.BowTieGroupContainer.BowTieGroups[0];
-            this.BuildReport();
+            this.GenerateReport();
         }
 
         public override string Title { get { return ReportStrings.RptControlTypeCount_Title; } }
         public override string Category { get { return StringTable.GetResourceString(411564); } }
         public override string Description { get { return ""; } }
 
-        public override BowTieCaseFile.LicenseEnum[] Licenses
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
         {
             get
             {
@@ -57,7 +57,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string DetailText
+        public override string ReportName
         {
             get { return "1_BowTieXP_Reports"; }
         }
@@ -65,7 +65,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Builds the report for the current document and group.
         /// </summary>
-        public override void BuildReport()
+        public override void GenerateReport()
         {
             // Set here because GenerateReportItem shades every hazard row with this colour, so it
             // must be assigned before WriteGroupReport runs.

@@ -29,10 +29,10 @@ namespace ActionEnumeration
 
         private void RunReport()
         {
-            Generate();
+            GenerateReport();
         }
 
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
@@ -40,7 +40,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportHeading
+        public override string Category
         {
             get
             {
@@ -48,7 +48,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportNotes
+        public override string Description
         {
             get
             {
@@ -63,7 +63,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportCaption
+        public override string ReportName
         {
             get
             {
@@ -76,7 +76,7 @@ namespace ActionEnumeration
             set { hazards = value; }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             // A null or empty selection falls back to every hazard in every group. The query is
             // deferred and stored, so it runs again each time Hazards is enumerated below.

@@ -43,14 +43,14 @@ namespace ActionEnumeration
 
         private void SelectTreeView()
         {
-            this.BuildReport();
+            this.GenerateReport();
         }
 
         public override string Title { get { return ReportStrings.RptDocumentLinks_Title; } }
         public override string Category { get { return ReportStrings.Report_Category_Lists; } }
         public override string Description { get { return ReportStrings.RptDocumentLinks_Description; } }
 
-        public override BowTieCaseFile.LicenseEnum[] Licenses
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
         {
             get
             {
@@ -58,7 +58,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string DetailText
+        public override string ReportName
         {
             get { return "7_Lists_Reports"; }
         }
@@ -66,7 +66,7 @@ namespace ActionEnumeration
 		/// <summary>
 		/// Builds the report for the current document and the selected link.
 		/// </summary>
-		public override void BuildReport()
+		public override void GenerateReport()
 		{
 			this.GenerateReport(this.Document, this.CaseFileTitle, this.SelectedLink);
 		}

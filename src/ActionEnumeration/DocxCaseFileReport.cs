@@ -15,14 +15,14 @@ namespace ActionEnumeration
 
         private DocxCaseFileReport() : this(BowTieReportSectionBase.NewCaseFile()) { }
         public DocxCaseFileReport(BowTieCaseFile cf) : base(cf) { }
-        private void DocxCaseFileReport_ComponentBeingRestored() => Generate();
-        public override string ScopeTerm => StringTable.GetResourceString(154857);
-        public override string ItemTerm => StringTable.GetResourceString(154857);
-        public override string FilePrefix => "";
+        private void DocxCaseFileReport_ComponentBeingRestored() => GenerateReport();
+        public override string Title => StringTable.GetResourceString(154857);
+        public override string Category => StringTable.GetResourceString(154857);
+        public override string Description => "";
 
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses => new[] { BowTieCaseFile.LicenseEnum.BowTieXP };
-        public override string HeaderTerm => StringTable.GetResourceString(390383);
-        public override void Generate() => ReportGovParms(CaseContext, CaseFileTitle);
+        public override string ReportName => StringTable.GetResourceString(390383);
+        public override void GenerateReport() => ReportGovParms(CaseContext, CaseFileTitle);
 
         #region Tree Filter Criteria
 
@@ -48,7 +48,7 @@ namespace ActionEnumeration
         {
             #region Initialization.
 
-            String subject = cf.ToTerm(ScopeTerm);
+            String subject = cf.ToTerm(Title);
 
             // A blank or whitespace-only title is replaced by the untitled text. The title itself
             // must not be null, because Trim would throw.

@@ -596,7 +596,7 @@ namespace ActionEnumeration
 							TextDocumentReport report = new TextDocumentReport(Config.Inst.CurrentFile);
 							report.CaseFileTitle = Text;
 							report.Text = sb.ToString();
-							report.ExportCaseFile();
+							report.GenerateReport();
 						}
 					}
 					catch (System.Exception ex)

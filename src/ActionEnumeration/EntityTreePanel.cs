@@ -1229,7 +1229,7 @@ namespace ActionEnumeration
             report.AddEntityScrapBookColumns = true;
             // The report reads its rows from the list view, so the export follows what is shown.
             report.SourceListView = this.listView;
-            report.Generate();
+            report.GenerateReport();
         }
 
         #endregion  Export

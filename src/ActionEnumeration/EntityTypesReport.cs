@@ -41,7 +41,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 		
 		private void RunReport()
 		{
-			WriteReport();
+			GenerateReport();
 		}
 		#endregion // Constructors
 
@@ -56,7 +56,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 			get { return ReportStrings.Report_Category_Other; }
 		}
 		
-		public override string ReportDescription
+		public override string Description
 		{
 			get { return ""; }
 		}
@@ -69,7 +69,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 			get { return new CaseFile.LicenseEnum[] { CaseFile.LicenseEnum.AnyLicense }; }
 		}
 
-		public override string FileName
+		public override string ReportName
 		{
 			get { return ("Eg0210"); }
 		}
@@ -77,7 +77,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 
 		#region BuildForm
 
-		public override void WriteReport()
+		public override void GenerateReport()
 		{
 			RunTheReport(CaseContext, CaseFileTitle);
 		}

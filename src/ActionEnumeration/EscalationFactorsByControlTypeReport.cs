@@ -23,17 +23,17 @@ namespace ActionEnumeration
             GenerateReport();
         }
 
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptEscalationFactorsOrderedByControlType_Title; }
         }
 
-        public override string ReportCategory
+        public override string Category
         {
             get { return StringTable.GetResourceString(382020); }
         }
 
-        public override string ReportNotes
+        public override string Description
         {
             get { return @""; }
         }
@@ -43,7 +43,7 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string ReportKey
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(411628); }
         }

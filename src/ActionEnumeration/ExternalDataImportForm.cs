@@ -575,7 +575,7 @@ namespace ActionEnumeration {
 			TextDocumentReport textWindow = new TextDocumentReport(Config.Inst.CurrentFile);
 			textWindow.CaseFileTitle = Text;
 			textWindow.Text = logText.ToString();
-			textWindow.ExportCaseFile();
+			textWindow.GenerateReport();
 		}
 
 

@@ -94,17 +94,17 @@ namespace ActionEnumeration
 		}
 
 
-		public override string ReportSubTitle
+		public override string Title
 		{
 			get { return ReportStrings.RptControlRegisterFlatCustCols_FlatBowTieControlSRegister; }
 		}
 
-		public override string ReportName
+		public override string Category
 		{
 			get { return "FlatBowTieControlRegister"; }
 		}
 
-		public override string ReportTitle
+		public override string Description
 		{
 			get { return ReportStrings.RptControlRegisterFlatCustomizableCols_FlatBowTieControlSRegister; }
 		}
@@ -114,12 +114,12 @@ namespace ActionEnumeration
 			get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
 		}
 
-		public override string ReportGroup
+		public override string ReportName
 		{
 			get { return "Flat Bowtie Controls Register"; }
 		}
 
-		public override void ExportReport()
+		public override void GenerateReport()
 		{
 			export(CaseContext, CaseFileTitle);
 		}
@@ -172,7 +172,7 @@ namespace ActionEnumeration
 			// Set Excel formatting properties
 			xl.SetFontBaseProperties(10f);
 			xl.CaseFileName = fullCaseFilePath;
-			xl.SubTitle = ReportSubTitle;
+			xl.SubTitle = Title;
 			xl.MarginLeft = 500;
 			xl.MarginRight = 500;
 
@@ -364,7 +364,7 @@ namespace ActionEnumeration
 			// The control-name column is looked up by ReportTitle because its ColumnName in
 			// allReportCols is the same resource string. Changing either one alone makes this
 			// lookup miss that column.
-			cell = cells[Extensions.IndexOf(cells, ReportTitle, true)];
+			cell = cells[Extensions.IndexOf(cells, Description, true)];
 			cell.Value = c.Name;
 			cell = cells[Extensions.IndexOf(cells, ReportStrings.RptControlRegisterFlatCustomizableCols_ShortName, true)];
 			cell.Value = c.Code;

@@ -44,23 +44,23 @@ namespace ActionEnumeration {
       }
 
       private void Execute() {
-         ExportReport();
+         GenerateReport();
       }
 
-      public override string ReportSubTitle {
+      public override string Title {
          get => ReportStrings.RptHazardRegisterFlatCustomizableCols_FlatHazardSListWithCustomizable;
       }
-      public override string ReportName {
+      public override string Category {
          get => StringTable.GetResourceString(259198);
       }
-      public override string ReportDescription {
+      public override string Description {
          get => "";
       }
 
       public override LicenseEnum[] RequiredLicenses {
          get => new LicenseEnum[] { LicenseEnum.BowTieXP };
       }
-      public override string ReportGroupName {
+      public override string ReportName {
          get => StringTable.GetResourceString(394990);
       }
 
@@ -69,7 +69,7 @@ namespace ActionEnumeration {
          set => selectedHazards = value;
       }
 
-      public override void ExportReport() {
+      public override void GenerateReport() {
         WriteReport(CaseContext, CaseFileTitle);
       }
 
@@ -98,7 +98,7 @@ namespace ActionEnumeration {
          // Set some often used properties, such as page margins, header(s), and footer(s)
          xlh.SetFontBaseProperties(10);
          xlh.CaseFileName = CaseFileName;
-         xlh.SubTitle = ReportSubTitle;
+         xlh.SubTitle = Title;
          xlh.MarginLeft = 500; xlh.MarginRight = 500;
 
          IWorkbook wb = xlh.OpenDocument(true);

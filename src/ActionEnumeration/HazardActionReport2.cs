@@ -87,7 +87,7 @@ namespace ActionEnumeration
 
         private void RunExport()
         {
-            ExportReport();
+            GenerateReport();
         }
 #endregion
 
@@ -156,7 +156,7 @@ namespace ActionEnumeration
         /// returns the title text of the report main heading
         /// </summary>
 
-        public override string ActionListTitle
+        public override string Title
         {
             get
             {
@@ -167,7 +167,7 @@ namespace ActionEnumeration
         /// <summary>
         /// returns the caption of the report
         /// </summary>
-        public override string Caption
+        public override string Category
         {
             get
             {
@@ -181,7 +181,7 @@ namespace ActionEnumeration
         /// gets the report's subtitle
         /// </summary>
 
-        public override string EmptyFillTitle
+        public override string Description
         {
             get
             {
@@ -207,7 +207,7 @@ namespace ActionEnumeration
         /// returns the default file name of the report
         /// </summary>
 
-        public override string DefaultFileName
+        public override string ReportName
         {
             get {
 
@@ -220,7 +220,7 @@ namespace ActionEnumeration
         /// creates an Excel report
         /// </summary>
 
-        public override void ExportReport()
+        public override void GenerateReport()
         {
             CreateReport(CaseFile, CaseFileTitle);
         }
@@ -274,7 +274,7 @@ namespace ActionEnumeration
             string fileName =  GetTempFileBaseName() + xl.FileExtension;
             xl.SetFontBaseProperties( 8 );
             xl.CaseFileName = caseFileTitle;
-            xl.SubTitle = ActionListTitle; // "Actions in the context of the Bow-tie";
+            xl.SubTitle = Title; // "Actions in the context of the Bow-tie";
             
             // Page margins and an 8 point base font apply to the whole workbook.
             xl.MarginLeft = 500;

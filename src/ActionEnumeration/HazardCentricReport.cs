@@ -27,17 +27,17 @@ namespace ActionEnumeration
 
 		#region Abstract properties
 
-		public override string ControlsByHazardTitle
+		public override string Title
 		{
 			get { return ReportStrings.RptHazardCentricSheet_ControlsByHazardSSummarySheets; }
 		}
 
-		public override string ReportName
+		public override string Category
 		{
 			get { return StringTable.GetResourceString(9843); }
 		}
 		
-		public override string HazardAndControlListTitle
+		public override string Description
 		{
 			get { return ReportStrings.RptHazardCentricSheet_AListOfAllHazardMAlsoProvidingBowTieControlMAndActivity; }
 		}
@@ -53,7 +53,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override string ReportDescription
+		public override string ReportName
 		{
 			get { return StringTable.GetResourceString(408675); }
 		}

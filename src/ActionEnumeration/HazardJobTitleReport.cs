@@ -26,29 +26,29 @@ base(caseFile){
 this.Icon = ReportIcons.
 ExcelReport;
 }private void GenerateReport(){
-Generate();
+GenerateReport();
 }public override string Title{
 get{return ReportStrings.
 RptJobTitleCountsPerHazard_JobTitleSCountPerHazardS;			}
-}public override string CategoryListName{
+}public override string Category{
 get{
 return StringTable.
 GetResourceString(89387);	}
-}public override string Caption{
+}public override string Description{
 get{
 return ReportStrings.
 RptJobTitleCountsPerHazard_JobTitleSCountPerHazardS;	}
 }public override BowTieCaseFile.LicenseEnum[] RequiredLicenses{
 get{return new BowTieCaseFile.LicenseEnum[]{
 BowTieCaseFile.LicenseEnum.BowTieXP};		}
-}public override string Note{
+}public override string ReportName{
 get{ return StringTable.
 GetResourceString(398868);}
 }public List<Hazard> HazardList{
 get{return hazards;}
 set{hazards=value;}
 }
-public override void Generate(){
+public override void GenerateReport(){
 BuildHazardReport(CaseContext,
 CaseFileTitle);}
 public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit{get{

@@ -23,7 +23,7 @@ namespace ActionEnumeration
 
         private void RunReport()
         {
-            Generate();
+            GenerateReport();
         }
 
         private CellColumn[] columns = null;
@@ -32,17 +32,17 @@ namespace ActionEnumeration
         public HazardRegisterReport2(BowTieCaseFile caseFile)
             : base(caseFile) {}
 
-        public override string ReportName
+        public override string Title
         {
             get { return ReportStrings.RptHazardRegisterNew_Register; }
         }
 
-        public override string ReportSubject
+        public override string Category
         {
             get { return "Hazard Register"; }
         }
 
-        public override string ReportNote
+        public override string Description
         {
             get { return ""; }
         }
@@ -52,12 +52,12 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string ReportHeading
+        public override string ReportName
         {
             get { return "Description of the threats, consequences, elements and controls of a specific overarching\nsystem level event"; }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             CreateRegister(CaseContext, CaseFileTitle);
         }

@@ -51,7 +51,7 @@ namespace ActionEnumeration
 
 		private void GenerateReport()
 		{
-			Generate();
+			GenerateReport();
 		}
 
 		public override string Title
@@ -69,12 +69,12 @@ namespace ActionEnumeration
 			get { return ReportStrings.RptHazardRegisterComplete_Description; }
 		}
 
-		public override BowTieCaseFile.LicenseEnum[] Licenses
+		public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{
 			get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Advanced }; }
 		}
 
-		public override string ReportCode
+		public override string ReportName
 		{
 			get { return "Complete Hazard Register"; }
 		}
@@ -89,7 +89,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override void Generate()
+		public override void GenerateReport()
 		{
 			CreateReport(CaseFile, CaseFileTitle);
 		}

@@ -88,17 +88,17 @@ namespace ActionEnumeration
 
         #region Overrides
 
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptHazardRegisterTraditional_Title; }
         }
 
-        public override string ReportName
+        public override string Category
         {
             get { return "Hazards"; }
         }
 
-        public override string ReportDescription
+        public override string Description
         {
             get { return ReportStrings.RptHazardRegisterTraditional_Description; }
         }
@@ -108,12 +108,12 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string ReportCaption
+        public override string ReportName
         {
             get { return "Hazard Register Traditional"; }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             SaveWorkbook(CaseContext, CaseFileTitle);
         }
@@ -136,7 +136,7 @@ namespace ActionEnumeration
             string fileName = GetTempFile() + xl.FileExtension;
             xl.SetFontBaseProperties(8);
             xl.CaseFileName = caseName;
-            xl.SubTitle = ReportTitle;
+            xl.SubTitle = Title;
             xl.MarginLeft = 500;
             xl.MarginRight = 500;
 

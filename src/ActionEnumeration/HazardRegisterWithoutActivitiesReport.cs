@@ -15,7 +15,7 @@ namespace ActionEnumeration
         }
         public override string Title   { get { return ReportStrings.RptHazardRegisterWithoutActivities_Title; } }
         public override string Description   { get { return ReportStrings.RptHazardRegisterWithoutActivities_Description; } }
-        public override BowTieCaseFile.LicenseEnum[] Licenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Advanced }; } }
-        public override string ReportCode   { get { return StringTable.GetResourceString(412074); } }
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Advanced }; } }
+        public override string ReportName   { get { return StringTable.GetResourceString(412074); } }
     }
 }

@@ -29,7 +29,7 @@ namespace ActionEnumeration
       // Takes the first hazard of the first bow-tie group, so the case file needs at least one
       // group holding at least one hazard.
       m_TreeSelectedHazard = this.BowTieCaseFile.BowTieGroupContainer.BowTieGroups[0].Hazards[0];
-      Generate();
+      GenerateReport();
     }
 
     public override string Title
@@ -40,7 +40,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string ReportPrefix
+    public override string Category
     {
       get
       {
@@ -64,7 +64,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string FileNameSuffix
+    public override string ReportName
     {
       get
       {
@@ -72,7 +72,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override void Generate()
+    public override void GenerateReport()
     {
 
       Initialize(this.BowTieCaseFile, m_TreeSelectedHazard, CaseFileTitle);

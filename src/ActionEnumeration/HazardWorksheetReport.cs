@@ -33,21 +33,21 @@ namespace ActionEnumeration
 
         private void RunReport()
         {
-            Generate();
+            GenerateReport();
         }
 
 
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptHazardsAllWorksheet_ReportOfAllHazardMWorkSheet; }
         }
 
-        public override string ReportHeading
+        public override string Category
         {
             get { return StringTable.GetResourceString(259198); }
         }
 
-        public override string ReportNotes
+        public override string Description
         {
             get { return ""; }
         }
@@ -59,7 +59,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportCaption
+        public override string ReportName
         {
             get
             {
@@ -84,7 +84,7 @@ namespace ActionEnumeration
             set { selectedHazards = value; }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             WriteReport(CaseContext, CaseFileTitle);
         }

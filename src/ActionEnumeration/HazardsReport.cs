@@ -23,12 +23,12 @@ namespace ActionEnumeration
 
         private void _OnInitializeComplete()
         {
-            Generate();
+            GenerateReport();
         }
         public override string Title { get { return ReportStrings.RptHazardsAll_Title; } }
         public override string Description { get { return ""; } }
-        public override BowTieCaseFile.LicenseEnum[] Licenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; } }
-        public override string DefaultFileName { get { return StringTable.GetResourceString(412137); } }
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; } }
+        public override string ReportName { get { return StringTable.GetResourceString(412137); } }
 
         public override string Category  {  get {  return StringTable.GetResourceString(259198);  }  }
 
@@ -37,7 +37,7 @@ namespace ActionEnumeration
         public List<Hazard> SelectedHazards { get; set; }
 
         /// <summary>Builds the report.</summary>
-        public override void Generate()
+        public override void GenerateReport()
         {
             BuildReport(CaseContext, CaseFileTitle);
         }

@@ -18,14 +18,14 @@ namespace ActionEnumeration
 
         public override string Title  {  get { return ReportStrings.RptHazardsShortList_Title; } }
         public override string Description { get { return ""; } }
-        public override BowTieCaseFile.LicenseEnum[] Licenses  {  get  {  return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP };  }  }
-        public override string DefaultFileName { get { return StringTable.GetResourceString(412158); } }
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses  {  get  {  return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP };  }  }
+        public override string ReportName { get { return StringTable.GetResourceString(412158); } }
 
         public override string Category  {  get {  return StringTable.GetResourceString(259198);  }  }
 
         private void _OnInitializeComplete()
         {
-            Generate();
+            GenerateReport();
         }
 
         #region Interface members
@@ -44,7 +44,7 @@ namespace ActionEnumeration
         #endregion
 
         /// <summary>Builds the report.</summary>
-        public override void Generate()
+        public override void GenerateReport()
         {
             BuildReportDocX(CaseContext, CaseFileTitle);
         }

@@ -81,7 +81,7 @@ namespace ActionEnumeration
 
         private void PreRunReport()
         {
-            ExecuteReport();
+            GenerateReport();
         }
         
         //--------------------------------------------------------------------------------
@@ -145,7 +145,7 @@ namespace ActionEnumeration
             get { return fNameAndOptions; }
         }
 
-        public override string SheetTitle
+        public override string Category
         {
             get { return StringTable.GetResourceString(154923); }
         }
@@ -185,7 +185,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string Caption
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(393226); }
         }
@@ -194,7 +194,7 @@ namespace ActionEnumeration
         /// All of the work, including saving and the finished notice, happens in
         /// InitializeReportWorkbook.
         /// </summary>
-        public override void ExecuteReport()
+        public override void GenerateReport()
         {
             InitializeReportWorkbook();
         }

@@ -48,12 +48,12 @@ namespace ActionEnumeration
         string[] userDataColumName = null;
         #endregion
         #region Polymorphics
-        public override string SubTitleTermKey { get => StringTable.GetResourceString(408302); }
-        public override string DescriptionTermKey { get => StringTable.GetResourceString(392318); }
-        public override string OpenInExcelMenuText { get => ReportStrings.RptBscatAllTimeLineEvents_ReportBscatIncidentSTimelineEventMOpensInXL; }
+        public override string Title { get => StringTable.GetResourceString(408302); }
+        public override string Category { get => StringTable.GetResourceString(392318); }
+        public override string Description { get => ReportStrings.RptBscatAllTimeLineEvents_ReportBscatIncidentSTimelineEventMOpensInXL; }
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get => new[] { BowTieCaseFile.LicenseEnum.IncidentXP }; }
-        public override string ReportTermKey { get => StringTable.GetResourceString(408337); }
-        public override void Execute()
+        public override string ReportName { get => StringTable.GetResourceString(408337); }
+        public override void GenerateReport()
         {
             writeReport(CaseContext, CaseFileTitle);
         }
@@ -134,7 +134,7 @@ namespace ActionEnumeration
 
                 xLHelper.UseCellTextWrapping = false;             
                 xLHelper.CaseFileName = caseFileTitle;
-                xLHelper.SubTitle = cf.ToTerm(SubTitleTermKey);
+                xLHelper.SubTitle = cf.ToTerm(Title);
                 xLHelper.SetFontBaseProperties(8);
                 xLHelper.OpenDocument(false);
                 writeHeaderRow(xLHelper, cf);

@@ -90,7 +90,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportName
+        public override string Title
         {
             get
             {
@@ -98,14 +98,14 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportCaption
+        public override string Category
         {
             get {
                 return StringTable.GetResourceString(392318);
             }
         }
 
-        public override string ReportNote
+        public override string Description
         {
             get
             {
@@ -121,7 +121,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportSummary
+        public override string ReportName
         {
             get {
                 return StringTable.GetResourceString(394716);

@@ -31,7 +31,7 @@ namespace ActionEnumeration
 		#region Overridden Methods
         public override string Title { get { return ReportStrings.RptListJobTitles_Title; } }
         public override string Category { get { return ReportStrings.Report_Category_Lists; } }
-        public override string Notes { get { return ""; } }
+        public override string Description { get { return ""; } }
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{ 
 			get
@@ -41,7 +41,7 @@ namespace ActionEnumeration
 		}
         public override string ReportName { get { return StringTable.GetResourceString(412251); } }
 
-        public override void Generate() {ProcessReport(this.CaseContext, this.CaseFileTitle);}
+        public override void GenerateReport() {ProcessReport(this.CaseContext, this.CaseFileTitle);}
 
 		public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
 		{

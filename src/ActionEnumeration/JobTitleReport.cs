@@ -19,17 +19,17 @@ namespace ActionEnumeration
         
         public JobTitleReport(global::Tordaza.BowTieXP.Data.BowTieCaseFile caseFile) : base(caseFile) { }
         
-        void RunExport() { ExportWithTitle(); }
+        void RunExport() { GenerateReport(); }
         
-        public override string OverviewTitle
+        public override string Title
         {
             get { return ReportStrings.RptJobTitleOverviewJobTitleSOverview; }
         }
-        public override string HeadingText
+        public override string Category
         {
             get { return StringTable.GetResourceString(89387); }
         }   
-        public override string FileNameSuffix
+        public override string Description
         {
             get { return ""; }
         }
@@ -58,7 +58,7 @@ namespace ActionEnumeration
             set { jobTitles = value; }
         }
         
-        public override void ExportWithTitle()
+        public override void GenerateReport()
         {
             ExportReport(CaseContext, CaseFileTitle);
         }
@@ -96,7 +96,7 @@ namespace ActionEnumeration
             // A temporary path plus the helper's extension. The file is saved there and then
             // opened.
             string fileName = BowTieReportSectionBase.GetTempReportPath() + helper.FileExtension;
-            string subTitle = caseFile.ToTerm(OverviewTitle);
+            string subTitle = caseFile.ToTerm(Title);
             helper.CaseFileName = caseFileTitle;
             helper.SubTitle = subTitle;
             helper.SetFontBaseProperties(9f);

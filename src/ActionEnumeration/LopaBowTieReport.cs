@@ -32,7 +32,7 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         }
     }
 
-    public override string ReportTitle
+    public override string Title
     {
         get
         {
@@ -40,7 +40,7 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         }
     }
 
-    public override string OverallReportTitle
+    public override string Category
     {
         get
         {
@@ -48,7 +48,7 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         }
     }
 
-    public override string LongRunningWarning
+    public override string Description
     {
         get
         {
@@ -58,7 +58,7 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         }
     }
 
-    public override string WaitMessage
+    public override string ReportName
     {
         get
         {
@@ -140,7 +140,7 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         }
         global::Ralnono.OpenXml.Docx.DocxHelper docx = new global::Ralnono.OpenXml.Docx.DocxHelper();
         string fileName = BowTieReportSectionBase.GetTempReportPath() + docx.FileExtension;
-        string subTitle = CaseContext.ToTerm(ReportTitle);
+        string subTitle = CaseContext.ToTerm(Title);
         docx.CaseFileName = CaseFileTitle;
         docx.SubTitle = subTitle;
         docx.SetFontBaseProperties(8f);

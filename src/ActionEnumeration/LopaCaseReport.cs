@@ -50,7 +50,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string OverallReportTemplate
+        public override string Category
         {
             get
             {
@@ -58,7 +58,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ScenariosReportTemplate
+        public override string Description
         {
             get
             {
@@ -66,7 +66,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string SummaryReportTemplate
+        public override string Title
         {
             get
             {
@@ -121,7 +121,7 @@ namespace ActionEnumeration
             xLHelper.SetFontBaseProperties(8.0f);
             xLHelper.FontFamily = "Arial";
             xLHelper.CaseFileName = CaseFileTitle;
-            xLHelper.SubTitle = SummaryReportTemplate;
+            xLHelper.SubTitle = Title;
             xLHelper.MarginLeft = 500;
             xLHelper.MarginRight = 500;
             IWorkbook workbook = xLHelper.OpenDocument(bWithXMLHeader: true);

@@ -56,7 +56,7 @@ namespace ActionEnumeration
         /// </summary>
         private const int RiskMatrixCount = 4;
 
-        public override string ReportTitle
+        public override string ReportName
         {
             get
             {
@@ -76,7 +76,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string OverallReportName
+        public override string Category
         {
             get
             {
@@ -84,7 +84,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string SummarySheetName
+        public override string Description
         {
             get
             {
@@ -95,7 +95,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Same text as SummarySheetName.
         /// </summary>
-        public override string SheetSubtitle
+        public override string Title
         {
             get
             {
@@ -129,7 +129,7 @@ namespace ActionEnumeration
             xl.SetFontBaseProperties(8f);
             xl.FontFamily = StringTable.GetResourceString(14418);
             xl.CaseFileName = CaseFileTitle;
-            xl.SubTitle = SheetSubtitle;
+            xl.SubTitle = Title;
             xl.MarginLeft = 500;
             xl.MarginRight = 500;
             xl.OpenDocument(false);

@@ -109,7 +109,7 @@ namespace ActionEnumeration
 		{
 			var report = new ScrapBookSpreadsheetReport(Config.Inst.CurrentFile);
 			report.SourceListView = e.SourceListView;
-			report.Generate();
+			report.GenerateReport();
 		}
 
 		private void HandleAddNewEntity(object sender, RequestAddNewEntityEventArgs e)

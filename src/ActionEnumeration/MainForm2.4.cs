@@ -51,14 +51,14 @@ namespace ActionEnumeration
 						QuestionnaireFollowUpReport followUpReport = new QuestionnaireFollowUpReport(Tordaza.BowTieXP.Config.Inst.CurrentFile);
 						followUpReport.FillOuts = request.Objects.Cast<Tordaza.BowTieXP.Data.FillOut>().ToList();
 						followUpReport.CaseFileTitle = caseFileTitle;
-						followUpReport.ExportToExcel();
+						followUpReport.GenerateReport();
 												
 					} else {
 						
 						CaseFileDocxReport2 docxReport = new CaseFileDocxReport2(Tordaza.BowTieXP.Config.Inst.CurrentFile);
 						docxReport.SelectedFillOuts = request.Objects.Cast<Tordaza.BowTieXP.Data.FillOut>().ToList();
 						docxReport.CaseFileTitle = caseFileTitle;						
-						docxReport.Generate();
+						docxReport.GenerateReport();
 						
 					}
 					

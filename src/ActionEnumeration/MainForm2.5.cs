@@ -218,7 +218,7 @@ namespace ActionEnumeration
             // is current at that moment.
             var frm = new ScrapBookSpreadsheetReport(Config.Inst.CurrentFile);
             frm.SourceListView = e.ClvListView;
-            frm.Generate();
+            frm.GenerateReport();
         }
 
         #endregion Menu Events

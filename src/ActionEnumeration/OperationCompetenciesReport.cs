@@ -22,7 +22,7 @@ namespace ActionEnumeration {
         private void GenerateWithDefaults() {
             // Picks the first operation in the case file.
             Operation = CaseContext.OperationContainer.Operations[0];
-            Generate();
+            GenerateReport();
         }
         //==================================================================================================
         public override string Title {
@@ -37,7 +37,7 @@ namespace ActionEnumeration {
             }
         }
         //==================================================================================================
-        public override string SubTitle {
+        public override string Description {
             get {
                 return "";
             }
@@ -51,13 +51,13 @@ namespace ActionEnumeration {
             }
         }
         //==================================================================================================
-        public override string FileNamePrefix {
+        public override string ReportName {
             get {
                 return StringTable.GetResourceString(411044);
             }
         }
         //==================================================================================================
-        public override void Generate() {
+        public override void GenerateReport() {
             GenerateReport(CaseContext, CaseFileTitle, selectedOperation);
         }
         //==================================================================================================

@@ -39,14 +39,14 @@ namespace ActionEnumeration
 
     /// <summary>Description of the report.
     /// </summary>
-    public override string ReportDescription
+    public override string Category
     {
       get { return Strings.MyStringResources.RptOperationsOverview_WebPageTitle; }
     }
 
     /// <summary>Additional information shown with the report.
     /// </summary>
-    public override string AdditionalInfo
+    public override string Description
     {
       get { return Strings.MyStringResources.EmptyString; }
     }
@@ -67,7 +67,7 @@ namespace ActionEnumeration
     /// <summary>Report name to display under Tree View,
     /// to distinquish this report from other report types.
     /// </summary>
-    public override string Caption
+    public override string ReportName
     {
       get { return Strings.MyStringResources.RptOperationsOverview_MenuReportTypeDescription; }
     }

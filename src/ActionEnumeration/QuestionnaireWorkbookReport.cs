@@ -55,7 +55,7 @@ namespace ActionEnumeration
 
         #region Properties
 
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
@@ -63,7 +63,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string LicenseLabel
+        public override string Category
         {
             get
             {
@@ -71,7 +71,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportDescription
+        public override string Description
         {
             get
             {
@@ -91,7 +91,7 @@ namespace ActionEnumeration
 
         }
 
-        public override string ReportGroupName
+        public override string ReportName
         {
             get
             {
@@ -117,7 +117,7 @@ namespace ActionEnumeration
         #endregion Properties
 
         #region Public Methods
-        public override void ExportReport()
+        public override void GenerateReport()
         {
 
             GenerateWorkbook(CaseContext, CaseFileTitle);
@@ -155,7 +155,7 @@ namespace ActionEnumeration
                 + xlHelper.FileExtension;
 
             xlHelper.CaseFileName = caseFileTitle;
-            xlHelper.SubTitle = this.ReportTitle;
+            xlHelper.SubTitle = this.Title;
             xlHelper.SetFontBaseProperties(8f);
             xlHelper.UseCellTextWrapping = false;
             xlHelper.UseCellWidthPercentages = false;

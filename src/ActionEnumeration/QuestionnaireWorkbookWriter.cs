@@ -57,19 +57,19 @@ namespace ActionEnumeration
 			}
 			GenerateReport();
 		}
-		public override string TemplateName
+		public override string Title
 		{
 			get { return ReportStrings.RptQuestionnaireCreateFillOutXL_EmptyQuestionnaireMFillOutMForm; }
 		}
-		public override string Description => StringTable.GetResourceString( 390764 );
+		public override string Category => StringTable.GetResourceString( 390764 );
 
-		public override string SheetDescription => ReportStrings.RptQuestionnaireFillOutXL_DescriptionX;
+		public override string Description => ReportStrings.RptQuestionnaireFillOutXL_DescriptionX;
 
 		public override Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{
 			get { return new Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] { Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum.BowTieXP | Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum.IncidentXP | Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum.Audit }; }
 		}
-		public override string OutputFileSuffix => StringTable.GetResourceString( 407071 );
+		public override string ReportName => StringTable.GetResourceString( 407071 );
 
 		public override void GenerateReport()
 		{

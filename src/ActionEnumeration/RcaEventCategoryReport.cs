@@ -18,13 +18,13 @@ base(caseFile){
 this.Icon = ReportIcons.
 ExcelReport;
 }private void GenerateReport(){
-Generate();
+GenerateReport();
 }public override string Title{
 get{return 
 StringTable.GetResourceString(398921);}
-}public override string CategoryListName{
+}public override string Category{
 get{return ReportStrings.Report_Category_Lists;}	
-}public override string Caption{
+}public override string Description{
 get{return "";}
 }public override BowTieCaseFile.LicenseEnum[] RequiredLicenses{
 // Each entry combines IncidentXP with one RCA licence flag.
@@ -32,7 +32,7 @@ get{return new BowTieCaseFile.LicenseEnum[]{
 BowTieCaseFile.LicenseEnum.IncidentXP|
 BowTieCaseFile.LicenseEnum.Rca,
 BowTieCaseFile.LicenseEnum.IncidentXP|BowTieCaseFile.LicenseEnum.TopSetRca};}}
-public override string Note{
+public override string ReportName{
 get{return 
 StringTable.GetResourceString(398962);}
 }public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit{get{
@@ -41,7 +41,7 @@ TreeViewFilterTopLevelCrit();criteria.Required=new Type[]
 {typeof(RcaEventCategoryContainer),typeof(Tordaza.BowTieXP.Data.Incidents.
 IncidentContainer),typeof(IncidentLookupContainer)};return 
 criteria;}}
-public override void Generate(){
+public override void GenerateReport(){
 CreateWorkbook(CaseContext,CaseFileTitle);}
 /// <summary>
 /// The workbook goes to a temporary file, which is opened after saving.

@@ -47,7 +47,7 @@ namespace ActionEnumeration {
         }
 
         void RunGenerate() {
-            Generate();
+            GenerateReport();
         }
 
         public IEnumerable<IncidentDiagram> IncidentDiagrams {
@@ -80,21 +80,21 @@ namespace ActionEnumeration {
             return counts;
         }
 
-        public override string Name {
+        public override string Title {
             get {return name;}
         }
 
-        public override string Description {
+        public override string Category {
             get {return (StringTable.GetResourceString(392699));}
         }
 
-        public override string Subtitle {get {return ("");}}
+        public override string Description {get {return ("");}}
 
         /// <summary>
         /// Either the base license with RCA or the base license with TopSet RCA enables the report.
         /// </summary>
         public override BowTieCaseFile.LicenseEnum[
-        ] Licenses {get {return (new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXPAndIncidentXP | BowTieCaseFile.LicenseEnum.Rca, BowTieCaseFile.LicenseEnum.BowTieXPAndIncidentXP | BowTieCaseFile.LicenseEnum.TopSetRca, });}}
+        ] RequiredLicenses {get {return (new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXPAndIncidentXP | BowTieCaseFile.LicenseEnum.Rca, BowTieCaseFile.LicenseEnum.BowTieXPAndIncidentXP | BowTieCaseFile.LicenseEnum.TopSetRca, });}}
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit {
             get {
@@ -108,13 +108,13 @@ namespace ActionEnumeration {
             }
         }
 
-        public override string Heading {
+        public override string ReportName {
             get {return (StringTable.GetResourceString(392746));}
         }
 
         // ======== Methods ========
 
-        public override void Generate() {
+        public override void GenerateReport() {
             CreateWorkbook();
         }
 

@@ -33,7 +33,7 @@ namespace ActionEnumeration
 
       private void RunTest()
       {
-         GenerateRcaReport();
+         GenerateReport();
       }
 
       // The RCA diagrams on which this report is to focus
@@ -47,21 +47,21 @@ namespace ActionEnumeration
 
       // This property returns a readonly string that contains information useful
       // when displaying this report in the UI
-      public override string ProfileReportName
+      public override string Title
       {
          get { return ReportStrings.RptIncidentRcaCategoryChart_RcaEventCategorySProfile; }
       }
 
       // This property returns a readonly string that contains information useful
       // when providing a detailed description about this particular report
-      public override string DisplayTitle
+      public override string Category
       {
          get { return "Provides a categorized register of RCA events that relate to one or more incidents in the Register."; }
          }
 
       // This property will return the name of an ActiveReports XML file that contains
       // the base layout of this report
-      public override string HeaderPrefix
+      public override string Description
       {
          get { return ""; }
       }
@@ -76,14 +76,14 @@ namespace ActionEnumeration
       }
 
       // This property returns the licensing references for this report (arbitrary string)
-      public override string ReportHeading
+      public override string ReportName
       {
          get { return "RPT033 -RCA Report"; }
       }
 
       // This routine provides for the automatic layout of the report based on the
       // type entity it is to focus on (i.e. the CaseFileItem instance)
-      public override void GenerateRcaReport()
+      public override void GenerateReport()
       {
          CreateRcaDocument(CaseContext, CaseFileTitle);
       }
@@ -111,7 +111,7 @@ namespace ActionEnumeration
 
          helper.SetFontBaseProperties(8);
          helper.CaseFileName = caseFileTitle;
-         helper.SubTitle = caseFile.ToTerm(ProfileReportName);
+         helper.SubTitle = caseFile.ToTerm(Title);
          DocxHelperFactory.OpenDocument(helper, true);
 
          // Null means no diagrams were chosen, so every Rca and TopSetRca diagram of every
@@ -139,7 +139,7 @@ namespace ActionEnumeration
 
          if(containsRcaEvents == true)
          {
-            InsertCategoryChart(helper, caseFile, diagramRcaEventsDictionary, caseFile.ToTerm(ProfileReportName));
+            InsertCategoryChart(helper, caseFile, diagramRcaEventsDictionary, caseFile.ToTerm(Title));
          }
          else
          {

@@ -41,14 +41,14 @@ namespace ActionEnumeration {
             GenerateReport();
         }
 
-        public override string ReportTitle {
+        public override string Title {
             get {
 
                 return ReportStrings.RptRegisterDataExport_BowTieRegisterReportForDataExport;
             }
         }
-        public override string ReportCategory { get { return ReportStrings.Report_Category_Lists; } }
-        public override string ReportDescription {
+        public override string Category { get { return ReportStrings.Report_Category_Lists; } }
+        public override string Description {
             get {
 
                 return ReportStrings.RptRegisterDataExport_BowTieRegisterReportForDataExport;
@@ -61,7 +61,7 @@ namespace ActionEnumeration {
                 return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Advanced };
             }
         }
-        public override string ReportCode { get { return ("A registration report in excel for all data export emphasising where it is on the Bow-tie and the links between controls and triggers, hazards and consequences"); } }
+        public override string ReportName { get { return ("A registration report in excel for all data export emphasising where it is on the Bow-tie and the links between controls and triggers, hazards and consequences"); } }
 
         public List<Hazard> SelectedHazards { get => selectedHazards; set => selectedHazards = value; }
         public override void GenerateReport() {
@@ -89,7 +89,7 @@ namespace ActionEnumeration {
 
             helper.SetFontBaseProperties(8.0f);
             helper.CaseFileName = caseFileTitle;
-            helper.SubTitle = ReportTitle;
+            helper.SubTitle = Title;
             helper.MarginLeft = 500;
             helper.MarginRight = 500;
 

@@ -33,15 +33,15 @@ namespace ActionEnumeration
             GenerateReport();
         }
 
-        public override string ReportTitle => ReportStrings.RptActivitiesResponsibleOverview_Title;
+        public override string Title => ReportStrings.RptActivitiesResponsibleOverview_Title;
 
-        public override string ReportDescription => StringTable.GetResourceString(184316);
+        public override string Category => StringTable.GetResourceString(184316);
 
-        public override string ReportTagline => "";
+        public override string Description => "";
 
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses => new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP };
 
-        public override string ReportCategory => StringTable.GetResourceString(410937);
+        public override string ReportName => StringTable.GetResourceString(410937);
 
         public override void GenerateReport()
         {

@@ -66,19 +66,19 @@ namespace ActionEnumeration
 
         private void Export2()
         {
-            this.BuildReport();
+            this.GenerateReport();
         }
 
 
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptActivitiesAllGroupedByResponsible_Title; }
         }
-        public override string ReportSubtitle
+        public override string Category
         {
             get { return XTabs_Category; }
         }
-        public override string Notes
+        public override string Description
         {
             get { return ""; }
         }
@@ -86,11 +86,11 @@ namespace ActionEnumeration
         {
             get { return new[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
-        public override string ReportFileLabel
+        public override string ReportName
         {
             get { return ReportStrings.RptCatXTabsDefault; }
         }
-        public override void BuildReport()
+        public override void GenerateReport()
         {
             this.ExportTo2(CaseContext, CaseFileTitle);
         }

@@ -25,7 +25,7 @@ namespace ActionEnumeration
 		
 		private void InitializeComponent()
 		{
-			Generate();
+			GenerateReport();
 		}
 
         public override string Title { get { return ReportStrings.RptRiskAssessments_Title + StringTable.GetResourceString(395463); } }
@@ -37,7 +37,7 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string DefaultFileName
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(10708); }
         }
@@ -47,7 +47,7 @@ namespace ActionEnumeration
 		/// </summary>
 		public List<Hazard> SelectedHazards { get; set; }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             GenerateReport(CaseContext, CaseFileTitle);
         }

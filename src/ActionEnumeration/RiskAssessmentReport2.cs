@@ -98,16 +98,16 @@ namespace ActionEnumeration
             this.GenerateReport();
         }
 
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptRiskAssessmentsAggregated_AggregatedRiskassessments; }
         }
-        public override string ReportTypeName
+        public override string Category
         {
             get { return ReportStrings.Report_RiskAssessment; }
         }
 
-        public override string ReportDescription
+        public override string Description
         {
             get { return ReportStrings.RptRiskAssessmentsAggregated_ReportThatAggregatesAllConsequenceSAndHazardPTopEvent; }
         }
@@ -117,7 +117,7 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string ReportCategory
+        public override string ReportName
         {
             get { return "Risk topevent";}
         }
@@ -433,7 +433,7 @@ namespace ActionEnumeration
             Ralnono.OpenXml.Docx.DocxHelper DH, List<RiskMatrixEntry> ListOfMatrixData)
         {
             DH.SetFont(DH.FontHeader1);
-            DH.Write(Case.ToTerm(ReportTitle));
+            DH.Write(Case.ToTerm(Title));
 
 
             List<BowTieGroup> SelectedBowTieGroupsWithAtLeastOneSelectedHazard 

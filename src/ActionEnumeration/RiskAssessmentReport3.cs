@@ -37,24 +37,24 @@ namespace ActionEnumeration {
         /// Creates the report.
         /// </summary>
         void CreateReport() {
-            Generate();
+            GenerateReport();
         }
 
         /// <summary>
         /// Gets the report title.
         /// </summary>
         /// <value>Report title.</value>
-        public override string ReportTitle { get { return
+        public override string Title { get { return
             ReportStrings.RptRiskAssessments_Title + StringTable.GetResourceString(412653); } }
 
-        public override string ReportTypeName { 
+        public override string Category { 
             get { return ReportStrings.Report_RiskAssessment; } }
 
         /// <summary>
         /// Gets the default sub title.
         /// </summary>
         /// <value>Default sub title.</value>
-        public override string DefaultSubTitle { get { return ""; } }
+        public override string Description { get { return ""; } }
 
         /// <summary>
         /// Gets the licences the report is available for.
@@ -69,7 +69,7 @@ namespace ActionEnumeration {
             }
         }
 
-        public override string OutputFileTitle { get { return StringTable.GetResourceString(10708); } }
+        public override string ReportName { get { return StringTable.GetResourceString(10708); } }
 
         /// <summary>
         /// of all the possible hazards, the user can select a subset for 
@@ -80,7 +80,7 @@ namespace ActionEnumeration {
         /// <summary>
         /// Creates the report.
         /// </summary>
-        public override void Generate() {
+        public override void GenerateReport() {
             // Create the report:
             WriteReport(CaseContext, CaseFileTitle); 
         }

@@ -26,7 +26,7 @@ namespace ActionEnumeration
 		
 		private void InitializeComponent()
 		{
-			Generate();
+			GenerateReport();
 		}
 
         public override string Title { get { return ReportStrings.Report_RiskAssessmentMatrixDefinitions; } }
@@ -38,12 +38,12 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string DefaultFileName
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(395418); }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             GenerateReport(CaseContext, CaseFileTitle);
         }

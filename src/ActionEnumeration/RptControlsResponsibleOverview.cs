@@ -22,14 +22,14 @@ namespace ActionEnumeration
         }
         void AssignStateVariables()
         {
-            Generate();
+            GenerateReport();
         }
 
         public override string Title
         {
             get { return ReportStrings.RptControlsResponsibleOverview_Title; }
         }
-        public override string ReportCode
+        public override string Category
         {
             get { return "rprtcntrlsowvrview"; }
         }
@@ -47,7 +47,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string Category
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(411509); }
         }
@@ -60,7 +60,7 @@ namespace ActionEnumeration
         /// <summary>
         /// A null selected hazard produces the report for the whole case file.
         /// </summary>
-        public override void Generate()
+        public override void GenerateReport()
         {
             LoadObject(CaseContext, CaseFileTitle, _Hazard);
         }

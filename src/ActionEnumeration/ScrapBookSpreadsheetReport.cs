@@ -63,7 +63,7 @@ namespace ActionEnumeration
 		#region Abstract methods and properties from BowTieDocumentTemplate
 		private void RunReport()
 		{
-			this.Generate();
+			this.GenerateReport();
 		}
 
 		/// <summary>
@@ -71,7 +71,7 @@ namespace ActionEnumeration
 		/// is then displayed and can be used by users when the print manager is consulted to learn about available
 		/// documents
 		/// </summary>
-		public override string ReportTitle
+		public override string Title
 		{
 			get { return this.templateFileName; }
 		} //Title
@@ -96,12 +96,12 @@ namespace ActionEnumeration
 		/// Gets the licenses under which the service is available, Free or Pro.  Returning just the <i>LicenseEnum.Pro</i> 
 		/// would mark the service as only available to Pro users
 		/// </summary>
-		public override BowTieCaseFile.LicenseEnum[] Licenses
+		public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{
 			get { return new BowTieCaseFile.LicenseEnum[1]; }
 		} //AvailableInLicensedVersions
 
-		public override string DefaultFileName
+		public override string ReportName
 		{
 			get { return StringTable.GetResourceString(411152); }
 		}
@@ -115,7 +115,7 @@ namespace ActionEnumeration
 			set { this.sourceListView = value; }
 		}
 
-		public override void Generate()
+		public override void GenerateReport()
 		{
 			this.ExportListView();
 		} //print() ------------

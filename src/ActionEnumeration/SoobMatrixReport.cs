@@ -50,7 +50,7 @@ namespace ActionEnumeration
 				return ReportStrings.Report_Category_Soob;
 			}
 		}
-		public override  string HeaderText
+		public override  string Description
 		{
 			get
 			{
@@ -68,7 +68,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override  string HelpKey
+		public override  string ReportName
 		{
 			get
 			{
@@ -77,7 +77,7 @@ namespace ActionEnumeration
 		}
 
 
-		public override void Execute()
+		public override void GenerateReport()
 		{
 			// SoobMatrix and OperationsList must be set before Execute; the matrix is dereferenced
 			// at once to reach its case file.

@@ -36,7 +36,7 @@ namespace ActionEnumeration {
 
         private void RunExport()
         {
-            ExportCaseFile();
+            GenerateReport();
         }
 
         #endregion Methods 
@@ -47,11 +47,11 @@ namespace ActionEnumeration {
         /// Gets the sub title used in the report; ie; in the column head for the specific report.
         /// </summary>
         /// <value>The sub title.</value>
-        public override string ListTitle => ReportStrings.RptListTripodLists_TripodCategoryLists;
+        public override string Title => ReportStrings.RptListTripodLists_TripodCategoryLists;
 
-        public override string CategoryListName => ReportStrings.Report_Category_Lists;
+        public override string Category => ReportStrings.Report_Category_Lists;
 
-        public override string OutputPrefix => String.Empty;
+        public override string Description => String.Empty;
 
         /// <summary>
         /// IncidentXP and Tripod are OR-ed into one flag value, so the array holds a single entry
@@ -59,13 +59,13 @@ namespace ActionEnumeration {
         /// </summary>
         public override BowTieXPData.BowTieCaseFile.LicenseEnum[] RequiredLicenses => new BowTieXPData.BowTieCaseFile.LicenseEnum[] { BowTieXPData.BowTieCaseFile.LicenseEnum.IncidentXP | BowTieXPData.BowTieCaseFile.LicenseEnum.Tripod };
 
-        public override string DisplayName => StringTable.GetResourceString(398996);
+        public override string ReportName => StringTable.GetResourceString(398996);
 
         #endregion Properties 
 
         #region Overrides (1) 
 
-        public override void ExportCaseFile()
+        public override void GenerateReport()
         {
             WriteReport(CaseContext, CaseFileTitle);
         }
@@ -110,7 +110,7 @@ namespace ActionEnumeration {
             var TempCaseFileName            = BowTieReportSectionBase.GetTempFileBaseName() + xlHelper.FileExtension;
 
             xlHelper.CaseFileName                   = caseFileTitle;
-            xlHelper.SubTitle                   = ListTitle;
+            xlHelper.SubTitle                   = Title;
 
             // These base settings are applied before OpenDocument.
             xlHelper.SetFontBaseProperties        (8f);
@@ -194,7 +194,7 @@ namespace ActionEnumeration {
 
         private void RunExport()
         {
-            ExportCaseFile();
+            GenerateReport();
         }
 
         #endregion Methods 
@@ -205,24 +205,24 @@ namespace ActionEnumeration {
         /// Gets the sub title used in the report; ie; in the column head for the specific report.
         /// </summary>
         /// <value>The sub title.</value>
-        public override string ListTitle => ReportStrings.RptListBscatLists_BSCATLists;
+        public override string Title => ReportStrings.RptListBscatLists_BSCATLists;
 
-        public override string CategoryListName => ReportStrings.Report_Category_Lists;
+        public override string Category => ReportStrings.Report_Category_Lists;
 
-        public override string OutputPrefix => String.Empty;
+        public override string Description => String.Empty;
 
         /// <summary>
         /// As in the Tripod report, IncidentXP and Bscat form one combined flag value in a
         /// single-entry array.
         /// </summary>
         public override BowTieXPData.BowTieCaseFile.LicenseEnum[] RequiredLicenses => new BowTieXPData.BowTieCaseFile.LicenseEnum[] { BowTieXPData.BowTieCaseFile.LicenseEnum.IncidentXP | BowTieXPData.BowTieCaseFile.LicenseEnum.Bscat };
-        public override string DisplayName => StringTable.GetResourceString(399019);
+        public override string ReportName => StringTable.GetResourceString(399019);
 
         #endregion Properties 
 
         #region Overrides (1) 
 
-        public override void ExportCaseFile()
+        public override void GenerateReport()
         {
             WriteReport(CaseContext, CaseFileTitle);
         }
@@ -260,7 +260,7 @@ namespace ActionEnumeration {
             var TempCaseFileName            = BowTieReportSectionBase.GetTempFileBaseName() + xlHelper.FileExtension;
 
             xlHelper.CaseFileName                   = caseFileTitle;
-            xlHelper.SubTitle                   = ListTitle;
+            xlHelper.SubTitle                   = Title;
 
             xlHelper.SetFontBaseProperties        (8f);
             xlHelper.UseCellTextWrapping            = false;
@@ -347,7 +347,7 @@ namespace ActionEnumeration
 
             private void RunExport()
             {
-                ExportCaseFile();
+                GenerateReport();
             }
 
             #endregion Methods
@@ -358,24 +358,24 @@ namespace ActionEnumeration
             /// Gets the sub title used in the report; ie; in the column head for the specific report.
             /// </summary>
             /// <value>The sub title.</value>
-            public override string ListTitle => String.Empty;
+            public override string Title => String.Empty;
 
-            public override string CategoryListName => String.Empty;
+            public override string Category => String.Empty;
 
-            public override string OutputPrefix => String.Empty;
+            public override string Description => String.Empty;
 
             /// <summary>
             /// Only AnyLicense is listed, unlike the two category list reports.
             /// </summary>
             public override BowTieXPData.BowTieCaseFile.LicenseEnum[] RequiredLicenses => new BowTieXPData.BowTieCaseFile.LicenseEnum[] { BowTieXPData.BowTieCaseFile.LicenseEnum.AnyLicense };
 
-            public override string DisplayName => StringTable.GetResourceString(399040);
+            public override string ReportName => StringTable.GetResourceString(399040);
 
             #endregion Properties
 
             #region Overrides (1)
 
-            public override void ExportCaseFile()
+            public override void GenerateReport()
             {
                 WriteTextReport(CaseContext, CaseFileTitle);
             }
@@ -398,7 +398,7 @@ namespace ActionEnumeration
                 var TempCaseFileName = BowTieReportSectionBase.GetTempFileBaseName() + docxHelper.FileExtension;
 
                 docxHelper.CaseFileName = caseFileTitle;
-                docxHelper.SubTitle = caseFile.ToTerm(ListTitle);
+                docxHelper.SubTitle = caseFile.ToTerm(Title);
 
                 // The base size of 9 is set first; the monospace font below follows it, so the
                 // body text is written at 8.

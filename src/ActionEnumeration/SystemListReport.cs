@@ -26,7 +26,7 @@ namespace ActionEnumeration
 		#region Overridden Methods
 		public override string Title { get { return ReportStrings.RptListSystems_Title; } }
 		public override string Category { get { return ReportStrings.Report_Category_Lists; } }
-		public override string Notes { get { return ""; } }
+		public override string Description { get { return ""; } }
 		public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{
 			get
@@ -36,7 +36,7 @@ namespace ActionEnumeration
 		}
 		public override string ReportName { get { return StringTable.GetResourceString(412278); } }
 
-		public override void Generate() { ProcessReport(this.CaseContext, this.CaseFileTitle); }
+		public override void GenerateReport() { ProcessReport(this.CaseContext, this.CaseFileTitle); }
 
 		public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
 		{

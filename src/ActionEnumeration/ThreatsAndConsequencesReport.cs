@@ -29,7 +29,7 @@ namespace ActionEnumeration
 		#region Overridden Methods
 		public override string Title { get { return ReportStrings.RptListThreatsAndConsequences_Title; } }
 		public override string Category { get { return ReportStrings.Report_Category_Lists; } }
-		public override string Notes { get { return ""; } }
+		public override string Description { get { return ""; } }
 		public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{
 			get
@@ -39,7 +39,7 @@ namespace ActionEnumeration
 		}
 		public override string ReportName { get { return StringTable.GetResourceString(412301); } }
 
-		public override void Generate() { ProcessReport(this.CaseContext, this.CaseFileTitle); }
+		public override void GenerateReport() { ProcessReport(this.CaseContext, this.CaseFileTitle); }
 
 		public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
 		{

@@ -30,19 +30,19 @@ namespace ActionEnumeration
       {
          // This needs at least two incidents, and the second must have at least one diagram.
          Incident = CaseContext.Incidents.Incidents[1].IncidentDiagrams[0];
-         GenerateTimelineReport();
+         GenerateReport();
       }
 
       // This property returns a readonly string that contains information useful
       // when displaying this report in the UI
-      public override string TimelineReportName
+      public override string Title
       {
          get { return ReportStrings.RptIncidentTimeLine_IncidentSTimelineEventMGrid; }
       }
 
       // This property returns a readonly string that contains information useful
       // when providing a detailed description about this particular report
-      public override string TimelineDisplayTitle
+      public override string Category
       {
          get
          {
@@ -52,27 +52,27 @@ namespace ActionEnumeration
 
       // This property will return the name of an ActiveReports XML file that contains
       // the base layout of this report
-      public override string TimelineGridName
+      public override string Description
       {
          get { return ReportStrings.RptIncidentTimeLine_IncidentSTimelineEventMGrid; }
       }
 
       // This property returns an array of LicenseFlags that will determine whether
       // or not the user has a license to generate this particular report
-      public override BowTieCaseFile.LicenseEnum[] TimelineLicenses
+      public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
       {
          get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.IncidentXP }; }
       }
 
       // This property returns the licensing references for this report (arbitrary string)
-      public override string TimelineHeading
+      public override string ReportName
       {
          get { return "RPT035 -Timeline Events as a spreadsheet"; }
       }
 
       // This routine provides for the automatic layout of the report based on the
       // type entity it is to focus on (i.e. the CaseFileItem instance)
-      public override void GenerateTimelineReport()
+      public override void GenerateReport()
       {
          CreateTimelineWorkbook(CaseContext, CaseFileTitle);
       }

@@ -17,7 +17,7 @@ public sealed class TopEventRiskAssessmentReport : RiskAssessmentReport2
     #endregion // Constructors
 
 	#region Public properties and methods
-	public override string ReportTitle
+	public override string Title
 	{
 		get
 		{
@@ -25,7 +25,7 @@ public sealed class TopEventRiskAssessmentReport : RiskAssessmentReport2
 		}
 	}
 
-	public override string ReportTypeName
+	public override string Category
 	{
 		get
 		{
@@ -33,7 +33,7 @@ public sealed class TopEventRiskAssessmentReport : RiskAssessmentReport2
 		}
 	}
 	
-	public override string ReportDescription
+	public override string Description
 	{
 		get { return ReportStrings.RptRiskAssessmentsAggregatedTopEvents_ReportThatAggregatesAllHazardPTopEventRiskAssessments; }
 	}
@@ -46,7 +46,7 @@ public sealed class TopEventRiskAssessmentReport : RiskAssessmentReport2
 		get { return new CaseFile.LicenseEnum[] { CaseFile.LicenseEnum.BowTieXP }; }
 	}
 
-	public override string ReportCategory
+	public override string ReportName
 	{
 		get { return ("Eg0211"); }
 	}

@@ -49,7 +49,7 @@ namespace ActionEnumeration
 
         #region Properties
 
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
@@ -57,7 +57,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string LicenseLabel
+        public override string Category
         {
             get
             {
@@ -65,7 +65,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportDescription
+        public override string Description
         {
             get
             {
@@ -86,7 +86,7 @@ namespace ActionEnumeration
 
         }
 
-        public override string ReportGroupName
+        public override string ReportName
         {
             get
             {
@@ -97,7 +97,7 @@ namespace ActionEnumeration
 
         #region Public Methods
 
-        public override void ExportReport()
+        public override void GenerateReport()
         {
 
             GenerateTripodDocument(CaseContext, CaseFileTitle);
@@ -154,7 +154,7 @@ namespace ActionEnumeration
             string filepath = BowTieReportSectionBase.GetTemporaryFilePath()
                 + sp.FileExtension;
 
-            string subTitle = caseFile.ToTerm(this.ReportTitle);
+            string subTitle = caseFile.ToTerm(this.Title);
 
             sp.CaseFileName = caseFileTitle;
             sp.SubTitle = subTitle;

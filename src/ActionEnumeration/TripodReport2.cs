@@ -37,19 +37,19 @@ namespace ActionEnumeration
 							this.SelectedIncidentDiagrams.Add(diagram);
 				}
 			}
-			this.Generate();
+			this.GenerateReport();
 		}
 
 		#region properties
 
-		public override string ReportTitleKey { get { return ReportStrings.RptIncidentTripodTriosBreakdown_TripodBreakDown; } }
+		public override string Title { get { return ReportStrings.RptIncidentTripodTriosBreakdown_TripodBreakDown; } }
 
 		/// <summary>
 		/// The prefix is resource 392248 followed by the enum member name "Tripod".
 		/// </summary>
-		public override string ReportFileNamePrefix { get { return StringTable.GetResourceString(392248) + Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum.Tripod.ToString(); } }
+		public override string Category { get { return StringTable.GetResourceString(392248) + Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum.Tripod.ToString(); } }
 
-		public override string ReportSubTitleKey { get { return ReportStrings.RptIncidentTripodTriosBreakdown_TripodBreakDown; } }
+		public override string Description { get { return ReportStrings.RptIncidentTripodTriosBreakdown_TripodBreakDown; } }
 
 		/// <summary>
 		/// One array element holding the bitwise OR of both flags, not two separate entries.
@@ -62,12 +62,12 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override string ReportDescription { get { return StringTable.GetResourceString(395145); } }
+		public override string ReportName { get { return StringTable.GetResourceString(395145); } }
 
 		/// <summary>
 		/// The base class's CaseFileTitle becomes the case file name in the document header.
 		/// </summary>
-		public override void Generate() { this.GenerateReport(this.BowTieCaseFile, this.CaseFileTitle); }
+		public override void GenerateReport() { this.GenerateReport(this.BowTieCaseFile, this.CaseFileTitle); }
 
 		/// <summary>
 		/// A new criteria object is built on each get, requiring an IncidentContainer at the top
@@ -96,7 +96,7 @@ namespace ActionEnumeration
 			// A null case file returns without writing or opening anything.
 			if (caseFile == null) return;
 
-			string subTitle = caseFile.ToTerm(this.ReportTitleKey);
+			string subTitle = caseFile.ToTerm(this.Title);
 			Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocxHelper();
 			// The extension comes from the helper, so the file name matches the format it saves.
 			string filePath = BowTieReportSectionBase.GetTemporaryReportPath() + docx.FileExtension;

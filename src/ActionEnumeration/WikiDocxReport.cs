@@ -30,17 +30,17 @@ namespace ActionEnumeration {
         private void RunReport() {
             GenerateReport();
         }
-        public override string ReportTitle {
+        public override string Title {
             get {
                 return ("Common Cause Failures");
             }
         }
-        public override string ReportCategory {
+        public override string Category {
             get {
                 return ("Incidents");
             }
         }
-        public override string ReportDescription {
+        public override string Description {
             get {
                 return ReportStrings.RptIncidentCommonCauses_Description;
             }
@@ -51,7 +51,7 @@ namespace ActionEnumeration {
             }
         }
 
-        public override string ReportCode { get { return ("Lists all the common causes associated with the current bow-tie case so only those most important can be reviewed when dealing with a current incident"); } }
+        public override string ReportName { get { return ("Lists all the common causes associated with the current bow-tie case so only those most important can be reviewed when dealing with a current incident"); } }
 
         public override void GenerateReport() {
             CreateDocument(CaseContext, CaseFileTitle);
@@ -61,7 +61,7 @@ namespace ActionEnumeration {
             if (caseFile == null) {
                 return;
             }
-            String subTitle = ReportTitle + " for " + CaseFileTitle;
+            String subTitle = Title + " for " + CaseFileTitle;
             DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
             String text = GetReportFileName() + docxHelper.FileExtension;
             docxHelper.CaseFileName = caseFileTitle;

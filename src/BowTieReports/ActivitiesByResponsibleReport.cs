@@ -40,15 +40,15 @@ namespace BowTieReports
 
 		#region BowTieReportSectionBase overrides
 
-		public override string ReportTitle
+		public override string Title
 		{
             get { return ReportStrings.RptActivitiesOfAnOperationByResponsible_Title; }
 		}
-		public override string DisplayName
+		public override string Category
 		{
 			get { return StringTable.GetResourceString(184316); }
 		}
-		public override string HelpText
+		public override string Description
 		{
 			get { return ""; }
 		}
@@ -71,7 +71,7 @@ namespace BowTieReports
             this.CreateReport(CaseContext, this.CaseFileTitle, this._operation, false);
         }
 
-		public override string ReportMenuText
+		public override string ReportName
 		{
 			get { return StringTable.GetResourceString(410731); }
 		}

@@ -21,24 +21,24 @@ namespace BowTieReports
 		{
 			// Assumes the case holds at least one operation.
 			this.CurrentOperation = CaseContext.OperationContainer.Operations[0];
-			Generate();
+			GenerateReport();
 		}
 
-		public override string ReportTitle
+		public override string Title
 		{
 			get
 			{
 				return ReportStrings.RptActivitiesOfAnOperationByResponsibleXL_Title;
 			}
 		}
-		public override string ReportName
+		public override string Category
 		{
 			get
 			{
 				return Tordaza.BowTieXP.Data.Properties.Resources.AnalysisActivitiesOfAnOperationByResponsilbeDocx_Description;
 			}
 		}
-		public override string ReportNote
+		public override string Description
 		{
 			get
 			{
@@ -53,14 +53,14 @@ namespace BowTieReports
 				return new BowTieCaseFile.LicenseEnum[]{BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Advanced};
 			}
 		}
-		public override string ReportSummary
+		public override string ReportName
 		{
 			get
 			{
 				return Tordaza.BowTieXP.Data.Properties.Resources.AnalysisActivitiesOfAnOperationByResponsibleDocx_WordWheelLabelText;
 			}
 		}
-		public override void Generate()
+		public override void GenerateReport()
 		{
 			AnalyseActivitiesForAnOperationXL(CaseContext, this.CaseFileTitle, this.CurrentOperation, true);
 		}

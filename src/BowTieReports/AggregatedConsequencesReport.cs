@@ -16,15 +16,15 @@ namespace BowTieReports
         }
 
         #region Overrides
-        public override string ReportTitle { get { return ReportStrings.RptRiskAssessmentsAggregatedConsequences_AggregatedConsequenceSRiskAssessments; } }
+        public override string Title { get { return ReportStrings.RptRiskAssessmentsAggregatedConsequences_AggregatedConsequenceSRiskAssessments; } }
 
-        public override string ReportTypeName { get { return ReportStrings.Report_RiskAssessment; } }
+        public override string Category { get { return ReportStrings.Report_RiskAssessment; } }
 
-        public override string ReportDescription { get { return ReportStrings.RptRiskAssessmentsAggregatedConsequences_ReportThatAggregatesAllConsequenceSRiskAssessmentsOf; } }
+        public override string Description { get { return ReportStrings.RptRiskAssessmentsAggregatedConsequences_ReportThatAggregatesAllConsequenceSRiskAssessmentsOf; } }
 
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; } }
 
-        public override string ReportCategory { get { return ReportStrings.Report_FileName_RiskAssessConsQues; } }
+        public override string ReportName { get { return ReportStrings.Report_FileName_RiskAssessConsQues; } }
         #endregion
     }
 }

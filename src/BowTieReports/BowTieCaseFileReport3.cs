@@ -26,11 +26,11 @@ namespace BowTieReports
         {
         }
 
-        public override string ReportTitle { get { return ReportStrings.RptQuestionOverview_QuestionSOverview; } }
+        public override string Title { get { return ReportStrings.RptQuestionOverview_QuestionSOverview; } }
 
-        public override string ReportFileTitle { get { return StringTable.GetResourceString(390764); } }
+        public override string Category { get { return StringTable.GetResourceString(390764); } }
 
-        public override string ReportNotes { get { return ""; } }
+        public override string Description { get { return ""; } }
 
         /// <summary>
         /// This is one array element holding the three flags OR-ed together, not three separate
@@ -38,12 +38,12 @@ namespace BowTieReports
         /// </summary>
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Audit }; } }
 
-        public override string ReportCategory { get { return StringTable.GetResourceString(403501); } }
+        public override string ReportName { get { return StringTable.GetResourceString(403501); } }
 
 
         public List<Question> Questions { get => _questions; set => _questions = value; }
 
-        public override void WriteReport()
+        public override void GenerateReport()
         {
             SaveReport(CaseContext, CaseFileTitle);
         }
@@ -68,7 +68,7 @@ namespace BowTieReports
             // Questions, or collected by an earlier run, is reused.
             if (_questions == null) PreRun(caseFile);
 
-            string termSubTitle = caseFile.ToTerm(this.ReportTitle);
+            string termSubTitle = caseFile.ToTerm(this.Title);
             
             FindQuestionsControlsActivitiesQuestionnaries(caseFile, _questions);
 

@@ -32,7 +32,7 @@ namespace BowTieReports
         /// <summary>
         /// Message for this functionality
         /// </summary>
-        public override string DocumentLinksListLabel
+        public override string Title
         {
             get { return ReportStrings.Rptdocumentlinkslistwithcontrolcontext_ListOfDocumentLinkMWith; }
         }
@@ -41,7 +41,7 @@ namespace BowTieReports
         /// Get the report title
         /// </summary>
         /// <value>The report title</value>
-        public override string ReportTitle
+        public override string Category
         {
             get { return "012a.010.repeat Document Link List With Control Context 2"; }
         }
@@ -49,7 +49,7 @@ namespace BowTieReports
         /// <summary>
         /// Message for this functionality
         /// </summary>
-        public override string ExcelDescription
+        public override string Description
         {
             get { return ReportStrings.Rptdocumentlinkslistwithcontrolcontext_GeneratesAnExcelSheetThat; }
         }
@@ -62,7 +62,7 @@ namespace BowTieReports
         /// <summary>
         /// Get the report summary
         /// </summary>
-        public override string ReportSummary
+        public override string ReportName
         {
             get { return "https://docs.example/Project_BowTieXP-Desktop/RPT-DL-ListDocumentLinksWithControlContex/POI_BowTieXP_-Desktop_-_"; }
         }
@@ -71,7 +71,7 @@ namespace BowTieReports
         /// <summary>
         /// Runs the report for the current case.
         /// </summary>
-        public override void RunReport()
+        public override void GenerateReport()
         {
             generateReport(CaseContext, CaseFileTitle);
         }

@@ -50,12 +50,12 @@ namespace BowTieReports
             InList = true;
         }
 
-        public override string ReportSubtitle
+        public override string Title
         {
             get { return ReportStrings.RptQuestionnaireBowTieRelationsFullDiagram_SurveyResultsShown; }
         }
 
-        public override string ReportTitle
+        public override string Category
         {
             get
             {
@@ -63,7 +63,7 @@ namespace BowTieReports
             }
         }
 
-        public override string ReportKey
+        public override string Description
         {
             get { return ""; }
         }
@@ -79,7 +79,7 @@ namespace BowTieReports
             }
         }
 
-        public override string ReportFileNamePrefix
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(394767); }
         }
@@ -114,7 +114,7 @@ namespace BowTieReports
         private void WriteReport(BowTieCaseFile caseFile, string title)
         {
             var type = caseFile.GetTypeDescriptionObject(typeof (Hazard));
-            var subtitle = ReportSubtitle;
+            var subtitle = Title;
             // A blank or whitespace-only title is replaced so the document always has a heading.
             if (title.Trim().Length == 0) title = ReportStrings.Report_Untitled;
             DocxHelper docx = DocxHelperFactory.CreateDocxHelper();

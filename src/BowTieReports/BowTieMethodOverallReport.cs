@@ -26,11 +26,11 @@ namespace BowTieReports {
 
 		private void RunExport()
 		{
-			this.Export();
+			this.GenerateReport();
 		}
 
 
-		public override Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] Licenses
+		public override Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{
 			get
 			{
@@ -41,7 +41,7 @@ namespace BowTieReports {
 			}
 		}
 
-		public override string ShortTitle
+		public override string Category
 		{
 			get
 			{
@@ -59,7 +59,7 @@ namespace BowTieReports {
 			}
 		}
 
-		public override string SubTitle
+		public override string Title
 		{
 			get
 			{
@@ -68,7 +68,7 @@ namespace BowTieReports {
 		}
 
 
-		public override string ProgressMessage
+		public override string ReportName
 		{
 			get
 			{
@@ -91,7 +91,7 @@ namespace BowTieReports {
 			}
 		}
 
-		public override void Export()
+		public override void GenerateReport()
 		{
 			
 			// Names from an earlier export by this instance would otherwise force prefixed names
@@ -128,7 +128,7 @@ namespace BowTieReports {
 			oXLHHelper.FontFamily = StringTable.GetResourceString(91739) ;
 			oXLHHelper.SetFontBaseProperties(10F);
 			oXLHHelper.CaseFileName = this.CaseFileTitle;
-			oXLHHelper.SubTitle = this.SubTitle ;
+			oXLHHelper.SubTitle = this.Title ;
 
 			oXLHHelper.MarginLeft = 500;
 			oXLHHelper.MarginRight = 500;

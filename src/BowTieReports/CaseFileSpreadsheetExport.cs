@@ -44,10 +44,10 @@ namespace BowTieReports
 
         void RunExport()
         {
-            Export();
+            GenerateReport();
         }
 
-        public override string ReportSubtitle
+        public override string Title
         {
             get
             {
@@ -55,7 +55,7 @@ namespace BowTieReports
             }
         }
 
-        public override string DocumentTitle
+        public override string Category
         {
             get
             {
@@ -63,7 +63,7 @@ namespace BowTieReports
             }
         }
 
-        public override string DocumentPrefix
+        public override string Description
         {
             get
             {
@@ -112,7 +112,7 @@ namespace BowTieReports
             }
         }
 
-        public override void Export()
+        public override void GenerateReport()
         {
             ExportCaseFile(CaseContext, CaseFileTitle);
         }
@@ -133,7 +133,7 @@ namespace BowTieReports
             // saved and then opened at the end.
             string text = BowTieReportSectionBase.GetTempReportPath() + helper.FileExtension;
             helper.CaseFileName = caseFileName;
-            helper.SubTitle = ReportSubtitle;
+            helper.SubTitle = Title;
             helper.SetFontBaseProperties(9f);
             helper.UseCellTextWrapping = true;
             SpreadsheetGear.IWorkbook workbook = helper.OpenDocument(true);

@@ -11,24 +11,24 @@ namespace BowTieReports
     public sealed class GroupedByHazardReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
         #region Overrides
-        public override string ReportTitle { get { return ReportStrings.RptActivitiesGroupedByHazAndResponsible_Title; } }
-        public override string ReportCategory { get { return General_ActivityOrThreatControls; } }
-        public override string ReportDescription { get { return ""; } }
+        public override string Title { get { return ReportStrings.RptActivitiesGroupedByHazAndResponsible_Title; } }
+        public override string Category { get { return General_ActivityOrThreatControls; } }
+        public override string Description { get { return ""; } }
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; } }
-        public override string HelpTopic { get { return ReportStrings.Report_FileName_ActivitiesGroupedByHazardAndResponsible; } }
+        public override string ReportName { get { return ReportStrings.Report_FileName_ActivitiesGroupedByHazardAndResponsible; } }
 
         /// <summary>
         /// The table layout flag is always false here, so the report always writes the single
         /// six-column header row, not the two stacked header rows.
         /// </summary>
-        public override void WriteReport()
+        public override void GenerateReport()
         {
             CreateReport(CaseContext, CaseFileTitle, false);
         }
 
         void StartReport()
         {
-            WriteReport();
+            GenerateReport();
         }
         #endregion
 

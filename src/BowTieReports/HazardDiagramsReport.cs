@@ -32,7 +32,7 @@ namespace BowTieReports
         /// <summary>
         /// gets the title of the report
         /// </summary>
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptHazardDiagrams_BowTieDiagrams; }
         }
@@ -40,12 +40,12 @@ namespace BowTieReports
         /// <summary>
         /// gets the summary description of what it does
         /// </summary>
-        public override string ReportSummary
+        public override string Category
         {
             get { return StringTable.GetResourceString(259198); }
         }
 
-        public override string ReportNote
+        public override string Description
         {
             get { return ""; }
         }
@@ -64,7 +64,7 @@ namespace BowTieReports
         /// <summary>
         /// gets the thing that will be written at the bottom of the first page of the report
         /// </summary>
-        public override string ReportHelpText
+        public override string ReportName
         {
             get
             {

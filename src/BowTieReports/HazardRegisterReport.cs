@@ -37,10 +37,10 @@ namespace BowTieReports {
         #region IGovsReport Members
 
         public override string Title => ReportStrings.RptControlRegisterWithActivitiesSystemsAndDocs_RegisterWithActivityMDocumentLinkMAndBowTieSystemM;
-        public override string ReportName => "CntlRg";
+        public override string Category => "CntlRg";
         public override string Description => ReportStrings.RptControlRegister_Description;
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses => new[] { BowTieCaseFile.LicenseEnum.BowTieXP };
-        public override string Heading => "CntrlRgstr.xlsx";
+        public override string ReportName => "CntrlRgstr.xlsx";
 
         public override void GenerateReport() { // Generate automatically
             CreateReport(this.CaseContext, CaseFileTitle);

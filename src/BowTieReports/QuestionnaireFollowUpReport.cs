@@ -26,32 +26,32 @@ namespace BowTieReports {
             }
         }
 
-        public override string Caption {
+        public override string Category {
             get {
                 return StringTable.GetResourceString(390764);
             }
         }
 
-        public override string Subtitle {
+        public override string Description {
             get {
                 return ReportStrings.RptQuestionnaireFillOutsAsFollowUps_ShowFillOutsMNextToEachOtherOpensInExcel;
             }
         }
 
-        public override BowTieCaseFile.LicenseEnum[] Licenses {
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses {
             get {
                 return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Audit };
             }
         }
 
-        public override string Group {
+        public override string ReportName {
             get {
                 return StringTable.GetResourceString(399621);
             }
         }
 
-        public override void ExportToExcel() {
-            ExportToExcel(CaseContext, CaseFileTitle);
+        public override void GenerateReport() {
+            GenerateReport(CaseContext, CaseFileTitle);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit {
@@ -63,7 +63,7 @@ namespace BowTieReports {
             }
         }
 
-        private void ExportToExcel(BowTieCaseFile bowTieCaseFile, string caseFileName) {
+        private void GenerateReport(BowTieCaseFile bowTieCaseFile, string caseFileName) {
             Ralnono.XL.XLHelper xlHelper = new Ralnono.XL.XLHelper();
 
             xlHelper.OpenDocument();

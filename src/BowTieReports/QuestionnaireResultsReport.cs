@@ -35,21 +35,21 @@ namespace BowTieReports
         {
             GenerateReport();
         }
-        public override string SubTitleResourceKey
+        public override string Title
         {
             get
             {
                 return ReportStrings.RptQuestionnaires_QuestionnaireSResults;
             }
         }
-        public override string ReportTitle
+        public override string Category
         {
             get
             {
                 return StringTable.GetResourceString(390764);
             }
         }
-        public override string ReportNote
+        public override string Description
         {
             get
             {
@@ -66,7 +66,7 @@ namespace BowTieReports
                 };
             }
         }
-        public override string FileNameTemplate
+        public override string ReportName
         {
             get
             {
@@ -107,7 +107,7 @@ namespace BowTieReports
 			Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
 			string fileName = BowTieReportSectionBase.GetReportFilePath() + docx.FileExtension;
 			docx.CaseFileName = caseFileTitle;
-			docx.SubTitle = (caseFile.ToTerm(this.SubTitleResourceKey));
+			docx.SubTitle = (caseFile.ToTerm(this.Title));
 			docx.SetFontBaseProperties(9f);
 			DocxHelperFactory.ApplyHeaderAndFooter(docx, true);
 			docx.SetFont(docx.FontHeader1);

@@ -31,12 +31,12 @@ namespace BowTieReports
 		#endregion Properties
 
 		#region BowTieReport
-		public override string TitleResourceKey { get { return ReportStrings.RptActiontOfHazards_ActionMOfASelectionOfHazardM; } }
-		public override string DisplayName { get { return ReportStrings.RptRailHazardActions_hToToolTipAppend; } }
-		public override string Footnote { get { return string.Empty; } }
+		public override string Title { get { return ReportStrings.RptActiontOfHazards_ActionMOfASelectionOfHazardM; } }
+		public override string Category { get { return ReportStrings.RptRailHazardActions_hToToolTipAppend; } }
+		public override string Description { get { return string.Empty; } }
 		public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; } }
-		public override string FileNamePrefix { get { return ReportStrings.RptHazardAction_ReportDescriptionMinSelectedHazardsInSelectedBarriersMax; } }
-		public override void Generate()
+		public override string ReportName { get { return ReportStrings.RptHazardAction_ReportDescriptionMinSelectedHazardsInSelectedBarriersMax; } }
+		public override void GenerateReport()
 		{
 			Report(CaseContext, CaseFileTitle);
 		}
@@ -62,7 +62,7 @@ namespace BowTieReports
 			DocxHelper docx = DocxHelperFactory.NewDocxHelper();
 			string elastiFilename = BowTieReportSectionBase.WorkingFileName() + docx.FileExtension;
 			docx.CaseFileName = caseFileTitle;
-			docx.SubTitle = caseFile.ToTerm(TitleResourceKey);
+			docx.SubTitle = caseFile.ToTerm(Title);
 			docx.SetFontBaseProperties(9f);
 			DocxHelperFactory.SetupDocxHelperHFText(docx,false);
 			docx.SetFont(docx.FontHeader1);
@@ -226,12 +226,12 @@ namespace BowTieReports
 
 
 		#region BowTieReport
-		public override string TitleResourceKey { get { return ReportStrings.RptIncidentTripodBRFCharts_BrfCodeSProfile; } }
-		public override string DisplayName { get { return ReportStrings.RptBrfCodesProfileOfSelectedIncidents_hToToolTipAppend + BowTieCaseFile.LicenseEnum.Tripod.ToString(); } }
-		public override string Footnote { get { return string.Empty; } }
+		public override string Title { get { return ReportStrings.RptIncidentTripodBRFCharts_BrfCodeSProfile; } }
+		public override string Category { get { return ReportStrings.RptBrfCodesProfileOfSelectedIncidents_hToToolTipAppend + BowTieCaseFile.LicenseEnum.Tripod.ToString(); } }
+		public override string Description { get { return string.Empty; } }
 		public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Tripod }; } }
-		public override string FileNamePrefix { get { return ReportStrings.RptTripodBRFNoOfIncidentsWithEachBRFCode_BRFCodeSProfile; } }
-		public override void Generate()
+		public override string ReportName { get { return ReportStrings.RptTripodBRFNoOfIncidentsWithEachBRFCode_BRFCodeSProfile; } }
+		public override void GenerateReport()
 		{
 			Report(CaseContext, CaseFileTitle);
 		}
@@ -254,7 +254,7 @@ namespace BowTieReports
 			string elastiFilename = BowTieReportSectionBase.WorkingFileName() + docx.FileExtension;
 			docx.SetFontBaseProperties(8f);
 			docx.CaseFileName = caseFileTitle;
-			docx.SubTitle = caseFile.ToTerm(TitleResourceKey);
+			docx.SubTitle = caseFile.ToTerm(Title);
 			DocxHelperFactory.SetupDocxHelperHFText(docx,true);
 			if (TripodDiagrams == null)
 			{
@@ -273,7 +273,7 @@ namespace BowTieReports
 			bool foundData = profile.Keys.Count > 0;
 			if (foundData)
 			{
-				InsertInformativeContents(docx, caseFile, profile, caseFile.ToTerm(TitleResourceKey));
+				InsertInformativeContents(docx, caseFile, profile, caseFile.ToTerm(Title));
 			}
 			else
 			{

@@ -74,12 +74,12 @@ namespace BowTieReports
     }
 
 
-    public override string Description
+    public override string Category
     {
       get { return StringTable.GetResourceString(392699); }
     }
 
-    public override string Subtitle
+    public override string Description
     {
       get { return ""; }
     }
@@ -109,12 +109,12 @@ namespace BowTieReports
     }
 
 
-    public override string FileName
+    public override string ReportName
     {
       get { return StringTable.GetResourceString(392746) /*RCAGroupControlSummary*/; }
     }
 
-    public override void Generate()
+    public override void GenerateReport()
     {
       GenerateIncidentLog();
     }

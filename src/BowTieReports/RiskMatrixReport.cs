@@ -34,12 +34,12 @@ namespace BowTieReports
             get { return ReportStrings.RptMatrixOrderedConsequences_Title; }
         }
 
-        public override string ReportName
+        public override string Category
         {
             get { return ReportStrings.Report_RiskAssessment; }
         }
 
-        public override string Notes
+        public override string Description
         {
             get { return ""; }
         }
@@ -49,7 +49,7 @@ namespace BowTieReports
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string Caption
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(412359); }
         }

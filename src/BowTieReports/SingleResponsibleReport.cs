@@ -12,13 +12,13 @@ namespace BowTieReports
     public sealed class SingleResponsibleReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
         #region Overrides
-        public override string ReportTitle { get { return ReportStrings.RptActivitiesBySingleResponsible_Title; } }
-        public override string ReportCategory { get { return General_ActivityOrThreatControls; } }
-        public override string ReportDescription { get { return ""; } }
+        public override string Title { get { return ReportStrings.RptActivitiesBySingleResponsible_Title; } }
+        public override string Category { get { return General_ActivityOrThreatControls; } }
+        public override string Description { get { return ""; } }
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; } }
-        public override string HelpTopic { get { return ReportStrings.Report_FileName_ActivitiesBySingleResponsible; } }
+        public override string ReportName { get { return ReportStrings.Report_FileName_ActivitiesBySingleResponsible; } }
 
-        public override void WriteReport()
+        public override void GenerateReport()
         {
             // Runs for whatever job title is currently set. It must not be null, since its
             // Description is read for the subtitle.
@@ -27,7 +27,7 @@ namespace BowTieReports
 
         void StartReport()
         {
-            WriteReport();
+            GenerateReport();
         }
 
         void ReStartReport()
@@ -35,7 +35,7 @@ namespace BowTieReports
             // Resets the selection to the case file's null job title before rewriting, so the
             // report then runs for that null value, not for the earlier choice.
             ResponsibleJobTitle = CaseContext.JobTitleNullValue;
-            WriteReport();
+            GenerateReport();
         }
         #endregion
 

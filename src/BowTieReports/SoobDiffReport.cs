@@ -37,7 +37,7 @@ namespace BowTieReports
 
         #region IReport overrides
 
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
@@ -45,7 +45,7 @@ namespace BowTieReports
             }
         }
 
-        public override string ReportCategory
+        public override string Category
         {
             get
             {
@@ -53,7 +53,7 @@ namespace BowTieReports
             }
         }
 
-        public override string ReportNote
+        public override string Description
         {
             get { return ""; }
         }
@@ -79,7 +79,7 @@ namespace BowTieReports
         /// <summary>
         /// Uses whatever matrices and sections were last assigned through the properties.
         /// </summary>
-        public override void Generate()
+        public override void GenerateReport()
         {         
             // We dont need to validate anything here, since we fire the report through the comparer. However, we need to pass it the section. 
             ReportDiffsToDocx(m_LeftMatrix, m_RightMatrix, m_ComparisonResult);
