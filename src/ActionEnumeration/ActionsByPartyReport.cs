@@ -12,7 +12,7 @@ namespace ActionEnumeration
   {
 
     private ActionsByPartyReport()
-      : this(GetActiveOrWorkingBowTieCaseFile())
+      : this(CreateEmptyCaseFile())
     {
     }
 
@@ -95,7 +95,7 @@ namespace ActionEnumeration
       }
 
       DocxHelper lReport = DocxHelperFactory.GetReportReadyForOutput();
-      string lDocumentPath = GetTempPath() + lReport.FileExtension;
+      string lDocumentPath = GenerateOutputFileName() + lReport.FileExtension;
 
       lReport.CaseFileName = pCaseFileTitle;
       lReport.SubTitle = pBowTieCaseFile.ToTerm(ReportStrings.RptActionsByActionParty_SubTitle);
@@ -175,7 +175,7 @@ namespace ActionEnumeration
       }
 
       lReport.SaveDocument(lDocumentPath);
-      ShowReport(lDocumentPath);
+      FinishReport(lDocumentPath);
     }
 
   }

@@ -16,7 +16,7 @@ namespace ActionEnumeration
         /// Parameterless path binds the report to whichever case file is current when it is
         /// constructed.
         /// </summary>
-        private ActionsByPriorityReport() : this(BowTieReportSectionBase.GetCurrentCaseFile())
+        private ActionsByPriorityReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         public ActionsByPriorityReport(BowTieCaseFile caseFile) : base(caseFile)
@@ -90,7 +90,7 @@ namespace ActionEnumeration
         {
             TypeDescription typeDescriptionObject = caseFile.GetTypeDescriptionObject(typeof(Tordaza.BowTieXP.Data.Action));
             Ralnono.OpenXml.Docx.DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
-            string caseFileReportDownloadPath = BowTieReportSectionBase.GetReportFilePathWithoutExtension() + docxHelper.FileExtension;
+            string caseFileReportDownloadPath = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
             docxHelper.CaseFileName = caseFileTitle;
             docxHelper.SubTitle = caseFile.ToTerm(ReportStrings.RptActionsByPriorityThenByParty_SubTitle);
             docxHelper.SetFontBaseProperties(9f);
@@ -177,7 +177,7 @@ namespace ActionEnumeration
             }
             // The document must be saved before it can be opened.
             docxHelper.SaveDocument(caseFileReportDownloadPath);
-            BowTieReportSectionBase.OpenReport(caseFileReportDownloadPath);
+            BowTieReportSectionBase.FinishReport(caseFileReportDownloadPath);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace ActionEnumeration
     /// </summary>
     public sealed class ActionsOfPartyReport : BowTieReportSectionBase, Tordaza.BowTieXP.Data.IHasTreeViewFilterTopLevelCriteria
     {
-        private ActionsOfPartyReport() : this(BowTieReportSectionBase.GetCurrentCaseFile())
+        private ActionsOfPartyReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         /// <summary>
@@ -105,7 +105,7 @@ namespace ActionEnumeration
         {
             TypeDescription typeDescriptionObject = caseFile.GetTypeDescriptionObject(typeof(Tordaza.BowTieXP.Data.Action));
             Ralnono.OpenXml.Docx.DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
-            string caseFileReportDownloadPath = BowTieReportSectionBase.GetReportFilePathWithoutExtension() + docxHelper.FileExtension;
+            string caseFileReportDownloadPath = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
             docxHelper.CaseFileName = caseFileTitle;
             // The subtitle embeds the party description. The same text is reused as the page
             // header below.
@@ -150,7 +150,7 @@ namespace ActionEnumeration
             }
             // The document must be saved before it can be opened.
             docxHelper.SaveDocument(caseFileReportDownloadPath);
-            BowTieReportSectionBase.OpenReport(caseFileReportDownloadPath);
+            BowTieReportSectionBase.FinishReport(caseFileReportDownloadPath);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace ActionEnumeration
   {
 
     private ActionsReport()
-      : this(GetActiveOrWorkingBowTieCaseFile())
+      : this(CreateEmptyCaseFile())
     {
     }
 
@@ -88,7 +88,7 @@ namespace ActionEnumeration
       TypeDescription pTypeDescrEscalationFactor = pBowTieCaseFile.GetTypeDescriptionObject(typeof(EscalationFactor));
 
       DocxHelper lReport = DocxHelperFactory.GetReportReadyForOutput();
-      string lDocumentPath = GetTempPath() + lReport.FileExtension;
+      string lDocumentPath = GenerateOutputFileName() + lReport.FileExtension;
 
       lReport.CaseFileName = pCaseFileTitle;
       lReport.SubTitle = pBowTieCaseFile.ToTerm(Title);
@@ -132,7 +132,7 @@ namespace ActionEnumeration
       }
 
       lReport.SaveDocument(lDocumentPath);
-      ShowReport(lDocumentPath);
+      FinishReport(lDocumentPath);
     }
   }
 }

@@ -10,7 +10,7 @@ namespace ActionEnumeration
     {
         
         private ActivitiesByHazardAndResponsibleReport() : 
-                this(BowTieReportSectionBase.GetDefaultCaseFile())
+                this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         
@@ -94,7 +94,7 @@ namespace ActionEnumeration
             Tordaza.BowTieXP.Data.TypeDescription competencyDescription = caseFile.GetTypeDescriptionObject(typeof(Tordaza.BowTieXP.Data.Competency));
             string subTitle = caseFile.ToTerm(ReportStrings.RptActivitiesGroupedByHazAndResponsible_SubTitle);
             Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-            string fileName = BowTieReportSectionBase.GetTempFilePath() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseTitle;
             docx.SubTitle = subTitle;
             // Here the base font size is set after CaseFileName and SubTitle, but still before
@@ -184,7 +184,7 @@ namespace ActionEnumeration
             }
             // Saved once after every hazard has been written, then opened by path.
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReportFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace ActionEnumeration
         private Tordaza.BowTieXP.Data.Hazard selectedHazard;
         
         private ActivitiesByResponsibleHazardAltReport() : 
-                this(BowTieReportSectionBase.GetDefaultCaseFile())
+                this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         
@@ -130,7 +130,7 @@ namespace ActionEnumeration
             docx.SetFontBaseProperties(8F);
             // Only a path is built here. The file is written at SaveDocument and opened after
             // that.
-            string fileName = BowTieReportSectionBase.GetTempFilePath() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseTitle;
             docx.SubTitle = subTitle;
             // CaseFileName and SubTitle are assigned before this call in all three reports, so
@@ -210,7 +210,7 @@ namespace ActionEnumeration
             docx.NewLine();
             // The file must be on disk before OpenReportFile opens it by path.
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReportFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace ActionEnumeration {
         private Tordaza.BowTieXP.Data.Hazard selectedHazard;
         
         private ActivitiesByResponsibleHazardReport() : 
-                this(BowTieReportSectionBase.GetDefaultCaseFile()) {
+                this(BowTieReportSectionBase.CreateEmptyCaseFile()) {
         }
         
         public ActivitiesByResponsibleHazardReport(Tordaza.BowTieXP.Data.BowTieCaseFile caseFile) : 
@@ -97,7 +97,7 @@ namespace ActionEnumeration {
             docx.SetFontBaseProperties(8F);
             // Only a path is built here. The file is written at SaveDocument and opened after
             // that.
-            string fileName = BowTieReportSectionBase.GetTempFilePath() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseTitle;
             docx.SubTitle = subTitle;
             // CaseFileName and SubTitle are assigned before this call, so keep them ahead of it.
@@ -168,7 +168,7 @@ namespace ActionEnumeration {
             docx.NewLine();
             // The file must be on disk before OpenReportFile opens it by path.
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReportFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
     }
 }

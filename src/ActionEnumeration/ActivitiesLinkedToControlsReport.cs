@@ -27,7 +27,7 @@ const int DataColumnOffset = 5;
 /// <summary>
 /// Private default constructor
 /// </summary>
-ActivitiesLinkedToControlsReport():this(BowTieReportSectionBase.GetDefaultCaseFile()){}
+ActivitiesLinkedToControlsReport():this(BowTieReportSectionBase.CreateEmptyCaseFile()){}
 
 /// <summary>
 /// Constructor
@@ -91,7 +91,7 @@ if(caseFile==null)return;
 var controlDescription = caseFile.GetTypeDescriptionObject(typeof(BowTieControl));
 var activityDescription = caseFile.GetTypeDescriptionObject(typeof(Activity));
 var xlHelper = new XLHelper();
-var fileName = BowTieReportSectionBase.GetReportFileRoot() + xlHelper.FileExtension;
+var fileName = BowTieReportSectionBase.GenerateOutputFileName() + xlHelper.FileExtension;
 var subTitle = 
 caseFile.ToTerm(ReportStrings.RptActivitiesLinkedToControlsHierarchicalList_SubTitle);
 xlHelper.CaseFileName = caseFileName;
@@ -144,7 +144,7 @@ xlHelper.Workbook.ActiveWorksheet.Cells[0,column].
 // The workbook is saved first, because it is then opened from that file.
 xlHelper.SaveDocument(fileName);
 
-BowTieReportSectionBase.ShowDocument(fileName);
+BowTieReportSectionBase.FinishReport(fileName);
 #endregion
 
 }

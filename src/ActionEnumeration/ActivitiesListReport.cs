@@ -18,7 +18,7 @@ namespace ActionEnumeration
         /// The parameterless form falls back to the default case file.
         /// </summary>
         private ActivitiesListReport()
-            : this(GetDefaultCaseFile())
+            : this(CreateEmptyCaseFile())
         {
         }
 
@@ -78,7 +78,7 @@ namespace ActionEnumeration
 
             IWorkbook workbook = open.OpenDocument(true);
 
-            var asFileName = GetReportBasePath() + open.FileExtension;
+            var asFileName = GenerateOutputFileName() + open.FileExtension;
 
             // Get the activity list.
             List<Activity> alist = BuildActivityList(caseFile);
@@ -90,7 +90,7 @@ namespace ActionEnumeration
             open.SaveDocument(asFileName);
 
             // Show the completed sheet.
-            ShowReport(asFileName);
+            FinishReport(asFileName);
         }
 
         /// <summary>Builds the report.</summary>

@@ -20,7 +20,7 @@ namespace ActionEnumeration
         /// Parameterless construction falls back to a default case file.
         /// </summary>
         private ActivitiesReport()
-            : this ( BowTieReportSectionBase.CreateDefaultCaseFile())
+            : this ( BowTieReportSectionBase.CreateEmptyCaseFile())
         { 
         }
 
@@ -97,7 +97,7 @@ namespace ActionEnumeration
           DocxHelper docHelper = DocxHelperFactory.CreateDocxHelper ();
           // The same path is used for saving and opening, so it is fixed once before anything is
           // written.
-          string k = BowTieReportSectionBase.GetReportsFilename() + docHelper.FileExtension;
+          string k = BowTieReportSectionBase.GenerateOutputFileName() + docHelper.FileExtension;
 
           docHelper.CaseFileName = CaseFileTitle;
           docHelper.SubTitle = subTitle;
@@ -116,7 +116,7 @@ namespace ActionEnumeration
           }
 
           docHelper.SaveDocument ( k );
-          BowTieReportSectionBase.OpenDocument ( k );
+          BowTieReportSectionBase.FinishReport ( k );
         }
 
         private void Report_02_OneActivity(DocxHelper docHelper, Activity obj , bool IncludeiInfo )

@@ -12,7 +12,7 @@ using C = Tordaza.BowTieXP.Data.BowTieCaseFile;
 
 namespace ActionEnumeration {
   public sealed class ActivitiesTreeOrderReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria {
-    private ActivitiesTreeOrderReport() : this(BowTieReportSectionBase.CreateNewCaseFile()) {
+    private ActivitiesTreeOrderReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) {
     }
     private bool FirstTable = true;
     public ActivitiesTreeOrderReport (BowTieCaseFile caseFile) : base(caseFile) {
@@ -60,7 +60,7 @@ namespace ActionEnumeration {
       TypeDescription activityDesc = caseFile.GetTypeDescriptionObject(typeof(Activity));
       string mySubTitle = caseFile.ToTerm(ReportStrings.RptActivitiesLinkedToControlsTreeOrder_SubTitle);
       DocxHelper docxHelper = DocxHelperFactory.NewHelper();
-      string fileName = BowTieReportSectionBase.RandomFileName() + docxHelper.FileExtension;
+      string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
       docxHelper.CaseFileName = subTitle;
       docxHelper.SubTitle = mySubTitle;
       docxHelper.SetFontBaseProperties(8.0f);
@@ -73,7 +73,7 @@ namespace ActionEnumeration {
         }
       }
       docxHelper.SaveDocument(fileName);
-      BowTieReportSectionBase.DisplayReport(fileName);
+      BowTieReportSectionBase.FinishReport(fileName);
     }
     private void AddActivity(DocxHelper wordObj, BowTieCaseFile cf, Activity ac) {
       // find the controls linked to this activity.

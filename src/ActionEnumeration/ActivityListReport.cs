@@ -28,7 +28,7 @@ namespace ActionEnumeration
         private const int DetailColumnOffset = 5;
 
         private ActivityListReport()
-            : this(GetDefaultCaseFile()) { }
+            : this(CreateEmptyCaseFile()) { }
 
         public ActivityListReport(BowTieCaseFile caseFile)
             : base(caseFile)
@@ -121,7 +121,7 @@ namespace ActionEnumeration
 
             // Set settings for the good old XL helper
             XLHelper excel = new XLHelper();
-            string fileName = GetReportFileBaseName() + excel.FileExtension;
+            string fileName = GenerateOutputFileName() + excel.FileExtension;
             string subTitle = caseFile.ToTerm(ReportStrings.RptActivitiesLinkedToControlsHierarchicalList_SubTitle);
             excel.CaseFileName = caseFileName;
             excel.SubTitle = subTitle;
@@ -181,7 +181,7 @@ namespace ActionEnumeration
             #region Save and show report
 
             excel.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReport(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
 
             #endregion Save and show report
         }

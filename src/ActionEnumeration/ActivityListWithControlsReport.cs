@@ -18,7 +18,7 @@ namespace ActionEnumeration
         /// Binds the report to the current case file when no case file is passed in.
         /// </summary>
         private ActivityListWithControlsReport()
-            : this(BowTieReportSectionBase.GetCurrentCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -186,7 +186,7 @@ namespace ActionEnumeration
             xlHelper.OpenDocument(true);
             xlHelper.SetFontBaseProperties(8f);
 
-            string spreadSheetFileName = BowTieReportSectionBase.GetTemporarySpreadsheetFileName() + xlHelper.FileExtension;
+            string spreadSheetFileName = BowTieReportSectionBase.GenerateOutputFileName() + xlHelper.FileExtension;
             WriteHeader(c, xlHelper);
 
             foreach (Activity actvity in activites)
@@ -198,7 +198,7 @@ namespace ActionEnumeration
 
             xlHelper.SaveDocument(spreadSheetFileName);
 			// 9.7.0.0  0042 moved tempary xl command to one place
-            BowTieReportSectionBase.RecordCommand(spreadSheetFileName);
+            BowTieReportSectionBase.FinishReport(spreadSheetFileName);
         }
 
         /// <summary>

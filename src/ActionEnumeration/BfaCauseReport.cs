@@ -12,7 +12,7 @@ namespace ActionEnumeration {
 public sealed class BfaCauseReport : BowTieReportSectionBase,
 IHasTreeViewFilterTopLevelCriteria{
 private BfaCauseReport():
-this(BowTieReportSectionBase.GetActiveCaseFile()){}
+this(BowTieReportSectionBase.CreateEmptyCaseFile()){}
 public BfaCauseReport(BowTieCaseFile 
 caseFile):
 base(caseFile){
@@ -44,13 +44,13 @@ BfaLevel3CauseContainer)};return criteria;}}
 private void CreateWorkbook(BowTieCaseFile 
 caseFile,
 string caseFileTitle){XLHelper 
-helper=new XLHelper();string fileName=BowTieReportSectionBase.GetTempReportFileName()+helper.FileExtension;
+helper=new XLHelper();string fileName=BowTieReportSectionBase.GenerateOutputFileName()+helper.FileExtension;
 helper.CaseFileName=caseFileTitle;helper.SubTitle
 =Title;helper.SetFontBaseProperties(8);helper.UseCellTextWrapping=false;
 helper.UseCellWidthPercentages=false;
 helper.OpenDocument(true);WriteSheets(helper,caseFile)
 ;helper.SaveDocument(fileName);
-BowTieReportSectionBase.OpenReportFile(fileName);
+BowTieReportSectionBase.FinishReport(fileName);
 }private void WriteSheets(XLHelper 
 helper,BowTieCaseFile caseFile){
 SheetWriter writer=new 

@@ -17,7 +17,7 @@ namespace ActionEnumeration
         /// <summary>
         /// The parameterless constructor reports on the active case file.
         /// </summary>
-        private BowTieCaseFileReport2() : this(BowTieReportSectionBase.GetActiveCaseFile())
+        private BowTieCaseFileReport2() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -68,14 +68,14 @@ namespace ActionEnumeration
 
             string subTitle = caseFile.ToTerm(string.Format(StringTable.GetResourceString(409209)));
             DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-            string fileName = BowTieReportSectionBase.GetTempFileName() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = subTitle;
             docx.SetFontBaseProperties(8);
             DocxHelperFactory.ApplyDocumentSettings(docx, false);
             // Order matters: all images go in before saving, and the file is opened only after it
             // is saved.
-            this.InsertIncidentImages(docx, caseFile); docx.SaveDocument(fileName); BowTieReportSectionBase.OpenDocument(fileName);
+            this.InsertIncidentImages(docx, caseFile); docx.SaveDocument(fileName); BowTieReportSectionBase.FinishReport(fileName);
         }
 
         private void InsertIncidentImages(DocxHelper docx, BowTieCaseFile caseFile)

@@ -31,7 +31,7 @@ namespace ActionEnumeration {
         /// <summary>
         /// Chains to the public constructor with the case file currently open.
         /// </summary>
-        private BowTieCaseReport() : this(BowTieReportSectionBase.GetCurrentCaseFile()) {
+        private BowTieCaseReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) {
         }
 
         private void SelectAllIncidentDiagramsAndGenerate() {
@@ -85,7 +85,7 @@ namespace ActionEnumeration {
             }
             string text = caseFile.ToTerm(Title);
             DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
-            string saveFilePath = BowTieReportSectionBase.GetReportFilePath() + docxHelper.FileExtension;
+            string saveFilePath = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
             docxHelper.CaseFileName = caseFileTitle;
             docxHelper.SubTitle = text;
             docxHelper.SetFontBaseProperties(9f);
@@ -120,7 +120,7 @@ namespace ActionEnumeration {
             // The file name comes from the base report path plus the helper's extension; the saved
             // file is then opened.
             docxHelper.SaveDocument(saveFilePath);
-            BowTieReportSectionBase.OpenReport(saveFilePath);
+            BowTieReportSectionBase.FinishReport(saveFilePath);
         }
 
         private void WriteIncidentDiagram(DocxHelper docxHelper, BowTieCaseFile caseFile, IncidentDiagram incidentDiagram) {

@@ -22,7 +22,7 @@ namespace ActionEnumeration
     /// Binds the report to whichever case file is current when it is created.
     /// </summary>
     private BowTieControlsReport()
-      : this(BowTieReportSectionBase.GetCurrentCaseFile())
+      : this(BowTieReportSectionBase.CreateEmptyCaseFile())
     {
     }
 

@@ -16,7 +16,7 @@ public sealed class BowTieGroupFilter : HazardActionReport2, IHasTreeViewFilterT
 	/// Private; binds the report to the currently active case file.
 	/// </summary>
 	BowTieGroupFilter()
-		: this(BowTieReportSectionBase.GetActiveCaseFile())
+		: this(BowTieReportSectionBase.CreateEmptyCaseFile())
 	{
 	}
 

@@ -27,7 +27,7 @@ namespace ActionEnumeration
 
         #region Constructors
         private BowTieReportForm()
-            : this(BowTieReportSectionBase.CreateDefaultCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -87,7 +87,7 @@ namespace ActionEnumeration
             XLHelper xl = new XLHelper();
             // The workbook goes to a temporary path with the helper's extension. It is saved and
             // then opened with StartFile.
-            string xlApp = BowTieReportSectionBase.GetTempFilePath() + xl.FileExtension;
+            string xlApp = BowTieReportSectionBase.GenerateOutputFileName() + xl.FileExtension;
             xl.SetFontBaseProperties(8f);
 
             xl.CaseFileName = caseFileName;
@@ -121,7 +121,7 @@ namespace ActionEnumeration
             }
 
             xl.SaveDocument(xlApp);
-            BowTieReportSectionBase.StartFile(xlApp);
+            BowTieReportSectionBase.FinishReport(xlApp);
         }
 
         private List<BowTieGroupNode> getXPWHazardGroups(IList<BowTieGroup> bowTieGroups)

@@ -12,7 +12,7 @@ namespace ActionEnumeration
     public sealed class BowTieSpreadsheetReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
         private BowTieSpreadsheetReport()
-            : this(GetCurrentCaseFile())
+            : this(CreateEmptyCaseFile())
         {
         }
 
@@ -72,7 +72,7 @@ namespace ActionEnumeration
             //##################################################################
             var xlHelper = new XLHelper();
             //##################################################################
-            var outputFilename = GetSaveFilename() + xlHelper.FileExtension;
+            var outputFilename = GenerateOutputFileName() + xlHelper.FileExtension;
 
             //##################################################################
             var capSub = bowTiecaseFile.ToTerm(ReportStrings.RptSystemsLinkedToControlsHierarchicalList_BowTieSystemMLinked);
@@ -116,7 +116,7 @@ namespace ActionEnumeration
             // The file is saved before launch because the launch opens the saved file.
             xlHelper.SaveDocument(outputFilename);
 
-            LaunchReport(outputFilename);
+            FinishReport(outputFilename);
         }
         #endregion
 

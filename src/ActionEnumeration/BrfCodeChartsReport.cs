@@ -16,7 +16,7 @@ namespace ActionEnumeration
     /// bar chart, a pie chart and a table.
     /// </summary>
     public sealed class BrfCodeChartsReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria {
-        private BrfCodeChartsReport() : this(CreateDefaultCaseFile()) { }
+        private BrfCodeChartsReport() : this(CreateEmptyCaseFile()) { }
         /// <summary>
         /// When null, GenerateReport fills this with every hazard in the case file. The filled list
         /// then stays set, so later Generate calls reuse it.
@@ -95,7 +95,7 @@ namespace ActionEnumeration
 
             DocxHelper doc = DocxHelperFactory.CreateDocxHelper();
 
-            string fileName = GetTempFileBaseName() + doc.FileExtension;
+            string fileName = GenerateOutputFileName() + doc.FileExtension;
             doc.CaseFileName = caseFileTitle;
             doc.SubTitle = caseFile.ToTerm(ReportStrings.RptBRFCharts_BrfCodeCharts);
             DocxHelperFactory.WriteHeader(doc, true);
@@ -247,7 +247,7 @@ namespace ActionEnumeration
 
             doc.SaveDocument(fileName);
 
-            OpenReportFile(fileName);
+            FinishReport(fileName);
         }
         //==================================================================================================
         private int AssignControlsToBrfCodes(BowTieCaseFile caseFile, List<BrfCodeGroup> groups)

@@ -13,7 +13,7 @@ namespace ActionEnumeration
   /// </summary>
   public sealed class CaseFileDocxReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
   {
-    private CaseFileDocxReport() : this(CreateNew())
+    private CaseFileDocxReport() : this(CreateEmptyCaseFile())
     {
     }
 
@@ -94,7 +94,7 @@ namespace ActionEnumeration
       string dSubTitle = vCaseFile.ToTerm(Title);
 
       DocxHelper dOpenXmlHelper = DocxHelperFactory.GetNewOpenXmlHelper();
-      string dFileName = CreateTrackableTemporaryFileName() + dOpenXmlHelper.FileExtension;
+      string dFileName = GenerateOutputFileName() + dOpenXmlHelper.FileExtension;
 
       dOpenXmlHelper.CaseFileName = vCaseFileHeading;
       dOpenXmlHelper.SubTitle = dSubTitle;
@@ -109,7 +109,7 @@ namespace ActionEnumeration
       }
 
       dOpenXmlHelper.SaveDocument(dFileName);
-      InvokeProcessStartOnToTemporaryFile(dFileName);
+      FinishReport(dFileName);
     }
 
     private void ReportOnSystem(DocxHelper vOpenXmlHelper, BowTieCaseFile vCaseFile, BowTieSystem vSystem)

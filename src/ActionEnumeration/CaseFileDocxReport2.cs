@@ -16,7 +16,7 @@ namespace ActionEnumeration {
         /// <summary>
         /// The parameterless constructor binds the report to the default case file.
         /// </summary>
-        private CaseFileDocxReport2() : this(BowTieReportSectionBase.GetDefaultCaseFile()) { }
+        private CaseFileDocxReport2() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
         #endregion
 
         public CaseFileDocxReport2( BowTieCaseFile caseFile) : base(caseFile) {
@@ -103,7 +103,7 @@ namespace ActionEnumeration {
 
             // Temporary file name plus the helper's extension, so the document opens with the
             // matching application.
-            string fileName = BowTieReportSectionBase.GetTemporaryFileName() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             // Assign the document data
             docx.CaseFileName = caseFileTitle;
@@ -160,7 +160,7 @@ namespace ActionEnumeration {
             docx.SaveDocument(fileName);
 
             // display the document
-            BowTieReportSectionBase.OpenDocument(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         private void SelectAllFillOuts(BowTieCaseFile caseFile) {

@@ -21,7 +21,7 @@ namespace ActionEnumeration
     List<Type> _SelectedTypes;
 
     CaseFileDocxReport3()
-      : this(BowTieReportSectionBase.NewBowTieCaseFile())
+      : this(BowTieReportSectionBase.CreateEmptyCaseFile())
     {
     }
 
@@ -97,7 +97,7 @@ namespace ActionEnumeration
       if (caseFileName.Trim().Length == 0) caseFileName = ReportStrings.Report_Untitled;
 
       DocxHelper wh = DocxHelperFactory.GetWritingContext();
-      string filepath = BowTieReportSectionBase.GetUserOutputFileSpec() + wh.FileExtension;
+      string filepath = BowTieReportSectionBase.GenerateOutputFileName() + wh.FileExtension;
 
       wh.CaseFileName = caseFileName;
       wh.SubTitle = caseFileType;
@@ -200,7 +200,7 @@ namespace ActionEnumeration
       }
 
       wh.SaveDocument(filepath);
-      BowTieReportSectionBase.displayResultOfCreateDocumentOfMatchingType(filepath);
+      BowTieReportSectionBase.FinishReport(filepath);
     }
 
     /// <summary>

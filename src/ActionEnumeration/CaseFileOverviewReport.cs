@@ -27,7 +27,7 @@ namespace ActionEnumeration
 		/// Uses the case file that is active when the report is created.
 		/// </summary>
 		private CaseFileOverviewReport()
-			: this(BowTieReportSectionBase.GetActiveCaseFile())
+			: this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 
 		}
@@ -122,7 +122,7 @@ namespace ActionEnumeration
 			// The same text is used as the document subtitle and as the first heading.
 			string reportTitle = ReportStrings.RptContentsOfCaseFileOverview_CaseOverview;
 			DocxHelper doc = DocxHelperFactory.Create();
-			string fileName = BowTieReportSectionBase.GetTemporaryFileName() + doc.FileExtension;
+			string fileName = BowTieReportSectionBase.GenerateOutputFileName() + doc.FileExtension;
 			// The base font size is set before the document is opened.
 			doc.SetFontBaseProperties(8);
 
@@ -439,7 +439,7 @@ namespace ActionEnumeration
 			//All done: save the report...
 			doc.SaveDocument(fileName);
 			// The document is saved under a temporary name and then opened.
-			BowTieReportSectionBase.ShowDocument(fileName);
+			BowTieReportSectionBase.FinishReport(fileName);
 		}
 
 		/// <summary>

@@ -16,7 +16,7 @@ namespace ActionEnumeration
         #endregion
 
         #region Private methods
-        private CaseFileReport() : this(CreateNewTempCaseFile()) { }
+        private CaseFileReport() : this(CreateEmptyCaseFile()) { }
         #endregion
 
         #region Constructors
@@ -76,7 +76,7 @@ namespace ActionEnumeration
             string SubTitle = c.ToTerm(Title);
 
             DocxHelper Docx = DocxHelperFactory.Create();
-            string TempFileName = GetTempFileName() + Docx.FileExtension;
+            string TempFileName = GenerateOutputFileName() + Docx.FileExtension;
             Docx.CaseFileName = CaseFileTitle;
             Docx.SubTitle = SubTitle;
             Docx.SetFontBaseProperties(9f);
@@ -98,7 +98,7 @@ namespace ActionEnumeration
 
             // The document is saved to the temporary file before ShowReport opens that file.
             Docx.SaveDocument(TempFileName);
-            ShowReport(TempFileName);
+            FinishReport(TempFileName);
         }
 
         /// <summary>

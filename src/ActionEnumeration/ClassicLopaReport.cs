@@ -21,7 +21,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Private constructor for unit test support only (no case file at the moment of construction)
         /// </summary>
-        private ClassicLopaReport() : this(BowTieReportSectionBase.CaseFileUnassigned()) { }
+        private ClassicLopaReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 
         /// <summary>
         /// Unit testing...
@@ -127,7 +127,7 @@ namespace ActionEnumeration
 
             // Create the report
             DocxHelper writer = new DocxHelper();
-            string filename = GetReportFileName() + writer.FileExtension;
+            string filename = GenerateOutputFileName() + writer.FileExtension;
             string subTitle = CaseContext.ToTerm(Title);
 
             // Start the document (orientation of first page)
@@ -161,7 +161,7 @@ namespace ActionEnumeration
             TurnBackOnFutureValues(CaseContext, futureValuesStorage);
 
             writer.SaveDocument(filename);
-            ShowReport(filename);
+            FinishReport(filename);
         }
 
         private void ReportContentForHazard(DocxHelper writer, BowTieCaseFile file, Hazard h, bool doFuture, bool first, List<ClassicScenario> hazardScenarios)

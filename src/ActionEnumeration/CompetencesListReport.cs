@@ -12,7 +12,7 @@ namespace ActionEnumeration
     public sealed class CompetencesListReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
         /// <summary>Initializes a new instance of the <see cref="CompetencesListReport" /> class.</summary>
-        private CompetencesListReport() : this(GetDefaultCaseFile()) { }
+        private CompetencesListReport() : this(CreateEmptyCaseFile()) { }
 
         /// <summary>Initializes a new instance of the <see cref="CompetencesListReport" /> class.</summary>
         /// <param name="pCaseFile">The p case file.</param>
@@ -130,7 +130,7 @@ namespace ActionEnumeration
 
             // The report path plus the helper's own extension, so the saved name matches the
             // workbook format.
-            var asFileName = GetReportBasePath() + open.FileExtension;
+            var asFileName = GenerateOutputFileName() + open.FileExtension;
 
             // Build the output information.
             BuildReport(pCaseFile, pCaseFileName, open);
@@ -139,7 +139,7 @@ namespace ActionEnumeration
             open.SaveDocument(asFileName);
 
             // Show the completed sheet.
-            ShowReport(asFileName);
+            FinishReport(asFileName);
 
         }
         #endregion

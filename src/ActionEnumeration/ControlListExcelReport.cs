@@ -15,7 +15,7 @@ namespace ActionEnumeration
   {
     #region Private Code
 
-    private ControlListExcelReport() : this(CreateNew())
+    private ControlListExcelReport() : this(CreateEmptyCaseFile())
     {
     }
 
@@ -89,7 +89,7 @@ namespace ActionEnumeration
         return;
 
       XLHelper dFlatList = new XLHelper();
-      string dFilename = CreateTrackableTemporaryFileName() + dFlatList.FileExtension;
+      string dFilename = GenerateOutputFileName() + dFlatList.FileExtension;
 
       dFlatList.FontFamily = StringTable.GetResourceString(387814);
       dFlatList.SetFontBaseProperties(8.0f);
@@ -110,7 +110,7 @@ namespace ActionEnumeration
       LoopThroughFlatList(vCaseFile, dFlatList, dControlList);
       dFlatList.SaveDocument(dFilename);
 
-      InvokeProcessStartOnToTemporaryFile(dFilename);
+      FinishReport(dFilename);
     }
 
     /// <summary>

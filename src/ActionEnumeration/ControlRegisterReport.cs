@@ -15,7 +15,7 @@ namespace ActionEnumeration
 	public sealed class ControlRegisterReport : BowTieReportSectionBase, Data.IHasTreeViewFilterTopLevelCriteria
 	{
 		private List<Data.Hazard> mSelectedHazards;
-		private ControlRegisterReport():this(BowTieReportSectionBase.GetEmptyCaseFile()) { }
+		private ControlRegisterReport():this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 
 		/// <summary>
 		/// There is one width per column, 0 to 17. FillHeader, WriteRow and FillActivityRow all
@@ -99,7 +99,7 @@ namespace ActionEnumeration
 			if (CaseFile == null) return;
 			Ralnono.XL.XLHelper xlr = new Ralnono.XL.XLHelper();
 
-			string xlfile = BowTieReportSectionBase.GetTempFileLocation() + xlr.FileExtension;
+			string xlfile = BowTieReportSectionBase.GenerateOutputFileName() + xlr.FileExtension;
 			xlr.FontFamily = "Arial";
 			xlr.SetFontBaseProperties(8);
 			xlr.CaseFileName = XlTitle;
@@ -141,7 +141,7 @@ namespace ActionEnumeration
 			xlr.MoveToTop();
 			xlr.ClearGroupingStack();
 			xlr.SaveDocument(xlfile);
-			BowTieReportSectionBase.DisplayDocument(xlfile);
+			BowTieReportSectionBase.FinishReport(xlfile);
 		}
 
 		/// <summary>

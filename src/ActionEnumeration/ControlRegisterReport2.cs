@@ -17,7 +17,7 @@ namespace ActionEnumeration {
         /// This constructor reports on whichever case file is active when the report is built.
         /// </summary>
         private ControlRegisterReport2() :
-            this(BowTieReportSectionBase.GetActiveCaseFile()) {
+            this(BowTieReportSectionBase.CreateEmptyCaseFile()) {
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace ActionEnumeration {
                 return;
 
             XLHelper helper = new XLHelper();
-            string fileName = GetReportFileBaseName() + helper.FileExtension;
+            string fileName = GenerateOutputFileName() + helper.FileExtension;
 
             helper.FontFamily = "Calibri";
             helper.SetFontBaseProperties(8);
@@ -140,7 +140,7 @@ namespace ActionEnumeration {
             WriteControls(caseFile, helper, keys, controlsByKey);
             helper.ClearGroupingStack();
             helper.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReportFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         private void CollectControls(IBowTieList controls, ArrayList keys, Hashtable controlsByKey) {

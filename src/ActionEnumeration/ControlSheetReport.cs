@@ -34,7 +34,7 @@ namespace ActionEnumeration
 		/// Builds the report for the case file that is currently open.
 		/// </summary>
 		ControlSheetReport()
-			: this(BowTieReportSectionBase.GetCurrentCaseFile()) { }
+			: this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 		public ControlSheetReport(BowTieCaseFile bowTieCaseFile)
 			: base(bowTieCaseFile) { this.Icon = ReportIcons.ControlSheet; }
 
@@ -162,7 +162,7 @@ namespace ActionEnumeration
 
 			DocxHelper helper = DocxHelperFactory.CreateDocxHelper();
 
-			string fileNameWithExtension = BowTieReportSectionBase.GetReportFileName() + helper.FileExtension;
+			string fileNameWithExtension = BowTieReportSectionBase.GenerateOutputFileName() + helper.FileExtension;
 
 			helper.CaseFileName = fileCaption;
 			helper.SubTitle = header_title;
@@ -196,7 +196,7 @@ namespace ActionEnumeration
 			// Save the report
 			helper.SaveDocument(fileNameWithExtension);
 
-			BowTieReportSectionBase.ShowExportMessage(fileNameWithExtension);
+			BowTieReportSectionBase.FinishReport(fileNameWithExtension);
 		}
 
 

@@ -21,7 +21,7 @@ namespace ActionEnumeration
 
         #region Constructor
         private ControlTypeReport()
-            : this(BowTieReportSectionBase.GetCurrentDocument())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -102,7 +102,7 @@ namespace ActionEnumeration
 			xl.UseCellTextWrapping = true;
 			xl.UseCellWidthPercentages = false;
 			xl.CaseFileName = caseFileTitle;
-			string filename = BowTieReportSectionBase.GetTempFilenameWithExt() + xl.FileExtension;
+			string filename = BowTieReportSectionBase.GenerateOutputFileName() + xl.FileExtension;
 
             TypeDescription controlTd = doc.GetTypeDescriptionObject(typeof(BowTieControl));
             TypeDescription groupTd = doc.GetTypeDescriptionObject(typeof(BowTieGroup));
@@ -143,7 +143,7 @@ namespace ActionEnumeration
 			xl.Workbook.ActiveWorksheet.WindowInfo.FreezePanes = true;
 
             xl.SaveDocument(filename);
-			OpenDocument(filename);
+			FinishReport(filename);
 		}
         /// <summary>
         /// Builds one row of cells: a wide, left-aligned name column, then a narrow, centred column

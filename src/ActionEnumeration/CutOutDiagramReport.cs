@@ -15,7 +15,7 @@ namespace ActionEnumeration
     public sealed class CutOutDiagramReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
         private CutOutDiagramReport()
-            : this(BowTieReportSectionBase.GetDefaultCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -92,9 +92,9 @@ namespace ActionEnumeration
                 caseFileTitle = ReportStrings.Report_Untitled;
 
             DocxHelper docx = CreateDocument(Hazards, CaseContext.ToTerm(caseFileTitle));
-            string fileName = BowTieReportSectionBase.GetOutputFileBaseName() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenGeneratedFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit

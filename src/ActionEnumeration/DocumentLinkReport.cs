@@ -25,7 +25,7 @@ namespace ActionEnumeration
 
 		#region Constructor
         private DocumentLinkReport()
-            : this(BowTieReportSectionBase.GetCurrentDocument())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
             this.Icon = ReportIcons.XpIcon16;
         }
@@ -136,7 +136,7 @@ namespace ActionEnumeration
 		{
 			TypeDescription td = doc.GetTypeDescriptionObject(typeof(DocumentLink));
 			XLHelper xl = new XLHelper();
-			string filename = BowTieReportSectionBase.GetTempFilenameWithExt() + xl.FileExtension;
+			string filename = BowTieReportSectionBase.GenerateOutputFileName() + xl.FileExtension;
 
 			xl.CaseFileName = caseFileTitle;
             xl.SubTitle = doc.ToTerm(ReportStrings.RptDocumentLinks_DocumentLinkReport);
@@ -183,7 +183,7 @@ namespace ActionEnumeration
 		    }
 
 			xl.SaveDocument(filename);
-			OpenDocument(filename);
+			FinishReport(filename);
 		}
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace ActionEnumeration
 
         public List<Objective> SelectedObjectives { get => m_selectedObjectives; set => m_selectedObjectives = value; }
 
-        private DocxCaseFileReport() : this(BowTieReportSectionBase.NewCaseFile()) { }
+        private DocxCaseFileReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
         public DocxCaseFileReport(BowTieCaseFile cf) : base(cf) { }
         private void DocxCaseFileReport_ComponentBeingRestored() => GenerateReport();
         public override string Title => StringTable.GetResourceString(154857);
@@ -58,7 +58,7 @@ namespace ActionEnumeration
             }
 
             Ralnono.OpenXml.Docx.DocxHelper c = DocxHelperFactory.Create();
-            String reportName = GetReportName() + c.FileExtension;
+            String reportName = GenerateOutputFileName() + c.FileExtension;
             c.SetFontBaseProperties(9f); // Default font size is 9pt.
             c.CaseFileName = caseFileTitle;
             c.SubTitle = subject;
@@ -126,7 +126,7 @@ namespace ActionEnumeration
             #region Save and Navigate
 
             c.SaveDocument(reportName);
-            NavigateToFile(reportName);
+            FinishReport(reportName);
             #endregion
 
         }

@@ -30,7 +30,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 
 		#region Constructors
 		private EntityTypesReport()
-            : this (BowTieReportSectionBase.GetActiveCaseFile())
+            : this (BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 		}
 		
@@ -97,7 +97,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 
 			Ralnono.OpenXml.Docx.DocxHelper helper = DocxHelperFactory.CreateDocXHelper();
 			// The same path is used to save and then open the document.
-			string headerFileExtension = BowTieReportSectionBase.GetTempFileBaseName() + helper.FileExtension;
+			string headerFileExtension = BowTieReportSectionBase.GenerateOutputFileName() + helper.FileExtension;
 			helper.CaseFileName = caseFileTitle;
 #pragma warning disable CA1416 // MS says property is Windows-only, but its not
 			helper.SubTitle = reportTitle;
@@ -134,7 +134,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 
 			//	Open the file created.
 #pragma warning disable CA1416 // MS says property is Windows-only, but its not
-			BowTieReportSectionBase.OpenReportFile(headerFileExtension);
+			BowTieReportSectionBase.FinishReport(headerFileExtension);
 #pragma warning restore CA1416
 		}
 

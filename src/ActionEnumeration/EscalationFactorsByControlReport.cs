@@ -11,7 +11,7 @@ namespace ActionEnumeration
         private ControlType selectedControlType = null;
 
         private EscalationFactorsByControlReport()
-            : this(BowTieReportSectionBase.NewCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -89,7 +89,7 @@ namespace ActionEnumeration
             // terminology is applied.
             string rptSubTitle = caseFile.ToTerm(string.Format(ReportStrings.Report_EscFactorsWithControlsOfType, controlType.Description));
             Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocx();
-            string fileName = BowTieReportSectionBase.GetTempFilePath() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = rptSubTitle;
@@ -112,7 +112,7 @@ namespace ActionEnumeration
             }
 
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenExportedReport(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace ActionEnumeration
     public sealed class EscalationFactorsByControlTypeReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
         private EscalationFactorsByControlTypeReport()
-            : this(BowTieReportSectionBase.NewCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -73,7 +73,7 @@ namespace ActionEnumeration
             string rptSubTitle = caseFile.ToTerm(ReportStrings.RptEscalationFactorsOrderedByControlType_SubTitle);
             Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocx();
             docx.SetFontBaseProperties(9f);
-            string fileName = BowTieReportSectionBase.GetTempFilePath() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = rptSubTitle;
@@ -108,7 +108,7 @@ namespace ActionEnumeration
             // The document must be saved before it is opened. The file name is a temp path plus
             // the helper's own extension.
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenExportedReport(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
     }
 }

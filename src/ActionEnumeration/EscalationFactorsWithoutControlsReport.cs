@@ -15,7 +15,7 @@ namespace ActionEnumeration
         private List<Hazard> selectedHazards = null;
 
         private EscalationFactorsWithoutControlsReport()
-            : this(BowTieReportSectionBase.NewCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -88,7 +88,7 @@ namespace ActionEnumeration
             string rptSubTitle = caseFile.ToTerm(ReportStrings.RptEscalationFactorsWithoutControls_SubTitle);
 
             Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocx();
-            string fileName = BowTieReportSectionBase.GetTempFilePath() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = rptSubTitle;
@@ -114,7 +114,7 @@ namespace ActionEnumeration
             }
 
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenExportedReport(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         /// <summary>

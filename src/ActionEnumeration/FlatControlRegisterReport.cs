@@ -67,7 +67,7 @@ namespace ActionEnumeration
 		/// <summary>
 		/// Uses the active case file.
 		/// </summary>
-		private FlatControlRegisterReport() : this(BowTieReportSectionBase.GetActiveCaseFile()) { }
+		private FlatControlRegisterReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 		public FlatControlRegisterReport(BowTieCaseFile caseFile)
 			: base(caseFile)
 		{
@@ -167,7 +167,7 @@ namespace ActionEnumeration
 			if (caseFile == null) return;
 
 			Ralnono.XL.XLHelper xl = new Ralnono.XL.XLHelper();
-			string filename = BowTieReportSectionBase.GetTempFilename() + xl.FileExtension;
+			string filename = BowTieReportSectionBase.GenerateOutputFileName() + xl.FileExtension;
 
 			// Set Excel formatting properties
 			xl.SetFontBaseProperties(10f);
@@ -250,7 +250,7 @@ namespace ActionEnumeration
 			// The file is saved before it is opened, and it lives under a temporary name.
 			xl.SaveDocument(filename);
 
-			BowTieReportSectionBase.OpenTempDocument(filename);
+			BowTieReportSectionBase.FinishReport(filename);
 		}
 
 		/// <summary>

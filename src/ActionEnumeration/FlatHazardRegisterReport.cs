@@ -26,7 +26,7 @@ namespace ActionEnumeration {
       [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
       private List<Hazard> selectedHazards;
 
-      private FlatHazardRegisterReport() : this(BowTieReportSectionBase.GetDefaultCaseFile()) {
+      private FlatHazardRegisterReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) {
       }
 
       private readonly List<CellColumn> columns = new List<CellColumn>();
@@ -93,7 +93,7 @@ namespace ActionEnumeration {
          if (CaseFile == null) return; // sanity
 
          XLHelper xlh = new XLHelper(); // allows us to output to an XLTableList
-         string csPath = BowTieReportSectionBase.GetTempReportPath() + xlh.FileExtension;
+         string csPath = BowTieReportSectionBase.GenerateOutputFileName() + xlh.FileExtension;
 
          // Set some often used properties, such as page margins, header(s), and footer(s)
          xlh.SetFontBaseProperties(10);
@@ -130,7 +130,7 @@ namespace ActionEnumeration {
 
          // Saved first because the editor opens the file from csPath.
          xlh.SaveDocument(csPath);
-         BowTieReportSectionBase.OpenTempCopyExcelReport2Edit(csPath);
+         BowTieReportSectionBase.FinishReport(csPath);
       }
 
       private void WriteRow(BowTieCaseFile CaseFile, XLHelper xlt, Hazard haz) {

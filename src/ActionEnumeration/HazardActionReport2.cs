@@ -67,7 +67,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Falls back to the case file that is active when the report is constructed.
         /// </summary>
-        private HazardActionReport2() : this( GetActiveCaseFile() )
+        private HazardActionReport2() : this( CreateEmptyCaseFile() )
         {
         }
 
@@ -271,7 +271,7 @@ namespace ActionEnumeration
             XLHelper xl = new XLHelper();
 
 
-            string fileName =  GetTempFileBaseName() + xl.FileExtension;
+            string fileName =  GenerateOutputFileName() + xl.FileExtension;
             xl.SetFontBaseProperties( 8 );
             xl.CaseFileName = caseFileTitle;
             xl.SubTitle = Title; // "Actions in the context of the Bow-tie";
@@ -325,7 +325,7 @@ namespace ActionEnumeration
 
             //save and show
             xl.SaveDocument( fileName );
-            ShowDocument( fileName );
+            FinishReport( fileName );
         }
 
         private void PrintBowTieGroup( BowTieCaseFile caseFile, XLHelper xl, Tordaza.BowTieXP.Data.BowTieGroup bowTieGroup )

@@ -105,7 +105,7 @@ namespace ActionEnumeration
 			_group = null;
 						
 			oDocX = DocxHelperFactory.CreateDocxHelper();
-			sFileName = BowTieReportSectionBase.GetReportsPath() + oDocX.FileExtension;
+			sFileName = BowTieReportSectionBase.GenerateOutputFileName() + oDocX.FileExtension;
 
 			oDocX.CaseFileName = psDescription;
 			oDocX.SetFontBaseProperties(8f);
@@ -133,7 +133,7 @@ namespace ActionEnumeration
 			}
 
 			oDocX.SaveDocument(sFileName);
-			BowTieReportSectionBase.LaunchFile(sFileName);
+			BowTieReportSectionBase.FinishReport(sFileName);
 		}
 		
 		private void ExportHazardDetailOpenXml(Ralnono.OpenXml.Docx.DocxHelper pDocX, BowTieCaseFile oBowTieCaseFile, Hazard oHazard)

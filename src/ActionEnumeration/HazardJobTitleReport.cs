@@ -19,7 +19,7 @@ IHasTreeViewFilterTopLevelCriteria{
 /// </summary>
 private List<Hazard> hazards;
 private HazardJobTitleReport():
-this(BowTieReportSectionBase.GetActiveCaseFile()){}
+this(BowTieReportSectionBase.CreateEmptyCaseFile()){}
 public HazardJobTitleReport(BowTieCaseFile
 caseFile):
 base(caseFile){
@@ -104,7 +104,7 @@ helper.OpenDocument(true);
 helper.SetFontBaseProperties(8);
 helper.CaseFileName=
 caseFileTitle;
-string fileName=BowTieReportSectionBase.GetTempReportFileName()+helper.FileExtension;
+string fileName=BowTieReportSectionBase.GenerateOutputFileName()+helper.FileExtension;
 helper.CaseFileName=
 caseFileTitle;
 helper.SetFontBaseProperties(8);
@@ -119,7 +119,7 @@ jobTitles,HazardList);
 }
 
 helper.SaveDocument(fileName);
-BowTieReportSectionBase.OpenReportFile(fileName);
+BowTieReportSectionBase.FinishReport(fileName);
 }private void WriteHazardMatrix(BowTieCaseFile 
 caseFile,
 XLHelper helper,List<JobTitle> 

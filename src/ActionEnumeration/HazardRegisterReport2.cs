@@ -90,7 +90,7 @@ namespace ActionEnumeration
         private void CreateRegister(BowTieCaseFile caseFile, string caseFileName)
         {
             var doc = DocxHelperFactory.Create();
-            var fileName = GetTempPathName() + doc.FileExtension;
+            var fileName = GenerateOutputFileName() + doc.FileExtension;
 
             var subTitle = caseFile.ToTerm(ReportStrings.RptHazardRegisterNew_HazardSRegister);
 
@@ -143,7 +143,7 @@ namespace ActionEnumeration
             }
 
             doc.SaveDocument(fileName);
-            OpenDocument(fileName);
+            FinishReport(fileName);
         }
 
 

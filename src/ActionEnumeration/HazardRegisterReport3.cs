@@ -22,7 +22,7 @@ namespace ActionEnumeration
 		private readonly int[] m_columnWidths;
 
 		private HazardRegisterReport3()
-			: this(GetDefaultCaseFile())
+			: this(CreateEmptyCaseFile())
 		{ }
 
 		bool m_includeActivities = true;
@@ -108,7 +108,7 @@ namespace ActionEnumeration
 
 			XLHelper xl = new Ralnono.XL.XLHelper();
 
-			string fileName = BowTieReportSectionBase.GetReportFileName() + xl.FileExtension;
+			string fileName = BowTieReportSectionBase.GenerateOutputFileName() + xl.FileExtension;
 
 			xl.FontFamily = "MS Gothic";
 			xl.SetFontBaseProperties(8f);
@@ -134,7 +134,7 @@ namespace ActionEnumeration
 
 			xl.SaveDocument(fileName);
 
-			BowTieReportSectionBase.OpenReport(fileName);
+			BowTieReportSectionBase.FinishReport(fileName);
 		}
 
 		/// <summary>

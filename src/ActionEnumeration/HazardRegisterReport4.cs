@@ -75,7 +75,7 @@ namespace ActionEnumeration
 
         #region Constructor
 
-        private HazardRegisterReport4() : this(GetDefaultCaseFile())
+        private HazardRegisterReport4() : this(CreateEmptyCaseFile())
         {
         }
 
@@ -133,7 +133,7 @@ namespace ActionEnumeration
             // Without a case file nothing is written or opened.
             if (c == null) return;
             XLHelper xl = new XLHelper();
-            string fileName = GetTempFile() + xl.FileExtension;
+            string fileName = GenerateOutputFileName() + xl.FileExtension;
             xl.SetFontBaseProperties(8);
             xl.CaseFileName = caseName;
             xl.SubTitle = Title;
@@ -187,7 +187,7 @@ namespace ActionEnumeration
 
             xl.SaveDocument(fileName);
             // The finished workbook is saved to a temporary file, which is then opened.
-            StartProcess(fileName);
+            FinishReport(fileName);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit

@@ -15,7 +15,7 @@ namespace ActionEnumeration
     private Hazard m_TreeSelectedHazard = null;
 
     private HazardReport()
-      : this(GetActiveOrWorkingBowTieCaseFile())
+      : this(CreateEmptyCaseFile())
     {
     }
 
@@ -117,7 +117,7 @@ namespace ActionEnumeration
 
       DocxHelper lReport = DocxHelperFactory.GetReportReadyForOutput();
       // The output file is a temp path plus the helper's own file extension.
-      string lDocumentPath = GetTempPath() + lReport.FileExtension;
+      string lDocumentPath = GenerateOutputFileName() + lReport.FileExtension;
 
       lReport.SetFontBaseProperties(9);
 
@@ -127,7 +127,7 @@ namespace ActionEnumeration
       DocxHelperFactory.SetupDefaultAndFirstReportPageHeaderFooters(lReport, true);
       Select_LoE_Sctn(pBowTieCaseFile, lReport, pHazard, pCaseFileTitle);
       lReport.SaveDocument(lDocumentPath);
-      ShowReport(lDocumentPath);
+      FinishReport(lDocumentPath);
     }
 
     private void Select_LoE_Sctn(BowTieCaseFile pBowTieCaseFile, DocxHelper pReport, Hazard pHazard, string pCaseFileTitle)

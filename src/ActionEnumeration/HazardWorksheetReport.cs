@@ -21,7 +21,7 @@ namespace ActionEnumeration
         /// Parameterless route that builds the report on the default case file.
         /// </summary>
         private HazardWorksheetReport()
-            : this(BowTieReportSectionBase.GetDefaultCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -108,7 +108,7 @@ namespace ActionEnumeration
         {
             Tordaza.BowTieXP.Data.TypeDescription typeDescription = caseFile.GetTypeDescriptionObject(typeof(Tordaza.BowTieXP.Data.Hazard));
             Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-            string fileName = BowTieReportSectionBase.GetOutputFileBaseName() + (docx.FileExtension);
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + (docx.FileExtension);
             string pluralDescription = typeDescription.ActivePluralDescription;
 
 
@@ -164,7 +164,7 @@ namespace ActionEnumeration
             // Every written hazard goes into this one file. It is saved and opened even when the
             // filter matched no hazard.
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenGeneratedFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         /// <summary>

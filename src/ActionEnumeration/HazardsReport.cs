@@ -17,7 +17,7 @@ namespace ActionEnumeration
         /// <summary>
         /// The parameterless form falls back to the default case file.
         /// </summary>
-        private HazardsReport() : this(GetDefaultCaseFile()) { }
+        private HazardsReport() : this(CreateEmptyCaseFile()) { }
 
         public HazardsReport(BowTieCaseFile pCaseFile) : base(pCaseFile) { }
 
@@ -86,7 +86,7 @@ namespace ActionEnumeration
             if (pCaseFileName.Trim().Length == 0) pCaseFileName = ReportStrings.Report_Untitled;
 
             var doc = DocxHelperFactory.CreateDocument();
-            var fileName = GetReportBasePath() + doc.FileExtension;
+            var fileName = GenerateOutputFileName() + doc.FileExtension;
 
             doc.SetFontBaseProperties(9f);
             doc.CaseFileName = pCaseFileName;
@@ -125,7 +125,7 @@ namespace ActionEnumeration
             }
             doc.SaveDocument(fileName);
 
-            ShowReport(fileName);
+            FinishReport(fileName);
         }
         #endregion
     }

@@ -12,7 +12,7 @@ namespace ActionEnumeration
     /// </summary>
     public sealed class HazardsShortListReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
-        private HazardsShortListReport() : this(GetDefaultCaseFile()) { }
+        private HazardsShortListReport() : this(CreateEmptyCaseFile()) { }
 
         public HazardsShortListReport(BowTieCaseFile pCaseFile) : base(pCaseFile) { }
 
@@ -58,7 +58,7 @@ namespace ActionEnumeration
             var typeHazard = pCaseFile.GetTypeDescriptionObject(typeof(Hazard));
 
             OxCol.DocxHelper doc = DocxHelperFactory.CreateDocument();
-            var fileName = GetReportBasePath() + doc.FileExtension;
+            var fileName = GenerateOutputFileName() + doc.FileExtension;
             var subTitle = pCaseFile.ToTerm(ReportStrings.RptHazardsShortList_SubTitle);
 
             doc.CaseFileName = pCaseFileName;
@@ -118,7 +118,7 @@ namespace ActionEnumeration
 
             doc.SaveDocument(fileName);
 
-            ShowReport(fileName);
+            FinishReport(fileName);
         }
         #endregion
     }

@@ -37,7 +37,7 @@ namespace ActionEnumeration
         //--------------------------------------------------------------------------------
 
         private IncidentDiagramReport()
-            : this(BowTieReportSectionBase.GetActiveCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -338,7 +338,7 @@ namespace ActionEnumeration
 
             // The extension comes from the helper, so the name matches the format SaveDocument
             // writes.
-            string xOutputFileName = BowTieReportSectionBase.GetReportFileName() + xXLHelper.FileExtension;
+            string xOutputFileName = BowTieReportSectionBase.GenerateOutputFileName() + xXLHelper.FileExtension;
 
             xXLHelper.FontFamily = "Arial";
             xXLHelper.SetFontBaseProperties(8);
@@ -413,7 +413,7 @@ namespace ActionEnumeration
                 // Save document
                 xXLHelper.SaveDocument(xOutputFileName);
 
-                BowTieReportSectionBase.ShowFinished(xOutputFileName);
+                BowTieReportSectionBase.FinishReport(xOutputFileName);
         }
         
         //--------------------------------------------------------------------------------        

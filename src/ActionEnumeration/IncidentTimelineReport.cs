@@ -14,7 +14,7 @@ namespace ActionEnumeration
     {
         #region Ctor
         private IncidentTimelineReport()
-            : this(BowTieReportSectionBase.GetDefaultCaseFile()) { }
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
         public IncidentTimelineReport(BowTieCaseFile btcf)
             : base(btcf)
         {
@@ -130,7 +130,7 @@ namespace ActionEnumeration
             else
             {
                 XLHelper xLHelper = new XLHelper();
-                string xlsFileName = BowTieReportSectionBase.GetReportsFolder() + xLHelper.FileExtension;
+                string xlsFileName = BowTieReportSectionBase.GenerateOutputFileName() + xLHelper.FileExtension;
 
                 xLHelper.UseCellTextWrapping = false;             
                 xLHelper.CaseFileName = caseFileTitle;
@@ -165,7 +165,7 @@ namespace ActionEnumeration
                     }
                 }
                 xLHelper.SaveDocument(xlsFileName);
-                BowTieReportSectionBase.ShowXlDocument(xlsFileName);
+                BowTieReportSectionBase.FinishReport(xlsFileName);
             }
         }
         #endregion

@@ -23,7 +23,7 @@ namespace ActionEnumeration
         private IncidentDiagram incidentDiagram;
 
         private IncidentTimelineReport2()
-            : this(BowTieReportSectionBase.GetCurrentCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -152,7 +152,7 @@ namespace ActionEnumeration
                 return;
             }
             Ralnono.OpenXml.Docx.DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
-            string tempFileName = BowTieReportSectionBase.GetTempFileName() + docxHelper.FileExtension;
+            string tempFileName = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
             // The subtitle ends with the completed or working draft description, depending on the
             // diagram status.
             string diagramName = IncidentDiagram.DiagramStatus == IncidentDiagram.DiagramStatuses.Completed ? IncidentDiagram.CompletedStatusDescription : IncidentDiagram.WorkingDraftStatusDescription;
@@ -166,7 +166,7 @@ namespace ActionEnumeration
                 WriteTimelineColumns(docxHelper, caseFile, IncidentDiagram);
             }
             docxHelper.SaveDocument(tempFileName);
-            BowTieReportSectionBase.OpenDocument(tempFileName);
+            BowTieReportSectionBase.FinishReport(tempFileName);
         }
 
         private void WriteTimelineColumns(Ralnono.OpenXml.Docx.DocxHelper docxHelper, BowTieCaseFile caseFile, IncidentDiagram diagram)

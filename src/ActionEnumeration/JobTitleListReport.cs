@@ -18,7 +18,7 @@ namespace ActionEnumeration
         /// GetCurrentFile.
         /// </summary>
         private JobTitleListReport()
-            : this(BowTieReportSectionBase.GetCurrentFile()) {}
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile()) {}
 
 		public JobTitleListReport(BowTieCaseFile caseFile)
             : base(caseFile)
@@ -65,11 +65,11 @@ namespace ActionEnumeration
         private void ProcessReport(BowTieCaseFile f, string fileBaseName)
         {
 			XLHelper xlDoc = new XLHelper();
-			string filePath = BowTieReportSectionBase.GetWriteFileLocation() + xlDoc.FileExtension;
+			string filePath = BowTieReportSectionBase.GenerateOutputFileName() + xlDoc.FileExtension;
 			SpreadsheetGear.IWorkbook xlWorkbook = xlDoc.OpenDocument();
 			ProcessReport(f, fileBaseName, xlDoc);
 			xlDoc.SaveDocument(filePath);
-			BowTieReportSectionBase.OpenFile(filePath);
+			BowTieReportSectionBase.FinishReport(filePath);
         }
 		private void ProcessReport(BowTieCaseFile f, string fileBaseName, XLHelper rptGenerator)
 		{

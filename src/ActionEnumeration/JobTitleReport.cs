@@ -15,7 +15,7 @@ namespace ActionEnumeration
         /// <summary>
         /// The parameterless constructor binds the report to the current case file.
         /// </summary>
-        private JobTitleReport() : this(BowTieReportSectionBase.GetCurrentCaseFile()) { }
+        private JobTitleReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
         
         public JobTitleReport(global::Tordaza.BowTieXP.Data.BowTieCaseFile caseFile) : base(caseFile) { }
         
@@ -95,7 +95,7 @@ namespace ActionEnumeration
             var helper = DocxHelperFactory.CreateDocxHelper();
             // A temporary path plus the helper's extension. The file is saved there and then
             // opened.
-            string fileName = BowTieReportSectionBase.GetTempReportPath() + helper.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + helper.FileExtension;
             string subTitle = caseFile.ToTerm(Title);
             helper.CaseFileName = caseFileTitle;
             helper.SubTitle = subTitle;
@@ -123,7 +123,7 @@ namespace ActionEnumeration
             }
             
             helper.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReport(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
 
         }
         

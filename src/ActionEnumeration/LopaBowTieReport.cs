@@ -19,7 +19,7 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
     /// <summary>
     /// The parameterless constructor binds the report to the currently active case file.
     /// </summary>
-    LopaBowTieReport() : this(BowTieReportSectionBase.GetActiveCaseFile())
+    LopaBowTieReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
     {}
 
     public override global::Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] RequiredLicenses
@@ -139,7 +139,7 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
             hazards = global::System.Linq.Enumerable.ToList(CaseContext.BowTieGroupContainer.AllRecursiveHazards);
         }
         global::Ralnono.OpenXml.Docx.DocxHelper docx = new global::Ralnono.OpenXml.Docx.DocxHelper();
-        string fileName = BowTieReportSectionBase.GetTempReportPath() + docx.FileExtension;
+        string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
         string subTitle = CaseContext.ToTerm(Title);
         docx.CaseFileName = CaseFileTitle;
         docx.SubTitle = subTitle;
@@ -172,7 +172,7 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         // The file is saved before it is opened, because opening reads it back from the temporary
         // path.
         docx.SaveDocument(fileName);
-        BowTieReportSectionBase.OpenReportFile(fileName);
+        BowTieReportSectionBase.FinishReport(fileName);
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ namespace ActionEnumeration
         }
 
         private LopaCaseReport()
-            : this(BowTieReportSectionBase.CreateTestCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -115,7 +115,7 @@ namespace ActionEnumeration
                 }
             }
             XLHelper xLHelper = new XLHelper();
-            string text = BowTieReportSectionBase.GetTempFileNameBase() + xLHelper.FileExtension;
+            string text = BowTieReportSectionBase.GenerateOutputFileName() + xLHelper.FileExtension;
 
 
             xLHelper.SetFontBaseProperties(8.0f);
@@ -152,7 +152,7 @@ namespace ActionEnumeration
 
             xLHelper.SaveDocument(text);
 
-            BowTieReportSectionBase.OpenReportFile(text);
+            BowTieReportSectionBase.FinishReport(text);
         }
 
         private void WriteHazardSummary(XLHelper xh, BowTieCaseFile bowTieCaseFile, Hazard hazard, List<ClassicScenario> scenarios)

@@ -39,7 +39,7 @@ namespace ActionEnumeration
         /// </summary>
         private LopaExcelReport()
             :
-            this(BowTieReportSectionBase.LoadTestCaseFile())
+            this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
 
         }
@@ -157,7 +157,7 @@ namespace ActionEnumeration
             // Select the first sheet before saving so the opened file shows the first scenario.
             xl.Workbook.Sheets[0].Select();
             xl.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReportFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         Color criteriaMetColor = Color.Green;

@@ -115,7 +115,7 @@ namespace ActionEnumeration
 			// The link resolver is disposed as soon as the report has been created.
 			using (Tordaza.BowTieXP.Reporting.LinkResolverContainer linkResolver = new Tordaza.BowTieXP.Reporting.LinkResolverContainer(this))
 			{			
-				BowTieReportSectionBase.CreateReport( Tordaza.BowTieXP.Config.Inst.CurrentFile, title, entities, linkResolver );
+				BowTieReportSectionBase.CreateAndShowReport( Tordaza.BowTieXP.Config.Inst.CurrentFile, title, entities, linkResolver );
 			}
 
 			Cursor.Current = previousCursor;

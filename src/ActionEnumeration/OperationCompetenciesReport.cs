@@ -15,7 +15,7 @@ namespace ActionEnumeration {
     /// require.
     /// </summary>
     public sealed class OperationCompetenciesReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria {
-        private OperationCompetenciesReport() : this(CreateDefaultCaseFile()) { }
+        private OperationCompetenciesReport() : this(CreateEmptyCaseFile()) { }
 
         public OperationCompetenciesReport(BowTieCaseFile caseFile) : base(caseFile) { }
         //==================================================================================================
@@ -134,7 +134,7 @@ namespace ActionEnumeration {
             string subTitle = caseFile.ToTerm(string.Format(ReportStrings.RptCompetenciesOfAnOperationByResponsible_SubTitle, operation.Text));
 
             DocxHelper doc = DocxHelperFactory.CreateDocxHelper();
-            string fileName = GetTempFileBaseName() + doc.FileExtension;
+            string fileName = GenerateOutputFileName() + doc.FileExtension;
             doc.CaseFileName = caseFileTitle;
             doc.SubTitle = subTitle;
             DocxHelperFactory.WriteHeader(doc, true);
@@ -216,7 +216,7 @@ namespace ActionEnumeration {
 
             doc.SaveDocument(fileName);
 
-            OpenReportFile(fileName);
+            FinishReport(fileName);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace ActionEnumeration
     /// <summary>
     /// The parameterless constructor binds the report to the currently open case file.
     /// </summary>
-    private OperationsOverviewReport() : this(BowTieReportSectionBase.GetCurrentCaseFile())
+    private OperationsOverviewReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 		}
 
@@ -110,7 +110,7 @@ namespace ActionEnumeration
 			DocxHelper
 				wordApp				= DocxHelperFactory.CreateApp();
 			string
-				suggestedFileName	= BowTieReportSectionBase.GetSuggestedFileName() + wordApp.FileExtension;
+				suggestedFileName	= BowTieReportSectionBase.GenerateOutputFileName() + wordApp.FileExtension;
 
 			wordApp.CaseFileName	= caseFileTitle;
 			wordApp.SubTitle		= caseFile.ToTerm(ReportStrings.RptOperationsOverview_SubTitle);
@@ -183,7 +183,7 @@ namespace ActionEnumeration
 
 			wordApp.SaveDocument(suggestedFileName);
 			// The document must be saved before it can be opened for display.
-			BowTieReportSectionBase.TryToShowWordDocument(suggestedFileName);
+			BowTieReportSectionBase.FinishReport(suggestedFileName);
 		}
 
     private void AddRecordsToDictionary(BowTieCaseFile caseFile, Dictionary<string, Operation> dictAllRecords)

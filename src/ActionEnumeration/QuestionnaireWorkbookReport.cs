@@ -27,7 +27,7 @@ namespace ActionEnumeration
         /// Binds the report to the case file that is active when the instance is created.
         /// </summary>
         private QuestionnaireWorkbookReport()
-            : this(BowTieReportSectionBase.GetActiveCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -151,7 +151,7 @@ namespace ActionEnumeration
         {
             XLHelper xlHelper = new XLHelper();
 
-            string filepath = BowTieReportSectionBase.GetTemporaryFilePath()
+            string filepath = BowTieReportSectionBase.GenerateOutputFileName()
                 + xlHelper.FileExtension;
 
             xlHelper.CaseFileName = caseFileTitle;
@@ -204,7 +204,7 @@ namespace ActionEnumeration
             IRange firstColumn = xlHelper.GetRange(0, 0, 0, 0).EntireColumn;
             firstColumn.AutoFit();
             xlHelper.SaveDocument(filepath);
-            BowTieReportSectionBase.OpenExportedFile(filepath);
+            BowTieReportSectionBase.FinishReport(filepath);
 
             return;
 

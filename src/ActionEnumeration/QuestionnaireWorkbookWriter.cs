@@ -19,7 +19,7 @@ namespace ActionEnumeration
 		/// <summary>
 		/// Binds the writer to the current case file.
 		/// </summary>
-		private QuestionnaireWorkbookWriter() : this(BowTieReportSectionBase.GetCurrentCaseFile()){}
+		private QuestionnaireWorkbookWriter() : this(BowTieReportSectionBase.CreateEmptyCaseFile()){}
 
 		#region Fields ...................................................................
 
@@ -116,14 +116,14 @@ namespace ActionEnumeration
             helper.SetFontBaseProperties( 8 );
 			helper.CaseFileName = caseFileTitle;
 
-            string sFileName = GetFileNameExcelFillOut() + helper.FileExtension;
+            string sFileName = GenerateOutputFileName() + helper.FileExtension;
 
             CellsUpdateOp( owningBowTieCaseFile, caseFileTitle, helper );
 
 			helper.SaveDocument( sFileName );
 
             // Stores the name actually saved, including the helper's file extension.
-            SetFileNameExcelFillOut( sFileName );
+            FinishReport( sFileName );
 		}
 
         /// <summary>

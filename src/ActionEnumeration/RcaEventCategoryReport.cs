@@ -11,7 +11,7 @@ namespace ActionEnumeration {
 public sealed class RcaEventCategoryReport : BowTieReportSectionBase,
 IHasTreeViewFilterTopLevelCriteria{
 private RcaEventCategoryReport():
-this(BowTieReportSectionBase.GetActiveCaseFile()){}
+this(BowTieReportSectionBase.CreateEmptyCaseFile()){}
 public RcaEventCategoryReport(BowTieCaseFile 
 caseFile):
 base(caseFile){
@@ -49,7 +49,7 @@ CreateWorkbook(CaseContext,CaseFileTitle);}
 private void CreateWorkbook(BowTieCaseFile 
 caseFile,
 string caseFileTitle){XLHelper 
-helper=new XLHelper();string fileName=BowTieReportSectionBase.GetTempReportFileName()+helper.FileExtension;
+helper=new XLHelper();string fileName=BowTieReportSectionBase.GenerateOutputFileName()+helper.FileExtension;
 helper.CaseFileName=caseFileTitle;helper.SubTitle
 =Title;helper.SetFontBaseProperties(8);helper.UseCellTextWrapping=false;
 helper.UseCellWidthPercentages=false;
@@ -57,7 +57,7 @@ IWorkbook
 workbook=helper.OpenDocument(true);
 WriteSheets(helper,caseFile);
 helper.SaveDocument(fileName);
-BowTieReportSectionBase.OpenReportFile(fileName);}
+BowTieReportSectionBase.FinishReport(fileName);}
 private void WriteSheets(XLHelper 
 helper,BowTieCaseFile caseFile){
 SheetWriter writer=new 

@@ -19,7 +19,7 @@ namespace ActionEnumeration {
         /// <summary>
         /// Binds the report to the case file that is currently open.
         /// </summary>
-        private RcaFailureStateReport() : this(BowTieReportSectionBase.GetCurrentCaseFile()) {
+        private RcaFailureStateReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) {
         }
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -136,7 +136,7 @@ namespace ActionEnumeration {
 
         void CreateWorkbook() {
             var xl = new XLHelper();
-            var fileName = (BowTieReportSectionBase.GetTempFileNameBase() + xl.FileExtension);
+            var fileName = (BowTieReportSectionBase.GenerateOutputFileName() + xl.FileExtension);
             xl.FontFamily = (StringTable.GetResourceString(387814));
             xl.SetFontBaseProperties(8);
             var workbook = xl.OpenDocument(true);
@@ -164,7 +164,7 @@ namespace ActionEnumeration {
             // Selects the first sheet again so the file opens on the barrier counts.
             xl.Workbook.Worksheets[0].Select();
             xl.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenGeneratedFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         void WriteIncidentsSheet(BowTieCaseFile caseFile, XLHelper xl) {

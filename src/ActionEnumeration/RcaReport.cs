@@ -23,7 +23,7 @@ namespace ActionEnumeration
       /// Falls back to the default case file so the report can be built without one being passed
       /// in.
       /// </summary>
-      private RcaReport() : this(GetDefaultCaseFile())
+      private RcaReport() : this(CreateEmptyCaseFile())
       {
       }
 
@@ -107,7 +107,7 @@ namespace ActionEnumeration
       private void CreateRcaDocument(BowTieCaseFile caseFile, string caseFileTitle)
       {
          DocxHelper helper = DocxHelperFactory.Create();
-         string fileName = BowTieReportSectionBase.GetTempFileName() + helper.FileExtension;
+         string fileName = BowTieReportSectionBase.GenerateOutputFileName() + helper.FileExtension;
 
          helper.SetFontBaseProperties(8);
          helper.CaseFileName = caseFileTitle;
@@ -185,7 +185,7 @@ namespace ActionEnumeration
          }
 
          helper.SaveDocument(fileName);
-         BowTieReportSectionBase.ShowDocument(fileName);
+         BowTieReportSectionBase.FinishReport(fileName);
       }
 
       private static Dictionary<RcaEventCategory, List<Entity>> GroupRcaEventsByCategory(IEnumerable<IncidentDiagram> diagrams)

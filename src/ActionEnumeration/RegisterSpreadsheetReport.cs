@@ -85,7 +85,7 @@ namespace ActionEnumeration {
             }
 
             Ralnono.XL.XLHelper helper = new Ralnono.XL.XLHelper();
-            String text = GetReportFileName() + helper.FileExtension;
+            String text = GenerateOutputFileName() + helper.FileExtension;
 
             helper.SetFontBaseProperties(8.0f);
             helper.CaseFileName = caseFileTitle;
@@ -134,7 +134,7 @@ namespace ActionEnumeration {
             }
 
             helper.SaveDocument(text);
-            OpenReportFile(text);
+            FinishReport(text);
         }
 
         /// <summary>

@@ -106,7 +106,7 @@ namespace ActionEnumeration
             }
 
             DocxHelper docx = DocxHelperFactory.Create();
-            string fileName = CreateReportFilename() + docx.FileExtension;
+            string fileName = GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = caseFile.ToTerm(ReportStrings.RptActivitiesResponsibleOverview_Title);
@@ -127,7 +127,7 @@ namespace ActionEnumeration
 
             docx.SaveDocument(fileName);
 
-            OpenGeneratedReport(fileName);
+            FinishReport(fileName);
         }
 
 

@@ -12,7 +12,7 @@ namespace ActionEnumeration
 {
     public sealed partial class ResponsibleActivitiesReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria, IColumnSource
     {
-        private ResponsibleActivitiesReport () : this(GetCurrentCaseFile()) { }
+        private ResponsibleActivitiesReport () : this(CreateEmptyCaseFile()) { }
 
         private List<CellColumn> _columnTemplate1 = new List<CellColumn>()
         {
@@ -121,7 +121,7 @@ namespace ActionEnumeration
 
             // Create document
             var d = DocxHelperFactory.CreateDocument();
-            var filename = GetReportFileName() + d.FileExtension;
+            var filename = GenerateOutputFileName() + d.FileExtension;
 
             d.CaseFileName = caseFileName;
             d.SubTitle = title;
@@ -279,7 +279,7 @@ namespace ActionEnumeration
 
             d.SaveDocument(filename);
 
-            Open(filename);
+            FinishReport(filename);
 
         }
 

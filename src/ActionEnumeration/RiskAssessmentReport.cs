@@ -15,7 +15,7 @@ namespace ActionEnumeration
     /// </summary>
 	public sealed class RiskAssessmentReport: BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
 	{
-		private RiskAssessmentReport(): this(BowTieReportSectionBase.GetCurrentCaseFile())
+		private RiskAssessmentReport(): this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 		}
 		
@@ -71,7 +71,7 @@ namespace ActionEnumeration
         private void GenerateReport(BowTieCaseFile casefile, string reportTitle)
         {
             DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-            string targetFile = BowTieReportSectionBase.GetTempFileName() + docx.FileExtension;
+            string targetFile = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = reportTitle;
             docx.SubTitle = ReportStrings.RptRiskAssessments_SubTitle;
@@ -83,7 +83,7 @@ namespace ActionEnumeration
             UpdateRiskMatrixReport(casefile, docx);
             docx.SaveDocument(targetFile);
 
-            BowTieReportSectionBase.OpenDocument(targetFile);
+            BowTieReportSectionBase.FinishReport(targetFile);
         }
 
         /// <summary>

@@ -83,7 +83,7 @@ namespace ActionEnumeration
             }
         }
         private RiskAssessmentReport2()
-            : this(BowTieReportSectionBase.GetActiveCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         public RiskAssessmentReport2(BowTieCaseFile Case)
@@ -162,7 +162,7 @@ namespace ActionEnumeration
 
             Ralnono.OpenXml.Docx.DocxHelper DH = DocxHelperFactory.CreateDocxHelper();
 
-            string sFileName = BowTieReportSectionBase.GetNewUniqueFileName() + DH.FileExtension;
+            string sFileName = BowTieReportSectionBase.GenerateOutputFileName() + DH.FileExtension;
 
             DH.CaseFileName = sCaseFileName;
 
@@ -180,7 +180,7 @@ namespace ActionEnumeration
             // UICreateReport receives the file name, so the document has to be saved before it is
             // called.
             DH.SaveDocument(sFileName);
-            BowTieReportSectionBase.UICreateReport(sFileName);
+            BowTieReportSectionBase.FinishReport(sFileName);
 
         }
 

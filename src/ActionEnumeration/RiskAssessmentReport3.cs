@@ -21,10 +21,10 @@ namespace ActionEnumeration {
         List<Interfaces.Hazard> selectedHazards;
 
         /// <summary>
-        /// Binds the report to the case file returned by GetCurrentCaseFile.
+        /// Binds the report to the case file returned by CreateEmptyCaseFile.
         /// </summary>
         private RiskAssessmentReport3()
-            : this(BowTieReportSectionBase.GetCurrentCaseFile()) {}
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile()) {}
 
         /// <summary>
         /// Constructor.
@@ -114,7 +114,7 @@ namespace ActionEnumeration {
 
             Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
             // The file extension comes from the helper, so the path matches the format it writes.
-            string fileName = BowTieReportSectionBase.GetReportFilePath() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = ReportStrings.RptRiskAssessments_SubTitle;
             docx.SetFontBaseProperties(7f);
@@ -123,7 +123,7 @@ namespace ActionEnumeration {
             WriteEventSections(caseFile, docx);
             // The document must be saved before it can be opened.
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReportFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         /// <summary>

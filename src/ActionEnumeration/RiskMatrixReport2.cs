@@ -16,7 +16,7 @@ namespace ActionEnumeration
 		/// <summary>
 		/// The parameterless form binds the report to the case file currently open.
 		/// </summary>
-		private RiskMatrixReport2(): this(BowTieReportSectionBase.GetCurrentCaseFile())
+		private RiskMatrixReport2(): this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 		}
 		
@@ -67,7 +67,7 @@ namespace ActionEnumeration
         private void GenerateReport(BowTieCaseFile casefile, string reportTitle)
         {
             DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-            string targetFile = BowTieReportSectionBase.GetTempFileName() + docx.FileExtension;
+            string targetFile = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = reportTitle;
             docx.SubTitle = ReportStrings.RptRiskAssessments_SubTitle;
@@ -79,7 +79,7 @@ namespace ActionEnumeration
             UpdateRiskMatrixDefintions(casefile, docx);
             docx.SaveDocument(targetFile);
 
-            BowTieReportSectionBase.OpenDocument(targetFile);
+            BowTieReportSectionBase.FinishReport(targetFile);
         }
 
 

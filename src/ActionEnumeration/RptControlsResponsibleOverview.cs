@@ -13,7 +13,7 @@ namespace ActionEnumeration
         /// <summary>
         /// The parameterless form binds to the currently active case file.
         /// </summary>
-        private ResponsibleOverviewReport() : this(BowTieReportSectionBase.GetActiveCaseFile())
+        private ResponsibleOverviewReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         public ResponsibleOverviewReport(BowTieCaseFile caseFile) : base(caseFile)
@@ -114,7 +114,7 @@ namespace ActionEnumeration
 
             DocxHelper dxHlpr = DocxHelperFactory.DocRptFormattedDocx();
             // The output name is the report path plus the extension supplied by the helper.
-            string FullName = BowTieReportSectionBase.ReportOutputPath() + dxHlpr.FileExtension;
+            string FullName = BowTieReportSectionBase.GenerateOutputFileName() + dxHlpr.FileExtension;
 
             dxHlpr.CaseFileName = ReportTitle;
             dxHlpr.SubTitle = bowTieCaseFile.ToTerm(Title);
@@ -129,7 +129,7 @@ namespace ActionEnumeration
             #endregion // foreach (JobTitle jobTitle in lstJobTitle)
 
             dxHlpr.SaveDocument(FullName);
-            BowTieReportSectionBase.LaunchFile(FullName);
+            BowTieReportSectionBase.FinishReport(FullName);
 
         }
         /// <summary>

@@ -23,7 +23,7 @@ namespace ActionEnumeration
 		/// Uses the case file that is active when the report is created.
 		/// </summary>
 		private ScrapBookSpreadsheetReport()
-			: this(BowTieReportSectionBase.GetActiveCaseFile())
+			: this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 		}
 
@@ -152,7 +152,7 @@ namespace ActionEnumeration
 			Ralnono.XL.XLHelper xh = new Ralnono.XL.XLHelper();
 
             //Get the file name
-			string fileName = BowTieReportSectionBase.GetTemporaryFileName() + xh.FileExtension;
+			string fileName = BowTieReportSectionBase.GenerateOutputFileName() + xh.FileExtension;
 
 			//Turn off cell text wrapping
 			xh.UseCellTextWrapping = false;
@@ -189,7 +189,7 @@ namespace ActionEnumeration
 			//All done, so save and open the file
 			xh.SaveDocument(fileName);
 			// The spreadsheet is saved under a temporary name and then opened.
-			BowTieReportSectionBase.ShowDocument(fileName);
+			BowTieReportSectionBase.FinishReport(fileName);
         }
 
 		/// <summary>

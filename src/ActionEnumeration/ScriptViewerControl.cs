@@ -942,7 +942,7 @@ namespace ActionEnumeration
 			// rich text.
 			string tempName = Tordaza.BowTieXP.Data.UI.TempFiles.GetTempFilenameWithoutExtension() + ".rtf";
 			richTextBoxOutput.SaveFile(tempName);
-			BowTieReportSectionBase.RtfDisplayToolStripMenuItem_Click(tempName);
+			BowTieReportSectionBase.FinishReport(tempName);
 
 			this.Cursor = System.Windows.Forms.Cursors.Default;
 		}

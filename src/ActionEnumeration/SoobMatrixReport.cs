@@ -21,7 +21,7 @@ namespace ActionEnumeration
 		#region Obsolete, to satisfy VS Designer
 		//This is not acceptable in the live versions, but we have to put
 		//it here to make the formdesigner happy.
-		private SoobMatrixReport():this(BowTieReportSectionBase.GetNullCaseFile())
+		private SoobMatrixReport():this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 		}
 		#endregion
@@ -169,7 +169,7 @@ namespace ActionEnumeration
 
 			//Add the MatrixPage
 			IWorkbook l_Workbook = x.OpenDocument(true);
-			l_FileName = BowTieReportSectionBase.GetReportFileName() + x.FileExtension;
+			l_FileName = BowTieReportSectionBase.GenerateOutputFileName() + x.FileExtension;
 			if (pIncludeMatrixPage)
 			{
 				int[] l_IntArrayWidths = new int[] {20,60,60};
@@ -314,7 +314,7 @@ namespace ActionEnumeration
 			}
 
 			OnIReport_StatusUpdate(this, ReportStrings.RptSoobMatrix_Ready);
-			ShellExecute(l_FileName);
+			FinishReport(l_FileName);
 
 		}
 

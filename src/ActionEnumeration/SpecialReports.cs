@@ -20,7 +20,7 @@ namespace ActionEnumeration {
         /// paths.
         /// </summary>
         private TripodCaseFileReport ()
-            : this (BowTieReportSectionBase.DefaultCaseFile()) {
+            : this (BowTieReportSectionBase.CreateEmptyCaseFile()) {
         }
         /// <summary>
         /// Default Constructor
@@ -107,7 +107,7 @@ namespace ActionEnumeration {
 
             // The extension comes from the helper, so the temporary name always matches the format
             // it saves.
-            var TempCaseFileName            = BowTieReportSectionBase.GetTempFileBaseName() + xlHelper.FileExtension;
+            var TempCaseFileName            = BowTieReportSectionBase.GenerateOutputFileName() + xlHelper.FileExtension;
 
             xlHelper.CaseFileName                   = caseFileTitle;
             xlHelper.SubTitle                   = Title;
@@ -125,7 +125,7 @@ namespace ActionEnumeration {
             // The file is saved before it is opened, and both steps use the same temporary path.
             xlHelper.SaveDocument    ( TempCaseFileName);
 
-            BowTieReportSectionBase.OpenReportFile    (TempCaseFileName);
+            BowTieReportSectionBase.FinishReport    (TempCaseFileName);
         }
 
 
@@ -178,7 +178,7 @@ namespace ActionEnumeration {
         /// paths.
         /// </summary>
         private BscatCaseFileReport ()
-            : this (BowTieReportSectionBase.DefaultCaseFile()) {
+            : this (BowTieReportSectionBase.CreateEmptyCaseFile()) {
         }
         /// <summary>
         /// Default Constructor
@@ -257,7 +257,7 @@ namespace ActionEnumeration {
         {
             var xlHelper       = new Ralnono.XL.XLHelper ();
 
-            var TempCaseFileName            = BowTieReportSectionBase.GetTempFileBaseName() + xlHelper.FileExtension;
+            var TempCaseFileName            = BowTieReportSectionBase.GenerateOutputFileName() + xlHelper.FileExtension;
 
             xlHelper.CaseFileName                   = caseFileTitle;
             xlHelper.SubTitle                   = Title;
@@ -272,7 +272,7 @@ namespace ActionEnumeration {
 
             xlHelper.SaveDocument    ( TempCaseFileName);
 
-            BowTieReportSectionBase.OpenReportFile    (TempCaseFileName);
+            BowTieReportSectionBase.FinishReport    (TempCaseFileName);
         }
 
         //--------------------------------
@@ -323,7 +323,7 @@ namespace ActionEnumeration
             #region Constructors (2)
 
             private TextDocumentReport()
-                : this(BowTieReportSectionBase.DefaultCaseFile())
+                : this(BowTieReportSectionBase.CreateEmptyCaseFile())
             {
             }
             /// <summary>
@@ -395,7 +395,7 @@ namespace ActionEnumeration
             {
                 var docxHelper = DocxHelperFactory.Create();
 
-                var TempCaseFileName = BowTieReportSectionBase.GetTempFileBaseName() + docxHelper.FileExtension;
+                var TempCaseFileName = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
 
                 docxHelper.CaseFileName = caseFileTitle;
                 docxHelper.SubTitle = caseFile.ToTerm(Title);
@@ -414,7 +414,7 @@ namespace ActionEnumeration
                 docxHelper.Write(Text);
                 docxHelper.SaveDocument(TempCaseFileName);
 
-                BowTieReportSectionBase.OpenReportFile(TempCaseFileName);
+                BowTieReportSectionBase.FinishReport(TempCaseFileName);
             }
             #endregion Private Methods
         }

@@ -13,7 +13,7 @@ namespace ActionEnumeration
 	{
 		#region Private
 		private SystemListReport()
-			: this(BowTieReportSectionBase.GetCurrentFile()) { }
+			: this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 
 		public SystemListReport(BowTieCaseFile caseFile)
 			: base(caseFile)
@@ -55,7 +55,7 @@ namespace ActionEnumeration
 		private void ProcessReport(BowTieCaseFile f, string fileBaseName)
 		{
 			XLHelper xlDoc = new XLHelper();
-			string filePath = BowTieReportSectionBase.GetWriteFileLocation() + xlDoc.FileExtension;
+			string filePath = BowTieReportSectionBase.GenerateOutputFileName() + xlDoc.FileExtension;
 			xlDoc.CaseFileName = fileBaseName;
 			xlDoc.SubTitle = f.ToTerm(ReportStrings.RptListSystems_SubTitle);
 			// Font size 8, no wrapping and absolute widths are set on the helper before
@@ -66,7 +66,7 @@ namespace ActionEnumeration
 			xlDoc.OpenDocument(true);
 			ProcessReport(f, fileBaseName, xlDoc);
 			xlDoc.SaveDocument(filePath);
-			BowTieReportSectionBase.OpenFile(filePath);
+			BowTieReportSectionBase.FinishReport(filePath);
 		}
 
 		private void ProcessReport(BowTieCaseFile f, string fileBaseName, XLHelper rptGenerator)

@@ -17,7 +17,7 @@ namespace ActionEnumeration
 	{
 		#region Private
 		private ThreatsAndConsequencesReport()
-			: this(BowTieReportSectionBase.GetCurrentFile()) { }
+			: this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 
 		public ThreatsAndConsequencesReport(BowTieCaseFile caseFile)
 			: base(caseFile)
@@ -58,10 +58,10 @@ namespace ActionEnumeration
         {
             DocxHelper docxDoc = new DocxHelper();
 			docxDoc.OpenDocument(true);
-            string filePath = BowTieReportSectionBase.GetWriteFileLocation() + docxDoc.FileExtension;
+            string filePath = BowTieReportSectionBase.GenerateOutputFileName() + docxDoc.FileExtension;
             ProcessReport(f, fileBaseName, docxDoc);
             docxDoc.SaveDocument(filePath);
-            BowTieReportSectionBase.OpenFile(filePath);
+            BowTieReportSectionBase.FinishReport(filePath);
         }
 
         private void ProcessReport(BowTieCaseFile f, string fileBaseName, DocxHelper rptGenerator)

@@ -16,7 +16,7 @@ namespace ActionEnumeration
    {
       #region IBowTieReport Members
 
-      private TimelineReport() : this(GetDefaultCaseFile())
+      private TimelineReport() : this(CreateEmptyCaseFile())
       {
       }
 
@@ -100,7 +100,7 @@ namespace ActionEnumeration
          if(Incident == null)
             return;
 
-         string fileName = BowTieReportSectionBase.GetTempFileName() + "." + "xlsx";
+         string fileName = BowTieReportSectionBase.GenerateOutputFileName() + "." + "xlsx";
 
 
          string subTitle = caseFile.ToTerm(Incident.Text);
@@ -123,7 +123,7 @@ namespace ActionEnumeration
          WriteTimeline(helper, caseFile, Incident);
 
          helper.SaveDocument(fileName);
-         BowTieReportSectionBase.ShowDocument(fileName);
+         BowTieReportSectionBase.FinishReport(fileName);
       }
 
       //////////////////////////////////////////////////

@@ -27,7 +27,7 @@ namespace ActionEnumeration
         /// Binds the report to the case file that is active when the instance is created.
         /// </summary>
         private TripodReport()
-            : this(BowTieReportSectionBase.GetActiveCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -151,7 +151,7 @@ namespace ActionEnumeration
             }
 
             DocxHelper sp = DocxHelperFactory.CreateDocxHelper();
-            string filepath = BowTieReportSectionBase.GetTemporaryFilePath()
+            string filepath = BowTieReportSectionBase.GenerateOutputFileName()
                 + sp.FileExtension;
 
             string subTitle = caseFile.ToTerm(this.Title);
@@ -183,7 +183,7 @@ namespace ActionEnumeration
             }
 
             sp.SaveDocument(filepath);
-            BowTieReportSectionBase.OpenExportedFile(filepath);
+            BowTieReportSectionBase.FinishReport(filepath);
 
         }
 

@@ -8,7 +8,7 @@ namespace ActionEnumeration
 	public sealed class TripodReport2 : BowTieReportSectionBase, Tordaza.BowTieXP.Data.IHasTreeViewFilterTopLevelCriteria
 	{
 		TripodReport2() :
-			this(BowTieReportSectionBase.CreateDefaultCaseFile()) { }
+			this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 
 		public TripodReport2(Tordaza.BowTieXP.Data.BowTieCaseFile caseFile) : base(caseFile) { this.InList = true; }
 
@@ -99,7 +99,7 @@ namespace ActionEnumeration
 			string subTitle = caseFile.ToTerm(this.Title);
 			Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocxHelper();
 			// The extension comes from the helper, so the file name matches the format it saves.
-			string filePath = BowTieReportSectionBase.GetTemporaryReportPath() + docx.FileExtension;
+			string filePath = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.CaseFileName = caseFileName;
 			docx.SubTitle = subTitle;
 			docx.SetFontBaseProperties(9.0f);
@@ -127,7 +127,7 @@ namespace ActionEnumeration
 			// The file is saved and opened only once, after every diagram is written. If any
 			// section throws, nothing is saved.
 			docx.SaveDocument(filePath);
-			OpenReport(filePath);
+			FinishReport(filePath);
 		}
 
 		private void CreateNarrative(Ralnono.OpenXml.Docx.DocxHelper docx, Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, Tordaza.BowTieXP.Data.Incidents.IncidentDiagram incidentDiagram)

@@ -63,7 +63,7 @@ namespace ActionEnumeration {
             }
             String subTitle = Title + " for " + CaseFileTitle;
             DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
-            String text = GetReportFileName() + docxHelper.FileExtension;
+            String text = GenerateOutputFileName() + docxHelper.FileExtension;
             docxHelper.CaseFileName = caseFileTitle;
             docxHelper.SubTitle = subTitle;
 
@@ -71,7 +71,7 @@ namespace ActionEnumeration {
             WriteWikiGroups(docxHelper, caseFile);
 
             docxHelper.SaveDocument(text);
-            OpenReportFile(text);
+            FinishReport(text);
         }
 
         private void WriteWikiGroups(DocxHelper helper, BowTieCaseFile caseFile) {

@@ -21,7 +21,7 @@ namespace BowTieReports
 
         private Operation _operation;
 		private ActivitiesByResponsibleReport()
-			: this(BowTieReportSectionBase.CreateDefaultCaseFile())
+			: this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 		}
 
@@ -177,7 +177,7 @@ namespace BowTieReports
 
             DocxHelper docHlpr = DocxHelperFactory.NewDocxHelper();
 
-            string tempFilePath = BowTieReportSectionBase.GetTempFileBaseName() + docHlpr.FileExtension;
+            string tempFilePath = BowTieReportSectionBase.GenerateOutputFileName() + docHlpr.FileExtension;
 
             docHlpr.SetFontBaseProperties(7);
             docHlpr.CaseFileName = caseFileTitle;
@@ -336,7 +336,7 @@ namespace BowTieReports
             // the temporary file.
             docHlpr.SaveDocument(tempFilePath);
             
-            BowTieReportSectionBase.OpenReportFileExternally(tempFilePath);
+            BowTieReportSectionBase.FinishReport(tempFilePath);
         }
 	}
 }

@@ -14,7 +14,7 @@ namespace BowTieReports
 	public sealed class ActivitiesByResponsibleReport2 : BowTieReportSectionBase, Tordaza.BowTieXP.Data.IHasTreeViewFilterTopLevelCriteria
 	{
 		private Operation _cboOperation;
-		private ActivitiesByResponsibleReport2() : this(BowTieReportSectionBase.GetCurrentCaseFile()){}
+		private ActivitiesByResponsibleReport2() : this(BowTieReportSectionBase.CreateEmptyCaseFile()){}
 		public ActivitiesByResponsibleReport2(BowTieCaseFile bowTieCaseFile) : base(bowTieCaseFile){}
 
 		private void GenerateForFirstOperation()
@@ -154,7 +154,7 @@ namespace BowTieReports
 			string strSubTitle = bowTieCaseFile.ToTerm(string.Format(ReportStrings.RptActivitiesOfAnOperationByResponsible_SubTitle, operation.Text));
 			
 			DocxHelper docx = DocxHelperFactory.Create();
-			string filePath = BowTieReportSectionBase.GetReportFilePath() + docx.FileExtension;
+			string filePath = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.SetFontBaseProperties(7);
 			docx.CaseFileName = caseFileName;
 			docx.SubTitle = strSubTitle;
@@ -281,7 +281,7 @@ namespace BowTieReports
 
 			// The file must be saved before it can be opened.
 			docx.SaveDocument(filePath);
-			BowTieReportSectionBase.OpenReportDocument(filePath);
+			BowTieReportSectionBase.FinishReport(filePath);
 		}
 
 		#endregion

@@ -18,7 +18,7 @@ namespace BowTieReports
         /// <summary>
         /// The parameterless constructor binds the report to the current case file.
         /// </summary>
-        private BowTieCaseFileReport3() : this(BowTieReportSectionBase.GetCurrentCaseFile())
+        private BowTieCaseFileReport3() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -78,7 +78,7 @@ namespace BowTieReports
             Dictionary<Question, List<Questionnaire>> questionnairesByQuestion = new Dictionary<Question, List<Questionnaire>>();
             Setup(caseFile, controlsByQuestion, activitiesByQuestion, questionnairesByQuestion);
             DocxHelper doc = DocxHelperFactory.GetDocReportHelper();
-            string outputDocFileName = BowTieReportSectionBase.GetTempReportFilePath() + doc.FileExtension;
+            string outputDocFileName = BowTieReportSectionBase.GenerateOutputFileName() + doc.FileExtension;
             doc.CaseFileName = caseFileTitle;
             doc.SubTitle = termSubTitle;
             doc.SetFontBaseProperties(9.0F);
@@ -97,7 +97,7 @@ namespace BowTieReports
             }
 
             doc.SaveDocument(outputDocFileName);
-            BowTieReportSectionBase.OpenReportDocument(outputDocFileName);
+            BowTieReportSectionBase.FinishReport(outputDocFileName);
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace BowTieReports
         /// Creates the report for the active case file.
         /// </summary>
         private BowTieControlsExcelReport()
-            : this(BowTieReportSectionBase.GetActiveCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         { }
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace BowTieReports
             xlHelper.SetFontBaseProperties(8);
             // The file name must be built after OpenDocument, because the extension is read from
             // the opened helper.
-            string filename = BowTieReportSectionBase.GetReportFileName() + xlHelper.FileExtension;
+            string filename = BowTieReportSectionBase.GenerateOutputFileName() + xlHelper.FileExtension;
 
             // Generate Header
             generateHeader(caseFile, xlHelper);
@@ -167,7 +167,7 @@ namespace BowTieReports
             }
 
             xlHelper.SaveDocument(filename);
-            BowTieReportSectionBase.ShowReport(filename);
+            BowTieReportSectionBase.FinishReport(filename);
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace BowTieReports
     /// </summary>
     public sealed class BowTieDiagramReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
-        private BowTieDiagramReport() : this(BowTieReportSectionBase.CreateDefaultCaseFile())
+        private BowTieDiagramReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         
@@ -118,7 +118,7 @@ namespace BowTieReports
             // A blank or whitespace-only title is replaced so the document always has a heading.
             if (title.Trim().Length == 0) title = ReportStrings.Report_Untitled;
             DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-            string fileName = BowTieReportSectionBase.GetTempFileBaseName() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
             docx.SetFontBaseProperties(8);
             docx.CaseFileName = title;
             docx.SubTitle = subtitle;
@@ -156,7 +156,7 @@ namespace BowTieReports
             }
 
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReportFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         private void WriteHazard(BowTieCaseFile caseFile, DocxHelper docx, Hazard

@@ -11,7 +11,7 @@ using SpreadsheetGear;
 namespace BowTieReports {
 	public sealed class BowTieMethodOverallReport : BowTieReportSectionBase
 	{
-		private BowTieMethodOverallReport() :this(CreateDefaultCaseFile())
+		private BowTieMethodOverallReport() :this(CreateEmptyCaseFile())
 		{
 		}
 
@@ -123,7 +123,7 @@ namespace BowTieReports {
 			}
 
 			XLHelper oXLHHelper = new XLHelper();
-			String lcLOutputFileName = GetTemporaryFileName() + oXLHHelper.FileExtension;
+			String lcLOutputFileName = GenerateOutputFileName() + oXLHHelper.FileExtension;
 
 			oXLHHelper.FontFamily = StringTable.GetResourceString(91739) ;
 			oXLHHelper.SetFontBaseProperties(10F);
@@ -148,7 +148,7 @@ namespace BowTieReports {
 
 
 			oXLHHelper.SaveDocument(lcLOutputFileName);
-			OpenFile(lcLOutputFileName);
+			FinishReport(lcLOutputFileName);
 		}
 
 		/// <summary>

@@ -26,7 +26,7 @@ namespace BowTieReports
         /// Binds the report to the case file that is current at construction time.
         /// </summary>
         private CaseFileSpreadsheetExport()
-            : this(BowTieReportSectionBase.GetCurrentCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -131,7 +131,7 @@ namespace BowTieReports
             XLHelper helper = new XLHelper();
             // The file goes to a temporary report path with the helper's own extension; it is
             // saved and then opened at the end.
-            string text = BowTieReportSectionBase.GetTempReportPath() + helper.FileExtension;
+            string text = BowTieReportSectionBase.GenerateOutputFileName() + helper.FileExtension;
             helper.CaseFileName = caseFileName;
             helper.SubTitle = Title;
             helper.SetFontBaseProperties(9f);
@@ -194,7 +194,7 @@ namespace BowTieReports
                 }
             }
             helper.SaveDocument(text);
-            BowTieReportSectionBase.OpenReportFile(text);
+            BowTieReportSectionBase.FinishReport(text);
         }
 
         void WriteQuestionnaire(BowTieCaseFile caseFile, XLHelper helper, Questionnaire questionnaire)

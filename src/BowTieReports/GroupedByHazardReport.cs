@@ -33,7 +33,7 @@ namespace BowTieReports
         #endregion
 
         #region Constructors
-        private GroupedByHazardReport() : this(GetBowTieFileEditor())
+        private GroupedByHazardReport() : this(CreateEmptyCaseFile())
         {
         }
 
@@ -73,7 +73,7 @@ namespace BowTieReports
             docx.SetFontBaseProperties(8f);
             // The temporary path comes without an extension, so the helper's extension is appended
             // to it.
-            string uri = GetPublicTemporaryDocumentPath() + docx.FileExtension;
+            string uri = GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseFileTitle1;
             docx.SubTitle = title;
             DocxHelperFactory.SetDocxHeaderFooter(docx, true);
@@ -163,7 +163,7 @@ namespace BowTieReports
             //  Save the word document
             docx.SaveDocument(uri);
             // Launched only after the save, because the file is opened from that same path.
-            LaunchWordDocFileName(uri);
+            FinishReport(uri);
         }
         #endregion
 

@@ -11,7 +11,7 @@ namespace BowTieReports
     public sealed class HazardDiagramsReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
         #region Constructors 
-        private HazardDiagramsReport() : this(BowTieReportSectionBase.GetDefaultCaseFile()) { }
+        private HazardDiagramsReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 
         /// <summary>
         /// standard constructor with case file param, need the case file to
@@ -115,7 +115,7 @@ namespace BowTieReports
             // generate a hazards table
             Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
             // The document extension is appended so the temporary file is opened as a Word file.
-            string tempFilename = BowTieReportSectionBase.GetTempFileName() + docx.FileExtension;
+            string tempFilename = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.SetFontBaseProperties(8.0f);
             docx.CaseFileName = caseFileName;
@@ -158,7 +158,7 @@ namespace BowTieReports
             docx.SaveDocument(tempFilename);
             
             // and show it
-            BowTieReportSectionBase.ShowDocument(tempFilename);
+            BowTieReportSectionBase.FinishReport(tempFilename);
         }
 
 

@@ -19,7 +19,7 @@ namespace BowTieReports {
         /// <summary>
         /// Binds the report to the current case file.
         /// </summary>
-        private HazardRegisterReport() : this(BowTieReportSectionBase.CurrentCaseFile()) { }
+        private HazardRegisterReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
         /// <summary>
         /// There is one width for each of the six columns, indices 0 to 5. The header, hazard and
         /// control rows all use this array, so its length sets how many cells each row has.
@@ -91,7 +91,7 @@ namespace BowTieReports {
             XLHelper xlHelper = new XLHelper();
 
             // Generate a file name for the document
-            string path = BowTieReportSectionBase.GetTempFileName() + xlHelper.FileExtension;
+            string path = BowTieReportSectionBase.GenerateOutputFileName() + xlHelper.FileExtension;
 
             // Setup fonts
             xlHelper.SetFontBaseProperties(8f);
@@ -138,7 +138,7 @@ namespace BowTieReports {
             xlHelper.MoveToTop();
             xlHelper.ClearGroupingStack();
             xlHelper.SaveDocument(path);
-            BowTieReportSectionBase.ShowDocument(path);
+            BowTieReportSectionBase.FinishReport(path);
         }
 
         private void WriteBowTieGroup(BowTieCaseFile caseFile, XLHelper xlHelper, BowTieGroup bowTieGroup) {

@@ -13,7 +13,7 @@ namespace BowTieReports {
         public List<FillOut> FillOuts = null;
         public List<Questionnaire> Questionnaires = null;
 
-        private QuestionnaireFollowUpReport() : this(BowTieReportSectionBase.GetCurrentCaseFile()) {
+        private QuestionnaireFollowUpReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) {
         }
 
         public QuestionnaireFollowUpReport(BowTieCaseFile caseFile) : base(caseFile) {
@@ -70,13 +70,13 @@ namespace BowTieReports {
             xlHelper.SetFontBaseProperties(8);
             xlHelper.UseCellWidthPercentages = false;
             xlHelper.CaseFileName = caseFileName;
-            string status = BowTieReportSectionBase.GetUniqueTempFileName() + xlHelper.FileExtension;
+            string status = BowTieReportSectionBase.GenerateOutputFileName() + xlHelper.FileExtension;
 
             ExportDataIntoWorkbook(bowTieCaseFile, caseFileName, xlHelper);
             
             // The workbook must be saved before the shell opens the file.
             xlHelper.SaveDocument(status);
-            BowTieReportSectionBase.ShellExecWithWorkaround(status);
+            BowTieReportSectionBase.FinishReport(status);
         }
 
         private void ExportDataIntoWorkbook(BowTieCaseFile bowTieCaseFile, string caseFileName,

@@ -20,7 +20,7 @@ namespace BowTieReports
         /// <summary>
         /// Binds the report to whichever case file is active when the instance is created.
         /// </summary>
-        private QuestionnaireResultsReport() : this(BowTieReportSectionBase.GetActiveCaseFile())
+        private QuestionnaireResultsReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         public QuestionnaireResultsReport(BowTieCaseFile caseFile) : base(caseFile)
@@ -105,7 +105,7 @@ namespace BowTieReports
 		private void WriteReport(Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, string caseFileTitle)
 		{
 			Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-			string fileName = BowTieReportSectionBase.GetReportFilePath() + docx.FileExtension;
+			string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.CaseFileName = caseFileTitle;
 			docx.SubTitle = (caseFile.ToTerm(this.Title));
 			docx.SetFontBaseProperties(9f);
@@ -156,7 +156,7 @@ namespace BowTieReports
 				}
 			}
 			docx.SaveDocument(fileName);
-			BowTieReportSectionBase.OpenReportFile(fileName);
+			BowTieReportSectionBase.FinishReport(fileName);
 		}
 		private void WriteQuestionnaire(Tordaza.BowTieXP.Data.BowTieCaseFile   caseFile, Ralnono.OpenXml.Docx.DocxHelper     docx, Tordaza.BowTieXP.Data.Questionnaire questionnaire, bool newPage)
 		{

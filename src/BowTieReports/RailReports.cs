@@ -19,7 +19,7 @@ namespace BowTieReports
 	public sealed class HazardActionReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
 	{
 		#region Constructor
-		private HazardActionReport() : this(BowTieReportSectionBase.CaseFileProvider()) { }
+		private HazardActionReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 		#endregion Constructor
 
 		#region C'tor
@@ -60,7 +60,7 @@ namespace BowTieReports
 			// each later group gets a page break, even when Generate runs twice.
 			_firstPagesOfSections = true;
 			DocxHelper docx = DocxHelperFactory.NewDocxHelper();
-			string elastiFilename = BowTieReportSectionBase.WorkingFileName() + docx.FileExtension;
+			string elastiFilename = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.CaseFileName = caseFileTitle;
 			docx.SubTitle = caseFile.ToTerm(Title);
 			docx.SetFontBaseProperties(9f);
@@ -125,7 +125,7 @@ namespace BowTieReports
 				docx.NewLine();
 			}
 			docx.SaveDocument(elastiFilename);
-			BowTieReportSectionBase.ViewDocumentInWordProcessor(elastiFilename);
+			BowTieReportSectionBase.FinishReport(elastiFilename);
 		}
 		private void ProcessBowTieGroup(BowTieCaseFile caseFile, DocxHelper docx, BowTieGroup rail, Dictionary<Hazard, List<Tordaza.BowTieXP.Data.Action>> actionsByHazard)
 		{
@@ -211,7 +211,7 @@ namespace BowTieReports
 	public sealed class TripodIncidentReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
 	{
 		#region Constructor
-		private TripodIncidentReport() : this(BowTieReportSectionBase.CaseFileProvider()) { }
+		private TripodIncidentReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 		#endregion Constructor
 
 
@@ -251,7 +251,7 @@ namespace BowTieReports
 		private void Report(BowTieCaseFile caseFile, string caseFileTitle)
 		{
 			DocxHelper docx = DocxHelperFactory.NewDocxHelper();
-			string elastiFilename = BowTieReportSectionBase.WorkingFileName() + docx.FileExtension;
+			string elastiFilename = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.SetFontBaseProperties(8f);
 			docx.CaseFileName = caseFileTitle;
 			docx.SubTitle = caseFile.ToTerm(Title);
@@ -310,7 +310,7 @@ namespace BowTieReports
 				}
 			}
 			docx.SaveDocument(elastiFilename);
-			BowTieReportSectionBase.ViewDocumentInWordProcessor(elastiFilename);
+			BowTieReportSectionBase.FinishReport(elastiFilename);
 		}
 		private void InsertInformativeContents(DocxHelper docx, BowTieCaseFile caseFile, Dictionary<BrfCode, List<Entity>> counts, string tableTitle)
 		{

@@ -21,7 +21,7 @@ namespace BowTieReports
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     private IEnumerable<IncidentDiagram> _incidentDiagrams;
 
-    private RcaCategoryCountReport() : this(BowTieReportSectionBase.GetDefaultCaseFile()) { }                 // Needed for xml serialization to work
+    private RcaCategoryCountReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }                 // Needed for xml serialization to work
 
     private List<IncidentDiagram> _incidentDiagrams2 = null;
     private IEnumerable<RcaEvent> _rcaEvents = null;
@@ -135,7 +135,7 @@ namespace BowTieReports
     private void GenerateIncidentLog()
     {
       XLHelper helper = new XLHelper();
-      string newFileName = BowTieReportSectionBase.GenerateNewFileIntoTempDir() + helper.FileExtension;
+      string newFileName = BowTieReportSectionBase.GenerateOutputFileName() + helper.FileExtension;
       helper.FontFamily = StringTable.GetResourceString(387814) /*Arial*/;
       helper.SetFontBaseProperties(8F);
       helper.OpenDocument(true);
@@ -173,7 +173,7 @@ namespace BowTieReports
       // incident list.
       helper.Workbook.Worksheets[0].Select();
       helper.SaveDocument(newFileName);
-      BowTieReportSectionBase.RunFile(newFileName);                                           // Open in associated application
+      BowTieReportSectionBase.FinishReport(newFileName);                                           // Open in associated application
     }
 
 

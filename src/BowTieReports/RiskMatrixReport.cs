@@ -15,7 +15,7 @@ namespace BowTieReports
         /// The parameterless constructor uses the default case file.
         /// </summary>
         private RiskMatrixReport()
-            : this(BowTieReportSectionBase.GetDefaultCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -73,7 +73,7 @@ namespace BowTieReports
         private void BuildDocument(BowTieCaseFile caseFile, string caseFileTitle)
         {
             DocxHelper writer = DocxHelperFactory.CreateDocumentWriter();
-            string filePath = BowTieReportSectionBase.GetValidDocFilePath() + writer.FileExtension;
+            string filePath = BowTieReportSectionBase.GenerateOutputFileName() + writer.FileExtension;
             writer.CaseFileName = caseFileTitle;
             writer.SubTitle = caseFile.ToTerm(ReportStrings.RptMatrixOrderedConsequences_SubTitle);
             writer.SetFontBaseProperties(7f);
@@ -100,7 +100,7 @@ namespace BowTieReports
                 }
             }
             writer.SaveDocument(filePath);
-            BowTieReportSectionBase.AddToTargetFiles(filePath);
+            BowTieReportSectionBase.FinishReport(filePath);
         }
 
         private void WriteHazardSection(BowTieCaseFile caseFile, DocxHelper writer, Hazard hazard)

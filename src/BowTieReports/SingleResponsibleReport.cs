@@ -40,7 +40,7 @@ namespace BowTieReports
         #endregion
 
         #region Constructors
-        private SingleResponsibleReport() : this(GetBowTieFileEditor())
+        private SingleResponsibleReport() : this(CreateEmptyCaseFile())
         {
         }
 
@@ -76,7 +76,7 @@ namespace BowTieReports
             string title1 = caseFileEditor.ToTerm(string.Format(ReportStrings.RptActivitiesBySingleResponsible_SubTitle, jobTitle.Description));
 
             DocxHelper docx = DocxHelperFactory.GetNewDocxHelper();
-            string uri = GetPublicTemporaryDocumentPath() + docx.FileExtension;
+            string uri = GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseFileTitle1;
             docx.SubTitle = title1;
             docx.SetFontBaseProperties(7f);
@@ -85,7 +85,7 @@ namespace BowTieReports
 
             //  Save the word document
             docx.SaveDocument(uri);
-            LaunchWordDocFileName(uri);
+            FinishReport(uri);
         }
         void RptGenerateJobAndActivitiesFromHazard(BowTieCaseFile caseFileEditor, DocxHelper report, JobTitle jobTitle, string caseFileTitle1)
         {

@@ -23,7 +23,7 @@ namespace BowTieReports
         #region Constructor
 
         private SoobDiffReport()
-            : this(BowTieReportSectionBase.MakeDummyCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -155,7 +155,7 @@ namespace BowTieReports
                 DocxHelper docX = DocxHelperFactory.GetDocxFormatter();
 
                 // The file name comes from a unique temp path plus the formatter's own extension.
-                string outputfile = BowTieReportSectionBase.GetUniqueFilenameInTempDir() + docX.FileExtension;
+                string outputfile = BowTieReportSectionBase.GenerateOutputFileName() + docX.FileExtension;
                 
                 // We now reduce the section results down to the ones we are interested in. We don't want to print all
                 // Sections to our Report.
@@ -240,7 +240,7 @@ namespace BowTieReports
 
                 // The document must be saved before it can be opened.
                 docX.SaveDocument(outputfile);
-                ShowCreatedFile(outputfile);
+                FinishReport(outputfile);
             }
         }
 
