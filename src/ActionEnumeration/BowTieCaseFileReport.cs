@@ -571,7 +571,7 @@ namespace ActionEnumeration
 			Tordaza.BowTieXP.Data.Hazard hazard,
 			FilterStack filters)
 		{
-			ImageOptions imageOptions = BowTieReportSectionBase.GetImageOptions();
+			ImageOptions imageOptions = BowTieReportSectionBase.CreateImageOptions();
 			// The stream is disposed when the using block ends, so InsertImage must have read the
 			// image by then.
 			using (MemoryStream ms = new MemoryStream())

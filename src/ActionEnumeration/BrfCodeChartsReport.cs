@@ -141,7 +141,7 @@ namespace ActionEnumeration
                 }
 
                 // Rendered at 1000x500 and inserted at 1600x800, which keeps the 2:1 aspect ratio.
-                using (Chart barChart = CreateBarChart(new Size(1000, 500), "", barPoints)) {
+                using (Chart barChart = CreateChart(new Size(1000, 500), "", barPoints, SeriesChartType.Column)) {
                     using (Image barImage = ChartToImage(barChart, ChartImageFormat.Png)) {
                         doc.NewLine();
                         doc.InsertImage(barImage, 1600, 800, null);
@@ -171,7 +171,7 @@ namespace ActionEnumeration
                     }
                 }
                 // Rendered and inserted square, at 600x600 and then 1000x1000.
-                using (Chart pieChart = CreatePieChart(new Size(600, 600), "", piePoints)) {
+                using (Chart pieChart = CreateChart(new Size(600, 600), "", piePoints, SeriesChartType.Pie)) {
                     using (Image pieImage = ChartToImage(pieChart, ChartImageFormat.Png)) {
                         doc.NewLine();
                         doc.InsertImage(pieImage, 1000, 1000, null);

@@ -226,15 +226,15 @@ namespace ActionEnumeration
             DialogResult drp = MessageBox.Show(StringTable.GetResourceString(8270), StringTable.GetResourceString(8323), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
             if (drp == DialogResult.Yes)
             {
-                this.m_treeView_Data.m_structureData = true;
+                this.m_treeView_Data.DetailedLayout = true;
             }
             else if (drp == DialogResult.No)
             {
-                this.m_treeView_Data.m_structureData = false;
+                this.m_treeView_Data.DetailedLayout = false;
             }
             else
             {
-                // Cancel leaves m_structureData as it was.
+                // Cancel leaves DetailedLayout as it was.
                 return;
             }
         }

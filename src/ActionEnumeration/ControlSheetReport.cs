@@ -886,7 +886,7 @@ namespace ActionEnumeration
 			, AdHocFilter filter)
 		{
 			FilterStack filters = new FilterStack(DiagramFilterMode.HideNonSelected, new IBowTieFilter[] { filter });
-			ImageOptions options = BowTieReportSectionBase.GetImageOptions();
+			ImageOptions options = BowTieReportSectionBase.CreateImageOptions();
 			// Each diagram gets its own stream, released after it is inserted.
 			using (MemoryStream stream = new MemoryStream())
 			{

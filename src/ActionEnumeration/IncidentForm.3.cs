@@ -94,7 +94,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((ControlRegisterReport2)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -105,7 +105,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((ActivityListWithControlsReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -116,7 +116,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((BowTieControlsReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -127,7 +127,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((ControlRegisterReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -155,7 +155,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((HazardsReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -166,7 +166,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((BowTieDiagramReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -177,7 +177,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((HazardDiagramsReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -188,7 +188,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     // Hazards are assigned only on OK, which leaves the report's Hazards untouched
@@ -202,7 +202,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((HazardOverviewReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -213,7 +213,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((HazardWorksheetReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -318,7 +318,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((RiskAssessmentReport3)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -329,7 +329,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((RiskAssessmentReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -340,7 +340,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((RiskAssessmentReport2)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -354,7 +354,7 @@ namespace ActionEnumeration {
                     // This branch, like several others, passes the report instance to Initialize
                     // as a third argument. Keep that argument when merging these branches with the
                     // plain two-argument ones.
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((FlatControlRegisterReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -365,7 +365,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((FlatHazardRegisterReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -376,7 +376,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((AggregatedConsequencesReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -387,7 +387,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((HazardActionReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -398,7 +398,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((BowTieControlsExcelReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -409,7 +409,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((TopEventRiskAssessmentReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -420,7 +420,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((EscalationFactorsWithoutControlsReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -431,7 +431,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((HazardRegisterReport4)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -442,7 +442,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((BowTieReportForm)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -453,7 +453,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((HazardCentricReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -474,7 +474,7 @@ namespace ActionEnumeration {
                     entities = filtered.ToArray();
                     // The entities are incident diagrams, but the form is typed on Incident, which
                     // is the type used to group them in the picker.
-                    form.Initialize<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((BowTieCaseReport)report).SelectedIncidentDiagrams =
@@ -491,7 +491,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = filtered.ToArray();
                     // This incident branch also passes the report instance to the form.
-                    form.Initialize<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities, report);
+                    form.Setup<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities, report);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((IncidentDiagramReport)report).IncidentDiagrams =
@@ -507,7 +507,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = filtered.ToArray();
-                    form.Initialize<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((RcaFailureStateReport)report).IncidentDiagrams =
@@ -523,7 +523,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = filtered.ToArray();
-                    form.Initialize<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((RcaCategoryCountReport)report).IncidentDiagrams =
@@ -539,7 +539,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = filtered.ToArray();
-                    form.Initialize<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((TripodReport2)report).SelectedIncidentDiagrams =
@@ -555,7 +555,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = filtered.ToArray();
-                    form.Initialize<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((TripodReport)report).TripodDiagrams =
@@ -571,7 +571,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = filtered.ToArray();
-                    form.Initialize<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((TripodIncidentReport)report).TripodDiagrams =
@@ -587,7 +587,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = filtered.ToArray();
-                    form.Initialize<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((RcaReport)report).RcaDiagrams =
@@ -606,7 +606,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     // Hazards are assigned only on OK, so a cancel does not overwrite the report's
@@ -637,7 +637,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = filtered.ToArray();
-                    form.Initialize<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.Incidents.Incident>(file, entities);
                     // Timeline reports proceed on OK alone, even with an empty selection.
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -821,7 +821,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((CaseFileReport)report).Hazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -832,7 +832,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((RegisterSpreadsheetReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -846,7 +846,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     // Every fill-out in the audits, at any depth, is offered to the user.
                     entities = caseFile.Audits.AllRecursiveFillOuts;
-                    form.Initialize<Tordaza.BowTieXP.Data.Questionnaire>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.Questionnaire>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     if(result == System.Windows.Forms.DialogResult.OK) {
                         // The same two-dialog chain as the questionnaire writer. proceed is forced
@@ -882,7 +882,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.Audits.AllRecursiveFillOuts;
-                    form.Initialize<Tordaza.BowTieXP.Data.Questionnaire>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.Questionnaire>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     if(proceed) {
@@ -899,7 +899,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.Audits.AllRecursiveFillOuts;
-                    form.Initialize<Tordaza.BowTieXP.Data.Questionnaire>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.Questionnaire>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     if(proceed) {
@@ -914,7 +914,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.Audits.AllRecursiveFillOuts;
-                    form.Initialize<Tordaza.BowTieXP.Data.Questionnaire>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.Questionnaire>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     // Fill-outs are assigned whatever the result, but generation still requires
                     // OK.
@@ -927,7 +927,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.Audits.AllRecursiveFillOuts;
-                    form.Initialize<Tordaza.BowTieXP.Data.Questionnaire>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.Questionnaire>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     if(proceed) {
@@ -942,7 +942,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((HazardRegisterReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -953,7 +953,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((HazardActionReport2)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -964,7 +964,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((BowTieGroupFilter)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -975,7 +975,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((HazardJobTitleReport)report).HazardList = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -986,7 +986,7 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
                     entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
-                    form.Initialize<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
+                    form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((HazardRegisterReport2)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
@@ -1000,7 +1000,7 @@ namespace ActionEnumeration {
                     // JobTitle. The report is also passed to the form.
                     entities = System.Linq.Enumerable.ToArray(caseFile.JobTitles.GetAllContainedOfType<Tordaza.BowTieXP.Data.JobTitle>());
                     // Passing the report here matches the other three-argument Initialize calls.
-                    form.Initialize<Tordaza.BowTieXP.Data.JobTitle>(file, entities, report);
+                    form.Setup<Tordaza.BowTieXP.Data.JobTitle>(file, entities, report);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((ResponsibleActivitiesReport)report).SelectedJobTitles = dialog.GetEntities<Tordaza.BowTieXP.Data.JobTitle>();

@@ -202,7 +202,7 @@ namespace ActionEnumeration
                         {
                             // Builds a tree of BowTieGroups covering every hazard, nested ones
                             // included.
-                            form.GenerateTree<BowTieGroup>(report.CaseFile, report.CaseFile.BowTieGroupContainer.AllRecursiveHazards);
+                            form.Setup<BowTieGroup>(report.CaseFile, report.CaseFile.BowTieGroupContainer.AllRecursiveHazards);
                         }
                         e.Cancel = true;
                         var okCancel = form.ShowDialog(this);

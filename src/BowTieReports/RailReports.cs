@@ -333,7 +333,7 @@ namespace BowTieReports
 			}
 			// Rendered at 1000x500 and inserted at 2000x1000, which keeps the 2:1 shape. Chart and
 			// image are both disposed when the block ends.
-			using (Chart chart = ChartDataPoints(new Size(1000, 500), tableTitle, dataPoints, null))
+			using (Chart chart = CreateChart(new Size(1000, 500), tableTitle, dataPoints, null))
 			using (Image image = ChartToImage(chart, ChartImageFormat.Png))
 			{
 				docx.NewLine();

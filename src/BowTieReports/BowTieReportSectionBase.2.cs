@@ -1,0 +1,244 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+
+using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.UI;
+using Tordaza.BowTieXP.Diagram;
+using Ralnono.Reporting;
+using Ralnono.OpenXml.Docx;
+
+namespace BowTieReports
+{
+    /// <summary>
+    /// The base of every report: the case file it reports on, the texts and licences the report
+    /// chooser lists, and the static helpers that name the output file and open it when written.
+    /// </summary>
+    public abstract partial class BowTieReportSectionBase
+    {
+        /// <summary>
+        /// The report is raised with the current case file by the chooser's reflection scan.
+        /// </summary>
+        protected BowTieReportSectionBase(BowTieCaseFile caseFile)
+        {
+            CaseContext = caseFile;
+            CaseFileTitle = "";
+            InList = true;
+        }
+
+        /// <summary>
+        /// The case file the report writes.
+        /// </summary>
+        public BowTieCaseFile CaseContext { get; private set; }
+
+        /// <summary>
+        /// The name the report shows for the case file: the server name, the file name or
+        /// "untitled", set by whoever runs the report.
+        /// </summary>
+        public string CaseFileTitle { get; set; }
+
+        public ReportIcons Icon { get; set; }
+
+        /// <summary>
+        /// False hides the report from the chooser; it is then run from its own menu command.
+        /// </summary>
+        public bool InList { get; set; }
+
+        public virtual bool IsDeprecated { get { return false; } }
+
+        public abstract string Title { get; }
+        public abstract string Category { get; }
+        public abstract string Description { get; }
+
+        /// <summary>
+        /// The name of the report for the output file and the usage log.
+        /// </summary>
+        public abstract string ReportName { get; }
+
+        /// <summary>
+        /// Each entry is one way to be allowed the report: all flags of an entry must be licensed.
+        /// </summary>
+        public abstract BowTieCaseFile.LicenseEnum[] RequiredLicenses { get; }
+
+        public IEnumerable<BowTieCaseFile.LicenseEnum> MinimumLicense
+        {
+            get { return RequiredLicenses ?? new BowTieCaseFile.LicenseEnum[0]; }
+        }
+
+        /// <summary>
+        /// Writes the report file and hands it to FinishReport.
+        /// </summary>
+        public abstract void GenerateReport();
+
+        /// <summary>
+        /// The chooser's entry: the resolver lives for the length of the run.
+        /// </summary>
+        public void GenerateReport(Tordaza.BowTieXP.Reporting.LinkResolverContainer linkResolverContainer)
+        {
+            GenerateReport();
+        }
+
+        #region Statics
+
+        /// <summary>
+        /// The window report dialogs and messages are shown over; set by the main window.
+        /// </summary>
+        public static IWin32Window DialogOwner { get; set; }
+
+        /// <summary>
+        /// On, each finished report is told through StatusMessage.
+        /// </summary>
+        public static bool LoggingEnabled { get; set; }
+
+        /// <summary>
+        /// Set by the reports' own test runs: finished files are left where they are written.
+        /// </summary>
+        public static bool RunningTest { get; set; }
+
+        public static event EventHandler<StatusMessageEventArgs> StatusMessage;
+
+        public class StatusMessageEventArgs : EventArgs
+        {
+            public StatusMessageEventArgs(string message)
+            {
+                Message = message;
+            }
+
+            public string Message { get; private set; }
+        }
+
+        /// <summary>
+        /// The case file of a report made without one.
+        /// </summary>
+        public static BowTieCaseFile CreateEmptyCaseFile()
+        {
+            return new BowTieCaseFile();
+        }
+
+        /// <summary>
+        /// A new path in the program's temp folder, without extension; the caller adds the
+        /// writer's FileExtension.
+        /// </summary>
+        public static string GenerateOutputFileName()
+        {
+            return TempFiles.GetTempFilenameWithoutExtension();
+        }
+
+        /// <summary>
+        /// Hands a written report to the program that opens its kind of file. Where there is
+        /// none, the file stays where it was written.
+        /// </summary>
+        public static void FinishReport(string fileName)
+        {
+            if (LoggingEnabled) OnStatusMessage(fileName);
+            if (RunningTest) return;
+            try
+            {
+                Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true });
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+                OnStatusMessage(fileName);
+            }
+        }
+
+        private static void OnStatusMessage(string message)
+        {
+            EventHandler<StatusMessageEventArgs> handler = StatusMessage;
+            if (handler != null) handler(null, new StatusMessageEventArgs(message));
+        }
+
+        /// <summary>
+        /// The overview report of a selection: one table of the selected entities, written and
+        /// opened.
+        /// </summary>
+        public static void CreateAndShowReport(BowTieCaseFile file, string title, Entity[] entities, Tordaza.BowTieXP.Reporting.LinkResolverContainer linkResolverContainer)
+        {
+            DocxHelper docx = new DocxHelper();
+            string fileName = GenerateOutputFileName() + docx.FileExtension;
+            docx.CaseFileName = title;
+            docx.SubTitle = entities.Length == 0 ? title : entities[0].GetPluralTypeDescription();
+            docx.OpenDocument(false);
+            docx.SetFont(docx.FontHeader1);
+            docx.Write(docx.SubTitle);
+            docx.NewLine();
+            WriteEntityTable(docx, file, entities.ToList(), docx.SubTitle);
+            docx.SaveDocument(fileName);
+            FinishReport(fileName);
+        }
+
+        /// <summary>
+        /// A bordered table: the header row, then one row per entity with its type and text, and
+        /// the regulations column when asked for. Two or more columns.
+        /// </summary>
+        internal static void WriteEntityTable(DocxHelper doc, BowTieCaseFile bowtieCaseFile, List<Entity> entities, string headerText, int columns = 2, bool showregulations = true)
+        {
+            int[] widths = columns <= 2 ? new int[] { 30, 70 } : new int[] { 25, 50, 25 };
+            if (!showregulations && columns > 2) widths = new int[] { 30, 70 };
+
+            Cell[] header = doc.GetNewCells(new int[] { 100 });
+            Cell.SetBorders(header, true);
+            Cell.SetFont(header, doc.FontTableColumnHeader);
+            header[0].Value = headerText;
+            doc.WriteTableRow(header);
+
+            foreach (Entity entity in entities)
+            {
+                Cell[] cells = doc.GetNewCells(widths);
+                Cell.SetBorders(cells, true);
+                Cell.SetFont(cells, doc.FontTableColumnData);
+                cells[0].Value = entity.GetTypeDescription();
+                cells[1].Value = entity.ToString();
+                if (cells.Length > 2)
+                {
+                    Regulation[] regulations = entity is IHasRegulations r ? r.Regulations.ToArray() : new Regulation[0];
+                    cells[2].Value = string.Join(", ", regulations.Select(_ => _.ToString()));
+                }
+                doc.WriteTableRow(cells);
+            }
+            doc.NewLine();
+        }
+
+        /// <summary>
+        /// The diagram image options of the reports: portrait unless landscape is asked for.
+        /// </summary>
+        public static ImageOptions CreateImageOptions(bool landscape = false)
+        {
+            return DocxImageExport.CreateImageOptions(landscape);
+        }
+
+        /// <summary>
+        /// A chart of one series of the given points under the title; a null type draws bars.
+        /// </summary>
+        public static Chart CreateChart(Size size, string title, List<DataPoint> points, SeriesChartType? seriesType)
+        {
+            Chart chart = new Chart();
+            chart.Size = size;
+            chart.BackColor = Color.White;
+            chart.ChartAreas.Add(new ChartArea());
+            if (!string.IsNullOrEmpty(title)) chart.Titles.Add(title);
+            Series series = new Series();
+            series.ChartType = seriesType ?? SeriesChartType.Column;
+            foreach (DataPoint point in points) series.Points.Add(point);
+            chart.Series.Add(series);
+            return chart;
+        }
+
+        public static Image ChartToImage(Chart chart, ChartImageFormat format)
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                chart.SaveImage(stream, format);
+                stream.Position = 0;
+                return new Bitmap(Image.FromStream(stream));
+            }
+        }
+
+        #endregion
+    }
+}
