@@ -23,6 +23,7 @@ namespace Ralnono.Reporting {
 		Right = 1,
 		Center = 2,
 		Justify = 3,
+		Unset = -1,
 	}
 	public enum VerticalAlignment : int {
 		Top = 0,

@@ -180,7 +180,7 @@ namespace Ralnono.OpenXml.Docx
             }
 
             // Cell letter needs to be auto-fitted.
-            TableWidth width = new TableWidth() { Type = dxaWidth > 0 ? TableWidthUnitValues.Dxa : TableWidthUnitValues.Auto, Width = dxaWidth > 0 ? dxaWidth.ToString() : BowTieReports.StringTable.GetResourceString(54506) };
+            TableWidth width = new TableWidth() { Type = dxaWidth > 0 ? TableWidthUnitValues.Dxa : TableWidthUnitValues.Auto, Width = dxaWidth > 0 ? dxaWidth.ToString() : ActionEnumeration.StringTable.GetResourceString(54506) };
             tp.TableWidth = width;
 
             if (fixedLayout)
@@ -535,10 +535,10 @@ namespace Ralnono.OpenXml.Docx
             EnsureListNumberDefinitions();
         }
 
-        private Style CreateAnAddNewStyleInDoc(BowTieReports.DefaultStyleSheet.Ids id)
+        private Style CreateAnAddNewStyleInDoc(ActionEnumeration.DefaultStyleSheet.Ids id)
         {
             // get the returned Style, set it and add to document part
-            Style ret = BowTieReports.DefaultStyleSheet.Inst.GetStyle(id);
+            Style ret = ActionEnumeration.DefaultStyleSheet.Inst.GetStyle(id);
             // A null style from the default style sheet is ignored by
             // AddStyleDefinitionToDocumentPart.
             AddStyleDefinitionToDocumentPart(ret);
@@ -645,21 +645,21 @@ namespace Ralnono.OpenXml.Docx
             DocDefaults defaults = part.Styles.DocDefaults;
             if (defaults == null)
             {
-                defaults = BowTieReports.DefaultStyleSheet.Inst.GetDocDefaults();
+                defaults = ActionEnumeration.DefaultStyleSheet.Inst.GetDocDefaults();
                 part.Styles.DocDefaults = defaults;
             }
 
             ParagraphPropertiesDefault paragraphPropertiesDefault = defaults.ParagraphPropertiesDefault;
             if (paragraphPropertiesDefault == null)
             {
-                paragraphPropertiesDefault = BowTieReports.DefaultStyleSheet.Inst.GetParagraphPropertiesDefault();
+                paragraphPropertiesDefault = ActionEnumeration.DefaultStyleSheet.Inst.GetParagraphPropertiesDefault();
                 defaults.ParagraphPropertiesDefault = paragraphPropertiesDefault;
             }
 
             RunPropertiesDefault runPropertiesDefault = defaults.RunPropertiesDefault;
             if (runPropertiesDefault == null)
             {
-                runPropertiesDefault = BowTieReports.DefaultStyleSheet.Inst.GetRunPropertiesDefault();
+                runPropertiesDefault = ActionEnumeration.DefaultStyleSheet.Inst.GetRunPropertiesDefault();
                 defaults.RunPropertiesDefault = runPropertiesDefault;
             }
 
@@ -675,14 +675,14 @@ namespace Ralnono.OpenXml.Docx
             {
                 // The same resource value is used for both the regular and complex-script sizes,
                 // so the two stay equal when both are added here.
-                size = new FontSize() { Val = BowTieReports.StringTable.GetResourceString(199209) };
+                size = new FontSize() { Val = ActionEnumeration.StringTable.GetResourceString(199209) };
                 rpbs.FontSize = size;
             }
 
             FontSizeComplexScript size2 = rpbs.FontSizeComplexScript;
             if (size2 == null)
             {
-                size2 = new FontSizeComplexScript() { Val = BowTieReports.StringTable.GetResourceString(199209) };
+                size2 = new FontSizeComplexScript() { Val = ActionEnumeration.StringTable.GetResourceString(199209) };
                 rpbs.FontSizeComplexScript = size2;
             }
 

@@ -5,7 +5,6 @@ using System.Linq;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Wordprocessing;
-using Each = Ralnono.Web.WebExtensions;
 using System.Drawing.Imaging;
 using SwBmp = System.Drawing.Bitmap;
 using DftBmp = System.Drawing.Bitmap;
@@ -28,6 +27,7 @@ namespace Ralnono.OpenXml.Docx
         /// </summary>
         private void WriteCell(R.Cell cell, Table table, TableRow row, TableCell c)
         {
+            _writtenTableCells[cell] = c;
             TableCellProperties tcp = c.TableCellProperties;
             if (UseExplicitCellPading)
             {
@@ -686,7 +686,7 @@ namespace Ralnono.OpenXml.Docx
             SaveDocument_Core();
             if (!string.IsNullOrEmpty(sFilePath))
             {
-                string dir = Path.GetDirectoryName(sFilePath);
+                string dir = System.IO.Path.GetDirectoryName(sFilePath);
                 if (!System.IO.Directory.Exists(dir))
                 {
                     System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(dir);

@@ -150,7 +150,7 @@ namespace Ralnono.OpenXml.Docx
                 });
 
                 var headerPart3 = mainPart.AddNewPart<HeaderPart>();
-                var tmplHeader = BowTieReports.DefaultStyleSheet.Inst.DefaultHeader;
+                var tmplHeader = ActionEnumeration.DefaultStyleSheet.Inst.DefaultHeader;
                 if (tmplHeader == null)
                 {
                     tmplHeader = GenerateHeader();
@@ -188,7 +188,7 @@ namespace Ralnono.OpenXml.Docx
                 var footerPart3 = mainPart.AddNewPart<FooterPart>();
 
 
-                var tmplFooter = BowTieReports.DefaultStyleSheet.Inst.DefaultFooter;
+                var tmplFooter = ActionEnumeration.DefaultStyleSheet.Inst.DefaultFooter;
                 if (tmplFooter == null)
                 {
                     tmplFooter = GenerateFooter();
