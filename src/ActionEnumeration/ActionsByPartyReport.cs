@@ -94,7 +94,7 @@ namespace ActionEnumeration
         pCaseFileTitle = ReportStrings.Report_Untitled;
       }
 
-      DocxHelper lReport = DocxHelperFactory.GetReportReadyForOutput();
+      DocxHelper lReport = DocxHelperFactory.CreateDocxHelper();
       string lDocumentPath = GenerateOutputFileName() + lReport.FileExtension;
 
       lReport.CaseFileName = pCaseFileTitle;
@@ -102,7 +102,7 @@ namespace ActionEnumeration
 
       lReport.SetFontBaseProperties(9);
 
-      DocxHelperFactory.SetupDefaultAndFirstReportPageHeaderFooters(lReport, false);
+      DocxHelperFactory.InitializeDocument(lReport, false);
 
       //select actions by action party
       IEnumerable<Tordaza.BowTieXP.Data.Action> pActions = Tordaza.BowTieXP.Data.Action.CollectActions(pBowTieCaseFile).Where(pAction => Entity.CheckEntityLicensed(pAction));

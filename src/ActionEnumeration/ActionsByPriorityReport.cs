@@ -94,7 +94,7 @@ namespace ActionEnumeration
             docxHelper.CaseFileName = caseFileTitle;
             docxHelper.SubTitle = caseFile.ToTerm(ReportStrings.RptActionsByPriorityThenByParty_SubTitle);
             docxHelper.SetFontBaseProperties(9f);
-            DocxHelperFactory.ApplyPageSettings(docxHelper, false);
+            DocxHelperFactory.InitializeDocument(docxHelper, false);
             // Only licensed actions are kept. The query is lazy and runs once, in the grouping
             // loop below.
             IEnumerable<Tordaza.BowTieXP.Data.Action> enumerable = from action in Tordaza.BowTieXP.Data.Action.CollectActions(caseFile)

@@ -112,7 +112,7 @@ namespace ActionEnumeration
             string text = caseFile.ToTerm(string.Format(ReportStrings.RptActionsOfASpecificParty_SubTitle, actionParty.Description));
             docxHelper.SubTitle = text;
             docxHelper.SetFontBaseProperties(9f);
-            DocxHelperFactory.ApplyPageSettings(docxHelper, false);
+            DocxHelperFactory.InitializeDocument(docxHelper, false);
             IEnumerable<Tordaza.BowTieXP.Data.Action> enumerable = from action in Tordaza.BowTieXP.Data.Action.CollectActions(caseFile)
                                                                      where Tordaza.BowTieXP.Data.Entity.CheckEntityLicensed(action)
                                                                      select action;

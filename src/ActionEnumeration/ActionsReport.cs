@@ -87,7 +87,7 @@ namespace ActionEnumeration
       TypeDescription pTypeDescrConsequence = pBowTieCaseFile.GetTypeDescriptionObject(typeof(Consequence));
       TypeDescription pTypeDescrEscalationFactor = pBowTieCaseFile.GetTypeDescriptionObject(typeof(EscalationFactor));
 
-      DocxHelper lReport = DocxHelperFactory.GetReportReadyForOutput();
+      DocxHelper lReport = DocxHelperFactory.CreateDocxHelper();
       string lDocumentPath = GenerateOutputFileName() + lReport.FileExtension;
 
       lReport.CaseFileName = pCaseFileTitle;
@@ -95,7 +95,7 @@ namespace ActionEnumeration
 
       lReport.SetFontBaseProperties(9);
 
-      DocxHelperFactory.SetupDefaultAndFirstReportPageHeaderFooters(lReport, false);
+      DocxHelperFactory.InitializeDocument(lReport, false);
 
       string[] lHeaderLine2 = new string[] { string.Format(ReportStrings.Report_CasePrefixWithTitle, pCaseFileTitle) };
       lReport.SetFont(lReport.FontHeader1);

@@ -101,7 +101,7 @@ namespace ActionEnumeration
 
           docHelper.CaseFileName = CaseFileTitle;
           docHelper.SubTitle = subTitle;
-          DocxHelperFactory.CreateDocument(docHelper, true);
+          DocxHelperFactory.InitializeDocument(docHelper, true);
 
           // Output order follows the management systems, then their activities as stored.
           foreach ( ManagementSystem ms in us.ManagementSystemContainer.ManagementSystems)

@@ -59,12 +59,12 @@ namespace ActionEnumeration {
       TypeDescription controlDesc = caseFile.GetTypeDescriptionObject(typeof(BowTieControl));
       TypeDescription activityDesc = caseFile.GetTypeDescriptionObject(typeof(Activity));
       string mySubTitle = caseFile.ToTerm(ReportStrings.RptActivitiesLinkedToControlsTreeOrder_SubTitle);
-      DocxHelper docxHelper = DocxHelperFactory.NewHelper();
+      DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
       string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
       docxHelper.CaseFileName = subTitle;
       docxHelper.SubTitle = mySubTitle;
       docxHelper.SetFontBaseProperties(8.0f);
-      DocxHelperFactory.InsertCoverPage(docxHelper,true);
+      DocxHelperFactory.InitializeDocument(docxHelper,true);
       // Sections come out ordered by management system and then by the order of the activities
       // within it.
       foreach (ManagementSystem caa in caseFile.ManagementSystemContainer.ManagementSystems) {

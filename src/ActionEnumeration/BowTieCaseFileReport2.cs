@@ -72,7 +72,7 @@ namespace ActionEnumeration
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = subTitle;
             docx.SetFontBaseProperties(8);
-            DocxHelperFactory.ApplyDocumentSettings(docx, false);
+            DocxHelperFactory.InitializeDocument(docx, false);
             // Order matters: all images go in before saving, and the file is opened only after it
             // is saved.
             this.InsertIncidentImages(docx, caseFile); docx.SaveDocument(fileName); BowTieReportSectionBase.FinishReport(fileName);

@@ -89,7 +89,7 @@ namespace ActionEnumeration {
             docxHelper.CaseFileName = caseFileTitle;
             docxHelper.SubTitle = text;
             docxHelper.SetFontBaseProperties(9f);
-            DocxHelperFactory.WriteDocumentHeader(docxHelper, false);
+            DocxHelperFactory.InitializeDocument(docxHelper, false);
             docxHelper.SetFont(docxHelper.FontHeader1);
             docxHelper.Write(text);
             docxHelper.NewLine();

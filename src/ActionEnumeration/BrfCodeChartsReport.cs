@@ -98,7 +98,7 @@ namespace ActionEnumeration
             string fileName = GenerateOutputFileName() + doc.FileExtension;
             doc.CaseFileName = caseFileTitle;
             doc.SubTitle = caseFile.ToTerm(ReportStrings.RptBRFCharts_BrfCodeCharts);
-            DocxHelperFactory.WriteHeader(doc, true);
+            DocxHelperFactory.InitializeDocument(doc, true);
             List<BrfCodeGroup> groups = new List<BrfCodeGroup>();
             // One group per BRF code entity. This order sets the order of the bars, the pie slices
             // and the table rows.

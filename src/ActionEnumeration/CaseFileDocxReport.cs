@@ -93,13 +93,13 @@ namespace ActionEnumeration
       TypeDescription dActivityDescription = vCaseFile.GetTypeDescriptionObject(typeof(Activity));
       string dSubTitle = vCaseFile.ToTerm(Title);
 
-      DocxHelper dOpenXmlHelper = DocxHelperFactory.GetNewOpenXmlHelper();
+      DocxHelper dOpenXmlHelper = DocxHelperFactory.CreateDocxHelper();
       string dFileName = GenerateOutputFileName() + dOpenXmlHelper.FileExtension;
 
       dOpenXmlHelper.CaseFileName = vCaseFileHeading;
       dOpenXmlHelper.SubTitle = dSubTitle;
       dOpenXmlHelper.SetFontBaseProperties(9.0f);
-      DocxHelperFactory.StartNewDocxWithTitleSectionAndPageOrientation(dOpenXmlHelper, true);
+      DocxHelperFactory.InitializeDocument(dOpenXmlHelper, true);
 
       //Enumerate in the order shown on the tree.
       foreach (var dBSGItem in vCaseFile.SystemGroupContainer.GetAllContainedOfType<BowTieSystem>())

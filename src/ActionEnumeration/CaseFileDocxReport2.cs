@@ -109,7 +109,7 @@ namespace ActionEnumeration {
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = caseFile.ToTerm(Title);
             docx.SetFontBaseProperties(9);
-            DocxHelperFactory.ApplyDocumentSettings(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
 
             // Report header
             docx.SetFont(docx.FontHeader1);

@@ -96,12 +96,12 @@ namespace ActionEnumeration
       // null.
       if (caseFileName.Trim().Length == 0) caseFileName = ReportStrings.Report_Untitled;
 
-      DocxHelper wh = DocxHelperFactory.GetWritingContext();
+      DocxHelper wh = DocxHelperFactory.CreateDocxHelper();
       string filepath = BowTieReportSectionBase.GenerateOutputFileName() + wh.FileExtension;
 
       wh.CaseFileName = caseFileName;
       wh.SubTitle = caseFileType;
-      DocxHelperFactory.WriteDocumentHeader(wh, false);
+      DocxHelperFactory.InitializeDocument(wh, false);
 
       // A page break goes before every section except the first, so the document does not open
       // with an empty page.

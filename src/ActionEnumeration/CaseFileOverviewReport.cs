@@ -121,7 +121,7 @@ namespace ActionEnumeration
 
 			// The same text is used as the document subtitle and as the first heading.
 			string reportTitle = ReportStrings.RptContentsOfCaseFileOverview_CaseOverview;
-			DocxHelper doc = DocxHelperFactory.Create();
+			DocxHelper doc = DocxHelperFactory.CreateDocxHelper();
 			string fileName = BowTieReportSectionBase.GenerateOutputFileName() + doc.FileExtension;
 			// The base font size is set before the document is opened.
 			doc.SetFontBaseProperties(8);
@@ -130,7 +130,7 @@ namespace ActionEnumeration
 			doc.SubTitle = reportTitle;
 
 			//Open the document
-			DocxHelperFactory.OpenDocument(doc, true);
+			DocxHelperFactory.InitializeDocument(doc, true);
 
 			//Write the report title only
 			doc.SetFont(doc.FontHeader1);

@@ -75,12 +75,12 @@ namespace ActionEnumeration
 
             string SubTitle = c.ToTerm(Title);
 
-            DocxHelper Docx = DocxHelperFactory.Create();
+            DocxHelper Docx = DocxHelperFactory.CreateDocxHelper();
             string TempFileName = GenerateOutputFileName() + Docx.FileExtension;
             Docx.CaseFileName = CaseFileTitle;
             Docx.SubTitle = SubTitle;
             Docx.SetFontBaseProperties(9f);
-            DocxHelperFactory.InitializeDocxHelper(Docx, false);
+            DocxHelperFactory.InitializeDocument(Docx, false);
 
             bool FirstIteration = true;
             foreach (Hazard h in _Hazards)

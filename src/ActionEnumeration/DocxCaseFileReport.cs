@@ -57,13 +57,13 @@ namespace ActionEnumeration
                 caseFileTitle = ReportStrings.Report_Untitled;
             }
 
-            Ralnono.OpenXml.Docx.DocxHelper c = DocxHelperFactory.Create();
+            Ralnono.OpenXml.Docx.DocxHelper c = DocxHelperFactory.CreateDocxHelper();
             String reportName = GenerateOutputFileName() + c.FileExtension;
             c.SetFontBaseProperties(9f); // Default font size is 9pt.
             c.CaseFileName = caseFileTitle;
             c.SubTitle = subject;
 
-            DocxHelperFactory.WriteCertifiedSign(c);
+            DocxHelperFactory.InitializeDocument(c);
 
             // The set holds every objective to print. With no selection it takes all objectives of
             // every framework. With a selection it takes each chosen objective, all objectives

@@ -95,13 +95,13 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 			if (caseFileTitle.Trim().Length == 0)
 				caseFileTitle = ReportStrings.Report_Untitled;
 
-			Ralnono.OpenXml.Docx.DocxHelper helper = DocxHelperFactory.CreateDocXHelper();
+			Ralnono.OpenXml.Docx.DocxHelper helper = DocxHelperFactory.CreateDocxHelper();
 			// The same path is used to save and then open the document.
 			string headerFileExtension = BowTieReportSectionBase.GenerateOutputFileName() + helper.FileExtension;
 			helper.CaseFileName = caseFileTitle;
 #pragma warning disable CA1416 // MS says property is Windows-only, but its not
 			helper.SubTitle = reportTitle;
-			DocxHelperFactory.AddHeaderFooterHyperlink(helper, false);
+			DocxHelperFactory.InitializeDocument(helper, false);
 #pragma warning restore CA1416
 
 			// Page breaks go only between sections, so the document never starts with an empty

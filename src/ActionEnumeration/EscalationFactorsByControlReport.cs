@@ -88,13 +88,13 @@ namespace ActionEnumeration
             // The control type's description is formatted into the subtitle before the case file's
             // terminology is applied.
             string rptSubTitle = caseFile.ToTerm(string.Format(ReportStrings.Report_EscFactorsWithControlsOfType, controlType.Description));
-            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocx();
+            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
             string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = rptSubTitle;
             docx.SetFontBaseProperties(9f);
-            DocxHelperFactory.SetCoverPageTitleAndSubTitle(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
             docx.SetFont(docx.FontHeader1);
             docx.Write(rptSubTitle);
             docx.NewLine();

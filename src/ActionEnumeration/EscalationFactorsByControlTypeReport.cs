@@ -71,13 +71,13 @@ namespace ActionEnumeration
             TypeDescription tdBTControl = caseFile.GetTypeDescriptionObject(typeof(BowTieControl));
             string[] caseFileArr = new string[] { string.Format(ReportStrings.Report_CasePrefixWithTitle, caseFileTitle) };
             string rptSubTitle = caseFile.ToTerm(ReportStrings.RptEscalationFactorsOrderedByControlType_SubTitle);
-            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocx();
+            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
             docx.SetFontBaseProperties(9f);
             string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = rptSubTitle;
-            DocxHelperFactory.SetCoverPageTitleAndSubTitle(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
             docx.SetFont(docx.FontHeader1);
             docx.Write(rptSubTitle);
             docx.NewLine();

@@ -87,13 +87,13 @@ namespace ActionEnumeration
             string[] caseFileArr = new string[] { string.Format(ReportStrings.Report_CasePrefixWithTitle, caseFileTitle) };
             string rptSubTitle = caseFile.ToTerm(ReportStrings.RptEscalationFactorsWithoutControls_SubTitle);
 
-            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocx();
+            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
             string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = rptSubTitle;
             docx.SetFontBaseProperties(9f);
-            DocxHelperFactory.SetCoverPageTitleAndSubTitle(docx, false);
+            DocxHelperFactory.InitializeDocument(docx, false);
             docx.SetFont(docx.FontHeader1);
             docx.Write(rptSubTitle);
             docx.NewLine();

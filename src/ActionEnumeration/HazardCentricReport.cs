@@ -110,7 +110,7 @@ namespace ActionEnumeration
 			oDocX.CaseFileName = psDescription;
 			oDocX.SetFontBaseProperties(8f);
 
-			DocxHelperFactory.StandardiseOpenXmlForRTFFormattedNotes(oDocX, true);
+			DocxHelperFactory.InitializeDocument(oDocX, true);
 
 			// Only hazards after the first get a page break, so the document does not open on a
 			// blank page.

@@ -89,7 +89,7 @@ namespace ActionEnumeration
 
         private void CreateRegister(BowTieCaseFile caseFile, string caseFileName)
         {
-            var doc = DocxHelperFactory.Create();
+            var doc = DocxHelperFactory.CreateDocxHelper();
             var fileName = GenerateOutputFileName() + doc.FileExtension;
 
             var subTitle = caseFile.ToTerm(ReportStrings.RptHazardRegisterNew_HazardSRegister);
@@ -98,7 +98,7 @@ namespace ActionEnumeration
 
             doc.CaseFileName = caseFileName;
             doc.SubTitle = subTitle;
-            DocxHelperFactory.WriteTitle(doc, true);
+            DocxHelperFactory.InitializeDocument(doc, true);
 
             // An empty or null selection means every hazard in every group. The filled list is
             // stored back into the field, so it stays set for later calls.

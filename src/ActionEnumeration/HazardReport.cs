@@ -115,7 +115,7 @@ namespace ActionEnumeration
       string lSubTitle = pBowTieCaseFile.ToTerm(string.Format(ReportStrings.RptHazardsSpecificHazard_SingleHazard0, pHazard.Name));
       string[] lHeader = new string[] { string.Format(ReportStrings.Report_CasePrefixWithTitle, pCaseFileTitle) };
 
-      DocxHelper lReport = DocxHelperFactory.GetReportReadyForOutput();
+      DocxHelper lReport = DocxHelperFactory.CreateDocxHelper();
       // The output file is a temp path plus the helper's own file extension.
       string lDocumentPath = GenerateOutputFileName() + lReport.FileExtension;
 
@@ -124,7 +124,7 @@ namespace ActionEnumeration
       lReport.CaseFileName = pCaseFileTitle;
       lReport.SubTitle = lSubTitle;
 
-      DocxHelperFactory.SetupDefaultAndFirstReportPageHeaderFooters(lReport, true);
+      DocxHelperFactory.InitializeDocument(lReport, true);
       Select_LoE_Sctn(pBowTieCaseFile, lReport, pHazard, pCaseFileTitle);
       lReport.SaveDocument(lDocumentPath);
       FinishReport(lDocumentPath);

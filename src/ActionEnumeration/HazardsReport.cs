@@ -85,13 +85,13 @@ namespace ActionEnumeration
             // names are replaced by the untitled text.
             if (pCaseFileName.Trim().Length == 0) pCaseFileName = ReportStrings.Report_Untitled;
 
-            var doc = DocxHelperFactory.CreateDocument();
+            var doc = DocxHelperFactory.CreateDocxHelper();
             var fileName = GenerateOutputFileName() + doc.FileExtension;
 
             doc.SetFontBaseProperties(9f);
             doc.CaseFileName = pCaseFileName;
             doc.SubTitle = subTitle;
-            DocxHelperFactory.SetHeaderFooterLandscape(doc, true);
+            DocxHelperFactory.InitializeDocument(doc, true);
 
             // A page break goes before every hazard except the first one written, so a filtered
             // report never starts with an empty page.

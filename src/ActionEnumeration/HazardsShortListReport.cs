@@ -57,13 +57,13 @@ namespace ActionEnumeration
             var typeBowTieGroup = pCaseFile.GetTypeDescriptionObject(typeof(BowTieGroup));
             var typeHazard = pCaseFile.GetTypeDescriptionObject(typeof(Hazard));
 
-            OxCol.DocxHelper doc = DocxHelperFactory.CreateDocument();
+            OxCol.DocxHelper doc = DocxHelperFactory.CreateDocxHelper();
             var fileName = GenerateOutputFileName() + doc.FileExtension;
             var subTitle = pCaseFile.ToTerm(ReportStrings.RptHazardsShortList_SubTitle);
 
             doc.CaseFileName = pCaseFileName;
             doc.SubTitle = subTitle;
-            DocxHelperFactory.SetHeaderFooterLandscape(doc, true);
+            DocxHelperFactory.InitializeDocument(doc, true);
 
             doc.SetFont(doc.FontHeader1);
             doc.Write(subTitle);

@@ -160,7 +160,7 @@ namespace ActionEnumeration
             docxHelper.CaseFileName = caseFileTitle;
             docxHelper.SubTitle = subTitle;
             docxHelper.SetFontBaseProperties(8f);
-            DocxHelperFactory.SetupPageNumbering(docxHelper, Landscape);
+            DocxHelperFactory.InitializeDocument(docxHelper, Landscape);
             if (!(IncidentDiagram.TimelineColumns.Count < 0))
             {
                 WriteTimelineColumns(docxHelper, caseFile, IncidentDiagram);

@@ -137,7 +137,7 @@ namespace ActionEnumeration {
             string fileName = GenerateOutputFileName() + doc.FileExtension;
             doc.CaseFileName = caseFileTitle;
             doc.SubTitle = subTitle;
-            DocxHelperFactory.WriteHeader(doc, true);
+            DocxHelperFactory.InitializeDocument(doc, true);
             int number = 1;
 
 

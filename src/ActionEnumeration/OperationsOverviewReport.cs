@@ -108,7 +108,7 @@ namespace ActionEnumeration
 			TypeDescription
 				openTd				= caseFile.GetTypeDescriptionObject(typeof(Operation));
 			DocxHelper
-				wordApp				= DocxHelperFactory.CreateApp();
+				wordApp				= DocxHelperFactory.CreateDocxHelper();
 			string
 				suggestedFileName	= BowTieReportSectionBase.GenerateOutputFileName() + wordApp.FileExtension;
 
@@ -116,7 +116,7 @@ namespace ActionEnumeration
 			wordApp.SubTitle		= caseFile.ToTerm(ReportStrings.RptOperationsOverview_SubTitle);
 			wordApp.SetFontBaseProperties(9.0f);
 
-			DocxHelperFactory.BuildForm(wordApp, false);
+			DocxHelperFactory.InitializeDocument(wordApp, false);
 
 			string
 				headerText1			= caseFile.ToTerm(ReportStrings.RptOperationsOverview_ListOfAllOperations),

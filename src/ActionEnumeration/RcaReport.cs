@@ -106,13 +106,13 @@ namespace ActionEnumeration
 
       private void CreateRcaDocument(BowTieCaseFile caseFile, string caseFileTitle)
       {
-         DocxHelper helper = DocxHelperFactory.Create();
+         DocxHelper helper = DocxHelperFactory.CreateDocxHelper();
          string fileName = BowTieReportSectionBase.GenerateOutputFileName() + helper.FileExtension;
 
          helper.SetFontBaseProperties(8);
          helper.CaseFileName = caseFileTitle;
          helper.SubTitle = caseFile.ToTerm(Title);
-         DocxHelperFactory.OpenDocument(helper, true);
+         DocxHelperFactory.InitializeDocument(helper, true);
 
          // Null means no diagrams were chosen, so every Rca and TopSetRca diagram of every
          // incident is collected. An empty list is not null, is kept as it is, and leads to the

@@ -105,14 +105,14 @@ namespace ActionEnumeration
                 jobTitlesToReport.Add(onlyJobTitle);
             }
 
-            DocxHelper docx = DocxHelperFactory.Create();
+            DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
             string fileName = GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = caseFile.ToTerm(ReportStrings.RptActivitiesResponsibleOverview_Title);
             docx.SetFontBaseProperties(9);
             
-            DocxHelperFactory.ApplyReportStyles(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
 
             string subTitle = caseFile.ToTerm(ReportStrings.RptActivitiesResponsibleOverview_SubTitle);
 

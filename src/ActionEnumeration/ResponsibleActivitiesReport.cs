@@ -120,7 +120,7 @@ namespace ActionEnumeration
             title += " - " + ReportStrings.RptActivitiesAllGroupedByResponsible_All_TitlePostFix + " (0)";
 
             // Create document
-            var d = DocxHelperFactory.CreateDocument();
+            var d = DocxHelperFactory.CreateDocxHelper();
             var filename = GenerateOutputFileName() + d.FileExtension;
 
             d.CaseFileName = caseFileName;

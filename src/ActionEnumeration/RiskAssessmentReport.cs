@@ -77,7 +77,7 @@ namespace ActionEnumeration
             docx.SubTitle = ReportStrings.RptRiskAssessments_SubTitle;
             docx.SetFontBaseProperties(7.0f);
 
-            DocxHelperFactory.WriteTitle(docx, false);
+            DocxHelperFactory.InitializeDocument(docx, false);
             docx.NewLine();
 
             UpdateRiskMatrixReport(casefile, docx);

@@ -170,7 +170,7 @@ namespace ActionEnumeration
 
             DH.SetFontBaseProperties(8);
 
-            DocxHelperFactory.WriteReportHeaderInfo(DH, false);
+            DocxHelperFactory.InitializeDocument(DH, false);
 
             // All counts are collected before any matrix table is written.
             List<RiskMatrixEntry> ListOfMatrixData = CalcRams(Case);

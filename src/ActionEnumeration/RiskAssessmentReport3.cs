@@ -118,7 +118,7 @@ namespace ActionEnumeration {
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = ReportStrings.RptRiskAssessments_SubTitle;
             docx.SetFontBaseProperties(7f);
-            DocxHelperFactory.ApplyDocumentStyles(docx, false);
+            DocxHelperFactory.InitializeDocument(docx, false);
 
             WriteEventSections(caseFile, docx);
             // The document must be saved before it can be opened.

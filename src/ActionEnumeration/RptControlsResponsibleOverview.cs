@@ -112,14 +112,14 @@ namespace ActionEnumeration
 
             #endregion // Initialize Locals
 
-            DocxHelper dxHlpr = DocxHelperFactory.DocRptFormattedDocx();
+            DocxHelper dxHlpr = DocxHelperFactory.CreateDocxHelper();
             // The output name is the report path plus the extension supplied by the helper.
             string FullName = BowTieReportSectionBase.GenerateOutputFileName() + dxHlpr.FileExtension;
 
             dxHlpr.CaseFileName = ReportTitle;
             dxHlpr.SubTitle = bowTieCaseFile.ToTerm(Title);
             dxHlpr.SetFontBaseProperties(9f);
-            DocxHelperFactory.StartDocRpt(dxHlpr, false);
+            DocxHelperFactory.InitializeDocument(dxHlpr, false);
 
             #region foreach (JobTitle jobTitle in lstJobTitle)
             foreach (JobTitle jobTitle in lstJobTitle)

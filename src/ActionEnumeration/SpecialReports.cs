@@ -393,7 +393,7 @@ namespace ActionEnumeration
             #region Private Methods.
             private void WriteTextReport(BowTieXPData.BowTieCaseFile caseFile, string caseFileTitle)
             {
-                var docxHelper = DocxHelperFactory.Create();
+                var docxHelper = DocxHelperFactory.CreateDocxHelper();
 
                 var TempCaseFileName = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
 
@@ -404,7 +404,7 @@ namespace ActionEnumeration
                 // body text is written at 8.
                 docxHelper.SetFontBaseProperties(9f);
 
-                DocxHelperFactory.ApplyPageSettings(docxHelper, false);
+                DocxHelperFactory.InitializeDocument(docxHelper, false);
 
                 // A monospace font keeps the column alignment of any plain text passed in.
                 docxHelper.SetFont(new Font(System.Drawing.FontFamily.GenericMonospace, 8, System.Drawing.FontStyle.Regular));

@@ -159,7 +159,7 @@ namespace ActionEnumeration
             sp.CaseFileName = caseFileTitle;
             sp.SubTitle = subTitle;
             sp.SetFontBaseProperties(9f);
-            DocxHelperFactory.ApplyDocumentStyles(sp, false);
+            DocxHelperFactory.InitializeDocument(sp, false);
 
             // Stays true until the first diagram is written, so a page break goes only between
             // diagrams and never before the first.

@@ -97,13 +97,13 @@ namespace ActionEnumeration
 			if (caseFile == null) return;
 
 			string subTitle = caseFile.ToTerm(this.Title);
-			Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocxHelper();
+			Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
 			// The extension comes from the helper, so the file name matches the format it saves.
 			string filePath = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.CaseFileName = caseFileName;
 			docx.SubTitle = subTitle;
 			docx.SetFontBaseProperties(9.0f);
-			DocxHelperFactory.InitHeaderAndFooter(docx, false);
+			DocxHelperFactory.InitializeDocument(docx, false);
 			docx.NewLine();
 			bool firstIncidentDiagram = true;
 

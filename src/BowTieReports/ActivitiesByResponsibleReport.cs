@@ -175,14 +175,14 @@ namespace BowTieReports
 
             string subTitle = btCaseFile.ToTerm(string.Format(ReportStrings.RptActivitiesOfAnOperationByResponsible_SubTitle, operation.Text));
 
-            DocxHelper docHlpr = DocxHelperFactory.NewDocxHelper();
+            DocxHelper docHlpr = DocxHelperFactory.CreateDocxHelper();
 
             string tempFilePath = BowTieReportSectionBase.GenerateOutputFileName() + docHlpr.FileExtension;
 
             docHlpr.SetFontBaseProperties(7);
             docHlpr.CaseFileName = caseFileTitle;
             docHlpr.SubTitle = subTitle;
-            DocxHelperFactory.SetDefaultMargins(docHlpr, true);
+            DocxHelperFactory.InitializeDocument(docHlpr, true);
 
             int i = 1;
 

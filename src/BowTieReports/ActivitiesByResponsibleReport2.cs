@@ -153,12 +153,12 @@ namespace BowTieReports
 			TypeDescription tdControl = bowTieCaseFile.GetTypeDescriptionObject(typeof(BowTieControl));
 			string strSubTitle = bowTieCaseFile.ToTerm(string.Format(ReportStrings.RptActivitiesOfAnOperationByResponsible_SubTitle, operation.Text));
 			
-			DocxHelper docx = DocxHelperFactory.Create();
+			DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
 			string filePath = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.SetFontBaseProperties(7);
 			docx.CaseFileName = caseFileName;
 			docx.SubTitle = strSubTitle;
-			DocxHelperFactory.WriteReportHeader(docx, true);
+			DocxHelperFactory.InitializeDocument(docx, true);
 			int i = 1;
 			// Headings follow the sorted order, and the number printed with each heading is its
 			// position in that order.

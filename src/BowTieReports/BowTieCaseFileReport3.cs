@@ -77,13 +77,13 @@ namespace BowTieReports
             Dictionary<Question, List<Activity>> activitiesByQuestion = new Dictionary<Question, List<Activity>>();
             Dictionary<Question, List<Questionnaire>> questionnairesByQuestion = new Dictionary<Question, List<Questionnaire>>();
             Setup(caseFile, controlsByQuestion, activitiesByQuestion, questionnairesByQuestion);
-            DocxHelper doc = DocxHelperFactory.GetDocReportHelper();
+            DocxHelper doc = DocxHelperFactory.CreateDocxHelper();
             string outputDocFileName = BowTieReportSectionBase.GenerateOutputFileName() + doc.FileExtension;
             doc.CaseFileName = caseFileTitle;
             doc.SubTitle = termSubTitle;
             doc.SetFontBaseProperties(9.0F);
 
-            DocxHelperFactory.AddLayoutHeaderAndFooter(doc, true);
+            DocxHelperFactory.InitializeDocument(doc, true);
 
             foreach (Question question in _questions)
             {

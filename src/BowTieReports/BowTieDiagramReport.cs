@@ -122,7 +122,7 @@ namespace BowTieReports
             docx.SetFontBaseProperties(8);
             docx.CaseFileName = title;
             docx.SubTitle = subtitle;
-            DocxHelperFactory.ApplyDocumentSettings(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
             
             var filter = FilterRegistry.Instance.CurrentFilter;
             // Only the first AuditFilter in the stack is used; any later ones are ignored.

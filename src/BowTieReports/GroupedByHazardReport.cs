@@ -69,14 +69,14 @@ namespace BowTieReports
 
             string title = caseFileEditor.ToTerm(ReportStrings.RptActivitiesGroupedByHazAndResponsible_SubTitle);
 
-            DocxHelper docx = DocxHelperFactory.GetNewDocxHelper();
+            DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
             docx.SetFontBaseProperties(8f);
             // The temporary path comes without an extension, so the helper's extension is appended
             // to it.
             string uri = GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseFileTitle1;
             docx.SubTitle = title;
-            DocxHelperFactory.SetDocxHeaderFooter(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
 
             docx.SetFont(docx.FontHeader1);
             docx.Write(title);

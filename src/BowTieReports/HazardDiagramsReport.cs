@@ -122,7 +122,7 @@ namespace BowTieReports
             docx.SubTitle = ReportTypeDescription;
 
             // get the title and description from the headers
-            DocxHelperFactory.WriteHeaderInfo(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
 
             bool blFirstPage = true;
 

@@ -109,7 +109,7 @@ namespace BowTieReports
 			docx.CaseFileName = caseFileTitle;
 			docx.SubTitle = (caseFile.ToTerm(this.Title));
 			docx.SetFontBaseProperties(9f);
-			DocxHelperFactory.ApplyHeaderAndFooter(docx, true);
+			DocxHelperFactory.InitializeDocument(docx, true);
 			docx.SetFont(docx.FontHeader1);
 			docx.Write(docx.SubTitle);
 			docx.NewLine();

@@ -59,12 +59,12 @@ namespace BowTieReports
 			// Reset on every run so the first group written after the title gets a line break and
 			// each later group gets a page break, even when Generate runs twice.
 			_firstPagesOfSections = true;
-			DocxHelper docx = DocxHelperFactory.NewDocxHelper();
+			DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
 			string elastiFilename = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.CaseFileName = caseFileTitle;
 			docx.SubTitle = caseFile.ToTerm(Title);
 			docx.SetFontBaseProperties(9f);
-			DocxHelperFactory.SetupDocxHelperHFText(docx,false);
+			DocxHelperFactory.InitializeDocument(docx,false);
 			docx.SetFont(docx.FontHeader1);
 			docx.Write(docx.SubTitle);
 			docx.NewLine();
@@ -250,12 +250,12 @@ namespace BowTieReports
 		#region Methods
 		private void Report(BowTieCaseFile caseFile, string caseFileTitle)
 		{
-			DocxHelper docx = DocxHelperFactory.NewDocxHelper();
+			DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
 			string elastiFilename = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.SetFontBaseProperties(8f);
 			docx.CaseFileName = caseFileTitle;
 			docx.SubTitle = caseFile.ToTerm(Title);
-			DocxHelperFactory.SetupDocxHelperHFText(docx,true);
+			DocxHelperFactory.InitializeDocument(docx,true);
 			if (TripodDiagrams == null)
 			{
 				TripodDiagrams = new List<IncidentDiagram>();

@@ -72,12 +72,12 @@ namespace BowTieReports
 
         private void BuildDocument(BowTieCaseFile caseFile, string caseFileTitle)
         {
-            DocxHelper writer = DocxHelperFactory.CreateDocumentWriter();
+            DocxHelper writer = DocxHelperFactory.CreateDocxHelper();
             string filePath = BowTieReportSectionBase.GenerateOutputFileName() + writer.FileExtension;
             writer.CaseFileName = caseFileTitle;
             writer.SubTitle = caseFile.ToTerm(ReportStrings.RptMatrixOrderedConsequences_SubTitle);
             writer.SetFontBaseProperties(7f);
-            DocxHelperFactory.ApplyStandardHeadersFooters(writer, false);
+            DocxHelperFactory.InitializeDocument(writer, false);
 
             // The first group starts on the current page; every later group starts on a new page.
             bool useNewPage = false;

@@ -75,12 +75,12 @@ namespace BowTieReports
             // heading.
             string title1 = caseFileEditor.ToTerm(string.Format(ReportStrings.RptActivitiesBySingleResponsible_SubTitle, jobTitle.Description));
 
-            DocxHelper docx = DocxHelperFactory.GetNewDocxHelper();
+            DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
             string uri = GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseFileTitle1;
             docx.SubTitle = title1;
             docx.SetFontBaseProperties(7f);
-            DocxHelperFactory.SetDocxHeaderFooter(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
             RptGenerateJobAndActivitiesFromHazard(caseFileEditor, docx, jobTitle, caseFileTitle1);
 
             //  Save the word document

@@ -152,7 +152,7 @@ namespace BowTieReports
             // properties must therefore be set before Generate runs.
             if (sobMatrix1 != null && sobMatrix2 != null && comparisonResult != null)
             {
-                DocxHelper docX = DocxHelperFactory.GetDocxFormatter();
+                DocxHelper docX = DocxHelperFactory.CreateDocxHelper();
 
                 // The file name comes from a unique temp path plus the formatter's own extension.
                 string outputfile = BowTieReportSectionBase.GenerateOutputFileName() + docX.FileExtension;
@@ -177,7 +177,7 @@ namespace BowTieReports
                 docX.CaseFileName = caseFileName1;
                 docX.SetFontBaseProperties(7);
 
-                DocxHelperFactory.WriteReportHeader(docX, true);
+                DocxHelperFactory.InitializeDocument(docX, true);
 
                 ArrayList filterInformation = new ArrayList();
                 filterInformation.Add("");
