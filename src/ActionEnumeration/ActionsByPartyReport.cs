@@ -69,7 +69,7 @@ namespace ActionEnumeration
     public override void GenerateReport()
     {
 
-      Initialize(this.BowTieCaseFile, CaseFileTitle);
+      Initialize(this.CaseContext, CaseFileTitle);
     }
 
     public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit

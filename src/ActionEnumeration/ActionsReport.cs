@@ -73,7 +73,7 @@ namespace ActionEnumeration
     public override void GenerateReport()
     {
 
-      Initialize(this.BowTieCaseFile, CaseFileTitle);
+      Initialize(this.CaseContext, CaseFileTitle);
     }
 
     private void Initialize(BowTieCaseFile pBowTieCaseFile, string pCaseFileTitle)

@@ -284,7 +284,7 @@ namespace ActionEnumeration {
         }
 
         private void WriteEdgeImage(DocxHelper docxHelper, BowTieCaseFile caseFile, BaseIncidentEdge edge) {
-            ImageOptions imageOptions = BowTieReportSectionBase.GetImageOptions();
+            ImageOptions imageOptions = BowTieReportSectionBase.CreateImageOptions();
             // The picture is rendered into memory and inserted from there at 96 dpi horizontally
             // and vertically, at the rendered width and height from the image options.
             using (MemoryStream memoryStream = new MemoryStream()) {

@@ -61,7 +61,7 @@ namespace ActionEnumeration
 
         public override void GenerateReport()
         {
-            RunAnalysis15(CaseFile, CaseFileTitle);
+            RunAnalysis15(CaseContext, CaseFileTitle);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit

@@ -397,11 +397,11 @@ namespace ActionEnumeration
             cells[0].Value = null;
             cells[1].Value = file.ToTerm(ReportStrings.RptBowTieMethodSegmented_ConsequenceSFrequency);
             // An unknown result shows the configured placeholder instead of a number.
-            cells[2].Value = cs.UnknownCur ? LopaConfig.UnknownResultValue : ShowScientific(cs.CsqCurFreq);
+            cells[2].Value = cs.UnknownCur ? LopaConfig.UnknownResultValue : FormatNumber(cs.CsqCurFreq);
             cells[3].Value = null;
             if (doFuture)
             {
-                cells[3].Value = cs.UnknownFut ? LopaConfig.UnknownResultValue : ShowScientific(cs.CsqFutFreq);
+                cells[3].Value = cs.UnknownFut ? LopaConfig.UnknownResultValue : FormatNumber(cs.CsqFutFreq);
             }
             writer.WriteTableRow(cells);
             cells[0].Value = null;
@@ -421,14 +421,14 @@ namespace ActionEnumeration
             // result leaves the cell blank.
             if (!cs.UnknownCur)
             {
-                if (!cs.MetCur) cells[2].Value = ShowScientific(cs.GapCur);
+                if (!cs.MetCur) cells[2].Value = FormatNumber(cs.GapCur);
             }
             cells[3].Value = null;
             if (doFuture)
             {
                 if (!cs.UnknownFut)
                 {
-                    if (!cs.MetFut) cells[3].Value = ShowScientific(cs.GapFut);
+                    if (!cs.MetFut) cells[3].Value = FormatNumber(cs.GapFut);
                 }
             }
             writer.WriteTableRow(cells);
@@ -437,11 +437,11 @@ namespace ActionEnumeration
             cells[1].Value = file.ToTerm(ReportStrings.RptClassic_AdditionalRiskReductionFactor);
             cells[2].Value = null;
             // The factor is shown only for a known result that has one.
-            if (!cs.UnknownCur) if (cs.ResRiskFactCur.HasValue) cells[2].Value = ShowScientific(cs.ResRiskFactCur.Value);
+            if (!cs.UnknownCur) if (cs.ResRiskFactCur.HasValue) cells[2].Value = FormatNumber(cs.ResRiskFactCur.Value);
             cells[3].Value = null;
             if (doFuture)
             {
-                if (!cs.UnknownFut) if (cs.ResRiskFactFut.HasValue) cells[3].Value = ShowScientific(cs.ResRiskFactFut.Value);
+                if (!cs.UnknownFut) if (cs.ResRiskFactFut.HasValue) cells[3].Value = FormatNumber(cs.ResRiskFactFut.Value);
             }
             writer.WriteTableRow(cells);
 

@@ -40,7 +40,7 @@ namespace ActionEnumeration
         {
             // Always reports on the first group, so the container must hold at least one group
             // when this runs.
-            this.Group = this.Document.BowTieGroupContainer.BowTieGroups[0];
+            this.Group = this.CaseContext.BowTieGroupContainer.BowTieGroups[0];
             this.GenerateReport();
         }
 
@@ -71,7 +71,7 @@ namespace ActionEnumeration
             // must be assigned before WriteGroupReport runs.
             _lightGray = Color.FromArgb(230, 230, 230);
 
-            this.WriteGroupReport(this.Document, this.CaseFileTitle, this.Group);
+            this.WriteGroupReport(this.CaseContext, this.CaseFileTitle, this.Group);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit

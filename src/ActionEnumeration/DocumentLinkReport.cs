@@ -68,7 +68,7 @@ namespace ActionEnumeration
 		/// </summary>
 		public override void GenerateReport()
 		{
-			this.GenerateReport(this.Document, this.CaseFileTitle, this.SelectedLink);
+			this.GenerateReport(this.CaseContext, this.CaseFileTitle, this.SelectedLink);
 		}
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit

@@ -224,7 +224,7 @@ namespace ActionEnumeration
             }
             if (!String.IsNullOrEmpty(sCodeEtc))
             {
-                var cell = c.GetNewCells(1);
+                var cell = Ralnono.Reporting.Cell.GetNewCells(1);
                 cell[0].Value = sCodeEtc;
                 c.WriteTableRow(cell);
             }
@@ -264,7 +264,7 @@ namespace ActionEnumeration
             } // Ignored.
             else
             {
-                var cell = c.GetNewCells(1);
+                var cell = Ralnono.Reporting.Cell.GetNewCells(1);
                 cell[0].Font = c.FontNormalItalic;
                 cell[0].Value = cf.ToTerm(StringTable.GetResourceString(184053));
                 c.WriteTableRow(cell);
@@ -294,7 +294,7 @@ namespace ActionEnumeration
             } // Ignored.
             else
             {
-                var cell = c.GetNewCells(1);
+                var cell = Ralnono.Reporting.Cell.GetNewCells(1);
                 cell[0].Font = c.FontNormalItalic;
                 cell[0].Value = cf.ToTerm(StringTable.GetResourceString(184105));
                 c.WriteTableRow(cell);
@@ -315,12 +315,12 @@ namespace ActionEnumeration
         {
             if (!dataControl.Any()) return;  // No data => no section.
 
-            var cell = c.GetNewCells(1);
+            var cell = Ralnono.Reporting.Cell.GetNewCells(1);
             cell[0].Font = c.FontNormalItalic;
             cell[0].Value = cf.ToTerm(StringTable.GetResourceString(9843));
             c.WriteTableRow(cell);
 
-            cell = c.GetNewCells(5);
+            cell = Ralnono.Reporting.Cell.GetNewCells(5);
             Ralnono.Reporting.Cell.SetBorders(cell, true);
             Ralnono.Reporting.Cell.SetFont(cell, c.FontSmall);
             Ralnono.Reporting.Cell.SetColors(cell, Color.Black, Color.FromArgb(220, 220, 220));
@@ -336,7 +336,7 @@ namespace ActionEnumeration
 
             // The data rows get new cells, so the grey centred header style does not carry over.
             // Only column 1 is centred.
-            cell = c.GetNewCells(5);
+            cell = Ralnono.Reporting.Cell.GetNewCells(5);
             cell[1].HorizontalAlign = Ralnono.Reporting.HorizontalAlignment.Center;
             Ralnono.Reporting.Cell.SetBorders(cell, true);
             Ralnono.Reporting.Cell.SetFont(cell, c.FontSmall);
@@ -364,12 +364,12 @@ namespace ActionEnumeration
         {
             if (!dataActivity.Any()) return;  // No data => no section.
 
-            var cell = c.GetNewCells(1);
+            var cell = Ralnono.Reporting.Cell.GetNewCells(1);
             cell[0].Font = c.FontNormalItalic;
             cell[0].Value = cf.ToTerm(StringTable.GetResourceString(184316));
             c.WriteTableRow(cell);
 
-            cell = c.GetNewCells(5);
+            cell = Ralnono.Reporting.Cell.GetNewCells(5);
             Ralnono.Reporting.Cell.SetBorders(cell, true);
             Ralnono.Reporting.Cell.SetFont(cell, c.FontSmall);
             Ralnono.Reporting.Cell.SetColors(cell, Color.Black, Color.FromArgb(220, 220, 220));
@@ -383,7 +383,7 @@ namespace ActionEnumeration
             c.WriteTableRow(cell);
 
 
-            cell = c.GetNewCells(5);
+            cell = Ralnono.Reporting.Cell.GetNewCells(5);
             cell[1].HorizontalAlign = Ralnono.Reporting.HorizontalAlignment.Center;
             Ralnono.Reporting.Cell.SetBorders(cell, true);
             Ralnono.Reporting.Cell.SetFont(cell, c.FontSmall);
@@ -403,7 +403,7 @@ namespace ActionEnumeration
                 string verification = act.Verification;
                 if (!string.IsNullOrEmpty(verification))
                 {
-                    var cellBoth = c.GetNewCells(1);
+                    var cellBoth = Ralnono.Reporting.Cell.GetNewCells(1);
                     Ralnono.Reporting.Cell.SetFont(cellBoth, c.FontSmallItalic);
                     Ralnono.Reporting.Cell.SetBorders(cellBoth, true);
                     cellBoth[0].Value = cf.ToTerm(StringTable.GetResourceString(390713)) + StringTable.GetResourceString(19872) + act.Verification;

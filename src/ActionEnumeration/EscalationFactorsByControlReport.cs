@@ -23,7 +23,7 @@ namespace ActionEnumeration
         {
             // Defaults to the first control type in the case file, so at least one control type
             // must exist when this runs.
-            SelectedControlType = CaseFile.ControlTypes.ControlTypes[0];
+            SelectedControlType = CaseContext.ControlTypes.ControlTypes[0];
             GenerateReport();
         }
 
@@ -56,7 +56,7 @@ namespace ActionEnumeration
         {
             // The field is passed as it is. A null value is allowed and is replaced inside the
             // export method.
-            ExportReportOneFileSingleControlType(CaseFile, selectedControlType, CaseFileTitle);
+            ExportReportOneFileSingleControlType(CaseContext, selectedControlType, CaseFileTitle);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit

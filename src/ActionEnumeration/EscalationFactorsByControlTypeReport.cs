@@ -62,7 +62,7 @@ namespace ActionEnumeration
 
         public override void GenerateReport()
         {
-            ExportReportOneFileAllControlTypes(CaseFile, CaseFileTitle);
+            ExportReportOneFileAllControlTypes(CaseContext, CaseFileTitle);
         }
 
         private void ExportReportOneFileAllControlTypes(BowTieCaseFile caseFile, string caseFileTitle)

@@ -55,7 +55,7 @@ namespace ActionEnumeration
 
         public override void GenerateReport()
         {
-            ExportReportOneFileNoControls(CaseFile, CaseFileTitle);
+            ExportReportOneFileNoControls(CaseContext, CaseFileTitle);
         }
 
         /// <summary>

@@ -222,7 +222,7 @@ namespace ActionEnumeration
 
         public override void GenerateReport()
         {
-            CreateReport(CaseFile, CaseFileTitle);
+            CreateReport(CaseContext, CaseFileTitle);
         }
 
         /// <summary>
@@ -294,7 +294,7 @@ namespace ActionEnumeration
             if ( SelectedHazards == null )
             {
                 SelectedHazards = new List<Hazard>();
-                SelectedHazards.AddRange( CaseFile.BowTieGroupContainer.AllRecursiveHazards );
+                SelectedHazards.AddRange( CaseContext.BowTieGroupContainer.AllRecursiveHazards );
             }
 
             var bowTieGroups = GetBowTieGroups( SelectedHazards );

@@ -91,7 +91,7 @@ namespace ActionEnumeration
 
 		public override void GenerateReport()
 		{
-			CreateReport(CaseFile, CaseFileTitle);
+			CreateReport(CaseContext, CaseFileTitle);
 		}
 
 		public bool IncludeActivities

@@ -28,7 +28,7 @@ namespace ActionEnumeration
     {
       // Takes the first hazard of the first bow-tie group, so the case file needs at least one
       // group holding at least one hazard.
-      m_TreeSelectedHazard = this.BowTieCaseFile.BowTieGroupContainer.BowTieGroups[0].Hazards[0];
+      m_TreeSelectedHazard = this.CaseContext.BowTieGroupContainer.BowTieGroups[0].Hazards[0];
       GenerateReport();
     }
 
@@ -75,7 +75,7 @@ namespace ActionEnumeration
     public override void GenerateReport()
     {
 
-      Initialize(this.BowTieCaseFile, m_TreeSelectedHazard, CaseFileTitle);
+      Initialize(this.CaseContext, m_TreeSelectedHazard, CaseFileTitle);
     }
 
     public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit

@@ -4,7 +4,7 @@ using System.Linq;
 namespace ActionEnumeration
 {
 #pragma warning disable 184,219,402,612,618
-public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
+public sealed class LopaBowTieReport : BowTieReportSectionBase
 {
     /// <summary>
     /// Hidden from the debugger. Within this class, only the event's add and remove accessors write
@@ -330,11 +330,11 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
             cells[1].HorizontalAlign = global::Ralnono.Reporting.HorizontalAlignment.Right;
             cells[2].HorizontalAlign = global::Ralnono.Reporting.HorizontalAlignment.Right;
             cells[0].Value = threat.Name;
-            cells[1].Value = FormatFrequency(threat.LP_CurThreatFrequency);
+            cells[1].Value = FormatNumber(threat.LP_CurThreatFrequency);
             cells[2].Value = null;
             if (showFuture)
             {
-                cells[2].Value = FormatFrequency(threat.LP_FutThreatFrequency);
+                cells[2].Value = FormatNumber(threat.LP_FutThreatFrequency);
             }
             docx.WriteTableRow(cells);
         }
@@ -376,11 +376,11 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         cells[1].Font = docx.FontTableColumnHeader;
         cells[0].Value = hazard.TopEvent;
         cells[1].Value = caseFile.ToTerm(ReportStrings.RptBowTieMethodSegmented_TotalHazardPTopEventFrequency);
-        cells[2].Value = FormatFrequency(currentFrequency);
+        cells[2].Value = FormatNumber(currentFrequency);
         cells[3].Value = null;
         if (showFuture)
         {
-            cells[3].Value = FormatFrequency(futureFrequency);
+            cells[3].Value = FormatNumber(futureFrequency);
         }
         docx.WriteTableRow(cells);
         // The same cell array is written again for each following row, so each row sets or clears
@@ -525,21 +525,21 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         docx.WriteTableRow(cells);
         cells[0].Value = null;
         cells[1].Value = caseFile.ToTerm(ReportStrings.RptBowTieMethodSegmented_ConsequenceSFrequency);
-        cells[2].Value = FormatFrequency(currentFrequency);
+        cells[2].Value = FormatNumber(currentFrequency);
         cells[3].Value = null;
         if (showFuture)
         {
-            cells[3].Value = FormatFrequency(futureFrequency);
+            cells[3].Value = FormatNumber(futureFrequency);
         }
         docx.WriteTableRow(cells);
         cells[0].Value = null;
         cells[1].Value = caseFile.ToTerm(ReportStrings.RptBowTieMethodSegmented_ConsequenceSTargetFrequency);
-        cells[2].Value = FormatFrequency(criteria);
+        cells[2].Value = FormatNumber(criteria);
         cells[3].Value = null;
         if (showFuture)
         {
             // The current and future columns are checked against the same target.
-            cells[3].Value = FormatFrequency(criteria);
+            cells[3].Value = FormatNumber(criteria);
         }
         docx.WriteTableRow(cells);
         cells[0].Value = null;
@@ -659,15 +659,15 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         global::Ralnono.Reporting.Cell.SetBorders(cells, true);
         global::Ralnono.Reporting.Cell.SetBorderColor(cells, global::System.Drawing.Color.LightGray);
         SetNameWithComments(docx, cells[0], threat.Name, threat.LP_ThreatComments);
-        cells[1].Value = FormatFrequency(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatInitialFrequency(threat));
+        cells[1].Value = FormatNumber(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatInitialFrequency(threat));
         cells[1].HorizontalAlign = global::Ralnono.Reporting.HorizontalAlignment.Right;
-        cells[2].Value = FormatFrequency(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatEnablingFactor(threat));
+        cells[2].Value = FormatNumber(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatEnablingFactor(threat));
         cells[2].HorizontalAlign = global::Ralnono.Reporting.HorizontalAlignment.Right;
         if (showFuture)
         {
-            cells[3].Value = FormatFrequency(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatFutureInitialFrequency(threat));
+            cells[3].Value = FormatNumber(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatFutureInitialFrequency(threat));
             cells[3].HorizontalAlign = global::Ralnono.Reporting.HorizontalAlignment.Right;
-            cells[4].Value = FormatFrequency(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatFutureEnablingFactor(threat));
+            cells[4].Value = FormatNumber(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatFutureEnablingFactor(threat));
             cells[4].HorizontalAlign = global::Ralnono.Reporting.HorizontalAlignment.Right;
         }
         docx.WriteTableRow(cells);
@@ -685,7 +685,7 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         cells[0].Value = caseFile.ToTerm(ReportStrings.RptBowTieMethodSegmented_PFDForAllBowTieControlM);
         cells[1].Value = null;
         double pfd = global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.CalculateOverBarrierPfds(threat.BowTieControls);
-        cells[2].Value = FormatFrequency(pfd);
+        cells[2].Value = FormatNumber(pfd);
         cells[2].Borders = true;
         cells[2].HorizontalAlign = global::Ralnono.Reporting.HorizontalAlignment.Right;
         // The future PFD is computed even when the future column is hidden; only its display
@@ -696,7 +696,7 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         cells[3].Value = null;
         if (showFuture)
         {
-            cells[3].Value = FormatFrequency(futurePfd);
+            cells[3].Value = FormatNumber(futurePfd);
         }
         docx.WriteTableRow(cells);
         // The PFD row's cells are reused for the top-event frequency row. The first cell keeps the
@@ -707,11 +707,11 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         // Top-event frequency for the scenario is initial frequency × enabling factor × combined
         // PFD of the threat's controls. For example, 0.1 per year × 0.5 × 0.01 gives 5E-4 per
         // year. The future column uses the future counterparts of all three factors.
-        cells[2].Value = FormatFrequency(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatInitialFrequency(threat) * global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatEnablingFactor(threat) * pfd);
+        cells[2].Value = FormatNumber(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatInitialFrequency(threat) * global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatEnablingFactor(threat) * pfd);
         cells[3].Value = null;
         if (showFuture)
         {
-            cells[3].Value = FormatFrequency(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatFutureInitialFrequency(threat) * global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatFutureEnablingFactor(threat) * futurePfd);
+            cells[3].Value = FormatNumber(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatFutureInitialFrequency(threat) * global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.ThreatFutureEnablingFactor(threat) * futurePfd);
         }
         docx.WriteTableRow(cells);
     }
@@ -757,12 +757,12 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
             // A control without a type shows an empty cell.
             cells[1].Value = control.Type.IsNullValue ? "" : control.Type.Description;
             cells[2].HorizontalAlign = global::Ralnono.Reporting.HorizontalAlignment.Right;
-            cells[2].Value = FormatFrequency(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.BarrierPfd(control));
+            cells[2].Value = FormatNumber(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.BarrierPfd(control));
             cells[3].HorizontalAlign = global::Ralnono.Reporting.HorizontalAlignment.Right;
             cells[3].Value = null;
             if (showFuture)
             {
-                cells[3].Value = FormatFrequency(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.BarrierFuturePfd(control));
+                cells[3].Value = FormatNumber(global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.BarrierFuturePfd(control));
             }
             docx.WriteTableRow(cells);
         }
@@ -834,11 +834,11 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         global::Ralnono.Reporting.Cell.SetBorders(cells, true);
         global::Ralnono.Reporting.Cell.SetBorderColor(cells, global::System.Drawing.Color.LightGray);
         cells[0].Value = hazard.TopEvent;
-        cells[1].Value = FormatFrequency(hazard.LP_CurHazardFrequency);
+        cells[1].Value = FormatNumber(hazard.LP_CurHazardFrequency);
         cells[1].HorizontalAlign = global::Ralnono.Reporting.HorizontalAlignment.Right;
         cells[2].Value = null;
         if (showFuture)
-            cells[2].Value = FormatFrequency(hazard.LP_FutHazardFrequency);
+            cells[2].Value = FormatNumber(hazard.LP_FutHazardFrequency);
         cells[2].HorizontalAlign = global::Ralnono.Reporting.HorizontalAlignment.Right;
         docx.WriteTableRow(cells);
         int[] barrierWidths = new int[]{40, 20, 20, 20};
@@ -853,7 +853,7 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         cells[0].Value = caseFile.ToTerm(ReportStrings.RptBowTieMethodSegmented_PFDForAllBowTieControlM);
         cells[1].Value = null;
         double pfd = global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.CalculateOverBarrierPfds(consequence.BowTieControls);
-        cells[2].Value = FormatFrequency(pfd);
+        cells[2].Value = FormatNumber(pfd);
         cells[2].Borders = true;
         cells[2].HorizontalAlign = global::Ralnono.Reporting.HorizontalAlignment.Right;
         double futurePfd = global::Tordaza.BowTieXP.Data.Lopa.LopaUtils.CalculateOverBarrierFuturePfds(consequence.BowTieControls);
@@ -862,7 +862,7 @@ public sealed class LopaBowTieReport : ActionEnumeration.BowTieReportSectionBase
         cells[3].Value = null;
         if (showFuture)
         {
-            cells[3].Value = FormatFrequency(futurePfd);
+            cells[3].Value = FormatNumber(futurePfd);
         }
         docx.WriteTableRow(cells);
         WriteResidualRisk(docx, caseFile, consequence, showFuture);

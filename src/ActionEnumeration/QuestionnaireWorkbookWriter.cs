@@ -53,7 +53,7 @@ namespace ActionEnumeration
 			if( Questionnaires == null || Questionnaires.Count == 0 )
 			{
 				Questionnaires = new List<Questionnaire>();
-				foreach( Audit a in OwningBowTieCaseFile.Audits.Audits ) Questionnaires.AddRange( a.Questionnaires );
+				foreach( Audit a in CaseContext.Audits.Audits ) Questionnaires.AddRange( a.Questionnaires );
 			}
 			GenerateReport();
 		}
@@ -73,7 +73,7 @@ namespace ActionEnumeration
 
 		public override void GenerateReport()
 		{
-			CreateFile( OwningBowTieCaseFile, CaseFileTitle );
+			CreateFile( CaseContext, CaseFileTitle );
 		}
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace ActionEnumeration
 
 		private void InitializeColumns()
 		{
-			BowTieCaseFile bowTieCaseFile = OwningBowTieCaseFile;
+			BowTieCaseFile bowTieCaseFile = CaseContext;
 
             // Zero-based index of the "#" column: "A" to "K" take indexes 0 to 10.
             _firstQuestionColumn = 11;

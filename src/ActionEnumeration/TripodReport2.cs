@@ -28,9 +28,9 @@ namespace ActionEnumeration
 		private void LoadSelectedIncidentDiagrams()
 		{
 			this.SelectedIncidentDiagrams = new List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram>();
-			foreach (Tordaza.BowTieXP.Data.Incidents.Incident incident1 in this.BowTieCaseFile.Incidents.Incidents)
+			foreach (Tordaza.BowTieXP.Data.Incidents.Incident incident1 in this.CaseContext.Incidents.Incidents)
 			{
-				foreach (Tordaza.BowTieXP.Data.Incidents.Incident incident2 in this.BowTieCaseFile.Incidents.Incidents)
+				foreach (Tordaza.BowTieXP.Data.Incidents.Incident incident2 in this.CaseContext.Incidents.Incidents)
 				{
 					foreach (Tordaza.BowTieXP.Data.Incidents.IncidentDiagram diagram in incident2.IncidentDiagrams)
 						if (diagram.MethodologyType == Tordaza.BowTieXP.Data.Incidents.IncidentDiagram.MethodologyTypes.Tripod)
@@ -67,7 +67,7 @@ namespace ActionEnumeration
 		/// <summary>
 		/// The base class's CaseFileTitle becomes the case file name in the document header.
 		/// </summary>
-		public override void GenerateReport() { this.GenerateReport(this.BowTieCaseFile, this.CaseFileTitle); }
+		public override void GenerateReport() { this.GenerateReport(this.CaseContext, this.CaseFileTitle); }
 
 		/// <summary>
 		/// A new criteria object is built on each get, requiring an IncidentContainer at the top

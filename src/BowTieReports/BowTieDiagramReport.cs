@@ -88,7 +88,7 @@ namespace BowTieReports
 
         public override void GenerateReport()
         {
-            CreateReport(this.CaseFile, CaseFileTitle);
+            CreateReport(this.CaseContext, CaseFileTitle);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
@@ -362,7 +362,7 @@ namespace BowTieReports
             filterStack)
         {
 
-            var options = BowTieReportSectionBase.GetImageOptions(true);
+            var options = BowTieReportSectionBase.CreateImageOptions(true);
             // Caps the diagram height. The width and height passed to InsertImage are read from
             // options only after DrawImage has used the same options, at 96 dpi on both axes.
             options.MaxHeight = 1600;

@@ -97,7 +97,7 @@ namespace BowTieReports {
 			// Names from an earlier export by this instance would otherwise force prefixed names
 			// on a fresh workbook.
 			usedSheetNames.Clear() ;
-			Tordaza.BowTieXP.Data.BowTieCaseFile caseFile = this.CaseFile ;
+			Tordaza.BowTieXP.Data.BowTieCaseFile caseFile = this.CaseContext ;
 			
 			Tordaza.BowTieXP.Data.BowTieCaseFile fileData =  caseFile ;
 			Tordaza.BowTieXP.Data.IReportRequestSelectionEventArgs request = new Tordaza.BowTieXP.Data.IReportRequestSelectionEventArgs() ;  

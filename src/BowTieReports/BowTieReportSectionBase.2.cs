@@ -205,6 +205,23 @@ namespace BowTieReports
         }
 
         /// <summary>
+        /// A frequency, factor or PFD of the LOPA reports in scientific notation, e.g. 1.0E-004;
+        /// empty for zero.
+        /// </summary>
+        public static string FormatNumber(double value)
+        {
+            return Tordaza.BowTieXP.Data.Lopa.LopaUtils.DblStr(value, "0.0E-000");
+        }
+
+        /// <summary>
+        /// A LOPA number as entered, without exponent; empty for zero.
+        /// </summary>
+        public static string ShowNormal(double value)
+        {
+            return Tordaza.BowTieXP.Data.Lopa.LopaUtils.DblStr(value, "G");
+        }
+
+        /// <summary>
         /// The diagram image options of the reports: portrait unless landscape is asked for.
         /// </summary>
         public static ImageOptions CreateImageOptions(bool landscape = false)

@@ -169,7 +169,7 @@ namespace BowTieReports
             // from that width: with maxW = 1000, maxH = 1000 / 1.414 * 0.9 ≈ 636.5.
             float maxW = docx.NetDocumentWidth * 0.20189784f;
             float maxH = maxW / 1.414f * 0.9f;
-            ImageOptions opts = BowTieReportSectionBase.GetImageOptions(false);
+            ImageOptions opts = BowTieReportSectionBase.CreateImageOptions(false);
             opts.MaxWidth = maxW;
             opts.MaxHeight = maxH;
 

@@ -273,7 +273,7 @@ namespace BowTieReports
                 widthOfPaddingCell = 10; // As long as we don't error. Show what we can at 10% width.
             }
             
-            Cell[] cells = docx.GetNewCells(numberOfCells); // First the paddings, then column width amongst each other
+            Cell[] cells = Cell.GetNewCells(numberOfCells); // First the paddings, then column width amongst each other
            
             // Set cell widths for the eventual data cells.
             if (recursionLevel > 0)

@@ -205,9 +205,36 @@ public partial class DocxHelper {
     }
 
     /// <summary>
-    /// One bordered cell per width, in the running font.
+    /// One cell per width, in the given font.
     /// </summary>
-    public Cell[] GetNewCells(int[] widthsPerc) {
+    public Cell[] GetNewCells(int[] widthsPerc, Font font) {
+        Cell[] cells = GetNewCells(widthsPerc);
+        Cell.SetFont(cells, font);
+        return cells;
+    }
+
+    /// <summary>
+    /// One cell per column, with its name, width, alignment and visibility.
+    /// </summary>
+    public Cell[] GetNewCells(IEnumerable<CellColumn> columns) {
+        List<Cell> cells = new List<Cell>();
+        foreach (CellColumn column in columns) {
+            Cell cell = new Cell();
+            cell.ColumnName = column.ColumnName;
+            cell.WidthPerc = column.Width;
+            cell.HorizontalAlign = column.HorizontalAlign;
+            cell.VerticalAlign = column.VerticalAlign;
+            cell.Visible = column.Visible;
+            cell.Font = _runningFont ?? FontNormal;
+            cells.Add(cell);
+        }
+        return cells.ToArray();
+    }
+
+    /// <summary>
+    /// One cell per width, in the running font.
+    /// </summary>
+    public Cell[] GetNewCells(params int[] widthsPerc) {
         Cell[] cells = new Cell[widthsPerc.Length];
         for (int i = 0; i < cells.Length; i++) {
             cells[i] = new Cell();
