@@ -126,8 +126,8 @@ namespace ActionEnumeration
         // With no licensed actions the document still gets its title block, followed by a single
         // result header carrying the no-results message.
         lReport.NewLine();
-        string lMessage = MessageNoResultsApplyReport;
-        WriteTableHeaderContinued(ReportStrings.Report_Result, lMessage, 10, lReport);
+        string lMessage = NoDataMessage;
+        WriteResultLine(ReportStrings.Report_Result, lMessage, 10, lReport);
         lReport.NewLine();
       }
 

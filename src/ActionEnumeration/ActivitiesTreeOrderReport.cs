@@ -102,7 +102,7 @@ namespace ActionEnumeration {
         cells[0].Value = ReportStrings.Report_Path + StringTable.GetResourceString(35671);
         cells[0].Font = wordObj.FontTableColumnHeader;
         cells[1].Font = wordObj.FontNormal;
-        cells[1].Value = BowTieReportSectionBase.GetNumberWithText(ac, false, true, StringTable.GetResourceString(404033)) + StringTable.GetResourceString(203);
+        cells[1].Value = BowTieReportSectionBase.ConcatenatedTextsWithTokens(ac, false, true, StringTable.GetResourceString(404033)) + StringTable.GetResourceString(203);
         cells[1].ForegroundColor = Color.DarkGreen;
         wordObj.WriteTableRow(cells);
         cells[0].Value = ac.GetPropertyDescription(StringTable.GetResourceString(93828)) + StringTable.GetResourceString(35671);
@@ -119,12 +119,12 @@ namespace ActionEnumeration {
         foreach (BackLink b in ac.BackLinks) {
           if (b.Parent.GetType() == typeof(BowTieControl)) {
             if (b.IsOnClipboard == false) {
-              Entity[] es = BowTieReportSectionBase.PathToRoot(b.Parent);
+              Entity[] es = BowTieReportSectionBase.GetBackLinkEntities(b.Parent);
               // The path without its last entry is the grouping key, so controls that share the
               // remaining path are listed under one heading.
               Entity[] besSansEnt = new Entity[es.Length - 1];
               Array.Copy(es, 0, besSansEnt, 0, es.Length - 1);
-              string controlPath = BowTieReportSectionBase.GetNumberWithText(besSansEnt, true, true, StringTable.GetResourceString(404033));
+              string controlPath = BowTieReportSectionBase.ConcatenatedTextsWithTokens(besSansEnt, true, true, StringTable.GetResourceString(404033));
               // fullPaths and fullPathTable hold the same keys; Hashtable.Add throws on a
               // duplicate key, so a path is added only the first time it is seen.
               if (fullPaths.Contains(controlPath) == false) {

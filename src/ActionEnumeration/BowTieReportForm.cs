@@ -101,7 +101,7 @@ namespace ActionEnumeration
 
             IList<BowTieGroup> bowTieGroups = caseFile.BowTieGroupContainer.BowTieGroups;
             // With a selection, only groups holding selected hazards are exported.
-            if (SelectedHazards != null) bowTieGroups = BowTieReportSectionBase.GetBowTieGroupsForHazards(SelectedHazards);
+            if (SelectedHazards != null) bowTieGroups = BowTieReportSectionBase.GetBowTieGroups(SelectedHazards);
 
             // build hazard group tree
             List<BowTieGroupNode> xPWHazardGroups = getXPWHazardGroups(bowTieGroups);

@@ -89,7 +89,7 @@ namespace ActionEnumeration
             // Each nesting level gets its own narrow leading column, so a description written at
             // indent i lands in column i. The extra 1 sets the first data column at maxIndent, to
             // the right of every indent column.
-            var maxIndent = GetMaximumDescendantLevel<BowTieSystem>(bowTiecaseFile.SystemGroupContainer.GetAllContainedOfType<BowTieSystem>(), x => x.Systems);
+            var maxIndent = GetMaxDepth<BowTieSystem>(bowTiecaseFile.SystemGroupContainer.GetAllContainedOfType<BowTieSystem>(), x => x.Systems);
             maxIndent++;
 
             WriteTableHeaderRow(bowTiecaseFile, xlHelper, maxIndent);

@@ -125,7 +125,7 @@ namespace ActionEnumeration
                 //==========================
                 //Output message instead
                 doc.NewLine();
-                WriteMessage(ReportStrings.Report_Result, NoDataMessage, 10, doc);
+                WriteResultLine(ReportStrings.Report_Result, NoDataMessage, 10, doc);
             } else {
                 //==========================
                 //INSERT BAR CHART

@@ -132,11 +132,11 @@ namespace ActionEnumeration {
             if (SelectedFillOuts.Count == 0) {
                 docx.SetFont(docx.FontNormal);
                 docx.NewLine();
-                docx.Write(NoItemsText);
+                docx.Write(NoDataMessage);
                 docx.NewLine();
             }
             else {
-                List<Questionnaire> selectedQuestionnaires = BowTieReportSectionBase.GetQuestionnaires(SelectedFillOuts);
+                List<Questionnaire> selectedQuestionnaires = BowTieReportSectionBase.GetQuestionnairesOfFillOuts(SelectedFillOuts);
                 bool addPageBreak=false;
 
                 List<Questionnaire> allQuestionnaires = new List<Questionnaire>();
@@ -244,7 +244,7 @@ namespace ActionEnumeration {
             // Printable question list
             if (questionnaire.Questions.Count == 0) {
                 docx.SetFont(docx.FontNormal);
-                docx.Write(NoItemsText);
+                docx.Write(NoDataMessage);
                 docx.NewLine();
             }
             else {

@@ -218,8 +218,8 @@ namespace ActionEnumeration
 
 				List<ControlSortKey> regs = new List<ControlSortKey>();
 				foreach (Data.BowTieControl c in ctrls) {
-				 Data.Entity[] ets = this.GetBowTieElements(c);
-				 string ctrlDesc = BowTieReportSectionBase.GetName(ets, true, false, Tordaza.Utils.BowTieResources.BowTieManagementRiskControlMultiple);
+				 Data.Entity[] ets = this.GetBackLinkEntities(c);
+				 string ctrlDesc = BowTieReportSectionBase.ConcatenatedTextsWithTokens(ets, true, false, Tordaza.Utils.BowTieResources.BowTieManagementRiskControlMultiple);
 				 ControlSortKey comb = new ControlSortKey(c, ctrlDesc);
 					regs.Add(comb);										
 				}

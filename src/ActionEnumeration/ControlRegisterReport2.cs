@@ -210,10 +210,10 @@ namespace ActionEnumeration {
 
                 List<ControlRegisterEntry> entries = new List<ControlRegisterEntry>();
                 foreach (BowTieControl control in list) {
-                    var path = GetEntityPath(control);
+                    var path = GetBackLinkEntities(control);
                     // Each occurrence is keyed by its entity path joined with "-". The entries
                     // sort on this text.
-                    var registerKey = BowTieReportSectionBase.FormatEntityPath(path, true, false, "-");
+                    var registerKey = BowTieReportSectionBase.ConcatenatedTextsWithTokens(path, true, false, "-");
                     entries.Add(new ControlRegisterEntry(control, registerKey));
                 }
                 entries.Sort();

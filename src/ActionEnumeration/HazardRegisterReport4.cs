@@ -147,7 +147,7 @@ namespace ActionEnumeration
             IList<BowTieGroup> agroups = c.BowTieGroupContainer.BowTieGroups;
             // With no selection, every group in the case file is reported; otherwise only the
             // groups returned for the selected hazards are.
-            if (SelectedHazards != null) agroups = GetBowTieGroupsForHazards(SelectedHazards);
+            if (SelectedHazards != null) agroups = GetBowTieGroups(SelectedHazards);
             List<GroupNode> myHazards = buildHazardThreatControls(agroups);
 
 

@@ -438,7 +438,7 @@ namespace ActionEnumeration
 
         private void WriteHeaderRow(Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, XLHelper helper, bool firstTime, Type type)
 		{
-			Cell[] cells = getEmptyDataItemCellArray( caseFile, helper, _columns );
+			Cell[] cells = GetBlankCells( caseFile, helper, _columns );
 			Cell.SetColors( cells, Color.DarkGreen, Color.Yellow );
 			Cell.SetVerticalAlign( cells, VerticalAlignment.Bottom );
 			Cell.SetBorders( cells, true );

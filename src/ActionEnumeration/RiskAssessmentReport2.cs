@@ -437,7 +437,7 @@ namespace ActionEnumeration
 
 
             List<BowTieGroup> SelectedBowTieGroupsWithAtLeastOneSelectedHazard 
-                = BowTieReportSectionBase.GetSelectedBowTieGroupsWithAtLeastOneSelectedHazard(this.SelectedHazards);
+                = BowTieReportSectionBase.GetBowTieGroups(this.SelectedHazards);
             
             int[] TableDef;
             Ralnono.Reporting.Cell[] Cells;

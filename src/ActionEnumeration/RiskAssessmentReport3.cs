@@ -174,7 +174,7 @@ namespace ActionEnumeration {
             };
 
             List<Interfaces.BowTieGroup> selectedGroups = 
-                BowTieReportSectionBase.GetGroupsOfHazards(SelectedHazards);
+                BowTieReportSectionBase.GetBowTieGroups(SelectedHazards);
 
             // Iterate through all the hazard groups:
             bool firstGroup = true; //First group?

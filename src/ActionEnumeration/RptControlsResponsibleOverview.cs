@@ -318,7 +318,7 @@ namespace ActionEnumeration
             Cell.SetBorders(row, true);
             row[0].Value =
                 StringTable.GetResourceString(5159) +
-                GetPathText(GetPathToParent(bowTieCtrl), true, true, "")
+                ConcatenatedTextsWithTokens(GetBackLinkEntities(bowTieCtrl), true, true, "")
                 + StringTable.GetResourceString(5159);
 
             dxHlpr.WriteTableRow(row);

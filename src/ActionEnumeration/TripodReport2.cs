@@ -413,7 +413,7 @@ namespace ActionEnumeration
 		{
 			// The image is rendered into memory and inserted at 96 dpi. The stream is disposed on
 			// return, so InsertImage must read it before then.
-			Tordaza.BowTieXP.Diagram.ImageOptions options = NewImageOptionsAsPng();
+			Tordaza.BowTieXP.Diagram.ImageOptions options = CreateImageOptions();
 
 			{
 				using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
@@ -429,7 +429,7 @@ namespace ActionEnumeration
 		/// </summary>
 		private void InsertDiagramExtract(Ralnono.OpenXml.Docx.DocxHelper docx, Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, Tordaza.BowTieXP.Data.Incidents.IncidentDiagram incidentDiagram, Tordaza.BowTieXP.Diagram.IDiagramFilter filter = null)
 		{
-			Tordaza.BowTieXP.Diagram.ImageOptions options = NewImageOptionsAsPng();
+			Tordaza.BowTieXP.Diagram.ImageOptions options = CreateImageOptions();
 
 			{
 				using (System.IO.MemoryStream ms = new System.IO.MemoryStream())

@@ -9,6 +9,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.UI;
+using Tordaza.BowTieXP.Notifications;
 using Tordaza.BowTieXP.Diagram;
 using Ralnono.Reporting;
 using Ralnono.OpenXml.Docx;
@@ -202,6 +203,129 @@ namespace BowTieReports
                 doc.WriteTableRow(cells);
             }
             doc.NewLine();
+        }
+
+        /// <summary>
+        /// The groups holding the given hazards, each once, in the order first met; null when no
+        /// hazards were chosen, which leaves every group in.
+        /// </summary>
+        public static List<BowTieGroup> GetBowTieGroups(IEnumerable<Hazard> hazards)
+        {
+            if (hazards == null) return null;
+            List<BowTieGroup> groups = new List<BowTieGroup>();
+            foreach (Hazard hazard in hazards)
+            {
+                BowTieGroup group = hazard.Parent as BowTieGroup;
+                if (group != null && !groups.Contains(group)) groups.Add(group);
+            }
+            return groups;
+        }
+
+        /// <summary>
+        /// The questionnaires the fill-outs belong to, each once, in the order first met.
+        /// </summary>
+        public static List<Questionnaire> GetQuestionnairesOfFillOuts(IEnumerable<FillOut> fillOuts)
+        {
+            List<Questionnaire> questionnaires = new List<Questionnaire>();
+            foreach (FillOut fillOut in fillOuts)
+            {
+                Questionnaire questionnaire = fillOut.Parent as Questionnaire;
+                if (questionnaire != null && !questionnaires.Contains(questionnaire)) questionnaires.Add(questionnaire);
+            }
+            return questionnaires;
+        }
+
+        public static Dictionary<Questionnaire, List<FillOut>> GroupFillOutsByQuestionnaire(IEnumerable<FillOut> fillOuts)
+        {
+            Dictionary<Questionnaire, List<FillOut>> groups = new Dictionary<Questionnaire, List<FillOut>>();
+            foreach (FillOut fillOut in fillOuts)
+            {
+                Questionnaire questionnaire = fillOut.Parent as Questionnaire;
+                if (questionnaire == null) continue;
+                List<FillOut> list;
+                if (!groups.TryGetValue(questionnaire, out list))
+                {
+                    list = new List<FillOut>();
+                    groups.Add(questionnaire, list);
+                }
+                list.Add(fillOut);
+            }
+            return groups;
+        }
+
+        /// <summary>
+        /// The number of levels of a tree: 0 for no items, 1 for items without children.
+        /// </summary>
+        protected static int GetMaxDepth<T>(IEnumerable<T> items, Func<T, IEnumerable<T>> children)
+        {
+            int depth = 0;
+            foreach (T item in items)
+            {
+                depth = Math.Max(depth, 1 + GetMaxDepth(children(item), children));
+            }
+            return depth;
+        }
+
+        /// <summary>
+        /// The bow-tie elements from the hazard down to the entity, the entity last: its parents up
+        /// to the group.
+        /// </summary>
+        public static Entity[] GetBackLinkEntities(Entity entity)
+        {
+            List<Entity> path = new List<Entity>();
+            for (Entity e = entity; e != null && !(e is BowTieGroup) && !(e is BowTieCaseFile); e = e.Parent as Entity)
+            {
+                path.Insert(0, e);
+            }
+            return path.ToArray();
+        }
+
+        /// <summary>
+        /// The entities joined by the separator, each as its register key (number), its text, or
+        /// both.
+        /// </summary>
+        public static string ConcatenatedTextsWithTokens(Entity[] entities, bool withNumber, bool withText, string separator)
+        {
+            List<string> parts = new List<string>();
+            foreach (Entity entity in entities)
+            {
+                IRegisterKeyProvider keyProvider = entity as IRegisterKeyProvider;
+                string number = withNumber && keyProvider != null ? keyProvider.GetRegisterKey() : "";
+                string text = withText ? entity.ToString() : "";
+                parts.Add(number.Length > 0 && text.Length > 0 ? number + " " + text : number + text);
+            }
+            return string.Join(separator, parts);
+        }
+
+        /// <summary>
+        /// Blank cells for a spreadsheet row of the given columns.
+        /// </summary>
+        protected static Cell[] GetBlankCells(BowTieCaseFile caseFile, Ralnono.XL.XLHelper helper, IEnumerable<CellColumn> columns)
+        {
+            return helper.GetNewCells(columns);
+        }
+
+        /// <summary>
+        /// The text of a report that found nothing to list.
+        /// </summary>
+        protected static string NoDataMessage
+        {
+            get { return ReportStrings.Report_NoDataAvailable; }
+        }
+
+        /// <summary>
+        /// A bordered row: the title in bold in the first column of the given width, the message
+        /// beside it.
+        /// </summary>
+        protected static void WriteResultLine(string title, string message, int titleWidthPerc, DocxHelper docx)
+        {
+            Cell[] cells = docx.GetNewCells(titleWidthPerc, 100 - titleWidthPerc);
+            Cell.SetBorders(cells, true);
+            cells[0].Font = docx.FontTableColumnHeader;
+            cells[0].Value = title;
+            cells[1].Font = docx.FontTableColumnData;
+            cells[1].Value = message;
+            docx.WriteTableRow(cells);
         }
 
         /// <summary>

@@ -170,7 +170,7 @@ namespace BowTieReports
             else if (SelectedQuestionnaires == null && SelectedFillOuts != null)
             {
                 // Questionnaires are taken from the parents of the selected fill-outs.
-                SelectedQuestionnaires = BowTieReportSectionBase.GetParentQuestionnaires(SelectedFillOuts);
+                SelectedQuestionnaires = BowTieReportSectionBase.GetQuestionnairesOfFillOuts(SelectedFillOuts);
             }
             WriteHeaderRow(caseFile, helper);
             // Rows follow the case file's audit and questionnaire order, not the order of

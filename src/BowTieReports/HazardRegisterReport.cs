@@ -116,7 +116,7 @@ namespace BowTieReports {
                     foreach (var h in bg.Hazards)
                         SelectedHazards.Add(h);
             }
-            hazardsWithControlsSelected = GetGroupsOfHazards(SelectedHazards);
+            hazardsWithControlsSelected = GetBowTieGroups(SelectedHazards);
 
             // Only create report for selected BowTieGroups
             if (SelectedHazards.Count > 0) {

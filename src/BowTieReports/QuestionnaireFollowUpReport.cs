@@ -97,7 +97,7 @@ namespace BowTieReports {
                     }
                 }
             } else if (FillOuts != null && Questionnaires == null) {
-                Questionnaires = BowTieReportSectionBase.GetUniqueQuestionnairesByFillOuts(FillOuts);
+                Questionnaires = BowTieReportSectionBase.GetQuestionnairesOfFillOuts(FillOuts);
             }
             // Questions shared by several questionnaires appear once, in first-seen order, so each
             // gets a single row.

@@ -83,7 +83,7 @@ namespace BowTieReports
 					}
 				}
 			}
-			List<BowTieGroup> groupsWithSelectedHazards = BowTieGroupsWithSelectedHazards(SelectedHazards);
+			List<BowTieGroup> groupsWithSelectedHazards = GetBowTieGroups(SelectedHazards);
 			List<Tordaza.BowTieXP.Data.Action> actions = Tordaza.BowTieXP.Data.Action.CollectActions(caseFile);
 			Dictionary<Hazard, List<Tordaza.BowTieXP.Data.Action>> actionsByHazard = new Dictionary<Hazard, List<Tordaza.BowTieXP.Data.Action>>();
 			// Every selected hazard gets an empty list first, so the indexer below and
@@ -121,7 +121,7 @@ namespace BowTieReports
 			{
 				docx.SetFont(docx.FontNormal);
 				docx.NewLine();
-				docx.Write(NoneText);
+				docx.Write(NoDataMessage);
 				docx.NewLine();
 			}
 			docx.SaveDocument(elastiFilename);
@@ -153,7 +153,7 @@ namespace BowTieReports
 			if (!foundActions)
 			{
 				docx.SetFont(docx.FontNormal);
-				docx.Write(NoneText);
+				docx.Write(NoDataMessage);
 				docx.NewLine();
 			}
 			else
@@ -178,7 +178,7 @@ namespace BowTieReports
 			if (!foundActions)
 			{
 				docx.SetFont(docx.FontNormal);
-				docx.Write(NoneText);
+				docx.Write(NoDataMessage);
 				docx.NewLine();
 			}
 			else
@@ -278,7 +278,7 @@ namespace BowTieReports
 			else
 			{
 				docx.NewLine();
-				WriteTableHeader(ReportStrings.Report_Result, NoneText, 10, docx);
+				WriteResultLine(ReportStrings.Report_Result, NoDataMessage, 10, docx);
 			}
 			// One diagram is named inline. Several are listed in a table with their incident date.
 			// None writes nothing.
