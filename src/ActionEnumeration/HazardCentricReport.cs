@@ -341,7 +341,7 @@ namespace ActionEnumeration
 			if (string.IsNullOrEmpty(pRTF)) return;
 			ILinkResolver loLinkResolver = LinkResolverFactory.GetLinkResolver(poEntityCollection);
 				
-			pDocX.SetWritingContextCell(piTableCell);
+			pDocX.SetWritingContextCell(pDocX.LastRowWrittenCells[piTableCell]);
 
 			MarkDownWriter loWriter = new MarkDownWriter(pDocX);
 			loWriter.WriteMarkDown(pRTF, loLinkResolver);

@@ -155,8 +155,8 @@ namespace BowTieReports
         }
 
         /// <summary>
-        /// The overview report of a selection: one table of the selected entities, written and
-        /// opened.
+        /// The overview report of a selection: one table of the selected entities, their type and
+        /// text, written and opened.
         /// </summary>
         public static void CreateAndShowReport(BowTieCaseFile file, string title, Entity[] entities, Tordaza.BowTieXP.Reporting.LinkResolverContainer linkResolverContainer)
         {
@@ -168,40 +168,30 @@ namespace BowTieReports
             docx.SetFont(docx.FontHeader1);
             docx.Write(docx.SubTitle);
             docx.NewLine();
-            WriteEntityTable(docx, file, entities.ToList(), docx.SubTitle);
+            foreach (Entity entity in entities)
+            {
+                Cell[] cells = docx.GetNewCells(30, 70);
+                Cell.SetBorders(cells, true);
+                Cell.SetFont(cells, docx.FontTableColumnData);
+                cells[0].Value = entity.GetTypeDescription();
+                cells[1].Value = entity.ToString();
+                docx.WriteTableRow(cells);
+            }
+            docx.NewLine();
             docx.SaveDocument(fileName);
             FinishReport(fileName);
         }
 
         /// <summary>
-        /// A bordered table: the header row, then one row per entity with its type and text, and
-        /// the regulations column when asked for. Two or more columns.
+        /// A text of the entities (a description, a comment) in a bordered block across the page.
         /// </summary>
         internal static void WriteEntityTable(DocxHelper doc, BowTieCaseFile bowtieCaseFile, List<Entity> entities, string headerText, int columns = 2, bool showregulations = true)
         {
-            int[] widths = columns <= 2 ? new int[] { 30, 70 } : new int[] { 25, 50, 25 };
-            if (!showregulations && columns > 2) widths = new int[] { 30, 70 };
-
-            Cell[] header = doc.GetNewCells(new int[] { 100 });
-            Cell.SetBorders(header, true);
-            Cell.SetFont(header, doc.FontTableColumnHeader);
-            header[0].Value = headerText;
-            doc.WriteTableRow(header);
-
-            foreach (Entity entity in entities)
-            {
-                Cell[] cells = doc.GetNewCells(widths);
-                Cell.SetBorders(cells, true);
-                Cell.SetFont(cells, doc.FontTableColumnData);
-                cells[0].Value = entity.GetTypeDescription();
-                cells[1].Value = entity.ToString();
-                if (cells.Length > 2)
-                {
-                    Regulation[] regulations = entity is IHasRegulations r ? r.Regulations.ToArray() : new Regulation[0];
-                    cells[2].Value = string.Join(", ", regulations.Select(_ => _.ToString()));
-                }
-                doc.WriteTableRow(cells);
-            }
+            Cell[] cells = doc.GetNewCells(100);
+            Cell.SetBorders(cells, true);
+            cells[0].Font = doc.FontNormal;
+            cells[0].Value = headerText ?? "";
+            doc.WriteTableRow(cells);
             doc.NewLine();
         }
 

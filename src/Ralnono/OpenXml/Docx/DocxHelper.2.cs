@@ -27,7 +27,6 @@ namespace Ralnono.OpenXml.Docx
         /// </summary>
         private void WriteCell(R.Cell cell, Table table, TableRow row, TableCell c)
         {
-            _writtenTableCells[cell] = c;
             TableCellProperties tcp = c.TableCellProperties;
             if (UseExplicitCellPading)
             {

@@ -56,11 +56,6 @@ public partial class DocxHelper {
         CreateAlways,
     }
 
-    /// <summary>
-    /// The table cell each report cell was written to, for SetWritingContextCell.
-    /// </summary>
-    readonly Dictionary<Cell, W.TableCell> _writtenTableCells = new Dictionary<Cell, W.TableCell>();
-
     public int NetDocumentWidth { get { return _NetDocumentWidth; } }
 
     /// <summary>
@@ -258,11 +253,11 @@ public partial class DocxHelper {
     }
 
     /// <summary>
-    /// What is written next goes into the table cell the report cell was written to.
+    /// What is written next goes into the given cell of a written table.
     /// </summary>
-    public void SetWritingContextCell(Cell cell) {
+    public void SetWritingContextCell(W.TableCell cell) {
         RunningAnchor = null;
-        _runningWritingContext = _writtenTableCells[cell];
+        _runningWritingContext = cell;
     }
 
     public void SdtSetWritingContext(W.SdtElement sdt) {
