@@ -71,6 +71,20 @@ public partial class DocxHelper {
         }
     }
 
+    /// <summary>
+    /// Adds a paragraph or table at the end of the writing container; in the body that is before
+    /// its closing section properties.
+    /// </summary>
+    private void AppendBlock(OpenXmlElement block) {
+        var container = WritingContainer;
+        var closingSection = container.LastChild as W.SectionProperties;
+        if (closingSection != null) {
+            closingSection.InsertBeforeSelf(block);
+        } else {
+            container.Append(block);
+        }
+    }
+
     public W.Paragraph RunningParagraph(CreationMode mode) {
         if (_runningWritingContext is W.SdtRun sdtRun) {
             return sdtRun.Ancestors<W.Paragraph>().First();
@@ -90,7 +104,7 @@ public partial class DocxHelper {
             }
             pp.Justification = new W.Justification() { Val = GetRunningJustificationValue() };
             p.ParagraphProperties = pp;
-            WritingContainer.Append(p);
+            AppendBlock(p);
             RunningAnchor = p;
         }
         return p;
@@ -105,7 +119,7 @@ public partial class DocxHelper {
                 width = GetNetCellDxaWidth(cell) ?? _NetDocumentWidth;
             }
             SetNewTableDefaults(t, width);
-            WritingContainer.Append(t);
+            AppendBlock(t);
             RunningAnchor = t;
         }
         return t;
@@ -187,8 +201,7 @@ public partial class DocxHelper {
         }
         var endedSection = (W.SectionProperties)_runningSectionProps.CloneNode(true);
         SetLandscape(endedSection, _runningLandscape);
-        var p = new W.Paragraph(new W.ParagraphProperties(endedSection));
-        _body.Append(p);
+        AppendBlock(new W.Paragraph(new W.ParagraphProperties(endedSection)));
         _runningLandscape = landscape;
         SetLandscape(_runningSectionProps, landscape);
         _NetDocumentWidth = GetNetDocumentWidthFromSectionProperties(_runningSectionProps, out landscape);
@@ -449,6 +462,13 @@ public partial class DocxHelper {
         }
         foreach (var cell in root.Descendants<W.TableCell>().ToList()) {
             if (cell.LastChild is W.Table) cell.Append(new W.Paragraph());
+            // The span goes right after the width, where Word reads it.
+            var tcPr = cell.TableCellProperties;
+            var span = tcPr?.GridSpan;
+            if (span != null && tcPr.TableCellWidth != null && span.PreviousSibling() != tcPr.TableCellWidth) {
+                span.Remove();
+                tcPr.TableCellWidth.InsertAfterSelf(span);
+            }
         }
     }
 
@@ -456,6 +476,14 @@ public partial class DocxHelper {
     /// The body ends with a paragraph and then the running section.
     /// </summary>
     private void FixBodySection() {
+        // Header and footer references lead each section's properties.
+        foreach (var sectPr in _body.Descendants<W.SectionProperties>().ToList()) {
+            var refs = sectPr.ChildElements.Where(e => e is W.HeaderReference || e is W.FooterReference).ToList();
+            for (int i = refs.Count - 1; i >= 0; i--) {
+                refs[i].Remove();
+                sectPr.PrependChild(refs[i]);
+            }
+        }
         var sect = GetMainBodySectionProps();
         var sectPrev = sect.PreviousSibling();
         if (sectPrev is W.Table) {
