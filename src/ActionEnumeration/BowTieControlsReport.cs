@@ -254,77 +254,77 @@ namespace ActionEnumeration
       new CellColumn
       {
         ColumnName = "s_Cat1",
-        Width = 30.0,
+        Width = 30,
         Title = "System Group"
       },
       new CellColumn
       {
         ColumnName = "s_Cat2",
-        Width = 15.0,
+        Width = 15,
         Title = "Code"
       },
       new CellColumn
       {
         ColumnName = "s_Cat3",
-        Width = 30.0,
+        Width = 30,
         Title = "Description"
       },
       new CellColumn
       {
         ColumnName = "s_Cat4",
-        Width = 30.0,
+        Width = 30,
         Title = "Long Description"
       },
       new CellColumn
       {
         ColumnName = "s_Code1",
-        Width = 15.0,
+        Width = 15,
         Title = "Control Code"
       },
       new CellColumn
       {
         ColumnName = "s_Code2",
-        Width = 30.0,
+        Width = 30,
         Title = "Control Name"
       },
       new CellColumn
       {
         ColumnName = "s_Code3",
-        Width = 30.0,
+        Width = 30,
         Title = "Control Description"
       },
       new CellColumn
       {
         ColumnName = "s_Code4",
-        Width = 15.0,
+        Width = 15,
         Title = "Control Effectiveness",
         HorizontalAlign = HorizontalAlignment.Center
       },
       new CellColumn
       {
         ColumnName = "s_Code5",
-        Width = 15.0,
+        Width = 15,
         Title = "Control Criticality",
         HorizontalAlign = HorizontalAlignment.Center
       },
       new CellColumn
       {
         ColumnName = "s_Code6",
-        Width = 15.0,
+        Width = 15,
         Title = "Control Type",
         HorizontalAlign = HorizontalAlignment.Center
       },
       new CellColumn
       {
         ColumnName = "s_Code7",
-        Width = 15.0,
+        Width = 15,
         Title = "BRF",
         HorizontalAlign = HorizontalAlignment.Center
       },
       new CellColumn
       {
         ColumnName = "s_Code8",
-        Width = 30.0,
+        Width = 30,
         Title = "Accountable",
         HorizontalAlign = HorizontalAlignment.Center
       }

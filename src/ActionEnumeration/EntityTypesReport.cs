@@ -124,7 +124,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 				Image image = LegendImageBuilder.CreateColorLegend(5f, type, true, LegendImageBuilder.LegendOutputKind.Metafile, caseFile);
 				if (image != null)
 				{
-					helper.InsertImage(image);
+					helper.InsertImage(image, image.Width, image.Height);
 					image.Dispose();
 				}
 			}

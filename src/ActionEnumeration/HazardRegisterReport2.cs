@@ -5,6 +5,7 @@ using System.Text;
 using Tordaza.BowTieXP.Data;
 using Ralnono.OpenXml.Docx;
 using Ralnono.Reporting;
+using Ralnono.XL;
 using System.Drawing;
 
 namespace ActionEnumeration

@@ -1,5 +1,6 @@
 using Ralnono.OpenXml.Docx;
 using Ralnono.Reporting;
+using Ralnono.XL;
 using Tordaza.BowTieXP.Data;
 using System;
 using System.Collections.Generic;
@@ -126,7 +127,7 @@ namespace ActionEnumeration
             d.CaseFileName = caseFileName;
             d.SubTitle = title;
             d.SetFontBaseProperties(7f);
-            d.SetPageToPortrait();
+            DocxHelperFactory.InitializeDocument(d);
             d.SetFont(d.FontHeader1);
             d.Write(title);
             d.NewLine();
