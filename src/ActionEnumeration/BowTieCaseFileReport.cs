@@ -120,7 +120,7 @@ namespace ActionEnumeration
 		/// This constructor uses the active case file.
 		/// </summary>
 		private BowTieCaseFileReport()
-			: this(BowTieReportSectionBase.GetActiveCaseFile())
+			: this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{ }
 
 		/// <summary>
@@ -139,29 +139,29 @@ namespace ActionEnumeration
 		}
 
 		#region Constants
-		public override string TitleTermKey
+		public override string Title
 		{
 			get { return ReportStrings.RptBscatBowTieControls_BowTieControlMLinkedToBscatIncidentM; }
 		}
 
-		public override string SubTitlePrefix
+		public override string Category
 		{
 			get { return StringTable.GetResourceString(392248) + this.Methodology.ToString(); }
 		}
 
-		public override string HeadingPrefix
+		public override string Description
 		{
 			get { return ""; }
 		}
 
-		public override Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] Licenses
+		public override Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{
 			// The single entry combines the document generator flag and the subclass license with
 			// a bitwise OR.
 			get { return new Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] { Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum.CreateDocumentGenerator | this.License }; }
 		}
 
-		public override string SubTitleSuffix
+		public override string ReportName
 		{
 			get { return this.Methodology.ToString() + StringTable.GetResourceString(392289); }
 		}
@@ -193,10 +193,10 @@ namespace ActionEnumeration
 			{
 				return;
 			}
-			string subTitle = caseFile.ToTerm(this.TitleTermKey);
+			string subTitle = caseFile.ToTerm(this.Title);
 
 			DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-			string fileName = BowTieReportSectionBase.GetTempFilePath() + docx.FileExtension;
+			string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
 			docx.CaseFileName = caseFileTitle;
 			docx.SubTitle = subTitle;
@@ -249,7 +249,7 @@ namespace ActionEnumeration
 
 			// The document is saved to a temporary path and then opened.
 			docx.SaveDocument(fileName);
-			BowTieReportSectionBase.OpenGeneratedFile(fileName);
+			BowTieReportSectionBase.FinishReport(fileName);
 		}
 
 		void WriteIncidentOverview(
