@@ -94,6 +94,28 @@ namespace Tordaza.BowTieXP.Data
         }
 
         /// <summary>
+        /// Registers in the target case file every user-data key this entity (and, with
+        /// recursive, every entity it owns) holds a value for.
+        /// </summary>
+        public void EnsureUserDataKeynamesAreRegistered(BowTieCaseFile target, bool recursive)
+        {
+            foreach (string key in UserData.UsedKeys)
+                if (!target.UserDataKeyExists(GetType(), key))
+                    target.AddUserDataKey(new BowTieCaseFile.UserDataDefinition(GetType(), key), -1);
+            if (recursive)
+                foreach (Entity child in GetAllContainedOfType<Entity>())
+                    child.EnsureUserDataKeynamesAreRegistered(target, false);
+        }
+
+        /// <summary>
+        /// True when the entity's case file licence covers its type.
+        /// </summary>
+        public static bool CheckEntityLicensed(Entity entity)
+        {
+            return entity != null && entity.IsLicensedType;
+        }
+
+        /// <summary>
         /// True for the placeholder the case file holds for a lookup value that was missing.
         /// </summary>
         public bool IsMissingLookup

@@ -22,7 +22,7 @@ namespace Tordaza.BowTieXP.Data
         /// <summary>
         /// Puts the list's items in the order of newOrder, with undo.
         /// </summary>
-        public static void Reorder(IBowTieList list, IList<Entity> newOrder)
+        public static void Reorder(IBowTieList list, IEnumerable<Entity> newOrder)
         {
             Reorder(list, DeduceListOrder(list, newOrder));
         }

@@ -903,12 +903,9 @@ namespace Tordaza.BowTieXP.Data
         /// <summary>
         /// The order that makes the list's items stand as in newOrder.
         /// </summary>
-        public static int[] DeduceListOrder(IBowTieList list, IList<Entity> newOrder)
+        public static int[] DeduceListOrder(IBowTieList list, IEnumerable<Entity> newOrder)
         {
-            int[] order = new int[newOrder.Count];
-            for (int i = 0; i < newOrder.Count; i++)
-                order[i] = list.IndexOf(newOrder[i]);
-            return order;
+            return newOrder.Select(e => list.IndexOf(e)).ToArray();
         }
 
         #endregion
@@ -924,6 +921,8 @@ namespace Tordaza.BowTieXP.Data
             foreach (PropertyInfo p in GetEditableProperties(GetType()))
             {
                 object value = p.GetValue(this, null);
+                if (value == null)
+                    continue;
                 if (value is Entity linked && map != null && map.TryGetValue(linked, out Entity mapped))
                     value = mapped;
                 p.SetValue(copy, value, null);
@@ -965,6 +964,120 @@ namespace Tordaza.BowTieXP.Data
                     return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// The editable properties of entities of one type; a property's value is the value all
+        /// entities share, or null where they differ.
+        /// </summary>
+        public static EntityPropertyInfo[] GetCommonEntityPropertyValues(IEnumerable<Entity> entityList)
+        {
+            List<Entity> entities = entityList == null ? null : entityList.ToList();
+            if (entities == null || entities.Count == 0)
+                return new EntityPropertyInfo[0];
+            EntityPropertyInfo[] infos = entities[0].GetEditableEntityPropertyInfos();
+            foreach (EntityPropertyInfo info in infos)
+                foreach (Entity e in entities.Skip(1))
+                    if (!Equals(info.PropertyValue, info.GetPropertyValue(e)))
+                    {
+                        info.PropertyValue = null;
+                        break;
+                    }
+            return infos;
+        }
+
+        /// <summary>
+        /// The user-data values all entities share, by key.
+        /// </summary>
+        public static Dictionary<string, string> GetCommonEntityUserData(IEnumerable<Entity> entityList)
+        {
+            List<Entity> entities = entityList == null ? null : entityList.ToList();
+            Dictionary<string, string> common = new Dictionary<string, string>();
+            if (entities == null || entities.Count == 0)
+                return common;
+            foreach (KeyValuePair<string, string> kv in entities[0].UserData.GetValues())
+                if (entities.All(e => e.UserData[kv.Key] == kv.Value))
+                    common.Add(kv.Key, kv.Value);
+            return common;
+        }
+
+        /// <summary>
+        /// The entities every one of the entities links to in the collection property that
+        /// collection stands for.
+        /// </summary>
+        public static List<Entity> GetCommonEntityLinks(IEnumerable<Entity> entityList, IBowTieList collection)
+        {
+            List<Entity> entities = entityList == null ? null : entityList.ToList();
+            List<Entity> common = new List<Entity>();
+            if (entities == null || entities.Count == 0 || collection == null || collection.Owner == null)
+                return common;
+            PropertyInfo property = collection.Owner.GetChildCollectionInfos()
+                .Where(i => i.Collection == collection).Select(i => i.PropertyInfo).FirstOrDefault();
+            if (property == null)
+                return common;
+            foreach (Entity linked in collection)
+                if (entities.All(e => e.GetType().GetProperty(property.Name) != null
+                    && ((IBowTieList)e.GetType().GetProperty(property.Name).GetValue(e, null)).Contains(linked)))
+                    common.Add(linked);
+            return common;
+        }
+
+        /// <summary>
+        /// The names of the editable properties (and, with userData, of the user-data keys) whose
+        /// values differ between a and b. Linked entities compare by text, as they belong to
+        /// different case files.
+        /// </summary>
+        public static string[] GetPropertyDiffs(Entity a, Entity b, bool userData, BowTieCaseFile file = null)
+        {
+            List<string> diffs = new List<string>();
+            foreach (PropertyInfo p in GetEditableProperties(a.GetType()))
+            {
+                if (b.GetType().GetProperty(p.Name) == null)
+                    continue;
+                object va = p.GetValue(a, null);
+                object vb = b.GetType().GetProperty(p.Name).GetValue(b, null);
+                if (va is Entity ea && vb is Entity eb ? ea.Text != eb.Text : !Equals(va, vb))
+                    diffs.Add(p.Name);
+            }
+            if (userData)
+                foreach (string key in a.UserData.UsedKeys.Union(b.UserData.UsedKeys))
+                    if (a.UserData[key] != b.UserData[key])
+                        diffs.Add(key);
+            return diffs.ToArray();
+        }
+
+        /// <summary>
+        /// Passes every autocomplete property value of this entity (and, recursive, of the
+        /// entities it owns) to the callback.
+        /// </summary>
+        public void TraverseAutoCompleteProperties(bool recursive, PropertyTraversalCallBackDelegate callback)
+        {
+            foreach (PropertyInfo p in PropertyMetadataCache.GetAutoCompleteProperties(GetType()))
+                callback(this, new EntityPropertyInfo(p), p.GetValue(this, null) as string);
+            if (recursive)
+                foreach (IBowTieList list in GetNonLinkedChildCollections())
+                    foreach (Entity child in list)
+                        child.TraverseAutoCompleteProperties(true, callback);
+        }
+
+        /// <summary>
+        /// The register key of an entity whose type has one, else null.
+        /// </summary>
+        public static string GetGroupRegisterKey(Entity entity)
+        {
+            IRegisterKeyProvider provider = entity as IRegisterKeyProvider;
+            return provider == null ? null : provider.GetRegisterKey();
+        }
+
+        /// <summary>
+        /// The entities registered under the same key as the entity (itself included); just the
+        /// entity when its type has no register key.
+        /// </summary>
+        public static Entity[] GetGroupMembers(Entity entity)
+        {
+            if (entity.OwningBowTieCaseFile == null || !entity.IsPartOfCaseFileTree || !entity.OwningBowTieCaseFile.ChildIndex.IsIndexed(entity))
+                return new Entity[] { entity };
+            return entity.OwningBowTieCaseFile.ChildIndex.GetSameKeyEntities(entity);
         }
 
         /// <summary>
