@@ -4,7 +4,7 @@ namespace Tordaza.BowTieXP.Data
     /// Top-level holder of one entity list of the case file (the *Container classes). A container
     /// has no parent: it is part of the case file tree when it belongs to a case file.
     /// </summary>
-    public abstract class ContainerEntity : Entity
+    public abstract partial class ContainerEntity : Entity
     {
         protected ContainerEntity(BowTieCaseFile owner)
             : base(owner)
