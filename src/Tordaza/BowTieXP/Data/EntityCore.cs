@@ -626,6 +626,18 @@ namespace Tordaza.BowTieXP.Data
             return result.ToArray();
         }
 
+        /// <summary>
+        /// The calculated properties (described, read-only) with their current values.
+        /// </summary>
+        public EntityPropertyInfo[] GetCalculatedDataPropertyInfos()
+        {
+            return GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
+                .Where(p => p.CanRead && p.GetSetMethod() == null && p.GetIndexParameters().Length == 0
+                    && p.GetCustomAttributes(typeof(PropertyDescriptionAttribute), true).Length > 0
+                    && !typeof(IBowTieList).IsAssignableFrom(p.PropertyType))
+                .Select(p => new EntityPropertyInfo(p, p.GetValue(this, null))).ToArray();
+        }
+
         public static EntityPropertyInfo[] GetEditableEntityPropertyInfosForType(Type type)
         {
             return GetEditableProperties(type).Select(p => new EntityPropertyInfo(p)).ToArray();

@@ -69,6 +69,19 @@ namespace Tordaza.BowTieXP.Data
             get { return owner != null && owner.IsReadOnly; }
         }
 
+        /// <summary>
+        /// A read-only owner refuses additions and removals, except while its case file is being
+        /// read.
+        /// </summary>
+        private bool OwnerRefusesChanges
+        {
+            get
+            {
+                return owner != null && owner.IsReadOnly
+                    && !(owner.OwningBowTieCaseFile != null && owner.OwningBowTieCaseFile.IsDeserializing);
+            }
+        }
+
         private bool IsLinks
         {
             get
@@ -134,7 +147,7 @@ namespace Tordaza.BowTieXP.Data
         {
             if (item == null)
                 throw new ArgumentNullException("item");
-            if (owner != null && owner.IsReadOnly)
+            if (OwnerRefusesChanges)
                 throw new EntityReadOnlyException();
             bool append = index == items.Count;
 
@@ -169,7 +182,7 @@ namespace Tordaza.BowTieXP.Data
 
         public void RemoveAt(int index)
         {
-            if (owner != null && owner.IsReadOnly)
+            if (OwnerRefusesChanges)
                 throw new EntityReadOnlyException();
             T item = items[index];
 
