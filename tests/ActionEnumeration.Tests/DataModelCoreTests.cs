@@ -43,6 +43,7 @@ namespace ActionEnumeration.Tests
 
             MemoryStream stream = new MemoryStream();
             BowTieXmlWriter writer = new BowTieXmlWriter(stream);
+            file.AssignUniqueIds(writer);
             file.WriteNullValues(writer);
             file.ThreatCategories.WriteTo(writer);
             writer.WriteEntityList(hazards, "Hazards");
