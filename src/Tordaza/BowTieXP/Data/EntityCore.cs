@@ -274,12 +274,11 @@ namespace Tordaza.BowTieXP.Data
         }
 
         /// <summary>
-        /// Called by the setter of a linked property before the value is stored: the entity must
-        /// be writable, and a missing value is given as the case file's null value, never as null.
+        /// Called by the setter of a linked property before the value is stored: a missing value
+        /// is given as the case file's null value, never as null.
         /// </summary>
         protected void AssertSetAllowed(Type ownerType, Entity value)
         {
-            EnsureWritable();
             if (value == null)
                 throw new ArgumentNullException("value", string.Format("A property of {0} cannot be set to null; use the null value", ownerType.Name));
         }
