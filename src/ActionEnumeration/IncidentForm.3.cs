@@ -517,7 +517,7 @@ namespace ActionEnumeration {
                 System.Collections.Generic.List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram> diagrams =
                     GetIncidentDiagrams(caseFile.Incidents.Incidents, report.RequiredLicenses);
                 System.Collections.Generic.List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram> filtered =
-                    System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(diagrams, DelegateCache.Instance.IsDiagramCompleted));
+                    System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(diagrams, DelegateCache.Instance.IsCompleted));
                 using(ChooseGroupedEntitiesForm dialog = new ChooseGroupedEntitiesForm()) {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
@@ -549,7 +549,7 @@ namespace ActionEnumeration {
                 System.Collections.Generic.List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram> diagrams =
                     GetIncidentDiagrams(caseFile.Incidents.Incidents, report.RequiredLicenses);
                 System.Collections.Generic.List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram> filtered =
-                    System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(diagrams, DelegateCache.Instance.IsTripodType));
+                    System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(diagrams, DelegateCache.Instance.IsTripodMethodology));
                 using(ChooseGroupedEntitiesForm dialog = new ChooseGroupedEntitiesForm()) {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
@@ -565,7 +565,7 @@ namespace ActionEnumeration {
                 System.Collections.Generic.List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram> diagrams =
                     GetIncidentDiagrams(caseFile.Incidents.Incidents, report.RequiredLicenses);
                 System.Collections.Generic.List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram> filtered =
-                    System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(diagrams, DelegateCache.Instance.IsTripodKind));
+                    System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(diagrams, DelegateCache.Instance.IsTripodMethodology));
                 using(ChooseGroupedEntitiesForm dialog = new ChooseGroupedEntitiesForm()) {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
@@ -648,7 +648,7 @@ namespace ActionEnumeration {
                 System.Collections.Generic.List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram> diagrams =
                     GetIncidentDiagrams(caseFile.Incidents.Incidents, report.RequiredLicenses);
                 System.Collections.Generic.List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram> filtered =
-                    System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(diagrams, DelegateCache.Instance.IsTimelineType));
+                    System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(diagrams, DelegateCache.Instance.IsTimelineMethodology));
                 using(EntitySelectionDialog dialog = new EntitySelectionDialog(caseFile,
                         caseFile.ToTerm(ReportListViewIds.Formreportlistview_SelectTheDiagramForThisReport),
                         caseFile.ToTerm(ReportListViewIds.Formreportlistview_SelectTheDiagramForThisReport),
@@ -684,7 +684,7 @@ namespace ActionEnumeration {
                 System.Collections.Generic.List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram> diagrams =
                     GetIncidentDiagrams(caseFile.Incidents.Incidents, report.RequiredLicenses);
                 System.Collections.Generic.List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram> filtered =
-                    System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(diagrams, DelegateCache.Instance.IsTimelineKind));
+                    System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(diagrams, DelegateCache.Instance.IsTimelineMethodology));
                 using(EntitySelectionDialog dialog = new EntitySelectionDialog(caseFile,
                         caseFile.ToTerm(ReportListViewIds.Formreportlistview_SelectTheDiagramForThisReport),
                         caseFile.ToTerm(ReportListViewIds.Formreportlistview_SelectTheDiagramForThisReport),
