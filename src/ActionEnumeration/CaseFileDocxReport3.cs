@@ -191,7 +191,7 @@ namespace ActionEnumeration
               cells[1].Value = null;
               wh.WriteTableRow(cells);
               wh.SetWritingContextCell(wh.LastRowWrittenCells[1]);
-              BowTieReportSectionBase.WriteAssessmentInfoAsDocx(wh, cfc, new List<Entity>() { entity }, colorDescrValue, 3, false);
+              BowTieReportSectionBase.WriteEntityTable(wh, cfc, new List<Entity>() { entity }, colorDescrValue, 3, false);
               // Writing must return to the body, or later output would land inside the table cell.
               wh.SetWritingContextBody();
             }

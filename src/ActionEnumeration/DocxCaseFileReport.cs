@@ -158,7 +158,7 @@ namespace ActionEnumeration
                 // inside this cell. So the framework's links and wiki pages appear only when it
                 // has a long description.
                 c.SetWritingContextCell(c.LastRowWrittenCells[0]);
-                BowTieReportSectionBase.WriteHtml_v2(c, cf, new List<Entity>(), objOrg.LongDescription, 2, false);
+                BowTieReportSectionBase.WriteEntityTable(c, cf, new List<Entity>(), objOrg.LongDescription, 2, false);
                 WriteDocumentLinks(cf, c, objOrg.DocumentLinks);
                 WriteWikiPages(cf, c, objOrg.WikiPages);
                 c.SetWritingContextBody();  // restore to main body text
@@ -237,7 +237,7 @@ namespace ActionEnumeration
                 // and must be moved back to the body afterwards, or everything that follows lands
                 // inside the cell.
                 c.SetWritingContextCell(c.LastRowWrittenCells[0]);
-                BowTieReportSectionBase.WriteHtml_v2(c, cf, new List<Entity>(), objective.LongDescription, 2, false);
+                BowTieReportSectionBase.WriteEntityTable(c, cf, new List<Entity>(), objective.LongDescription, 2, false);
                 c.SetWritingContextBody();  // restore to main body text
             }
             // Unlike the framework header, objectives list their links and wiki pages in the body,

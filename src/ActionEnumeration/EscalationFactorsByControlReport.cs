@@ -107,7 +107,7 @@ namespace ActionEnumeration
             if (c == 0)
             {
                 string nr_None = caseFile.ToTerm(ReportStrings.RptEscalationFactorsOrderedByControlType_NoResultForThisControlType);
-                WriteReport(ReportStrings.Report_Result, nr_None, 10, docx);
+                WriteResultLine(ReportStrings.Report_Result, nr_None, 10, docx);
                 docx.NewLine();
             }
 

@@ -109,7 +109,7 @@ namespace ActionEnumeration
                 // The label gets a trailing period here because it is written as the heading of
                 // the message pair.
                 string msg2 = ReportStrings.RptEscalationFactorsWithoutControls_NoResults + ".";
-                WriteReport(msg2, msg1, 10, docx);
+                WriteResultLine(msg2, msg1, 10, docx);
                 docx.NewLine();
             }
 

@@ -183,15 +183,14 @@ namespace BowTieReports
         }
 
         /// <summary>
-        /// A text of the entities (a description, a comment) in a bordered block across the page.
+        /// Writes a text of the entities (a description, a comment, notes) where the writer is
+        /// writing: the body or the table cell it was pointed at. Each line of the text is a line
+        /// of the document.
         /// </summary>
         internal static void WriteEntityTable(DocxHelper doc, BowTieCaseFile bowtieCaseFile, List<Entity> entities, string headerText, int columns = 2, bool showregulations = true)
         {
-            Cell[] cells = doc.GetNewCells(100);
-            Cell.SetBorders(cells, true);
-            cells[0].Font = doc.FontNormal;
-            cells[0].Value = headerText ?? "";
-            doc.WriteTableRow(cells);
+            doc.SetFont(doc.FontNormal);
+            doc.Write(headerText ?? "");
             doc.NewLine();
         }
 
