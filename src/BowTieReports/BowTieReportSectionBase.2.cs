@@ -9,7 +9,6 @@ using System.Windows.Forms.DataVisualization.Charting;
 
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.UI;
-using Tordaza.BowTieXP.Notifications;
 using Tordaza.BowTieXP.Diagram;
 using Ralnono.Reporting;
 using Ralnono.OpenXml.Docx;
@@ -270,16 +269,15 @@ namespace BowTieReports
         }
 
         /// <summary>
-        /// The entities joined by the separator, each as its register key (number), its text, or
-        /// both.
+        /// The entities joined by the separator, each as its code (number), its text, or both.
         /// </summary>
         public static string ConcatenatedTextsWithTokens(Entity[] entities, bool withNumber, bool withText, string separator)
         {
             List<string> parts = new List<string>();
             foreach (Entity entity in entities)
             {
-                IRegisterKeyProvider keyProvider = entity as IRegisterKeyProvider;
-                string number = withNumber && keyProvider != null ? keyProvider.GetRegisterKey() : "";
+                IHasCode coded = entity as IHasCode;
+                string number = withNumber && coded != null ? coded.Code ?? "" : "";
                 string text = withText ? entity.ToString() : "";
                 parts.Add(number.Length > 0 && text.Length > 0 ? number + " " + text : number + text);
             }
