@@ -62,8 +62,8 @@ def lvls(bullet):
     return "".join(out)
 
 numbering_xml = (f'<?xml version="1.0" encoding="UTF-8" standalone="yes"?><w:numbering {W}>'
-                 f'<w:abstractNum w:abstractNumId="0"><w:multiLevelType w:val="hybridMultilevel"/><w:name w:val="ralnonoBullet"/>{lvls(True)}</w:abstractNum>'
-                 f'<w:abstractNum w:abstractNumId="1"><w:multiLevelType w:val="multilevel"/><w:name w:val="ralnonoMultiLevelList"/>{lvls(False)}</w:abstractNum>'
+                 f'<w:abstractNum w:abstractNumId="0"><w:nsid w:val="4B1D0001"/><w:multiLevelType w:val="hybridMultilevel"/><w:name w:val="ralnonoBullet"/>{lvls(True)}</w:abstractNum>'
+                 f'<w:abstractNum w:abstractNumId="1"><w:nsid w:val="4B1D0002"/><w:multiLevelType w:val="multilevel"/><w:name w:val="ralnonoMultiLevelList"/>{lvls(False)}</w:abstractNum>'
                  '<w:num w:numId="1"><w:abstractNumId w:val="0"/></w:num><w:num w:numId="2"><w:abstractNumId w:val="1"/></w:num></w:numbering>')
 
 document_xml = (f'<?xml version="1.0" encoding="UTF-8" standalone="yes"?><w:document {W}><w:body><w:p/>'

@@ -392,7 +392,7 @@ namespace ActionEnumeration
 		}
 		void BuildMarkdown(DocxHelper helper, string header, string text, ICollection<Entity> entities)
 		{
-			ILinkResolver resolver = LinkResolverFactory.GetLinkResolver(entities);
+			BowTieServer.Web.Shared.Wiki.IWikiLinkResolver resolver = LinkResolverFactory.GetLinkResolver(entities);
 
 			// Nothing is written, not even the heading, when the text is null or empty.
 			if (!string.IsNullOrEmpty(text))

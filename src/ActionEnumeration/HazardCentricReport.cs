@@ -339,7 +339,7 @@ namespace ActionEnumeration
 			// body.
 			if (pDocX == null) return;
 			if (string.IsNullOrEmpty(pRTF)) return;
-			ILinkResolver loLinkResolver = LinkResolverFactory.GetLinkResolver(poEntityCollection);
+			BowTieServer.Web.Shared.Wiki.IWikiLinkResolver loLinkResolver = LinkResolverFactory.GetLinkResolver(poEntityCollection);
 				
 			pDocX.SetWritingContextCell(pDocX.LastRowWrittenCells[piTableCell]);
 

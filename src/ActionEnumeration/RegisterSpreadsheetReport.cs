@@ -21,7 +21,7 @@ namespace ActionEnumeration {
         private ExtraInformationLevel showExtraInformation;
 
         private RegisterSpreadsheetReport()
-            : this(RegisterSpreadsheetReport.GetDefaultCaseFile()) {
+            : this(RegisterSpreadsheetReport.CreateEmptyCaseFile()) {
         }
 
         /// <summary>

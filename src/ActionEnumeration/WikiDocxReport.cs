@@ -17,7 +17,7 @@ namespace ActionEnumeration {
     public sealed class WikiDocxReport : BowTieReportSectionBase {
 
         private WikiDocxReport()
-            : this(WikiDocxReport.GetDefaultCaseFile()) {
+            : this(WikiDocxReport.CreateEmptyCaseFile()) {
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace ActionEnumeration {
         /// passed; otherwise the markdown is written with a null resolver.
         /// </summary>
         private void WriteMarkDown(DocxHelper helper, String markDown, LinkResolverContainer linkResolverContainer, params Entity[] entities) {
-            ILinkResolver linkResolver = null;
+            BowTieServer.Web.Shared.Wiki.IWikiLinkResolver linkResolver = null;
             if (linkResolverContainer != null && entities.Any()) {
                 linkResolver = linkResolverContainer.GetLinkResolver(entities);
             }

@@ -44,13 +44,13 @@ namespace Ralnono.OpenXml.Docx
                     }
                 }
                 // This picks the smallest positive nsid not in use. Used values 1, 2 and 4 give 3,
-                // written as "3"; 26 would be written as "1A".
+                // written as the eight hex digits Word reads, "00000003"; 26 would be "0000001A".
                 int newid = 1;
                 while (usedIds.Contains(newid))
                 {
                     newid++;
                 }
-                string newNsidVal = newid.ToString("X").ToUpper();
+                string newNsidVal = newid.ToString("X8").ToUpper();
 
                 var abstractNumIds = _abstrList.Select(a => a.AbstractNumberId).ToArray();
                 int maxanid = 0;

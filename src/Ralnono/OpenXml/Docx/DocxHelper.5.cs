@@ -457,6 +457,9 @@ public partial class DocxHelper {
     /// </summary>
     private void FixInvalidCellsAndBlocks(OpenXmlElement root) {
         if (root == null) return;
+        foreach (var rPr in root.Descendants<W.RunProperties>().ToList()) {
+            SortRunProperties(rPr);
+        }
         foreach (var row in root.Descendants<W.TableRow>().ToList()) {
             EnsureCellsValid(row);
         }
@@ -470,6 +473,26 @@ public partial class DocxHelper {
                 tcPr.TableCellWidth.InsertAfterSelf(span);
             }
         }
+    }
+
+    static readonly string[] RunPropertiesOrder = {
+        "rStyle", "rFonts", "b", "bCs", "i", "iCs", "caps", "smallCaps", "strike", "dstrike", "outline", "shadow",
+        "emboss", "imprint", "noProof", "snapToGrid", "vanish", "webHidden", "color", "spacing", "w", "kern",
+        "position", "sz", "szCs", "highlight", "u", "effect", "bdr", "shd", "fitText", "vertAlign", "rtl", "cs",
+        "em", "lang", "eastAsianLayout", "specVanish", "oMath" };
+
+    /// <summary>
+    /// Run formatting in the order Word reads it.
+    /// </summary>
+    private static void SortRunProperties(W.RunProperties rPr) {
+        var children = rPr.ChildElements.ToList();
+        var sorted = children.OrderBy(c => {
+            int i = Array.IndexOf(RunPropertiesOrder, c.LocalName);
+            return i < 0 ? RunPropertiesOrder.Length : i;
+        }).ToList();
+        if (children.SequenceEqual(sorted)) return;
+        rPr.RemoveAllChildren();
+        foreach (var c in sorted) rPr.Append(c);
     }
 
     /// <summary>

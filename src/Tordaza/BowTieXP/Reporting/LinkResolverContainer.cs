@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
+
+using BowTieServer.Web.Shared.Wiki;
+using Tordaza.BowTieXP.Data;
 
 namespace Tordaza.BowTieXP.Reporting
 {
@@ -13,6 +17,11 @@ namespace Tordaza.BowTieXP.Reporting
         public LinkResolverContainer(Form owner)
         {
             this.owner = owner;
+        }
+
+        public IWikiLinkResolver GetLinkResolver(IEnumerable<Entity> entities)
+        {
+            return LinkResolverFactory.GetLinkResolver(entities);
         }
 
         public void Dispose()
