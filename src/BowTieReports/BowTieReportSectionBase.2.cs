@@ -10,6 +10,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.UI;
 using Tordaza.BowTieXP.Diagram;
+using Tordaza.BowTieXP.Reporting;
 using Ralnono.Reporting;
 using Ralnono.OpenXml.Docx;
 
@@ -182,15 +183,15 @@ namespace BowTieReports
         }
 
         /// <summary>
-        /// Writes a text of the entities (a description, a comment, notes) where the writer is
-        /// writing: the body or the table cell it was pointed at. Each line of the text is a line
-        /// of the document.
+        /// Writes a text of the entities (a description, a comment, notes), kept as markdown, where
+        /// the writer is writing: the body or the table cell it was pointed at. Its links resolve
+        /// against the entities; its headings go down by the given number of levels.
         /// </summary>
         internal static void WriteEntityTable(DocxHelper doc, BowTieCaseFile bowtieCaseFile, List<Entity> entities, string headerText, int columns = 2, bool showregulations = true)
         {
-            doc.SetFont(doc.FontNormal);
-            doc.Write(headerText ?? "");
-            doc.NewLine();
+            MarkDownWriter writer = new MarkDownWriter(doc);
+            writer.HeadingOffset = columns;
+            writer.WriteMarkDown(headerText, LinkResolverFactory.GetLinkResolver(entities));
         }
 
         /// <summary>
