@@ -36,9 +36,9 @@ namespace ActionEnumeration
             Icon = ReportIcons.ActivityListIcon;
         }
 
-        private void GenerateReport()
+        public override void GenerateReport()
         {
-            GenerateReport();
+            Generate();
         }
         #endregion Private stuff
 
@@ -69,7 +69,7 @@ namespace ActionEnumeration
             get { return StringTable.GetResourceString(410559); }
         }
 
-        public override void GenerateReport()
+        public void Generate()
         {
             ExportToExcel(CaseContext, CaseFileTitle);
         }

@@ -18,8 +18,8 @@ caseFile):
 base(caseFile){
 this.Icon = ReportIcons.
 ExcelReport;
-}private void GenerateReport(){
-GenerateReport();
+}public override void GenerateReport(){
+Generate();
 }public override string Title{
 get{return 
 ReportStrings.RptListBfaLists_BFALists;
@@ -32,7 +32,7 @@ new BowTieCaseFile.LicenseEnum[]{BowTieCaseFile.LicenseEnum.IncidentXP|
 BowTieCaseFile.LicenseEnum.Bfa};}}public override string 
 ReportName{get{return 
 StringTable.GetResourceString(398979);}}
-public override void GenerateReport(){
+public void Generate(){
 CreateWorkbook(CaseContext,CaseFileTitle);
 }public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit{get{
 TreeViewFilterTopLevelCrit criteria=new 

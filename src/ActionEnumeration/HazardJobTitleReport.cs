@@ -25,8 +25,8 @@ caseFile):
 base(caseFile){
 this.Icon = ReportIcons.
 ExcelReport;
-}private void GenerateReport(){
-GenerateReport();
+}public override void GenerateReport(){
+Generate();
 }public override string Title{
 get{return ReportStrings.
 RptJobTitleCountsPerHazard_JobTitleSCountPerHazardS;			}
@@ -48,7 +48,7 @@ GetResourceString(398868);}
 get{return hazards;}
 set{hazards=value;}
 }
-public override void GenerateReport(){
+public void Generate(){
 BuildHazardReport(CaseContext,
 CaseFileTitle);}
 public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit{get{

@@ -49,9 +49,9 @@ namespace ActionEnumeration
 				m_columnWidths[column] = 11;
 		}
 
-		private void GenerateReport()
+		public override void GenerateReport()
 		{
-			GenerateReport();
+			Generate();
 		}
 
 		public override string Title
@@ -89,7 +89,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override void GenerateReport()
+		public void Generate()
 		{
 			CreateReport(CaseContext, CaseFileTitle);
 		}

@@ -17,8 +17,8 @@ caseFile):
 base(caseFile){
 this.Icon = ReportIcons.
 ExcelReport;
-}private void GenerateReport(){
-GenerateReport();
+}public override void GenerateReport(){
+Generate();
 }public override string Title{
 get{return 
 StringTable.GetResourceString(398921);}
@@ -41,7 +41,7 @@ TreeViewFilterTopLevelCrit();criteria.Required=new Type[]
 {typeof(RcaEventCategoryContainer),typeof(Tordaza.BowTieXP.Data.Incidents.
 IncidentContainer),typeof(IncidentLookupContainer)};return 
 criteria;}}
-public override void GenerateReport(){
+public void Generate(){
 CreateWorkbook(CaseContext,CaseFileTitle);}
 /// <summary>
 /// The workbook goes to a temporary file, which is opened after saving.

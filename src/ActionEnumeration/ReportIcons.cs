@@ -7,6 +7,7 @@ namespace ActionEnumeration
     public enum ReportIcons
     {
         None,
+        ExcelReport,
         LicenseRequired,
         LopaReport,
         XpIcon16,

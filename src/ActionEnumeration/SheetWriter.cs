@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.Collections;
 
 using Ralnono.Reporting;
 using Ralnono.XL;
@@ -7,36 +7,37 @@ using Tordaza.BowTieXP.Data;
 namespace ActionEnumeration
 {
     /// <summary>
-    /// Writes lists of systems to one sheet: the column header once, before the first system, then
-    /// a row per system with its code and description.
+    /// Writes lists of entities (systems, causes, categories) to the active sheet: the column
+    /// header once per sheet, before its first entity, then a row per entity with its code and
+    /// description.
     /// </summary>
     internal sealed class SheetWriter
     {
         private static readonly int[] ColumnWidths = new int[] { 20, 80 };
-        private bool headerWritten = false;
+        private object headerSheet = null;
 
-        public void GenerateReport(XLHelper rptGenerator, IEnumerable<BowTieSystem> systems)
+        public void WriteList(XLHelper rptGenerator, IEnumerable entities)
         {
-            foreach (BowTieSystem system in systems)
+            foreach (Entity entity in entities)
             {
-                if (!headerWritten) WriteHeader(rptGenerator, system.OwningBowTieCaseFile);
+                if (headerSheet != rptGenerator.Workbook.ActiveWorksheet) WriteHeader(rptGenerator, entity);
                 Cell[] rowValues = rptGenerator.GetNewCells(ColumnWidths);
                 Cell.SetFont(rowValues, rptGenerator.FontTableColumnData);
-                rowValues[0].Value = system.Code;
-                rowValues[1].Value = system.Description;
+                rowValues[0].Value = entity is IHasCode coded ? coded.Code : "";
+                rowValues[1].Value = entity is IHasDescription described ? described.Description : entity.ToString();
                 rptGenerator.WriteTableRow(rowValues);
             }
         }
 
-        private void WriteHeader(XLHelper rptGenerator, BowTieCaseFile caseFile)
+        private void WriteHeader(XLHelper rptGenerator, Entity entity)
         {
             Cell[] rowHeaders = rptGenerator.GetNewCells(ColumnWidths);
             Cell.SetFont(rowHeaders, rptGenerator.FontTableColumnHeader);
-            TypeDescription description = caseFile.GetTypeDescriptionObject(typeof(BowTieSystem));
+            TypeDescription description = entity.OwningBowTieCaseFile.GetTypeDescriptionObject(entity.GetType());
             rowHeaders[0].Value = description.GetPropertyDescription("Code");
             rowHeaders[1].Value = description.GetPropertyDescription("Description");
             rptGenerator.WriteTableRow(rowHeaders);
-            headerWritten = true;
+            headerSheet = rptGenerator.Workbook.ActiveWorksheet;
         }
     }
 }

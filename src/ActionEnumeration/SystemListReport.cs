@@ -76,7 +76,7 @@ namespace ActionEnumeration
 			SheetWriter lf = new SheetWriter();
 			foreach (BowTieSystemGroup bowTieSystemGroup in f.SystemGroupContainer.SystemGroups)
 			{
-				lf.GenerateReport(rptGenerator, bowTieSystemGroup.Systems);
+				lf.WriteList(rptGenerator, bowTieSystemGroup.Systems);
 			}
 		}
 	}
