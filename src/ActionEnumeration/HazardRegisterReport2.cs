@@ -121,7 +121,7 @@ namespace ActionEnumeration
             // columns and matrix indexes it sets.
             BuildColumns(caseFile);
 
-            List<BowTieGroup> groupsWithSelection = GetListWithRisksSelected(_SelectedHazards);
+            List<BowTieGroup> groupsWithSelection = GetBowTieGroups(_SelectedHazards);
 
 
             bool first = true;

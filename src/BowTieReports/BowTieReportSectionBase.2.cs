@@ -317,6 +317,45 @@ namespace BowTieReports
         }
 
         /// <summary>
+        /// The fill-out's answer to the question, or null.
+        /// </summary>
+        protected static QuestionAnswer FindAnswer(FillOut fillOut, Question question)
+        {
+            foreach (QuestionAnswer answer in fillOut.Answers)
+            {
+                if (answer.Question == question) return answer;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The size the text takes in the font.
+        /// </summary>
+        protected static SizeF GetStringSize(string text, Font font)
+        {
+            using (Bitmap bitmap = new Bitmap(1, 1))
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+            {
+                return graphics.MeasureString(text, font);
+            }
+        }
+
+        /// <summary>
+        /// The text drawn in the font and colour on the background, in an image of the given size.
+        /// </summary>
+        protected static Image GetStringImage(SizeF size, string text, Font font, Color foreground, Color background)
+        {
+            Bitmap image = new Bitmap(Math.Max(1, (int)Math.Ceiling(size.Width)), Math.Max(1, (int)Math.Ceiling(size.Height)));
+            using (Graphics graphics = Graphics.FromImage(image))
+            using (Brush brush = new SolidBrush(foreground.IsEmpty ? Color.Black : foreground))
+            {
+                graphics.Clear(background.IsEmpty ? Color.White : background);
+                graphics.DrawString(text, font, brush, 0, 0);
+            }
+            return image;
+        }
+
+        /// <summary>
         /// A frequency, factor or PFD of the LOPA reports in scientific notation, e.g. 1.0E-004;
         /// empty for zero.
         /// </summary>
