@@ -142,7 +142,7 @@ namespace ActionEnumeration {
             // The rename targets whichever sheet is active, so it must come after the preceding
             // NewPage; otherwise it would overwrite the previous level's name.
             xlHelper.Workbook.ActiveWorksheet.Name        = Name;
-            listWriter.ApplyAllLists                                  ( xlHelper, caseFile.TripodLevel1CauseContainer.TripodLevel1Causes);
+            listWriter.WriteList                                  ( xlHelper, caseFile.TripodLevel1CauseContainer.TripodLevel1Causes);
             
             // Starts the sheet for level 2; the level 1 sheet keeps the name and rows written
             // above.
@@ -150,13 +150,13 @@ namespace ActionEnumeration {
 
             Name = xlHelper.GetValidSheetName ( caseFile.GetPluralTypeDescription(typeof(BowTieXPData.Incidents.Tripod.TripodLevel2Cause)));
             xlHelper.Workbook.ActiveWorksheet.Name        = Name;
-            listWriter.ApplyAllLists                                  ( xlHelper, caseFile.TripodLevel2CauseContainer.TripodLevel2Causes);
+            listWriter.WriteList                                  ( xlHelper, caseFile.TripodLevel2CauseContainer.TripodLevel2Causes);
 
             xlHelper.NewPage();
 
             Name = xlHelper.GetValidSheetName ( caseFile.GetPluralTypeDescription(typeof(BowTieXPData.Incidents.Tripod.TripodLevel3Cause)));
             xlHelper.Workbook.ActiveWorksheet.Name        = Name;
-            listWriter.ApplyAllLists                                  ( xlHelper, caseFile.TripodLevel3CauseContainer.TripodLevel3Causes);
+            listWriter.WriteList                                  ( xlHelper, caseFile.TripodLevel3CauseContainer.TripodLevel3Causes);
 
             // The last sheet written was level 3, so the first sheet is selected again before the
             // workbook is saved.
@@ -288,19 +288,19 @@ namespace ActionEnumeration {
             // NewPage moves on to the next.
             var Name = xlHelper.GetValidSheetName ( caseFile.GetPluralTypeDescription(typeof(BowTieXPData.Incidents.Bscat.BscatLevel1Cause)));
             xlHelper.Workbook.ActiveWorksheet.Name        = Name;
-            listWriter.ApplyAllLists                                  ( xlHelper, caseFile.BscatLevel1CauseContainer.BscatLevel1Causes);
+            listWriter.WriteList                                  ( xlHelper, caseFile.BscatLevel1CauseContainer.BscatLevel1Causes);
             
             xlHelper.NewPage();
 
             Name = xlHelper.GetValidSheetName ( caseFile.GetPluralTypeDescription(typeof(BowTieXPData.Incidents.Bscat.BscatLevel2Cause)));
             xlHelper.Workbook.ActiveWorksheet.Name        = Name;
-            listWriter.ApplyAllLists                                  ( xlHelper, caseFile.BscatLevel2CauseContainer.BscatLevel2Causes);
+            listWriter.WriteList                                  ( xlHelper, caseFile.BscatLevel2CauseContainer.BscatLevel2Causes);
 
             xlHelper.NewPage();
 
             Name = xlHelper.GetValidSheetName ( caseFile.GetPluralTypeDescription(typeof(BowTieXPData.Incidents.Bscat.BscatLevel3Cause)));
             xlHelper.Workbook.ActiveWorksheet.Name        = Name;
-            listWriter.ApplyAllLists                                  ( xlHelper, caseFile.BscatLevel3CauseContainer.BscatLevel3Causes);
+            listWriter.WriteList                                  ( xlHelper, caseFile.BscatLevel3CauseContainer.BscatLevel3Causes);
 
             // Selects the level 1 sheet again after level 3 was written last, before saving.
             xlHelper.Workbook.Worksheets [0].Select ();
