@@ -356,6 +356,41 @@ namespace BowTieReports
         }
 
         /// <summary>
+        /// The number of levels below a threat or consequence: its barriers, their escalation
+        /// factors, those factors' controls, and so on.
+        /// </summary>
+        private static int ChainLength(System.Collections.IEnumerable children)
+        {
+            int length = 0;
+            foreach (Entity child in children)
+            {
+                length = Math.Max(length, 1 + ChainLength(child.Children));
+            }
+            return length;
+        }
+
+        /// <summary>
+        /// One row per barrier or escalation factor below a threat or consequence, indented 5% per
+        /// level under the header rows WriteThreats and WriteConsequences write, each followed by
+        /// what lies below it. With barrier properties the last two columns are left for comments.
+        /// </summary>
+        private static void ExportChain(DocxHelper docxHelper, BowTieCaseFile owningBowTieCaseFile, int level, System.Collections.IEnumerable children, bool includeAdditionalBowTieControls, bool includeBarrierProperties)
+        {
+            foreach (Entity child in children)
+            {
+                int[] cellWidths = new int[] { level * 5, 100 - level * 5 };
+                if (includeBarrierProperties) cellWidths = new int[] { level * 5, 50 - level * 5, 25, 25 };
+                Cell[] cells = docxHelper.GetNewCells(cellWidths);
+                Cell.SetBorders(cells, true);
+                Cell.SetFont(cells, docxHelper.FontTableColumnData);
+                cells[0].Value = "";
+                cells[1].Value = child.ToString();
+                docxHelper.WriteTableRow(cells);
+                ExportChain(docxHelper, owningBowTieCaseFile, level + 1, child.Children, includeAdditionalBowTieControls, includeBarrierProperties);
+            }
+        }
+
+        /// <summary>
         /// A frequency, factor or PFD of the LOPA reports in scientific notation, e.g. 1.0E-004;
         /// empty for zero.
         /// </summary>
