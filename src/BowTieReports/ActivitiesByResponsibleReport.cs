@@ -122,14 +122,14 @@ namespace BowTieReports
                 {
                     foreach (BowTieControl ctlNode in thr.Children)
                     {
-                        CreateControlToActivityReference(ctlNode, linkedActAndHisRef, ht);
+                        AddActivitiesOfControl(ctlNode, linkedActAndHisRef, ht);
                     }
                 }
                 foreach (Consequence csq in hzd.Consequences)
                 {
                     foreach (BowTieControl ctlNode in csq.Children)
                     {
-                        CreateControlToActivityReference(ctlNode, linkedActAndHisRef, ht);
+                        AddActivitiesOfControl(ctlNode, linkedActAndHisRef, ht);
                     }
                 }
             }
@@ -146,14 +146,14 @@ namespace BowTieReports
                 {
                     // Loosely linked threats and consequences feed the same list and table as the
                     // hazard chains above.
-                    CreateControlToActivityReference(ctlNode, linkedActAndHisRef, ht);
+                    AddActivitiesOfControl(ctlNode, linkedActAndHisRef, ht);
                 }
             }
             foreach (Consequence csq in looseCsqs)
             {
                 foreach (BowTieControl ctlNode in csq.Children)
                 {
-                    CreateControlToActivityReference(ctlNode, linkedActAndHisRef, ht);
+                    AddActivitiesOfControl(ctlNode, linkedActAndHisRef, ht);
                 }
             }
 

@@ -107,14 +107,14 @@ namespace BowTieReports
 				{
 					foreach (BowTieControl bowTieControl in threat.Children)
 					{
-						AddActivitiesFromBowTieControlToList(bowTieControl, activities, activityControls);
+						AddActivitiesOfControl(bowTieControl, activities, activityControls);
 					}
 				}
 				foreach (Consequence consequence in hazard.Consequences)
 				{
 					foreach (BowTieControl bowTieControl in consequence.Children)
 					{
-						AddActivitiesFromBowTieControlToList(bowTieControl, activities, activityControls);
+						AddActivitiesOfControl(bowTieControl, activities, activityControls);
 					}
 				}
 			}
@@ -129,14 +129,14 @@ namespace BowTieReports
 			{
 				foreach (BowTieControl bowTieControl in threat.Children)
 				{
-					AddActivitiesFromBowTieControlToList(bowTieControl, activities, activityControls);
+					AddActivitiesOfControl(bowTieControl, activities, activityControls);
 				}
 			}
 			foreach(Consequence consequence in consequences)
 			{
 				foreach (BowTieControl bowTieControl in consequence.Children)
 				{
-					AddActivitiesFromBowTieControlToList(bowTieControl, activities, activityControls);
+					AddActivitiesOfControl(bowTieControl, activities, activityControls);
 				}
 			}
 

@@ -391,6 +391,34 @@ namespace BowTieReports
         }
 
         /// <summary>
+        /// Adds the activities of the control, and of the controls on its escalation factors, to
+        /// the list, each once, and records in activityControls (activity to an ArrayList of
+        /// controls) every control each activity belongs to.
+        /// </summary>
+        protected static void AddActivitiesOfControl(BowTieControl control, EntityList<Activity> activities, System.Collections.Hashtable activityControls)
+        {
+            foreach (Activity activity in control.Activities)
+            {
+                if (!activities.Contains(activity)) activities.Add(activity);
+                System.Collections.ArrayList controls = (System.Collections.ArrayList)activityControls[activity];
+                if (controls == null)
+                {
+                    controls = new System.Collections.ArrayList();
+                    activityControls[activity] = controls;
+                }
+                if (!controls.Contains(control)) controls.Add(control);
+            }
+            foreach (Entity escalationFactor in control.Children)
+            {
+                foreach (Entity escalationControl in escalationFactor.Children)
+                {
+                    BowTieControl bowTieControl = escalationControl as BowTieControl;
+                    if (bowTieControl != null) AddActivitiesOfControl(bowTieControl, activities, activityControls);
+                }
+            }
+        }
+
+        /// <summary>
         /// A frequency, factor or PFD of the LOPA reports in scientific notation, e.g. 1.0E-004;
         /// empty for zero.
         /// </summary>
