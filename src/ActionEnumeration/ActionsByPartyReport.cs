@@ -169,7 +169,7 @@ namespace ActionEnumeration
           pActionsForParty.Sort(new ActionPartyComparer());
           foreach (Tordaza.BowTieXP.Data.Action pAction in pActionsForParty)
           {
-            Write_ActionItemSection(pBowTieCaseFile, lReport, pAction);
+            WriteAction(pBowTieCaseFile, lReport, pAction);
           }
         }
       }

@@ -118,7 +118,7 @@ namespace ActionEnumeration
       {
         foreach (Tordaza.BowTieXP.Data.Action pAction in pActionSet)
         {
-          Write_ActionItemSection(pBowTieCaseFile, lReport, pAction);
+          WriteAction(pBowTieCaseFile, lReport, pAction);
         }
       }
       else

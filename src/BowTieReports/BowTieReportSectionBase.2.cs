@@ -419,6 +419,39 @@ namespace BowTieReports
         }
 
         /// <summary>
+        /// One action: its register key and name as a heading, then a two-column table of its
+        /// properties (name of the property, value), the target date only when it has one.
+        /// </summary>
+        protected void WriteAction(BowTieCaseFile caseFile, DocxHelper docx, Tordaza.BowTieXP.Data.Action action)
+        {
+            TypeDescription description = caseFile.GetTypeDescriptionObject(typeof(Tordaza.BowTieXP.Data.Action));
+            docx.NewLine();
+            docx.SetFont(docx.FontHeader3);
+            docx.Write((action.GetRegisterKey() + " " + action.Name).Trim());
+            docx.NewLine();
+            List<KeyValuePair<string, object>> rows = new List<KeyValuePair<string, object>>()
+            {
+                new KeyValuePair<string, object>("Description", action.Description),
+                new KeyValuePair<string, object>("ActionParty", action.ActionParty),
+                new KeyValuePair<string, object>("Priority", action.Priority),
+                new KeyValuePair<string, object>("Category", action.Category),
+                new KeyValuePair<string, object>("Completed", action.Completed),
+            };
+            if (action.HasDateTarget) rows.Insert(3, new KeyValuePair<string, object>("DateTarget", action.DateTarget.ToShortDateString()));
+            foreach (KeyValuePair<string, object> row in rows)
+            {
+                Cell[] cells = docx.GetNewCells(30, 70);
+                Cell.SetBorders(cells, true);
+                cells[0].Font = docx.FontTableColumnHeader;
+                cells[1].Font = docx.FontTableColumnData;
+                cells[0].Value = description.GetPropertyDescription(row.Key);
+                cells[1].Value = row.Value == null ? "" : row.Value.ToString();
+                docx.WriteTableRow(cells);
+            }
+            docx.NewLine();
+        }
+
+        /// <summary>
         /// A frequency, factor or PFD of the LOPA reports in scientific notation, e.g. 1.0E-004;
         /// empty for zero.
         /// </summary>
