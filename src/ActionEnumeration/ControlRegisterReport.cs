@@ -218,7 +218,7 @@ namespace ActionEnumeration
 
 				List<ControlSortKey> regs = new List<ControlSortKey>();
 				foreach (Data.BowTieControl c in ctrls) {
-				 Data.Entity[] ets = this.GetBackLinkEntities(c);
+				 Data.Entity[] ets = GetBackLinkEntities(c);
 				 string ctrlDesc = BowTieReportSectionBase.ConcatenatedTextsWithTokens(ets, true, false, Tordaza.Utils.BowTieResources.BowTieManagementRiskControlMultiple);
 				 ControlSortKey comb = new ControlSortKey(c, ctrlDesc);
 					regs.Add(comb);										

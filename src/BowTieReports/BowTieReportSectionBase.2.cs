@@ -452,6 +452,18 @@ namespace BowTieReports
         }
 
         /// <summary>
+        /// Orders entities by their text; null first.
+        /// </summary>
+        public class ItemComparer<T> : IComparer<T> where T : Entity
+        {
+            public int Compare(T x, T y)
+            {
+                if (x == null || y == null) return (x == null ? 0 : 1) - (y == null ? 0 : 1);
+                return string.Compare(x.ToString(), y.ToString(), StringComparison.CurrentCulture);
+            }
+        }
+
+        /// <summary>
         /// A frequency, factor or PFD of the LOPA reports in scientific notation, e.g. 1.0E-004;
         /// empty for zero.
         /// </summary>
