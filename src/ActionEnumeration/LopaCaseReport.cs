@@ -229,7 +229,7 @@ namespace ActionEnumeration
                     // Calculate must run before CsqCrit, UnknownCur, CsqCurFreq and MetCur are
                     // read.
                     classicScenario.Calculate();
-                    array[2].Value = ClassicScenarioHelper(classicScenario.CsqCrit);
+                    array[2].Value = FormatNumber(classicScenario.CsqCrit);
 
                     if (!classicScenario.UnknownCur)
                     {

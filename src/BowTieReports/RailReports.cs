@@ -186,7 +186,7 @@ namespace BowTieReports
 				// Sorts the stored list in place, so the dictionary keeps the sorted order.
 				actionsByHazard[hazard].Sort(new ActionComparer());
 				foreach (Tordaza.BowTieXP.Data.Action action in actionsByHazard[hazard])
-				{ ProcessMitigation(caseFile, docx, action); }
+				{ WriteAction(caseFile, docx, action); }
 			}
 		}
 		/// <summary>
