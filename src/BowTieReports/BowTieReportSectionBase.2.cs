@@ -68,7 +68,7 @@ namespace BowTieReports
 
         public IEnumerable<BowTieCaseFile.LicenseEnum> MinimumLicense
         {
-            get { return RequiredLicenses ?? new BowTieCaseFile.LicenseEnum[0]; }
+            get { return RequiredLicenses; }
         }
 
         /// <summary>
@@ -77,7 +77,8 @@ namespace BowTieReports
         public abstract void GenerateReport();
 
         /// <summary>
-        /// The chooser's entry: the resolver lives for the length of the run.
+        /// The chooser's entry. The resolver only lives for the length of the run; the reports
+        /// that resolve links make their resolvers themselves.
         /// </summary>
         public void GenerateReport(Tordaza.BowTieXP.Reporting.LinkResolverContainer linkResolverContainer)
         {
@@ -158,12 +159,12 @@ namespace BowTieReports
         /// The overview report of a selection: one table of the selected entities, their type and
         /// text, written and opened.
         /// </summary>
-        public static void CreateAndShowReport(BowTieCaseFile file, string title, Entity[] entities, Tordaza.BowTieXP.Reporting.LinkResolverContainer linkResolverContainer)
+        public static void CreateAndShowReport(BowTieCaseFile file, string title, IList<Entity> entities, Tordaza.BowTieXP.Reporting.LinkResolverContainer linkResolverContainer)
         {
             DocxHelper docx = new DocxHelper();
             string fileName = GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = title;
-            docx.SubTitle = entities.Length == 0 ? title : entities[0].GetPluralTypeDescription();
+            docx.SubTitle = entities.Count == 0 ? title : entities[0].GetPluralTypeDescription();
             docx.OpenDocument(false);
             docx.SetFont(docx.FontHeader1);
             docx.Write(docx.SubTitle);
