@@ -161,11 +161,11 @@ namespace BowTieReports
         /// </summary>
         public static void CreateAndShowReport(BowTieCaseFile file, string title, IList<Entity> entities, Tordaza.BowTieXP.Reporting.LinkResolverContainer linkResolverContainer)
         {
-            DocxHelper docx = new DocxHelper();
+            DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
             string fileName = GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = title;
             docx.SubTitle = entities.Count == 0 ? title : entities[0].GetPluralTypeDescription();
-            docx.OpenDocument(false);
+            DocxHelperFactory.InitializeDocument(docx, false);
             docx.SetFont(docx.FontHeader1);
             docx.Write(docx.SubTitle);
             docx.NewLine();
