@@ -149,7 +149,7 @@ namespace ActionEnumeration
                     InsertDiagramImage(docx, caseFile, hazard);
                     // The diagram, the details and the list each take their own page.
                     docx.NewPage();
-                    WriteHazardDetails(caseFile, docx, hazard, true);
+                    WriteHazard(caseFile, docx, hazard, true);
                     docx.NewPage();
                     WriteThreatAndConsequenceList(docx, caseFile, hazard);
                     // The list adds a table only when a threat or consequence exists, so the break

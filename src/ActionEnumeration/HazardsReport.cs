@@ -118,7 +118,7 @@ namespace ActionEnumeration
 
                     // Details, then threats, then consequences: this order is the page layout for
                     // each hazard.
-                    _HazardOutputDetails(pCaseFile, doc, hazard, true);
+                    WriteHazard(pCaseFile, doc, hazard, true);
                     WriteThreats(pCaseFile, doc, hazard, false, false);
                     WriteConsequences(pCaseFile, doc, hazard, false, false);
                 }

@@ -357,6 +357,39 @@ namespace BowTieReports
         }
 
         /// <summary>
+        /// The hazard block that WriteThreats and WriteConsequences follow: the hazard as a
+        /// heading, a table of its description and top event, and, when asked for, its initial
+        /// and residual risk assessments.
+        /// </summary>
+        protected void WriteHazard(BowTieCaseFile owningBowTieCaseFile, DocxHelper docxHelper, Hazard hazard, bool includeRiskAssessments)
+        {
+            TypeDescription description = owningBowTieCaseFile.GetTypeDescriptionObject(typeof(Hazard));
+            docxHelper.NewLine();
+            docxHelper.SetFont(docxHelper.FontHeader2);
+            docxHelper.Write(hazard.GetTypeDescription() + ": " + hazard.ToString());
+            docxHelper.NewLine();
+            foreach (KeyValuePair<string, string> row in new[]
+            {
+                new KeyValuePair<string, string>("Description", hazard.Description),
+                new KeyValuePair<string, string>("TopEvent", hazard.TopEvent),
+            })
+            {
+                Cell[] cells = docxHelper.GetNewCells(30, 70);
+                Cell.SetBorders(cells, true);
+                cells[0].Font = docxHelper.FontTableColumnHeader;
+                cells[1].Font = docxHelper.FontTableColumnData;
+                cells[0].Value = description.GetPropertyDescription(row.Key);
+                cells[1].Value = row.Value ?? "";
+                docxHelper.WriteTableRow(cells);
+            }
+            if (includeRiskAssessments)
+            {
+                docxHelper.NewLine();
+                WriteRiskAssessments(docxHelper, hazard, new int[] { 30, 35, 35 });
+            }
+        }
+
+        /// <summary>
         /// The number of levels below a threat or consequence: its barriers, their escalation
         /// factors, those factors' controls, and so on.
         /// </summary>
