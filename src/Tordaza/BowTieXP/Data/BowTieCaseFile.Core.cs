@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data
 {
     /// <summary>
-    /// The case file's licence flags, register key modes, user-data key definitions and its index
-    /// of entities (ChildIndex).
+    /// The case file's licence flags, register key modes, user-data key definitions and the flags
+    /// its entities read.
     /// </summary>
     public partial class BowTieCaseFile
     {
@@ -47,7 +46,7 @@ namespace Tordaza.BowTieXP.Data
         /// One user-data key of an entity type: its name, the name shown, its default value and
         /// whether it is hidden.
         /// </summary>
-        public class UserDataDefinition
+        public partial class UserDataDefinition
         {
             private Type type;
             private string keyName;
@@ -88,27 +87,6 @@ namespace Tordaza.BowTieXP.Data
             public string DefaultValue { get; set; }
 
             public bool HideFromUI { get; set; }
-
-            internal void WriteToXml(BowTieXmlWriter writer)
-            {
-                writer.BeginElement("UserDataDefinition");
-                writer.WriteValue("KeyName", keyName);
-                writer.WriteValue("DisplayName", displayName);
-                writer.WriteValue("DefaultValue", DefaultValue);
-                writer.WriteValue("HideFromUI", HideFromUI);
-                writer.EndElement();
-            }
-
-            internal bool ReadFromXml(XmlCaseReader reader)
-            {
-                reader.BeginElement("UserDataDefinition");
-                keyName = reader.ReadStringElement("KeyName");
-                displayName = reader.ReadStringElement("DisplayName");
-                DefaultValue = reader.ReadStringElement("DefaultValue");
-                HideFromUI = reader.ReadBoolElement("HideFromUI");
-                reader.EndElement();
-                return !string.IsNullOrEmpty(keyName);
-            }
         }
 
         /// <summary>
@@ -116,40 +94,14 @@ namespace Tordaza.BowTieXP.Data
         /// </summary>
         internal static bool isPluginContext;
 
-        private EntityRegister childIndex;
-
         /// <summary>
-        /// Index of the case file's entities by Guid and by register key.
+        /// Set by the start from the licence check's result; a read-only navigator licence.
         /// </summary>
-        internal EntityRegister ChildIndex
-        {
-            get
-            {
-                if (childIndex == null)
-                    childIndex = new EntityRegister();
-                return childIndex;
-            }
-        }
+        public static bool IsNavigatorReadonlyLicense { get; set; }
 
         /// <summary>
         /// True while the case file is being read from a file.
         /// </summary>
         internal bool IsDeserializing { get; set; }
-
-        private readonly Dictionary<Type, Entity> missingLookups = new Dictionary<Type, Entity>();
-
-        /// <summary>
-        /// Per lookup type, the placeholder that stands for a lookup value the file refers to but
-        /// does not hold.
-        /// </summary>
-        public Dictionary<Type, Entity> MissingLookups
-        {
-            get { return missingLookups; }
-        }
-
-        public static EntityTypes AllEntityTypes
-        {
-            get { return PropertyMetadataCache.AllEntityTypes; }
-        }
     }
 }

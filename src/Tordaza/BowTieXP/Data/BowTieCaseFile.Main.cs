@@ -164,6 +164,64 @@ namespace Tordaza.BowTieXP.Data
             return entity;
         }
 
+        /// <summary>
+        /// A user-data key definition as the case file stores it.
+        /// </summary>
+        public partial class UserDataDefinition
+        {
+            internal void WriteToXml(BowTieXmlWriter writer)
+            {
+                writer.BeginElement("UserDataDefinition");
+                writer.WriteValue("KeyName", keyName);
+                writer.WriteValue("DisplayName", displayName);
+                writer.WriteValue("DefaultValue", DefaultValue);
+                writer.WriteValue("HideFromUI", HideFromUI);
+                writer.EndElement();
+            }
+
+            internal bool ReadFromXml(XmlCaseReader reader)
+            {
+                reader.BeginElement("UserDataDefinition");
+                keyName = reader.ReadStringElement("KeyName");
+                displayName = reader.ReadStringElement("DisplayName");
+                DefaultValue = reader.ReadStringElement("DefaultValue");
+                HideFromUI = reader.ReadBoolElement("HideFromUI");
+                reader.EndElement();
+                return !string.IsNullOrEmpty(keyName);
+            }
+        }
+
+        private EntityRegister childIndex;
+
+        /// <summary>
+        /// Index of the case file's entities by Guid and by register key.
+        /// </summary>
+        internal EntityRegister ChildIndex
+        {
+            get
+            {
+                if (childIndex == null)
+                    childIndex = new EntityRegister();
+                return childIndex;
+            }
+        }
+
+        private readonly Dictionary<Type, Entity> missingLookups = new Dictionary<Type, Entity>();
+
+        /// <summary>
+        /// Per lookup type, the placeholder that stands for a lookup value the file refers to but
+        /// does not hold.
+        /// </summary>
+        public Dictionary<Type, Entity> MissingLookups
+        {
+            get { return missingLookups; }
+        }
+
+        public static EntityTypes AllEntityTypes
+        {
+            get { return PropertyMetadataCache.AllEntityTypes; }
+        }
+
         #region Null values
 
         /// <summary>
@@ -291,11 +349,6 @@ namespace Tordaza.BowTieXP.Data
                 return LicenseEnum.AnyLicense | LicenseEnum.Audit;
             return LicenseEnum.BowTieXP;
         }
-
-        /// <summary>
-        /// Set by the start from the licence check's result; a read-only navigator licence.
-        /// </summary>
-        public static bool IsNavigatorReadonlyLicense { get; set; }
 
         #endregion
 

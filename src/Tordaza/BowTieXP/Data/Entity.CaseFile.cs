@@ -108,6 +108,17 @@ namespace Tordaza.BowTieXP.Data
         }
 
         /// <summary>
+        /// The entities registered under the same key as the entity (itself included); just the
+        /// entity when its type has no register key.
+        /// </summary>
+        public static Entity[] GetGroupMembers(Entity entity)
+        {
+            if (entity.OwningBowTieCaseFile == null || !entity.IsPartOfCaseFileTree || !entity.OwningBowTieCaseFile.ChildIndex.IsIndexed(entity))
+                return new Entity[] { entity };
+            return entity.OwningBowTieCaseFile.ChildIndex.GetSameKeyEntities(entity);
+        }
+
+        /// <summary>
         /// True when the entity's case file licence covers its type.
         /// </summary>
         public static bool CheckEntityLicensed(Entity entity)

@@ -1080,16 +1080,6 @@ namespace Tordaza.BowTieXP.Data
             return provider == null ? null : provider.GetRegisterKey();
         }
 
-        /// <summary>
-        /// The entities registered under the same key as the entity (itself included); just the
-        /// entity when its type has no register key.
-        /// </summary>
-        public static Entity[] GetGroupMembers(Entity entity)
-        {
-            if (entity.OwningBowTieCaseFile == null || !entity.IsPartOfCaseFileTree || !entity.OwningBowTieCaseFile.ChildIndex.IsIndexed(entity))
-                return new Entity[] { entity };
-            return entity.OwningBowTieCaseFile.ChildIndex.GetSameKeyEntities(entity);
-        }
 
         /// <summary>
         /// The names of the properties shown as code, name and description of the type (by their
