@@ -1,13 +1,4 @@
 namespace Tordaza.BowTieXP.Notifications {
-	/// <summary>
-	/// Carries property-change details for an entity through EntityPropertyChangedEventArgs.
-	/// </summary>
-	internal delegate void EntityChangedEventHandler(object sender, EntityPropertyChangedEventArgs e);
-	internal interface IBowTieListView : Tordaza.BowTieXP.Data.IBowTieList, System.Collections.IList, System.Collections.ICollection, System.Collections.IEnumerable, System.ICloneable {
-		bool IsExpanded { get; set; }
-		ListSortMode SortMode { get; set; }
-	}
-	internal delegate void CollectionChangedEventHandler(object sender, CollectionChangedEventArgs e);
 	internal interface IRegisterKeyProvider {
 		string GetRegisterKey();
 	}
@@ -130,8 +121,6 @@ namespace Tordaza.BowTieXP {
 	}
 }
 namespace Tordaza.BowTieXP.Data {
-	public delegate void BackLinksChangedEventHandler(object sender, BackLinksChangedEventArgs e);
-	public delegate void BackLinksReplacedEventHandler(object sender, BackLinksReplacedEventArgs e);
 	public enum BowTieAlignment : int {
 		None = 0,
 		Center = 1,
@@ -139,9 +128,6 @@ namespace Tordaza.BowTieXP.Data {
 		Left = 3,
 		Right = 4,
 	}
-	public delegate void ChildAddedEventHandler(object sender, ChildAddedEventArgs e);
-	public delegate void ChildDeletedEventHandler(object sender, ChildDeletedEventArgs e);
-	public delegate void CollectionReorderedEventHandler(object sender, CollectionReorderedEventArgs e);
 	/// <summary>
 	/// Values 3 and 5 combine the behaviours of their neighbours: hide unrelated paths plus grey
 	/// non-selected, and hide non-selected plus grey indirectly selected.
@@ -154,10 +140,6 @@ namespace Tordaza.BowTieXP.Data {
 		HideNonSelected = 4,
 		HideNonSelectedGrayIndirectSelected = 5,
 	}
-	public delegate void EntityAddedEventHandler(object sender, EntityAddedEventArgs e);
-	public delegate void EntityDeletedEventHandler(object sender, EntityDeletedEventArgs e);
-	public delegate void EntityInsertedEventHandler(object sender, EntityInsertedEventArgs e);
-	public delegate void EntityRegisterRebuiltHandler(object sender, EntityRegisterRebuiltEventArgs e);
 	public enum FileVersionStatus : int {
 		Current = 0,
 		Okay = 1,
@@ -170,11 +152,6 @@ namespace Tordaza.BowTieXP.Data {
 		Year = 1,
 		Quarter = 2,
 		Month = 3,
-	}
-	public interface IBowTieList : System.Collections.IList, System.Collections.ICollection, System.Collections.IEnumerable, System.ICloneable {
-		System.Type ItemType { get; }
-		Entity Owner { get; }
-		object TreeViewTag { get; set; }
 	}
 	/// <summary>
 	/// Takes a nullable bool, so null is a third value besides true and false.
@@ -253,22 +230,10 @@ namespace Tordaza.BowTieXP.Data {
 		string InitialRiskAssessmentDescription { get; }
 		string ResidualRiskAssessmentDescription { get; }
 	}
-	/// <summary>
-	/// License ties each check to a case-file license level. IsValidationQualityCheck separates
-	/// validation checks from other checks.
-	/// </summary>
-	public interface IQualityCheck {
-		string GetCheckDescription(BowTieCaseFile file);
-		System.Type EntityType { get; }
-		EntityList<Entity> GetEntities(BowTieCaseFile file);
-		BowTieCaseFile.LicenseEnum License { get; }
-		bool IsValidationQualityCheck { get; }
-	}
 	public interface IReadsAndWritesXml {
 		void ReadXml(System.Xml.XmlReader reader);
 		void WriteXml(System.Xml.XmlReader writer);
 	}
-	public delegate void LinkedChildPropertiesChangedEventHandler(object sender, LinkedChildPropertiesChangedEventArgs e);
 	public enum OnlineCriteriaCombiningRuleEnum : int {
 		And = 0,
 		Or = 1,
@@ -278,17 +243,13 @@ namespace Tordaza.BowTieXP.Data {
 		Online = 1,
 		Unknown = 2,
 	}
-	public delegate void PropertyBacklinksChangedEventHandler(object sender, PropertyBacklinksChangedEventArgs e);
 	public enum PropertyCategory : int {
 		None = 0,
 		Lopa = 1,
 	}
-	public delegate void PropertyTraversalCallBackDelegate(Entity sender, EntityPropertyInfo property, string contents);
 	public enum TextAlignment : int {
 		Left = 0,
 		Right = 1,
 		Center = 2,
 	}
-	public delegate void UserDataKeyRenameEventHandler(object sender, UserDataKeyRenameEventArgs e);
-	public delegate void UserDataKeysDefaultSettingsModifiedEventHandler(object sender, UserDataKeysDefaultSettingsModifiedEventArgs e);
 }
