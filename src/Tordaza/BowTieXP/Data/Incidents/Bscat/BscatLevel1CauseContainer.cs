@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Tordaza.BowTieXP.Data.Incidents.Sir;
 using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data.Incidents.Bscat {
