@@ -390,6 +390,56 @@ namespace BowTieReports
         }
 
         /// <summary>
+        /// The escalation factors controlled by controls of the given type, one row each: the
+        /// factor with its path from the hazard, and the control. The type's name heads the rows
+        /// when asked. Returns the number of rows.
+        /// </summary>
+        protected static int ExportSingleControlTypeEscalationFactors(BowTieCaseFile caseFile, ControlType controlType, DocxHelper docx, bool writeHeading)
+        {
+            if (writeHeading)
+            {
+                docx.SetFont(docx.FontHeader2);
+                docx.Write(controlType.Description);
+                docx.NewLine();
+            }
+            int count = 0;
+            foreach (BowTieGroup group in caseFile.BowTieGroupContainer.BowTieGroups)
+            {
+                foreach (Hazard hazard in group.Hazards)
+                {
+                    foreach (Threat threat in hazard.Threats)
+                        foreach (BowTieControl control in threat.Children) count += ExportEscalationControlsOfType(docx, control, controlType);
+                    foreach (Consequence consequence in hazard.Consequences)
+                        foreach (BowTieControl control in consequence.Children) count += ExportEscalationControlsOfType(docx, control, controlType);
+                }
+            }
+            return count;
+        }
+
+        private static int ExportEscalationControlsOfType(DocxHelper docx, BowTieControl control, ControlType controlType)
+        {
+            int count = 0;
+            foreach (EscalationFactor escalationFactor in control.Children)
+            {
+                foreach (BowTieControl escalationControl in escalationFactor.Children)
+                {
+                    if (escalationControl.Type == controlType)
+                    {
+                        Cell[] cells = docx.GetNewCells(60, 40);
+                        Cell.SetBorders(cells, true);
+                        Cell.SetFont(cells, docx.FontTableColumnData);
+                        cells[0].Value = ConcatenatedTextsWithTokens(GetBackLinkEntities(escalationFactor), false, true, " / ");
+                        cells[1].Value = escalationControl.ToString();
+                        docx.WriteTableRow(cells);
+                        count++;
+                    }
+                    count += ExportEscalationControlsOfType(docx, escalationControl, controlType);
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
         /// The number of levels below a threat or consequence: its barriers, their escalation
         /// factors, those factors' controls, and so on.
         /// </summary>
