@@ -313,7 +313,7 @@ namespace ActionEnumeration
 					MessageBoxButtons.OK,MessageBoxIcon.Asterisk);
 			}
 
-			OnIReport_StatusUpdate(this, ReportStrings.RptSoobMatrix_Ready);
+			OnStatusMessage(this, ReportStrings.RptSoobMatrix_Ready);
 			FinishReport(l_FileName);
 
 		}
@@ -427,7 +427,7 @@ namespace ActionEnumeration
                 }
 
                 l_Cells[l_Index].ForegroundColor = pClvItem.SubItems[l_ColumnIndex].ForeColor;
-                if (pClvListView.GridLines != ItemBoxGridLines.None)
+                if (pClvListView.GridLines != Tordaza.Windows.Forms.GridLines.None)
                 {
                     l_Cells[l_Index].Borders = true;
                     l_Cells[l_Index].BorderColor = pClvListView.GridLineColor;
@@ -461,7 +461,7 @@ namespace ActionEnumeration
                         if (l_UpdatePercentage > 1)
                         {
                             string l_UpdateMessage = (string.Format(ReportStrings.RptSoobMatrix_ExportingMatrixPercentDone, l_UpdatePercentage));
-                            OnIReport_StatusUpdate(this, l_UpdateMessage);
+                            OnStatusMessage(this, l_UpdateMessage);
                         }
                     }
                 }

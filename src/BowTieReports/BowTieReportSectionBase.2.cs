@@ -137,7 +137,7 @@ namespace BowTieReports
         /// </summary>
         public static void FinishReport(string fileName)
         {
-            if (LoggingEnabled) OnStatusMessage(fileName);
+            if (LoggingEnabled) OnStatusMessage(null, fileName);
             if (RunningTest) return;
             try
             {
@@ -145,14 +145,25 @@ namespace BowTieReports
             }
             catch (System.ComponentModel.Win32Exception)
             {
-                OnStatusMessage(fileName);
+                OnStatusMessage(null, fileName);
             }
         }
 
-        private static void OnStatusMessage(string message)
+        /// <summary>
+        /// Tells the main window's status bar how a report is getting on.
+        /// </summary>
+        protected static void OnStatusMessage(object sender, string message)
         {
             EventHandler<StatusMessageEventArgs> handler = StatusMessage;
-            if (handler != null) handler(null, new StatusMessageEventArgs(message));
+            if (handler != null) handler(sender, new StatusMessageEventArgs(message));
+        }
+
+        /// <summary>
+        /// part as a percentage of total.
+        /// </summary>
+        protected static double PercentOf(int part, int total)
+        {
+            return part * 100.0 / total;
         }
 
         /// <summary>
