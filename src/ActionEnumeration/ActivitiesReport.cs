@@ -140,27 +140,27 @@ namespace ActionEnumeration
           }
           if (!obj.Category.IsNullValue)
           {
-              _Write_SingleField(
+              WriteResultLine(
                 obj.GetPropertyDescription(ReportStrings.Category),
                 obj.Category.Description,
                 15, docHelper);
           }
           if (!obj.Frequency.IsNullValue)
           {
-              _Write_SingleField(
+              WriteResultLine(
                 obj.GetPropertyDescription(ReportStrings.Frequency),
                 obj.Frequency.Description,
                 15, docHelper);
           }
           if (!obj.Responsible.IsNullValue)
           {
-              _Write_SingleField(
+              WriteResultLine(
                 obj.GetPropertyDescription(ReportStrings.Responsible),
                 obj.Responsible.Description,
                 15, docHelper);
           }
           if (obj.Verification.Length > 0)
-            { _Write_SingleField( 
+            { WriteResultLine( 
                 obj.GetPropertyDescription(ReportStrings.Verification),
                 obj.Verification,
                 15, docHelper); }
