@@ -17,18 +17,18 @@ namespace ActionEnumeration
 
         private List<CellColumn> _columnTemplate1 = new List<CellColumn>()
         {
-            new CellColumn {ColumnName = nameof(ReductionSafeguard.Code), Width = 10, Title = "Activity Code"},
-            new CellColumn {ColumnName = nameof(ReductionSafeguard.Name), Width = 20, Title = "Activity Name"}
+            new CellColumn {ColumnName = nameof(Activity.Code), Width = 10, Title = "Activity Code"},
+            new CellColumn {ColumnName = nameof(Activity.Name), Width = 20, Title = "Activity Name"}
         };
 
         private List<CellColumn> _columnTemplate2 = new List<CellColumn>()
         {
-            new CellColumn {ColumnName = nameof(ReductionSafeguard.Description), Width = 20, Title = "Activity Description"},
-            new CellColumn {ColumnName = nameof(ReductionSafeguard.Competencies), Width = 15, Title = "Performer Competency"},
-            new CellColumn {ColumnName = nameof(ReductionSafeguard.DocumentLinks), Width = 15, Title = "Supporting Documentation"},
-            new CellColumn {ColumnName = nameof(ReductionSafeguard.Verification), Width = 15, Title = "Verification"},
-            new CellColumn {ColumnName = nameof(ReductionSafeguard.Frequency), Width = 10, Title = "Frequency", HorizontalAlign = HorizontalAlignment.Center},
-            new CellColumn {ColumnName = nameof(ReductionSafeguard.Category), Width = 10, Title = "Category", HorizontalAlign = HorizontalAlignment.Center}
+            new CellColumn {ColumnName = nameof(Activity.Description), Width = 20, Title = "Activity Description"},
+            new CellColumn {ColumnName = nameof(Activity.Competencies), Width = 15, Title = "Performer Competency"},
+            new CellColumn {ColumnName = nameof(Activity.DocumentLinks), Width = 15, Title = "Supporting Documentation"},
+            new CellColumn {ColumnName = nameof(Activity.Verification), Width = 15, Title = "Verification"},
+            new CellColumn {ColumnName = nameof(Activity.Frequency), Width = 10, Title = "Frequency", HorizontalAlign = HorizontalAlignment.Center},
+            new CellColumn {ColumnName = nameof(Activity.Category), Width = 10, Title = "Category", HorizontalAlign = HorizontalAlignment.Center}
         };
 
 
@@ -296,6 +296,41 @@ namespace ActionEnumeration
 
         public List<JobTitle> SelectedJobTitles { get; set; }
 
+        /// <summary>
+        /// The header cells of the activity table, one per column of the template, titled in the
+        /// case file's terms.
+        /// </summary>
+        private static Cell[] MakeColumns(BowTieCaseFile caseFile, DocxHelper d, List<CellColumn> columnTemplate)
+        {
+            Cell[] cells = d.GetNewCells(columnTemplate);
+            Cell.SetFont(cells, d.FontTableColumnHeader);
+            for (int i = 0; i < cells.Length; i++)
+            {
+                cells[i].Value = caseFile.ToTerm(columnTemplate[i].Title);
+            }
+            return cells;
+        }
+
+        /// <summary>
+        /// Adds the activities of the management systems, at every depth, whose responsible is the
+        /// job title.
+        /// </summary>
+        private static void AddActivityActivities(JobTitle jobTitle, IEnumerable<ManagementSystem> managementSystems, List<Activity> activities)
+        {
+            foreach (ManagementSystem managementSystem in managementSystems)
+            {
+                AddActivityActivities(jobTitle, managementSystem.Activities, activities);
+            }
+        }
+
+        private static void AddActivityActivities(JobTitle jobTitle, IEnumerable<Activity> candidates, List<Activity> activities)
+        {
+            foreach (Activity activity in candidates)
+            {
+                if (activity.Responsible == jobTitle) activities.Add(activity);
+                AddActivityActivities(jobTitle, activity.Activities, activities);
+            }
+        }
     }
 
 }
