@@ -12,7 +12,7 @@ namespace ActionEnumeration
   {
 
     private ActionsByPartyReport()
-      : this(GetActiveOrWorkingBowTieCaseFile())
+      : this(CreateEmptyCaseFile())
     {
     }
 
@@ -23,7 +23,7 @@ namespace ActionEnumeration
 
     private void InternalInitialize()
     {
-      Generate();
+      GenerateReport();
     }
 
     public override string Title
@@ -34,7 +34,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string ReportPrefix
+    public override string Category
     {
       get
       {
@@ -58,7 +58,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string FileNameSuffix
+    public override string ReportName
     {
       get
       {
@@ -66,10 +66,10 @@ namespace ActionEnumeration
       }
     }
 
-    public override void Generate()
+    public override void GenerateReport()
     {
 
-      Initialize(this.BowTieCaseFile, CaseFileTitle);
+      Initialize(this.CaseContext, CaseFileTitle);
     }
 
     public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
@@ -94,15 +94,15 @@ namespace ActionEnumeration
         pCaseFileTitle = ReportStrings.Report_Untitled;
       }
 
-      DocxHelper lReport = DocxHelperFactory.GetReportReadyForOutput();
-      string lDocumentPath = GetTempPath() + lReport.FileExtension;
+      DocxHelper lReport = DocxHelperFactory.CreateDocxHelper();
+      string lDocumentPath = GenerateOutputFileName() + lReport.FileExtension;
 
       lReport.CaseFileName = pCaseFileTitle;
       lReport.SubTitle = pBowTieCaseFile.ToTerm(ReportStrings.RptActionsByActionParty_SubTitle);
 
       lReport.SetFontBaseProperties(9);
 
-      DocxHelperFactory.SetupDefaultAndFirstReportPageHeaderFooters(lReport, false);
+      DocxHelperFactory.InitializeDocument(lReport, false);
 
       //select actions by action party
       IEnumerable<Tordaza.BowTieXP.Data.Action> pActions = Tordaza.BowTieXP.Data.Action.CollectActions(pBowTieCaseFile).Where(pAction => Entity.CheckEntityLicensed(pAction));
@@ -169,13 +169,13 @@ namespace ActionEnumeration
           pActionsForParty.Sort(new ActionPartyComparer());
           foreach (Tordaza.BowTieXP.Data.Action pAction in pActionsForParty)
           {
-            Write_ActionItemSection(pBowTieCaseFile, lReport, pAction);
+            WriteAction(pBowTieCaseFile, lReport, pAction);
           }
         }
       }
 
       lReport.SaveDocument(lDocumentPath);
-      ShowReport(lDocumentPath);
+      FinishReport(lDocumentPath);
     }
 
   }

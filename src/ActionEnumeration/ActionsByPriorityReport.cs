@@ -16,7 +16,7 @@ namespace ActionEnumeration
         /// Parameterless path binds the report to whichever case file is current when it is
         /// constructed.
         /// </summary>
-        private ActionsByPriorityReport() : this(BowTieReportSectionBase.GetCurrentCaseFile())
+        private ActionsByPriorityReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         public ActionsByPriorityReport(BowTieCaseFile caseFile) : base(caseFile)
@@ -24,23 +24,23 @@ namespace ActionEnumeration
         }
         private void RefreshReport()
         {
-            this.BuildReport();
+            this.GenerateReport();
         }
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
                 return ReportStrings.RptActionByPriorityThenByParty_Title;
             }
         }
-        public override string ReportCategory
+        public override string Category
         {
             get
             {
                 return StringTable.GetResourceString(4264);
             }
         }
-        public override string ReportNotes
+        public override string Description
         {
             get
             {
@@ -57,14 +57,14 @@ namespace ActionEnumeration
                 };
             }
         }
-        public override string ReportHelpText
+        public override string ReportName
         {
             get
             {
                 return StringTable.GetResourceString(410343);
             }
         }
-        public override void BuildReport()
+        public override void GenerateReport()
         {
             this.BuildPriorityReport(this.CaseContext, this.CaseFileTitle);
         }
@@ -90,11 +90,11 @@ namespace ActionEnumeration
         {
             TypeDescription typeDescriptionObject = caseFile.GetTypeDescriptionObject(typeof(Tordaza.BowTieXP.Data.Action));
             Ralnono.OpenXml.Docx.DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
-            string caseFileReportDownloadPath = BowTieReportSectionBase.GetReportFilePathWithoutExtension() + docxHelper.FileExtension;
+            string caseFileReportDownloadPath = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
             docxHelper.CaseFileName = caseFileTitle;
             docxHelper.SubTitle = caseFile.ToTerm(ReportStrings.RptActionsByPriorityThenByParty_SubTitle);
             docxHelper.SetFontBaseProperties(9f);
-            DocxHelperFactory.ApplyPageSettings(docxHelper, false);
+            DocxHelperFactory.InitializeDocument(docxHelper, false);
             // Only licensed actions are kept. The query is lazy and runs once, in the grouping
             // loop below.
             IEnumerable<Tordaza.BowTieXP.Data.Action> enumerable = from action in Tordaza.BowTieXP.Data.Action.CollectActions(caseFile)
@@ -177,7 +177,7 @@ namespace ActionEnumeration
             }
             // The document must be saved before it can be opened.
             docxHelper.SaveDocument(caseFileReportDownloadPath);
-            BowTieReportSectionBase.OpenReport(caseFileReportDownloadPath);
+            BowTieReportSectionBase.FinishReport(caseFileReportDownloadPath);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace ActionEnumeration
     /// </summary>
     public sealed class ActionsOfPartyReport : BowTieReportSectionBase, Tordaza.BowTieXP.Data.IHasTreeViewFilterTopLevelCriteria
     {
-        private ActionsOfPartyReport() : this(BowTieReportSectionBase.GetCurrentCaseFile())
+        private ActionsOfPartyReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         /// <summary>
@@ -23,23 +23,23 @@ namespace ActionEnumeration
         }
         private void RefreshReport()
         {
-            this.BuildReport();
+            this.GenerateReport();
         }
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
                 return ReportStrings.RptActionsOfASpecificParty_Title;
             }
         }
-        public override string ReportCategory
+        public override string Category
         {
             get
             {
                 return StringTable.GetResourceString(4264);
             }
         }
-        public override string ReportNotes
+        public override string Description
         {
             get
             {
@@ -56,7 +56,7 @@ namespace ActionEnumeration
                 };
             }
         }
-        public override string ReportHelpText
+        public override string ReportName
         {
             get
             {
@@ -76,7 +76,7 @@ namespace ActionEnumeration
                 };
             }
         }
-        public override void BuildReport()
+        public override void GenerateReport()
         {
             this.BuildPartyReport(this.CaseContext, this.CaseFileTitle, this.SelectedJobTitle);
         }
@@ -84,7 +84,7 @@ namespace ActionEnumeration
         {
             // The case's null job title selects the actions that have no party assigned.
             this.SelectedJobTitle = this.CaseContext.JobTitleNullValue;
-            this.BuildReport();
+            this.GenerateReport();
         }
         public Tordaza.BowTieXP.Data.JobTitle SelectedJobTitle
         {
@@ -105,14 +105,14 @@ namespace ActionEnumeration
         {
             TypeDescription typeDescriptionObject = caseFile.GetTypeDescriptionObject(typeof(Tordaza.BowTieXP.Data.Action));
             Ralnono.OpenXml.Docx.DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
-            string caseFileReportDownloadPath = BowTieReportSectionBase.GetReportFilePathWithoutExtension() + docxHelper.FileExtension;
+            string caseFileReportDownloadPath = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
             docxHelper.CaseFileName = caseFileTitle;
             // The subtitle embeds the party description. The same text is reused as the page
             // header below.
             string text = caseFile.ToTerm(string.Format(ReportStrings.RptActionsOfASpecificParty_SubTitle, actionParty.Description));
             docxHelper.SubTitle = text;
             docxHelper.SetFontBaseProperties(9f);
-            DocxHelperFactory.ApplyPageSettings(docxHelper, false);
+            DocxHelperFactory.InitializeDocument(docxHelper, false);
             IEnumerable<Tordaza.BowTieXP.Data.Action> enumerable = from action in Tordaza.BowTieXP.Data.Action.CollectActions(caseFile)
                                                                      where Tordaza.BowTieXP.Data.Entity.CheckEntityLicensed(action)
                                                                      select action;
@@ -150,7 +150,7 @@ namespace ActionEnumeration
             }
             // The document must be saved before it can be opened.
             docxHelper.SaveDocument(caseFileReportDownloadPath);
-            BowTieReportSectionBase.OpenReport(caseFileReportDownloadPath);
+            BowTieReportSectionBase.FinishReport(caseFileReportDownloadPath);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace ActionEnumeration
   {
 
     private ActionsReport()
-      : this(GetActiveOrWorkingBowTieCaseFile())
+      : this(CreateEmptyCaseFile())
     {
     }
 
@@ -26,7 +26,7 @@ namespace ActionEnumeration
 
     private void InternalInitialize()
     {
-      Generate();
+      GenerateReport();
     }
 
     public override string Title
@@ -37,7 +37,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string ReportPrefix
+    public override string Category
     {
       get
       {
@@ -62,7 +62,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string FileNameSuffix
+    public override string ReportName
     {
       get
       {
@@ -70,10 +70,10 @@ namespace ActionEnumeration
       }
     }
 
-    public override void Generate()
+    public override void GenerateReport()
     {
 
-      Initialize(this.BowTieCaseFile, CaseFileTitle);
+      Initialize(this.CaseContext, CaseFileTitle);
     }
 
     private void Initialize(BowTieCaseFile pBowTieCaseFile, string pCaseFileTitle)
@@ -87,15 +87,15 @@ namespace ActionEnumeration
       TypeDescription pTypeDescrConsequence = pBowTieCaseFile.GetTypeDescriptionObject(typeof(Consequence));
       TypeDescription pTypeDescrEscalationFactor = pBowTieCaseFile.GetTypeDescriptionObject(typeof(EscalationFactor));
 
-      DocxHelper lReport = DocxHelperFactory.GetReportReadyForOutput();
-      string lDocumentPath = GetTempPath() + lReport.FileExtension;
+      DocxHelper lReport = DocxHelperFactory.CreateDocxHelper();
+      string lDocumentPath = GenerateOutputFileName() + lReport.FileExtension;
 
       lReport.CaseFileName = pCaseFileTitle;
       lReport.SubTitle = pBowTieCaseFile.ToTerm(Title);
 
       lReport.SetFontBaseProperties(9);
 
-      DocxHelperFactory.SetupDefaultAndFirstReportPageHeaderFooters(lReport, false);
+      DocxHelperFactory.InitializeDocument(lReport, false);
 
       string[] lHeaderLine2 = new string[] { string.Format(ReportStrings.Report_CasePrefixWithTitle, pCaseFileTitle) };
       lReport.SetFont(lReport.FontHeader1);
@@ -118,7 +118,7 @@ namespace ActionEnumeration
       {
         foreach (Tordaza.BowTieXP.Data.Action pAction in pActionSet)
         {
-          Write_ActionItemSection(pBowTieCaseFile, lReport, pAction);
+          WriteAction(pBowTieCaseFile, lReport, pAction);
         }
       }
       else
@@ -126,13 +126,13 @@ namespace ActionEnumeration
         // With no licensed actions the document still gets its title block, followed by a single
         // result header carrying the no-results message.
         lReport.NewLine();
-        string lMessage = MessageNoResultsApplyReport;
-        WriteTableHeaderContinued(ReportStrings.Report_Result, lMessage, 10, lReport);
+        string lMessage = NoDataMessage;
+        WriteResultLine(ReportStrings.Report_Result, lMessage, 10, lReport);
         lReport.NewLine();
       }
 
       lReport.SaveDocument(lDocumentPath);
-      ShowReport(lDocumentPath);
+      FinishReport(lDocumentPath);
     }
   }
 }

@@ -10,7 +10,7 @@ namespace ActionEnumeration
     {
         
         private ActivitiesByHazardAndResponsibleReport() : 
-                this(BowTieReportSectionBase.GetDefaultCaseFile())
+                this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         
@@ -25,7 +25,7 @@ namespace ActionEnumeration
             this.GenerateReport();
         }
         
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
@@ -33,7 +33,7 @@ namespace ActionEnumeration
             }
         }
         
-        public override string ReportCategory
+        public override string Category
         {
             get
             {
@@ -58,7 +58,7 @@ namespace ActionEnumeration
             }
         }
         
-        public override string ReportFileName
+        public override string ReportName
         {
             get
             {
@@ -94,7 +94,7 @@ namespace ActionEnumeration
             Tordaza.BowTieXP.Data.TypeDescription competencyDescription = caseFile.GetTypeDescriptionObject(typeof(Tordaza.BowTieXP.Data.Competency));
             string subTitle = caseFile.ToTerm(ReportStrings.RptActivitiesGroupedByHazAndResponsible_SubTitle);
             Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-            string fileName = BowTieReportSectionBase.GetTempFilePath() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseTitle;
             docx.SubTitle = subTitle;
             // Here the base font size is set after CaseFileName and SubTitle, but still before
@@ -184,7 +184,7 @@ namespace ActionEnumeration
             }
             // Saved once after every hazard has been written, then opened by path.
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReportFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace ActionEnumeration
         private Tordaza.BowTieXP.Data.Hazard selectedHazard;
         
         private ActivitiesByResponsibleHazardAltReport() : 
-                this(BowTieReportSectionBase.GetDefaultCaseFile())
+                this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         
@@ -34,7 +34,7 @@ namespace ActionEnumeration
             this.GenerateReport();
         }
         
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
@@ -42,7 +42,7 @@ namespace ActionEnumeration
             }
         }
         
-        public override string ReportCategory
+        public override string Category
         {
             get
             {
@@ -69,7 +69,7 @@ namespace ActionEnumeration
             }
         }
         
-        public override string ReportFileName
+        public override string ReportName
         {
             get
             {
@@ -130,7 +130,7 @@ namespace ActionEnumeration
             docx.SetFontBaseProperties(8F);
             // Only a path is built here. The file is written at SaveDocument and opened after
             // that.
-            string fileName = BowTieReportSectionBase.GetTempFilePath() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseTitle;
             docx.SubTitle = subTitle;
             // CaseFileName and SubTitle are assigned before this call in all three reports, so
@@ -210,7 +210,7 @@ namespace ActionEnumeration
             docx.NewLine();
             // The file must be on disk before OpenReportFile opens it by path.
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReportFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
     }
 }

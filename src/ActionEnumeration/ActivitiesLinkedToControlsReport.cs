@@ -27,7 +27,7 @@ const int DataColumnOffset = 5;
 /// <summary>
 /// Private default constructor
 /// </summary>
-ActivitiesLinkedToControlsReport():this(BowTieReportSectionBase.GetDefaultCaseFile()){}
+ActivitiesLinkedToControlsReport():this(BowTieReportSectionBase.CreateEmptyCaseFile()){}
 
 /// <summary>
 /// Constructor
@@ -43,7 +43,7 @@ public override string Title{get{return ReportStrings.RptActivitiesLinkedToContr
 /// <summary>
 /// button title
 /// </summary>
-public override string DisplayName{get{return 
+public override string Category{get{return 
 StringTable.GetResourceString(184316);}}
 
 /// <summary>
@@ -60,7 +60,7 @@ public override Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] RequiredLicen
 /// <summary>
 /// report heading
 /// </summary>
-public override string Heading{get{return StringTable.GetResourceString(410474);}}
+public override string ReportName{get{return StringTable.GetResourceString(410474);}}
 
 /// <summary>
 /// Code to specify filter levels required for ManagementSystems tree views
@@ -74,7 +74,7 @@ return t;}}
 /// <summary>
 /// Driver 
 /// </summary>
-    public override void BuildReport()
+    public override void GenerateReport()
     {
         WriteReport(CaseContext, CaseFileTitle);
     }
@@ -91,7 +91,7 @@ if(caseFile==null)return;
 var controlDescription = caseFile.GetTypeDescriptionObject(typeof(BowTieControl));
 var activityDescription = caseFile.GetTypeDescriptionObject(typeof(Activity));
 var xlHelper = new XLHelper();
-var fileName = BowTieReportSectionBase.GetReportFileRoot() + xlHelper.FileExtension;
+var fileName = BowTieReportSectionBase.GenerateOutputFileName() + xlHelper.FileExtension;
 var subTitle = 
 caseFile.ToTerm(ReportStrings.RptActivitiesLinkedToControlsHierarchicalList_SubTitle);
 xlHelper.CaseFileName = caseFileName;
@@ -144,7 +144,7 @@ xlHelper.Workbook.ActiveWorksheet.Cells[0,column].
 // The workbook is saved first, because it is then opened from that file.
 xlHelper.SaveDocument(fileName);
 
-BowTieReportSectionBase.ShowDocument(fileName);
+BowTieReportSectionBase.FinishReport(fileName);
 #endregion
 
 }

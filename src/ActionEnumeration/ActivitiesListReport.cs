@@ -18,7 +18,7 @@ namespace ActionEnumeration
         /// The parameterless form falls back to the default case file.
         /// </summary>
         private ActivitiesListReport()
-            : this(GetDefaultCaseFile())
+            : this(CreateEmptyCaseFile())
         {
         }
 
@@ -33,7 +33,7 @@ namespace ActionEnumeration
 
         private void _OnInitializeComplete()
         {
-            Generate();
+            GenerateReport();
         }
 
         public override string Title { get { return StringTable.GetResourceString(184316); } }
@@ -48,19 +48,19 @@ namespace ActionEnumeration
             get { return ReportStrings.RptListActivities_AFlatListOfAllActivitiesOpensInExcel; }
         }
 
-        public override BowTieCaseFile.LicenseEnum[] Licenses
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
         {
             get { return new BowTieCaseFile.LicenseEnum[] {BowTieCaseFile.LicenseEnum.BowTieXP}; }
         }
 
-        public override string DefaultFileName
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(412191); }
         }
         #endregion
 
         /// <summary>Builds the report.</summary>
-        public override void Generate()
+        public override void GenerateReport()
         {
             BuildReport(CaseContext, CaseFileTitle);
         }
@@ -78,7 +78,7 @@ namespace ActionEnumeration
 
             IWorkbook workbook = open.OpenDocument(true);
 
-            var asFileName = GetReportBasePath() + open.FileExtension;
+            var asFileName = GenerateOutputFileName() + open.FileExtension;
 
             // Get the activity list.
             List<Activity> alist = BuildActivityList(caseFile);
@@ -90,7 +90,7 @@ namespace ActionEnumeration
             open.SaveDocument(asFileName);
 
             // Show the completed sheet.
-            ShowReport(asFileName);
+            FinishReport(asFileName);
         }
 
         /// <summary>Builds the report.</summary>

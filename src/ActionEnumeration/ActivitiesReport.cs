@@ -20,7 +20,7 @@ namespace ActionEnumeration
         /// Parameterless construction falls back to a default case file.
         /// </summary>
         private ActivitiesReport()
-            : this ( BowTieReportSectionBase.CreateDefaultCaseFile())
+            : this ( BowTieReportSectionBase.CreateEmptyCaseFile())
         { 
         }
 
@@ -29,17 +29,17 @@ namespace ActionEnumeration
         {
         }
 
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptActivitiesAll_Title; }
         }
 
-        public override string Heading
+        public override string Category
         {
             get { return Images.ActivityStructureBranch; }
         }
 
-        public override string Preamble
+        public override string Description
         {
             get
             {
@@ -52,7 +52,7 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string Caption
+        public override string ReportName
         {
             get { return ReportStrings.RptMedium; }
         }
@@ -68,7 +68,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             CreateDocument_AllActivities(CaseContext, CaseFileTitle, true);
         }
@@ -97,11 +97,11 @@ namespace ActionEnumeration
           DocxHelper docHelper = DocxHelperFactory.CreateDocxHelper ();
           // The same path is used for saving and opening, so it is fixed once before anything is
           // written.
-          string k = BowTieReportSectionBase.GetReportsFilename() + docHelper.FileExtension;
+          string k = BowTieReportSectionBase.GenerateOutputFileName() + docHelper.FileExtension;
 
           docHelper.CaseFileName = CaseFileTitle;
           docHelper.SubTitle = subTitle;
-          DocxHelperFactory.CreateDocument(docHelper, true);
+          DocxHelperFactory.InitializeDocument(docHelper, true);
 
           // Output order follows the management systems, then their activities as stored.
           foreach ( ManagementSystem ms in us.ManagementSystemContainer.ManagementSystems)
@@ -116,7 +116,7 @@ namespace ActionEnumeration
           }
 
           docHelper.SaveDocument ( k );
-          BowTieReportSectionBase.OpenDocument ( k );
+          BowTieReportSectionBase.FinishReport ( k );
         }
 
         private void Report_02_OneActivity(DocxHelper docHelper, Activity obj , bool IncludeiInfo )
@@ -140,27 +140,27 @@ namespace ActionEnumeration
           }
           if (!obj.Category.IsNullValue)
           {
-              _Write_SingleField(
+              WriteResultLine(
                 obj.GetPropertyDescription(ReportStrings.Category),
                 obj.Category.Description,
                 15, docHelper);
           }
           if (!obj.Frequency.IsNullValue)
           {
-              _Write_SingleField(
+              WriteResultLine(
                 obj.GetPropertyDescription(ReportStrings.Frequency),
                 obj.Frequency.Description,
                 15, docHelper);
           }
           if (!obj.Responsible.IsNullValue)
           {
-              _Write_SingleField(
+              WriteResultLine(
                 obj.GetPropertyDescription(ReportStrings.Responsible),
                 obj.Responsible.Description,
                 15, docHelper);
           }
           if (obj.Verification.Length > 0)
-            { _Write_SingleField( 
+            { WriteResultLine( 
                 obj.GetPropertyDescription(ReportStrings.Verification),
                 obj.Verification,
                 15, docHelper); }

@@ -12,20 +12,20 @@ using C = Tordaza.BowTieXP.Data.BowTieCaseFile;
 
 namespace ActionEnumeration {
   public sealed class ActivitiesTreeOrderReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria {
-    private ActivitiesTreeOrderReport() : this(BowTieReportSectionBase.CreateNewCaseFile()) {
+    private ActivitiesTreeOrderReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) {
     }
     private bool FirstTable = true;
     public ActivitiesTreeOrderReport (BowTieCaseFile caseFile) : base(caseFile) {
     }
     private void FormAfterAddingEventHandlers() {
-      Generate();
+      GenerateReport();
     }
     public override string Title {
       get {
         return ReportStrings.RptActivitiesLinkedToControlsTreeOrder_Title;
       }
     }
-    public override string Name {
+    public override string Category {
       get {
         return StringTable.GetResourceString(184316);
       }
@@ -36,12 +36,12 @@ namespace ActionEnumeration {
       }
     }
     public override C.LicenseEnum[] RequiredLicenses => new C.LicenseEnum[] { C.LicenseEnum.BowTieXP };
-    public override string Category {
+    public override string ReportName {
       get {
         return StringTable.GetResourceString(410660);
       }
     }
-    public override void Generate() { 
+    public override void GenerateReport() { 
       WriteReport(CaseContext, CaseFileTitle);
     }
     public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit {
@@ -59,12 +59,12 @@ namespace ActionEnumeration {
       TypeDescription controlDesc = caseFile.GetTypeDescriptionObject(typeof(BowTieControl));
       TypeDescription activityDesc = caseFile.GetTypeDescriptionObject(typeof(Activity));
       string mySubTitle = caseFile.ToTerm(ReportStrings.RptActivitiesLinkedToControlsTreeOrder_SubTitle);
-      DocxHelper docxHelper = DocxHelperFactory.NewHelper();
-      string fileName = BowTieReportSectionBase.RandomFileName() + docxHelper.FileExtension;
+      DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
+      string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
       docxHelper.CaseFileName = subTitle;
       docxHelper.SubTitle = mySubTitle;
       docxHelper.SetFontBaseProperties(8.0f);
-      DocxHelperFactory.InsertCoverPage(docxHelper,true);
+      DocxHelperFactory.InitializeDocument(docxHelper,true);
       // Sections come out ordered by management system and then by the order of the activities
       // within it.
       foreach (ManagementSystem caa in caseFile.ManagementSystemContainer.ManagementSystems) {
@@ -73,7 +73,7 @@ namespace ActionEnumeration {
         }
       }
       docxHelper.SaveDocument(fileName);
-      BowTieReportSectionBase.DisplayReport(fileName);
+      BowTieReportSectionBase.FinishReport(fileName);
     }
     private void AddActivity(DocxHelper wordObj, BowTieCaseFile cf, Activity ac) {
       // find the controls linked to this activity.
@@ -102,7 +102,7 @@ namespace ActionEnumeration {
         cells[0].Value = ReportStrings.Report_Path + StringTable.GetResourceString(35671);
         cells[0].Font = wordObj.FontTableColumnHeader;
         cells[1].Font = wordObj.FontNormal;
-        cells[1].Value = BowTieReportSectionBase.GetNumberWithText(ac, false, true, StringTable.GetResourceString(404033)) + StringTable.GetResourceString(203);
+        cells[1].Value = BowTieReportSectionBase.ConcatenatedTextsWithTokens(ac, false, true, StringTable.GetResourceString(404033)) + StringTable.GetResourceString(203);
         cells[1].ForegroundColor = Color.DarkGreen;
         wordObj.WriteTableRow(cells);
         cells[0].Value = ac.GetPropertyDescription(StringTable.GetResourceString(93828)) + StringTable.GetResourceString(35671);
@@ -119,12 +119,12 @@ namespace ActionEnumeration {
         foreach (BackLink b in ac.BackLinks) {
           if (b.Parent.GetType() == typeof(BowTieControl)) {
             if (b.IsOnClipboard == false) {
-              Entity[] es = BowTieReportSectionBase.PathToRoot(b.Parent);
+              Entity[] es = BowTieReportSectionBase.GetBackLinkEntities(b.Parent);
               // The path without its last entry is the grouping key, so controls that share the
               // remaining path are listed under one heading.
               Entity[] besSansEnt = new Entity[es.Length - 1];
               Array.Copy(es, 0, besSansEnt, 0, es.Length - 1);
-              string controlPath = BowTieReportSectionBase.GetNumberWithText(besSansEnt, true, true, StringTable.GetResourceString(404033));
+              string controlPath = BowTieReportSectionBase.ConcatenatedTextsWithTokens(besSansEnt, true, true, StringTable.GetResourceString(404033));
               // fullPaths and fullPathTable hold the same keys; Hashtable.Add throws on a
               // duplicate key, so a path is added only the first time it is seen.
               if (fullPaths.Contains(controlPath) == false) {

@@ -28,7 +28,7 @@ namespace ActionEnumeration
         private const int DetailColumnOffset = 5;
 
         private ActivityListReport()
-            : this(GetDefaultCaseFile()) { }
+            : this(CreateEmptyCaseFile()) { }
 
         public ActivityListReport(BowTieCaseFile caseFile)
             : base(caseFile)
@@ -36,7 +36,7 @@ namespace ActionEnumeration
             Icon = ReportIcons.ActivityListIcon;
         }
 
-        private void GenerateReport()
+        public override void GenerateReport()
         {
             Generate();
         }
@@ -49,7 +49,7 @@ namespace ActionEnumeration
             get { return ReportStrings.RptActivitiesLinkedToControlsHierarchicalListFiltered_Title; }
         }
 
-        public override string SheetName
+        public override string Category
         {
             get { return StringTable.GetResourceString(184316); }
         }
@@ -64,12 +64,12 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Advanced }; }
         }
 
-        public override string ExportMenuText
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(410559); }
         }
 
-        public override void Generate()
+        public void Generate()
         {
             ExportToExcel(CaseContext, CaseFileTitle);
         }
@@ -121,7 +121,7 @@ namespace ActionEnumeration
 
             // Set settings for the good old XL helper
             XLHelper excel = new XLHelper();
-            string fileName = GetReportFileBaseName() + excel.FileExtension;
+            string fileName = GenerateOutputFileName() + excel.FileExtension;
             string subTitle = caseFile.ToTerm(ReportStrings.RptActivitiesLinkedToControlsHierarchicalList_SubTitle);
             excel.CaseFileName = caseFileName;
             excel.SubTitle = subTitle;
@@ -181,7 +181,7 @@ namespace ActionEnumeration
             #region Save and show report
 
             excel.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReport(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
 
             #endregion Save and show report
         }

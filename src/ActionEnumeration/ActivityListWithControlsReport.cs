@@ -18,7 +18,7 @@ namespace ActionEnumeration
         /// Binds the report to the current case file when no case file is passed in.
         /// </summary>
         private ActivityListWithControlsReport()
-            : this(BowTieReportSectionBase.GetCurrentCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -42,7 +42,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Short name for the report.
         /// </summary>
-        public override string MenuName
+        public override string Title
         {
             get
             {
@@ -53,7 +53,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Description for the report.
         /// </summary>
-        public override string Description
+        public override string Category
         {
             get
             {
@@ -61,7 +61,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string Summary
+        public override string Description
 
         {
             get
@@ -85,7 +85,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string Heading
+        public override string ReportName
         {
             get
             {
@@ -93,7 +93,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             GetNewDocumentTsLastWasSaved(
                 CaseContext,
@@ -186,7 +186,7 @@ namespace ActionEnumeration
             xlHelper.OpenDocument(true);
             xlHelper.SetFontBaseProperties(8f);
 
-            string spreadSheetFileName = BowTieReportSectionBase.GetTemporarySpreadsheetFileName() + xlHelper.FileExtension;
+            string spreadSheetFileName = BowTieReportSectionBase.GenerateOutputFileName() + xlHelper.FileExtension;
             WriteHeader(c, xlHelper);
 
             foreach (Activity actvity in activites)
@@ -198,7 +198,7 @@ namespace ActionEnumeration
 
             xlHelper.SaveDocument(spreadSheetFileName);
 			// 9.7.0.0  0042 moved tempary xl command to one place
-            BowTieReportSectionBase.RecordCommand(spreadSheetFileName);
+            BowTieReportSectionBase.FinishReport(spreadSheetFileName);
         }
 
         /// <summary>

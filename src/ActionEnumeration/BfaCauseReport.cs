@@ -12,27 +12,27 @@ namespace ActionEnumeration {
 public sealed class BfaCauseReport : BowTieReportSectionBase,
 IHasTreeViewFilterTopLevelCriteria{
 private BfaCauseReport():
-this(BowTieReportSectionBase.GetActiveCaseFile()){}
+this(BowTieReportSectionBase.CreateEmptyCaseFile()){}
 public BfaCauseReport(BowTieCaseFile 
 caseFile):
 base(caseFile){
 this.Icon = ReportIcons.
 ExcelReport;
-}private void GenerateReport(){
+}public override void GenerateReport(){
 Generate();
 }public override string Title{
 get{return 
 ReportStrings.RptListBfaLists_BFALists;
-}}public override string CategoryListName{get{
+}}public override string Category{get{
 return 
 ReportStrings.Report_Category_Lists;}
-}public override string Caption{get{return "";}}public 
+}public override string Description{get{return "";}}public 
 override BowTieCaseFile.LicenseEnum[] RequiredLicenses{get{return 
 new BowTieCaseFile.LicenseEnum[]{BowTieCaseFile.LicenseEnum.IncidentXP|
 BowTieCaseFile.LicenseEnum.Bfa};}}public override string 
-Note{get{return 
+ReportName{get{return 
 StringTable.GetResourceString(398979);}}
-public override void Generate(){
+public void Generate(){
 CreateWorkbook(CaseContext,CaseFileTitle);
 }public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit{get{
 TreeViewFilterTopLevelCrit criteria=new 
@@ -44,13 +44,13 @@ BfaLevel3CauseContainer)};return criteria;}}
 private void CreateWorkbook(BowTieCaseFile 
 caseFile,
 string caseFileTitle){XLHelper 
-helper=new XLHelper();string fileName=BowTieReportSectionBase.GetTempReportFileName()+helper.FileExtension;
+helper=new XLHelper();string fileName=BowTieReportSectionBase.GenerateOutputFileName()+helper.FileExtension;
 helper.CaseFileName=caseFileTitle;helper.SubTitle
 =Title;helper.SetFontBaseProperties(8);helper.UseCellTextWrapping=false;
 helper.UseCellWidthPercentages=false;
 helper.OpenDocument(true);WriteSheets(helper,caseFile)
 ;helper.SaveDocument(fileName);
-BowTieReportSectionBase.OpenReportFile(fileName);
+BowTieReportSectionBase.FinishReport(fileName);
 }private void WriteSheets(XLHelper 
 helper,BowTieCaseFile caseFile){
 SheetWriter writer=new 

@@ -17,7 +17,7 @@ namespace ActionEnumeration
         /// <summary>
         /// The parameterless constructor reports on the active case file.
         /// </summary>
-        private BowTieCaseFileReport2() : this(BowTieReportSectionBase.GetActiveCaseFile())
+        private BowTieCaseFileReport2() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -30,17 +30,17 @@ namespace ActionEnumeration
 
         #region Public Properties
 
-        public override string ReportName
+        public override string Title
         {
             get { return StringTable.GetResourceString(409179); }
         }
 
-        public override string ReportTitle
+        public override string Category
         {
             get { return StringTable.GetResourceString(409179); }
         }
 
-        public override string CommonCausesDescription
+        public override string Description
         {
             get { return ReportStrings.RptIncidentCommonCauses_Description; }
         }
@@ -50,12 +50,12 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[1]; }
         }
 
-        public override string ReportHeading
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(409188); }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             this.FinishLoad(this.CaseContext, this.CaseFileTitle);
         }
@@ -68,14 +68,14 @@ namespace ActionEnumeration
 
             string subTitle = caseFile.ToTerm(string.Format(StringTable.GetResourceString(409209)));
             DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-            string fileName = BowTieReportSectionBase.GetTempFileName() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = subTitle;
             docx.SetFontBaseProperties(8);
-            DocxHelperFactory.ApplyDocumentSettings(docx, false);
+            DocxHelperFactory.InitializeDocument(docx, false);
             // Order matters: all images go in before saving, and the file is opened only after it
             // is saved.
-            this.InsertIncidentImages(docx, caseFile); docx.SaveDocument(fileName); BowTieReportSectionBase.OpenDocument(fileName);
+            this.InsertIncidentImages(docx, caseFile); docx.SaveDocument(fileName); BowTieReportSectionBase.FinishReport(fileName);
         }
 
         private void InsertIncidentImages(DocxHelper docx, BowTieCaseFile caseFile)

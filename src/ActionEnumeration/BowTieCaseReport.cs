@@ -31,7 +31,7 @@ namespace ActionEnumeration {
         /// <summary>
         /// Chains to the public constructor with the case file currently open.
         /// </summary>
-        private BowTieCaseReport() : this(BowTieReportSectionBase.GetCurrentCaseFile()) {
+        private BowTieCaseReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) {
         }
 
         private void SelectAllIncidentDiagramsAndGenerate() {
@@ -43,26 +43,26 @@ namespace ActionEnumeration {
                     }
                 }
             }
-            Generate();
+            GenerateReport();
         }
 
-        public override string ReportTitle => ReportStrings.RptIncidentEdgeBreakdown_ReportOnAllControlM;
+        public override string Title => ReportStrings.RptIncidentEdgeBreakdown_ReportOnAllControlM;
 
-        public override string ReportCategory => StringTable.GetResourceString(392318);
+        public override string Category => StringTable.GetResourceString(392318);
 
-        public override string ReportDescription => ReportStrings.RptIncidentEdgeBreakdown_Descr_ReportOnAllControlM;
+        public override string Description => ReportStrings.RptIncidentEdgeBreakdown_Descr_ReportOnAllControlM;
 
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses => new BowTieCaseFile.LicenseEnum[] {
             BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Bfa,
             BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Tripod
         };
 
-        public override string ReportFileLabel => StringTable.GetResourceString(409283);
+        public override string ReportName => StringTable.GetResourceString(409283);
 
         /// <summary>
         /// Writes using the current selection; a null selection reports every diagram.
         /// </summary>
-        public override void Generate() => WriteReport(CaseContext, CaseFileTitle);
+        public override void GenerateReport() => WriteReport(CaseContext, CaseFileTitle);
 
         public List<IncidentDiagram> SelectedIncidentDiagrams { get => selectedIncidentDiagrams; set => selectedIncidentDiagrams = value; }
 
@@ -83,13 +83,13 @@ namespace ActionEnumeration {
             if (caseFile == null) {
                 return;
             }
-            string text = caseFile.ToTerm(ReportTitle);
+            string text = caseFile.ToTerm(Title);
             DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
-            string saveFilePath = BowTieReportSectionBase.GetReportFilePath() + docxHelper.FileExtension;
+            string saveFilePath = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
             docxHelper.CaseFileName = caseFileTitle;
             docxHelper.SubTitle = text;
             docxHelper.SetFontBaseProperties(9f);
-            DocxHelperFactory.WriteDocumentHeader(docxHelper, false);
+            DocxHelperFactory.InitializeDocument(docxHelper, false);
             docxHelper.SetFont(docxHelper.FontHeader1);
             docxHelper.Write(text);
             docxHelper.NewLine();
@@ -120,7 +120,7 @@ namespace ActionEnumeration {
             // The file name comes from the base report path plus the helper's extension; the saved
             // file is then opened.
             docxHelper.SaveDocument(saveFilePath);
-            BowTieReportSectionBase.OpenReport(saveFilePath);
+            BowTieReportSectionBase.FinishReport(saveFilePath);
         }
 
         private void WriteIncidentDiagram(DocxHelper docxHelper, BowTieCaseFile caseFile, IncidentDiagram incidentDiagram) {
@@ -284,7 +284,7 @@ namespace ActionEnumeration {
         }
 
         private void WriteEdgeImage(DocxHelper docxHelper, BowTieCaseFile caseFile, BaseIncidentEdge edge) {
-            ImageOptions imageOptions = BowTieReportSectionBase.GetImageOptions();
+            ImageOptions imageOptions = BowTieReportSectionBase.CreateImageOptions();
             // The picture is rendered into memory and inserted from there at 96 dpi horizontally
             // and vertically, at the rendered width and height from the image options.
             using (MemoryStream memoryStream = new MemoryStream()) {

@@ -22,7 +22,7 @@ namespace ActionEnumeration
     /// Binds the report to whichever case file is current when it is created.
     /// </summary>
     private BowTieControlsReport()
-      : this(BowTieReportSectionBase.GetCurrentCaseFile())
+      : this(BowTieReportSectionBase.CreateEmptyCaseFile())
     {
     }
 
@@ -34,10 +34,10 @@ namespace ActionEnumeration
 
     private void RunReport()
     {
-      Generate();
+      GenerateReport();
     }
 
-    public override string ReportTitle
+    public override string Title
     {
       get
       {
@@ -45,7 +45,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string SheetName
+    public override string Category
     {
       get
       {
@@ -53,7 +53,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string Remarks
+    public override string Description
     {
       get
       {
@@ -72,7 +72,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string ReportSubtitle
+    public override string ReportName
     {
       get
       {
@@ -80,7 +80,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override void Generate()
+    public override void GenerateReport()
     {
       CreateReport(CaseContext, CaseFileTitle);
     }
@@ -254,77 +254,77 @@ namespace ActionEnumeration
       new CellColumn
       {
         ColumnName = "s_Cat1",
-        Width = 30.0,
+        Width = 30,
         Title = "System Group"
       },
       new CellColumn
       {
         ColumnName = "s_Cat2",
-        Width = 15.0,
+        Width = 15,
         Title = "Code"
       },
       new CellColumn
       {
         ColumnName = "s_Cat3",
-        Width = 30.0,
+        Width = 30,
         Title = "Description"
       },
       new CellColumn
       {
         ColumnName = "s_Cat4",
-        Width = 30.0,
+        Width = 30,
         Title = "Long Description"
       },
       new CellColumn
       {
         ColumnName = "s_Code1",
-        Width = 15.0,
+        Width = 15,
         Title = "Control Code"
       },
       new CellColumn
       {
         ColumnName = "s_Code2",
-        Width = 30.0,
+        Width = 30,
         Title = "Control Name"
       },
       new CellColumn
       {
         ColumnName = "s_Code3",
-        Width = 30.0,
+        Width = 30,
         Title = "Control Description"
       },
       new CellColumn
       {
         ColumnName = "s_Code4",
-        Width = 15.0,
+        Width = 15,
         Title = "Control Effectiveness",
         HorizontalAlign = HorizontalAlignment.Center
       },
       new CellColumn
       {
         ColumnName = "s_Code5",
-        Width = 15.0,
+        Width = 15,
         Title = "Control Criticality",
         HorizontalAlign = HorizontalAlignment.Center
       },
       new CellColumn
       {
         ColumnName = "s_Code6",
-        Width = 15.0,
+        Width = 15,
         Title = "Control Type",
         HorizontalAlign = HorizontalAlignment.Center
       },
       new CellColumn
       {
         ColumnName = "s_Code7",
-        Width = 15.0,
+        Width = 15,
         Title = "BRF",
         HorizontalAlign = HorizontalAlignment.Center
       },
       new CellColumn
       {
         ColumnName = "s_Code8",
-        Width = 30.0,
+        Width = 30,
         Title = "Accountable",
         HorizontalAlign = HorizontalAlignment.Center
       }

@@ -27,7 +27,7 @@ namespace ActionEnumeration
 
         #region Constructors
         private BowTieReportForm()
-            : this(BowTieReportSectionBase.CreateDefaultCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -48,20 +48,20 @@ namespace ActionEnumeration
 
         #region Base class methods
 
-        public override string ReportSubTitle { get { return Properties.Resources.Str540; } }
-        public override string ReportDescription { get { return Properties.Resources.Str9843; } }
-        public override string ReportTitle { get { return Properties.Resources.Str540; } }
+        public override string Title { get { return Properties.Resources.Str540; } }
+        public override string Category { get { return Properties.Resources.Str9843; } }
+        public override string Description { get { return Properties.Resources.Str540; } }
 
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
         {
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string ReportCategory { get { return StringTable.GetResourceString(398353); } }
+        public override string ReportName { get { return StringTable.GetResourceString(398353); } }
 
-        public override void ExportReport()
+        public override void GenerateReport()
         {
-            RunAnalysis15(CaseFile, CaseFileTitle);
+            RunAnalysis15(CaseContext, CaseFileTitle);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
@@ -87,11 +87,11 @@ namespace ActionEnumeration
             XLHelper xl = new XLHelper();
             // The workbook goes to a temporary path with the helper's extension. It is saved and
             // then opened with StartFile.
-            string xlApp = BowTieReportSectionBase.GetTempFilePath() + xl.FileExtension;
+            string xlApp = BowTieReportSectionBase.GenerateOutputFileName() + xl.FileExtension;
             xl.SetFontBaseProperties(8f);
 
             xl.CaseFileName = caseFileName;
-            xl.SubTitle = ReportSubTitle;
+            xl.SubTitle = Title;
             xl.MarginLeft = 500;
             xl.MarginRight = 500;
             IWorkbook workbook = xl.OpenDocument(true);
@@ -101,7 +101,7 @@ namespace ActionEnumeration
 
             IList<BowTieGroup> bowTieGroups = caseFile.BowTieGroupContainer.BowTieGroups;
             // With a selection, only groups holding selected hazards are exported.
-            if (SelectedHazards != null) bowTieGroups = BowTieReportSectionBase.GetBowTieGroupsForHazards(SelectedHazards);
+            if (SelectedHazards != null) bowTieGroups = BowTieReportSectionBase.GetBowTieGroups(SelectedHazards);
 
             // build hazard group tree
             List<BowTieGroupNode> xPWHazardGroups = getXPWHazardGroups(bowTieGroups);
@@ -121,7 +121,7 @@ namespace ActionEnumeration
             }
 
             xl.SaveDocument(xlApp);
-            BowTieReportSectionBase.StartFile(xlApp);
+            BowTieReportSectionBase.FinishReport(xlApp);
         }
 
         private List<BowTieGroupNode> getXPWHazardGroups(IList<BowTieGroup> bowTieGroups)

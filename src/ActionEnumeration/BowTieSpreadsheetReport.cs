@@ -12,7 +12,7 @@ namespace ActionEnumeration
     public sealed class BowTieSpreadsheetReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
         private BowTieSpreadsheetReport()
-            : this(GetCurrentCaseFile())
+            : this(CreateEmptyCaseFile())
         {
         }
 
@@ -28,23 +28,23 @@ namespace ActionEnumeration
             Icon = ReportIcons.ECosSystemII;
         }
 
-        public override string ReportTitle => ReportStrings.RptSystemsLinkedToControlsHierarchicalList_BowTieSystemMLinked;
+        public override string Title => ReportStrings.RptSystemsLinkedToControlsHierarchicalList_BowTieSystemMLinked;
 
-        public override string ReportDescription { get => StringTable.GetResourceString(186316); }
+        public override string Category { get => StringTable.GetResourceString(186316); }
 
-        public override string ReportSubtitle => ReportStrings.RptSystemsLinkedToControlsHierarchicalList_BowTieSystemMLinked;
+        public override string Description => ReportStrings.RptSystemsLinkedToControlsHierarchicalList_BowTieSystemMLinked;
 
         /// <summary>
         /// The two licence flags are combined into one required value.
         /// </summary>
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses => new[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Advanced };
 
-        public override string ReportMenuText
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(395580); }
         }
 
-        public override void Execute()
+        public override void GenerateReport()
         {
             WriteWorkbook(CaseContext, CaseFileTitle);
         }
@@ -72,7 +72,7 @@ namespace ActionEnumeration
             //##################################################################
             var xlHelper = new XLHelper();
             //##################################################################
-            var outputFilename = GetSaveFilename() + xlHelper.FileExtension;
+            var outputFilename = GenerateOutputFileName() + xlHelper.FileExtension;
 
             //##################################################################
             var capSub = bowTiecaseFile.ToTerm(ReportStrings.RptSystemsLinkedToControlsHierarchicalList_BowTieSystemMLinked);
@@ -89,7 +89,7 @@ namespace ActionEnumeration
             // Each nesting level gets its own narrow leading column, so a description written at
             // indent i lands in column i. The extra 1 sets the first data column at maxIndent, to
             // the right of every indent column.
-            var maxIndent = GetMaximumDescendantLevel<BowTieSystem>(bowTiecaseFile.SystemGroupContainer.GetAllContainedOfType<BowTieSystem>(), x => x.Systems);
+            var maxIndent = GetMaxDepth<BowTieSystem>(bowTiecaseFile.SystemGroupContainer.GetAllContainedOfType<BowTieSystem>(), x => x.Systems);
             maxIndent++;
 
             WriteTableHeaderRow(bowTiecaseFile, xlHelper, maxIndent);
@@ -116,7 +116,7 @@ namespace ActionEnumeration
             // The file is saved before launch because the launch opens the saved file.
             xlHelper.SaveDocument(outputFilename);
 
-            LaunchReport(outputFilename);
+            FinishReport(outputFilename);
         }
         #endregion
 

@@ -16,7 +16,7 @@ namespace ActionEnumeration
     /// bar chart, a pie chart and a table.
     /// </summary>
     public sealed class BrfCodeChartsReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria {
-        private BrfCodeChartsReport() : this(CreateDefaultCaseFile()) { }
+        private BrfCodeChartsReport() : this(CreateEmptyCaseFile()) { }
         /// <summary>
         /// When null, GenerateReport fills this with every hazard in the case file. The filled list
         /// then stays set, so later Generate calls reuse it.
@@ -26,7 +26,7 @@ namespace ActionEnumeration
         //==================================================================================================
         private void GenerateWithDefaults()
         {
-            Generate();
+            GenerateReport();
         }
         //==================================================================================================
         public override string Title
@@ -45,7 +45,7 @@ namespace ActionEnumeration
             }
         }
         //==================================================================================================
-        public override string SubTitle
+        public override string Description
         {
             get
             {
@@ -61,7 +61,7 @@ namespace ActionEnumeration
             }
         }
         //==================================================================================================
-        public override string FileNamePrefix
+        public override string ReportName
         {
             get
             {
@@ -81,7 +81,7 @@ namespace ActionEnumeration
             }
         }
         //==================================================================================================
-        public override void Generate()
+        public override void GenerateReport()
         {
             GenerateReport(CaseContext, CaseFileTitle);
         }
@@ -95,10 +95,10 @@ namespace ActionEnumeration
 
             DocxHelper doc = DocxHelperFactory.CreateDocxHelper();
 
-            string fileName = GetTempFileBaseName() + doc.FileExtension;
+            string fileName = GenerateOutputFileName() + doc.FileExtension;
             doc.CaseFileName = caseFileTitle;
             doc.SubTitle = caseFile.ToTerm(ReportStrings.RptBRFCharts_BrfCodeCharts);
-            DocxHelperFactory.WriteHeader(doc, true);
+            DocxHelperFactory.InitializeDocument(doc, true);
             List<BrfCodeGroup> groups = new List<BrfCodeGroup>();
             // One group per BRF code entity. This order sets the order of the bars, the pie slices
             // and the table rows.
@@ -125,7 +125,7 @@ namespace ActionEnumeration
                 //==========================
                 //Output message instead
                 doc.NewLine();
-                WriteMessage(ReportStrings.Report_Result, NoDataMessage, 10, doc);
+                WriteResultLine(ReportStrings.Report_Result, NoDataMessage, 10, doc);
             } else {
                 //==========================
                 //INSERT BAR CHART
@@ -141,7 +141,7 @@ namespace ActionEnumeration
                 }
 
                 // Rendered at 1000x500 and inserted at 1600x800, which keeps the 2:1 aspect ratio.
-                using (Chart barChart = CreateBarChart(new Size(1000, 500), "", barPoints)) {
+                using (Chart barChart = CreateChart(new Size(1000, 500), "", barPoints, SeriesChartType.Column)) {
                     using (Image barImage = ChartToImage(barChart, ChartImageFormat.Png)) {
                         doc.NewLine();
                         doc.InsertImage(barImage, 1600, 800, null);
@@ -171,7 +171,7 @@ namespace ActionEnumeration
                     }
                 }
                 // Rendered and inserted square, at 600x600 and then 1000x1000.
-                using (Chart pieChart = CreatePieChart(new Size(600, 600), "", piePoints)) {
+                using (Chart pieChart = CreateChart(new Size(600, 600), "", piePoints, SeriesChartType.Pie)) {
                     using (Image pieImage = ChartToImage(pieChart, ChartImageFormat.Png)) {
                         doc.NewLine();
                         doc.InsertImage(pieImage, 1000, 1000, null);
@@ -247,7 +247,7 @@ namespace ActionEnumeration
 
             doc.SaveDocument(fileName);
 
-            OpenReportFile(fileName);
+            FinishReport(fileName);
         }
         //==================================================================================================
         private int AssignControlsToBrfCodes(BowTieCaseFile caseFile, List<BrfCodeGroup> groups)

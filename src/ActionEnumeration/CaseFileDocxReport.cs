@@ -13,7 +13,7 @@ namespace ActionEnumeration
   /// </summary>
   public sealed class CaseFileDocxReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
   {
-    private CaseFileDocxReport() : this(CreateNew())
+    private CaseFileDocxReport() : this(CreateEmptyCaseFile())
     {
     }
 
@@ -29,7 +29,7 @@ namespace ActionEnumeration
 
     #region BowTieExporter Properties and Methods
 
-    public override string Subtitle
+    public override string Title
     {
       get { return ReportStrings.RptSystemsLinkedToControlsTreeOrder_BowTieSystemMLinkedToBowTieControlMOrderedByBowTieSystemSLookupTableOrder; }
     }
@@ -39,7 +39,7 @@ namespace ActionEnumeration
       get { return StringTable.GetResourceString(186316); }
     }
 
-    public override string Footnote
+    public override string Description
     {
       get { return ""; }
     }
@@ -49,12 +49,12 @@ namespace ActionEnumeration
       get { return new BowTieCaseFile.LicenseEnum[1] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
     }
 
-    public override string ReportFileName
+    public override string ReportName
     {
       get { return StringTable.GetResourceString(410156); }
     }
 
-    public override void Generate()
+    public override void GenerateReport()
     {
       BuildDocument(CaseContext, CaseFileTitle);
     }
@@ -91,15 +91,15 @@ namespace ActionEnumeration
 
       TypeDescription dControlTypeDescription = vCaseFile.GetTypeDescriptionObject(typeof(BowTieControl));
       TypeDescription dActivityDescription = vCaseFile.GetTypeDescriptionObject(typeof(Activity));
-      string dSubTitle = vCaseFile.ToTerm(Subtitle);
+      string dSubTitle = vCaseFile.ToTerm(Title);
 
-      DocxHelper dOpenXmlHelper = DocxHelperFactory.GetNewOpenXmlHelper();
-      string dFileName = CreateTrackableTemporaryFileName() + dOpenXmlHelper.FileExtension;
+      DocxHelper dOpenXmlHelper = DocxHelperFactory.CreateDocxHelper();
+      string dFileName = GenerateOutputFileName() + dOpenXmlHelper.FileExtension;
 
       dOpenXmlHelper.CaseFileName = vCaseFileHeading;
       dOpenXmlHelper.SubTitle = dSubTitle;
       dOpenXmlHelper.SetFontBaseProperties(9.0f);
-      DocxHelperFactory.StartNewDocxWithTitleSectionAndPageOrientation(dOpenXmlHelper, true);
+      DocxHelperFactory.InitializeDocument(dOpenXmlHelper, true);
 
       //Enumerate in the order shown on the tree.
       foreach (var dBSGItem in vCaseFile.SystemGroupContainer.GetAllContainedOfType<BowTieSystem>())
@@ -109,7 +109,7 @@ namespace ActionEnumeration
       }
 
       dOpenXmlHelper.SaveDocument(dFileName);
-      InvokeProcessStartOnToTemporaryFile(dFileName);
+      FinishReport(dFileName);
     }
 
     private void ReportOnSystem(DocxHelper vOpenXmlHelper, BowTieCaseFile vCaseFile, BowTieSystem vSystem)

@@ -16,7 +16,7 @@ namespace ActionEnumeration {
         /// <summary>
         /// The parameterless constructor binds the report to the default case file.
         /// </summary>
-        private CaseFileDocxReport2() : this(BowTieReportSectionBase.GetDefaultCaseFile()) { }
+        private CaseFileDocxReport2() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
         #endregion
 
         public CaseFileDocxReport2( BowTieCaseFile caseFile) : base(caseFile) {
@@ -24,15 +24,15 @@ namespace ActionEnumeration {
 
         #region Properties
 
-        public override string SubTitleTerm {
+        public override string Title {
             get { return ReportStrings.RptQuestionnaireFilledOutFillOuts_IndividualFillOutM; }
         }
 
-        public override string ReportTitle {
+        public override string Category {
             get { return StringTable.GetResourceString(390764); }
         }
 
-        public override string FooterText {
+        public override string Description {
             get { return ""; }
         }
 
@@ -42,7 +42,7 @@ namespace ActionEnumeration {
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Audit }; }
         }
 
-        public override string Caption {
+        public override string ReportName {
             get { return StringTable.GetResourceString(406332); }
         }
 
@@ -76,7 +76,7 @@ namespace ActionEnumeration {
 
         #endregion
 
-        public override void Generate() {
+        public override void GenerateReport() {
             CreateCaseReport(CaseContext, CaseFileTitle);
         }
 
@@ -103,13 +103,13 @@ namespace ActionEnumeration {
 
             // Temporary file name plus the helper's extension, so the document opens with the
             // matching application.
-            string fileName = BowTieReportSectionBase.GetTemporaryFileName() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             // Assign the document data
             docx.CaseFileName = caseFileTitle;
-            docx.SubTitle = caseFile.ToTerm(SubTitleTerm);
+            docx.SubTitle = caseFile.ToTerm(Title);
             docx.SetFontBaseProperties(9);
-            DocxHelperFactory.ApplyDocumentSettings(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
 
             // Report header
             docx.SetFont(docx.FontHeader1);
@@ -132,11 +132,11 @@ namespace ActionEnumeration {
             if (SelectedFillOuts.Count == 0) {
                 docx.SetFont(docx.FontNormal);
                 docx.NewLine();
-                docx.Write(NoItemsText);
+                docx.Write(NoDataMessage);
                 docx.NewLine();
             }
             else {
-                List<Questionnaire> selectedQuestionnaires = BowTieReportSectionBase.GetQuestionnaires(SelectedFillOuts);
+                List<Questionnaire> selectedQuestionnaires = BowTieReportSectionBase.GetQuestionnairesOfFillOuts(SelectedFillOuts);
                 bool addPageBreak=false;
 
                 List<Questionnaire> allQuestionnaires = new List<Questionnaire>();
@@ -160,7 +160,7 @@ namespace ActionEnumeration {
             docx.SaveDocument(fileName);
 
             // display the document
-            BowTieReportSectionBase.OpenDocument(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         private void SelectAllFillOuts(BowTieCaseFile caseFile) {
@@ -244,7 +244,7 @@ namespace ActionEnumeration {
             // Printable question list
             if (questionnaire.Questions.Count == 0) {
                 docx.SetFont(docx.FontNormal);
-                docx.Write(NoItemsText);
+                docx.Write(NoDataMessage);
                 docx.NewLine();
             }
             else {

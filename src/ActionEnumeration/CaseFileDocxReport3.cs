@@ -21,7 +21,7 @@ namespace ActionEnumeration
     List<Type> _SelectedTypes;
 
     CaseFileDocxReport3()
-      : this(BowTieReportSectionBase.NewBowTieCaseFile())
+      : this(BowTieReportSectionBase.CreateEmptyCaseFile())
     {
     }
 
@@ -36,7 +36,7 @@ namespace ActionEnumeration
     //
     // ***   Override members used to build the report  ***
     // 
-    public override string ColorLegendLookup
+    public override string Title
     {
       get => ReportStrings.RptColorLegendAndDescription_LookupReferences;
     }
@@ -44,12 +44,12 @@ namespace ActionEnumeration
     //
     // The category of the report
     //
-    public override string CategoryName
+    public override string Category
     {
       get => ReportStrings.Report_Category_Other;
     }
 
-    public override string SummaryText
+    public override string Description
     {
       get => "";
     }
@@ -62,7 +62,7 @@ namespace ActionEnumeration
       get => new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.AnyLicense };
     }
 
-    public override string ReportTitle
+    public override string ReportName
     {
       get => StringTable.GetResourceString(390326);
     }
@@ -91,17 +91,17 @@ namespace ActionEnumeration
     //
     void Worker_Callback(BowTieCaseFile cfc, string caseFileName)
     {
-      string caseFileType = cfc.ToTerm(ColorLegendLookup);
+      string caseFileType = cfc.ToTerm(Title);
       // A blank or whitespace-only name becomes the untitled string. The name itself must not be
       // null.
       if (caseFileName.Trim().Length == 0) caseFileName = ReportStrings.Report_Untitled;
 
-      DocxHelper wh = DocxHelperFactory.GetWritingContext();
-      string filepath = BowTieReportSectionBase.GetUserOutputFileSpec() + wh.FileExtension;
+      DocxHelper wh = DocxHelperFactory.CreateDocxHelper();
+      string filepath = BowTieReportSectionBase.GenerateOutputFileName() + wh.FileExtension;
 
       wh.CaseFileName = caseFileName;
       wh.SubTitle = caseFileType;
-      DocxHelperFactory.WriteDocumentHeader(wh, false);
+      DocxHelperFactory.InitializeDocument(wh, false);
 
       // A page break goes before every section except the first, so the document does not open
       // with an empty page.
@@ -191,7 +191,7 @@ namespace ActionEnumeration
               cells[1].Value = null;
               wh.WriteTableRow(cells);
               wh.SetWritingContextCell(wh.LastRowWrittenCells[1]);
-              BowTieReportSectionBase.WriteAssessmentInfoAsDocx(wh, cfc, new List<Entity>() { entity }, colorDescrValue, 3, false);
+              BowTieReportSectionBase.WriteEntityTable(wh, cfc, new List<Entity>() { entity }, colorDescrValue, 3, false);
               // Writing must return to the body, or later output would land inside the table cell.
               wh.SetWritingContextBody();
             }
@@ -200,7 +200,7 @@ namespace ActionEnumeration
       }
 
       wh.SaveDocument(filepath);
-      BowTieReportSectionBase.displayResultOfCreateDocumentOfMatchingType(filepath);
+      BowTieReportSectionBase.FinishReport(filepath);
     }
 
     /// <summary>

@@ -27,7 +27,7 @@ namespace ActionEnumeration
 		/// Uses the case file that is active when the report is created.
 		/// </summary>
 		private CaseFileOverviewReport()
-			: this(BowTieReportSectionBase.GetActiveCaseFile())
+			: this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 
 		}
@@ -44,7 +44,7 @@ namespace ActionEnumeration
 		#region Abstract methods and properties from BowTieDocumentTemplate
 		private void RunReport()
 		{
-			this.Generate();
+			this.GenerateReport();
 		}
 
 		/// <summary>
@@ -52,7 +52,7 @@ namespace ActionEnumeration
 		/// is then displayed and can be used by users when the print manager is consulted to learn about available
 		/// documents
 		/// </summary>
-		public override string ReportTitle
+		public override string Title
 		{
 			get { return ReportStrings.RptContentsOfCaseFileOverview_Title; }
 		} //Title
@@ -71,17 +71,17 @@ namespace ActionEnumeration
 		/// Gets the licenses under which the service is available, Free or Pro.  Returning just the <i>LicenseEnum.Pro</i> 
 		/// would mark the service as only available to Pro users
 		/// </summary>
-		public override BowTieCaseFile.LicenseEnum[] Licenses
+		public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{
 			get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
 		} //AvailableInLicensedVersions
 
-		public override string DefaultFileName
+		public override string ReportName
 		{
 			get { return StringTable.GetResourceString(411183); }
 		}
 
-		public override void Generate()
+		public override void GenerateReport()
 		{
 			this.WriteOverview(this.CaseContext, this.CaseFileTitle);
 		} //print() ------------
@@ -121,8 +121,8 @@ namespace ActionEnumeration
 
 			// The same text is used as the document subtitle and as the first heading.
 			string reportTitle = ReportStrings.RptContentsOfCaseFileOverview_CaseOverview;
-			DocxHelper doc = DocxHelperFactory.Create();
-			string fileName = BowTieReportSectionBase.GetTemporaryFileName() + doc.FileExtension;
+			DocxHelper doc = DocxHelperFactory.CreateDocxHelper();
+			string fileName = BowTieReportSectionBase.GenerateOutputFileName() + doc.FileExtension;
 			// The base font size is set before the document is opened.
 			doc.SetFontBaseProperties(8);
 
@@ -130,7 +130,7 @@ namespace ActionEnumeration
 			doc.SubTitle = reportTitle;
 
 			//Open the document
-			DocxHelperFactory.OpenDocument(doc, true);
+			DocxHelperFactory.InitializeDocument(doc, true);
 
 			//Write the report title only
 			doc.SetFont(doc.FontHeader1);
@@ -439,7 +439,7 @@ namespace ActionEnumeration
 			//All done: save the report...
 			doc.SaveDocument(fileName);
 			// The document is saved under a temporary name and then opened.
-			BowTieReportSectionBase.ShowDocument(fileName);
+			BowTieReportSectionBase.FinishReport(fileName);
 		}
 
 		/// <summary>

@@ -21,7 +21,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Private constructor for unit test support only (no case file at the moment of construction)
         /// </summary>
-        private ClassicLopaReport() : this(BowTieReportSectionBase.CaseFileUnassigned()) { }
+        private ClassicLopaReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 
         /// <summary>
         /// Unit testing...
@@ -39,7 +39,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Title for the report SHORT name of report
         /// </summary>
-        public override string OverallReportName
+        public override string Category
         {
             get { return ReportStrings.RptBowTieMethodOverall_LOPA; }
         }
@@ -47,7 +47,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Title for the report LONG name of report
         /// </summary>
-        public override string PerHazardScenarioReportName
+        public override string Description
         {
             get { return ReportStrings.RptClassic_LOPAClassicScenarioAnalysisPerHazardS; }
         }
@@ -55,7 +55,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Title for analysis (separate from OverallReportName, in the case of 'Classic' that is not BowtieXP type of LOPA calc
         /// </summary>
-        public override string ScenarioAnalysisReportName
+        public override string Title
         {
             get { return ReportStrings.RptClassic_LOPAClassicScenarioAnalysis; }
         }
@@ -63,7 +63,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Title for bow-ties from/to file
         /// </summary>
-        public override string ReportTitleText
+        public override string ReportName
         {
             get { return Localization.Word.Scenarios; }
         }
@@ -127,8 +127,8 @@ namespace ActionEnumeration
 
             // Create the report
             DocxHelper writer = new DocxHelper();
-            string filename = GetReportFileName() + writer.FileExtension;
-            string subTitle = CaseContext.ToTerm(ScenarioAnalysisReportName);
+            string filename = GenerateOutputFileName() + writer.FileExtension;
+            string subTitle = CaseContext.ToTerm(Title);
 
             // Start the document (orientation of first page)
             writer.CaseFileName = this.CaseFileTitle;
@@ -161,7 +161,7 @@ namespace ActionEnumeration
             TurnBackOnFutureValues(CaseContext, futureValuesStorage);
 
             writer.SaveDocument(filename);
-            ShowReport(filename);
+            FinishReport(filename);
         }
 
         private void ReportContentForHazard(DocxHelper writer, BowTieCaseFile file, Hazard h, bool doFuture, bool first, List<ClassicScenario> hazardScenarios)
@@ -397,11 +397,11 @@ namespace ActionEnumeration
             cells[0].Value = null;
             cells[1].Value = file.ToTerm(ReportStrings.RptBowTieMethodSegmented_ConsequenceSFrequency);
             // An unknown result shows the configured placeholder instead of a number.
-            cells[2].Value = cs.UnknownCur ? LopaConfig.UnknownResultValue : ShowScientific(cs.CsqCurFreq);
+            cells[2].Value = cs.UnknownCur ? LopaConfig.UnknownResultValue : FormatNumber(cs.CsqCurFreq);
             cells[3].Value = null;
             if (doFuture)
             {
-                cells[3].Value = cs.UnknownFut ? LopaConfig.UnknownResultValue : ShowScientific(cs.CsqFutFreq);
+                cells[3].Value = cs.UnknownFut ? LopaConfig.UnknownResultValue : FormatNumber(cs.CsqFutFreq);
             }
             writer.WriteTableRow(cells);
             cells[0].Value = null;
@@ -421,14 +421,14 @@ namespace ActionEnumeration
             // result leaves the cell blank.
             if (!cs.UnknownCur)
             {
-                if (!cs.MetCur) cells[2].Value = ShowScientific(cs.GapCur);
+                if (!cs.MetCur) cells[2].Value = FormatNumber(cs.GapCur);
             }
             cells[3].Value = null;
             if (doFuture)
             {
                 if (!cs.UnknownFut)
                 {
-                    if (!cs.MetFut) cells[3].Value = ShowScientific(cs.GapFut);
+                    if (!cs.MetFut) cells[3].Value = FormatNumber(cs.GapFut);
                 }
             }
             writer.WriteTableRow(cells);
@@ -437,11 +437,11 @@ namespace ActionEnumeration
             cells[1].Value = file.ToTerm(ReportStrings.RptClassic_AdditionalRiskReductionFactor);
             cells[2].Value = null;
             // The factor is shown only for a known result that has one.
-            if (!cs.UnknownCur) if (cs.ResRiskFactCur.HasValue) cells[2].Value = ShowScientific(cs.ResRiskFactCur.Value);
+            if (!cs.UnknownCur) if (cs.ResRiskFactCur.HasValue) cells[2].Value = FormatNumber(cs.ResRiskFactCur.Value);
             cells[3].Value = null;
             if (doFuture)
             {
-                if (!cs.UnknownFut) if (cs.ResRiskFactFut.HasValue) cells[3].Value = ShowScientific(cs.ResRiskFactFut.Value);
+                if (!cs.UnknownFut) if (cs.ResRiskFactFut.HasValue) cells[3].Value = FormatNumber(cs.ResRiskFactFut.Value);
             }
             writer.WriteTableRow(cells);
 

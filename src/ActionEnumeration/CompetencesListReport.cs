@@ -12,7 +12,7 @@ namespace ActionEnumeration
     public sealed class CompetencesListReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
         /// <summary>Initializes a new instance of the <see cref="CompetencesListReport" /> class.</summary>
-        private CompetencesListReport() : this(GetDefaultCaseFile()) { }
+        private CompetencesListReport() : this(CreateEmptyCaseFile()) { }
 
         /// <summary>Initializes a new instance of the <see cref="CompetencesListReport" /> class.</summary>
         /// <param name="pCaseFile">The p case file.</param>
@@ -25,7 +25,7 @@ namespace ActionEnumeration
         
         private void _OnInitializeComplete()
         {
-            Generate();
+            GenerateReport();
         }
 
 
@@ -41,11 +41,11 @@ namespace ActionEnumeration
 
         /// <summary>Gets the allowable licenses.</summary>
         /// <value>The allowable licenses.</value>
-        public override BowTieCaseFile.LicenseEnum[] Licenses  {  get  {  return new BowTieCaseFile.LicenseEnum[] {BowTieCaseFile.LicenseEnum.BowTieXP};  }  }
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses  {  get  {  return new BowTieCaseFile.LicenseEnum[] {BowTieCaseFile.LicenseEnum.BowTieXP};  }  }
 
         /// <summary>Gets the default file name.</summary>
         /// <value>The default file name.</value>
-        public override string DefaultFileName  {  get  {  return StringTable.GetResourceString(412220);  }  }
+        public override string ReportName  {  get  {  return StringTable.GetResourceString(412220);  }  }
 
         #endregion
 
@@ -65,7 +65,7 @@ namespace ActionEnumeration
         #endregion
 
         /// <summary>Builds the report.</summary>
-        public override void Generate()
+        public override void GenerateReport()
         {
             BuildReport(CaseContext, CaseFileTitle);
         }
@@ -130,7 +130,7 @@ namespace ActionEnumeration
 
             // The report path plus the helper's own extension, so the saved name matches the
             // workbook format.
-            var asFileName = GetReportBasePath() + open.FileExtension;
+            var asFileName = GenerateOutputFileName() + open.FileExtension;
 
             // Build the output information.
             BuildReport(pCaseFile, pCaseFileName, open);
@@ -139,7 +139,7 @@ namespace ActionEnumeration
             open.SaveDocument(asFileName);
 
             // Show the completed sheet.
-            ShowReport(asFileName);
+            FinishReport(asFileName);
 
         }
         #endregion

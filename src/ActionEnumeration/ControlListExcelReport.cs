@@ -15,7 +15,7 @@ namespace ActionEnumeration
   {
     #region Private Code
 
-    private ControlListExcelReport() : this(CreateNew())
+    private ControlListExcelReport() : this(CreateEmptyCaseFile())
     {
     }
 
@@ -33,7 +33,7 @@ namespace ActionEnumeration
     }
 
     // Strings
-    public override string Subtitle
+    public override string Title
     {
       // Used as subheading in Microsoft Excel.
       get { return StringTable.GetResourceString(9843); }
@@ -44,7 +44,7 @@ namespace ActionEnumeration
       get { return ReportStrings.Report_Category_Lists; }
     }
 
-    public override string Footnote
+    public override string Description
     {
       get { return ReportStrings.RptListControls_AFlatListOfAllBowTieControlMOpensInExcel; }
     }
@@ -54,14 +54,14 @@ namespace ActionEnumeration
       get { return new BowTieCaseFile.LicenseEnum[1] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
     }
 
-    public override string ReportFileName
+    public override string ReportName
     {
       get { return StringTable.GetResourceString(410221); }
     }
 
     // Buttons And Menu Items
 
-    public override void Generate()
+    public override void GenerateReport()
     {
       ExportTreePath(CaseContext, CaseFileTitle);
     }
@@ -89,12 +89,12 @@ namespace ActionEnumeration
         return;
 
       XLHelper dFlatList = new XLHelper();
-      string dFilename = CreateTrackableTemporaryFileName() + dFlatList.FileExtension;
+      string dFilename = GenerateOutputFileName() + dFlatList.FileExtension;
 
       dFlatList.FontFamily = StringTable.GetResourceString(387814);
       dFlatList.SetFontBaseProperties(8.0f);
       dFlatList.CaseFileName = vCaseFileHeading;
-      dFlatList.SubTitle = Subtitle;
+      dFlatList.SubTitle = Title;
 
       dFlatList.OpenDocument(true);
       dFlatList.UseCellWidthPercentages = true;
@@ -110,7 +110,7 @@ namespace ActionEnumeration
       LoopThroughFlatList(vCaseFile, dFlatList, dControlList);
       dFlatList.SaveDocument(dFilename);
 
-      InvokeProcessStartOnToTemporaryFile(dFilename);
+      FinishReport(dFilename);
     }
 
     /// <summary>

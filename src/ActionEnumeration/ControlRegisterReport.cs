@@ -15,7 +15,7 @@ namespace ActionEnumeration
 	public sealed class ControlRegisterReport : BowTieReportSectionBase, Data.IHasTreeViewFilterTopLevelCriteria
 	{
 		private List<Data.Hazard> mSelectedHazards;
-		private ControlRegisterReport():this(BowTieReportSectionBase.GetEmptyCaseFile()) { }
+		private ControlRegisterReport():this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 
 		/// <summary>
 		/// There is one width per column, 0 to 17. FillHeader, WriteRow and FillActivityRow all
@@ -32,7 +32,7 @@ namespace ActionEnumeration
 			GenerateReport();
 		}
 
-		public override string ReportTitle
+		public override string Title
 		{
 			get
 			{
@@ -40,7 +40,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override string SheetName
+		public override string Category
 		{
 			get
 			{
@@ -48,7 +48,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override string ReportDescription
+		public override string Description
 		{
 			get
 			{
@@ -64,7 +64,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override string ReportFooter
+		public override string ReportName
 		{
 			get
 			{
@@ -99,11 +99,11 @@ namespace ActionEnumeration
 			if (CaseFile == null) return;
 			Ralnono.XL.XLHelper xlr = new Ralnono.XL.XLHelper();
 
-			string xlfile = BowTieReportSectionBase.GetTempFileLocation() + xlr.FileExtension;
+			string xlfile = BowTieReportSectionBase.GenerateOutputFileName() + xlr.FileExtension;
 			xlr.FontFamily = "Arial";
 			xlr.SetFontBaseProperties(8);
 			xlr.CaseFileName = XlTitle;
-			xlr.SubTitle = this.ReportTitle;
+			xlr.SubTitle = this.Title;
 
 			SpreadsheetGear.IWorkbook wk = xlr.OpenDocument(true);
 
@@ -141,7 +141,7 @@ namespace ActionEnumeration
 			xlr.MoveToTop();
 			xlr.ClearGroupingStack();
 			xlr.SaveDocument(xlfile);
-			BowTieReportSectionBase.DisplayDocument(xlfile);
+			BowTieReportSectionBase.FinishReport(xlfile);
 		}
 
 		/// <summary>
@@ -218,8 +218,8 @@ namespace ActionEnumeration
 
 				List<ControlSortKey> regs = new List<ControlSortKey>();
 				foreach (Data.BowTieControl c in ctrls) {
-				 Data.Entity[] ets = this.GetBowTieElements(c);
-				 string ctrlDesc = BowTieReportSectionBase.GetName(ets, true, false, Tordaza.Utils.BowTieResources.BowTieManagementRiskControlMultiple);
+				 Data.Entity[] ets = GetBackLinkEntities(c);
+				 string ctrlDesc = BowTieReportSectionBase.ConcatenatedTextsWithTokens(ets, true, false, Tordaza.Utils.BowTieResources.BowTieManagementRiskControlMultiple);
 				 ControlSortKey comb = new ControlSortKey(c, ctrlDesc);
 					regs.Add(comb);										
 				}

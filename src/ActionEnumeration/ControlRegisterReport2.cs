@@ -17,7 +17,7 @@ namespace ActionEnumeration {
         /// This constructor reports on whichever case file is active when the report is built.
         /// </summary>
         private ControlRegisterReport2() :
-            this(BowTieReportSectionBase.GetActiveCaseFile()) {
+            this(BowTieReportSectionBase.CreateEmptyCaseFile()) {
         }
 
         /// <summary>
@@ -50,18 +50,18 @@ namespace ActionEnumeration {
         }
 
         private void Execute() {
-            Generate();
+            GenerateReport();
         }
 
-        public override string ReportTitle {
+        public override string Title {
             get { return ReportStrings.RptControlRegister_Title; }
         }
 
-        public override string ReportName {
+        public override string Category {
             get { return "_project"; }
         }
 
-        public override string ReportDescription {
+        public override string Description {
             get { return ReportStrings.RptControlRegister_Description; }
         }
 
@@ -71,11 +71,11 @@ namespace ActionEnumeration {
             }
         }
 
-        public override string ReportGroupName {
+        public override string ReportName {
             get { return ReportStrings.RptPackage_Other; }
         }
 
-        public override void Generate() {
+        public override void GenerateReport() {
             CreateReport(CaseContext, CaseFileTitle);
         }
 
@@ -99,12 +99,12 @@ namespace ActionEnumeration {
                 return;
 
             XLHelper helper = new XLHelper();
-            string fileName = GetReportFileBaseName() + helper.FileExtension;
+            string fileName = GenerateOutputFileName() + helper.FileExtension;
 
             helper.FontFamily = "Calibri";
             helper.SetFontBaseProperties(8);
             helper.CaseFileName = caseFileTitle;
-            helper.SubTitle = ReportTitle;
+            helper.SubTitle = Title;
             helper.OpenDocument(true);
 
             helper.UseCellWidthPercentages = true;
@@ -140,7 +140,7 @@ namespace ActionEnumeration {
             WriteControls(caseFile, helper, keys, controlsByKey);
             helper.ClearGroupingStack();
             helper.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReportFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         private void CollectControls(IBowTieList controls, ArrayList keys, Hashtable controlsByKey) {
@@ -210,10 +210,10 @@ namespace ActionEnumeration {
 
                 List<ControlRegisterEntry> entries = new List<ControlRegisterEntry>();
                 foreach (BowTieControl control in list) {
-                    var path = GetEntityPath(control);
+                    var path = GetBackLinkEntities(control);
                     // Each occurrence is keyed by its entity path joined with "-". The entries
                     // sort on this text.
-                    var registerKey = BowTieReportSectionBase.FormatEntityPath(path, true, false, "-");
+                    var registerKey = BowTieReportSectionBase.ConcatenatedTextsWithTokens(path, true, false, "-");
                     entries.Add(new ControlRegisterEntry(control, registerKey));
                 }
                 entries.Sort();

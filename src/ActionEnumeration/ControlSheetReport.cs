@@ -34,7 +34,7 @@ namespace ActionEnumeration
 		/// Builds the report for the case file that is currently open.
 		/// </summary>
 		ControlSheetReport()
-			: this(BowTieReportSectionBase.GetCurrentCaseFile()) { }
+			: this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 		public ControlSheetReport(BowTieCaseFile bowTieCaseFile)
 			: base(bowTieCaseFile) { this.Icon = ReportIcons.ControlSheet; }
 
@@ -88,21 +88,21 @@ namespace ActionEnumeration
 				}
 			}
 		}
-		public override string OverviewReportTitle
+		public override string Title
 		{
 			get
 			{
 				return ReportStrings.RptControlSheet_BowTieControlSOverviewReport;
 			}
 		}
-		public override string ReportSubtitle
+		public override string Category
 		{
 			get
 			{
 				return StringTable.GetResourceString(9843);
 			}
 		}
-		public override string DetailedReportTitle
+		public override string Description
 		{
 			get
 			{
@@ -113,7 +113,7 @@ namespace ActionEnumeration
 		{
 			get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
 		}
-		public override string ReportTypeName
+		public override string ReportName
 		{
 			get
 			{
@@ -158,11 +158,11 @@ namespace ActionEnumeration
 			// If the list is null or has no entries then return immediately
 			if (BowTieControls == null || BowTieControls.Count == 0) return;
 
-			string header_title = bc.ToTerm(OverviewReportTitle);
+			string header_title = bc.ToTerm(Title);
 
 			DocxHelper helper = DocxHelperFactory.CreateDocxHelper();
 
-			string fileNameWithExtension = BowTieReportSectionBase.GetReportFileName() + helper.FileExtension;
+			string fileNameWithExtension = BowTieReportSectionBase.GenerateOutputFileName() + helper.FileExtension;
 
 			helper.CaseFileName = fileCaption;
 			helper.SubTitle = header_title;
@@ -196,7 +196,7 @@ namespace ActionEnumeration
 			// Save the report
 			helper.SaveDocument(fileNameWithExtension);
 
-			BowTieReportSectionBase.ShowExportMessage(fileNameWithExtension);
+			BowTieReportSectionBase.FinishReport(fileNameWithExtension);
 		}
 
 
@@ -392,7 +392,7 @@ namespace ActionEnumeration
 		}
 		void BuildMarkdown(DocxHelper helper, string header, string text, ICollection<Entity> entities)
 		{
-			ILinkResolver resolver = LinkResolverFactory.GetLinkResolver(entities);
+			BowTieServer.Web.Shared.Wiki.IWikiLinkResolver resolver = LinkResolverFactory.GetLinkResolver(entities);
 
 			// Nothing is written, not even the heading, when the text is null or empty.
 			if (!string.IsNullOrEmpty(text))
@@ -886,7 +886,7 @@ namespace ActionEnumeration
 			, AdHocFilter filter)
 		{
 			FilterStack filters = new FilterStack(DiagramFilterMode.HideNonSelected, new IBowTieFilter[] { filter });
-			ImageOptions options = BowTieReportSectionBase.GetImageOptions();
+			ImageOptions options = BowTieReportSectionBase.CreateImageOptions();
 			// Each diagram gets its own stream, released after it is inserted.
 			using (MemoryStream stream = new MemoryStream())
 			{

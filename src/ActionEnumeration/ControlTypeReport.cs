@@ -21,7 +21,7 @@ namespace ActionEnumeration
 
         #region Constructor
         private ControlTypeReport()
-            : this(BowTieReportSectionBase.GetCurrentDocument())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -40,15 +40,15 @@ namespace ActionEnumeration
         {
             // Always reports on the first group, so the container must hold at least one group
             // when this runs.
-            this.Group = this.Document.BowTieGroupContainer.BowTieGroups[0];
-            this.BuildReport();
+            this.Group = this.CaseContext.BowTieGroupContainer.BowTieGroups[0];
+            this.GenerateReport();
         }
 
         public override string Title { get { return ReportStrings.RptControlTypeCount_Title; } }
         public override string Category { get { return StringTable.GetResourceString(411564); } }
         public override string Description { get { return ""; } }
 
-        public override BowTieCaseFile.LicenseEnum[] Licenses
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
         {
             get
             {
@@ -57,7 +57,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string DetailText
+        public override string ReportName
         {
             get { return "1_BowTieXP_Reports"; }
         }
@@ -65,13 +65,13 @@ namespace ActionEnumeration
         /// <summary>
         /// Builds the report for the current document and group.
         /// </summary>
-        public override void BuildReport()
+        public override void GenerateReport()
         {
             // Set here because GenerateReportItem shades every hazard row with this colour, so it
             // must be assigned before WriteGroupReport runs.
             _lightGray = Color.FromArgb(230, 230, 230);
 
-            this.WriteGroupReport(this.Document, this.CaseFileTitle, this.Group);
+            this.WriteGroupReport(this.CaseContext, this.CaseFileTitle, this.Group);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
@@ -102,7 +102,7 @@ namespace ActionEnumeration
 			xl.UseCellTextWrapping = true;
 			xl.UseCellWidthPercentages = false;
 			xl.CaseFileName = caseFileTitle;
-			string filename = BowTieReportSectionBase.GetTempFilenameWithExt() + xl.FileExtension;
+			string filename = BowTieReportSectionBase.GenerateOutputFileName() + xl.FileExtension;
 
             TypeDescription controlTd = doc.GetTypeDescriptionObject(typeof(BowTieControl));
             TypeDescription groupTd = doc.GetTypeDescriptionObject(typeof(BowTieGroup));
@@ -143,7 +143,7 @@ namespace ActionEnumeration
 			xl.Workbook.ActiveWorksheet.WindowInfo.FreezePanes = true;
 
             xl.SaveDocument(filename);
-			OpenDocument(filename);
+			FinishReport(filename);
 		}
         /// <summary>
         /// Builds one row of cells: a wide, left-aligned name column, then a narrow, centred column

@@ -25,7 +25,7 @@ namespace ActionEnumeration
 
 		#region Constructor
         private DocumentLinkReport()
-            : this(BowTieReportSectionBase.GetCurrentDocument())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
             this.Icon = ReportIcons.XpIcon16;
         }
@@ -43,14 +43,14 @@ namespace ActionEnumeration
 
         private void SelectTreeView()
         {
-            this.BuildReport();
+            this.GenerateReport();
         }
 
         public override string Title { get { return ReportStrings.RptDocumentLinks_Title; } }
         public override string Category { get { return ReportStrings.Report_Category_Lists; } }
         public override string Description { get { return ReportStrings.RptDocumentLinks_Description; } }
 
-        public override BowTieCaseFile.LicenseEnum[] Licenses
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
         {
             get
             {
@@ -58,7 +58,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string DetailText
+        public override string ReportName
         {
             get { return "7_Lists_Reports"; }
         }
@@ -66,9 +66,9 @@ namespace ActionEnumeration
 		/// <summary>
 		/// Builds the report for the current document and the selected link.
 		/// </summary>
-		public override void BuildReport()
+		public override void GenerateReport()
 		{
-			this.GenerateReport(this.Document, this.CaseFileTitle, this.SelectedLink);
+			this.GenerateReport(this.CaseContext, this.CaseFileTitle, this.SelectedLink);
 		}
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
@@ -136,7 +136,7 @@ namespace ActionEnumeration
 		{
 			TypeDescription td = doc.GetTypeDescriptionObject(typeof(DocumentLink));
 			XLHelper xl = new XLHelper();
-			string filename = BowTieReportSectionBase.GetTempFilenameWithExt() + xl.FileExtension;
+			string filename = BowTieReportSectionBase.GenerateOutputFileName() + xl.FileExtension;
 
 			xl.CaseFileName = caseFileTitle;
             xl.SubTitle = doc.ToTerm(ReportStrings.RptDocumentLinks_DocumentLinkReport);
@@ -183,7 +183,7 @@ namespace ActionEnumeration
 		    }
 
 			xl.SaveDocument(filename);
-			OpenDocument(filename);
+			FinishReport(filename);
 		}
 
         /// <summary>

@@ -13,16 +13,16 @@ namespace ActionEnumeration
 
         public List<Objective> SelectedObjectives { get => m_selectedObjectives; set => m_selectedObjectives = value; }
 
-        private DocxCaseFileReport() : this(BowTieReportSectionBase.NewCaseFile()) { }
+        private DocxCaseFileReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
         public DocxCaseFileReport(BowTieCaseFile cf) : base(cf) { }
-        private void DocxCaseFileReport_ComponentBeingRestored() => Generate();
-        public override string ScopeTerm => StringTable.GetResourceString(154857);
-        public override string ItemTerm => StringTable.GetResourceString(154857);
-        public override string FilePrefix => "";
+        private void DocxCaseFileReport_ComponentBeingRestored() => GenerateReport();
+        public override string Title => StringTable.GetResourceString(154857);
+        public override string Category => StringTable.GetResourceString(154857);
+        public override string Description => "";
 
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses => new[] { BowTieCaseFile.LicenseEnum.BowTieXP };
-        public override string HeaderTerm => StringTable.GetResourceString(390383);
-        public override void Generate() => ReportGovParms(CaseContext, CaseFileTitle);
+        public override string ReportName => StringTable.GetResourceString(390383);
+        public override void GenerateReport() => ReportGovParms(CaseContext, CaseFileTitle);
 
         #region Tree Filter Criteria
 
@@ -48,7 +48,7 @@ namespace ActionEnumeration
         {
             #region Initialization.
 
-            String subject = cf.ToTerm(ScopeTerm);
+            String subject = cf.ToTerm(Title);
 
             // A blank or whitespace-only title is replaced by the untitled text. The title itself
             // must not be null, because Trim would throw.
@@ -57,13 +57,13 @@ namespace ActionEnumeration
                 caseFileTitle = ReportStrings.Report_Untitled;
             }
 
-            Ralnono.OpenXml.Docx.DocxHelper c = DocxHelperFactory.Create();
-            String reportName = GetReportName() + c.FileExtension;
+            Ralnono.OpenXml.Docx.DocxHelper c = DocxHelperFactory.CreateDocxHelper();
+            String reportName = GenerateOutputFileName() + c.FileExtension;
             c.SetFontBaseProperties(9f); // Default font size is 9pt.
             c.CaseFileName = caseFileTitle;
             c.SubTitle = subject;
 
-            DocxHelperFactory.WriteCertifiedSign(c);
+            DocxHelperFactory.InitializeDocument(c);
 
             // The set holds every objective to print. With no selection it takes all objectives of
             // every framework. With a selection it takes each chosen objective, all objectives
@@ -126,7 +126,7 @@ namespace ActionEnumeration
             #region Save and Navigate
 
             c.SaveDocument(reportName);
-            NavigateToFile(reportName);
+            FinishReport(reportName);
             #endregion
 
         }
@@ -158,7 +158,7 @@ namespace ActionEnumeration
                 // inside this cell. So the framework's links and wiki pages appear only when it
                 // has a long description.
                 c.SetWritingContextCell(c.LastRowWrittenCells[0]);
-                BowTieReportSectionBase.WriteHtml_v2(c, cf, new List<Entity>(), objOrg.LongDescription, 2, false);
+                BowTieReportSectionBase.WriteEntityTable(c, cf, new List<Entity>(), objOrg.LongDescription, 2, false);
                 WriteDocumentLinks(cf, c, objOrg.DocumentLinks);
                 WriteWikiPages(cf, c, objOrg.WikiPages);
                 c.SetWritingContextBody();  // restore to main body text
@@ -224,7 +224,7 @@ namespace ActionEnumeration
             }
             if (!String.IsNullOrEmpty(sCodeEtc))
             {
-                var cell = c.GetNewCells(1);
+                var cell = Ralnono.Reporting.Cell.GetNewCells(1);
                 cell[0].Value = sCodeEtc;
                 c.WriteTableRow(cell);
             }
@@ -237,7 +237,7 @@ namespace ActionEnumeration
                 // and must be moved back to the body afterwards, or everything that follows lands
                 // inside the cell.
                 c.SetWritingContextCell(c.LastRowWrittenCells[0]);
-                BowTieReportSectionBase.WriteHtml_v2(c, cf, new List<Entity>(), objective.LongDescription, 2, false);
+                BowTieReportSectionBase.WriteEntityTable(c, cf, new List<Entity>(), objective.LongDescription, 2, false);
                 c.SetWritingContextBody();  // restore to main body text
             }
             // Unlike the framework header, objectives list their links and wiki pages in the body,
@@ -264,7 +264,7 @@ namespace ActionEnumeration
             } // Ignored.
             else
             {
-                var cell = c.GetNewCells(1);
+                var cell = Ralnono.Reporting.Cell.GetNewCells(1);
                 cell[0].Font = c.FontNormalItalic;
                 cell[0].Value = cf.ToTerm(StringTable.GetResourceString(184053));
                 c.WriteTableRow(cell);
@@ -294,7 +294,7 @@ namespace ActionEnumeration
             } // Ignored.
             else
             {
-                var cell = c.GetNewCells(1);
+                var cell = Ralnono.Reporting.Cell.GetNewCells(1);
                 cell[0].Font = c.FontNormalItalic;
                 cell[0].Value = cf.ToTerm(StringTable.GetResourceString(184105));
                 c.WriteTableRow(cell);
@@ -315,12 +315,12 @@ namespace ActionEnumeration
         {
             if (!dataControl.Any()) return;  // No data => no section.
 
-            var cell = c.GetNewCells(1);
+            var cell = Ralnono.Reporting.Cell.GetNewCells(1);
             cell[0].Font = c.FontNormalItalic;
             cell[0].Value = cf.ToTerm(StringTable.GetResourceString(9843));
             c.WriteTableRow(cell);
 
-            cell = c.GetNewCells(5);
+            cell = Ralnono.Reporting.Cell.GetNewCells(5);
             Ralnono.Reporting.Cell.SetBorders(cell, true);
             Ralnono.Reporting.Cell.SetFont(cell, c.FontSmall);
             Ralnono.Reporting.Cell.SetColors(cell, Color.Black, Color.FromArgb(220, 220, 220));
@@ -336,7 +336,7 @@ namespace ActionEnumeration
 
             // The data rows get new cells, so the grey centred header style does not carry over.
             // Only column 1 is centred.
-            cell = c.GetNewCells(5);
+            cell = Ralnono.Reporting.Cell.GetNewCells(5);
             cell[1].HorizontalAlign = Ralnono.Reporting.HorizontalAlignment.Center;
             Ralnono.Reporting.Cell.SetBorders(cell, true);
             Ralnono.Reporting.Cell.SetFont(cell, c.FontSmall);
@@ -364,12 +364,12 @@ namespace ActionEnumeration
         {
             if (!dataActivity.Any()) return;  // No data => no section.
 
-            var cell = c.GetNewCells(1);
+            var cell = Ralnono.Reporting.Cell.GetNewCells(1);
             cell[0].Font = c.FontNormalItalic;
             cell[0].Value = cf.ToTerm(StringTable.GetResourceString(184316));
             c.WriteTableRow(cell);
 
-            cell = c.GetNewCells(5);
+            cell = Ralnono.Reporting.Cell.GetNewCells(5);
             Ralnono.Reporting.Cell.SetBorders(cell, true);
             Ralnono.Reporting.Cell.SetFont(cell, c.FontSmall);
             Ralnono.Reporting.Cell.SetColors(cell, Color.Black, Color.FromArgb(220, 220, 220));
@@ -383,7 +383,7 @@ namespace ActionEnumeration
             c.WriteTableRow(cell);
 
 
-            cell = c.GetNewCells(5);
+            cell = Ralnono.Reporting.Cell.GetNewCells(5);
             cell[1].HorizontalAlign = Ralnono.Reporting.HorizontalAlignment.Center;
             Ralnono.Reporting.Cell.SetBorders(cell, true);
             Ralnono.Reporting.Cell.SetFont(cell, c.FontSmall);
@@ -403,7 +403,7 @@ namespace ActionEnumeration
                 string verification = act.Verification;
                 if (!string.IsNullOrEmpty(verification))
                 {
-                    var cellBoth = c.GetNewCells(1);
+                    var cellBoth = Ralnono.Reporting.Cell.GetNewCells(1);
                     Ralnono.Reporting.Cell.SetFont(cellBoth, c.FontSmallItalic);
                     Ralnono.Reporting.Cell.SetBorders(cellBoth, true);
                     cellBoth[0].Value = cf.ToTerm(StringTable.GetResourceString(390713)) + StringTable.GetResourceString(19872) + act.Verification;

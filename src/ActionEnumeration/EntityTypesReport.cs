@@ -30,7 +30,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 
 		#region Constructors
 		private EntityTypesReport()
-            : this (BowTieReportSectionBase.GetActiveCaseFile())
+            : this (BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 		}
 		
@@ -41,7 +41,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 		
 		private void RunReport()
 		{
-			WriteReport();
+			GenerateReport();
 		}
 		#endregion // Constructors
 
@@ -56,7 +56,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 			get { return ReportStrings.Report_Category_Other; }
 		}
 		
-		public override string ReportDescription
+		public override string Description
 		{
 			get { return ""; }
 		}
@@ -69,7 +69,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 			get { return new CaseFile.LicenseEnum[] { CaseFile.LicenseEnum.AnyLicense }; }
 		}
 
-		public override string FileName
+		public override string ReportName
 		{
 			get { return ("Eg0210"); }
 		}
@@ -77,7 +77,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 
 		#region BuildForm
 
-		public override void WriteReport()
+		public override void GenerateReport()
 		{
 			RunTheReport(CaseContext, CaseFileTitle);
 		}
@@ -95,13 +95,13 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 			if (caseFileTitle.Trim().Length == 0)
 				caseFileTitle = ReportStrings.Report_Untitled;
 
-			Ralnono.OpenXml.Docx.DocxHelper helper = DocxHelperFactory.CreateDocXHelper();
+			Ralnono.OpenXml.Docx.DocxHelper helper = DocxHelperFactory.CreateDocxHelper();
 			// The same path is used to save and then open the document.
-			string headerFileExtension = BowTieReportSectionBase.GetTempFileBaseName() + helper.FileExtension;
+			string headerFileExtension = BowTieReportSectionBase.GenerateOutputFileName() + helper.FileExtension;
 			helper.CaseFileName = caseFileTitle;
 #pragma warning disable CA1416 // MS says property is Windows-only, but its not
 			helper.SubTitle = reportTitle;
-			DocxHelperFactory.AddHeaderFooterHyperlink(helper, false);
+			DocxHelperFactory.InitializeDocument(helper, false);
 #pragma warning restore CA1416
 
 			// Page breaks go only between sections, so the document never starts with an empty
@@ -124,7 +124,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 				Image image = LegendImageBuilder.CreateColorLegend(5f, type, true, LegendImageBuilder.LegendOutputKind.Metafile, caseFile);
 				if (image != null)
 				{
-					helper.InsertImage(image);
+					helper.InsertImage(image, image.Width, image.Height);
 					image.Dispose();
 				}
 			}
@@ -134,7 +134,7 @@ public sealed class EntityTypesReport : BowTieReportSectionBase
 
 			//	Open the file created.
 #pragma warning disable CA1416 // MS says property is Windows-only, but its not
-			BowTieReportSectionBase.OpenReportFile(headerFileExtension);
+			BowTieReportSectionBase.FinishReport(headerFileExtension);
 #pragma warning restore CA1416
 		}
 

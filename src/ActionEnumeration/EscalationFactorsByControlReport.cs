@@ -11,7 +11,7 @@ namespace ActionEnumeration
         private ControlType selectedControlType = null;
 
         private EscalationFactorsByControlReport()
-            : this(BowTieReportSectionBase.NewCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -23,21 +23,21 @@ namespace ActionEnumeration
         {
             // Defaults to the first control type in the case file, so at least one control type
             // must exist when this runs.
-            SelectedControlType = CaseFile.ControlTypes.ControlTypes[0];
+            SelectedControlType = CaseContext.ControlTypes.ControlTypes[0];
             GenerateReport();
         }
 
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptEscalationFactorsWithControlsOfType_Title; }
         }
 
-        public override string ReportCategory
+        public override string Category
         {
             get { return StringTable.GetResourceString(382020); }
         }
 
-        public override string ReportNotes
+        public override string Description
         {
             get { return @""; }
         }
@@ -47,7 +47,7 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string ReportKey
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(411699); }
         }
@@ -56,7 +56,7 @@ namespace ActionEnumeration
         {
             // The field is passed as it is. A null value is allowed and is replaced inside the
             // export method.
-            ExportReportOneFileSingleControlType(CaseFile, selectedControlType, CaseFileTitle);
+            ExportReportOneFileSingleControlType(CaseContext, selectedControlType, CaseFileTitle);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
@@ -88,13 +88,13 @@ namespace ActionEnumeration
             // The control type's description is formatted into the subtitle before the case file's
             // terminology is applied.
             string rptSubTitle = caseFile.ToTerm(string.Format(ReportStrings.Report_EscFactorsWithControlsOfType, controlType.Description));
-            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocx();
-            string fileName = BowTieReportSectionBase.GetTempFilePath() + docx.FileExtension;
+            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = rptSubTitle;
             docx.SetFontBaseProperties(9f);
-            DocxHelperFactory.SetCoverPageTitleAndSubTitle(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
             docx.SetFont(docx.FontHeader1);
             docx.Write(rptSubTitle);
             docx.NewLine();
@@ -107,12 +107,12 @@ namespace ActionEnumeration
             if (c == 0)
             {
                 string nr_None = caseFile.ToTerm(ReportStrings.RptEscalationFactorsOrderedByControlType_NoResultForThisControlType);
-                WriteReport(ReportStrings.Report_Result, nr_None, 10, docx);
+                WriteResultLine(ReportStrings.Report_Result, nr_None, 10, docx);
                 docx.NewLine();
             }
 
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenExportedReport(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
     }
 }

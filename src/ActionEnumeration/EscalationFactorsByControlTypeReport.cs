@@ -10,7 +10,7 @@ namespace ActionEnumeration
     public sealed class EscalationFactorsByControlTypeReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
         private EscalationFactorsByControlTypeReport()
-            : this(BowTieReportSectionBase.NewCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -23,17 +23,17 @@ namespace ActionEnumeration
             GenerateReport();
         }
 
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptEscalationFactorsOrderedByControlType_Title; }
         }
 
-        public override string ReportCategory
+        public override string Category
         {
             get { return StringTable.GetResourceString(382020); }
         }
 
-        public override string ReportNotes
+        public override string Description
         {
             get { return @""; }
         }
@@ -43,7 +43,7 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string ReportKey
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(411628); }
         }
@@ -62,7 +62,7 @@ namespace ActionEnumeration
 
         public override void GenerateReport()
         {
-            ExportReportOneFileAllControlTypes(CaseFile, CaseFileTitle);
+            ExportReportOneFileAllControlTypes(CaseContext, CaseFileTitle);
         }
 
         private void ExportReportOneFileAllControlTypes(BowTieCaseFile caseFile, string caseFileTitle)
@@ -71,13 +71,13 @@ namespace ActionEnumeration
             TypeDescription tdBTControl = caseFile.GetTypeDescriptionObject(typeof(BowTieControl));
             string[] caseFileArr = new string[] { string.Format(ReportStrings.Report_CasePrefixWithTitle, caseFileTitle) };
             string rptSubTitle = caseFile.ToTerm(ReportStrings.RptEscalationFactorsOrderedByControlType_SubTitle);
-            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocx();
+            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
             docx.SetFontBaseProperties(9f);
-            string fileName = BowTieReportSectionBase.GetTempFilePath() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = rptSubTitle;
-            DocxHelperFactory.SetCoverPageTitleAndSubTitle(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
             docx.SetFont(docx.FontHeader1);
             docx.Write(rptSubTitle);
             docx.NewLine();
@@ -99,7 +99,7 @@ namespace ActionEnumeration
                 if (c == 0)
                 {
                     string nr_None = caseFile.ToTerm(ReportStrings.RptEscalationFactorsOrderedByControlType_NoResultForThisControlType);
-                    WriteReport(ReportStrings.Report_Result, nr_None, 10, docx);
+                    WriteResultLine(ReportStrings.Report_Result, nr_None, 10, docx);
                     docx.NewLine();
                 }
                 docx.NewLine();
@@ -108,7 +108,7 @@ namespace ActionEnumeration
             // The document must be saved before it is opened. The file name is a temp path plus
             // the helper's own extension.
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenExportedReport(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace ActionEnumeration
         private List<Hazard> selectedHazards = null;
 
         private EscalationFactorsWithoutControlsReport()
-            : this(BowTieReportSectionBase.NewCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -28,17 +28,17 @@ namespace ActionEnumeration
             GenerateReport();
         }
 
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptEscalationFactorsWithoutControls_Title; }
         }
 
-        public override string ReportCategory
+        public override string Category
         {
             get { return StringTable.GetResourceString(382020); }
         }
 
-        public override string ReportNotes
+        public override string Description
         {
             get { return @""; }
         }
@@ -48,14 +48,14 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string ReportKey
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(411770); }
         }
 
         public override void GenerateReport()
         {
-            ExportReportOneFileNoControls(CaseFile, CaseFileTitle);
+            ExportReportOneFileNoControls(CaseContext, CaseFileTitle);
         }
 
         /// <summary>
@@ -87,13 +87,13 @@ namespace ActionEnumeration
             string[] caseFileArr = new string[] { string.Format(ReportStrings.Report_CasePrefixWithTitle, caseFileTitle) };
             string rptSubTitle = caseFile.ToTerm(ReportStrings.RptEscalationFactorsWithoutControls_SubTitle);
 
-            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocx();
-            string fileName = BowTieReportSectionBase.GetTempFilePath() + docx.FileExtension;
+            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = rptSubTitle;
             docx.SetFontBaseProperties(9f);
-            DocxHelperFactory.SetCoverPageTitleAndSubTitle(docx, false);
+            DocxHelperFactory.InitializeDocument(docx, false);
             docx.SetFont(docx.FontHeader1);
             docx.Write(rptSubTitle);
             docx.NewLine();
@@ -109,12 +109,12 @@ namespace ActionEnumeration
                 // The label gets a trailing period here because it is written as the heading of
                 // the message pair.
                 string msg2 = ReportStrings.RptEscalationFactorsWithoutControls_NoResults + ".";
-                WriteReport(msg2, msg1, 10, docx);
+                WriteResultLine(msg2, msg1, 10, docx);
                 docx.NewLine();
             }
 
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenExportedReport(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         /// <summary>

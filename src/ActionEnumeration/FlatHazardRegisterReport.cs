@@ -26,7 +26,7 @@ namespace ActionEnumeration {
       [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
       private List<Hazard> selectedHazards;
 
-      private FlatHazardRegisterReport() : this(BowTieReportSectionBase.GetDefaultCaseFile()) {
+      private FlatHazardRegisterReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) {
       }
 
       private readonly List<CellColumn> columns = new List<CellColumn>();
@@ -44,23 +44,23 @@ namespace ActionEnumeration {
       }
 
       private void Execute() {
-         ExportReport();
+         GenerateReport();
       }
 
-      public override string ReportSubTitle {
+      public override string Title {
          get => ReportStrings.RptHazardRegisterFlatCustomizableCols_FlatHazardSListWithCustomizable;
       }
-      public override string ReportName {
+      public override string Category {
          get => StringTable.GetResourceString(259198);
       }
-      public override string ReportDescription {
+      public override string Description {
          get => "";
       }
 
       public override LicenseEnum[] RequiredLicenses {
          get => new LicenseEnum[] { LicenseEnum.BowTieXP };
       }
-      public override string ReportGroupName {
+      public override string ReportName {
          get => StringTable.GetResourceString(394990);
       }
 
@@ -69,7 +69,7 @@ namespace ActionEnumeration {
          set => selectedHazards = value;
       }
 
-      public override void ExportReport() {
+      public override void GenerateReport() {
         WriteReport(CaseContext, CaseFileTitle);
       }
 
@@ -93,12 +93,12 @@ namespace ActionEnumeration {
          if (CaseFile == null) return; // sanity
 
          XLHelper xlh = new XLHelper(); // allows us to output to an XLTableList
-         string csPath = BowTieReportSectionBase.GetTempReportPath() + xlh.FileExtension;
+         string csPath = BowTieReportSectionBase.GenerateOutputFileName() + xlh.FileExtension;
 
          // Set some often used properties, such as page margins, header(s), and footer(s)
          xlh.SetFontBaseProperties(10);
          xlh.CaseFileName = CaseFileName;
-         xlh.SubTitle = ReportSubTitle;
+         xlh.SubTitle = Title;
          xlh.MarginLeft = 500; xlh.MarginRight = 500;
 
          IWorkbook wb = xlh.OpenDocument(true);
@@ -130,7 +130,7 @@ namespace ActionEnumeration {
 
          // Saved first because the editor opens the file from csPath.
          xlh.SaveDocument(csPath);
-         BowTieReportSectionBase.OpenTempCopyExcelReport2Edit(csPath);
+         BowTieReportSectionBase.FinishReport(csPath);
       }
 
       private void WriteRow(BowTieCaseFile CaseFile, XLHelper xlt, Hazard haz) {

@@ -67,7 +67,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Falls back to the case file that is active when the report is constructed.
         /// </summary>
-        private HazardActionReport2() : this( GetActiveCaseFile() )
+        private HazardActionReport2() : this( CreateEmptyCaseFile() )
         {
         }
 
@@ -87,7 +87,7 @@ namespace ActionEnumeration
 
         private void RunExport()
         {
-            ExportReport();
+            GenerateReport();
         }
 #endregion
 
@@ -156,7 +156,7 @@ namespace ActionEnumeration
         /// returns the title text of the report main heading
         /// </summary>
 
-        public override string ActionListTitle
+        public override string Title
         {
             get
             {
@@ -167,7 +167,7 @@ namespace ActionEnumeration
         /// <summary>
         /// returns the caption of the report
         /// </summary>
-        public override string Caption
+        public override string Category
         {
             get
             {
@@ -181,7 +181,7 @@ namespace ActionEnumeration
         /// gets the report's subtitle
         /// </summary>
 
-        public override string EmptyFillTitle
+        public override string Description
         {
             get
             {
@@ -207,7 +207,7 @@ namespace ActionEnumeration
         /// returns the default file name of the report
         /// </summary>
 
-        public override string DefaultFileName
+        public override string ReportName
         {
             get {
 
@@ -220,9 +220,9 @@ namespace ActionEnumeration
         /// creates an Excel report
         /// </summary>
 
-        public override void ExportReport()
+        public override void GenerateReport()
         {
-            CreateReport(CaseFile, CaseFileTitle);
+            CreateReport(CaseContext, CaseFileTitle);
         }
 
         /// <summary>
@@ -271,10 +271,10 @@ namespace ActionEnumeration
             XLHelper xl = new XLHelper();
 
 
-            string fileName =  GetTempFileBaseName() + xl.FileExtension;
+            string fileName =  GenerateOutputFileName() + xl.FileExtension;
             xl.SetFontBaseProperties( 8 );
             xl.CaseFileName = caseFileTitle;
-            xl.SubTitle = ActionListTitle; // "Actions in the context of the Bow-tie";
+            xl.SubTitle = Title; // "Actions in the context of the Bow-tie";
             
             // Page margins and an 8 point base font apply to the whole workbook.
             xl.MarginLeft = 500;
@@ -294,7 +294,7 @@ namespace ActionEnumeration
             if ( SelectedHazards == null )
             {
                 SelectedHazards = new List<Hazard>();
-                SelectedHazards.AddRange( CaseFile.BowTieGroupContainer.AllRecursiveHazards );
+                SelectedHazards.AddRange( CaseContext.BowTieGroupContainer.AllRecursiveHazards );
             }
 
             var bowTieGroups = GetBowTieGroups( SelectedHazards );
@@ -325,7 +325,7 @@ namespace ActionEnumeration
 
             //save and show
             xl.SaveDocument( fileName );
-            ShowDocument( fileName );
+            FinishReport( fileName );
         }
 
         private void PrintBowTieGroup( BowTieCaseFile caseFile, XLHelper xl, Tordaza.BowTieXP.Data.BowTieGroup bowTieGroup )

@@ -27,17 +27,17 @@ namespace ActionEnumeration
 
 		#region Abstract properties
 
-		public override string ControlsByHazardTitle
+		public override string Title
 		{
 			get { return ReportStrings.RptHazardCentricSheet_ControlsByHazardSSummarySheets; }
 		}
 
-		public override string ReportName
+		public override string Category
 		{
 			get { return StringTable.GetResourceString(9843); }
 		}
 		
-		public override string HazardAndControlListTitle
+		public override string Description
 		{
 			get { return ReportStrings.RptHazardCentricSheet_AListOfAllHazardMAlsoProvidingBowTieControlMAndActivity; }
 		}
@@ -53,7 +53,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override string ReportDescription
+		public override string ReportName
 		{
 			get { return StringTable.GetResourceString(408675); }
 		}
@@ -105,12 +105,12 @@ namespace ActionEnumeration
 			_group = null;
 						
 			oDocX = DocxHelperFactory.CreateDocxHelper();
-			sFileName = BowTieReportSectionBase.GetReportsPath() + oDocX.FileExtension;
+			sFileName = BowTieReportSectionBase.GenerateOutputFileName() + oDocX.FileExtension;
 
 			oDocX.CaseFileName = psDescription;
 			oDocX.SetFontBaseProperties(8f);
 
-			DocxHelperFactory.StandardiseOpenXmlForRTFFormattedNotes(oDocX, true);
+			DocxHelperFactory.InitializeDocument(oDocX, true);
 
 			// Only hazards after the first get a page break, so the document does not open on a
 			// blank page.
@@ -133,7 +133,7 @@ namespace ActionEnumeration
 			}
 
 			oDocX.SaveDocument(sFileName);
-			BowTieReportSectionBase.LaunchFile(sFileName);
+			BowTieReportSectionBase.FinishReport(sFileName);
 		}
 		
 		private void ExportHazardDetailOpenXml(Ralnono.OpenXml.Docx.DocxHelper pDocX, BowTieCaseFile oBowTieCaseFile, Hazard oHazard)
@@ -339,9 +339,9 @@ namespace ActionEnumeration
 			// body.
 			if (pDocX == null) return;
 			if (string.IsNullOrEmpty(pRTF)) return;
-			ILinkResolver loLinkResolver = LinkResolverFactory.GetLinkResolver(poEntityCollection);
+			BowTieServer.Web.Shared.Wiki.IWikiLinkResolver loLinkResolver = LinkResolverFactory.GetLinkResolver(poEntityCollection);
 				
-			pDocX.SetWritingContextCell(piTableCell);
+			pDocX.SetWritingContextCell(pDocX.LastRowWrittenCells[piTableCell]);
 
 			MarkDownWriter loWriter = new MarkDownWriter(pDocX);
 			loWriter.WriteMarkDown(pRTF, loLinkResolver);

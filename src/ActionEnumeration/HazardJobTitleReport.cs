@@ -19,36 +19,36 @@ IHasTreeViewFilterTopLevelCriteria{
 /// </summary>
 private List<Hazard> hazards;
 private HazardJobTitleReport():
-this(BowTieReportSectionBase.GetActiveCaseFile()){}
+this(BowTieReportSectionBase.CreateEmptyCaseFile()){}
 public HazardJobTitleReport(BowTieCaseFile
 caseFile):
 base(caseFile){
 this.Icon = ReportIcons.
 ExcelReport;
-}private void GenerateReport(){
+}public override void GenerateReport(){
 Generate();
 }public override string Title{
 get{return ReportStrings.
 RptJobTitleCountsPerHazard_JobTitleSCountPerHazardS;			}
-}public override string CategoryListName{
+}public override string Category{
 get{
 return StringTable.
 GetResourceString(89387);	}
-}public override string Caption{
+}public override string Description{
 get{
 return ReportStrings.
 RptJobTitleCountsPerHazard_JobTitleSCountPerHazardS;	}
 }public override BowTieCaseFile.LicenseEnum[] RequiredLicenses{
 get{return new BowTieCaseFile.LicenseEnum[]{
 BowTieCaseFile.LicenseEnum.BowTieXP};		}
-}public override string Note{
+}public override string ReportName{
 get{ return StringTable.
 GetResourceString(398868);}
 }public List<Hazard> HazardList{
 get{return hazards;}
 set{hazards=value;}
 }
-public override void Generate(){
+public void Generate(){
 BuildHazardReport(CaseContext,
 CaseFileTitle);}
 public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit{get{
@@ -104,7 +104,7 @@ helper.OpenDocument(true);
 helper.SetFontBaseProperties(8);
 helper.CaseFileName=
 caseFileTitle;
-string fileName=BowTieReportSectionBase.GetTempReportFileName()+helper.FileExtension;
+string fileName=BowTieReportSectionBase.GenerateOutputFileName()+helper.FileExtension;
 helper.CaseFileName=
 caseFileTitle;
 helper.SetFontBaseProperties(8);
@@ -119,7 +119,7 @@ jobTitles,HazardList);
 }
 
 helper.SaveDocument(fileName);
-BowTieReportSectionBase.OpenReportFile(fileName);
+BowTieReportSectionBase.FinishReport(fileName);
 }private void WriteHazardMatrix(BowTieCaseFile 
 caseFile,
 XLHelper helper,List<JobTitle> 

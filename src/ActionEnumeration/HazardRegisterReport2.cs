@@ -5,6 +5,7 @@ using System.Text;
 using Tordaza.BowTieXP.Data;
 using Ralnono.OpenXml.Docx;
 using Ralnono.Reporting;
+using Ralnono.XL;
 using System.Drawing;
 
 namespace ActionEnumeration
@@ -23,7 +24,7 @@ namespace ActionEnumeration
 
         private void RunReport()
         {
-            Generate();
+            GenerateReport();
         }
 
         private CellColumn[] columns = null;
@@ -32,17 +33,17 @@ namespace ActionEnumeration
         public HazardRegisterReport2(BowTieCaseFile caseFile)
             : base(caseFile) {}
 
-        public override string ReportName
+        public override string Title
         {
             get { return ReportStrings.RptHazardRegisterNew_Register; }
         }
 
-        public override string ReportSubject
+        public override string Category
         {
             get { return "Hazard Register"; }
         }
 
-        public override string ReportNote
+        public override string Description
         {
             get { return ""; }
         }
@@ -52,12 +53,12 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string ReportHeading
+        public override string ReportName
         {
             get { return "Description of the threats, consequences, elements and controls of a specific overarching\nsystem level event"; }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             CreateRegister(CaseContext, CaseFileTitle);
         }
@@ -89,8 +90,8 @@ namespace ActionEnumeration
 
         private void CreateRegister(BowTieCaseFile caseFile, string caseFileName)
         {
-            var doc = DocxHelperFactory.Create();
-            var fileName = GetTempPathName() + doc.FileExtension;
+            var doc = DocxHelperFactory.CreateDocxHelper();
+            var fileName = GenerateOutputFileName() + doc.FileExtension;
 
             var subTitle = caseFile.ToTerm(ReportStrings.RptHazardRegisterNew_HazardSRegister);
 
@@ -98,7 +99,7 @@ namespace ActionEnumeration
 
             doc.CaseFileName = caseFileName;
             doc.SubTitle = subTitle;
-            DocxHelperFactory.WriteTitle(doc, true);
+            DocxHelperFactory.InitializeDocument(doc, true);
 
             // An empty or null selection means every hazard in every group. The filled list is
             // stored back into the field, so it stays set for later calls.
@@ -120,7 +121,7 @@ namespace ActionEnumeration
             // columns and matrix indexes it sets.
             BuildColumns(caseFile);
 
-            List<BowTieGroup> groupsWithSelection = GetListWithRisksSelected(_SelectedHazards);
+            List<BowTieGroup> groupsWithSelection = GetBowTieGroups(_SelectedHazards);
 
 
             bool first = true;
@@ -143,7 +144,7 @@ namespace ActionEnumeration
             }
 
             doc.SaveDocument(fileName);
-            OpenDocument(fileName);
+            FinishReport(fileName);
         }
 
 

@@ -22,7 +22,7 @@ namespace ActionEnumeration
 		private readonly int[] m_columnWidths;
 
 		private HazardRegisterReport3()
-			: this(GetDefaultCaseFile())
+			: this(CreateEmptyCaseFile())
 		{ }
 
 		bool m_includeActivities = true;
@@ -49,7 +49,7 @@ namespace ActionEnumeration
 				m_columnWidths[column] = 11;
 		}
 
-		private void GenerateReport()
+		public override void GenerateReport()
 		{
 			Generate();
 		}
@@ -69,12 +69,12 @@ namespace ActionEnumeration
 			get { return ReportStrings.RptHazardRegisterComplete_Description; }
 		}
 
-		public override BowTieCaseFile.LicenseEnum[] Licenses
+		public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{
 			get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Advanced }; }
 		}
 
-		public override string ReportCode
+		public override string ReportName
 		{
 			get { return "Complete Hazard Register"; }
 		}
@@ -89,9 +89,9 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override void Generate()
+		public void Generate()
 		{
-			CreateReport(CaseFile, CaseFileTitle);
+			CreateReport(CaseContext, CaseFileTitle);
 		}
 
 		public bool IncludeActivities
@@ -108,7 +108,7 @@ namespace ActionEnumeration
 
 			XLHelper xl = new Ralnono.XL.XLHelper();
 
-			string fileName = BowTieReportSectionBase.GetReportFileName() + xl.FileExtension;
+			string fileName = BowTieReportSectionBase.GenerateOutputFileName() + xl.FileExtension;
 
 			xl.FontFamily = "MS Gothic";
 			xl.SetFontBaseProperties(8f);
@@ -134,7 +134,7 @@ namespace ActionEnumeration
 
 			xl.SaveDocument(fileName);
 
-			BowTieReportSectionBase.OpenReport(fileName);
+			BowTieReportSectionBase.FinishReport(fileName);
 		}
 
 		/// <summary>

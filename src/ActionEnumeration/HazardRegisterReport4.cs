@@ -75,7 +75,7 @@ namespace ActionEnumeration
 
         #region Constructor
 
-        private HazardRegisterReport4() : this(GetDefaultCaseFile())
+        private HazardRegisterReport4() : this(CreateEmptyCaseFile())
         {
         }
 
@@ -88,17 +88,17 @@ namespace ActionEnumeration
 
         #region Overrides
 
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptHazardRegisterTraditional_Title; }
         }
 
-        public override string ReportName
+        public override string Category
         {
             get { return "Hazards"; }
         }
 
-        public override string ReportDescription
+        public override string Description
         {
             get { return ReportStrings.RptHazardRegisterTraditional_Description; }
         }
@@ -108,12 +108,12 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string ReportCaption
+        public override string ReportName
         {
             get { return "Hazard Register Traditional"; }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             SaveWorkbook(CaseContext, CaseFileTitle);
         }
@@ -133,10 +133,10 @@ namespace ActionEnumeration
             // Without a case file nothing is written or opened.
             if (c == null) return;
             XLHelper xl = new XLHelper();
-            string fileName = GetTempFile() + xl.FileExtension;
+            string fileName = GenerateOutputFileName() + xl.FileExtension;
             xl.SetFontBaseProperties(8);
             xl.CaseFileName = caseName;
-            xl.SubTitle = ReportTitle;
+            xl.SubTitle = Title;
             xl.MarginLeft = 500;
             xl.MarginRight = 500;
 
@@ -147,7 +147,7 @@ namespace ActionEnumeration
             IList<BowTieGroup> agroups = c.BowTieGroupContainer.BowTieGroups;
             // With no selection, every group in the case file is reported; otherwise only the
             // groups returned for the selected hazards are.
-            if (SelectedHazards != null) agroups = GetBowTieGroupsForHazards(SelectedHazards);
+            if (SelectedHazards != null) agroups = GetBowTieGroups(SelectedHazards);
             List<GroupNode> myHazards = buildHazardThreatControls(agroups);
 
 
@@ -187,7 +187,7 @@ namespace ActionEnumeration
 
             xl.SaveDocument(fileName);
             // The finished workbook is saved to a temporary file, which is then opened.
-            StartProcess(fileName);
+            FinishReport(fileName);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit

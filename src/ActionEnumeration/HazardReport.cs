@@ -15,7 +15,7 @@ namespace ActionEnumeration
     private Hazard m_TreeSelectedHazard = null;
 
     private HazardReport()
-      : this(GetActiveOrWorkingBowTieCaseFile())
+      : this(CreateEmptyCaseFile())
     {
     }
 
@@ -28,8 +28,8 @@ namespace ActionEnumeration
     {
       // Takes the first hazard of the first bow-tie group, so the case file needs at least one
       // group holding at least one hazard.
-      m_TreeSelectedHazard = this.BowTieCaseFile.BowTieGroupContainer.BowTieGroups[0].Hazards[0];
-      Generate();
+      m_TreeSelectedHazard = this.CaseContext.BowTieGroupContainer.BowTieGroups[0].Hazards[0];
+      GenerateReport();
     }
 
     public override string Title
@@ -40,7 +40,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string ReportPrefix
+    public override string Category
     {
       get
       {
@@ -64,7 +64,7 @@ namespace ActionEnumeration
       }
     }
 
-    public override string FileNameSuffix
+    public override string ReportName
     {
       get
       {
@@ -72,10 +72,10 @@ namespace ActionEnumeration
       }
     }
 
-    public override void Generate()
+    public override void GenerateReport()
     {
 
-      Initialize(this.BowTieCaseFile, m_TreeSelectedHazard, CaseFileTitle);
+      Initialize(this.CaseContext, m_TreeSelectedHazard, CaseFileTitle);
     }
 
     public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
@@ -115,19 +115,19 @@ namespace ActionEnumeration
       string lSubTitle = pBowTieCaseFile.ToTerm(string.Format(ReportStrings.RptHazardsSpecificHazard_SingleHazard0, pHazard.Name));
       string[] lHeader = new string[] { string.Format(ReportStrings.Report_CasePrefixWithTitle, pCaseFileTitle) };
 
-      DocxHelper lReport = DocxHelperFactory.GetReportReadyForOutput();
+      DocxHelper lReport = DocxHelperFactory.CreateDocxHelper();
       // The output file is a temp path plus the helper's own file extension.
-      string lDocumentPath = GetTempPath() + lReport.FileExtension;
+      string lDocumentPath = GenerateOutputFileName() + lReport.FileExtension;
 
       lReport.SetFontBaseProperties(9);
 
       lReport.CaseFileName = pCaseFileTitle;
       lReport.SubTitle = lSubTitle;
 
-      DocxHelperFactory.SetupDefaultAndFirstReportPageHeaderFooters(lReport, true);
+      DocxHelperFactory.InitializeDocument(lReport, true);
       Select_LoE_Sctn(pBowTieCaseFile, lReport, pHazard, pCaseFileTitle);
       lReport.SaveDocument(lDocumentPath);
-      ShowReport(lDocumentPath);
+      FinishReport(lDocumentPath);
     }
 
     private void Select_LoE_Sctn(BowTieCaseFile pBowTieCaseFile, DocxHelper pReport, Hazard pHazard, string pCaseFileTitle)

@@ -21,7 +21,7 @@ namespace ActionEnumeration
         /// Parameterless route that builds the report on the default case file.
         /// </summary>
         private HazardWorksheetReport()
-            : this(BowTieReportSectionBase.GetDefaultCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -33,21 +33,21 @@ namespace ActionEnumeration
 
         private void RunReport()
         {
-            Generate();
+            GenerateReport();
         }
 
 
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptHazardsAllWorksheet_ReportOfAllHazardMWorkSheet; }
         }
 
-        public override string ReportHeading
+        public override string Category
         {
             get { return StringTable.GetResourceString(259198); }
         }
 
-        public override string ReportNotes
+        public override string Description
         {
             get { return ""; }
         }
@@ -59,7 +59,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportCaption
+        public override string ReportName
         {
             get
             {
@@ -84,7 +84,7 @@ namespace ActionEnumeration
             set { selectedHazards = value; }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             WriteReport(CaseContext, CaseFileTitle);
         }
@@ -108,7 +108,7 @@ namespace ActionEnumeration
         {
             Tordaza.BowTieXP.Data.TypeDescription typeDescription = caseFile.GetTypeDescriptionObject(typeof(Tordaza.BowTieXP.Data.Hazard));
             Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-            string fileName = BowTieReportSectionBase.GetOutputFileBaseName() + (docx.FileExtension);
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + (docx.FileExtension);
             string pluralDescription = typeDescription.ActivePluralDescription;
 
 
@@ -149,7 +149,7 @@ namespace ActionEnumeration
                     InsertDiagramImage(docx, caseFile, hazard);
                     // The diagram, the details and the list each take their own page.
                     docx.NewPage();
-                    WriteHazardDetails(caseFile, docx, hazard, true);
+                    WriteHazard(caseFile, docx, hazard, true);
                     docx.NewPage();
                     WriteThreatAndConsequenceList(docx, caseFile, hazard);
                     // The list adds a table only when a threat or consequence exists, so the break
@@ -164,7 +164,7 @@ namespace ActionEnumeration
             // Every written hazard goes into this one file. It is saved and opened even when the
             // filter matched no hazard.
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenGeneratedFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         /// <summary>

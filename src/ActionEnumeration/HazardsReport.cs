@@ -17,18 +17,18 @@ namespace ActionEnumeration
         /// <summary>
         /// The parameterless form falls back to the default case file.
         /// </summary>
-        private HazardsReport() : this(GetDefaultCaseFile()) { }
+        private HazardsReport() : this(CreateEmptyCaseFile()) { }
 
         public HazardsReport(BowTieCaseFile pCaseFile) : base(pCaseFile) { }
 
         private void _OnInitializeComplete()
         {
-            Generate();
+            GenerateReport();
         }
         public override string Title { get { return ReportStrings.RptHazardsAll_Title; } }
         public override string Description { get { return ""; } }
-        public override BowTieCaseFile.LicenseEnum[] Licenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; } }
-        public override string DefaultFileName { get { return StringTable.GetResourceString(412137); } }
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; } }
+        public override string ReportName { get { return StringTable.GetResourceString(412137); } }
 
         public override string Category  {  get {  return StringTable.GetResourceString(259198);  }  }
 
@@ -37,7 +37,7 @@ namespace ActionEnumeration
         public List<Hazard> SelectedHazards { get; set; }
 
         /// <summary>Builds the report.</summary>
-        public override void Generate()
+        public override void GenerateReport()
         {
             BuildReport(CaseContext, CaseFileTitle);
         }
@@ -85,13 +85,13 @@ namespace ActionEnumeration
             // names are replaced by the untitled text.
             if (pCaseFileName.Trim().Length == 0) pCaseFileName = ReportStrings.Report_Untitled;
 
-            var doc = DocxHelperFactory.CreateDocument();
-            var fileName = GetReportBasePath() + doc.FileExtension;
+            var doc = DocxHelperFactory.CreateDocxHelper();
+            var fileName = GenerateOutputFileName() + doc.FileExtension;
 
             doc.SetFontBaseProperties(9f);
             doc.CaseFileName = pCaseFileName;
             doc.SubTitle = subTitle;
-            DocxHelperFactory.SetHeaderFooterLandscape(doc, true);
+            DocxHelperFactory.InitializeDocument(doc, true);
 
             // A page break goes before every hazard except the first one written, so a filtered
             // report never starts with an empty page.
@@ -118,14 +118,14 @@ namespace ActionEnumeration
 
                     // Details, then threats, then consequences: this order is the page layout for
                     // each hazard.
-                    _HazardOutputDetails(pCaseFile, doc, hazard, true);
+                    WriteHazard(pCaseFile, doc, hazard, true);
                     WriteThreats(pCaseFile, doc, hazard, false, false);
                     WriteConsequences(pCaseFile, doc, hazard, false, false);
                 }
             }
             doc.SaveDocument(fileName);
 
-            ShowReport(fileName);
+            FinishReport(fileName);
         }
         #endregion
     }

@@ -12,20 +12,20 @@ namespace ActionEnumeration
     /// </summary>
     public sealed class HazardsShortListReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
-        private HazardsShortListReport() : this(GetDefaultCaseFile()) { }
+        private HazardsShortListReport() : this(CreateEmptyCaseFile()) { }
 
         public HazardsShortListReport(BowTieCaseFile pCaseFile) : base(pCaseFile) { }
 
         public override string Title  {  get { return ReportStrings.RptHazardsShortList_Title; } }
         public override string Description { get { return ""; } }
-        public override BowTieCaseFile.LicenseEnum[] Licenses  {  get  {  return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP };  }  }
-        public override string DefaultFileName { get { return StringTable.GetResourceString(412158); } }
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses  {  get  {  return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP };  }  }
+        public override string ReportName { get { return StringTable.GetResourceString(412158); } }
 
         public override string Category  {  get {  return StringTable.GetResourceString(259198);  }  }
 
         private void _OnInitializeComplete()
         {
-            Generate();
+            GenerateReport();
         }
 
         #region Interface members
@@ -44,7 +44,7 @@ namespace ActionEnumeration
         #endregion
 
         /// <summary>Builds the report.</summary>
-        public override void Generate()
+        public override void GenerateReport()
         {
             BuildReportDocX(CaseContext, CaseFileTitle);
         }
@@ -57,13 +57,13 @@ namespace ActionEnumeration
             var typeBowTieGroup = pCaseFile.GetTypeDescriptionObject(typeof(BowTieGroup));
             var typeHazard = pCaseFile.GetTypeDescriptionObject(typeof(Hazard));
 
-            OxCol.DocxHelper doc = DocxHelperFactory.CreateDocument();
-            var fileName = GetReportBasePath() + doc.FileExtension;
+            OxCol.DocxHelper doc = DocxHelperFactory.CreateDocxHelper();
+            var fileName = GenerateOutputFileName() + doc.FileExtension;
             var subTitle = pCaseFile.ToTerm(ReportStrings.RptHazardsShortList_SubTitle);
 
             doc.CaseFileName = pCaseFileName;
             doc.SubTitle = subTitle;
-            DocxHelperFactory.SetHeaderFooterLandscape(doc, true);
+            DocxHelperFactory.InitializeDocument(doc, true);
 
             doc.SetFont(doc.FontHeader1);
             doc.Write(subTitle);
@@ -118,7 +118,7 @@ namespace ActionEnumeration
 
             doc.SaveDocument(fileName);
 
-            ShowReport(fileName);
+            FinishReport(fileName);
         }
         #endregion
     }

@@ -37,7 +37,7 @@ namespace ActionEnumeration
         //--------------------------------------------------------------------------------
 
         private IncidentDiagramReport()
-            : this(BowTieReportSectionBase.GetActiveCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -81,7 +81,7 @@ namespace ActionEnumeration
 
         private void PreRunReport()
         {
-            ExecuteReport();
+            GenerateReport();
         }
         
         //--------------------------------------------------------------------------------
@@ -145,7 +145,7 @@ namespace ActionEnumeration
             get { return fNameAndOptions; }
         }
 
-        public override string SheetTitle
+        public override string Category
         {
             get { return StringTable.GetResourceString(154923); }
         }
@@ -185,7 +185,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string Caption
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(393226); }
         }
@@ -194,7 +194,7 @@ namespace ActionEnumeration
         /// All of the work, including saving and the finished notice, happens in
         /// InitializeReportWorkbook.
         /// </summary>
-        public override void ExecuteReport()
+        public override void GenerateReport()
         {
             InitializeReportWorkbook();
         }
@@ -338,7 +338,7 @@ namespace ActionEnumeration
 
             // The extension comes from the helper, so the name matches the format SaveDocument
             // writes.
-            string xOutputFileName = BowTieReportSectionBase.GetReportFileName() + xXLHelper.FileExtension;
+            string xOutputFileName = BowTieReportSectionBase.GenerateOutputFileName() + xXLHelper.FileExtension;
 
             xXLHelper.FontFamily = "Arial";
             xXLHelper.SetFontBaseProperties(8);
@@ -413,7 +413,7 @@ namespace ActionEnumeration
                 // Save document
                 xXLHelper.SaveDocument(xOutputFileName);
 
-                BowTieReportSectionBase.ShowFinished(xOutputFileName);
+                BowTieReportSectionBase.FinishReport(xOutputFileName);
         }
         
         //--------------------------------------------------------------------------------        

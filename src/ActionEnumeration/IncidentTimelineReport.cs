@@ -14,7 +14,7 @@ namespace ActionEnumeration
     {
         #region Ctor
         private IncidentTimelineReport()
-            : this(BowTieReportSectionBase.GetDefaultCaseFile()) { }
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
         public IncidentTimelineReport(BowTieCaseFile btcf)
             : base(btcf)
         {
@@ -48,12 +48,12 @@ namespace ActionEnumeration
         string[] userDataColumName = null;
         #endregion
         #region Polymorphics
-        public override string SubTitleTermKey { get => StringTable.GetResourceString(408302); }
-        public override string DescriptionTermKey { get => StringTable.GetResourceString(392318); }
-        public override string OpenInExcelMenuText { get => ReportStrings.RptBscatAllTimeLineEvents_ReportBscatIncidentSTimelineEventMOpensInXL; }
+        public override string Title { get => StringTable.GetResourceString(408302); }
+        public override string Category { get => StringTable.GetResourceString(392318); }
+        public override string Description { get => ReportStrings.RptBscatAllTimeLineEvents_ReportBscatIncidentSTimelineEventMOpensInXL; }
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get => new[] { BowTieCaseFile.LicenseEnum.IncidentXP }; }
-        public override string ReportTermKey { get => StringTable.GetResourceString(408337); }
-        public override void Execute()
+        public override string ReportName { get => StringTable.GetResourceString(408337); }
+        public override void GenerateReport()
         {
             writeReport(CaseContext, CaseFileTitle);
         }
@@ -130,11 +130,11 @@ namespace ActionEnumeration
             else
             {
                 XLHelper xLHelper = new XLHelper();
-                string xlsFileName = BowTieReportSectionBase.GetReportsFolder() + xLHelper.FileExtension;
+                string xlsFileName = BowTieReportSectionBase.GenerateOutputFileName() + xLHelper.FileExtension;
 
                 xLHelper.UseCellTextWrapping = false;             
                 xLHelper.CaseFileName = caseFileTitle;
-                xLHelper.SubTitle = cf.ToTerm(SubTitleTermKey);
+                xLHelper.SubTitle = cf.ToTerm(Title);
                 xLHelper.SetFontBaseProperties(8);
                 xLHelper.OpenDocument(false);
                 writeHeaderRow(xLHelper, cf);
@@ -165,7 +165,7 @@ namespace ActionEnumeration
                     }
                 }
                 xLHelper.SaveDocument(xlsFileName);
-                BowTieReportSectionBase.ShowXlDocument(xlsFileName);
+                BowTieReportSectionBase.FinishReport(xlsFileName);
             }
         }
         #endregion

@@ -23,7 +23,7 @@ namespace ActionEnumeration
         private IncidentDiagram incidentDiagram;
 
         private IncidentTimelineReport2()
-            : this(BowTieReportSectionBase.GetCurrentCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -90,7 +90,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportName
+        public override string Title
         {
             get
             {
@@ -98,14 +98,14 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportCaption
+        public override string Category
         {
             get {
                 return StringTable.GetResourceString(392318);
             }
         }
 
-        public override string ReportNote
+        public override string Description
         {
             get
             {
@@ -121,7 +121,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportSummary
+        public override string ReportName
         {
             get {
                 return StringTable.GetResourceString(394716);
@@ -152,7 +152,7 @@ namespace ActionEnumeration
                 return;
             }
             Ralnono.OpenXml.Docx.DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
-            string tempFileName = BowTieReportSectionBase.GetTempFileName() + docxHelper.FileExtension;
+            string tempFileName = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
             // The subtitle ends with the completed or working draft description, depending on the
             // diagram status.
             string diagramName = IncidentDiagram.DiagramStatus == IncidentDiagram.DiagramStatuses.Completed ? IncidentDiagram.CompletedStatusDescription : IncidentDiagram.WorkingDraftStatusDescription;
@@ -160,13 +160,13 @@ namespace ActionEnumeration
             docxHelper.CaseFileName = caseFileTitle;
             docxHelper.SubTitle = subTitle;
             docxHelper.SetFontBaseProperties(8f);
-            DocxHelperFactory.SetupPageNumbering(docxHelper, Landscape);
+            DocxHelperFactory.InitializeDocument(docxHelper, Landscape);
             if (!(IncidentDiagram.TimelineColumns.Count < 0))
             {
                 WriteTimelineColumns(docxHelper, caseFile, IncidentDiagram);
             }
             docxHelper.SaveDocument(tempFileName);
-            BowTieReportSectionBase.OpenDocument(tempFileName);
+            BowTieReportSectionBase.FinishReport(tempFileName);
         }
 
         private void WriteTimelineColumns(Ralnono.OpenXml.Docx.DocxHelper docxHelper, BowTieCaseFile caseFile, IncidentDiagram diagram)

@@ -18,7 +18,7 @@ namespace ActionEnumeration
         /// GetCurrentFile.
         /// </summary>
         private JobTitleListReport()
-            : this(BowTieReportSectionBase.GetCurrentFile()) {}
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile()) {}
 
 		public JobTitleListReport(BowTieCaseFile caseFile)
             : base(caseFile)
@@ -31,7 +31,7 @@ namespace ActionEnumeration
 		#region Overridden Methods
         public override string Title { get { return ReportStrings.RptListJobTitles_Title; } }
         public override string Category { get { return ReportStrings.Report_Category_Lists; } }
-        public override string Notes { get { return ""; } }
+        public override string Description { get { return ""; } }
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{ 
 			get
@@ -41,7 +41,7 @@ namespace ActionEnumeration
 		}
         public override string ReportName { get { return StringTable.GetResourceString(412251); } }
 
-        public override void Generate() {ProcessReport(this.CaseContext, this.CaseFileTitle);}
+        public override void GenerateReport() {ProcessReport(this.CaseContext, this.CaseFileTitle);}
 
 		public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
 		{
@@ -65,11 +65,11 @@ namespace ActionEnumeration
         private void ProcessReport(BowTieCaseFile f, string fileBaseName)
         {
 			XLHelper xlDoc = new XLHelper();
-			string filePath = BowTieReportSectionBase.GetWriteFileLocation() + xlDoc.FileExtension;
+			string filePath = BowTieReportSectionBase.GenerateOutputFileName() + xlDoc.FileExtension;
 			SpreadsheetGear.IWorkbook xlWorkbook = xlDoc.OpenDocument();
 			ProcessReport(f, fileBaseName, xlDoc);
 			xlDoc.SaveDocument(filePath);
-			BowTieReportSectionBase.OpenFile(filePath);
+			BowTieReportSectionBase.FinishReport(filePath);
         }
 		private void ProcessReport(BowTieCaseFile f, string fileBaseName, XLHelper rptGenerator)
 		{

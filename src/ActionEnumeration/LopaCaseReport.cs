@@ -32,7 +32,7 @@ namespace ActionEnumeration
         }
 
         private LopaCaseReport()
-            : this(BowTieReportSectionBase.CreateTestCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -50,7 +50,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string OverallReportTemplate
+        public override string Category
         {
             get
             {
@@ -58,7 +58,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ScenariosReportTemplate
+        public override string Description
         {
             get
             {
@@ -66,7 +66,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string SummaryReportTemplate
+        public override string Title
         {
             get
             {
@@ -115,13 +115,13 @@ namespace ActionEnumeration
                 }
             }
             XLHelper xLHelper = new XLHelper();
-            string text = BowTieReportSectionBase.GetTempFileNameBase() + xLHelper.FileExtension;
+            string text = BowTieReportSectionBase.GenerateOutputFileName() + xLHelper.FileExtension;
 
 
             xLHelper.SetFontBaseProperties(8.0f);
             xLHelper.FontFamily = "Arial";
             xLHelper.CaseFileName = CaseFileTitle;
-            xLHelper.SubTitle = SummaryReportTemplate;
+            xLHelper.SubTitle = Title;
             xLHelper.MarginLeft = 500;
             xLHelper.MarginRight = 500;
             IWorkbook workbook = xLHelper.OpenDocument(bWithXMLHeader: true);
@@ -152,7 +152,7 @@ namespace ActionEnumeration
 
             xLHelper.SaveDocument(text);
 
-            BowTieReportSectionBase.OpenReportFile(text);
+            BowTieReportSectionBase.FinishReport(text);
         }
 
         private void WriteHazardSummary(XLHelper xh, BowTieCaseFile bowTieCaseFile, Hazard hazard, List<ClassicScenario> scenarios)
@@ -229,7 +229,7 @@ namespace ActionEnumeration
                     // Calculate must run before CsqCrit, UnknownCur, CsqCurFreq and MetCur are
                     // read.
                     classicScenario.Calculate();
-                    array[2].Value = ClassicScenarioHelper(classicScenario.CsqCrit);
+                    array[2].Value = FormatNumber(classicScenario.CsqCrit);
 
                     if (!classicScenario.UnknownCur)
                     {

@@ -51,14 +51,14 @@ namespace ActionEnumeration
 						QuestionnaireFollowUpReport followUpReport = new QuestionnaireFollowUpReport(Tordaza.BowTieXP.Config.Inst.CurrentFile);
 						followUpReport.FillOuts = request.Objects.Cast<Tordaza.BowTieXP.Data.FillOut>().ToList();
 						followUpReport.CaseFileTitle = caseFileTitle;
-						followUpReport.ExportToExcel();
+						followUpReport.GenerateReport();
 												
 					} else {
 						
 						CaseFileDocxReport2 docxReport = new CaseFileDocxReport2(Tordaza.BowTieXP.Config.Inst.CurrentFile);
 						docxReport.SelectedFillOuts = request.Objects.Cast<Tordaza.BowTieXP.Data.FillOut>().ToList();
 						docxReport.CaseFileTitle = caseFileTitle;						
-						docxReport.Generate();
+						docxReport.GenerateReport();
 						
 					}
 					
@@ -115,7 +115,7 @@ namespace ActionEnumeration
 			// The link resolver is disposed as soon as the report has been created.
 			using (Tordaza.BowTieXP.Reporting.LinkResolverContainer linkResolver = new Tordaza.BowTieXP.Reporting.LinkResolverContainer(this))
 			{			
-				BowTieReportSectionBase.CreateReport( Tordaza.BowTieXP.Config.Inst.CurrentFile, title, entities, linkResolver );
+				BowTieReportSectionBase.CreateAndShowReport( Tordaza.BowTieXP.Config.Inst.CurrentFile, title, entities, linkResolver );
 			}
 
 			Cursor.Current = previousCursor;

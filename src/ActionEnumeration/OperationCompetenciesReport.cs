@@ -15,14 +15,14 @@ namespace ActionEnumeration {
     /// require.
     /// </summary>
     public sealed class OperationCompetenciesReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria {
-        private OperationCompetenciesReport() : this(CreateDefaultCaseFile()) { }
+        private OperationCompetenciesReport() : this(CreateEmptyCaseFile()) { }
 
         public OperationCompetenciesReport(BowTieCaseFile caseFile) : base(caseFile) { }
         //==================================================================================================
         private void GenerateWithDefaults() {
             // Picks the first operation in the case file.
             Operation = CaseContext.OperationContainer.Operations[0];
-            Generate();
+            GenerateReport();
         }
         //==================================================================================================
         public override string Title {
@@ -37,7 +37,7 @@ namespace ActionEnumeration {
             }
         }
         //==================================================================================================
-        public override string SubTitle {
+        public override string Description {
             get {
                 return "";
             }
@@ -51,13 +51,13 @@ namespace ActionEnumeration {
             }
         }
         //==================================================================================================
-        public override string FileNamePrefix {
+        public override string ReportName {
             get {
                 return StringTable.GetResourceString(411044);
             }
         }
         //==================================================================================================
-        public override void Generate() {
+        public override void GenerateReport() {
             GenerateReport(CaseContext, CaseFileTitle, selectedOperation);
         }
         //==================================================================================================
@@ -134,10 +134,10 @@ namespace ActionEnumeration {
             string subTitle = caseFile.ToTerm(string.Format(ReportStrings.RptCompetenciesOfAnOperationByResponsible_SubTitle, operation.Text));
 
             DocxHelper doc = DocxHelperFactory.CreateDocxHelper();
-            string fileName = GetTempFileBaseName() + doc.FileExtension;
+            string fileName = GenerateOutputFileName() + doc.FileExtension;
             doc.CaseFileName = caseFileTitle;
             doc.SubTitle = subTitle;
-            DocxHelperFactory.WriteHeader(doc, true);
+            DocxHelperFactory.InitializeDocument(doc, true);
             int number = 1;
 
 
@@ -216,7 +216,7 @@ namespace ActionEnumeration {
 
             doc.SaveDocument(fileName);
 
-            OpenReportFile(fileName);
+            FinishReport(fileName);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace ActionEnumeration
     /// <summary>
     /// The parameterless constructor binds the report to the currently open case file.
     /// </summary>
-    private OperationsOverviewReport() : this(BowTieReportSectionBase.GetCurrentCaseFile())
+    private OperationsOverviewReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 		}
 
@@ -39,14 +39,14 @@ namespace ActionEnumeration
 
     /// <summary>Description of the report.
     /// </summary>
-    public override string ReportDescription
+    public override string Category
     {
       get { return Strings.MyStringResources.RptOperationsOverview_WebPageTitle; }
     }
 
     /// <summary>Additional information shown with the report.
     /// </summary>
-    public override string AdditionalInfo
+    public override string Description
     {
       get { return Strings.MyStringResources.EmptyString; }
     }
@@ -67,7 +67,7 @@ namespace ActionEnumeration
     /// <summary>Report name to display under Tree View,
     /// to distinquish this report from other report types.
     /// </summary>
-    public override string Caption
+    public override string ReportName
     {
       get { return Strings.MyStringResources.RptOperationsOverview_MenuReportTypeDescription; }
     }
@@ -108,15 +108,15 @@ namespace ActionEnumeration
 			TypeDescription
 				openTd				= caseFile.GetTypeDescriptionObject(typeof(Operation));
 			DocxHelper
-				wordApp				= DocxHelperFactory.CreateApp();
+				wordApp				= DocxHelperFactory.CreateDocxHelper();
 			string
-				suggestedFileName	= BowTieReportSectionBase.GetSuggestedFileName() + wordApp.FileExtension;
+				suggestedFileName	= BowTieReportSectionBase.GenerateOutputFileName() + wordApp.FileExtension;
 
 			wordApp.CaseFileName	= caseFileTitle;
 			wordApp.SubTitle		= caseFile.ToTerm(ReportStrings.RptOperationsOverview_SubTitle);
 			wordApp.SetFontBaseProperties(9.0f);
 
-			DocxHelperFactory.BuildForm(wordApp, false);
+			DocxHelperFactory.InitializeDocument(wordApp, false);
 
 			string
 				headerText1			= caseFile.ToTerm(ReportStrings.RptOperationsOverview_ListOfAllOperations),
@@ -183,7 +183,7 @@ namespace ActionEnumeration
 
 			wordApp.SaveDocument(suggestedFileName);
 			// The document must be saved before it can be opened for display.
-			BowTieReportSectionBase.TryToShowWordDocument(suggestedFileName);
+			BowTieReportSectionBase.FinishReport(suggestedFileName);
 		}
 
     private void AddRecordsToDictionary(BowTieCaseFile caseFile, Dictionary<string, Operation> dictAllRecords)

@@ -19,7 +19,7 @@ namespace ActionEnumeration
 		/// <summary>
 		/// Binds the writer to the current case file.
 		/// </summary>
-		private QuestionnaireWorkbookWriter() : this(BowTieReportSectionBase.GetCurrentCaseFile()){}
+		private QuestionnaireWorkbookWriter() : this(BowTieReportSectionBase.CreateEmptyCaseFile()){}
 
 		#region Fields ...................................................................
 
@@ -53,27 +53,27 @@ namespace ActionEnumeration
 			if( Questionnaires == null || Questionnaires.Count == 0 )
 			{
 				Questionnaires = new List<Questionnaire>();
-				foreach( Audit a in OwningBowTieCaseFile.Audits.Audits ) Questionnaires.AddRange( a.Questionnaires );
+				foreach( Audit a in CaseContext.Audits.Audits ) Questionnaires.AddRange( a.Questionnaires );
 			}
 			GenerateReport();
 		}
-		public override string TemplateName
+		public override string Title
 		{
 			get { return ReportStrings.RptQuestionnaireCreateFillOutXL_EmptyQuestionnaireMFillOutMForm; }
 		}
-		public override string Description => StringTable.GetResourceString( 390764 );
+		public override string Category => StringTable.GetResourceString( 390764 );
 
-		public override string SheetDescription => ReportStrings.RptQuestionnaireFillOutXL_DescriptionX;
+		public override string Description => ReportStrings.RptQuestionnaireFillOutXL_DescriptionX;
 
 		public override Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{
 			get { return new Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] { Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum.BowTieXP | Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum.IncidentXP | Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum.Audit }; }
 		}
-		public override string OutputFileSuffix => StringTable.GetResourceString( 407071 );
+		public override string ReportName => StringTable.GetResourceString( 407071 );
 
 		public override void GenerateReport()
 		{
-			CreateFile( OwningBowTieCaseFile, CaseFileTitle );
+			CreateFile( CaseContext, CaseFileTitle );
 		}
 
         /// <summary>
@@ -116,14 +116,14 @@ namespace ActionEnumeration
             helper.SetFontBaseProperties( 8 );
 			helper.CaseFileName = caseFileTitle;
 
-            string sFileName = GetFileNameExcelFillOut() + helper.FileExtension;
+            string sFileName = GenerateOutputFileName() + helper.FileExtension;
 
             CellsUpdateOp( owningBowTieCaseFile, caseFileTitle, helper );
 
 			helper.SaveDocument( sFileName );
 
             // Stores the name actually saved, including the helper's file extension.
-            SetFileNameExcelFillOut( sFileName );
+            FinishReport( sFileName );
 		}
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace ActionEnumeration
 
 		private void InitializeColumns()
 		{
-			BowTieCaseFile bowTieCaseFile = OwningBowTieCaseFile;
+			BowTieCaseFile bowTieCaseFile = CaseContext;
 
             // Zero-based index of the "#" column: "A" to "K" take indexes 0 to 10.
             _firstQuestionColumn = 11;
@@ -438,7 +438,7 @@ namespace ActionEnumeration
 
         private void WriteHeaderRow(Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, XLHelper helper, bool firstTime, Type type)
 		{
-			Cell[] cells = getEmptyDataItemCellArray( caseFile, helper, _columns );
+			Cell[] cells = GetBlankCells( caseFile, helper, _columns );
 			Cell.SetColors( cells, Color.DarkGreen, Color.Yellow );
 			Cell.SetVerticalAlign( cells, VerticalAlignment.Bottom );
 			Cell.SetBorders( cells, true );

@@ -11,20 +11,20 @@ namespace ActionEnumeration {
 public sealed class RcaEventCategoryReport : BowTieReportSectionBase,
 IHasTreeViewFilterTopLevelCriteria{
 private RcaEventCategoryReport():
-this(BowTieReportSectionBase.GetActiveCaseFile()){}
+this(BowTieReportSectionBase.CreateEmptyCaseFile()){}
 public RcaEventCategoryReport(BowTieCaseFile 
 caseFile):
 base(caseFile){
 this.Icon = ReportIcons.
 ExcelReport;
-}private void GenerateReport(){
+}public override void GenerateReport(){
 Generate();
 }public override string Title{
 get{return 
 StringTable.GetResourceString(398921);}
-}public override string CategoryListName{
+}public override string Category{
 get{return ReportStrings.Report_Category_Lists;}	
-}public override string Caption{
+}public override string Description{
 get{return "";}
 }public override BowTieCaseFile.LicenseEnum[] RequiredLicenses{
 // Each entry combines IncidentXP with one RCA licence flag.
@@ -32,7 +32,7 @@ get{return new BowTieCaseFile.LicenseEnum[]{
 BowTieCaseFile.LicenseEnum.IncidentXP|
 BowTieCaseFile.LicenseEnum.Rca,
 BowTieCaseFile.LicenseEnum.IncidentXP|BowTieCaseFile.LicenseEnum.TopSetRca};}}
-public override string Note{
+public override string ReportName{
 get{return 
 StringTable.GetResourceString(398962);}
 }public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit{get{
@@ -41,7 +41,7 @@ TreeViewFilterTopLevelCrit();criteria.Required=new Type[]
 {typeof(RcaEventCategoryContainer),typeof(Tordaza.BowTieXP.Data.Incidents.
 IncidentContainer),typeof(IncidentLookupContainer)};return 
 criteria;}}
-public override void Generate(){
+public void Generate(){
 CreateWorkbook(CaseContext,CaseFileTitle);}
 /// <summary>
 /// The workbook goes to a temporary file, which is opened after saving.
@@ -49,7 +49,7 @@ CreateWorkbook(CaseContext,CaseFileTitle);}
 private void CreateWorkbook(BowTieCaseFile 
 caseFile,
 string caseFileTitle){XLHelper 
-helper=new XLHelper();string fileName=BowTieReportSectionBase.GetTempReportFileName()+helper.FileExtension;
+helper=new XLHelper();string fileName=BowTieReportSectionBase.GenerateOutputFileName()+helper.FileExtension;
 helper.CaseFileName=caseFileTitle;helper.SubTitle
 =Title;helper.SetFontBaseProperties(8);helper.UseCellTextWrapping=false;
 helper.UseCellWidthPercentages=false;
@@ -57,7 +57,7 @@ IWorkbook
 workbook=helper.OpenDocument(true);
 WriteSheets(helper,caseFile);
 helper.SaveDocument(fileName);
-BowTieReportSectionBase.OpenReportFile(fileName);}
+BowTieReportSectionBase.FinishReport(fileName);}
 private void WriteSheets(XLHelper 
 helper,BowTieCaseFile caseFile){
 SheetWriter writer=new 

@@ -21,7 +21,7 @@ namespace ActionEnumeration {
         private ExtraInformationLevel showExtraInformation;
 
         private RegisterSpreadsheetReport()
-            : this(RegisterSpreadsheetReport.GetDefaultCaseFile()) {
+            : this(RegisterSpreadsheetReport.CreateEmptyCaseFile()) {
         }
 
         /// <summary>
@@ -41,14 +41,14 @@ namespace ActionEnumeration {
             GenerateReport();
         }
 
-        public override string ReportTitle {
+        public override string Title {
             get {
 
                 return ReportStrings.RptRegisterDataExport_BowTieRegisterReportForDataExport;
             }
         }
-        public override string ReportCategory { get { return ReportStrings.Report_Category_Lists; } }
-        public override string ReportDescription {
+        public override string Category { get { return ReportStrings.Report_Category_Lists; } }
+        public override string Description {
             get {
 
                 return ReportStrings.RptRegisterDataExport_BowTieRegisterReportForDataExport;
@@ -61,7 +61,7 @@ namespace ActionEnumeration {
                 return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Advanced };
             }
         }
-        public override string ReportCode { get { return ("A registration report in excel for all data export emphasising where it is on the Bow-tie and the links between controls and triggers, hazards and consequences"); } }
+        public override string ReportName { get { return ("A registration report in excel for all data export emphasising where it is on the Bow-tie and the links between controls and triggers, hazards and consequences"); } }
 
         public List<Hazard> SelectedHazards { get => selectedHazards; set => selectedHazards = value; }
         public override void GenerateReport() {
@@ -85,11 +85,11 @@ namespace ActionEnumeration {
             }
 
             Ralnono.XL.XLHelper helper = new Ralnono.XL.XLHelper();
-            String text = GetReportFileName() + helper.FileExtension;
+            String text = GenerateOutputFileName() + helper.FileExtension;
 
             helper.SetFontBaseProperties(8.0f);
             helper.CaseFileName = caseFileTitle;
-            helper.SubTitle = ReportTitle;
+            helper.SubTitle = Title;
             helper.MarginLeft = 500;
             helper.MarginRight = 500;
 
@@ -134,7 +134,7 @@ namespace ActionEnumeration {
             }
 
             helper.SaveDocument(text);
-            OpenReportFile(text);
+            FinishReport(text);
         }
 
         /// <summary>

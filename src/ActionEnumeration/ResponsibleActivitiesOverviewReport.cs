@@ -33,15 +33,15 @@ namespace ActionEnumeration
             GenerateReport();
         }
 
-        public override string ReportTitle => ReportStrings.RptActivitiesResponsibleOverview_Title;
+        public override string Title => ReportStrings.RptActivitiesResponsibleOverview_Title;
 
-        public override string ReportDescription => StringTable.GetResourceString(184316);
+        public override string Category => StringTable.GetResourceString(184316);
 
-        public override string ReportTagline => "";
+        public override string Description => "";
 
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses => new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP };
 
-        public override string ReportCategory => StringTable.GetResourceString(410937);
+        public override string ReportName => StringTable.GetResourceString(410937);
 
         public override void GenerateReport()
         {
@@ -105,14 +105,14 @@ namespace ActionEnumeration
                 jobTitlesToReport.Add(onlyJobTitle);
             }
 
-            DocxHelper docx = DocxHelperFactory.Create();
-            string fileName = CreateReportFilename() + docx.FileExtension;
+            DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
+            string fileName = GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = caseFile.ToTerm(ReportStrings.RptActivitiesResponsibleOverview_Title);
             docx.SetFontBaseProperties(9);
             
-            DocxHelperFactory.ApplyReportStyles(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
 
             string subTitle = caseFile.ToTerm(ReportStrings.RptActivitiesResponsibleOverview_SubTitle);
 
@@ -127,7 +127,7 @@ namespace ActionEnumeration
 
             docx.SaveDocument(fileName);
 
-            OpenGeneratedReport(fileName);
+            FinishReport(fileName);
         }
 
 

@@ -15,7 +15,7 @@ namespace ActionEnumeration
     /// </summary>
 	public sealed class RiskAssessmentReport: BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
 	{
-		private RiskAssessmentReport(): this(BowTieReportSectionBase.GetCurrentCaseFile())
+		private RiskAssessmentReport(): this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 		}
 		
@@ -25,7 +25,7 @@ namespace ActionEnumeration
 		
 		private void InitializeComponent()
 		{
-			Generate();
+			GenerateReport();
 		}
 
         public override string Title { get { return ReportStrings.RptRiskAssessments_Title + StringTable.GetResourceString(395463); } }
@@ -37,7 +37,7 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string DefaultFileName
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(10708); }
         }
@@ -47,7 +47,7 @@ namespace ActionEnumeration
 		/// </summary>
 		public List<Hazard> SelectedHazards { get; set; }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             GenerateReport(CaseContext, CaseFileTitle);
         }
@@ -71,19 +71,19 @@ namespace ActionEnumeration
         private void GenerateReport(BowTieCaseFile casefile, string reportTitle)
         {
             DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-            string targetFile = BowTieReportSectionBase.GetTempFileName() + docx.FileExtension;
+            string targetFile = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = reportTitle;
             docx.SubTitle = ReportStrings.RptRiskAssessments_SubTitle;
             docx.SetFontBaseProperties(7.0f);
 
-            DocxHelperFactory.WriteTitle(docx, false);
+            DocxHelperFactory.InitializeDocument(docx, false);
             docx.NewLine();
 
             UpdateRiskMatrixReport(casefile, docx);
             docx.SaveDocument(targetFile);
 
-            BowTieReportSectionBase.OpenDocument(targetFile);
+            BowTieReportSectionBase.FinishReport(targetFile);
         }
 
         /// <summary>

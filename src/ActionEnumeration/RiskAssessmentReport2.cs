@@ -83,7 +83,7 @@ namespace ActionEnumeration
             }
         }
         private RiskAssessmentReport2()
-            : this(BowTieReportSectionBase.GetActiveCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         public RiskAssessmentReport2(BowTieCaseFile Case)
@@ -98,16 +98,16 @@ namespace ActionEnumeration
             this.GenerateReport();
         }
 
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptRiskAssessmentsAggregated_AggregatedRiskassessments; }
         }
-        public override string ReportTypeName
+        public override string Category
         {
             get { return ReportStrings.Report_RiskAssessment; }
         }
 
-        public override string ReportDescription
+        public override string Description
         {
             get { return ReportStrings.RptRiskAssessmentsAggregated_ReportThatAggregatesAllConsequenceSAndHazardPTopEvent; }
         }
@@ -117,7 +117,7 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string ReportCategory
+        public override string ReportName
         {
             get { return "Risk topevent";}
         }
@@ -162,7 +162,7 @@ namespace ActionEnumeration
 
             Ralnono.OpenXml.Docx.DocxHelper DH = DocxHelperFactory.CreateDocxHelper();
 
-            string sFileName = BowTieReportSectionBase.GetNewUniqueFileName() + DH.FileExtension;
+            string sFileName = BowTieReportSectionBase.GenerateOutputFileName() + DH.FileExtension;
 
             DH.CaseFileName = sCaseFileName;
 
@@ -170,7 +170,7 @@ namespace ActionEnumeration
 
             DH.SetFontBaseProperties(8);
 
-            DocxHelperFactory.WriteReportHeaderInfo(DH, false);
+            DocxHelperFactory.InitializeDocument(DH, false);
 
             // All counts are collected before any matrix table is written.
             List<RiskMatrixEntry> ListOfMatrixData = CalcRams(Case);
@@ -180,7 +180,7 @@ namespace ActionEnumeration
             // UICreateReport receives the file name, so the document has to be saved before it is
             // called.
             DH.SaveDocument(sFileName);
-            BowTieReportSectionBase.UICreateReport(sFileName);
+            BowTieReportSectionBase.FinishReport(sFileName);
 
         }
 
@@ -433,11 +433,11 @@ namespace ActionEnumeration
             Ralnono.OpenXml.Docx.DocxHelper DH, List<RiskMatrixEntry> ListOfMatrixData)
         {
             DH.SetFont(DH.FontHeader1);
-            DH.Write(Case.ToTerm(ReportTitle));
+            DH.Write(Case.ToTerm(Title));
 
 
             List<BowTieGroup> SelectedBowTieGroupsWithAtLeastOneSelectedHazard 
-                = BowTieReportSectionBase.GetSelectedBowTieGroupsWithAtLeastOneSelectedHazard(this.SelectedHazards);
+                = BowTieReportSectionBase.GetBowTieGroups(this.SelectedHazards);
             
             int[] TableDef;
             Ralnono.Reporting.Cell[] Cells;

@@ -21,10 +21,10 @@ namespace ActionEnumeration {
         List<Interfaces.Hazard> selectedHazards;
 
         /// <summary>
-        /// Binds the report to the case file returned by GetCurrentCaseFile.
+        /// Binds the report to the case file returned by CreateEmptyCaseFile.
         /// </summary>
         private RiskAssessmentReport3()
-            : this(BowTieReportSectionBase.GetCurrentCaseFile()) {}
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile()) {}
 
         /// <summary>
         /// Constructor.
@@ -37,24 +37,24 @@ namespace ActionEnumeration {
         /// Creates the report.
         /// </summary>
         void CreateReport() {
-            Generate();
+            GenerateReport();
         }
 
         /// <summary>
         /// Gets the report title.
         /// </summary>
         /// <value>Report title.</value>
-        public override string ReportTitle { get { return
+        public override string Title { get { return
             ReportStrings.RptRiskAssessments_Title + StringTable.GetResourceString(412653); } }
 
-        public override string ReportTypeName { 
+        public override string Category { 
             get { return ReportStrings.Report_RiskAssessment; } }
 
         /// <summary>
         /// Gets the default sub title.
         /// </summary>
         /// <value>Default sub title.</value>
-        public override string DefaultSubTitle { get { return ""; } }
+        public override string Description { get { return ""; } }
 
         /// <summary>
         /// Gets the licences the report is available for.
@@ -69,7 +69,7 @@ namespace ActionEnumeration {
             }
         }
 
-        public override string OutputFileTitle { get { return StringTable.GetResourceString(10708); } }
+        public override string ReportName { get { return StringTable.GetResourceString(10708); } }
 
         /// <summary>
         /// of all the possible hazards, the user can select a subset for 
@@ -80,7 +80,7 @@ namespace ActionEnumeration {
         /// <summary>
         /// Creates the report.
         /// </summary>
-        public override void Generate() {
+        public override void GenerateReport() {
             // Create the report:
             WriteReport(CaseContext, CaseFileTitle); 
         }
@@ -114,16 +114,16 @@ namespace ActionEnumeration {
 
             Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
             // The file extension comes from the helper, so the path matches the format it writes.
-            string fileName = BowTieReportSectionBase.GetReportFilePath() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseFileTitle;
             docx.SubTitle = ReportStrings.RptRiskAssessments_SubTitle;
             docx.SetFontBaseProperties(7f);
-            DocxHelperFactory.ApplyDocumentStyles(docx, false);
+            DocxHelperFactory.InitializeDocument(docx, false);
 
             WriteEventSections(caseFile, docx);
             // The document must be saved before it can be opened.
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReportFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace ActionEnumeration {
             };
 
             List<Interfaces.BowTieGroup> selectedGroups = 
-                BowTieReportSectionBase.GetGroupsOfHazards(SelectedHazards);
+                BowTieReportSectionBase.GetBowTieGroups(SelectedHazards);
 
             // Iterate through all the hazard groups:
             bool firstGroup = true; //First group?

@@ -16,7 +16,7 @@ namespace ActionEnumeration
 		/// <summary>
 		/// The parameterless form binds the report to the case file currently open.
 		/// </summary>
-		private RiskMatrixReport2(): this(BowTieReportSectionBase.GetCurrentCaseFile())
+		private RiskMatrixReport2(): this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 		}
 		
@@ -26,7 +26,7 @@ namespace ActionEnumeration
 		
 		private void InitializeComponent()
 		{
-			Generate();
+			GenerateReport();
 		}
 
         public override string Title { get { return ReportStrings.Report_RiskAssessmentMatrixDefinitions; } }
@@ -38,12 +38,12 @@ namespace ActionEnumeration
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string DefaultFileName
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(395418); }
         }
 
-        public override void Generate()
+        public override void GenerateReport()
         {
             GenerateReport(CaseContext, CaseFileTitle);
         }
@@ -67,19 +67,19 @@ namespace ActionEnumeration
         private void GenerateReport(BowTieCaseFile casefile, string reportTitle)
         {
             DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-            string targetFile = BowTieReportSectionBase.GetTempFileName() + docx.FileExtension;
+            string targetFile = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.CaseFileName = reportTitle;
             docx.SubTitle = ReportStrings.RptRiskAssessments_SubTitle;
             docx.SetFontBaseProperties(7.0f);
 
-            DocxHelperFactory.WriteTitle(docx, false);
+            DocxHelperFactory.InitializeDocument(docx, false);
             docx.NewLine();
 
             UpdateRiskMatrixDefintions(casefile, docx);
             docx.SaveDocument(targetFile);
 
-            BowTieReportSectionBase.OpenDocument(targetFile);
+            BowTieReportSectionBase.FinishReport(targetFile);
         }
 
 

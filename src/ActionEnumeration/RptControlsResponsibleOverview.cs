@@ -13,7 +13,7 @@ namespace ActionEnumeration
         /// <summary>
         /// The parameterless form binds to the currently active case file.
         /// </summary>
-        private ResponsibleOverviewReport() : this(BowTieReportSectionBase.GetActiveCaseFile())
+        private ResponsibleOverviewReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         public ResponsibleOverviewReport(BowTieCaseFile caseFile) : base(caseFile)
@@ -22,14 +22,14 @@ namespace ActionEnumeration
         }
         void AssignStateVariables()
         {
-            Generate();
+            GenerateReport();
         }
 
         public override string Title
         {
             get { return ReportStrings.RptControlsResponsibleOverview_Title; }
         }
-        public override string ReportCode
+        public override string Category
         {
             get { return "rprtcntrlsowvrview"; }
         }
@@ -47,7 +47,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string Category
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(411509); }
         }
@@ -60,7 +60,7 @@ namespace ActionEnumeration
         /// <summary>
         /// A null selected hazard produces the report for the whole case file.
         /// </summary>
-        public override void Generate()
+        public override void GenerateReport()
         {
             LoadObject(CaseContext, CaseFileTitle, _Hazard);
         }
@@ -112,14 +112,14 @@ namespace ActionEnumeration
 
             #endregion // Initialize Locals
 
-            DocxHelper dxHlpr = DocxHelperFactory.DocRptFormattedDocx();
+            DocxHelper dxHlpr = DocxHelperFactory.CreateDocxHelper();
             // The output name is the report path plus the extension supplied by the helper.
-            string FullName = BowTieReportSectionBase.ReportOutputPath() + dxHlpr.FileExtension;
+            string FullName = BowTieReportSectionBase.GenerateOutputFileName() + dxHlpr.FileExtension;
 
             dxHlpr.CaseFileName = ReportTitle;
             dxHlpr.SubTitle = bowTieCaseFile.ToTerm(Title);
             dxHlpr.SetFontBaseProperties(9f);
-            DocxHelperFactory.StartDocRpt(dxHlpr, false);
+            DocxHelperFactory.InitializeDocument(dxHlpr, false);
 
             #region foreach (JobTitle jobTitle in lstJobTitle)
             foreach (JobTitle jobTitle in lstJobTitle)
@@ -129,7 +129,7 @@ namespace ActionEnumeration
             #endregion // foreach (JobTitle jobTitle in lstJobTitle)
 
             dxHlpr.SaveDocument(FullName);
-            BowTieReportSectionBase.LaunchFile(FullName);
+            BowTieReportSectionBase.FinishReport(FullName);
 
         }
         /// <summary>
@@ -318,7 +318,7 @@ namespace ActionEnumeration
             Cell.SetBorders(row, true);
             row[0].Value =
                 StringTable.GetResourceString(5159) +
-                GetPathText(GetPathToParent(bowTieCtrl), true, true, "")
+                ConcatenatedTextsWithTokens(GetBackLinkEntities(bowTieCtrl), true, true, "")
                 + StringTable.GetResourceString(5159);
 
             dxHlpr.WriteTableRow(row);

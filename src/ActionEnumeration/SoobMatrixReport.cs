@@ -21,7 +21,7 @@ namespace ActionEnumeration
 		#region Obsolete, to satisfy VS Designer
 		//This is not acceptable in the live versions, but we have to put
 		//it here to make the formdesigner happy.
-		private SoobMatrixReport():this(BowTieReportSectionBase.GetNullCaseFile())
+		private SoobMatrixReport():this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 		}
 		#endregion
@@ -50,7 +50,7 @@ namespace ActionEnumeration
 				return ReportStrings.Report_Category_Soob;
 			}
 		}
-		public override  string HeaderText
+		public override  string Description
 		{
 			get
 			{
@@ -68,7 +68,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override  string HelpKey
+		public override  string ReportName
 		{
 			get
 			{
@@ -77,7 +77,7 @@ namespace ActionEnumeration
 		}
 
 
-		public override void Execute()
+		public override void GenerateReport()
 		{
 			// SoobMatrix and OperationsList must be set before Execute; the matrix is dereferenced
 			// at once to reach its case file.
@@ -169,7 +169,7 @@ namespace ActionEnumeration
 
 			//Add the MatrixPage
 			IWorkbook l_Workbook = x.OpenDocument(true);
-			l_FileName = BowTieReportSectionBase.GetReportFileName() + x.FileExtension;
+			l_FileName = BowTieReportSectionBase.GenerateOutputFileName() + x.FileExtension;
 			if (pIncludeMatrixPage)
 			{
 				int[] l_IntArrayWidths = new int[] {20,60,60};
@@ -313,8 +313,8 @@ namespace ActionEnumeration
 					MessageBoxButtons.OK,MessageBoxIcon.Asterisk);
 			}
 
-			OnIReport_StatusUpdate(this, ReportStrings.RptSoobMatrix_Ready);
-			ShellExecute(l_FileName);
+			OnStatusMessage(this, ReportStrings.RptSoobMatrix_Ready);
+			FinishReport(l_FileName);
 
 		}
 
@@ -427,7 +427,7 @@ namespace ActionEnumeration
                 }
 
                 l_Cells[l_Index].ForegroundColor = pClvItem.SubItems[l_ColumnIndex].ForeColor;
-                if (pClvListView.GridLines != ItemBoxGridLines.None)
+                if (pClvListView.GridLines != Tordaza.Windows.Forms.GridLines.None)
                 {
                     l_Cells[l_Index].Borders = true;
                     l_Cells[l_Index].BorderColor = pClvListView.GridLineColor;
@@ -461,7 +461,7 @@ namespace ActionEnumeration
                         if (l_UpdatePercentage > 1)
                         {
                             string l_UpdateMessage = (string.Format(ReportStrings.RptSoobMatrix_ExportingMatrixPercentDone, l_UpdatePercentage));
-                            OnIReport_StatusUpdate(this, l_UpdateMessage);
+                            OnStatusMessage(this, l_UpdateMessage);
                         }
                     }
                 }

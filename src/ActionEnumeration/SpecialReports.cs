@@ -20,7 +20,7 @@ namespace ActionEnumeration {
         /// paths.
         /// </summary>
         private TripodCaseFileReport ()
-            : this (BowTieReportSectionBase.DefaultCaseFile()) {
+            : this (BowTieReportSectionBase.CreateEmptyCaseFile()) {
         }
         /// <summary>
         /// Default Constructor
@@ -36,7 +36,7 @@ namespace ActionEnumeration {
 
         private void RunExport()
         {
-            ExportCaseFile();
+            GenerateReport();
         }
 
         #endregion Methods 
@@ -47,11 +47,11 @@ namespace ActionEnumeration {
         /// Gets the sub title used in the report; ie; in the column head for the specific report.
         /// </summary>
         /// <value>The sub title.</value>
-        public override string ListTitle => ReportStrings.RptListTripodLists_TripodCategoryLists;
+        public override string Title => ReportStrings.RptListTripodLists_TripodCategoryLists;
 
-        public override string CategoryListName => ReportStrings.Report_Category_Lists;
+        public override string Category => ReportStrings.Report_Category_Lists;
 
-        public override string OutputPrefix => String.Empty;
+        public override string Description => String.Empty;
 
         /// <summary>
         /// IncidentXP and Tripod are OR-ed into one flag value, so the array holds a single entry
@@ -59,13 +59,13 @@ namespace ActionEnumeration {
         /// </summary>
         public override BowTieXPData.BowTieCaseFile.LicenseEnum[] RequiredLicenses => new BowTieXPData.BowTieCaseFile.LicenseEnum[] { BowTieXPData.BowTieCaseFile.LicenseEnum.IncidentXP | BowTieXPData.BowTieCaseFile.LicenseEnum.Tripod };
 
-        public override string DisplayName => StringTable.GetResourceString(398996);
+        public override string ReportName => StringTable.GetResourceString(398996);
 
         #endregion Properties 
 
         #region Overrides (1) 
 
-        public override void ExportCaseFile()
+        public override void GenerateReport()
         {
             WriteReport(CaseContext, CaseFileTitle);
         }
@@ -107,10 +107,10 @@ namespace ActionEnumeration {
 
             // The extension comes from the helper, so the temporary name always matches the format
             // it saves.
-            var TempCaseFileName            = BowTieReportSectionBase.GetTempFileBaseName() + xlHelper.FileExtension;
+            var TempCaseFileName            = BowTieReportSectionBase.GenerateOutputFileName() + xlHelper.FileExtension;
 
             xlHelper.CaseFileName                   = caseFileTitle;
-            xlHelper.SubTitle                   = ListTitle;
+            xlHelper.SubTitle                   = Title;
 
             // These base settings are applied before OpenDocument.
             xlHelper.SetFontBaseProperties        (8f);
@@ -125,7 +125,7 @@ namespace ActionEnumeration {
             // The file is saved before it is opened, and both steps use the same temporary path.
             xlHelper.SaveDocument    ( TempCaseFileName);
 
-            BowTieReportSectionBase.OpenReportFile    (TempCaseFileName);
+            BowTieReportSectionBase.FinishReport    (TempCaseFileName);
         }
 
 
@@ -142,7 +142,7 @@ namespace ActionEnumeration {
             // The rename targets whichever sheet is active, so it must come after the preceding
             // NewPage; otherwise it would overwrite the previous level's name.
             xlHelper.Workbook.ActiveWorksheet.Name        = Name;
-            listWriter.ApplyAllLists                                  ( xlHelper, caseFile.TripodLevel1CauseContainer.TripodLevel1Causes);
+            listWriter.WriteList                                  ( xlHelper, caseFile.TripodLevel1CauseContainer.TripodLevel1Causes);
             
             // Starts the sheet for level 2; the level 1 sheet keeps the name and rows written
             // above.
@@ -150,13 +150,13 @@ namespace ActionEnumeration {
 
             Name = xlHelper.GetValidSheetName ( caseFile.GetPluralTypeDescription(typeof(BowTieXPData.Incidents.Tripod.TripodLevel2Cause)));
             xlHelper.Workbook.ActiveWorksheet.Name        = Name;
-            listWriter.ApplyAllLists                                  ( xlHelper, caseFile.TripodLevel2CauseContainer.TripodLevel2Causes);
+            listWriter.WriteList                                  ( xlHelper, caseFile.TripodLevel2CauseContainer.TripodLevel2Causes);
 
             xlHelper.NewPage();
 
             Name = xlHelper.GetValidSheetName ( caseFile.GetPluralTypeDescription(typeof(BowTieXPData.Incidents.Tripod.TripodLevel3Cause)));
             xlHelper.Workbook.ActiveWorksheet.Name        = Name;
-            listWriter.ApplyAllLists                                  ( xlHelper, caseFile.TripodLevel3CauseContainer.TripodLevel3Causes);
+            listWriter.WriteList                                  ( xlHelper, caseFile.TripodLevel3CauseContainer.TripodLevel3Causes);
 
             // The last sheet written was level 3, so the first sheet is selected again before the
             // workbook is saved.
@@ -178,7 +178,7 @@ namespace ActionEnumeration {
         /// paths.
         /// </summary>
         private BscatCaseFileReport ()
-            : this (BowTieReportSectionBase.DefaultCaseFile()) {
+            : this (BowTieReportSectionBase.CreateEmptyCaseFile()) {
         }
         /// <summary>
         /// Default Constructor
@@ -194,7 +194,7 @@ namespace ActionEnumeration {
 
         private void RunExport()
         {
-            ExportCaseFile();
+            GenerateReport();
         }
 
         #endregion Methods 
@@ -205,24 +205,24 @@ namespace ActionEnumeration {
         /// Gets the sub title used in the report; ie; in the column head for the specific report.
         /// </summary>
         /// <value>The sub title.</value>
-        public override string ListTitle => ReportStrings.RptListBscatLists_BSCATLists;
+        public override string Title => ReportStrings.RptListBscatLists_BSCATLists;
 
-        public override string CategoryListName => ReportStrings.Report_Category_Lists;
+        public override string Category => ReportStrings.Report_Category_Lists;
 
-        public override string OutputPrefix => String.Empty;
+        public override string Description => String.Empty;
 
         /// <summary>
         /// As in the Tripod report, IncidentXP and Bscat form one combined flag value in a
         /// single-entry array.
         /// </summary>
         public override BowTieXPData.BowTieCaseFile.LicenseEnum[] RequiredLicenses => new BowTieXPData.BowTieCaseFile.LicenseEnum[] { BowTieXPData.BowTieCaseFile.LicenseEnum.IncidentXP | BowTieXPData.BowTieCaseFile.LicenseEnum.Bscat };
-        public override string DisplayName => StringTable.GetResourceString(399019);
+        public override string ReportName => StringTable.GetResourceString(399019);
 
         #endregion Properties 
 
         #region Overrides (1) 
 
-        public override void ExportCaseFile()
+        public override void GenerateReport()
         {
             WriteReport(CaseContext, CaseFileTitle);
         }
@@ -257,10 +257,10 @@ namespace ActionEnumeration {
         {
             var xlHelper       = new Ralnono.XL.XLHelper ();
 
-            var TempCaseFileName            = BowTieReportSectionBase.GetTempFileBaseName() + xlHelper.FileExtension;
+            var TempCaseFileName            = BowTieReportSectionBase.GenerateOutputFileName() + xlHelper.FileExtension;
 
             xlHelper.CaseFileName                   = caseFileTitle;
-            xlHelper.SubTitle                   = ListTitle;
+            xlHelper.SubTitle                   = Title;
 
             xlHelper.SetFontBaseProperties        (8f);
             xlHelper.UseCellTextWrapping            = false;
@@ -272,7 +272,7 @@ namespace ActionEnumeration {
 
             xlHelper.SaveDocument    ( TempCaseFileName);
 
-            BowTieReportSectionBase.OpenReportFile    (TempCaseFileName);
+            BowTieReportSectionBase.FinishReport    (TempCaseFileName);
         }
 
         //--------------------------------
@@ -288,19 +288,19 @@ namespace ActionEnumeration {
             // NewPage moves on to the next.
             var Name = xlHelper.GetValidSheetName ( caseFile.GetPluralTypeDescription(typeof(BowTieXPData.Incidents.Bscat.BscatLevel1Cause)));
             xlHelper.Workbook.ActiveWorksheet.Name        = Name;
-            listWriter.ApplyAllLists                                  ( xlHelper, caseFile.BscatLevel1CauseContainer.BscatLevel1Causes);
+            listWriter.WriteList                                  ( xlHelper, caseFile.BscatLevel1CauseContainer.BscatLevel1Causes);
             
             xlHelper.NewPage();
 
             Name = xlHelper.GetValidSheetName ( caseFile.GetPluralTypeDescription(typeof(BowTieXPData.Incidents.Bscat.BscatLevel2Cause)));
             xlHelper.Workbook.ActiveWorksheet.Name        = Name;
-            listWriter.ApplyAllLists                                  ( xlHelper, caseFile.BscatLevel2CauseContainer.BscatLevel2Causes);
+            listWriter.WriteList                                  ( xlHelper, caseFile.BscatLevel2CauseContainer.BscatLevel2Causes);
 
             xlHelper.NewPage();
 
             Name = xlHelper.GetValidSheetName ( caseFile.GetPluralTypeDescription(typeof(BowTieXPData.Incidents.Bscat.BscatLevel3Cause)));
             xlHelper.Workbook.ActiveWorksheet.Name        = Name;
-            listWriter.ApplyAllLists                                  ( xlHelper, caseFile.BscatLevel3CauseContainer.BscatLevel3Causes);
+            listWriter.WriteList                                  ( xlHelper, caseFile.BscatLevel3CauseContainer.BscatLevel3Causes);
 
             // Selects the level 1 sheet again after level 3 was written last, before saving.
             xlHelper.Workbook.Worksheets [0].Select ();
@@ -323,7 +323,7 @@ namespace ActionEnumeration
             #region Constructors (2)
 
             private TextDocumentReport()
-                : this(BowTieReportSectionBase.DefaultCaseFile())
+                : this(BowTieReportSectionBase.CreateEmptyCaseFile())
             {
             }
             /// <summary>
@@ -347,7 +347,7 @@ namespace ActionEnumeration
 
             private void RunExport()
             {
-                ExportCaseFile();
+                GenerateReport();
             }
 
             #endregion Methods
@@ -358,24 +358,24 @@ namespace ActionEnumeration
             /// Gets the sub title used in the report; ie; in the column head for the specific report.
             /// </summary>
             /// <value>The sub title.</value>
-            public override string ListTitle => String.Empty;
+            public override string Title => String.Empty;
 
-            public override string CategoryListName => String.Empty;
+            public override string Category => String.Empty;
 
-            public override string OutputPrefix => String.Empty;
+            public override string Description => String.Empty;
 
             /// <summary>
             /// Only AnyLicense is listed, unlike the two category list reports.
             /// </summary>
             public override BowTieXPData.BowTieCaseFile.LicenseEnum[] RequiredLicenses => new BowTieXPData.BowTieCaseFile.LicenseEnum[] { BowTieXPData.BowTieCaseFile.LicenseEnum.AnyLicense };
 
-            public override string DisplayName => StringTable.GetResourceString(399040);
+            public override string ReportName => StringTable.GetResourceString(399040);
 
             #endregion Properties
 
             #region Overrides (1)
 
-            public override void ExportCaseFile()
+            public override void GenerateReport()
             {
                 WriteTextReport(CaseContext, CaseFileTitle);
             }
@@ -393,18 +393,18 @@ namespace ActionEnumeration
             #region Private Methods.
             private void WriteTextReport(BowTieXPData.BowTieCaseFile caseFile, string caseFileTitle)
             {
-                var docxHelper = DocxHelperFactory.Create();
+                var docxHelper = DocxHelperFactory.CreateDocxHelper();
 
-                var TempCaseFileName = BowTieReportSectionBase.GetTempFileBaseName() + docxHelper.FileExtension;
+                var TempCaseFileName = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
 
                 docxHelper.CaseFileName = caseFileTitle;
-                docxHelper.SubTitle = caseFile.ToTerm(ListTitle);
+                docxHelper.SubTitle = caseFile.ToTerm(Title);
 
                 // The base size of 9 is set first; the monospace font below follows it, so the
                 // body text is written at 8.
                 docxHelper.SetFontBaseProperties(9f);
 
-                DocxHelperFactory.ApplyPageSettings(docxHelper, false);
+                DocxHelperFactory.InitializeDocument(docxHelper, false);
 
                 // A monospace font keeps the column alignment of any plain text passed in.
                 docxHelper.SetFont(new Font(System.Drawing.FontFamily.GenericMonospace, 8, System.Drawing.FontStyle.Regular));
@@ -414,7 +414,7 @@ namespace ActionEnumeration
                 docxHelper.Write(Text);
                 docxHelper.SaveDocument(TempCaseFileName);
 
-                BowTieReportSectionBase.OpenReportFile(TempCaseFileName);
+                BowTieReportSectionBase.FinishReport(TempCaseFileName);
             }
             #endregion Private Methods
         }

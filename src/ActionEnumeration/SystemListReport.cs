@@ -13,7 +13,7 @@ namespace ActionEnumeration
 	{
 		#region Private
 		private SystemListReport()
-			: this(BowTieReportSectionBase.GetCurrentFile()) { }
+			: this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 
 		public SystemListReport(BowTieCaseFile caseFile)
 			: base(caseFile)
@@ -26,7 +26,7 @@ namespace ActionEnumeration
 		#region Overridden Methods
 		public override string Title { get { return ReportStrings.RptListSystems_Title; } }
 		public override string Category { get { return ReportStrings.Report_Category_Lists; } }
-		public override string Notes { get { return ""; } }
+		public override string Description { get { return ""; } }
 		public override BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{
 			get
@@ -36,7 +36,7 @@ namespace ActionEnumeration
 		}
 		public override string ReportName { get { return StringTable.GetResourceString(412278); } }
 
-		public override void Generate() { ProcessReport(this.CaseContext, this.CaseFileTitle); }
+		public override void GenerateReport() { ProcessReport(this.CaseContext, this.CaseFileTitle); }
 
 		public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
 		{
@@ -55,7 +55,7 @@ namespace ActionEnumeration
 		private void ProcessReport(BowTieCaseFile f, string fileBaseName)
 		{
 			XLHelper xlDoc = new XLHelper();
-			string filePath = BowTieReportSectionBase.GetWriteFileLocation() + xlDoc.FileExtension;
+			string filePath = BowTieReportSectionBase.GenerateOutputFileName() + xlDoc.FileExtension;
 			xlDoc.CaseFileName = fileBaseName;
 			xlDoc.SubTitle = f.ToTerm(ReportStrings.RptListSystems_SubTitle);
 			// Font size 8, no wrapping and absolute widths are set on the helper before
@@ -66,7 +66,7 @@ namespace ActionEnumeration
 			xlDoc.OpenDocument(true);
 			ProcessReport(f, fileBaseName, xlDoc);
 			xlDoc.SaveDocument(filePath);
-			BowTieReportSectionBase.OpenFile(filePath);
+			BowTieReportSectionBase.FinishReport(filePath);
 		}
 
 		private void ProcessReport(BowTieCaseFile f, string fileBaseName, XLHelper rptGenerator)
@@ -76,7 +76,7 @@ namespace ActionEnumeration
 			SheetWriter lf = new SheetWriter();
 			foreach (BowTieSystemGroup bowTieSystemGroup in f.SystemGroupContainer.SystemGroups)
 			{
-				lf.GenerateReport(rptGenerator, bowTieSystemGroup.Systems);
+				lf.WriteList(rptGenerator, bowTieSystemGroup.Systems);
 			}
 		}
 	}

@@ -27,7 +27,7 @@ namespace ActionEnumeration
         /// Binds the report to the case file that is active when the instance is created.
         /// </summary>
         private TripodReport()
-            : this(BowTieReportSectionBase.GetActiveCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -49,7 +49,7 @@ namespace ActionEnumeration
 
         #region Properties
 
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
@@ -57,7 +57,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string LicenseLabel
+        public override string Category
         {
             get
             {
@@ -65,7 +65,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string ReportDescription
+        public override string Description
         {
             get
             {
@@ -86,7 +86,7 @@ namespace ActionEnumeration
 
         }
 
-        public override string ReportGroupName
+        public override string ReportName
         {
             get
             {
@@ -97,7 +97,7 @@ namespace ActionEnumeration
 
         #region Public Methods
 
-        public override void ExportReport()
+        public override void GenerateReport()
         {
 
             GenerateTripodDocument(CaseContext, CaseFileTitle);
@@ -151,15 +151,15 @@ namespace ActionEnumeration
             }
 
             DocxHelper sp = DocxHelperFactory.CreateDocxHelper();
-            string filepath = BowTieReportSectionBase.GetTemporaryFilePath()
+            string filepath = BowTieReportSectionBase.GenerateOutputFileName()
                 + sp.FileExtension;
 
-            string subTitle = caseFile.ToTerm(this.ReportTitle);
+            string subTitle = caseFile.ToTerm(this.Title);
 
             sp.CaseFileName = caseFileTitle;
             sp.SubTitle = subTitle;
             sp.SetFontBaseProperties(9f);
-            DocxHelperFactory.ApplyDocumentStyles(sp, false);
+            DocxHelperFactory.InitializeDocument(sp, false);
 
             // Stays true until the first diagram is written, so a page break goes only between
             // diagrams and never before the first.
@@ -183,7 +183,7 @@ namespace ActionEnumeration
             }
 
             sp.SaveDocument(filepath);
-            BowTieReportSectionBase.OpenExportedFile(filepath);
+            BowTieReportSectionBase.FinishReport(filepath);
 
         }
 

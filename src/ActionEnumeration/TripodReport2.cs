@@ -8,7 +8,7 @@ namespace ActionEnumeration
 	public sealed class TripodReport2 : BowTieReportSectionBase, Tordaza.BowTieXP.Data.IHasTreeViewFilterTopLevelCriteria
 	{
 		TripodReport2() :
-			this(BowTieReportSectionBase.CreateDefaultCaseFile()) { }
+			this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 
 		public TripodReport2(Tordaza.BowTieXP.Data.BowTieCaseFile caseFile) : base(caseFile) { this.InList = true; }
 
@@ -28,28 +28,28 @@ namespace ActionEnumeration
 		private void LoadSelectedIncidentDiagrams()
 		{
 			this.SelectedIncidentDiagrams = new List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram>();
-			foreach (Tordaza.BowTieXP.Data.Incidents.Incident incident1 in this.BowTieCaseFile.Incidents.Incidents)
+			foreach (Tordaza.BowTieXP.Data.Incidents.Incident incident1 in this.CaseContext.Incidents.Incidents)
 			{
-				foreach (Tordaza.BowTieXP.Data.Incidents.Incident incident2 in this.BowTieCaseFile.Incidents.Incidents)
+				foreach (Tordaza.BowTieXP.Data.Incidents.Incident incident2 in this.CaseContext.Incidents.Incidents)
 				{
 					foreach (Tordaza.BowTieXP.Data.Incidents.IncidentDiagram diagram in incident2.IncidentDiagrams)
 						if (diagram.MethodologyType == Tordaza.BowTieXP.Data.Incidents.IncidentDiagram.MethodologyTypes.Tripod)
 							this.SelectedIncidentDiagrams.Add(diagram);
 				}
 			}
-			this.Generate();
+			this.GenerateReport();
 		}
 
 		#region properties
 
-		public override string ReportTitleKey { get { return ReportStrings.RptIncidentTripodTriosBreakdown_TripodBreakDown; } }
+		public override string Title { get { return ReportStrings.RptIncidentTripodTriosBreakdown_TripodBreakDown; } }
 
 		/// <summary>
 		/// The prefix is resource 392248 followed by the enum member name "Tripod".
 		/// </summary>
-		public override string ReportFileNamePrefix { get { return StringTable.GetResourceString(392248) + Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum.Tripod.ToString(); } }
+		public override string Category { get { return StringTable.GetResourceString(392248) + Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum.Tripod.ToString(); } }
 
-		public override string ReportSubTitleKey { get { return ReportStrings.RptIncidentTripodTriosBreakdown_TripodBreakDown; } }
+		public override string Description { get { return ReportStrings.RptIncidentTripodTriosBreakdown_TripodBreakDown; } }
 
 		/// <summary>
 		/// One array element holding the bitwise OR of both flags, not two separate entries.
@@ -62,12 +62,12 @@ namespace ActionEnumeration
 			}
 		}
 
-		public override string ReportDescription { get { return StringTable.GetResourceString(395145); } }
+		public override string ReportName { get { return StringTable.GetResourceString(395145); } }
 
 		/// <summary>
 		/// The base class's CaseFileTitle becomes the case file name in the document header.
 		/// </summary>
-		public override void Generate() { this.GenerateReport(this.BowTieCaseFile, this.CaseFileTitle); }
+		public override void GenerateReport() { this.GenerateReport(this.CaseContext, this.CaseFileTitle); }
 
 		/// <summary>
 		/// A new criteria object is built on each get, requiring an IncidentContainer at the top
@@ -96,14 +96,14 @@ namespace ActionEnumeration
 			// A null case file returns without writing or opening anything.
 			if (caseFile == null) return;
 
-			string subTitle = caseFile.ToTerm(this.ReportTitleKey);
-			Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.NewDocxHelper();
+			string subTitle = caseFile.ToTerm(this.Title);
+			Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
 			// The extension comes from the helper, so the file name matches the format it saves.
-			string filePath = BowTieReportSectionBase.GetTemporaryReportPath() + docx.FileExtension;
+			string filePath = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.CaseFileName = caseFileName;
 			docx.SubTitle = subTitle;
 			docx.SetFontBaseProperties(9.0f);
-			DocxHelperFactory.InitHeaderAndFooter(docx, false);
+			DocxHelperFactory.InitializeDocument(docx, false);
 			docx.NewLine();
 			bool firstIncidentDiagram = true;
 
@@ -127,7 +127,7 @@ namespace ActionEnumeration
 			// The file is saved and opened only once, after every diagram is written. If any
 			// section throws, nothing is saved.
 			docx.SaveDocument(filePath);
-			OpenReport(filePath);
+			FinishReport(filePath);
 		}
 
 		private void CreateNarrative(Ralnono.OpenXml.Docx.DocxHelper docx, Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, Tordaza.BowTieXP.Data.Incidents.IncidentDiagram incidentDiagram)
@@ -413,7 +413,7 @@ namespace ActionEnumeration
 		{
 			// The image is rendered into memory and inserted at 96 dpi. The stream is disposed on
 			// return, so InsertImage must read it before then.
-			Tordaza.BowTieXP.Diagram.ImageOptions options = NewImageOptionsAsPng();
+			Tordaza.BowTieXP.Diagram.ImageOptions options = CreateImageOptions();
 
 			{
 				using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
@@ -429,7 +429,7 @@ namespace ActionEnumeration
 		/// </summary>
 		private void InsertDiagramExtract(Ralnono.OpenXml.Docx.DocxHelper docx, Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, Tordaza.BowTieXP.Data.Incidents.IncidentDiagram incidentDiagram, Tordaza.BowTieXP.Diagram.IDiagramFilter filter = null)
 		{
-			Tordaza.BowTieXP.Diagram.ImageOptions options = NewImageOptionsAsPng();
+			Tordaza.BowTieXP.Diagram.ImageOptions options = CreateImageOptions();
 
 			{
 				using (System.IO.MemoryStream ms = new System.IO.MemoryStream())

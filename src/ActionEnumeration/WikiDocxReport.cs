@@ -17,7 +17,7 @@ namespace ActionEnumeration {
     public sealed class WikiDocxReport : BowTieReportSectionBase {
 
         private WikiDocxReport()
-            : this(WikiDocxReport.GetDefaultCaseFile()) {
+            : this(WikiDocxReport.CreateEmptyCaseFile()) {
         }
 
         /// <summary>
@@ -30,17 +30,17 @@ namespace ActionEnumeration {
         private void RunReport() {
             GenerateReport();
         }
-        public override string ReportTitle {
+        public override string Title {
             get {
                 return ("Common Cause Failures");
             }
         }
-        public override string ReportCategory {
+        public override string Category {
             get {
                 return ("Incidents");
             }
         }
-        public override string ReportDescription {
+        public override string Description {
             get {
                 return ReportStrings.RptIncidentCommonCauses_Description;
             }
@@ -51,7 +51,7 @@ namespace ActionEnumeration {
             }
         }
 
-        public override string ReportCode { get { return ("Lists all the common causes associated with the current bow-tie case so only those most important can be reviewed when dealing with a current incident"); } }
+        public override string ReportName { get { return ("Lists all the common causes associated with the current bow-tie case so only those most important can be reviewed when dealing with a current incident"); } }
 
         public override void GenerateReport() {
             CreateDocument(CaseContext, CaseFileTitle);
@@ -61,9 +61,9 @@ namespace ActionEnumeration {
             if (caseFile == null) {
                 return;
             }
-            String subTitle = ReportTitle + " for " + CaseFileTitle;
+            String subTitle = Title + " for " + CaseFileTitle;
             DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
-            String text = GetReportFileName() + docxHelper.FileExtension;
+            String text = GenerateOutputFileName() + docxHelper.FileExtension;
             docxHelper.CaseFileName = caseFileTitle;
             docxHelper.SubTitle = subTitle;
 
@@ -71,7 +71,7 @@ namespace ActionEnumeration {
             WriteWikiGroups(docxHelper, caseFile);
 
             docxHelper.SaveDocument(text);
-            OpenReportFile(text);
+            FinishReport(text);
         }
 
         private void WriteWikiGroups(DocxHelper helper, BowTieCaseFile caseFile) {
@@ -124,7 +124,7 @@ namespace ActionEnumeration {
         /// passed; otherwise the markdown is written with a null resolver.
         /// </summary>
         private void WriteMarkDown(DocxHelper helper, String markDown, LinkResolverContainer linkResolverContainer, params Entity[] entities) {
-            ILinkResolver linkResolver = null;
+            BowTieServer.Web.Shared.Wiki.IWikiLinkResolver linkResolver = null;
             if (linkResolverContainer != null && entities.Any()) {
                 linkResolver = linkResolverContainer.GetLinkResolver(entities);
             }

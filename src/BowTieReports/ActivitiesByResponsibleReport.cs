@@ -21,7 +21,7 @@ namespace BowTieReports
 
         private Operation _operation;
 		private ActivitiesByResponsibleReport()
-			: this(BowTieReportSectionBase.CreateDefaultCaseFile())
+			: this(BowTieReportSectionBase.CreateEmptyCaseFile())
 		{
 		}
 
@@ -40,15 +40,15 @@ namespace BowTieReports
 
 		#region BowTieReportSectionBase overrides
 
-		public override string ReportTitle
+		public override string Title
 		{
             get { return ReportStrings.RptActivitiesOfAnOperationByResponsible_Title; }
 		}
-		public override string DisplayName
+		public override string Category
 		{
 			get { return StringTable.GetResourceString(184316); }
 		}
-		public override string HelpText
+		public override string Description
 		{
 			get { return ""; }
 		}
@@ -71,7 +71,7 @@ namespace BowTieReports
             this.CreateReport(CaseContext, this.CaseFileTitle, this._operation, false);
         }
 
-		public override string ReportMenuText
+		public override string ReportName
 		{
 			get { return StringTable.GetResourceString(410731); }
 		}
@@ -122,14 +122,14 @@ namespace BowTieReports
                 {
                     foreach (BowTieControl ctlNode in thr.Children)
                     {
-                        CreateControlToActivityReference(ctlNode, linkedActAndHisRef, ht);
+                        AddActivitiesOfControl(ctlNode, linkedActAndHisRef, ht);
                     }
                 }
                 foreach (Consequence csq in hzd.Consequences)
                 {
                     foreach (BowTieControl ctlNode in csq.Children)
                     {
-                        CreateControlToActivityReference(ctlNode, linkedActAndHisRef, ht);
+                        AddActivitiesOfControl(ctlNode, linkedActAndHisRef, ht);
                     }
                 }
             }
@@ -146,14 +146,14 @@ namespace BowTieReports
                 {
                     // Loosely linked threats and consequences feed the same list and table as the
                     // hazard chains above.
-                    CreateControlToActivityReference(ctlNode, linkedActAndHisRef, ht);
+                    AddActivitiesOfControl(ctlNode, linkedActAndHisRef, ht);
                 }
             }
             foreach (Consequence csq in looseCsqs)
             {
                 foreach (BowTieControl ctlNode in csq.Children)
                 {
-                    CreateControlToActivityReference(ctlNode, linkedActAndHisRef, ht);
+                    AddActivitiesOfControl(ctlNode, linkedActAndHisRef, ht);
                 }
             }
 
@@ -175,14 +175,14 @@ namespace BowTieReports
 
             string subTitle = btCaseFile.ToTerm(string.Format(ReportStrings.RptActivitiesOfAnOperationByResponsible_SubTitle, operation.Text));
 
-            DocxHelper docHlpr = DocxHelperFactory.NewDocxHelper();
+            DocxHelper docHlpr = DocxHelperFactory.CreateDocxHelper();
 
-            string tempFilePath = BowTieReportSectionBase.GetTempFileBaseName() + docHlpr.FileExtension;
+            string tempFilePath = BowTieReportSectionBase.GenerateOutputFileName() + docHlpr.FileExtension;
 
             docHlpr.SetFontBaseProperties(7);
             docHlpr.CaseFileName = caseFileTitle;
             docHlpr.SubTitle = subTitle;
-            DocxHelperFactory.SetDefaultMargins(docHlpr, true);
+            DocxHelperFactory.InitializeDocument(docHlpr, true);
 
             int i = 1;
 
@@ -336,7 +336,7 @@ namespace BowTieReports
             // the temporary file.
             docHlpr.SaveDocument(tempFilePath);
             
-            BowTieReportSectionBase.OpenReportFileExternally(tempFilePath);
+            BowTieReportSectionBase.FinishReport(tempFilePath);
         }
 	}
 }

@@ -14,31 +14,31 @@ namespace BowTieReports
 	public sealed class ActivitiesByResponsibleReport2 : BowTieReportSectionBase, Tordaza.BowTieXP.Data.IHasTreeViewFilterTopLevelCriteria
 	{
 		private Operation _cboOperation;
-		private ActivitiesByResponsibleReport2() : this(BowTieReportSectionBase.GetCurrentCaseFile()){}
+		private ActivitiesByResponsibleReport2() : this(BowTieReportSectionBase.CreateEmptyCaseFile()){}
 		public ActivitiesByResponsibleReport2(BowTieCaseFile bowTieCaseFile) : base(bowTieCaseFile){}
 
 		private void GenerateForFirstOperation()
 		{
 			// Assumes the case holds at least one operation.
 			this.CurrentOperation = CaseContext.OperationContainer.Operations[0];
-			Generate();
+			GenerateReport();
 		}
 
-		public override string ReportTitle
+		public override string Title
 		{
 			get
 			{
 				return ReportStrings.RptActivitiesOfAnOperationByResponsibleXL_Title;
 			}
 		}
-		public override string ReportName
+		public override string Category
 		{
 			get
 			{
 				return Tordaza.BowTieXP.Data.Properties.Resources.AnalysisActivitiesOfAnOperationByResponsilbeDocx_Description;
 			}
 		}
-		public override string ReportNote
+		public override string Description
 		{
 			get
 			{
@@ -53,14 +53,14 @@ namespace BowTieReports
 				return new BowTieCaseFile.LicenseEnum[]{BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Advanced};
 			}
 		}
-		public override string ReportSummary
+		public override string ReportName
 		{
 			get
 			{
 				return Tordaza.BowTieXP.Data.Properties.Resources.AnalysisActivitiesOfAnOperationByResponsibleDocx_WordWheelLabelText;
 			}
 		}
-		public override void Generate()
+		public override void GenerateReport()
 		{
 			AnalyseActivitiesForAnOperationXL(CaseContext, this.CaseFileTitle, this.CurrentOperation, true);
 		}
@@ -107,14 +107,14 @@ namespace BowTieReports
 				{
 					foreach (BowTieControl bowTieControl in threat.Children)
 					{
-						AddActivitiesFromBowTieControlToList(bowTieControl, activities, activityControls);
+						AddActivitiesOfControl(bowTieControl, activities, activityControls);
 					}
 				}
 				foreach (Consequence consequence in hazard.Consequences)
 				{
 					foreach (BowTieControl bowTieControl in consequence.Children)
 					{
-						AddActivitiesFromBowTieControlToList(bowTieControl, activities, activityControls);
+						AddActivitiesOfControl(bowTieControl, activities, activityControls);
 					}
 				}
 			}
@@ -129,14 +129,14 @@ namespace BowTieReports
 			{
 				foreach (BowTieControl bowTieControl in threat.Children)
 				{
-					AddActivitiesFromBowTieControlToList(bowTieControl, activities, activityControls);
+					AddActivitiesOfControl(bowTieControl, activities, activityControls);
 				}
 			}
 			foreach(Consequence consequence in consequences)
 			{
 				foreach (BowTieControl bowTieControl in consequence.Children)
 				{
-					AddActivitiesFromBowTieControlToList(bowTieControl, activities, activityControls);
+					AddActivitiesOfControl(bowTieControl, activities, activityControls);
 				}
 			}
 
@@ -153,12 +153,12 @@ namespace BowTieReports
 			TypeDescription tdControl = bowTieCaseFile.GetTypeDescriptionObject(typeof(BowTieControl));
 			string strSubTitle = bowTieCaseFile.ToTerm(string.Format(ReportStrings.RptActivitiesOfAnOperationByResponsible_SubTitle, operation.Text));
 			
-			DocxHelper docx = DocxHelperFactory.Create();
-			string filePath = BowTieReportSectionBase.GetReportFilePath() + docx.FileExtension;
+			DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
+			string filePath = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.SetFontBaseProperties(7);
 			docx.CaseFileName = caseFileName;
 			docx.SubTitle = strSubTitle;
-			DocxHelperFactory.WriteReportHeader(docx, true);
+			DocxHelperFactory.InitializeDocument(docx, true);
 			int i = 1;
 			// Headings follow the sorted order, and the number printed with each heading is its
 			// position in that order.
@@ -281,7 +281,7 @@ namespace BowTieReports
 
 			// The file must be saved before it can be opened.
 			docx.SaveDocument(filePath);
-			BowTieReportSectionBase.OpenReportDocument(filePath);
+			BowTieReportSectionBase.FinishReport(filePath);
 		}
 
 		#endregion

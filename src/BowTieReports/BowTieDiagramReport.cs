@@ -16,7 +16,7 @@ namespace BowTieReports
     /// </summary>
     public sealed class BowTieDiagramReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
-        private BowTieDiagramReport() : this(BowTieReportSectionBase.CreateDefaultCaseFile())
+        private BowTieDiagramReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         
@@ -50,12 +50,12 @@ namespace BowTieReports
             InList = true;
         }
 
-        public override string ReportSubtitle
+        public override string Title
         {
             get { return ReportStrings.RptQuestionnaireBowTieRelationsFullDiagram_SurveyResultsShown; }
         }
 
-        public override string ReportTitle
+        public override string Category
         {
             get
             {
@@ -63,7 +63,7 @@ namespace BowTieReports
             }
         }
 
-        public override string ReportKey
+        public override string Description
         {
             get { return ""; }
         }
@@ -79,7 +79,7 @@ namespace BowTieReports
             }
         }
 
-        public override string ReportFileNamePrefix
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(394767); }
         }
@@ -88,7 +88,7 @@ namespace BowTieReports
 
         public override void GenerateReport()
         {
-            CreateReport(this.CaseFile, CaseFileTitle);
+            CreateReport(this.CaseContext, CaseFileTitle);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
@@ -114,15 +114,15 @@ namespace BowTieReports
         private void WriteReport(BowTieCaseFile caseFile, string title)
         {
             var type = caseFile.GetTypeDescriptionObject(typeof (Hazard));
-            var subtitle = ReportSubtitle;
+            var subtitle = Title;
             // A blank or whitespace-only title is replaced so the document always has a heading.
             if (title.Trim().Length == 0) title = ReportStrings.Report_Untitled;
             DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-            string fileName = BowTieReportSectionBase.GetTempFileBaseName() + docx.FileExtension;
+            string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
             docx.SetFontBaseProperties(8);
             docx.CaseFileName = title;
             docx.SubTitle = subtitle;
-            DocxHelperFactory.ApplyDocumentSettings(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
             
             var filter = FilterRegistry.Instance.CurrentFilter;
             // Only the first AuditFilter in the stack is used; any later ones are ignored.
@@ -156,7 +156,7 @@ namespace BowTieReports
             }
 
             docx.SaveDocument(fileName);
-            BowTieReportSectionBase.OpenReportFile(fileName);
+            BowTieReportSectionBase.FinishReport(fileName);
         }
 
         private void WriteHazard(BowTieCaseFile caseFile, DocxHelper docx, Hazard
@@ -362,7 +362,7 @@ namespace BowTieReports
             filterStack)
         {
 
-            var options = BowTieReportSectionBase.GetImageOptions(true);
+            var options = BowTieReportSectionBase.CreateImageOptions(true);
             // Caps the diagram height. The width and height passed to InsertImage are read from
             // options only after DrawImage has used the same options, at 96 dpi on both axes.
             options.MaxHeight = 1600;

@@ -11,7 +11,7 @@ using SpreadsheetGear;
 namespace BowTieReports {
 	public sealed class BowTieMethodOverallReport : BowTieReportSectionBase
 	{
-		private BowTieMethodOverallReport() :this(CreateDefaultCaseFile())
+		private BowTieMethodOverallReport() :this(CreateEmptyCaseFile())
 		{
 		}
 
@@ -26,11 +26,11 @@ namespace BowTieReports {
 
 		private void RunExport()
 		{
-			this.Export();
+			this.GenerateReport();
 		}
 
 
-		public override Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] Licenses
+		public override Tordaza.BowTieXP.Data.BowTieCaseFile.LicenseEnum[] RequiredLicenses
 		{
 			get
 			{
@@ -41,7 +41,7 @@ namespace BowTieReports {
 			}
 		}
 
-		public override string ShortTitle
+		public override string Category
 		{
 			get
 			{
@@ -59,7 +59,7 @@ namespace BowTieReports {
 			}
 		}
 
-		public override string SubTitle
+		public override string Title
 		{
 			get
 			{
@@ -68,7 +68,7 @@ namespace BowTieReports {
 		}
 
 
-		public override string ProgressMessage
+		public override string ReportName
 		{
 			get
 			{
@@ -91,13 +91,13 @@ namespace BowTieReports {
 			}
 		}
 
-		public override void Export()
+		public override void GenerateReport()
 		{
 			
 			// Names from an earlier export by this instance would otherwise force prefixed names
 			// on a fresh workbook.
 			usedSheetNames.Clear() ;
-			Tordaza.BowTieXP.Data.BowTieCaseFile caseFile = this.CaseFile ;
+			Tordaza.BowTieXP.Data.BowTieCaseFile caseFile = this.CaseContext ;
 			
 			Tordaza.BowTieXP.Data.BowTieCaseFile fileData =  caseFile ;
 			Tordaza.BowTieXP.Data.IReportRequestSelectionEventArgs request = new Tordaza.BowTieXP.Data.IReportRequestSelectionEventArgs() ;  
@@ -123,12 +123,12 @@ namespace BowTieReports {
 			}
 
 			XLHelper oXLHHelper = new XLHelper();
-			String lcLOutputFileName = GetTemporaryFileName() + oXLHHelper.FileExtension;
+			String lcLOutputFileName = GenerateOutputFileName() + oXLHHelper.FileExtension;
 
 			oXLHHelper.FontFamily = StringTable.GetResourceString(91739) ;
 			oXLHHelper.SetFontBaseProperties(10F);
 			oXLHHelper.CaseFileName = this.CaseFileTitle;
-			oXLHHelper.SubTitle = this.SubTitle ;
+			oXLHHelper.SubTitle = this.Title ;
 
 			oXLHHelper.MarginLeft = 500;
 			oXLHHelper.MarginRight = 500;
@@ -148,7 +148,7 @@ namespace BowTieReports {
 
 
 			oXLHHelper.SaveDocument(lcLOutputFileName);
-			OpenFile(lcLOutputFileName);
+			FinishReport(lcLOutputFileName);
 		}
 
 		/// <summary>

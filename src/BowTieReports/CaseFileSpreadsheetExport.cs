@@ -26,7 +26,7 @@ namespace BowTieReports
         /// Binds the report to the case file that is current at construction time.
         /// </summary>
         private CaseFileSpreadsheetExport()
-            : this(BowTieReportSectionBase.GetCurrentCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -44,10 +44,10 @@ namespace BowTieReports
 
         void RunExport()
         {
-            Export();
+            GenerateReport();
         }
 
-        public override string ReportSubtitle
+        public override string Title
         {
             get
             {
@@ -55,7 +55,7 @@ namespace BowTieReports
             }
         }
 
-        public override string DocumentTitle
+        public override string Category
         {
             get
             {
@@ -63,7 +63,7 @@ namespace BowTieReports
             }
         }
 
-        public override string DocumentPrefix
+        public override string Description
         {
             get
             {
@@ -112,7 +112,7 @@ namespace BowTieReports
             }
         }
 
-        public override void Export()
+        public override void GenerateReport()
         {
             ExportCaseFile(CaseContext, CaseFileTitle);
         }
@@ -131,9 +131,9 @@ namespace BowTieReports
             XLHelper helper = new XLHelper();
             // The file goes to a temporary report path with the helper's own extension; it is
             // saved and then opened at the end.
-            string text = BowTieReportSectionBase.GetTempReportPath() + helper.FileExtension;
+            string text = BowTieReportSectionBase.GenerateOutputFileName() + helper.FileExtension;
             helper.CaseFileName = caseFileName;
-            helper.SubTitle = ReportSubtitle;
+            helper.SubTitle = Title;
             helper.SetFontBaseProperties(9f);
             helper.UseCellTextWrapping = true;
             SpreadsheetGear.IWorkbook workbook = helper.OpenDocument(true);
@@ -170,7 +170,7 @@ namespace BowTieReports
             else if (SelectedQuestionnaires == null && SelectedFillOuts != null)
             {
                 // Questionnaires are taken from the parents of the selected fill-outs.
-                SelectedQuestionnaires = BowTieReportSectionBase.GetParentQuestionnaires(SelectedFillOuts);
+                SelectedQuestionnaires = BowTieReportSectionBase.GetQuestionnairesOfFillOuts(SelectedFillOuts);
             }
             WriteHeaderRow(caseFile, helper);
             // Rows follow the case file's audit and questionnaire order, not the order of
@@ -194,7 +194,7 @@ namespace BowTieReports
                 }
             }
             helper.SaveDocument(text);
-            BowTieReportSectionBase.OpenReportFile(text);
+            BowTieReportSectionBase.FinishReport(text);
         }
 
         void WriteQuestionnaire(BowTieCaseFile caseFile, XLHelper helper, Questionnaire questionnaire)

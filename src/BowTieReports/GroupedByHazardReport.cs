@@ -11,29 +11,29 @@ namespace BowTieReports
     public sealed class GroupedByHazardReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
         #region Overrides
-        public override string ReportTitle { get { return ReportStrings.RptActivitiesGroupedByHazAndResponsible_Title; } }
-        public override string ReportCategory { get { return General_ActivityOrThreatControls; } }
-        public override string ReportDescription { get { return ""; } }
+        public override string Title { get { return ReportStrings.RptActivitiesGroupedByHazAndResponsible_Title; } }
+        public override string Category { get { return General_ActivityOrThreatControls; } }
+        public override string Description { get { return ""; } }
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; } }
-        public override string HelpTopic { get { return ReportStrings.Report_FileName_ActivitiesGroupedByHazardAndResponsible; } }
+        public override string ReportName { get { return ReportStrings.Report_FileName_ActivitiesGroupedByHazardAndResponsible; } }
 
         /// <summary>
         /// The table layout flag is always false here, so the report always writes the single
         /// six-column header row, not the two stacked header rows.
         /// </summary>
-        public override void WriteReport()
+        public override void GenerateReport()
         {
             CreateReport(CaseContext, CaseFileTitle, false);
         }
 
         void StartReport()
         {
-            WriteReport();
+            GenerateReport();
         }
         #endregion
 
         #region Constructors
-        private GroupedByHazardReport() : this(GetBowTieFileEditor())
+        private GroupedByHazardReport() : this(CreateEmptyCaseFile())
         {
         }
 
@@ -69,14 +69,14 @@ namespace BowTieReports
 
             string title = caseFileEditor.ToTerm(ReportStrings.RptActivitiesGroupedByHazAndResponsible_SubTitle);
 
-            DocxHelper docx = DocxHelperFactory.GetNewDocxHelper();
+            DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
             docx.SetFontBaseProperties(8f);
             // The temporary path comes without an extension, so the helper's extension is appended
             // to it.
-            string uri = GetPublicTemporaryDocumentPath() + docx.FileExtension;
+            string uri = GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseFileTitle1;
             docx.SubTitle = title;
-            DocxHelperFactory.SetDocxHeaderFooter(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
 
             docx.SetFont(docx.FontHeader1);
             docx.Write(title);
@@ -163,7 +163,7 @@ namespace BowTieReports
             //  Save the word document
             docx.SaveDocument(uri);
             // Launched only after the save, because the file is opened from that same path.
-            LaunchWordDocFileName(uri);
+            FinishReport(uri);
         }
         #endregion
 

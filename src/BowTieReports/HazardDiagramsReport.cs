@@ -11,7 +11,7 @@ namespace BowTieReports
     public sealed class HazardDiagramsReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
         #region Constructors 
-        private HazardDiagramsReport() : this(BowTieReportSectionBase.GetDefaultCaseFile()) { }
+        private HazardDiagramsReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 
         /// <summary>
         /// standard constructor with case file param, need the case file to
@@ -32,7 +32,7 @@ namespace BowTieReports
         /// <summary>
         /// gets the title of the report
         /// </summary>
-        public override string ReportTitle
+        public override string Title
         {
             get { return ReportStrings.RptHazardDiagrams_BowTieDiagrams; }
         }
@@ -40,12 +40,12 @@ namespace BowTieReports
         /// <summary>
         /// gets the summary description of what it does
         /// </summary>
-        public override string ReportSummary
+        public override string Category
         {
             get { return StringTable.GetResourceString(259198); }
         }
 
-        public override string ReportNote
+        public override string Description
         {
             get { return ""; }
         }
@@ -64,7 +64,7 @@ namespace BowTieReports
         /// <summary>
         /// gets the thing that will be written at the bottom of the first page of the report
         /// </summary>
-        public override string ReportHelpText
+        public override string ReportName
         {
             get
             {
@@ -115,14 +115,14 @@ namespace BowTieReports
             // generate a hazards table
             Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
             // The document extension is appended so the temporary file is opened as a Word file.
-            string tempFilename = BowTieReportSectionBase.GetTempFileName() + docx.FileExtension;
+            string tempFilename = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 
             docx.SetFontBaseProperties(8.0f);
             docx.CaseFileName = caseFileName;
             docx.SubTitle = ReportTypeDescription;
 
             // get the title and description from the headers
-            DocxHelperFactory.WriteHeaderInfo(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
 
             bool blFirstPage = true;
 
@@ -158,7 +158,7 @@ namespace BowTieReports
             docx.SaveDocument(tempFilename);
             
             // and show it
-            BowTieReportSectionBase.ShowDocument(tempFilename);
+            BowTieReportSectionBase.FinishReport(tempFilename);
         }
 
 
@@ -169,7 +169,7 @@ namespace BowTieReports
             // from that width: with maxW = 1000, maxH = 1000 / 1.414 * 0.9 ≈ 636.5.
             float maxW = docx.NetDocumentWidth * 0.20189784f;
             float maxH = maxW / 1.414f * 0.9f;
-            ImageOptions opts = BowTieReportSectionBase.GetImageOptions(false);
+            ImageOptions opts = BowTieReportSectionBase.CreateImageOptions(false);
             opts.MaxWidth = maxW;
             opts.MaxHeight = maxH;
 

@@ -13,7 +13,7 @@ namespace BowTieReports {
         public List<FillOut> FillOuts = null;
         public List<Questionnaire> Questionnaires = null;
 
-        private QuestionnaireFollowUpReport() : this(BowTieReportSectionBase.GetCurrentCaseFile()) {
+        private QuestionnaireFollowUpReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) {
         }
 
         public QuestionnaireFollowUpReport(BowTieCaseFile caseFile) : base(caseFile) {
@@ -26,32 +26,32 @@ namespace BowTieReports {
             }
         }
 
-        public override string Caption {
+        public override string Category {
             get {
                 return StringTable.GetResourceString(390764);
             }
         }
 
-        public override string Subtitle {
+        public override string Description {
             get {
                 return ReportStrings.RptQuestionnaireFillOutsAsFollowUps_ShowFillOutsMNextToEachOtherOpensInExcel;
             }
         }
 
-        public override BowTieCaseFile.LicenseEnum[] Licenses {
+        public override BowTieCaseFile.LicenseEnum[] RequiredLicenses {
             get {
                 return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Audit };
             }
         }
 
-        public override string Group {
+        public override string ReportName {
             get {
                 return StringTable.GetResourceString(399621);
             }
         }
 
-        public override void ExportToExcel() {
-            ExportToExcel(CaseContext, CaseFileTitle);
+        public override void GenerateReport() {
+            GenerateReport(CaseContext, CaseFileTitle);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit {
@@ -63,20 +63,20 @@ namespace BowTieReports {
             }
         }
 
-        private void ExportToExcel(BowTieCaseFile bowTieCaseFile, string caseFileName) {
+        private void GenerateReport(BowTieCaseFile bowTieCaseFile, string caseFileName) {
             Ralnono.XL.XLHelper xlHelper = new Ralnono.XL.XLHelper();
 
             xlHelper.OpenDocument();
             xlHelper.SetFontBaseProperties(8);
             xlHelper.UseCellWidthPercentages = false;
             xlHelper.CaseFileName = caseFileName;
-            string status = BowTieReportSectionBase.GetUniqueTempFileName() + xlHelper.FileExtension;
+            string status = BowTieReportSectionBase.GenerateOutputFileName() + xlHelper.FileExtension;
 
             ExportDataIntoWorkbook(bowTieCaseFile, caseFileName, xlHelper);
             
             // The workbook must be saved before the shell opens the file.
             xlHelper.SaveDocument(status);
-            BowTieReportSectionBase.ShellExecWithWorkaround(status);
+            BowTieReportSectionBase.FinishReport(status);
         }
 
         private void ExportDataIntoWorkbook(BowTieCaseFile bowTieCaseFile, string caseFileName,
@@ -97,7 +97,7 @@ namespace BowTieReports {
                     }
                 }
             } else if (FillOuts != null && Questionnaires == null) {
-                Questionnaires = BowTieReportSectionBase.GetUniqueQuestionnairesByFillOuts(FillOuts);
+                Questionnaires = BowTieReportSectionBase.GetQuestionnairesOfFillOuts(FillOuts);
             }
             // Questions shared by several questionnaires appear once, in first-seen order, so each
             // gets a single row.

@@ -20,7 +20,7 @@ namespace BowTieReports
         /// <summary>
         /// Binds the report to whichever case file is active when the instance is created.
         /// </summary>
-        private QuestionnaireResultsReport() : this(BowTieReportSectionBase.GetActiveCaseFile())
+        private QuestionnaireResultsReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
         public QuestionnaireResultsReport(BowTieCaseFile caseFile) : base(caseFile)
@@ -35,21 +35,21 @@ namespace BowTieReports
         {
             GenerateReport();
         }
-        public override string SubTitleResourceKey
+        public override string Title
         {
             get
             {
                 return ReportStrings.RptQuestionnaires_QuestionnaireSResults;
             }
         }
-        public override string ReportTitle
+        public override string Category
         {
             get
             {
                 return StringTable.GetResourceString(390764);
             }
         }
-        public override string ReportNote
+        public override string Description
         {
             get
             {
@@ -66,7 +66,7 @@ namespace BowTieReports
                 };
             }
         }
-        public override string FileNameTemplate
+        public override string ReportName
         {
             get
             {
@@ -105,11 +105,11 @@ namespace BowTieReports
 		private void WriteReport(Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, string caseFileTitle)
 		{
 			Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-			string fileName = BowTieReportSectionBase.GetReportFilePath() + docx.FileExtension;
+			string fileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.CaseFileName = caseFileTitle;
-			docx.SubTitle = (caseFile.ToTerm(this.SubTitleResourceKey));
+			docx.SubTitle = (caseFile.ToTerm(this.Title));
 			docx.SetFontBaseProperties(9f);
-			DocxHelperFactory.ApplyHeaderAndFooter(docx, true);
+			DocxHelperFactory.InitializeDocument(docx, true);
 			docx.SetFont(docx.FontHeader1);
 			docx.Write(docx.SubTitle);
 			docx.NewLine();
@@ -156,7 +156,7 @@ namespace BowTieReports
 				}
 			}
 			docx.SaveDocument(fileName);
-			BowTieReportSectionBase.OpenReportFile(fileName);
+			BowTieReportSectionBase.FinishReport(fileName);
 		}
 		private void WriteQuestionnaire(Tordaza.BowTieXP.Data.BowTieCaseFile   caseFile, Ralnono.OpenXml.Docx.DocxHelper     docx, Tordaza.BowTieXP.Data.Questionnaire questionnaire, bool newPage)
 		{

@@ -19,7 +19,7 @@ namespace BowTieReports
 	public sealed class HazardActionReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
 	{
 		#region Constructor
-		private HazardActionReport() : this(BowTieReportSectionBase.CaseFileProvider()) { }
+		private HazardActionReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 		#endregion Constructor
 
 		#region C'tor
@@ -31,12 +31,12 @@ namespace BowTieReports
 		#endregion Properties
 
 		#region BowTieReport
-		public override string TitleResourceKey { get { return ReportStrings.RptActiontOfHazards_ActionMOfASelectionOfHazardM; } }
-		public override string DisplayName { get { return ReportStrings.RptRailHazardActions_hToToolTipAppend; } }
-		public override string Footnote { get { return string.Empty; } }
+		public override string Title { get { return ReportStrings.RptActiontOfHazards_ActionMOfASelectionOfHazardM; } }
+		public override string Category { get { return ReportStrings.RptRailHazardActions_hToToolTipAppend; } }
+		public override string Description { get { return string.Empty; } }
 		public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; } }
-		public override string FileNamePrefix { get { return ReportStrings.RptHazardAction_ReportDescriptionMinSelectedHazardsInSelectedBarriersMax; } }
-		public override void Generate()
+		public override string ReportName { get { return ReportStrings.RptHazardAction_ReportDescriptionMinSelectedHazardsInSelectedBarriersMax; } }
+		public override void GenerateReport()
 		{
 			Report(CaseContext, CaseFileTitle);
 		}
@@ -59,12 +59,12 @@ namespace BowTieReports
 			// Reset on every run so the first group written after the title gets a line break and
 			// each later group gets a page break, even when Generate runs twice.
 			_firstPagesOfSections = true;
-			DocxHelper docx = DocxHelperFactory.NewDocxHelper();
-			string elastiFilename = BowTieReportSectionBase.WorkingFileName() + docx.FileExtension;
+			DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
+			string elastiFilename = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.CaseFileName = caseFileTitle;
-			docx.SubTitle = caseFile.ToTerm(TitleResourceKey);
+			docx.SubTitle = caseFile.ToTerm(Title);
 			docx.SetFontBaseProperties(9f);
-			DocxHelperFactory.SetupDocxHelperHFText(docx,false);
+			DocxHelperFactory.InitializeDocument(docx,false);
 			docx.SetFont(docx.FontHeader1);
 			docx.Write(docx.SubTitle);
 			docx.NewLine();
@@ -83,7 +83,7 @@ namespace BowTieReports
 					}
 				}
 			}
-			List<BowTieGroup> groupsWithSelectedHazards = BowTieGroupsWithSelectedHazards(SelectedHazards);
+			List<BowTieGroup> groupsWithSelectedHazards = GetBowTieGroups(SelectedHazards);
 			List<Tordaza.BowTieXP.Data.Action> actions = Tordaza.BowTieXP.Data.Action.CollectActions(caseFile);
 			Dictionary<Hazard, List<Tordaza.BowTieXP.Data.Action>> actionsByHazard = new Dictionary<Hazard, List<Tordaza.BowTieXP.Data.Action>>();
 			// Every selected hazard gets an empty list first, so the indexer below and
@@ -121,11 +121,11 @@ namespace BowTieReports
 			{
 				docx.SetFont(docx.FontNormal);
 				docx.NewLine();
-				docx.Write(NoneText);
+				docx.Write(NoDataMessage);
 				docx.NewLine();
 			}
 			docx.SaveDocument(elastiFilename);
-			BowTieReportSectionBase.ViewDocumentInWordProcessor(elastiFilename);
+			BowTieReportSectionBase.FinishReport(elastiFilename);
 		}
 		private void ProcessBowTieGroup(BowTieCaseFile caseFile, DocxHelper docx, BowTieGroup rail, Dictionary<Hazard, List<Tordaza.BowTieXP.Data.Action>> actionsByHazard)
 		{
@@ -153,7 +153,7 @@ namespace BowTieReports
 			if (!foundActions)
 			{
 				docx.SetFont(docx.FontNormal);
-				docx.Write(NoneText);
+				docx.Write(NoDataMessage);
 				docx.NewLine();
 			}
 			else
@@ -178,7 +178,7 @@ namespace BowTieReports
 			if (!foundActions)
 			{
 				docx.SetFont(docx.FontNormal);
-				docx.Write(NoneText);
+				docx.Write(NoDataMessage);
 				docx.NewLine();
 			}
 			else
@@ -186,7 +186,7 @@ namespace BowTieReports
 				// Sorts the stored list in place, so the dictionary keeps the sorted order.
 				actionsByHazard[hazard].Sort(new ActionComparer());
 				foreach (Tordaza.BowTieXP.Data.Action action in actionsByHazard[hazard])
-				{ ProcessMitigation(caseFile, docx, action); }
+				{ WriteAction(caseFile, docx, action); }
 			}
 		}
 		/// <summary>
@@ -211,7 +211,7 @@ namespace BowTieReports
 	public sealed class TripodIncidentReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
 	{
 		#region Constructor
-		private TripodIncidentReport() : this(BowTieReportSectionBase.CaseFileProvider()) { }
+		private TripodIncidentReport() : this(BowTieReportSectionBase.CreateEmptyCaseFile()) { }
 		#endregion Constructor
 
 
@@ -226,12 +226,12 @@ namespace BowTieReports
 
 
 		#region BowTieReport
-		public override string TitleResourceKey { get { return ReportStrings.RptIncidentTripodBRFCharts_BrfCodeSProfile; } }
-		public override string DisplayName { get { return ReportStrings.RptBrfCodesProfileOfSelectedIncidents_hToToolTipAppend + BowTieCaseFile.LicenseEnum.Tripod.ToString(); } }
-		public override string Footnote { get { return string.Empty; } }
+		public override string Title { get { return ReportStrings.RptIncidentTripodBRFCharts_BrfCodeSProfile; } }
+		public override string Category { get { return ReportStrings.RptBrfCodesProfileOfSelectedIncidents_hToToolTipAppend + BowTieCaseFile.LicenseEnum.Tripod.ToString(); } }
+		public override string Description { get { return string.Empty; } }
 		public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Tripod }; } }
-		public override string FileNamePrefix { get { return ReportStrings.RptTripodBRFNoOfIncidentsWithEachBRFCode_BRFCodeSProfile; } }
-		public override void Generate()
+		public override string ReportName { get { return ReportStrings.RptTripodBRFNoOfIncidentsWithEachBRFCode_BRFCodeSProfile; } }
+		public override void GenerateReport()
 		{
 			Report(CaseContext, CaseFileTitle);
 		}
@@ -250,12 +250,12 @@ namespace BowTieReports
 		#region Methods
 		private void Report(BowTieCaseFile caseFile, string caseFileTitle)
 		{
-			DocxHelper docx = DocxHelperFactory.NewDocxHelper();
-			string elastiFilename = BowTieReportSectionBase.WorkingFileName() + docx.FileExtension;
+			DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
+			string elastiFilename = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.SetFontBaseProperties(8f);
 			docx.CaseFileName = caseFileTitle;
-			docx.SubTitle = caseFile.ToTerm(TitleResourceKey);
-			DocxHelperFactory.SetupDocxHelperHFText(docx,true);
+			docx.SubTitle = caseFile.ToTerm(Title);
+			DocxHelperFactory.InitializeDocument(docx,true);
 			if (TripodDiagrams == null)
 			{
 				TripodDiagrams = new List<IncidentDiagram>();
@@ -273,12 +273,12 @@ namespace BowTieReports
 			bool foundData = profile.Keys.Count > 0;
 			if (foundData)
 			{
-				InsertInformativeContents(docx, caseFile, profile, caseFile.ToTerm(TitleResourceKey));
+				InsertInformativeContents(docx, caseFile, profile, caseFile.ToTerm(Title));
 			}
 			else
 			{
 				docx.NewLine();
-				WriteTableHeader(ReportStrings.Report_Result, NoneText, 10, docx);
+				WriteResultLine(ReportStrings.Report_Result, NoDataMessage, 10, docx);
 			}
 			// One diagram is named inline. Several are listed in a table with their incident date.
 			// None writes nothing.
@@ -310,7 +310,7 @@ namespace BowTieReports
 				}
 			}
 			docx.SaveDocument(elastiFilename);
-			BowTieReportSectionBase.ViewDocumentInWordProcessor(elastiFilename);
+			BowTieReportSectionBase.FinishReport(elastiFilename);
 		}
 		private void InsertInformativeContents(DocxHelper docx, BowTieCaseFile caseFile, Dictionary<BrfCode, List<Entity>> counts, string tableTitle)
 		{
@@ -333,7 +333,7 @@ namespace BowTieReports
 			}
 			// Rendered at 1000x500 and inserted at 2000x1000, which keeps the 2:1 shape. Chart and
 			// image are both disposed when the block ends.
-			using (Chart chart = ChartDataPoints(new Size(1000, 500), tableTitle, dataPoints, null))
+			using (Chart chart = CreateChart(new Size(1000, 500), tableTitle, dataPoints, null))
 			using (Image image = ChartToImage(chart, ChartImageFormat.Png))
 			{
 				docx.NewLine();

@@ -15,7 +15,7 @@ namespace BowTieReports
         /// The parameterless constructor uses the default case file.
         /// </summary>
         private RiskMatrixReport()
-            : this(BowTieReportSectionBase.GetDefaultCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -34,12 +34,12 @@ namespace BowTieReports
             get { return ReportStrings.RptMatrixOrderedConsequences_Title; }
         }
 
-        public override string ReportName
+        public override string Category
         {
             get { return ReportStrings.Report_RiskAssessment; }
         }
 
-        public override string Notes
+        public override string Description
         {
             get { return ""; }
         }
@@ -49,7 +49,7 @@ namespace BowTieReports
             get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; }
         }
 
-        public override string Caption
+        public override string ReportName
         {
             get { return StringTable.GetResourceString(412359); }
         }
@@ -72,12 +72,12 @@ namespace BowTieReports
 
         private void BuildDocument(BowTieCaseFile caseFile, string caseFileTitle)
         {
-            DocxHelper writer = DocxHelperFactory.CreateDocumentWriter();
-            string filePath = BowTieReportSectionBase.GetValidDocFilePath() + writer.FileExtension;
+            DocxHelper writer = DocxHelperFactory.CreateDocxHelper();
+            string filePath = BowTieReportSectionBase.GenerateOutputFileName() + writer.FileExtension;
             writer.CaseFileName = caseFileTitle;
             writer.SubTitle = caseFile.ToTerm(ReportStrings.RptMatrixOrderedConsequences_SubTitle);
             writer.SetFontBaseProperties(7f);
-            DocxHelperFactory.ApplyStandardHeadersFooters(writer, false);
+            DocxHelperFactory.InitializeDocument(writer, false);
 
             // The first group starts on the current page; every later group starts on a new page.
             bool useNewPage = false;
@@ -100,7 +100,7 @@ namespace BowTieReports
                 }
             }
             writer.SaveDocument(filePath);
-            BowTieReportSectionBase.AddToTargetFiles(filePath);
+            BowTieReportSectionBase.FinishReport(filePath);
         }
 
         private void WriteHazardSection(BowTieCaseFile caseFile, DocxHelper writer, Hazard hazard)

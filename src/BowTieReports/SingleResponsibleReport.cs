@@ -12,13 +12,13 @@ namespace BowTieReports
     public sealed class SingleResponsibleReport : BowTieReportSectionBase, IHasTreeViewFilterTopLevelCriteria
     {
         #region Overrides
-        public override string ReportTitle { get { return ReportStrings.RptActivitiesBySingleResponsible_Title; } }
-        public override string ReportCategory { get { return General_ActivityOrThreatControls; } }
-        public override string ReportDescription { get { return ""; } }
+        public override string Title { get { return ReportStrings.RptActivitiesBySingleResponsible_Title; } }
+        public override string Category { get { return General_ActivityOrThreatControls; } }
+        public override string Description { get { return ""; } }
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; } }
-        public override string HelpTopic { get { return ReportStrings.Report_FileName_ActivitiesBySingleResponsible; } }
+        public override string ReportName { get { return ReportStrings.Report_FileName_ActivitiesBySingleResponsible; } }
 
-        public override void WriteReport()
+        public override void GenerateReport()
         {
             // Runs for whatever job title is currently set. It must not be null, since its
             // Description is read for the subtitle.
@@ -27,7 +27,7 @@ namespace BowTieReports
 
         void StartReport()
         {
-            WriteReport();
+            GenerateReport();
         }
 
         void ReStartReport()
@@ -35,12 +35,12 @@ namespace BowTieReports
             // Resets the selection to the case file's null job title before rewriting, so the
             // report then runs for that null value, not for the earlier choice.
             ResponsibleJobTitle = CaseContext.JobTitleNullValue;
-            WriteReport();
+            GenerateReport();
         }
         #endregion
 
         #region Constructors
-        private SingleResponsibleReport() : this(GetBowTieFileEditor())
+        private SingleResponsibleReport() : this(CreateEmptyCaseFile())
         {
         }
 
@@ -75,17 +75,17 @@ namespace BowTieReports
             // heading.
             string title1 = caseFileEditor.ToTerm(string.Format(ReportStrings.RptActivitiesBySingleResponsible_SubTitle, jobTitle.Description));
 
-            DocxHelper docx = DocxHelperFactory.GetNewDocxHelper();
-            string uri = GetPublicTemporaryDocumentPath() + docx.FileExtension;
+            DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
+            string uri = GenerateOutputFileName() + docx.FileExtension;
             docx.CaseFileName = caseFileTitle1;
             docx.SubTitle = title1;
             docx.SetFontBaseProperties(7f);
-            DocxHelperFactory.SetDocxHeaderFooter(docx, true);
+            DocxHelperFactory.InitializeDocument(docx, true);
             RptGenerateJobAndActivitiesFromHazard(caseFileEditor, docx, jobTitle, caseFileTitle1);
 
             //  Save the word document
             docx.SaveDocument(uri);
-            LaunchWordDocFileName(uri);
+            FinishReport(uri);
         }
         void RptGenerateJobAndActivitiesFromHazard(BowTieCaseFile caseFileEditor, DocxHelper report, JobTitle jobTitle, string caseFileTitle1)
         {

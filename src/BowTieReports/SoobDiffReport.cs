@@ -23,7 +23,7 @@ namespace BowTieReports
         #region Constructor
 
         private SoobDiffReport()
-            : this(BowTieReportSectionBase.MakeDummyCaseFile())
+            : this(BowTieReportSectionBase.CreateEmptyCaseFile())
         {
         }
 
@@ -37,7 +37,7 @@ namespace BowTieReports
 
         #region IReport overrides
 
-        public override string ReportTitle
+        public override string Title
         {
             get
             {
@@ -45,7 +45,7 @@ namespace BowTieReports
             }
         }
 
-        public override string ReportCategory
+        public override string Category
         {
             get
             {
@@ -53,7 +53,7 @@ namespace BowTieReports
             }
         }
 
-        public override string ReportNote
+        public override string Description
         {
             get { return ""; }
         }
@@ -79,7 +79,7 @@ namespace BowTieReports
         /// <summary>
         /// Uses whatever matrices and sections were last assigned through the properties.
         /// </summary>
-        public override void Generate()
+        public override void GenerateReport()
         {         
             // We dont need to validate anything here, since we fire the report through the comparer. However, we need to pass it the section. 
             ReportDiffsToDocx(m_LeftMatrix, m_RightMatrix, m_ComparisonResult);
@@ -152,10 +152,10 @@ namespace BowTieReports
             // properties must therefore be set before Generate runs.
             if (sobMatrix1 != null && sobMatrix2 != null && comparisonResult != null)
             {
-                DocxHelper docX = DocxHelperFactory.GetDocxFormatter();
+                DocxHelper docX = DocxHelperFactory.CreateDocxHelper();
 
                 // The file name comes from a unique temp path plus the formatter's own extension.
-                string outputfile = BowTieReportSectionBase.GetUniqueFilenameInTempDir() + docX.FileExtension;
+                string outputfile = BowTieReportSectionBase.GenerateOutputFileName() + docX.FileExtension;
                 
                 // We now reduce the section results down to the ones we are interested in. We don't want to print all
                 // Sections to our Report.
@@ -177,7 +177,7 @@ namespace BowTieReports
                 docX.CaseFileName = caseFileName1;
                 docX.SetFontBaseProperties(7);
 
-                DocxHelperFactory.WriteReportHeader(docX, true);
+                DocxHelperFactory.InitializeDocument(docX, true);
 
                 ArrayList filterInformation = new ArrayList();
                 filterInformation.Add("");
@@ -240,7 +240,7 @@ namespace BowTieReports
 
                 // The document must be saved before it can be opened.
                 docX.SaveDocument(outputfile);
-                ShowCreatedFile(outputfile);
+                FinishReport(outputfile);
             }
         }
 
@@ -273,7 +273,7 @@ namespace BowTieReports
                 widthOfPaddingCell = 10; // As long as we don't error. Show what we can at 10% width.
             }
             
-            Cell[] cells = docx.GetNewCells(numberOfCells); // First the paddings, then column width amongst each other
+            Cell[] cells = Cell.GetNewCells(numberOfCells); // First the paddings, then column width amongst each other
            
             // Set cell widths for the eventual data cells.
             if (recursionLevel > 0)
