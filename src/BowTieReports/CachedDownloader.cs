@@ -609,7 +609,7 @@ namespace BowTieReports
 				dialog.SaveCredentials = true;
 				dialog.RememberCredentials = true;
 				dialog.ShowRememberOption = true;
-				Form owner = CredentialsDialog.MainForm;
+				Form owner = CredentialsDialog.OwnerForm;
 
 				// Check InvokeRequired.
 				if (owner != null && owner.InvokeRequired)
