@@ -145,7 +145,7 @@ namespace ActionEnumeration
         private void button_NoDiagram_Click(object sender, EventArgs e)
         {
             if (checkBox_NeverCreateNewIncidents.Checked)
-                DefaultAnswers.AskToCreateNewIncidents[SuppressionKey] = DialogResult.No;
+                DefaultAnswers.Instance[SuppressionKey] = DialogResult.No;
             DialogResult = DialogResult.No;
         }
 

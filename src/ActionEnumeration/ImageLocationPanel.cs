@@ -135,7 +135,7 @@ namespace ActionEnumeration
 
         #region Component Designer generated code
         // the main UserControl as visible
-        Tordaza.Windows.Forms.ImageLocationPickerControl pictureBox;
+        Tordaza.Windows.Forms.MapLocationPickerControl pictureBox;
         IContainer components = null;
 
 
@@ -159,7 +159,7 @@ namespace ActionEnumeration
         void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ImageLocationPanel));
-            this.pictureBox = new Tordaza.Windows.Forms.ImageLocationPickerControl();
+            this.pictureBox = new Tordaza.Windows.Forms.MapLocationPickerControl();
             this.SuspendLayout();
             // 
             // pictureBox1

@@ -23,7 +23,7 @@ namespace ActionEnumeration
 
         private EditorHelper entityEditorHelper;
         private Button btnChangePicture;
-        private ImageLocationPickerControl imgvwPlanDrawing;
+        private MapLocationPickerControl imgvwPlanDrawing;
         private Button btnFitPictureToPanel;
         private ToolTip toolTipMain;
         private Panel pnlDrawing;
@@ -429,7 +429,7 @@ namespace ActionEnumeration
             this.components = new Container();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(PlotPlanEditorControl));
             this.btnChangePicture = new Button();
-            this.imgvwPlanDrawing = new ImageLocationPickerControl();
+            this.imgvwPlanDrawing = new MapLocationPickerControl();
             this.btnFitPictureToPanel = new Button();
             this.toolTipMain = new ToolTip(this.components);
             this.pnlDrawing = new Panel();

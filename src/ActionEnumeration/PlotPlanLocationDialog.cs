@@ -22,7 +22,7 @@ namespace ActionEnumeration
 
         private global::System.Windows.Forms.Button cancelButton;
         private global::System.Windows.Forms.Button okButton;
-        private global::Tordaza.Windows.Forms.ImageLocationPickerControl locationPicker;
+        private global::Tordaza.Windows.Forms.MapLocationPickerControl locationPicker;
         private global::System.Windows.Forms.Button centerButton;
         private global::System.Windows.Forms.ToolTip toolTip;
         private global::System.Windows.Forms.Label instructionLabel;
@@ -327,7 +327,7 @@ namespace ActionEnumeration
             toolTip
                 = new global::System.Windows.Forms.ToolTip(components);
 
-            locationPicker = new global::Tordaza.Windows.Forms.ImageLocationPickerControl();
+            locationPicker = new global::Tordaza.Windows.Forms.MapLocationPickerControl();
 
             clearButton = new System.Windows.Forms.Button();
 

@@ -34,6 +34,8 @@ namespace Tordaza.Windows.Forms
         /// </summary>
         static private PointDataCollection mapData;
         bool mapLoaded = false;
+        bool showsImage = false;
+        Image image;
         SizeF nativeSize = SizeF.Empty;
 
         bool isMouseMoved = false;
@@ -125,12 +127,12 @@ namespace Tordaza.Windows.Forms
 
         private void MapDrawingControl_SizeChanged(object sender, EventArgs e)
         {
-            Center();
+            if (CenterAfterResizing) Center();
         }
 
         private void MapDrawingControl_MouseMove(object sender, MouseEventArgs e)
         {
-            if (mapData == null) return;
+            if (!HasValidImageLoaded) return;
 
             if (isMouseDown)
             {
@@ -191,7 +193,7 @@ namespace Tordaza.Windows.Forms
         /// <param name="scale"></param>
         public void ZoomAroundSelected(float scale = -1)
         {
-            if (mapData == null) return;
+            if (!HasValidImageLoaded) return;
             if (nativeSize.Width == 0) return;
             if (nativeSize.Height == 0) return;
             // With no selection, this falls back to the fit-to-control view.
@@ -231,13 +233,13 @@ namespace Tordaza.Windows.Forms
 
         private void MapDrawingControl_MouseUp(object sender, MouseEventArgs e)
         {
-            if (mapData == null) return;
+            if (!HasValidImageLoaded) return;
 
             isMouseDown = false;
 
             // Only a press-and-release without a drag counts as a pick. Point.Empty means "no
             // position", so a click exactly at pixel (0,0) picks nothing.
-            if (mapData != null &&
+            if (HasValidImageLoaded &&
                 AllowPickLocation &&
                 !isMouseMoved &&
                 lastMovePos != Point.Empty)
@@ -264,7 +266,7 @@ namespace Tordaza.Windows.Forms
 
         private void MapDrawingControl_MouseDown(object sender, MouseEventArgs e)
         {
-            if (mapData == null) return;
+            if (!HasValidImageLoaded) return;
 
             isMouseMoved = false;
             isMouseDown = true;
@@ -274,7 +276,7 @@ namespace Tordaza.Windows.Forms
 
         private void MapDrawingControl_MouseWheel(object sender, MouseEventArgs e)
         {
-            if (mapData == null) return;
+            if (!HasValidImageLoaded) return;
 
             int sign = e.Delta > 0 ? 1 : -1;
             Point center = new Point(e.X, e.Y);
@@ -340,7 +342,7 @@ namespace Tordaza.Windows.Forms
 
         public void Center()
         {
-            if (mapData == null) return;
+            if (!HasValidImageLoaded) return;
             if (nativeSize.Width <= 0) return;
             if (nativeSize.Height <= 0) return;
 
@@ -409,9 +411,9 @@ namespace Tordaza.Windows.Forms
             float renderScale = CurrentScale();
             if (!renderScale.IsValidFloat() || renderScale < 0) return;
 
-            if (mapData == null) return;
+            if (!HasValidImageLoaded) return;
             if (!nativeSize.IsValidSize()) return;
-            if (mapData.Data.Count == 0) return;
+            if (image == null && mapData.Data.Count == 0) return;
 
             G.Clear(Color.Gray);
 
@@ -433,6 +435,13 @@ namespace Tordaza.Windows.Forms
             // drawn.
             float transitionScale = 0.6f;
 
+            if (image != null)
+            {
+                G.Transform = matrix;
+                G.DrawImage(image, new RectangleF(PointF.Empty, nativeSize));
+                G.ResetTransform();
+            }
+            else
             foreach (var value in mapData.Data)
             {
                 switch (value.CssClass)
@@ -513,7 +522,7 @@ namespace Tordaza.Windows.Forms
 
         public Bitmap GetCurrentImage()
         {
-            if (mapData == null) return null;
+            if (!HasValidImageLoaded) return null;
 
             Bitmap bmp = new Bitmap(this.Width, this.Height);
             using (Graphics g = Graphics.FromImage(bmp))
@@ -616,7 +625,29 @@ namespace Tordaza.Windows.Forms
             return pnt;
         }
 
-        public bool HasValidImageLoaded { get { return mapData != null; } }
+        public bool HasValidImageLoaded { get { return showsImage ? image != null : mapData != null; } }
+
+        /// <summary>
+        /// Refits the view to the control whenever its size changes.
+        /// </summary>
+        public bool CenterAfterResizing { get; set; } = true;
+
+        /// <summary>
+        /// Setting an image (even null) makes the control pick points on that image in place of
+        /// the world map; its pixels are the map units.
+        /// </summary>
+        public Image Image
+        {
+            get { return image; }
+            set
+            {
+                showsImage = true;
+                image = value;
+                nativeSize = value == null ? SizeF.Empty : new SizeF(value.Width, value.Height);
+                Center();
+                Invalidate();
+            }
+        }
 
         public bool HasValidSelectedLocation { get; private set; }
 
@@ -703,7 +734,7 @@ namespace Tordaza.Windows.Forms
 
         private void MapLocationPickerControl_Load(object sender, EventArgs e)
         {
-            MakeSureMapIsLoaded();
+            if (!showsImage) MakeSureMapIsLoaded();
         }
 
         protected override void Dispose(bool disposing)
