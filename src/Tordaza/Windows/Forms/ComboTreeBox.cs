@@ -187,6 +187,7 @@ namespace Tordaza.Windows.Forms
                 dropDown.Items.Add(host);
                 dropDown.Closed += (s, e) => Invalidate();
             }
+            treeView.Font = Font;
             treeView.BeginUpdate();
             treeView.Nodes.Clear();
             TreeNode selected = null;
