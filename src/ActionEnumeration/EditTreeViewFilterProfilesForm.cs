@@ -28,7 +28,7 @@ namespace ActionEnumeration {
 		private Label _ProfilesLabel;
 
 		private Panel _FilterTopPanel;
-		private Splitter _Splitter;
+		private System.Windows.Forms.Splitter _Splitter;
 		private Panel _FilterBottomPanel;
 
 		private bool _FilteringExpanded = true;

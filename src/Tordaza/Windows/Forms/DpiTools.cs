@@ -80,6 +80,7 @@ namespace Tordaza.Windows.Forms
         public static int From96Dpi(Control control, int value) => From96Dpi(DpiOf(control), value);
         public static float From96Dpi(Control control, float value) => From96Dpi(DpiOf(control), value);
         public static Size From96Dpi(Control control, Size value) => From96Dpi(DpiOf(control), value);
+        public static Point From96Dpi(Control control, Point value) => From96Dpi(DpiOf(control), value);
 
         public static int To96Dpi(Control control, int value) => (int)Math.Round(value * 96f / DpiOf(control));
         public static float To96Dpi(Control control, float value) => value * 96f / DpiOf(control);
@@ -226,6 +227,10 @@ namespace Tordaza.Windows.Forms
         public static int From96Dpi(this Control control, int value) => DpiTools.From96Dpi(control, value);
         public static float From96Dpi(this Control control, float value) => DpiTools.From96Dpi(control, value);
         public static Size From96Dpi(this Control control, Size value) => DpiTools.From96Dpi(control, value);
+        public static Point From96Dpi(this Control control, Point value) => DpiTools.From96Dpi(control, value);
+        public static int To96Dpi(this Control control, int value) => DpiTools.To96Dpi(control, value);
+        public static float To96Dpi(this Control control, float value) => DpiTools.To96Dpi(control, value);
+        public static void FixFormIcon(this Form form, int size) => DpiTools.FixFormIcon(form, size);
 
         public static void UpdateOptionalImageFromSvg(this Control control, int size, int? dpi = null) => DpiTools.UpdateOptionalImageFromSvg(control, size, dpi);
 
