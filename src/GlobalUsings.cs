@@ -2,3 +2,4 @@
 global using ActionEnumeration;
 global using BowTieReports;
 global using StringTable = ActionEnumeration.StringTable;
+global using static Tordaza.Windows.Forms.DpiControlExtensions;

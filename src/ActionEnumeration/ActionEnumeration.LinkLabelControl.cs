@@ -18,7 +18,7 @@ namespace ActionEnumeration
 			InitializeComponent();
 			// Applies the image for the starting DPI, because RescaleConstantsForDpi only runs
 			// when the DPI later changes.
-			UpdateImages(DeviceDpi, DeviceDpi);
+			UpdateImages(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 		protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)

@@ -53,8 +53,8 @@ namespace ActionEnumeration
          buttonDel.FlatAppearance.MouseOverBackColor = Color.LightYellow;
          buttonXLSX.FlatAppearance.MouseOverBackColor = Color.LightYellow;
 
-         deviceDPI = this.DeviceDpi;
-         RescaleImages(DeviceDpi, DeviceDpi);
+         deviceDPI = this.GetDeviceDpi();
+         RescaleImages(this.GetDeviceDpi(), this.GetDeviceDpi());
       }
 
      

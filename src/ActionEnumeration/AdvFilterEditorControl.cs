@@ -50,7 +50,7 @@ namespace ActionEnumeration
 
             // Renders icons at the current DPI once. Later DPI changes arrive through
             // RescaleConstantsForDpi.
-            AdjustDpi(this.DeviceDpi, this.DeviceDpi);
+            AdjustDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
             // Fills the preset list and enables the drop-down only if at least one preset exists.
             LoadFilterSettingsEnabled();
         }

@@ -23,16 +23,18 @@ namespace ActionEnumeration
       mAppTitle = Text;
       // Runs the DPI hook once for the starting DPI, since OnDpiChanged fires only on a later
       // change.
-      OnThisDeviceDpiChanged(DeviceDpi, DeviceDpi);
+      OnThisDeviceDpiChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
     }
     #endregion
 
     #region "DPI stuff"
+#if !MONO
     protected override void OnDpiChanged(System.Windows.Forms.DpiChangedEventArgs e)
     {
       base.OnDpiChanged(e);
       OnThisDeviceDpiChanged(e.DeviceDpiOld, e.DeviceDpiNew);
     }
+#endif
 
     private void OnThisDeviceDpiChanged(int oldDpi, int newDpi)
     {

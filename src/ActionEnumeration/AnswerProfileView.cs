@@ -35,7 +35,7 @@ namespace ActionEnumeration
             _detailsForm.GoToDefinitionRequested += OnDetailsFormGoToDefinitionRequested;
             // Must follow InitializeComponent, which creates the list view and context menu used
             // here.
-            ApplyDpiScaling(DeviceDpi, DeviceDpi); // initialize
+            ApplyDpiScaling(this.GetDeviceDpi(), this.GetDeviceDpi()); // initialize
         }
 
 

@@ -56,7 +56,7 @@ namespace ActionEnumeration
 
             // Initial pass at the current DPI. Later DPI changes come through
             // RescaleConstantsForDpi.
-            UpdateDpiImages(DeviceDpi, DeviceDpi);
+            UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)

@@ -47,7 +47,7 @@ namespace ActionEnumeration
             InitializeComponent();
             CommandManager.Inst.TransactionBegun += CommandManager_TransactionBegun;
             CommandManager.Inst.TransactionEnded += CommandManager_TransactionEnded;
-            UpdateDpiImages(this.DeviceDpi, this.DeviceDpi);
+            UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace ActionEnumeration
     {
       InitializeComponent();
       controlTags.Add(descriptionBox, StringTable.GetResourceString(14444));
-      UpdateDpiImages(DeviceDpi, DeviceDpi);
+      UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
     }
     
     

@@ -39,7 +39,7 @@ namespace ActionEnumeration
             this.InitializeList();
             // RescaleConstantsForDpi only runs when the DPI changes, so the icons are built here
             // once for the starting DPI.
-            this.UpdateImagesForDpi(this.DeviceDpi, this.DeviceDpi);
+            this.UpdateImagesForDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         /// <inheritdoc/>

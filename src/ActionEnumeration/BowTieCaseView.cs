@@ -14,7 +14,7 @@ namespace ActionEnumeration {
       AutoScaleMode = AutoScaleMode.Dpi;
       AutoScaleMode = AutoScaleMode.Inherit;
       InitializeTiles();
-      UpdateSpacing(DeviceDpi, DeviceDpi);
+      UpdateSpacing(this.GetDeviceDpi(), this.GetDeviceDpi());
     }
     protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew) {
       base.RescaleConstantsForDpi(deviceDpiOld, deviceDpiNew);

@@ -195,7 +195,7 @@ namespace ActionEnumeration
       InitializeComponent();
       InitializeDiagram();
       // Old and new DPI are the same here because this is the first scaling, not a rescale.
-      ApplyDpiScaling(DeviceDpi, DeviceDpi);
+      ApplyDpiScaling(this.GetDeviceDpi(), this.GetDeviceDpi());
       SyncControlsFromOptions();
       // From here on, every settings change copies the settings onto the controls again.
       ApplicationSettings.Instance.Changed += new EventHandler(OnDataChanged);
@@ -311,10 +311,10 @@ namespace ActionEnumeration
 
     /// <summary>
     /// Recomputes the pixel-based constants which affect layout dependent
-    /// upon the value of <see cref="DeviceDpi"/>.
+    /// upon the value of <see cref="this.GetDeviceDpi()"/>.
     /// </summary>
-    /// <param name="deviceDpiOld">Iff rescaling this is the old value of <see cref="DeviceDpi"/> otherwise the same as <paramref name="deviceDpiNew"/>.</param>
-    /// <param name="deviceDpiNew">The new value of <see cref="DeviceDpi"/>.</param>
+    /// <param name="deviceDpiOld">Iff rescaling this is the old value of <see cref="this.GetDeviceDpi()"/> otherwise the same as <paramref name="deviceDpiNew"/>.</param>
+    /// <param name="deviceDpiNew">The new value of <see cref="this.GetDeviceDpi()"/>.</param>
     private void ApplyDpiScaling(int deviceDpiOld, int deviceDpiNew)
     {
       DpiTools.RenderToolStripIcons(legendPanel);

@@ -125,7 +125,7 @@ namespace ActionEnumeration
 
             // The constructor applies scaling once at the starting DPI, because
             // RescaleConstantsForDpi only runs when the DPI later changes.
-            ApplyDpiScaling(this.DeviceDpi, this.DeviceDpi);
+            ApplyDpiScaling(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         /// <summary>

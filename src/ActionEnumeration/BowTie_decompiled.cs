@@ -310,7 +310,7 @@ namespace ActionEnumeration
 			this.rangeSlider.SelectionChanged += new EventHandler(this.OnSliderSelectionChanged);
 			this.rangeSlider.EndSlide += new EventHandler(this.OnSliderEndSlide);
 			this.SetToolTips();
-			this.UpdateDpiImages(base.DeviceDpi, base.DeviceDpi);
+			this.UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 		protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)

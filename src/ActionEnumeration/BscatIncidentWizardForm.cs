@@ -87,12 +87,14 @@ namespace ActionEnumeration
         /// Only the header images are re-rendered at the new DPI. The static splash image keeps the
         /// scale it was first built at.
         /// </summary>
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
 
             ApplySvgBackgrounds();
         }
+#endif
 
         private void ApplySvgBackgrounds()
         {

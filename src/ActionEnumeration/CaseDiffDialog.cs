@@ -65,7 +65,7 @@ namespace ActionEnumeration
 			// run.
 			SetupForSelectOtherEntityMode(DiffTarget.None);
 
-			OnDpiChanged_UpdateOptionalImages(this.DeviceDpi, this.DeviceDpi);
+			OnDpiChanged_UpdateOptionalImages(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 		#endregion
 
@@ -98,11 +98,13 @@ namespace ActionEnumeration
 		#endregion
 
 		#region Form overrides
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e)
 		{
 			base.OnDpiChanged(e);
 			this.OnDpiChanged_UpdateOptionalImages(e.DeviceDpiOld, e.DeviceDpiNew);
 		}
+#endif
 
 		/// <summary>
 		/// Images are rebuilt at 16 px for the new DPI and may change the button width, so the

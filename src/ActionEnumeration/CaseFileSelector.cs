@@ -45,7 +45,7 @@ namespace ActionEnumeration
 
             // No rescaling has happened yet, so the current DPI serves as both the old and the new
             // value.
-            SizeUIControls(this.DeviceDpi, this.DeviceDpi);
+            SizeUIControls(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)

@@ -208,7 +208,7 @@ namespace ActionEnumeration {
 			// This also runs once at construction, with the current DPI as both old and new. It
 			// builds the initial icons, menu images and status image, so it must follow
 			// InitializeComponent.
-			ApplyDpiScaling(this.DeviceDpi, this.DeviceDpi);
+			ApplyDpiScaling(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 		public CheckoutSpec CurrentCheckout {
@@ -226,10 +226,12 @@ namespace ActionEnumeration {
 			}
 		}
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e) {
             base.OnDpiChanged(e);
             ApplyDpiScaling(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
         private void ApplyDpiScaling(int oldDpi, int newDpi)
         {
                 // The entity image list is fetched only at run time, never in the designer.

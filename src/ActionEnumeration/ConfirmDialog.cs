@@ -100,16 +100,18 @@ namespace ActionEnumeration
             Tordaza.Windows.Forms.DpiTools.PatchDpi(this);
             InitializeComponent();
             // Runs after InitializeComponent because it needs the buttons to exist.
-            UpdateDpiImages(DeviceDpi, DeviceDpi);
+            UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
             //初期化
             DialogResult = System.Windows.Forms.DialogResult.None;
         }
+#if !MONO
         protected override void OnDpiChanged(System.Windows.Forms.DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             // Button images are rebuilt after base handling whenever the window's DPI changes.
             UpdateDpiImages(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         private void UpdateDpiImages(int oldDpi, int newDpi)
         {

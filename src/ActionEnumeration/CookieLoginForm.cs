@@ -43,18 +43,20 @@ namespace ActionEnumeration
 
             // OnDpiChanged fires only on a change, so the icon and status image are set once here
             // at the starting DPI.
-            AdjustDpi(this.DeviceDpi, this.DeviceDpi);
+            AdjustDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         /// <summary>
         /// When Dpi Changed
         /// </summary>
         /// <param name="e">Args</param>
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             AdjustDpi(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         /// <summary>
         /// Adjust Dpi

@@ -48,15 +48,17 @@ namespace ActionEnumeration
 
 			// Reading Handle creates the window handle if needed; the 16-pixel checkbox images are
 			// rendered for the current DPI.
-			ReinitializeBitmaps(this.DeviceDpi, this.DeviceDpi);
+			ReinitializeBitmaps(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e)
 		{
 			base.OnDpiChanged(e);
 
 			ReinitializeBitmaps(e.DeviceDpiOld, e.DeviceDpiNew);
 		}
+#endif
 
 		private void ReinitializeBitmaps(int oldDpi, int newDpi)
 		{

@@ -52,7 +52,7 @@ namespace ActionEnumeration {
 			InitializeComponent();
 			ShowMostRecentOnly = false;
 			TryUpdateDateRange();
-			RescalePerSize(this.DeviceDpi, this.DeviceDpi);
+			RescalePerSize(this.GetDeviceDpi(), this.GetDeviceDpi());
 			this.VisibleChanged += new EventHandler(UserControl1_VisibleChanged);
 		}
 
@@ -64,7 +64,7 @@ namespace ActionEnumeration {
 			invoking = true;
 			UpdateDatesDisplay();
 			invoking = false;
-			RescalePerSize(this.DeviceDpi, this.DeviceDpi);
+			RescalePerSize(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 		private bool invoking;
@@ -110,10 +110,10 @@ namespace ActionEnumeration {
 		private void UserControl1_VisibleChanged(object sender, EventArgs e) {
 			// dpi starts at -1, so the first time the control is shown it always rescales. After
 			// that it rescales only when the DPI has changed.
-			if (this.Visible && dpi != this.DeviceDpi) {
-				dpi = this.DeviceDpi;
+			if (this.Visible && dpi != this.GetDeviceDpi()) {
+				dpi = this.GetDeviceDpi();
 
-				RescalePerSize(this.DeviceDpi, this.DeviceDpi);
+				RescalePerSize(this.GetDeviceDpi(), this.GetDeviceDpi());
 			}
 		}
 

@@ -19,7 +19,7 @@ namespace ActionEnumeration {
 
 		public DateTimeOffsetPicker() {
 			InitializeComponent();
-			RescaleConstantsForDpi(DeviceDpi, DeviceDpi);
+			RescaleConstantsForDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 		public DateTimeOffset Value {

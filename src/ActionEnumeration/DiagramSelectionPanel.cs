@@ -279,7 +279,7 @@ namespace ActionEnumeration
 
             this.InitializeUI();
 
-            this.RescaleConstants(this.DeviceDpi, this.DeviceDpi);
+            this.RescaleConstants(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         private void InitializeUI()

@@ -35,17 +35,19 @@ namespace ActionEnumeration
             // Assigned only after InitializeComponent, because the setter writes to the options
             // control, the combo box and the buttons.
             CurrentCaseFile = Config.Inst.CurrentFile;
-            ApplyDpiScaling(DeviceDpi, DeviceDpi);
+            ApplyDpiScaling(this.GetDeviceDpi(), this.GetDeviceDpi());
 
             // The dialog follows whichever case file becomes current while it stays open.
             Config.Inst.CurrentFileChanged += new EventHandler(Inst_CurrentFileChanged);
 		}
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
 	        base.OnDpiChanged(e);
             ApplyDpiScaling(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         private void ApplyDpiScaling(int pDpiOld, int pDpiNew)
         {

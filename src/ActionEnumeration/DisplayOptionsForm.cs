@@ -30,14 +30,16 @@ namespace ActionEnumeration
 			this.KeyDown += new KeyEventHandler(DisplayOptionsForm_KeyDown);
 			this.profilesList.KeyDown += new KeyEventHandler(DisplayOptionsForm_KeyDown);
 
-			UpdateDpi(this.DeviceDpi, this.DeviceDpi);
+			UpdateDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e)
 		{
 			base.OnDpiChanged(e);
 			UpdateDpi(e.DeviceDpiOld, e.DeviceDpiNew);
 		}
+#endif
 
 		/// <summary>
 		/// Menu icons are rendered again for each DPI change. The entity image list is skipped in

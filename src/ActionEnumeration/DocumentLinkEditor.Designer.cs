@@ -40,7 +40,7 @@ namespace ActionEnumeration
             this.InitializeShortcuts();
             txtPath_FilePath.ValueChanged
                      += new EventHandler(txtPath_FilePath_ValueChanged);
-            this.MethodForTestPurposes(this.DeviceDpi, this.DeviceDpi);
+            this.MethodForTestPurposes(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         private void InitializeShortcuts()

@@ -27,7 +27,7 @@ namespace ActionEnumeration
 
             // Sets the margin at creation, before any DPI change arrives. Old and new DPI are both
             // the current DPI because nothing has been rescaled yet.
-            UpdateSizeRelatedConstants( this.DeviceDpi, this.DeviceDpi );
+            UpdateSizeRelatedConstants( this.GetDeviceDpi(), this.GetDeviceDpi() );
         }
 
         /// <summary>

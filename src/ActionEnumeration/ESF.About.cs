@@ -108,6 +108,7 @@ namespace ActionEnumeration
 		/// Fonts are rebuilt from the form's rescaled Font, so the labels follow the new DPI
 		/// instead of keeping their fixed 8.25pt designer size.
 		/// </summary>
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e)
 		{
 			base.OnDpiChanged(e);
@@ -122,6 +123,7 @@ namespace ActionEnumeration
 			Label_ThirdPartyCredits.Font = font;
 			Label_CpmfEnabledStatus.Font = font;
 		}
+#endif
 
 		#endregion
 

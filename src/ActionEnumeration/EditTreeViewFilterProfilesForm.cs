@@ -64,12 +64,14 @@ namespace ActionEnumeration {
 
 			// This loads the button images for the starting DPI, since no DPI change event fires
 			// at construction.
-			OnDpiChanged(DeviceDpi, DeviceDpi);
+			OnDpiChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e) {
 			base.OnDpiChanged(e);
 			OnDpiChanged(e.DeviceDpiOld, e.DeviceDpiNew);
 		}
+#endif
 		private void OnDpiChanged(int oldDpi, int newDpi) {
 			_NewButton.UpdateOptionalImageFromSvg(16);
 			_CopyButton.UpdateOptionalImageFromSvg(16);

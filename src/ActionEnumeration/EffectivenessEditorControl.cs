@@ -65,7 +65,7 @@ namespace ActionEnumeration
             this.MouseLeave += new EventHandler(PerformancesEditControl_MouseLeave);
             clvListView.MouseLeave += new EventHandler(PerformancesEditControl_MouseLeave);
             this.LostFocus += new EventHandler(PerformancesEditControl_MouseLeave);
-            ClvListView_DpiChangedAfterParent(this.DeviceDpi, this.DeviceDpi);
+            ClvListView_DpiChangedAfterParent(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 

@@ -39,7 +39,7 @@ namespace ActionEnumeration
             Initialise();
             // The constructor applies the images at the starting DPI, because
             // RescaleConstantsForDpi runs only when the DPI changes.
-            OnDpiChanged(DeviceDpi, DeviceDpi);
+            OnDpiChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)

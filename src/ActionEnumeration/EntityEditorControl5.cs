@@ -69,7 +69,7 @@ namespace ActionEnumeration {
             // rendered.
             this.InitializeComponent();
             this.InitializeEditor();
-            this.UpdateDpiImages(this.DeviceDpi, this.DeviceDpi);
+            this.UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
         
         protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew) {

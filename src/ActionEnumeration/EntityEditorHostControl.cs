@@ -116,7 +116,7 @@ namespace ActionEnumeration
         {
             InitializeComponent();
             AddControls();
-            RescaleControlsForDpi(DeviceDpi, DeviceDpi);
+            RescaleControlsForDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
         #endregion
 

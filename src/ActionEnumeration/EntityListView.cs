@@ -35,7 +35,7 @@ namespace ActionEnumeration
 			InitializeComponent();
 			// This loads the image list at construction. RescaleConstantsForDpi reloads it after a
 			// DPI change.
-			HandleDpiChanged(DeviceDpi, DeviceDpi);
+			HandleDpiChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 		private static readonly Color SelectedForeColor = Color.Gray;

@@ -49,15 +49,17 @@ namespace ActionEnumeration
             m_clvListView1.SelectedItemsChanged += m_clvListView1_SelectedItemsChanged;
 
             // Loads the images for the DPI the form starts at.
-            AdjustDpiResources(this.DeviceDpi, this.DeviceDpi);
+            AdjustDpiResources(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             // Reloads the button images and the tree image list at the new DPI.
             AdjustDpiResources(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         private void AdjustDpiResources(int dpiOld, int dpiNew)
         {

@@ -46,16 +46,18 @@ namespace ActionEnumeration
 
             // Runs once with equal old and new DPI because OnDpiChanged only fires on later
             // changes, and images and the overlay need setting at start.
-            HandleDpiChanged(this.DeviceDpi, this.DeviceDpi);
+            HandleDpiChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
 
             HandleDpiChanged(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         private void HandleDpiChanged(int oldDpi, int newDpi)
         {

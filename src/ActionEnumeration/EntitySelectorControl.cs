@@ -63,7 +63,7 @@ namespace ActionEnumeration
             _dontDoFilter = false;
 
             // Refreshes the images at construction, passing the current DPI as both arguments.
-            UpdateDpiImages(this.DeviceDpi, this.DeviceDpi);
+            UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         private static readonly TextMatchOptions _searchOptions = new TextMatchOptions();

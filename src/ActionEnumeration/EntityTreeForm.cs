@@ -69,16 +69,18 @@ namespace ActionEnumeration
 
 			// The same DPI is passed twice so that icons and images are built for the current DPI
 			// on first creation.
-			OnDpiChanged(this.DeviceDpi, this.DeviceDpi);
+			OnDpiChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 		#endregion
 		#region Methods
 
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e)
 		{
 			base.OnDpiChanged(e);
 			OnDpiChanged(e.DeviceDpiOld, e.DeviceDpiNew);
 		}
+#endif
 
 		private void OnDpiChanged(int oldDeviceDpi, int newDeviceDpi)
 		{

@@ -262,7 +262,7 @@ namespace ActionEnumeration
 
             // The first pass uses the same old and new DPI to load the image list and the export
             // icon.
-            this.UpdateDpiDependentResources(this.DeviceDpi, this.DeviceDpi);
+            this.UpdateDpiDependentResources(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 		#endregion
 

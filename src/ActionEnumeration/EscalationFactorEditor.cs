@@ -29,7 +29,7 @@ namespace ActionEnumeration
             InitializeBindings();
             // The DPI override only runs when the DPI changes, so the button image is set once
             // here for the starting DPI.
-            UpdateDpiImages(DeviceDpi, DeviceDpi);
+            UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)

@@ -22,7 +22,7 @@ namespace ActionEnumeration {
             Tordaza.Windows.Forms.DpiTools.PatchDpi(this);
             InitializeComponent();
             SetUp(message, canContinue);
-            UpdateDpiImages(this.DeviceDpi, this.DeviceDpi);
+            UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
         public static void RunDpiAwareDialog() {
             Tordaza.Windows.Forms.DpiTools.RunAsDpiAware(() => new ExceptionDialog(StringTable.GetResourceString(501841), true));
@@ -30,10 +30,12 @@ namespace ActionEnumeration {
         /// <summary>
         /// Re-renders the icons at the new DPI.
         /// </summary>
+#if !MONO
         protected override void OnDpiChanged(System.Windows.Forms.DpiChangedEventArgs e) {
             base.OnDpiChanged(e);
             UpdateDpiImages(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
         private void UpdateDpiImages(int oldDpi, int newDpi) {
             Tordaza.Windows.Forms.DpiTools.FixFormIcon(this, 32);
             Tordaza.Windows.Forms.DpiControlExtensions.UpdateOptionalImageFromSvg(errorPictureBox, 28);

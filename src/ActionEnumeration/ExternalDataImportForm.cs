@@ -64,7 +64,7 @@ namespace ActionEnumeration {
 			radioButtonMatchByCode.Checked = !lastMatchById;
 			optionEventsEnabled = true;
 			UpdateControls();
-			UpdateImages(DeviceDpi, DeviceDpi);
+			UpdateImages(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 
@@ -72,10 +72,12 @@ namespace ActionEnumeration {
 		/// Shared across instances, because the answer depends only on the type.
 		/// </summary>
 		static Dictionary<Type, bool> hasCodeByType = new Dictionary<Type, bool>();
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e) {
 			base.OnDpiChanged(e);
 			UpdateImages(e.DeviceDpiOld, e.DeviceDpiNew);
 		}
+#endif
 		void UpdateImages(int oldDpi, int newDpi) {
 			DpiControlExtensions.UpdateOptionalImageFromSvg(buttonUpdate, 16);
 			DpiControlExtensions.UpdateOptionalImageFromSvg(buttonPreview, 16);

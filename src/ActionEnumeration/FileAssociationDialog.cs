@@ -20,9 +20,11 @@ namespace ActionEnumeration
                 LicenseManager2.Instance.GetLicenseName());
         }
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
         }
+#endif
     }
 }

@@ -57,7 +57,7 @@ namespace ActionEnumeration
 
             // Loads the image list for the current DPI at construction, and later DPI changes
             // arrive through RescaleConstantsForDpi.
-            _FillOutQuestionnaireEditor_Rescale(DeviceDpi, DeviceDpi);
+            _FillOutQuestionnaireEditor_Rescale(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
         #endregion
 

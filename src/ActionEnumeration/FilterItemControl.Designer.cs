@@ -23,7 +23,7 @@ namespace ActionEnumeration
             lblSelect.MouseLeave += FilterMenuItem_MouseLeave;
             lblSelect.Click += ButtonApply_Click;
 
-            ScaleConstants(DeviceDpi, DeviceDpi);
+            ScaleConstants(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         #endregion Constructor

@@ -12,14 +12,14 @@ namespace ActionEnumeration
         {
             InitializeComponent();
 
-            ScaleConstants(DeviceDpi, DeviceDpi);
+            ScaleConstants(this.GetDeviceDpi(), this.GetDeviceDpi());
             VisibleChanged += FilterMenu_VisibleChanged;
         }
 
         private void FilterMenu_VisibleChanged(object sender, EventArgs e)
         {
-            if (Visible && lastDpi != DeviceDpi)
-                ScaleConstants(lastDpi, DeviceDpi);
+            if (Visible && lastDpi != this.GetDeviceDpi())
+                ScaleConstants(lastDpi, this.GetDeviceDpi());
         }
 
         #region Common Adjustments for Different Font Sizes

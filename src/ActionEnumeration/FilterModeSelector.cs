@@ -18,7 +18,7 @@ namespace ActionEnumeration
             this.maxValue = Enum.GetValues(typeof(DiagramFilterMode)).Length - 1;
             this.trackBar1.SetRange(0, this.maxValue);
 
-            this.UpdateImages(DeviceDpi, DeviceDpi);
+            this.UpdateImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         readonly int maxValue;

@@ -56,14 +56,16 @@ namespace ActionEnumeration
             this.parms = parms;
             // The override only runs when the DPI changes, so the image is set once here for the
             // starting DPI.
-            this.OnDpiChanged(this.DeviceDpi, this.DeviceDpi);
+            this.OnDpiChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             this.OnDpiChanged(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         private void OnDpiChanged(int oldDpi, int newDpi)
         {

@@ -26,7 +26,7 @@ public sealed class GeoLocationEditor : UserControl
 	public GeoLocationEditor()
 	{
 		InitializeComponent();
-		UpdateDpiImages(base.DeviceDpi, base.DeviceDpi);
+		UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
 	}
 
 	protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)

@@ -54,7 +54,7 @@ namespace ActionEnumeration
             UpdateControlStates();
             // OnDpiChanged fires only on a change, so the image for the starting DPI is applied
             // here with old and new equal.
-            OnDeviceDpiChanged(DeviceDpi, DeviceDpi);
+            OnDeviceDpiChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         public GeoLocationPickerDialog(IHasGeoLocation iHasGeoLocation)
@@ -81,11 +81,13 @@ namespace ActionEnumeration
             ValidateLatLongChildren();
         }
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             OnDeviceDpiChanged(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace ActionEnumeration
 
 			// Passing the current DPI as both old and new renders the icons once at the starting
 			// scale.
-			OnDpiChangedAfterParent(this.DeviceDpi, this.DeviceDpi);
+			OnDpiChangedAfterParent(this.GetDeviceDpi(), this.GetDeviceDpi());
 			ResetListViews();
 			ResetGroupByListViews();
 			m_ignoreEvents = false;

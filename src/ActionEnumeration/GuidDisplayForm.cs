@@ -20,14 +20,16 @@ namespace ActionEnumeration
             DpiTools.PatchDpi(this);
             InitializeComponent();
             this.guidTextBox.Text = "";
-            UpdateImages(DeviceDpi, DeviceDpi);
+            UpdateImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             UpdateImages(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         void UpdateImages(int oldDpi, int newDpi)
         {

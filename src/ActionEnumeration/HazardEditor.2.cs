@@ -34,7 +34,7 @@ namespace ActionEnumeration
             InitializeComponentPostWinformDesigner();
             // RescaleConstantsForDpi runs only when the DPI changes, so the image is loaded once
             // here at the current DPI.
-            OnDpiChangedBeforeParent(DeviceDpi, DeviceDpi);
+            OnDpiChangedBeforeParent(this.GetDeviceDpi(), this.GetDeviceDpi());
             boolEditSetRisk.ValueChanged += new EventHandler(boolEditSetRisk_ValueChanged);
         }
 

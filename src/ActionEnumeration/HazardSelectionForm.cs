@@ -23,7 +23,7 @@ namespace ActionEnumeration
         {
             DpiTools.PatchDpi(this);
             InitializeComponent();
-            ApplyDpiChanges(DeviceDpi, DeviceDpi);
+            ApplyDpiChanges(this.GetDeviceDpi(), this.GetDeviceDpi());
             SuspendLayout();
             // Keeps the CheckedChanged handlers idle while the section boxes are filled in.
             // Without this, ValidateImportState would run while sectionCheckBoxesList is still
@@ -65,12 +65,14 @@ namespace ActionEnumeration
 
         #region DPI CODE
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
 
             base.OnDpiChanged(e);
             ApplyDpiChanges(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         private void ApplyDpiChanges(int oldDpi, int newDpi)
         {

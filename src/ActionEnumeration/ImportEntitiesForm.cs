@@ -45,7 +45,7 @@ namespace ActionEnumeration
 			this.InitializeComponent();
 
 			this.columnEntity.Text = ReportListViewIds.FormImportEntities_Entity;
-			this.UpdateDpiResources(DeviceDpi, DeviceDpi);
+			this.UpdateDpiResources(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 		protected override CreateParams CreateParams
@@ -61,11 +61,13 @@ namespace ActionEnumeration
 			}
 		}
 
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e)
 		{
 			base.OnDpiChanged(e);
 			this.UpdateDpiResources(e.DeviceDpiOld, e.DeviceDpiNew);
 		}
+#endif
 
 		private void UpdateDpiResources(int dpiOld, int dpiNew)
 		{

@@ -100,7 +100,7 @@ namespace ActionEnumeration
 			// SyncCheckedState writes to, and creates the grid that UpdateDragBehavior toggles.
 			InitializeComponent();
 			InitializeDiagram();
-			RenderToolStripIcons(DeviceDpi, DeviceDpi);
+			RenderToolStripIcons(this.GetDeviceDpi(), this.GetDeviceDpi());
 			SyncCheckedState();
 			ApplicationSettings.Instance.SettingsChanged += OnSettingsChanged;
 		}

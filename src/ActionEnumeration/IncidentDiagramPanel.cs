@@ -43,7 +43,7 @@ namespace ActionEnumeration
 
             // RescaleConstantsForDpi only runs when the DPI changes, so the add image is sized
             // once here for the DPI the control starts at.
-            RescaleImages(DeviceDpi, DeviceDpi);
+            RescaleImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         /// <summary>

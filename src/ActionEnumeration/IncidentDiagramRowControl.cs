@@ -48,7 +48,7 @@ namespace ActionEnumeration
             //
             // Set button images scaled for current device DPI
             //
-            this.ReloadIconsFilteredByDpi(this.DeviceDpi, this.DeviceDpi);
+            this.ReloadIconsFilteredByDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         // clean up any resources being used.
@@ -163,8 +163,8 @@ namespace ActionEnumeration
             //
             // Scale the row height and button widths for the device DPI
             //
-            int deviceDpi = DiagramSelectionPanel.Instance.DeviceDpi;
-            // Uses the DPI of the DiagramSelectionPanel instance, not this control's DeviceDpi; 33
+            int deviceDpi = DiagramSelectionPanel.Instance.GetDeviceDpi();
+            // Uses the DPI of the DiagramSelectionPanel instance, not this control's this.GetDeviceDpi(); 33
             // matches the designer row height at 96 DPI.
             this.Height = DpiTools.From96Dpi(deviceDpi, 33);
             //

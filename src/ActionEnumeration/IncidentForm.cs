@@ -122,11 +122,13 @@ namespace ActionEnumeration
             }
         }
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             ApplyDpi(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         private void ApplyDpi(int oldDpi, int newDpi)
         {

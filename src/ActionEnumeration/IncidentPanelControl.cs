@@ -22,7 +22,7 @@ namespace ActionEnumeration
 
             AutoScaleMode = AutoScaleMode.Inherit;
 
-            this.RescaleMyself(DeviceDpi, DeviceDpi);
+            this.RescaleMyself(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
         protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)
         {

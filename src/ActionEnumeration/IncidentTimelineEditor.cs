@@ -13,7 +13,7 @@ namespace ActionEnumeration {
 			InitializeComponent();
 			InitializeComponent2();
 
-			AdjustForDpi(DeviceDpi, DeviceDpi);
+			AdjustForDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
 			actorEdit.Button1Click += new EventHandler(DropDownAddChange);
 			actorEdit.Button2Click += new EventHandler(ReorderActors);
 

@@ -26,18 +26,20 @@ namespace ActionEnumeration
 
             DialogResult = DialogResult.None;
 
-            AdjustDpi(this.DeviceDpi, this.DeviceDpi);
+            AdjustDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         /// <summary>
         /// When Dpi Changed
         /// </summary>
         /// <param name="e">Args</param>
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             AdjustDpi(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         /// <summary>
         /// Adjust Dpi

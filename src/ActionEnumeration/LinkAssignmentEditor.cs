@@ -88,7 +88,7 @@ namespace ActionEnumeration
 
             // Loads the images for the starting DPI, because RescaleConstantsForDpi runs only when
             // the DPI changes later.
-            RescaleDpiDependentConstants(base.DeviceDpi, base.DeviceDpi);
+            RescaleDpiDependentConstants(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         #region Handling of DPI-dependent Constants

@@ -77,7 +77,7 @@ namespace ActionEnumeration {
             // the same handler.
             availableListView.Click += new System.EventHandler(listView_Click);
             linkedListView.listView.Click += new System.EventHandler(listView_Click);
-            UpdateDpiResources(this.DeviceDpi, this.DeviceDpi);
+            UpdateDpiResources(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
         protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew) {
             base.RescaleConstantsForDpi(deviceDpiOld, deviceDpiNew);

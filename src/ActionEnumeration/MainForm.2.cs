@@ -27,14 +27,16 @@ namespace ActionEnumeration
 			InitializeComponent();
 			// Fixes the icon once for the starting DPI; OnDpiChanged repeats this whenever the
 			// window moves to a monitor with another DPI.
-			UpdateDpi(this.DeviceDpi, this.DeviceDpi);
+			UpdateDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 		
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e)
 		{
 			base.OnDpiChanged(e);
 			UpdateDpi(e.DeviceDpiOld, e.DeviceDpiNew);
 		}
+#endif
 		
 		private void UpdateDpi(int oldDpi, int newDpi)
 		{

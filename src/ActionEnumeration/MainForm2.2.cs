@@ -45,7 +45,7 @@ namespace ActionEnumeration
 			RestoreStartupLayout(); 
 			// Passing the same DPI as both old and new gives an initial pass at the current screen
 			// DPI.
-			UpdateDpiResources(DeviceDpi, DeviceDpi);
+			UpdateDpiResources(this.GetDeviceDpi(), this.GetDeviceDpi());
 
 			BowTieReportSectionBase.DialogOwner = this;
         }
@@ -256,11 +256,13 @@ namespace ActionEnumeration
 			foreach (var content in DockItems.Where(MainForm2.CachedDelegates.UnparentedNodeFilter ?? (MainForm2.CachedDelegates.UnparentedNodeFilter = new System.Func<DockablePanel, bool>(MainForm2.CachedDelegates.Cache.HasNoParent)))) content.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Hidden); 
 		}
 
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e)
 		{
 			base.OnDpiChanged(e);
 			ApplyDpiScaling(e.DeviceDpiOld, e.DeviceDpiNew);
 		}
+#endif
  
 		private void ApplyDpiScaling(int oldDpi, int newDpi)
 		{

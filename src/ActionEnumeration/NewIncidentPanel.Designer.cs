@@ -21,7 +21,7 @@ namespace ActionEnumeration
             this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
             this.SetStyle(ControlStyles.DoubleBuffer, true);
             this.SetStyle(ControlStyles.ResizeRedraw, true);
-            UpdateSizeRelatedConstants(this.DeviceDpi, this.DeviceDpi);
+            UpdateSizeRelatedConstants(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         static Brush borderBrush = new SolidBrush(Color.DarkGray);

@@ -48,19 +48,21 @@ namespace ActionEnumeration
 
 			// OnDpiChanged fires only when the DPI changes, so the icon is fitted once here for
 			// the starting DPI.
-			OnMyDpiChanged(DeviceDpi, DeviceDpi);
+			OnMyDpiChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
 
 		}
 
 		//
 		//	Handle HDPI
 		//
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e)
 		{
 			base.OnDpiChanged(e);
 
 			OnMyDpiChanged(e.DeviceDpiOld, e.DeviceDpiNew);
 		}
+#endif
 
 		private void OnMyDpiChanged(int oldDpi, int newDpi)
 		{

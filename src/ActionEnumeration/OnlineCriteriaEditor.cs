@@ -43,7 +43,7 @@ namespace ActionEnumeration
             neNoMoreThanOfflineValue.TextChanged += new System.EventHandler(OnNumericUpDownZoomValueChanged);
             cbIsAvailable.CheckStateChanged += new EventHandler(OnIsAvailableStateChanged);
             this.SizeChanged += new EventHandler(OnUserControl_SizeChanged);
-            OnDeviceDpiChanged(DeviceDpi, DeviceDpi);
+            OnDeviceDpiChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
         #endregion
 

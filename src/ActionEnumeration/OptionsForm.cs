@@ -20,7 +20,7 @@ namespace ActionEnumeration
             InitializeComponent();
             // Must follow InitializeComponent because it fills controls that only exist after it.
             InitializeData();
-            HandleDpiChanged(DeviceDpi, DeviceDpi);
+            HandleDpiChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
             // Set after loading, so the box still shows and saves the stored value while disabled
             // in a remote session.
             cbReadMessageOnStartup.Enabled = !SystemInformation.TerminalServerSession;
@@ -28,11 +28,13 @@ namespace ActionEnumeration
             templateSettingsControl.TemplateChanged += new EventHandler(templateSettingsControl_TemplateChanged);
         }
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             HandleDpiChanged(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         private void HandleDpiChanged(int oldDpi, int newDpi)
         {

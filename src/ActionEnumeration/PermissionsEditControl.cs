@@ -37,7 +37,7 @@ namespace ActionEnumeration
 
             // The images and column widths are built once here. RescaleConstantsForDpi rebuilds
             // them when the DPI changes.
-            this.SetFormSize(this.DeviceDpi, this.DeviceDpi);
+            this.SetFormSize(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
 

@@ -70,7 +70,7 @@ namespace ActionEnumeration
 
             // Passing the current DPI as both old and new loads the button images once at startup.
             // RescaleConstantsForDpi reloads them when the DPI changes.
-            CommonControlsConstructor(DeviceDpi, DeviceDpi);
+            CommonControlsConstructor(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)

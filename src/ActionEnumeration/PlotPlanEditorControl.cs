@@ -68,7 +68,7 @@ namespace ActionEnumeration
             AddControlInfoBindings();
 
             // Setup optional icons.
-            DpiControlChanged(DeviceDpi, DeviceDpi);
+            DpiControlChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         /// <summary>

@@ -51,7 +51,7 @@ namespace ActionEnumeration
 
             DisableOkButton();
 
-            UpdateDpiImages(DeviceDpi, DeviceDpi);
+            UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         /// <summary>
@@ -79,15 +79,17 @@ namespace ActionEnumeration
             // OK stays disabled until a location is picked or the current one is cleared.
             DisableOkButton();
 
-            UpdateDpiImages(DeviceDpi, DeviceDpi);
+            UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             // The clear button's SVG icon is re-rendered whenever the DPI changes.
             UpdateDpiImages(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         private void UpdateDpiImages(int oldDpi, int newDpi)
         {

@@ -29,7 +29,7 @@ public sealed class PlotPlanLocationEditor : UserControl
 	public PlotPlanLocationEditor()
 	{
 		InitializeComponent();
-		UpdateDpiImages(base.DeviceDpi, base.DeviceDpi);
+		UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
 	}
 
 	protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)

@@ -40,19 +40,21 @@ namespace ActionEnumeration {
 			UpdateZoom();
 			// Renders the toolbar icons once for the starting DPI, since OnDpiChanged fires only
 			// when it later changes.
-			SyncDpi(this.DeviceDpi, this.DeviceDpi);
+			SyncDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 		/// <summary>
 		/// Called when the Form is changing scale.
 		/// </summary>
 		/// <param name="e"></param>
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e) {
 			// The base runs first so the form is rescaled before the toolbar icons are re-rendered
 			// for the new DPI.
 			base.OnDpiChanged(e);
 			SyncDpi(e.DeviceDpiOld, e.DeviceDpiNew);
 		}
+#endif
 
 		/// <summary>
 		/// Re-renders the toolstrip icons for the current scale.

@@ -55,13 +55,15 @@ namespace ActionEnumeration
 
 			// Called once with the current DPI so toolbar icons render at startup, not only after
 			// a later DPI change.
-			DpiChanged(this.DeviceDpi, this.DeviceDpi);
+			DpiChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e)
 		{
 			base.OnDpiChanged(e);
 			DpiChanged(e.DeviceDpiOld, e.DeviceDpiNew);
 		}
+#endif
 		private void DpiChanged(int oldDpi, int newDpi)
 		{
 			DpiTools.RenderToolStripIcons(toolStrip1);

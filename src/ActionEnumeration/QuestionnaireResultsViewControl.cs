@@ -67,7 +67,7 @@ namespace ActionEnumeration
 			SizeChanged += new EventHandler(Control_SizeChanged);
 
 			VisibleChanged += new EventHandler(Control_VisibleChanged);
-			UpdateDpi(DeviceDpi, DeviceDpi);
+			UpdateDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 		/// <summary>
@@ -84,7 +84,7 @@ namespace ActionEnumeration
 		{
 			if (Visible)
 			{
-				UpdateDpi(DeviceDpi, DeviceDpi);
+				UpdateDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
 				// Renders the icons again with the DPI in effect when the control is first shown,
 				// then unsubscribes so that later show and hide changes do not repeat it.
 				VisibleChanged -= new EventHandler(Control_VisibleChanged);

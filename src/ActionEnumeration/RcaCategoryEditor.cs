@@ -40,7 +40,7 @@ namespace ActionEnumeration
 
             // Passing the same DPI as both old and new makes construction take the same path as a
             // later DPI change.
-            InitSettingsRescaling(this.DeviceDpi, this.DeviceDpi);
+            InitSettingsRescaling(this.GetDeviceDpi(), this.GetDeviceDpi());
 
             // Button1 adds a new category and Button2 reorders the existing ones.
             categoryEdit.Button1Click += RootCauseCategoryEditor_Button1Click;

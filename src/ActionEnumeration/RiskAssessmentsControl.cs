@@ -133,7 +133,7 @@ namespace ActionEnumeration
         public RiskAssessmentsControl()
         {
             this.InitializeComponent();
-            this.UpdateDpiImages(this.DeviceDpi, this.DeviceDpi);
+            this.UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)

@@ -81,11 +81,13 @@ namespace ActionEnumeration
         private InlineEditHost activeCell = null;
         private IContainer components = null;
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             SetDpiVariables();
         }
+#endif
         private void SetDpiVariables()
         {
             // Sizes are given at 96 dpi and scaled to the current DPI. For example, 85 at 144 dpi

@@ -62,7 +62,7 @@ namespace ActionEnumeration
 			Text=CurrentSession.EntityUrls.ProdTitleAndVerStrPart;
             // The old and new DPI are equal here. The call renders the SVG images once at the
             // current DPI before the form is first shown.
-            UpdateImages(this.DeviceDpi, DeviceDpi); // required to correctly set initial state
+            UpdateImages(this.GetDeviceDpi(), this.GetDeviceDpi()); // required to correctly set initial state
 #pragma warning restore WFO5001
             
         }
@@ -71,10 +71,12 @@ namespace ActionEnumeration
         /// <summary>
         /// Images are rendered again whenever the form moves to a monitor with a different DPI.
         /// </summary>
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e) {
             base.OnDpiChanged(e);
             UpdateImages(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 #pragma warning restore WFO5001
 
         private void UpdateImages(int oldDPI, int newDPI) {

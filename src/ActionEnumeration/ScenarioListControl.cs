@@ -18,7 +18,7 @@ namespace ActionEnumeration
         {
             InitializeComponent();
             lblFilter.Text = StringTable.GetResourceString(3653);
-            UpdateImages(DeviceDpi, DeviceDpi);
+            UpdateImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
         #endregion
 

@@ -33,7 +33,7 @@ namespace ActionEnumeration
 			selectionTabsHolder = richTextBoxOutput.SelectionTabs;
 			// This calls DrawContent, but _singleModList is still null here. At this point it only
 			// clears the box.
-			RescaleForm(this.DeviceDpi, this.DeviceDpi);
+			RescaleForm(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 		// automatically re-scale for Hi-Dpi display

@@ -135,14 +135,16 @@ namespace ActionEnumeration
 
             // Applies the icon and image sizes for the starting DPI, since the override runs only
             // when the DPI changes.
-            OnDpiChanged(DeviceDpi, DeviceDpi);
+            OnDpiChanged(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             OnDpiChanged(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         private void OnDpiChanged(int dpiOld, int dpiNew)
         {

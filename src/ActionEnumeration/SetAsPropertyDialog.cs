@@ -37,11 +37,13 @@ namespace ActionEnumeration
             AttachListEvents();
         }
 
+#if !MONO
         protected override void OnDpiChanged(System.Windows.Forms.DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             UpdateFonts();
         }
+#endif
 
         /// <summary>
         /// The bold font is derived from Font, so it is rebuilt after a DPI change.

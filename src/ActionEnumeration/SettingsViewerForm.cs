@@ -42,14 +42,16 @@ namespace ActionEnumeration
             this.InitializeComponent();
 			this.Load += new System.EventHandler(this.Adv_Setting_Show_Load);
             FormClosing += SaveDialogWithAdvSetting_FormClosing;
-            UpdateImages(this.DeviceDpi, DeviceDpi); // required to update initial state
+            UpdateImages(this.GetDeviceDpi(), this.GetDeviceDpi()); // required to update initial state
 #pragma warning restore WFO5001
         }
 #pragma warning disable WFO5001
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e) {
             base.OnDpiChanged(e);
             UpdateImages(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 #pragma warning restore WFO5001
 
         private void UpdateImages(int oldDPI, int newDPI) {

@@ -71,15 +71,17 @@ namespace ActionEnumeration
 			InitializeComponent();
             // Replace the designer header images with SVG renders at 48 pixels. OnDpiChanged
             // repeats this whenever the monitor DPI changes.
-            UpdateHeaderImages(DeviceDpi, DeviceDpi);
+            UpdateHeaderImages(this.GetDeviceDpi(), this.GetDeviceDpi());
             InitializeTexts();
 		}
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             base.OnDpiChanged(e);
             UpdateHeaderImages(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         private void UpdateHeaderImages(Int32 oldDpi, Int32 newDpi)
         {

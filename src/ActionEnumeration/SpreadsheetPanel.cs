@@ -244,7 +244,7 @@ namespace ActionEnumeration {
 			
 			this.RegisterToolStrips();
 			// Both arguments are the current DPI, giving an initial render with no rescale.
-			this.RenderIcons(DeviceDpi, DeviceDpi);
+			this.RenderIcons(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 		
 		public static SpreadsheetPanel Instance {

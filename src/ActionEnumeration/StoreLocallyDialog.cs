@@ -26,14 +26,16 @@ namespace ActionEnumeration
       InitializeComponent();
       // Validating here disables OK while the box is still empty.
       bool isValid = ValidateInput();
-      UpdateDpi(DeviceDpi, DeviceDpi);
+      UpdateDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
     }
 
+#if !MONO
     protected override void OnDpiChanged(DpiChangedEventArgs e)
     {
       base.OnDpiChanged(e);
       UpdateDpi(e.DeviceDpiOld, e.DeviceDpiNew);
     }
+#endif
 
     /// <summary>
     /// Refreshes the form icon at size 32 for the current DPI.

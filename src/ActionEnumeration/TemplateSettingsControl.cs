@@ -22,7 +22,7 @@ namespace ActionEnumeration {
             this.FillPaperSizes();
 
             // DPI Runtime Resize
-            this.ResizeForDpi(this.DeviceDpi, this.DeviceDpi);
+            this.ResizeForDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         public event EventHandler TemplateChanged;

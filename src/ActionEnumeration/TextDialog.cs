@@ -18,9 +18,10 @@ namespace ActionEnumeration
             Tordaza.Windows.Forms.DpiTools.PatchDpi(this);
             InitializeComponent();
             InitializeDialog();
-            UpdateText(DeviceDpi, DeviceDpi);
+            UpdateText(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
+#if !MONO
         protected override void OnDpiChanged(DpiChangedEventArgs e)
         {
             // Base runs first, so the text is reloaded at the new scaling.
@@ -28,6 +29,7 @@ namespace ActionEnumeration
 
             UpdateText(e.DeviceDpiOld, e.DeviceDpiNew);
         }
+#endif
 
         void UpdateText(int oldDpi, int newDpi)
         {

@@ -48,7 +48,7 @@ namespace ActionEnumeration {
             InitializeEditor();
             // Passing the current DPI as both old and new sizes the button image for the starting
             // display.
-            UpdateDpiImages(this.DeviceDpi, this.DeviceDpi);
+            UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
             }
         protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew) {
             base.RescaleConstantsForDpi(deviceDpiOld, deviceDpiNew);

@@ -85,7 +85,7 @@ namespace ActionEnumeration
             InitializeComponent();
             HookupHandlers();
             ApplySettingsToToolbar();
-            RescaleToolStripIcons(DeviceDpi, DeviceDpi);
+            RescaleToolStripIcons(this.GetDeviceDpi(), this.GetDeviceDpi());
             RegisterToolStrip();
 
             // The handler is an anonymous delegate, so it stays attached for the life of the

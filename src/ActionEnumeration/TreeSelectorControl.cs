@@ -45,17 +45,17 @@ namespace ActionEnumeration
             clvListView1.Columns.Add(new Tordaza.Windows.Forms.ClvColumnHeader());
             clvListView1.AutoSizeLastColumn = true;
 
-            currentDpi = DeviceDpi;
-            UpdateDpiResources(DeviceDpi, DeviceDpi);
+            currentDpi = this.GetDeviceDpi();
+            UpdateDpiResources(this.GetDeviceDpi(), this.GetDeviceDpi());
 
             // Resources are rebuilt if the DPI changed while hidden. Hiding snapshots the state so
             // the next LoadNodes can restore it.
             VisibleChanged += (sender, e) =>
             {
-                if (Visible && currentDpi != DeviceDpi) {
-                    currentDpi = DeviceDpi;
-                    UpdateDpiResources(currentDpi, DeviceDpi);
-                    currentDpi = DeviceDpi;
+                if (Visible && currentDpi != this.GetDeviceDpi()) {
+                    currentDpi = this.GetDeviceDpi();
+                    UpdateDpiResources(currentDpi, this.GetDeviceDpi());
+                    currentDpi = this.GetDeviceDpi();
                 }
                 if (!Visible)
                     CaptureState();

@@ -93,7 +93,7 @@ namespace ActionEnumeration
             // Must run first: RefreshDpiIcons, CreateColumns and the toggle setters below all
             // touch controls that InitializeComponent creates.
             InitializeComponent();
-            RefreshDpiIcons(DeviceDpi, DeviceDpi);
+            RefreshDpiIcons(this.GetDeviceDpi(), this.GetDeviceDpi());
             CreateColumns();
             this.ApplyColumnTitles();
             this.LoadEntityTypeMap();

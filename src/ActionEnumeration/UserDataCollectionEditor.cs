@@ -67,7 +67,7 @@ namespace ActionEnumeration {
       this.InitializeEditor();
       // The editor starts cleared and disabled until entities are supplied.
       this.SetEntities(null, null);
-      UpdateImagesForDpi(this.DeviceDpi, this.DeviceDpi);
+      UpdateImagesForDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
     }
 
     protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew) {

@@ -54,7 +54,7 @@ namespace ActionEnumeration
             BuildControls();
 
             // Adjust controls when the DPI-setting is not 96 (= 100%)
-            PerformScale(this.DeviceDpi, this.DeviceDpi);
+            PerformScale(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         /// <summary>

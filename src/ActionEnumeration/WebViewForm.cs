@@ -63,16 +63,18 @@ namespace ActionEnumeration
 			InitializeComponent();
 			Text = serverUri.Authority + serverUri.AbsolutePath;
 			InitializeWebViewControl();
-			UpdateDpiImages(DeviceDpi, DeviceDpi);
+			UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 		private static Action<WebViewForm> OnEnsureCoreWebView2StartedForTests { get; set; }
 
+#if !MONO
 		protected override void OnDpiChanged(DpiChangedEventArgs e)
 		{
 			base.OnDpiChanged(e);
 			UpdateDpiImages(e.DeviceDpiOld, e.DeviceDpiNew);
 		}
+#endif
 
 		private void UpdateDpiImages(int oldDpi, int newDpi)
 		{

@@ -48,7 +48,7 @@ public sealed class DiagramDisplayControl : UserControl
     public DiagramDisplayControl()
     {
         InitializeComponent();
-        UpdateDpiImages(DeviceDpi, DeviceDpi);
+        UpdateDpiImages(this.GetDeviceDpi(), this.GetDeviceDpi());
     }
 
     protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)

@@ -40,7 +40,7 @@ namespace BowTieReports {
             // This must come after InitializeComponent, because the tooltip and button are created
             // there.
             SetTooltipText("");
-            SetScaledConstants(this.DeviceDpi, this.DeviceDpi);
+            SetScaledConstants(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
 
         protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew) {

@@ -65,7 +65,7 @@ namespace Tordaza.Windows.Forms
         /// <summary>
         /// The DPI the control is shown at: its monitor's on Windows, else the desktop's.
         /// </summary>
-        static int DpiOf(Control control) => IsWindows ? DeviceDpiOf(control) : (int)Math.Round(GetDesktopDpi());
+        internal static int DpiOf(Control control) => IsWindows ? DeviceDpiOf(control) : (int)Math.Round(GetDesktopDpi());
 
         // Kept apart: Control.DeviceDpi exists only in the .NET Framework's Windows Forms.
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -224,6 +224,8 @@ namespace Tordaza.Windows.Forms
 
     public static class DpiControlExtensions
     {
+        /// <summary>The control's DPI; Control.DeviceDpi where Windows Forms has it.</summary>
+        public static int GetDeviceDpi(this Control control) => DpiTools.DpiOf(control);
         public static int From96Dpi(this Control control, int value) => DpiTools.From96Dpi(control, value);
         public static float From96Dpi(this Control control, float value) => DpiTools.From96Dpi(control, value);
         public static Size From96Dpi(this Control control, Size value) => DpiTools.From96Dpi(control, value);
