@@ -92,7 +92,7 @@ namespace ActionEnumeration
                 entity.BowTieTopologicalY = y;
             }
             DiagramItem node = CreateNode(entity, connectedEntity, content, entities, isExpanded, parentList, kind);
-            cell.Node = node;
+            cell.Item = node;
             return node;
         }
 

@@ -260,14 +260,14 @@ namespace ActionEnumeration
 		{
 			// The same hazard item is shared by the hazard cells of both the causes and the
 			// consequences grids.
-			var hazardItem=CreateNode(hazard,			null,			null,			null,false,			((Tordaza.BowTieXP.Data.BowTieGroup)hazard.Parent).Hazards,			DiagramElements.ElementKind.Hazard);
+			var hazardItem=CreateNode(hazard,			null,			null,			null,false,			((Tordaza.BowTieXP.Data.BowTieGroup)hazard.Parent).Hazards,			DiagramGrid.ElementKind.Hazard);
 			hazardItem.Relayout();
 			// This centres the hazard on the origin, which the grid layout builds around.
 			hazardItem.Location=new System.Drawing.PointF(-hazardItem.Width/2,-hazardItem.Height/2);
 			causesGrid.HazardCell.Item=hazardItem;
 			consequencesGrid.HazardCell.Item=hazardItem;
 			PlaceNode(			hazardItem,			hazardItem.Location.X,			hazardItem.Location.Y			);
-			SetCellPosition(			hazard,			null,			DiagramElements.ElementKind.Hazard,			hazardItem.Location.X,			hazardItem.Location.Y			);
+			SetCellPosition(			hazard,			null,			DiagramGrid.ElementKind.Hazard,			hazardItem.Location.X,			hazardItem.Location.Y			);
 		}
 		private void PlaceNode(			DiagramItem															hazardItem,			float																x,			float																y			)
 		{
@@ -281,7 +281,7 @@ namespace ActionEnumeration
 			header.Location=new System.Drawing.PointF(x,y-header.Height-spacing);
 			CreateLink(			hazardItem.TopPort,			header.BottomPort			);
 		}
-		private object GetVisualBarrierGrouping(Tordaza.BowTieXP.Data.BowTieControl control)
+		protected override object GetVisualBarrierGrouping(Tordaza.BowTieXP.Data.BowTieControl control)
 		{
 			var grouping=control.OwningBowTieCaseFile.DisplayOptions.VisualBarrierGrouping;
 			if(grouping==Tordaza.BowTieXP.Data.DiagramDisplayOptions.VisualBarrierGroupingMode.Off)

@@ -13,13 +13,6 @@ namespace ActionEnumeration {
     /// </summary>
     internal class AlignedTextBlock : GoText {
         private Brush backgroundBrush;
-        /// <summary>
-        /// These private GoText fields are looked up once and cached for all instances.
-        /// </summary>
-        private static FieldInfo fontField;
-
-        private static FieldInfo stringFormatField;
-
         private bool multilineMode = true;
         public AlignedTextBlock() {
             base.AutoResizes = false;
@@ -65,17 +58,16 @@ namespace ActionEnumeration {
             rectangle.Paint( graphics, view );
         }
         public override void Paint( Graphics g, GoView view ) {
-            if ( fontField == (FieldInfo)null ) fontField = typeof( GoText ).GetField( StringTable.GetResourceString(290961), BindingFlags.Instance | BindingFlags.NonPublic );
-            // The unscaled font is kept and written back after painting, so scaling never
-            // compounds across repaints.
-            Font originalFont = (Font)fontField.GetValue( (object)this );
+            // The text is drawn here with a scaled copy of the font, so the block's own font keeps
+            // its design size.
+            Font paintFont = this.Font;
             // When printing, the font is left at its design size.
             if ( !view.IsPrinting) {
                 float scaledSize = DpiTools.FromToDpi( (int)g.DpiX, 96, this.Font.Size );
                 Font scaledFont = new Font( this.Font.FontFamily, scaledSize, this.Font.Style );
-                fontField.SetValue( (object)this, (object)scaledFont );
+                paintFont = scaledFont;
             }
-            this.ApplyStringFormat();
+            StringFormat format = this.ApplyStringFormat();
             // The brush is painted only while TransparentBackground is set; otherwise the base
             // background colour applies.
             if ( this.BackgroundBrush != null && this.TransparentBackground ) this.PaintBackgroundBrush( g, view );
@@ -86,15 +78,14 @@ namespace ActionEnumeration {
             // Elements are rounded to 5 decimals, so for example 0.99999997 becomes exactly 1.
             for ( int i = 0; i < elements.Length; i++ ) elements[i] = (float)System.Math.Round( (double)elements[i], 5 );
             g.Transform = new Matrix( elements[0], elements[1], elements[2], elements[3], elements[4], elements[5] );
-            base.Paint( g, view );
+            if ( !this.TransparentBackground ) using ( Brush background = new SolidBrush( this.BackgroundColor ) ) g.FillRectangle( background, this.Bounds );
+            using ( Brush textBrush = new SolidBrush( this.TextColor ) ) g.DrawString( this.Text, paintFont, textBrush, this.Bounds, format );
             g.Restore( state );
-            fontField.SetValue( (object)this, (object)originalFont );
         }
         /// <summary>
-        /// Builds the format and writes it into GoText's private field, replacing the one the base
-        /// would use.
+        /// Builds the format the text is drawn with, in place of the one the base would use.
         /// </summary>
-        protected void ApplyStringFormat() {
+        protected StringFormat ApplyStringFormat() {
             StringFormat format = new StringFormat();
             int alignment = this.Alignment;
             StringAlignment horizontal = StringAlignment.Near;
@@ -128,8 +119,7 @@ namespace ActionEnumeration {
             // Trimming is always ellipsis here, whatever the StringTrimming property holds.
             format.Trimming = StringTrimming.EllipsisCharacter;
             format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
-            if ( stringFormatField == (FieldInfo)null ) stringFormatField = typeof( GoText ).GetField( StringTable.GetResourceString(290974), BindingFlags.Instance | BindingFlags.NonPublic );
-            stringFormatField.SetValue( (object)this, (object)format );
+            return format;
         }
     }
 }

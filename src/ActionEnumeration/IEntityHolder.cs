@@ -1,0 +1,9 @@
+namespace ActionEnumeration
+{
+    /// <summary>
+    /// Marks a diagram object that stands for an entity.
+    /// </summary>
+    internal interface IEntityHolder
+    {
+    }
+}
