@@ -294,7 +294,7 @@ namespace Tordaza.BowTieXP.Data
                 throw new ArgumentException("The value belongs to another case file");
         }
 
-        protected void ValidateDateTime(DateTime value)
+        internal static void ValidateDateTime(DateTime value)
         {
             if (value != DateTime.MinValue && (value.Year < 1753 || value.Year > 9999))
                 throw new ArgumentOutOfRangeException("value", "Date out of range");
@@ -312,9 +312,9 @@ namespace Tordaza.BowTieXP.Data
 
         #region Back-links
 
-        public ReadOnlyCollection<BackLink> BackLinks
+        public BackLink[] BackLinks
         {
-            get { return backLinks.AsReadOnly(); }
+            get { return backLinks.ToArray(); }
         }
 
         public int BackLinkCount
@@ -322,9 +322,9 @@ namespace Tordaza.BowTieXP.Data
             get { return backLinks.Count; }
         }
 
-        public ReadOnlyCollection<PropertyBackLink> PropertyBackLinks
+        public PropertyBackLink[] PropertyBackLinks
         {
-            get { return propertyBackLinks.AsReadOnly(); }
+            get { return propertyBackLinks.ToArray(); }
         }
 
         public int PropertyBackLinkCount
@@ -595,6 +595,19 @@ namespace Tordaza.BowTieXP.Data
         }
 
         /// <summary>
+        /// Sets this entity's properties to the values of the given infos, through their setters.
+        /// </summary>
+        public void CopyEntityPropertiesFrom(EntityPropertyInfo[] properties)
+        {
+            foreach (EntityPropertyInfo p in properties)
+            {
+                PropertyInfo target = GetType().GetProperty(p.PropertyName, BindingFlags.Instance | BindingFlags.Public);
+                if (target != null && target.CanWrite && target.GetSetMethod() != null)
+                    target.SetValue(this, p.PropertyValue, null);
+            }
+        }
+
+        /// <summary>
         /// Sets a linked property while a file is read (the pending links of XmlCaseReader).
         /// </summary>
         internal void SetLinkedProperty(string propertyName, Entity value)
@@ -748,7 +761,8 @@ namespace Tordaza.BowTieXP.Data
         internal virtual void Serialize(IEntityWriter writer)
         {
             BowTieXmlWriter w = (BowTieXmlWriter)writer;
-            uniqueID = w.GetNextId();
+            if (uniqueID <= 0)
+                uniqueID = w.GetNextId();
             w.WriteValue("ID", uniqueID);
             w.WriteValue("Guid", guid);
             userData.Serialize(w);
@@ -769,6 +783,18 @@ namespace Tordaza.BowTieXP.Data
             reader.MoveToContentElement();
             if (reader.Reader.Name == "UserDataCollection")
                 userData.Deserialize(reader);
+        }
+
+        /// <summary>
+        /// Numbers this entity and every entity it owns for one write, before anything is
+        /// written, so that a link can refer to an entity written later in the file.
+        /// </summary>
+        internal void AssignUniqueIds(BowTieXmlWriter writer)
+        {
+            uniqueID = writer.GetNextId();
+            foreach (IBowTieList list in GetNonLinkedChildCollections())
+                foreach (Entity child in list)
+                    child.AssignUniqueIds(writer);
         }
 
         /// <summary>
@@ -877,12 +903,9 @@ namespace Tordaza.BowTieXP.Data
         /// <summary>
         /// The order that makes the list's items stand as in newOrder.
         /// </summary>
-        public static int[] DeduceListOrder(IBowTieList list, IList<Entity> newOrder)
+        public static int[] DeduceListOrder(IBowTieList list, IEnumerable<Entity> newOrder)
         {
-            int[] order = new int[newOrder.Count];
-            for (int i = 0; i < newOrder.Count; i++)
-                order[i] = list.IndexOf(newOrder[i]);
-            return order;
+            return newOrder.Select(e => list.IndexOf(e)).ToArray();
         }
 
         #endregion
@@ -898,6 +921,8 @@ namespace Tordaza.BowTieXP.Data
             foreach (PropertyInfo p in GetEditableProperties(GetType()))
             {
                 object value = p.GetValue(this, null);
+                if (value == null)
+                    continue;
                 if (value is Entity linked && map != null && map.TryGetValue(linked, out Entity mapped))
                     value = mapped;
                 p.SetValue(copy, value, null);
@@ -939,6 +964,157 @@ namespace Tordaza.BowTieXP.Data
                     return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// The editable properties of entities of one type; a property's value is the value all
+        /// entities share, or null where they differ.
+        /// </summary>
+        public static EntityPropertyInfo[] GetCommonEntityPropertyValues(IEnumerable<Entity> entityList)
+        {
+            List<Entity> entities = entityList == null ? null : entityList.ToList();
+            if (entities == null || entities.Count == 0)
+                return new EntityPropertyInfo[0];
+            EntityPropertyInfo[] infos = entities[0].GetEditableEntityPropertyInfos();
+            foreach (EntityPropertyInfo info in infos)
+                foreach (Entity e in entities.Skip(1))
+                    if (!Equals(info.PropertyValue, info.GetPropertyValue(e)))
+                    {
+                        info.PropertyValue = null;
+                        break;
+                    }
+            return infos;
+        }
+
+        /// <summary>
+        /// The user-data values all entities share, by key.
+        /// </summary>
+        public static Dictionary<string, string> GetCommonEntityUserData(IEnumerable<Entity> entityList)
+        {
+            List<Entity> entities = entityList == null ? null : entityList.ToList();
+            Dictionary<string, string> common = new Dictionary<string, string>();
+            if (entities == null || entities.Count == 0)
+                return common;
+            foreach (KeyValuePair<string, string> kv in entities[0].UserData.GetValues())
+                if (entities.All(e => e.UserData[kv.Key] == kv.Value))
+                    common.Add(kv.Key, kv.Value);
+            return common;
+        }
+
+        /// <summary>
+        /// The entities every one of the entities links to in the collection property that
+        /// collection stands for.
+        /// </summary>
+        public static List<Entity> GetCommonEntityLinks(IEnumerable<Entity> entityList, IBowTieList collection)
+        {
+            List<Entity> entities = entityList == null ? null : entityList.ToList();
+            List<Entity> common = new List<Entity>();
+            if (entities == null || entities.Count == 0 || collection == null || collection.Owner == null)
+                return common;
+            PropertyInfo property = collection.Owner.GetChildCollectionInfos()
+                .Where(i => i.Collection == collection).Select(i => i.PropertyInfo).FirstOrDefault();
+            if (property == null)
+                return common;
+            foreach (Entity linked in collection)
+                if (entities.All(e => e.GetType().GetProperty(property.Name) != null
+                    && ((IBowTieList)e.GetType().GetProperty(property.Name).GetValue(e, null)).Contains(linked)))
+                    common.Add(linked);
+            return common;
+        }
+
+        /// <summary>
+        /// The names of the editable properties (and, with userData, of the user-data keys) whose
+        /// values differ between a and b. Linked entities compare by text, as they belong to
+        /// different case files.
+        /// </summary>
+        public static string[] GetPropertyDiffs(Entity a, Entity b, bool userData, BowTieCaseFile file = null)
+        {
+            List<string> diffs = new List<string>();
+            foreach (PropertyInfo p in GetEditableProperties(a.GetType()))
+            {
+                if (b.GetType().GetProperty(p.Name) == null)
+                    continue;
+                object va = p.GetValue(a, null);
+                object vb = b.GetType().GetProperty(p.Name).GetValue(b, null);
+                if (va is Entity ea && vb is Entity eb ? ea.Text != eb.Text : !Equals(va, vb))
+                    diffs.Add(p.Name);
+            }
+            if (userData)
+                foreach (string key in a.UserData.UsedKeys.Union(b.UserData.UsedKeys))
+                    if (a.UserData[key] != b.UserData[key])
+                        diffs.Add(key);
+            return diffs.ToArray();
+        }
+
+        /// <summary>
+        /// Passes every autocomplete property value of this entity (and, recursive, of the
+        /// entities it owns) to the callback.
+        /// </summary>
+        public void TraverseAutoCompleteProperties(bool recursive, PropertyTraversalCallBackDelegate callback)
+        {
+            foreach (PropertyInfo p in PropertyMetadataCache.GetAutoCompleteProperties(GetType()))
+                callback(this, new EntityPropertyInfo(p), p.GetValue(this, null) as string);
+            if (recursive)
+                foreach (IBowTieList list in GetNonLinkedChildCollections())
+                    foreach (Entity child in list)
+                        child.TraverseAutoCompleteProperties(true, callback);
+        }
+
+        /// <summary>
+        /// The register key of an entity whose type has one, else null.
+        /// </summary>
+        public static string GetGroupRegisterKey(Entity entity)
+        {
+            IRegisterKeyProvider provider = entity as IRegisterKeyProvider;
+            return provider == null ? null : provider.GetRegisterKey();
+        }
+
+        /// <summary>
+        /// The entities registered under the same key as the entity (itself included); just the
+        /// entity when its type has no register key.
+        /// </summary>
+        public static Entity[] GetGroupMembers(Entity entity)
+        {
+            if (entity.OwningBowTieCaseFile == null || !entity.IsPartOfCaseFileTree || !entity.OwningBowTieCaseFile.ChildIndex.IsIndexed(entity))
+                return new Entity[] { entity };
+            return entity.OwningBowTieCaseFile.ChildIndex.GetSameKeyEntities(entity);
+        }
+
+        /// <summary>
+        /// The names of the properties shown as code, name and description of the type (by their
+        /// PropertyDescription); null where the type has none.
+        /// </summary>
+        public static void GetCodeNameAndDescrPropertyNames(Type type, out string codePropertyName, out string namePropertyName, out string descriptionPropertyName)
+        {
+            codePropertyName = namePropertyName = descriptionPropertyName = null;
+            foreach (PropertyInfo p in type.GetProperties(BindingFlags.Instance | BindingFlags.Public))
+            {
+                object[] attributes = p.GetCustomAttributes(typeof(PropertyDescriptionAttribute), true);
+                if (attributes.Length != 1)
+                    continue;
+                switch (((PropertyDescriptionAttribute)attributes[0]).Description)
+                {
+                    case "Code": codePropertyName = codePropertyName ?? p.Name; break;
+                    case "Name": namePropertyName = namePropertyName ?? p.Name; break;
+                    case "Description": descriptionPropertyName = descriptionPropertyName ?? p.Name; break;
+                }
+            }
+        }
+
+        public static void GetCodeNameAndDescrProperties(Type type, out EntityPropertyInfo code, out EntityPropertyInfo name, out EntityPropertyInfo description)
+        {
+            GetCodeNameAndDescrPropertyNames(type, out string c, out string n, out string d);
+            code = c == null ? null : new EntityPropertyInfo(type.GetProperty(c));
+            name = n == null ? null : new EntityPropertyInfo(type.GetProperty(n));
+            description = d == null ? null : new EntityPropertyInfo(type.GetProperty(d));
+        }
+
+        public static void GetCodeNameAndDescrPropertyValues(Entity entity, out EntityPropertyInfo code, out EntityPropertyInfo name, out EntityPropertyInfo description)
+        {
+            GetCodeNameAndDescrProperties(entity.GetType(), out code, out name, out description);
+            foreach (EntityPropertyInfo info in new[] { code, name, description })
+                if (info != null)
+                    info.PropertyValue = info.GetPropertyValue(entity);
         }
 
         #endregion
