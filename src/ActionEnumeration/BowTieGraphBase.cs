@@ -186,8 +186,9 @@ namespace ActionEnumeration
                 for (int i = 0; i < barriers.Count; i++)
                 {
                     DiagramGrid.GridCell barrier = barriers[i];
-                    if (barrier.Kind != DiagramGrid.ElementKind.BowTieControl || !barrier.IsExpanded) continue;
+                    if (barrier.Kind != DiagramGrid.ElementKind.BowTieControl) continue;
                     BowTieControl control = (BowTieControl)barrier.Entity;
+                    if (!IsExpanded(control)) continue;
                     foreach (EscalationFactor factor in control.EscalationFactors)
                     {
                         if (!IsShown(factor)) continue;
@@ -244,7 +245,8 @@ namespace ActionEnumeration
                     ParentList = controls,
                     Kind = DiagramGrid.ElementKind.BowTieControl,
                     Content = key,
-                    IsExpanded = IsExpanded(control),
+                    // A barrier with a grouping key stands here out of its opened group.
+                    IsExpanded = key != null,
                 });
             }
             return cells;

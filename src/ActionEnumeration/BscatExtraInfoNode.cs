@@ -31,7 +31,7 @@ namespace ActionEnumeration
         /// <summary>
         /// With no parent, the filters fall back to an empty stack instead of null.
         /// </summary>
-        FilterStack Filters => parent?.Filters ?? FilterStack.EmptyStack;
+        FilterStack Filters => parent?.DiagramFilter ?? FilterStack.EmptyStack;
 
         /// <summary>
         /// With no entity the default barrier width is used, since there are no display options to
