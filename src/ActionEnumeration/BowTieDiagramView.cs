@@ -198,7 +198,7 @@ namespace ActionEnumeration
       ApplyDpiScaling(DeviceDpi, DeviceDpi);
       SyncControlsFromOptions();
       // From here on, every settings change copies the settings onto the controls again.
-      ApplicationSettings.Instance.Changed += new EventHandler(OnDataChanged);
+      ApplicationSettings.Instance.SettingsChanged += new EventHandler(OnDataChanged);
       FilterRegistry.Instance.CurrentFilter.Changed += new EventHandler(OnCurrentFilterChanged);
     }
 

@@ -241,7 +241,7 @@ namespace ActionEnumeration
 
         public override string GetToolTip(GoView view)
         {
-            if (!ApplicationSettings.Instance.ShowToolTips) return null;
+            if (!ApplicationSettings.Instance.ShowTooltips) return null;
             else return EntityToolTips.Inst.GetToolTip(Entity);
         }
 

@@ -272,7 +272,7 @@ namespace ActionEnumeration
         {
             // With tooltips turned off in the application settings the tooltip is cleared, so a
             // tooltip set earlier does not remain.
-            if (ApplicationSettings.Instance.ShowToolTips)
+            if (ApplicationSettings.Instance.ShowTooltips)
             {
                 // This shorter text holds only the matrix name and the given description. It is
                 // kept when the assessment has no display code.
