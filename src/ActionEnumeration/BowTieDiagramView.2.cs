@@ -358,7 +358,7 @@ namespace ActionEnumeration
         protected override void ShowContextMenu(object sender, GoObjectEventArgs gea)
         {
             if (EntityContextMenuStrip != null)
-                EntityContextMenuStrip.Show(DocumentView, new Point(gea.MouseEventArgs.X, gea.MouseEventArgs.Y));
+                EntityContextMenuStrip.Show(View, new Point(gea.MouseEventArgs.X, gea.MouseEventArgs.Y));
         }
 
         protected override void OnSelectionSuspended(object sender, EventArgs gea)
@@ -392,7 +392,7 @@ namespace ActionEnumeration
             var ctxt = new EntitySelectionContext();
 
             // An empty selection gives an empty context.
-            foreach (GoObject go in DocumentView.Selection)
+            foreach (GoObject go in View.Selection)
             {
                 if (go is BarrierGroupShape)
                 {

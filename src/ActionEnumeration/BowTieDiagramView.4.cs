@@ -142,8 +142,8 @@ public sealed partial class BowTieDiagramView: BaseDiagramForm {
 		// sized with printer metrics. They are cleared again once preparation is done.
 		DiagramItem.MeasureGraphics = printDocument.PrinterSettings.CreateMeasurementGraphics();
 		Instance.PreparePrint();
-		PrepareDocumentForPrint(DocumentView.Document);
-		OnDocumentOpening(DocumentView.Document);
+		PrepareDocumentForPrint(View.Document);
+		OnDocumentOpening(View.Document);
 		DiagramItem.MeasureGraphics = null;
 	}
 
@@ -156,19 +156,19 @@ public sealed partial class BowTieDiagramView: BaseDiagramForm {
 		base.RefreshLayout();
 		// Runs after the base layout so the closing and restore steps act on the rebuilt document.
 		// The same order is used for refresh, reload and rebuild.
-		OnDocumentClosing(DocumentView.Document);
-		RestoreDocumentAfterLayout(DocumentView.Document);
+		OnDocumentClosing(View.Document);
+		RestoreDocumentAfterLayout(View.Document);
 	}
 
 	public override void ReloadLayout() {
 		base.ReloadLayout();
-		OnDocumentClosing(DocumentView.Document);
-		RestoreDocumentAfterLayout(DocumentView.Document);
+		OnDocumentClosing(View.Document);
+		RestoreDocumentAfterLayout(View.Document);
 	}
 	public override void RebuildLayout() {
 		base.RebuildLayout();
-		OnDocumentClosing(DocumentView.Document);
-		RestoreDocumentAfterLayout(DocumentView.Document);
+		OnDocumentClosing(View.Document);
+		RestoreDocumentAfterLayout(View.Document);
 	}
 
 	#endregion
@@ -268,7 +268,7 @@ public sealed partial class BowTieDiagramView: BaseDiagramForm {
 			foreach (Hazard item in hazards)
 				item.SetExpandCollapseLevel(level);
 			// Options are applied once, after every hazard has its new level.
-			Options.Apply(DocumentView);
+			Options.Apply(View);
 		}
 	}
 

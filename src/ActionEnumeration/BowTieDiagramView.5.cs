@@ -137,16 +137,16 @@ namespace ActionEnumeration
 		private void OnRedrawPreservingView(object sender, System.EventArgs e)
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247226));
-			System.Drawing.PointF docPosition = DocumentView.DocPosition;
-			float docScale = DocumentView.DocScale;
+			System.Drawing.PointF docPosition = View.DocPosition;
+			float docScale = View.DocScale;
 			SelectiveVisibilityFilter.SelectiveVisibilityMode previousMode = FilterRegistry.Instance.SelectiveVisibilityFilter.Mode;
 			FilterRegistry.Instance.SelectiveVisibilityFilter.Mode = SelectiveVisibilityFilter.SelectiveVisibilityMode.SelectiveOnly;
 			RefreshDiagram();
 			RedrawLayout();
 			FilterRegistry.Instance.SelectiveVisibilityFilter.Mode = previousMode;
 			RefreshDiagram();
-			DocumentView.DocPosition = docPosition;
-			DocumentView.DocScale = docScale;
+			View.DocPosition = docPosition;
+			View.DocScale = docScale;
 		}
 
 		private void AddRangeSlider() {

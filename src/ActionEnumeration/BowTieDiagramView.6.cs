@@ -162,7 +162,7 @@ namespace ActionEnumeration
 			get
 			{
 				// Yields a node only when exactly one item is selected and it is a DiagramItem.
-				if (DocumentView.Selection.Count != 1 || !(DocumentView.Selection.First is DiagramItem selectedNode))
+				if (View.Selection.Count != 1 || !(View.Selection.First is DiagramItem selectedNode))
 					return null;
 
 				return selectedNode;
@@ -206,7 +206,7 @@ namespace ActionEnumeration
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247478));
 			PrepareSelection();
 			// Only the first DiagramItem in the selection is revealed.
-			foreach (GoObject obj in DocumentView.Selection)
+			foreach (GoObject obj in View.Selection)
 			{
 				if (obj is DiagramItem item)
 				{

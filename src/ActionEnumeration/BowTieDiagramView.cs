@@ -369,7 +369,7 @@ namespace ActionEnumeration
       set
       {
         presenter = value;
-        activeCollector = value;
+        DiagramView = value;
       }
     }
 
@@ -386,7 +386,7 @@ namespace ActionEnumeration
       set
       {
         options = value;
-        activeAnimationManager = value;
+        CurrentAnimationManager = value;
       }
     }
 

@@ -172,7 +172,7 @@ namespace ActionEnumeration
 								if (item != null && item != draggedItem && item.Entity != null)
 									items.Add(item);
 							}
-							form.DiagramView.MoveItems(items, offset);
+							form.DiagramView.MoveEntities(items, offset);
 						}
 					}
 					else
@@ -188,7 +188,7 @@ namespace ActionEnumeration
 					IncidentDiagramEvents.Instance.AddEdgeTool.ToEntity = edgeSourceShape.ToEntity;
 					IncidentDiagramEvents.Instance.AddEdgeTool.FromEntity = edgeSourceShape.FromEntity;
 					IncidentDiagramEvents.Instance.AddEdgeTool.IsPinned = edgeSourceShape.IsPinned;
-					IncidentDiagramEvents.Instance.MainView.Tool = IncidentDiagramEvents.Instance.AddEdgeTool;
+					IncidentDiagramEvents.Instance.View.Tool = IncidentDiagramEvents.Instance.AddEdgeTool;
 					StopTool();
 				}
 				else if (draggedLink != null)

@@ -143,7 +143,7 @@ namespace ActionEnumeration
 		public override EntitySelectionContext GetCurrentSelectionContext()
 		{
 			EntitySelectionContext result = new EntitySelectionContext();
-			using (GoCollectionEnumerator enumer = DocumentView.Selection.GetEnumerator())
+			using (GoCollectionEnumerator enumer = View.Selection.GetEnumerator())
 			{
 				while (enumer.MoveNext())
 				{
@@ -217,9 +217,9 @@ namespace ActionEnumeration
 			}
 		}
 
-		protected override void OnObjectSelected(object sender, GoObjectEventArgs e)
+		protected override void OnObjectPicked(object sender, GoObjectEventArgs e)
 		{
-			base.OnObjectSelected(sender, e);
+			base.OnObjectPicked(sender, e);
 		}
 		protected override void OnObjectClicked(object sender, GoObjectEventArgs e)
 		{
@@ -273,7 +273,7 @@ namespace ActionEnumeration
 		{
 			// Recorded before base handling, so code run by the base handler already sees this
 			// press's point.
-			lastMousePosition = DocumentView.LastInput.DocPoint;
+			lastMousePosition = View.LastInput.DocPoint;
 			base.OnMouseDownRecordPoint(sender, e);
 		}
 		private void ShowDiagramWarning()
@@ -297,8 +297,8 @@ namespace ActionEnumeration
 			{
 				// MousePosition is in screen coordinates and is converted to the view's client
 				// space.
-				Point p = DocumentView.PointToClient(MousePosition);
-				EntityContextMenuStrip.Show(DocumentView, p);
+				Point p = View.PointToClient(MousePosition);
+				EntityContextMenuStrip.Show(View, p);
 			}
 		}
 
@@ -313,12 +313,12 @@ namespace ActionEnumeration
 			isLoading = false;
 			OnSelectionChanged();
 		}
-		protected override void OnDiagramSelectionChanged(object sender, GoSelectionEventArgs e)
+		protected override void OnGoSelectionChanged(object sender, GoSelectionEventArgs e)
 		{
 			if (isLoading) return;
 			OnSelectionChanged();
 		}
-		protected override void OnSelectionUpdated(object sender, GoSelectionEventArgs e)
+		protected override void OnGoSelectionChanging(object sender, GoSelectionEventArgs e)
 		{
 			if (isLoading) return;
 			OnSelectionChanged();

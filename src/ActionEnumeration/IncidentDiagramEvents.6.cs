@@ -34,7 +34,7 @@ namespace ActionEnumeration
             {
                 ApplicationSettings.Instance.IncidentGridRenderMode = Tordaza.BowTieXP.Diagram.IncidentGridRenderModes.Dots;
                 this.UpdateRenderModeChecks();
-                DocumentView.Invalidate();
+                View.Invalidate();
             }
 
         }

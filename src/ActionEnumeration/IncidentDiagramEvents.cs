@@ -228,7 +228,7 @@ namespace ActionEnumeration
 
 		private void InitializeDiagram()
 		{
-			DocumentView.BringToFront();
+			View.BringToFront();
 			SetNoneCheckState();
 
 			Presenter = new IncidentLayoutTool();
@@ -237,15 +237,15 @@ namespace ActionEnumeration
 			// The grid needs the presenter, so the presenter is assigned first.
 			backgroundGrid = new IncidentGridBackground(Presenter);
 
-			DocumentView.BackgroundLayer.Add(backgroundGrid);
-			AddEdgeTool = new IncidentLinkTool(DocumentView);
+			View.BackgroundLayer.Add(backgroundGrid);
+			AddEdgeTool = new IncidentLinkTool(View);
 
-			DocumentView.SelectionMoved += OnSelectionMoved;
+			View.SelectionMoved += OnSelectionMoved;
 
 			UpdateDragBehavior();
 			// The cast assumes the view has a GoToolContext mouse tool. Turning off
 			// SingleSelection allows several nodes to be selected together.
-			Northwoods.Go.GoToolContext vDefaultTool = (Northwoods.Go.GoToolContext)DocumentView.FindMouseTool(typeof(Northwoods.Go.GoToolContext));
+			Northwoods.Go.GoToolContext vDefaultTool = (Northwoods.Go.GoToolContext)View.FindMouseTool(typeof(Northwoods.Go.GoToolContext));
 			vDefaultTool.SingleSelection = false;
 			EntityClipboard.Inst.ClipboardChanged += OnClipboardChanged;
 			UpdateHazardsMenu();
@@ -259,15 +259,15 @@ namespace ActionEnumeration
 		{
 			if (IsEditable)
 			{
-				DocumentView.AllowMove = true;
-				DocumentView.DragRoutesRealtime = true;
-				DocumentView.DragsRealtime = true;
+				View.AllowMove = true;
+				View.DragRoutesRealtime = true;
+				View.DragsRealtime = true;
 				backgroundGrid.Visible = true;
 				return;
 			}
-			DocumentView.AllowMove = false;
-			DocumentView.DragRoutesRealtime = false;
-			DocumentView.DragsRealtime = false;
+			View.AllowMove = false;
+			View.DragRoutesRealtime = false;
+			View.DragsRealtime = false;
 			backgroundGrid.Visible = false;
 		}
 
@@ -307,7 +307,7 @@ namespace ActionEnumeration
 				foreach (Northwoods.Go.GoObject MyGoObject in Selection)
 				{
 					DiagramItem MyDiagramItem = (DiagramItem)MyGoObject;
-					MyDiagramItem.UpdateNodeEntityPositions(DocumentView.Document);
+					MyDiagramItem.UpdateNodeEntityPositions(View.Document);
 				}
 				Presenter.LoadDiagram(Diagram);
 				Instance.RefreshDiagram();

@@ -117,7 +117,7 @@ namespace ActionEnumeration
             {
                 _animator = value;
                 // Also sets the base class's animator, so both refer to one manager.
-                DiagramAnimator = value;
+                CurrentAnimationManager = value;
             }
         }
 
@@ -490,9 +490,9 @@ namespace ActionEnumeration
             EnableToolStrip();
         }
 
-        protected override void OnReloaded()
+        protected override void OnFileReloaded()
         {
-            base.OnReloaded();
+            base.OnFileReloaded();
             UpdateToolbarFromConfig();
             EnableToolStrip();
         }
@@ -729,9 +729,9 @@ namespace ActionEnumeration
 
         #region ContextMenuStrip
 
-        protected override void OnObjectDoubleClick(object sender, GoObjectEventArgs e)
+        protected override void OnObjectDoubleClicked(object sender, GoObjectEventArgs e)
         {
-            base.OnObjectDoubleClick(sender, e);
+            base.OnObjectDoubleClicked(sender, e);
         }
 
         /// <summary>
@@ -740,7 +740,7 @@ namespace ActionEnumeration
         /// entity to GraphableEntity. Otherwise every selected entity is passed to the editor once,
         /// with duplicates removed and the first-seen order kept.
         /// </summary>
-        protected override void OnObjectClick(object sender, GoObjectEventArgs e)
+        protected override void OnObjectClicked(object sender, GoObjectEventArgs e)
         {
             //use the current selection context, which may have been computed from the selected context menu item
             EntitySelectionContext selectedEntityContextCollection = GetCurrentSelectionContext();
@@ -762,15 +762,15 @@ namespace ActionEnumeration
                 }
         }
 
-        protected override void OnObjectContextMenu(object sender, GoObjectEventArgs e)
+        protected override void OnObjectContextRequested(object sender, GoObjectEventArgs e)
         {
-            base.OnObjectContextMenu(sender, e);
+            base.OnObjectContextRequested(sender, e);
             ShowEntityContextMenu();
         }
 
-        protected override void OnKeyDownForMenu(object sender, KeyEventArgs e)
+        protected override void OnKeyDownShowMenu(object sender, KeyEventArgs e)
         {
-            base.OnKeyDownForMenu(sender, e);
+            base.OnKeyDownShowMenu(sender, e);
             if (e.KeyCode == Keys.Apps) ShowEntityContextMenu();
         }
 
@@ -801,19 +801,19 @@ namespace ActionEnumeration
 
         #region selection
 
-        protected override void OnSelectionSuspend(object sender, EventArgs e)
+        protected override void OnSelectionSuspended(object sender, EventArgs e)
         {
             _selectionSuspended = true;
         }
 
-        protected override void OnSelectionResume(object sender, EventArgs e)
+        protected override void OnSelectionResumed(object sender, EventArgs e)
         {
             _selectionSuspended = false;
             OnSelectionChanged();
         }
 
         /// <summary>
-        /// While selection is suspended, changes are ignored; OnSelectionResume catches up with one
+        /// While selection is suspended, changes are ignored; OnSelectionResumed catches up with one
         /// update.
         /// </summary>
         protected override void OnGoSelectionChanging(object sender, GoSelectionEventArgs e)

@@ -1,0 +1,507 @@
+using System;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Windows.Forms;
+using Northwoods.Go;
+using Tordaza.BowTieXP;
+using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.UI;
+
+namespace ActionEnumeration
+{
+    /// <summary>
+    /// Base of the dockable diagram controls (bow tie, incident diagram, timeline). It hosts the
+    /// GoView with the program's mouse tools, passes the view's events, the case file's coming and
+    /// going and the keyboard on to the virtual hooks the diagrams override, and prints.
+    /// </summary>
+    public abstract class BaseDiagramForm : UserControl, IBowTieDockableControl
+    {
+        /// <summary>
+        /// The view, with a selection that draws its handles in their own layer and greys them
+        /// while the view has no focus.
+        /// </summary>
+        private sealed class DiagramGoView : GoView
+        {
+            private readonly BaseDiagramForm form;
+
+            public DiagramGoView(BaseDiagramForm form)
+            {
+                this.form = form;
+            }
+
+            /// <summary>A print job the diagram prepares first (its header and footer).</summary>
+            protected override PrintDocument CreatePrintDocument()
+            {
+                PrintDocument printDocument = base.CreatePrintDocument();
+                form.EndEditing();
+                form.BeginPrint(form, printDocument);
+                return printDocument;
+            }
+
+            protected override GoSelection CreateSelection()
+            {
+                FocusAwareSelection selection = new FocusAwareSelection(this);
+                selection.SelectionsLayer = Layers.CreateNewLayerAfter(Layers.Default);
+                return selection;
+            }
+        }
+
+        private readonly GoView view;
+        private readonly ObjectDragTool dragTool;
+        private BowTieCaseFile caseFile;
+        private bool isOpen;
+
+        protected BaseDiagramForm()
+        {
+            view = new DiagramGoView(this);
+            view.Dock = DockStyle.Fill;
+            Controls.Add(view);
+
+            // Dragging an object moves it; dragging the background pans, or draws a rubber band
+            // while that is enabled; a right click on the background zooms.
+            dragTool = new ObjectDragTool(view, this);
+            ReplaceTool(view.MouseMoveTools, typeof(GoToolDragging), dragTool);
+            view.MouseMoveTools.Add(new RubberBandSelectTool(view));
+            view.MouseMoveTools.Add(new PanTool(view));
+            view.MouseDownTools.Add(new RightClickZoomTool(view));
+
+            view.ObjectSingleClicked += OnViewObjectSingleClicked;
+            view.ObjectDoubleClicked += (sender, e) => OnObjectDoubleClicked(sender, e);
+            view.ObjectContextClicked += (sender, e) => OnObjectContextRequested(sender, e);
+            view.BackgroundContextClicked += (sender, e) => OnInputContextRequested(sender, e);
+            view.ObjectGotSelection += (sender, e) => OnGoSelectionChanged(sender, e);
+            view.ObjectLostSelection += (sender, e) => OnGoSelectionChanging(sender, e);
+            view.KeyDown += OnViewKeyDown;
+            view.MouseDown += (sender, e) => OnMouseDownRecordPoint(sender, e);
+
+            Config.Inst.CurrentFileChanged += OnCurrentFileChanged;
+            Application.Idle += OnApplicationIdle;
+        }
+
+        private static void ReplaceTool(System.Collections.Generic.IList<GoTool> tools, Type replaced, GoTool tool)
+        {
+            for (int i = 0; i < tools.Count; i++)
+            {
+                if (tools[i].GetType() == replaced)
+                {
+                    tools[i] = tool;
+                    return;
+                }
+            }
+            tools.Insert(0, tool);
+        }
+
+        #region View
+
+        /// <summary>The view showing the diagram.</summary>
+        public GoView View
+        {
+            get { return view; }
+        }
+
+        /// <summary>
+        /// The presenter that lays out the diagram in the view's document; the subclasses set it.
+        /// </summary>
+        internal ICollapsibleDiagramView DiagramView { get; set; }
+
+        /// <summary>The animations of this diagram; the subclasses set it.</summary>
+        internal AnimationManager CurrentAnimationManager { get; set; }
+
+        internal ObjectDragTool DragTool
+        {
+            get { return dragTool; }
+        }
+
+        /// <summary>The case file the diagram shows.</summary>
+        protected BowTieCaseFile CaseFile
+        {
+            get { return caseFile; }
+        }
+
+        public virtual bool HasContent
+        {
+            get { return !view.Document.DefaultLayer.IsEmpty; }
+        }
+
+        public virtual bool HasDiagram
+        {
+            get { return caseFile != null; }
+        }
+
+        public virtual bool ShowsNavigator
+        {
+            get { return false; }
+        }
+
+        internal virtual void FitToContent()
+        {
+            view.RescaleToFit();
+        }
+
+        internal virtual void ScrollIntoView(DiagramItem item)
+        {
+            RectangleF extent = view.DocExtent;
+            RectangleF bounds = item.Bounds;
+            if (extent.Contains(bounds)) return;
+            view.DocPosition = new PointF(bounds.X + bounds.Width / 2 - extent.Width / 2, bounds.Y + bounds.Height / 2 - extent.Height / 2);
+        }
+
+        #endregion
+
+        #region Dockable control
+
+        public bool IsOpen
+        {
+            get { return isOpen; }
+            set
+            {
+                if (isOpen == value) return;
+                isOpen = value;
+                if (isOpen) OnBeforeShow();
+            }
+        }
+
+        public virtual void OnSelectionChanged()
+        {
+        }
+
+        public virtual EntitySelectionContext GetCurrentSelectionContext()
+        {
+            return new EntitySelectionContext();
+        }
+
+        public virtual EntitySelectionContext GetDropTarget(Type[] draggedTypes, DragEventArgs e)
+        {
+            return null;
+        }
+
+        public virtual void OnDraggingOver(Type[] types)
+        {
+        }
+
+        protected virtual void OnDragCancelled()
+        {
+        }
+
+        #endregion
+
+        #region Case file
+
+        private void OnCurrentFileChanged(object sender, EventArgs e)
+        {
+            BowTieCaseFile newCaseFile = Config.Inst.CurrentFile;
+            if (ReferenceEquals(newCaseFile, caseFile))
+            {
+                if (caseFile != null) OnFileReloaded();
+                return;
+            }
+            if (caseFile != null)
+            {
+                OnDocumentClosing(view.Document);
+                UnsubscribeFromCaseFile(caseFile);
+                DetachCaseFile(caseFile);
+            }
+            caseFile = newCaseFile;
+            if (caseFile != null)
+            {
+                AttachCaseFile(caseFile);
+                SubscribeToCaseFile(caseFile);
+                OnDocumentOpening(view.Document);
+                OnFileOpened();
+            }
+            UpdateStatusMessages();
+        }
+
+        protected virtual void AttachCaseFile(BowTieCaseFile entityTree)
+        {
+        }
+
+        protected virtual void DetachCaseFile(BowTieCaseFile entityTree)
+        {
+        }
+
+        protected virtual void SubscribeToCaseFile(BowTieCaseFile newCaseFile)
+        {
+            newCaseFile.UserDataKeyDefaultSettingsChanged += RefreshUserDataWarning;
+        }
+
+        protected virtual void UnsubscribeFromCaseFile(BowTieCaseFile oldCaseFile)
+        {
+            oldCaseFile.UserDataKeyDefaultSettingsChanged -= RefreshUserDataWarning;
+        }
+
+        protected virtual void OnDocumentOpening(GoDocument aDocument)
+        {
+        }
+
+        protected virtual void OnDocumentClosing(GoDocument aDocument)
+        {
+            view.Selection.Clear();
+            aDocument.Clear();
+        }
+
+        protected virtual void OnFileOpened()
+        {
+        }
+
+        protected virtual void OnFileReloaded()
+        {
+        }
+
+        protected virtual void RefreshUserDataWarning(object sender, EventArgs e)
+        {
+        }
+
+        protected virtual void UpdateStatusMessages()
+        {
+        }
+
+        #endregion
+
+        #region Layout
+
+        public virtual void RefreshLayout()
+        {
+            DiagramView?.RefreshLayout();
+        }
+
+        public virtual void ReloadLayout()
+        {
+            RefreshLayout();
+        }
+
+        public virtual void RebuildLayout()
+        {
+            OnLayoutReset();
+        }
+
+        protected virtual void OnLayoutReset()
+        {
+            ResetDiagram();
+        }
+
+        protected virtual void ResetDiagram()
+        {
+            DiagramView?.ApplyLayout();
+            RefreshLayout();
+        }
+
+        protected virtual void ResetView()
+        {
+            view.DocScale = 1;
+            view.DocPosition = PointF.Empty;
+        }
+
+        protected virtual void OnBeginUpdate(object sender, EventArgs e)
+        {
+            view.BeginUpdate();
+        }
+
+        protected virtual void OnEndUpdate(object sender, EventArgs e)
+        {
+            view.EndUpdate();
+        }
+
+        protected virtual void OnActivatedRefresh(object sender, EventArgs e)
+        {
+        }
+
+        protected virtual void OnBeforeShow()
+        {
+        }
+
+        private void OnApplicationIdle(object sender, EventArgs e)
+        {
+            if (Visible) OnIdle(sender, e);
+        }
+
+        protected virtual void OnIdle(object sender, EventArgs e)
+        {
+        }
+
+        #endregion
+
+        #region Selection
+
+        public virtual void SelectEntity(Entity element)
+        {
+        }
+
+        public virtual void SelectEntity(EntitySelectionContext context)
+        {
+            SelectEntity(context == null || context.SelectedEntity == null ? null : context.SelectedEntity.Entity);
+        }
+
+        public virtual void RevealEntity(Entity element)
+        {
+            DiagramItem item = element == null || DiagramView == null ? null : DiagramView.HitTest(element, element.ParentCollection);
+            if (item != null) ScrollIntoView(item);
+        }
+
+        protected virtual void OnGoSelectionChanged(object sender, GoSelectionEventArgs e)
+        {
+        }
+
+        protected virtual void OnGoSelectionChanging(object sender, GoSelectionEventArgs e)
+        {
+        }
+
+        protected virtual void OnSelectionSuspended(object sender, EventArgs e)
+        {
+        }
+
+        protected virtual void OnSelectionResumed(object sender, EventArgs e)
+        {
+        }
+
+        protected virtual void SelectNodeAbove(object sender, EventArgs e)
+        {
+        }
+
+        protected virtual void SelectNodeBelow(object sender, EventArgs e)
+        {
+        }
+
+        protected virtual void SelectUpstreamPort(object sender, EventArgs e)
+        {
+        }
+
+        protected virtual void SelectDownstreamPort(object sender, EventArgs e)
+        {
+        }
+
+        #endregion
+
+        #region Mouse
+
+        /// <summary>
+        /// A click on a node's button (an entity shape) runs the button; then the subclass sees
+        /// the pick and the click.
+        /// </summary>
+        private void OnViewObjectSingleClicked(object sender, GoObjectEventArgs e)
+        {
+            OnObjectPicked(sender, e);
+            OnObjectClicked(sender, e);
+        }
+
+        protected virtual void OnObjectPicked(object sender, GoObjectEventArgs e)
+        {
+            EntityShape shape = e.GoObject as EntityShape;
+            if (shape != null && shape.Visible) shape.OnAppearanceChanged();
+        }
+
+        protected virtual void OnObjectClicked(object sender, GoObjectEventArgs e)
+        {
+        }
+
+        protected virtual void OnObjectDoubleClicked(object sender, GoObjectEventArgs e)
+        {
+        }
+
+        protected virtual void OnObjectContextRequested(object sender, GoObjectEventArgs e)
+        {
+            ShowContextMenu(sender, e);
+        }
+
+        protected virtual void ShowContextMenu(object sender, GoObjectEventArgs e)
+        {
+        }
+
+        protected virtual void OnInputContextRequested(object sender, GoInputEventArgs e)
+        {
+        }
+
+        protected virtual void OnInsertEntityInput(object sender, GoInputEventArgs e)
+        {
+        }
+
+        protected virtual void OnMouseDownRecordPoint(object sender, MouseEventArgs e)
+        {
+        }
+
+        #endregion
+
+        #region Keyboard
+
+        private void OnViewKeyDown(object sender, KeyEventArgs e)
+        {
+            OnKeyDown(sender, e);
+            if (!e.Handled && (e.KeyCode == Keys.Apps || e.KeyCode == Keys.F10 && e.Shift))
+                OnKeyDownShowMenu(sender, e);
+        }
+
+        protected virtual void OnKeyDown(object sender, KeyEventArgs e)
+        {
+        }
+
+        protected virtual void OnKeyDownShowMenu(object sender, KeyEventArgs e)
+        {
+        }
+
+        protected virtual void EndEditing()
+        {
+        }
+
+        #endregion
+
+        #region Profiles, header and footer
+
+        protected virtual ToolStripComboBox ProfileComboBox
+        {
+            get { return null; }
+        }
+
+        protected virtual ToolStripComboBox SelectorComboBox
+        {
+            get { return null; }
+        }
+
+        protected virtual void FillProfileList(ToolStripComboBox comboBox)
+        {
+        }
+
+        protected virtual BowTieAlignment DiagramAlignment
+        {
+            get { return BowTieAlignment.None; }
+        }
+
+        protected virtual string HeaderText
+        {
+            get { return ""; }
+        }
+
+        protected virtual string FooterText
+        {
+            get { return ""; }
+        }
+
+        #endregion
+
+        #region Print and export
+
+        protected virtual void BeginPrint(object sender, PrintDocument printDocument)
+        {
+            printDocument.DocumentName = HeaderText;
+        }
+
+        public virtual void CopyDiagram()
+        {
+        }
+
+        public virtual void ExportDiagram(string title)
+        {
+        }
+
+        #endregion
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Config.Inst.CurrentFileChanged -= OnCurrentFileChanged;
+                Application.Idle -= OnApplicationIdle;
+            }
+            base.Dispose(disposing);
+        }
+    }
+}
