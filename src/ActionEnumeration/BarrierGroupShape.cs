@@ -493,16 +493,16 @@ namespace ActionEnumeration
                     if (i > 0)
                         currExtraInfoPoint =
                             new PointF(currExtraInfoPoint.X,
-                                       currExtraInfoPoint.Y + this.ExtraInfoItems[i - 1].Height);
+                                       currExtraInfoPoint.Y + this.ExtraInfoItems[i - 1].RowHeight);
                     currInfo.Layout(MeasureGraphics, this.Width, currExtraInfoPoint);
-                    extraInfoTotalHeight += currInfo.Height;
+                    extraInfoTotalHeight += currInfo.RowHeight;
                 }
             }
             else
             {
                 for (int i = 0; i < this.ExtraInfoItems.Count; i++)
                 {
-                    this.ExtraInfoItems[i].Hide();
+                    this.ExtraInfoItems[i].Empty();
                 }
             }
 
@@ -762,8 +762,8 @@ namespace ActionEnumeration
         {
             foreach (ExtraInfoItem2 extraInfo in this.ExtraInfoItems.ToArray())
             {
-                extraInfo.CleanUp();
-                extraInfo.RemoveFrom(this.ExtraInfoGroup);
+                extraInfo.Release();
+                extraInfo.RemoveFromGroup(this.ExtraInfoGroup);
             }
             this.ExtraInfoItems.Clear();
         }
@@ -864,7 +864,7 @@ namespace ActionEnumeration
                 BowTieControl firstControl = groups[key][0];
                 ExtraInfoItem2 extraInfo = AddToExtraInformation();
                 extraInfo.DuplicateCount = groups[key].Count;
-                extraInfo.SetUserData(firstControl, stylingPropertyInfo.PropertyName, longFormat, WashOutColors, Emphasized);
+                extraInfo.PopulateUserDataText(firstControl, stylingPropertyInfo.PropertyName, longFormat, WashOutColors, Emphasized);
                 row++;
             }
             return row;
@@ -895,7 +895,7 @@ namespace ActionEnumeration
                 EntityPropertyInfo propertyInfo = stylingPropertyInfo.GetEntitySimplePropertyInfo(firstControl);
                 ExtraInfoItem2 extraInfo = AddToExtraInformation();
                 extraInfo.DuplicateCount = groups[key].Count;
-                extraInfo.SetSimpleProperty(this, firstControl, propertyInfo, longFormat, WashOutColors, Emphasized, TextAlignment.Center);
+                extraInfo.PopulateExtraInfoSmartTextSimple(this, firstControl, propertyInfo, longFormat, WashOutColors, Emphasized, TextAlignment.Center);
                 row++;
             }
             return row;
@@ -926,7 +926,7 @@ namespace ActionEnumeration
                 BowTieControl firstControl = groups[key][0];
                 ExtraInfoItem2 extraInfo = AddToExtraInformation();
                 extraInfo.DuplicateCount = groups[key].Count;
-                extraInfo.SetLookUpProperty(this, firstControl, key, longFormat, WashOutColors, Emphasized, null);
+                extraInfo.PopulateExtraInfoSmartTextLookUp(this, firstControl, key, longFormat, WashOutColors, Emphasized, null);
                 row++;
             }
             return row;
@@ -960,7 +960,7 @@ namespace ActionEnumeration
                 EntityPropertyInfo propertyInfo = stylingPropertyInfo.GetEntityCalculatedDataPropertyInfo(firstControl);
                 ExtraInfoItem2 extraInfo = AddToExtraInformation();
                 extraInfo.DuplicateCount = groups[key].Count;
-                extraInfo.SetCalculatedProperty(this, propertyInfo, longFormat, WashOutColors, Emphasized);
+                extraInfo.PopulateExtraInfoSmartTextCalculated(this, propertyInfo, longFormat, WashOutColors, Emphasized);
                 row++;
             }
             return row;
@@ -996,7 +996,7 @@ namespace ActionEnumeration
                 BowTieControl firstControl = groups[key][0];
                 ExtraInfoItem2 extraInfo = AddToExtraInformation();
                 extraInfo.DuplicateCount = groups[key].Count;
-                extraInfo.SetLinkedChild(this, firstControl, key, longFormat, WashOutColors, Emphasized);
+                extraInfo.PopulateExtraInfoSmartTextLinkedChild(this, firstControl, key, longFormat, WashOutColors, Emphasized);
                 row++;
             }
             return row;
@@ -1114,8 +1114,8 @@ namespace ActionEnumeration
             if (this.DiagramView == null) return null;
             if (this.ExtraInfoGroup == null) return null;
             ExtraInfoItem2 extraInfo = new ExtraInfoItem2(this.DiagramView, this.ExtraInfoGroup);
-            extraInfo.TextFont = this.ExtraInfoFont;
-            extraInfo.FontColor = this.ExtraInfoFontColor;
+            extraInfo.Font = this.ExtraInfoFont;
+            extraInfo.Color = this.ExtraInfoFontColor;
 
             this.ExtraInfoItems.Add(extraInfo);
             return extraInfo;

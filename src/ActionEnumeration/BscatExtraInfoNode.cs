@@ -154,9 +154,9 @@ namespace ActionEnumeration
             {
                 foreach (string description in BscatLevel1_Description)
                 {
-                    ExtraInfoItems[index].ExtraText_font = italicFont;
+                    ExtraInfoItems[index].Font = italicFont;
 
-                    ExtraInfoItems[index].ExtraText_color = Color.DarkGreen;
+                    ExtraInfoItems[index].Color = Color.DarkGreen;
                     ExtraInfoItems[index++].Attach(Entity, description == "" ? "" : string.Format(countFormatNoDescription, description), WashOutColors, Emphasized, 1);
                 }
             }
@@ -164,17 +164,17 @@ namespace ActionEnumeration
             {
                 var summary = o;
 
-                ExtraInfoItems[index].ExtraText_font = defaultFont;
-                ExtraInfoItems[index].ExtraText_color = Color.DarkGreen;
+                ExtraInfoItems[index].Font = defaultFont;
+                ExtraInfoItems[index].Color = Color.DarkGreen;
                 ExtraInfoItems[index++].Attach(Entity, string.Format(countFormat, GetObjectIdentification(summary), BscatLevel1Cause_Count[summary]), WashOutColors, Emphasized, 1);
             }
             if (showAboveAndBelow)
             {
                 foreach (string description in BscatLevel1_Description)
                 {
-                    ExtraInfoItems[index].ExtraText_font = italicFont;
+                    ExtraInfoItems[index].Font = italicFont;
 
-                    ExtraInfoItems[index].ExtraText_color = Color.DarkGreen;
+                    ExtraInfoItems[index].Color = Color.DarkGreen;
                     ExtraInfoItems[index++].Attach(Entity, description == "" ? "" : string.Format(countFormatNoDescription, description), WashOutColors, Emphasized, 1);
                 }
             }
@@ -182,9 +182,9 @@ namespace ActionEnumeration
             {
                 foreach (string description in BscatLevel2_Description)
                 {
-                    ExtraInfoItems[index].ExtraText_font = italicFont;
+                    ExtraInfoItems[index].Font = italicFont;
 
-                    ExtraInfoItems[index].ExtraText_color = Color.Brown;
+                    ExtraInfoItems[index].Color = Color.Brown;
                     ExtraInfoItems[index++].Attach(Entity, description == "" ? "" : string.Format(countFormatNoDescription, description), WashOutColors, Emphasized, 1);
                 }
             }
@@ -193,17 +193,17 @@ namespace ActionEnumeration
             {
                 var summary = o;
 
-                ExtraInfoItems[index].ExtraText_font = defaultFont;
-                ExtraInfoItems[index].ExtraText_color = Color.Brown;
+                ExtraInfoItems[index].Font = defaultFont;
+                ExtraInfoItems[index].Color = Color.Brown;
                 ExtraInfoItems[index++].Attach(Entity, string.Format(countFormat, GetObjectIdentification(summary), BscatLevel2Cause_Count[summary]), WashOutColors, Emphasized, 1);
             }
             if (showAboveAndBelow)
             {
                 foreach (string description in BscatLevel2_Description)
                 {
-                    ExtraInfoItems[index].ExtraText_font = italicFont;
+                    ExtraInfoItems[index].Font = italicFont;
 
-                    ExtraInfoItems[index].ExtraText_color = Color.Brown;
+                    ExtraInfoItems[index].Color = Color.Brown;
                     ExtraInfoItems[index++].Attach(Entity, description == "" ? "" : string.Format(countFormatNoDescription, description), WashOutColors, Emphasized, 1);
                 }
             }
@@ -211,26 +211,26 @@ namespace ActionEnumeration
             {
                 foreach (string description in BscatLevel3_Description)
                 {
-                    ExtraInfoItems[index].ExtraText_font = italicFont;
+                    ExtraInfoItems[index].Font = italicFont;
 
-                    ExtraInfoItems[index].ExtraText_color = Color.Blue;
+                    ExtraInfoItems[index].Color = Color.Blue;
                     ExtraInfoItems[index++].Attach(Entity, description == "" ? "" : string.Format(countFormatNoDescription, description), WashOutColors, Emphasized, 1);
                 }
             }
 
             foreach (BscatLevel3Cause o in BscatLevel3Cause_Count.Keys)
             {
-                ExtraInfoItems[index].ExtraText_font = defaultFont;
-                ExtraInfoItems[index].ExtraText_color = Color.Blue;
+                ExtraInfoItems[index].Font = defaultFont;
+                ExtraInfoItems[index].Color = Color.Blue;
                 ExtraInfoItems[index++].Attach(Entity, string.Format(countFormat, GetObjectIdentification(o), BscatLevel3Cause_Count[o]), WashOutColors, Emphasized, 1);
             }
             if (showAboveAndBelow)
             {
                 foreach (string description in BscatLevel3_Description)
                 {
-                    ExtraInfoItems[index].ExtraText_font = italicFont;
+                    ExtraInfoItems[index].Font = italicFont;
 
-                    ExtraInfoItems[index].ExtraText_color = Color.Blue;
+                    ExtraInfoItems[index].Color = Color.Blue;
                     ExtraInfoItems[index++].Attach(Entity, description == "" ? "" : string.Format(countFormatNoDescription, description), WashOutColors, Emphasized, 1);
                 }
             }

@@ -132,7 +132,7 @@ namespace ActionEnumeration {
                 // land as item[0]="A", item[1]="B". Needs ExtraInfoItems.Count at least the number
                 // of codes.
                 ExtraInfoItem2 item = ExtraInfoItems[--a];
-                item.SetContent(Entity, text, WashOutColors,
+                item.Attach(Entity, text, WashOutColors,
                     Emphasized, 1);
                 if (c != null)item.Font = c.ExtraInfoFont.WindowsFont;
             }
