@@ -18,10 +18,10 @@ namespace ActionEnumeration
             Control,
         }
 
-        private readonly Action action;
+        private readonly System.Action action;
         private bool autoShow = true;
 
-        internal ActionHandle(ICollapsibleDiagramView view, Entity entity, Action action, Type addedType)
+        internal ActionHandle(ICollapsibleDiagramView view, Entity entity, System.Action action, Type addedType)
             : base(view)
         {
             this.action = action;

@@ -34,7 +34,7 @@ namespace Tordaza.BowTieXP.Diagram.Svg
         {
             // Common serialization: Name in the SVG namespace, plus id, style, class and custom
             // data. Subclasses call this and add their own attributes.
-            XmlElement xmlElement = xmlDoc.CreateElement(this.Name, BowTieSettings.SvgNamespace);            
+            XmlElement xmlElement = xmlDoc.CreateElement(this.Name, SvgDoc.xmlns_svg);            
             xmlElement.AppendAttribute("id", this.Id);
             xmlElement.AppendAttribute("style", this.Style);
             xmlElement.AppendAttribute("class", this.Class);
@@ -74,7 +74,7 @@ namespace Tordaza.BowTieXP.Diagram.Svg
         protected XmlElement GetDefsXmlElement(XmlDocument xmlDoc)
         {
             // Returns an empty defs element for the caller to fill.
-            var defsElement = xmlDoc.CreateElement("defs", BowTieSettings.SvgNamespace);
+            var defsElement = xmlDoc.CreateElement("defs", SvgDoc.xmlns_svg);
             return defsElement;
 
         }

@@ -98,7 +98,7 @@ namespace Tordaza.BowTieXP.Diagram.Svg
                 arrowEndMarker.Color = this.StrokeStyle.Stroke;
                 arrowEndMarker.Scale = ArrowScale;
             }
-            var node = xmlDoc.CreateElement(Name, SvgDoc.SvgNs);
+            var node = xmlDoc.CreateElement(Name, SvgDoc.xmlns_svg);
             node.AppendAttribute("id", Id);
             node.AppendAttribute("class", Class);
             AddCustomDataAttributes(node);
@@ -215,7 +215,7 @@ namespace Tordaza.BowTieXP.Diagram.Svg
                 arrowEndMarker.Color = this.StrokeStyle.Stroke;
                 arrowEndMarker.Scale = ArrowScale;
             }
-            XmlElement node = xmlDoc.CreateElement(Name, SvgDoc.SvgNs);
+            XmlElement node = xmlDoc.CreateElement(Name, SvgDoc.xmlns_svg);
             AddCustomDataAttributes(node);
             node.AppendAttribute("id", Id);
             node.AppendAttribute("class", Class);
@@ -524,7 +524,7 @@ namespace Tordaza.BowTieXP.Diagram.Svg
         #region Xml creation
         internal override XmlElement GetXmlNode(XmlDocument xmlDoc, TextMeasurer textHelper)
         {
-            XmlElement node = xmlDoc.CreateElement(Name, SvgDoc.SvgNs);
+            XmlElement node = xmlDoc.CreateElement(Name, SvgDoc.xmlns_svg);
             AddCustomDataAttributes(node);
             node.AppendAttribute("id", Id);
             node.AppendAttribute("class", Class);

@@ -32,7 +32,7 @@ namespace Tordaza.BowTieXP.Diagram.Svg
         {
             // This builds its own element instead of calling the base, so Style can be merged with
             // the fill and stroke strings into one style attribute.
-            XmlElement xmlElement = xmlDoc.CreateElement(this.Name, BowTieSettings.SvgNamespace);            
+            XmlElement xmlElement = xmlDoc.CreateElement(this.Name, SvgDoc.xmlns_svg);            
             xmlElement.AppendAttribute("class", this.Class);
             xmlElement.AppendAttribute("id", this.Id);
             this.AddCustomDataAttributes(xmlElement);

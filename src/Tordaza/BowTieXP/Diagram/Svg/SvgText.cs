@@ -462,7 +462,7 @@ namespace Tordaza.BowTieXP.Diagram.Svg
         /// </summary>
         internal override XmlElement GetXmlNode(XmlDocument xmlDoc, TextMeasurer textHelper)
         {
-            XmlElement xmlNode = xmlDoc.CreateElement(Name, BowTieSettings.SvgNamespace);
+            XmlElement xmlNode = xmlDoc.CreateElement(Name, SvgDoc.xmlns_svg);
 
             AddCustomDataAttributes(xmlNode);
 
@@ -496,7 +496,7 @@ namespace Tordaza.BowTieXP.Diagram.Svg
                 {
                     //https://www.w3.org/TR/SVG11/text.html#TextPathElement
 
-                    textParent = xmlDoc.CreateElement("textPath", BowTieSettings.SvgNamespace);
+                    textParent = xmlDoc.CreateElement("textPath", SvgDoc.xmlns_svg);
                     textParent.AppendAttribute("href", "#" + TextPathId);
                     if (Anchor == TextAnchorEnum.Middle)
                         textParent.AppendAttribute("text-anchor", "middle");
