@@ -1,7 +1,6 @@
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Diagram;
 using Tordaza.BowTieXP.Diagram.Svg;
-using Tordaza.BowTieXP.Diagram.Svg.State;
 using Northwoods.Go;
 using System;
 using System.Collections.Generic;
