@@ -895,7 +895,7 @@ namespace ActionEnumeration
                 EntityPropertyInfo propertyInfo = stylingPropertyInfo.GetEntitySimplePropertyInfo(firstControl);
                 ExtraInfoItem2 extraInfo = AddToExtraInformation();
                 extraInfo.DuplicateCount = groups[key].Count;
-                extraInfo.PopulateExtraInfoSmartTextSimple(this, firstControl, propertyInfo, longFormat, WashOutColors, Emphasized, TextAlignment.Center);
+                extraInfo.PopulateExtraInfoSmartTextSimple(this, firstControl, propertyInfo, longFormat, WashOutColors, Emphasized, StylingPropertyInfo.TextAlignEnum.Center);
                 row++;
             }
             return row;

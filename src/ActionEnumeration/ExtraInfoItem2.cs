@@ -108,7 +108,7 @@ namespace ActionEnumeration
         /// A property of the entity itself; the long format puts the property's description
         /// before the value.
         /// </summary>
-        public void PopulateExtraInfoSmartTextSimple(DiagramItem item, Entity entity, EntityPropertyInfo propertyInfo, bool longText, bool washOutColors, bool isEmphasized, TextAlignment alignment)
+        public void PopulateExtraInfoSmartTextSimple(DiagramItem item, Entity entity, EntityPropertyInfo propertyInfo, bool longText, bool washOutColors, bool isEmphasized, StylingPropertyInfo.TextAlignEnum alignment)
         {
             string value = "";
             if (propertyInfo != null && propertyInfo.PropertyValue != null)
@@ -120,7 +120,7 @@ namespace ActionEnumeration
                     value = propertyValue.ToString();
             }
             string text = longText && propertyInfo != null ? entity.GetPropertyDescription(propertyInfo.PropertyName) + ": " + value : value;
-            SetContent(entity, text, Color.Empty, Color.Empty, alignment, washOutColors, isEmphasized);
+            SetContent(entity, text, Color.Empty, Color.Empty, (TextAlignment)alignment, washOutColors, isEmphasized);
         }
 
         /// <summary>
