@@ -113,7 +113,7 @@ namespace ActionEnumeration
         }
 
         /// <summary>The case file the diagram shows.</summary>
-        protected BowTieCaseFile CaseFile
+        protected BowTieCaseFile ActiveBowTieCaseFile
         {
             get { return caseFile; }
         }

@@ -139,7 +139,7 @@ namespace ActionEnumeration
         /// </summary>
         private bool SelectNodeAtCenter(RectangleF aRectangle)
         {
-            foreach (GoObject aGoObj in documentDop.Document)
+            foreach (GoObject aGoObj in View.Document)
             {
                 if (aGoObj.ContainsPoint(new PointF(aRectangle.X + aRectangle.Width / 2f, aRectangle.Y + aRectangle.Height / 2f)))   //center of rectangle
                 {
@@ -212,12 +212,12 @@ namespace ActionEnumeration
         protected override void OnKeyDown(object sender, KeyEventArgs e)
         {
             base.OnKeyDown(sender, e);
-            // The Apps key opens the entity menu at the mouse position, converted to documentDop
+            // The Apps key opens the entity menu at the mouse position, converted to View
             // client coordinates.
             if (e.KeyCode == Keys.Apps)
             {
-                Point aPoint = documentDop.PointToClient(Control.MousePosition);
-                EntityContextMenuStrip.Show(documentDop, aPoint);
+                Point aPoint = View.PointToClient(Control.MousePosition);
+                EntityContextMenuStrip.Show(View, aPoint);
             }
         }
 
@@ -387,7 +387,7 @@ namespace ActionEnumeration
         /// </summary>
         private void HandleDocumentChanged(object sender, EventArgs e)
         {
-            LayoutInfoBoxes(documentDop.Document);
+            LayoutInfoBoxes(View.Document);
         }
         private void LayoutInfoBoxes(GoDocument aDocument)
         {

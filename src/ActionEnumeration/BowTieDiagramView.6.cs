@@ -66,11 +66,11 @@ namespace ActionEnumeration
 		{
 			var orgUnits = new List<OrgUnit>();
 
-			if (CurrentCaseFile != null)
+			if (ActiveBowTieCaseFile != null)
 			{
 				// The null-value org unit is added first, so it heads the top level of the tree.
-				orgUnits.Add(CurrentCaseFile.OrgUnitNullValue);
-				orgUnits.AddRange(CurrentCaseFile.GetTopLevelCollectionForType(typeof(OrgUnit)).Cast<OrgUnit>());
+				orgUnits.Add(ActiveBowTieCaseFile.OrgUnitNullValue);
+				orgUnits.AddRange(ActiveBowTieCaseFile.GetTopLevelCollectionForType(typeof(OrgUnit)).Cast<OrgUnit>());
 				connectorStyle.CaptureState();
 			}
 
