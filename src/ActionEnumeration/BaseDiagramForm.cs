@@ -48,6 +48,7 @@ namespace ActionEnumeration
 
         private readonly GoView view;
         private readonly ObjectDragTool dragTool;
+        private ICollapsibleDiagramView diagramView;
         private BowTieCaseFile caseFile;
         private bool isOpen;
 
@@ -102,7 +103,17 @@ namespace ActionEnumeration
         /// <summary>
         /// The presenter that lays out the diagram in the view's document; the subclasses set it.
         /// </summary>
-        internal ICollapsibleDiagramView DiagramView { get; set; }
+        internal ICollapsibleDiagramView DiagramView
+        {
+            get { return diagramView; }
+            set
+            {
+                diagramView = value;
+                // A bow-tie presenter works through the view it is shown in.
+                BowTieGraphBase graph = value as BowTieGraphBase;
+                if (graph != null) graph.View = view;
+            }
+        }
 
         /// <summary>The animations of this diagram; the subclasses set it.</summary>
         internal AnimationManager CurrentAnimationManager { get; set; }
