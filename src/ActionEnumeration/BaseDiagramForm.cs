@@ -211,6 +211,8 @@ namespace ActionEnumeration
                 OnDocumentClosing(view.Document);
                 UnsubscribeFromCaseFile(caseFile);
                 DetachCaseFile(caseFile);
+                // The diagram of a closed case file goes with it.
+                view.Document.Clear();
             }
             caseFile = newCaseFile;
             if (caseFile != null)
@@ -248,7 +250,6 @@ namespace ActionEnumeration
         protected virtual void OnDocumentClosing(GoDocument aDocument)
         {
             view.Selection.Clear();
-            aDocument.Clear();
         }
 
         protected virtual void OnFileOpened()
