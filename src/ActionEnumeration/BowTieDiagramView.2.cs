@@ -114,7 +114,7 @@ namespace ActionEnumeration
             if (opts.IsShowingAsExtraInfo(sender.GetType(), e.AddedEntity.GetType())
                 || opts.IsColoring(sender.GetType(), e.AddedEntity.GetType()))
             {
-                DestroyAndRecreateAllProgressBars();
+                RefreshDiagram();
             }
 
             // IsSubclassOf is false for GraphableEntity itself, so only derived types are
@@ -122,7 +122,7 @@ namespace ActionEnumeration
             if (e.AddedEntity.GetType().IsSubclassOf(typeof(GraphableEntity)))
             {
                 SubscribeEntity((GraphableEntity)e.AddedEntity);
-                DestroyAndRecreateAllProgressBars();
+                RefreshDiagram();
             }
         }
 
@@ -133,12 +133,12 @@ namespace ActionEnumeration
             if (opts.IsShowingAsExtraInfo(sender.GetType(), e.DeletedEntity.GetType())
                 || opts.IsColoring(sender.GetType(), e.DeletedEntity.GetType()))
             {
-                DestroyAndRecreateAllProgressBars();
+                RefreshDiagram();
             }
 
             if (e.DeletedEntity.GetType().IsSubclassOf(typeof(GraphableEntity)))
             {
-                DestroyAndRecreateAllProgressBars();
+                RefreshDiagram();
             }
         }
 
@@ -151,7 +151,7 @@ namespace ActionEnumeration
                 RaiseSelectionChanged();
             }
 
-            DestroyAndRecreateAllProgressBars();
+            RefreshDiagram();
         }
 
         void OnHazardStateChanged(object sender, EventArgs e)
@@ -172,7 +172,7 @@ namespace ActionEnumeration
                     .Where(IsRelevantControl)
                     .Any(other => IsMatchingControl(other, control)))
             {
-                DestroyAndRecreateAllProgressBars();
+                RefreshDiagram();
             }
         }
 
@@ -191,7 +191,7 @@ namespace ActionEnumeration
                 else
                     SubscribeEntity((Consequence)sender);
 
-                DestroyAndRecreateAllProgressBars();
+                RefreshDiagram();
             }
             if (e.PropertyOwner is Threat)
             {
@@ -200,7 +200,7 @@ namespace ActionEnumeration
                 else
                     SubscribeEntity((Threat)sender);
 
-                DestroyAndRecreateAllProgressBars();
+                RefreshDiagram();
             }
         }
 
@@ -240,20 +240,20 @@ namespace ActionEnumeration
                 // Reordering zero or one item cannot change the order of anything drawn.
                 if (e.Collection.Count > 1
                     && e.Collection.ItemType.IsSubclassOf(typeof(GraphableEntity)))
-                    DestroyAndRecreateAllProgressBars();
+                    RefreshDiagram();
 
                 DiagramDisplayOptions opts =
                     ((Entity)sender).OwningBowTieCaseFile.DisplayOptions;
 
                 // Extra-info rows follow collection order too, so this can redraw a second time.
                 if (opts.IsShowingAsExtraInfo(sender.GetType(), e.Collection.ItemType))
-                    DestroyAndRecreateAllProgressBars();
+                    RefreshDiagram();
             }
         }
 
         void OnFontChanged(object sender, EventArgs e)
         {
-            DestroyAndRecreateAllProgressBars();
+            RefreshDiagram();
         }
         #endregion
         #endregion
@@ -315,7 +315,7 @@ namespace ActionEnumeration
             if (item.GraphableEntity != null)
             {
                 item.GraphableEntity.SelectiveVisibility = !item.GraphableEntity.SelectiveVisibility;
-                DestroyAndRecreateAllProgressBars();
+                RefreshDiagram();
             }
         }
 
@@ -324,7 +324,7 @@ namespace ActionEnumeration
             // The flag is cleared before the rebuild so the new bars are not drawn in editing
             // state.
             IsEditing = false;
-            DestroyAndRecreateAllProgressBars();
+            RefreshDiagram();
         }
 
         protected override void OnObjectDoubleClicked(object sender, GoObjectEventArgs gea)

@@ -182,7 +182,7 @@ public sealed partial class BowTieDiagramView: BaseDiagramForm {
 	/// null.
 	/// </summary>
 	public void RaiseSelectionChanged() {
-		BowTieDiagramView.HazardEventArgs args = new BowTieDiagramView.HazardEventArgs(CurrentHazard);
+		BowTieDiagramView.BowTieChangedEventArgs args = new BowTieDiagramView.BowTieChangedEventArgs(CurrentHazard);
 		if (viewMode != null) viewMode(this, args);
 	}
 

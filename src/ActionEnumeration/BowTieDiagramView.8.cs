@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Diagram;
+
+namespace ActionEnumeration
+{
+    /// <summary>
+    /// The current hazard of the bow-tie view and the drawing of its bow tie.
+    /// </summary>
+    public sealed partial class BowTieDiagramView : BaseDiagramForm
+    {
+        public delegate void ViewMode(object sender, BowTieChangedEventArgs e);
+
+        /// <summary>Tells which hazard the view shows; the hazard may be null.</summary>
+        public sealed class BowTieChangedEventArgs : EventArgs
+        {
+            public BowTieChangedEventArgs(Hazard hazard)
+            {
+                Hazard = hazard;
+            }
+
+            public Hazard Hazard { get; private set; }
+        }
+
+        private ViewMode viewMode;
+        private EventHandler changedHandler;
+        private ToolStrip[] toolStrips;
+
+        /// <summary>
+        /// The hazard whose bow tie is shown. A new hazard is watched for changes from then on,
+        /// and its bow tie is drawn.
+        /// </summary>
+        public Hazard CurrentHazard
+        {
+            get { return hazard; }
+            set
+            {
+                if (ReferenceEquals(hazard, value)) return;
+                if (hazard != null) UnsubscribeHazard(hazard);
+                hazard = value;
+                if (hazard != null) SubscribeHazard(hazard);
+                RefreshDiagram();
+                RaiseSelectionChanged();
+            }
+        }
+
+        /// <summary>The counterpart of UnsubscribeHazard.</summary>
+        private void SubscribeHazard(Hazard addedHazard)
+        {
+            addedHazard.ChildAdded += new ChildAddedEventHandler(OnChildAdded);
+            addedHazard.ChildDeleted += new ChildDeletedEventHandler(OnChildDeleted);
+            addedHazard.PropertiesChanged += new EventHandler(OnPropertiesChanged);
+            addedHazard.LinkedChildPropertiesChanged += new LinkedChildPropertiesChangedEventHandler(OnLinkedChildPropertiesChanged);
+            addedHazard.PropertyBacklinksChanged += new PropertyBacklinksChangedEventHandler(OnPropertyBacklinksChanged);
+            addedHazard.Deleted += new EntityDeletedEventHandler(OnEntityDeleted2);
+            addedHazard.CollectionReordered += new CollectionReorderedEventHandler(OnCollectionReordered);
+            addedHazard.FontChanged += new EventHandler(OnFontChanged);
+
+            SubscribeBowTieGroup(addedHazard.Parent as BowTieGroup);
+
+            foreach (GraphableEntity action in addedHazard.Actions)
+                SubscribeEntity(action);
+
+            foreach (Threat threat in addedHazard.Threats)
+                SubscribeEntity(threat);
+
+            foreach (Consequence consequence in addedHazard.Consequences)
+                SubscribeEntity(consequence);
+
+            foreach (PropertyBackLink backLink in addedHazard.PropertyBackLinks)
+            {
+                if (backLink.IsOnClipboard)
+                    continue;
+
+                if (backLink.PropertyOwner is Consequence)
+                    SubscribeEntity((Consequence)backLink.PropertyOwner);
+                else if (backLink.PropertyOwner is Threat)
+                    SubscribeEntity((Threat)backLink.PropertyOwner);
+            }
+        }
+
+        /// <summary>The hazard's group: a change of it (its org units) redraws the bow tie.</summary>
+        private void SubscribeBowTieGroup(BowTieGroup group)
+        {
+            if (group != null) group.PropertiesChanged += new EventHandler(OnPropertiesChanged);
+        }
+
+        private void UnsubscribeBowTieGroup(BowTieGroup group)
+        {
+            if (group != null) group.PropertiesChanged -= new EventHandler(OnPropertiesChanged);
+        }
+
+        /// <summary>Draws the current hazard's bow tie with the current filters.</summary>
+        private void RefreshDiagram()
+        {
+            if (Presenter == null) return;
+            Presenter.UpdateModelHazard(hazard, FilterRegistry.Instance.CurrentFilter);
+        }
+
+        /// <summary>Forgets every node and draws the bow tie anew.</summary>
+        internal void RebuildDiagram()
+        {
+            if (Presenter != null) Presenter.ResetState();
+            RefreshDiagram();
+        }
+
+        /// <summary>Lays the bow tie out anew; the nodes are kept.</summary>
+        private void RedrawLayout()
+        {
+            if (Presenter != null) Presenter.ApplyLayout();
+            RefreshDiagram();
+        }
+
+        private void SetFilters(List<IBowTieFilter> filters)
+        {
+            FilterRegistry.Instance.CurrentFilter.Set(filters);
+        }
+
+        private void ApplyFilters()
+        {
+            RefreshDiagram();
+        }
+
+        private void OnPresenterStateChanged(object sender, EventArgs e)
+        {
+            UpdateMenuState();
+        }
+    }
+}
