@@ -46,6 +46,14 @@ namespace ActionEnumeration
             }
         }
 
+        /// <summary>
+        /// The shown bow tie can be edited: the view is interactive and shows a hazard.
+        /// </summary>
+        internal bool CanEdit
+        {
+            get { return IsEditable && hazard != null; }
+        }
+
         /// <summary>The counterpart of UnsubscribeHazard.</summary>
         private void SubscribeHazard(Hazard addedHazard)
         {
