@@ -323,7 +323,7 @@ namespace ActionEnumeration
         {
             // The flag is cleared before the rebuild so the new bars are not drawn in editing
             // state.
-            IsEditing = false;
+            isEditing = false;
             RefreshDiagram();
         }
 

@@ -276,7 +276,7 @@ public sealed partial class BowTieDiagramView: BaseDiagramForm {
 		// Unless keyData includes every bit of Keys.Escape, keys are swallowed while editing or
 		// dragging. Returning true stops any further handling.
 		if (!((keyData & System.Windows.Forms.Keys.Escape) == System.Windows.Forms.Keys.Escape)) {
-			if (IsEditing) return true;
+			if (isEditing) return true;
 			if (IsIndraggingOperation) return true;
 		}
 		// 0x0100 is WM_KEYDOWN, so each key press acts once and key-up messages pass through.

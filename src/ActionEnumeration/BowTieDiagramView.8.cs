@@ -100,6 +100,20 @@ namespace ActionEnumeration
             if (group != null) group.PropertiesChanged -= new EventHandler(OnPropertiesChanged);
         }
 
+        private readonly Dictionary<string, string> gridInfo = new Dictionary<string, string>();
+
+        /// <summary>
+        /// Sets the status message kept under the key (an empty text clears it); the status label
+        /// shows the messages there are, in the given colour.
+        /// </summary>
+        private void SetGridInfo(string key, string text, System.Drawing.Color color)
+        {
+            if (string.IsNullOrEmpty(text)) gridInfo.Remove(key);
+            else gridInfo[key] = text;
+            statusLabel.Text = string.Join(" ", gridInfo.Values);
+            statusLabel.ForeColor = color;
+        }
+
         /// <summary>Draws the current hazard's bow tie with the current filters.</summary>
         private void RefreshDiagram()
         {

@@ -66,6 +66,16 @@ namespace ActionEnumeration
     private ToolStripDropDownButton displayDropDown;
     private ToolStripButton printPreviewButton;
     private ToolStripLabel statusLabel;
+    private ToolStripSeparator containerSeparator;
+    private ToolStripSeparator editSeparator;
+    private ToolStripSeparator exportSeparator;
+    private ToolStripSeparator filterEndSeparator;
+    private ToolStripSeparator formatSeparator;
+    private ToolStripSeparator insertSeparator;
+    private ToolStripSeparator legendSeparator;
+    private ToolStripSeparator navigationSeparator;
+    private ToolStripSeparator noteSeparator;
+    private ToolStripSeparator viewSeparator;
     private ToolStripLabel countLabel;
     private ToolStripSeparator toolStripSeparator1;
     private ToolStripSeparator toolStripSeparator2;
