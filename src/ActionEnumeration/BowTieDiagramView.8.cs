@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.UI;
 using Tordaza.BowTieXP.Diagram;
 
 namespace ActionEnumeration
@@ -27,6 +28,9 @@ namespace ActionEnumeration
         private ViewMode viewMode;
         private EventHandler changedHandler;
         private ToolStrip[] toolStrips;
+        private bool inTransaction;
+        private bool refreshPending;
+        private bool hadCutEntities;
 
         /// <summary>
         /// The hazard whose bow tie is shown. A new hazard is watched for changes from then on,
@@ -118,7 +122,53 @@ namespace ActionEnumeration
         private void RefreshDiagram()
         {
             if (Presenter == null) return;
+            // Inside a command the bow tie is drawn once, when the command ends.
+            if (inTransaction)
+            {
+                refreshPending = true;
+                return;
+            }
             Presenter.UpdateModelHazard(hazard, FilterRegistry.Instance.CurrentFilter);
+        }
+
+        private void OnTransactionBegun(object sender, EventArgs e)
+        {
+            inTransaction = true;
+        }
+
+        private void OnTransactionEnded(object sender, EventArgs e)
+        {
+            inTransaction = false;
+            if (refreshPending)
+            {
+                refreshPending = false;
+                RefreshDiagram();
+            }
+        }
+
+        /// <summary>
+        /// Redraws when items of this hazard are cut, or no longer cut, so their nodes show it.
+        /// </summary>
+        private void OnClipboardChanged(object sender, EventArgs e)
+        {
+            if (hazard == null) return;
+            bool hasCutEntities = false;
+            foreach (SelectedEntity cutEntity in EntityClipboard.Inst.CutEntities)
+            {
+                if (cutEntity.Entity is GraphableEntity && cutEntity.Entity.GetNearestParent<Hazard>() == hazard)
+                {
+                    hasCutEntities = true;
+                    break;
+                }
+            }
+            if (hadCutEntities | hasCutEntities) RefreshDiagram();
+            hadCutEntities = hasCutEntities;
+        }
+
+        /// <summary>The bow tie is laid out from the model, so moved nodes go back to their places.</summary>
+        private void OnSelectionMoved(object sender, EventArgs e)
+        {
+            RefreshDiagram();
         }
 
         /// <summary>Forgets every node and draws the bow tie anew.</summary>
