@@ -50,6 +50,51 @@ namespace ActionEnumeration
             }
         }
 
+        /// <summary>Asks the main window to edit, or show, the given entities.</summary>
+        public event RequestEditEntitiesEventHandler RequestEditEntities;
+        public event RequestGoToDefinitionEventHandler RequestGoToDefinition;
+        public event ItemDragEventHandler ItemDrag;
+        public event EventHandler EditModeEntered;
+        public event EventHandler EditModeExited;
+        public event EventHandler DisplayChanged;
+        public event EventHandler ViewLayoutChanged;
+
+        /// <summary>Passes the entities to the editor, through the main window.</summary>
+        private void EditOrShowEntities(List<Entity> entities)
+        {
+            if (entities.Count == 0) return;
+            RequestEditEntities?.Invoke(this, new RequestEditEntitiesEventArgs(entities));
+        }
+
+        /// <summary>Opens both sides of the bow tie and everything on them.</summary>
+        private void ExpandAllNodes()
+        {
+            if (hazard == null) return;
+            hazard.ExpandLeftRecursive();
+            hazard.ExpandRightRecursive();
+            RefreshDiagram();
+        }
+
+        /// <summary>Selects the nodes of the entities that the bow tie shows.</summary>
+        private void SelectEntities(List<Entity> entities)
+        {
+            View.Selection.Clear();
+            if (Presenter == null) return;
+            foreach (Entity entity in entities)
+            {
+                DiagramItem item = Presenter.HitTest(entity, entity.ParentCollection);
+                if (item != null && item.IsInDocument) View.Selection.Add(item);
+            }
+        }
+
+        /// <summary>Stops following the hazard and lets go of the nodes.</summary>
+        private void ReleaseDiagram()
+        {
+            if (hazard != null) UnsubscribeHazard(hazard);
+            hazard = null;
+            if (Presenter != null) Presenter.ResetState();
+        }
+
         /// <summary>
         /// The shown bow tie can be edited: the view is interactive and shows a hazard.
         /// </summary>
