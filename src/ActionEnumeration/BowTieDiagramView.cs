@@ -66,6 +66,16 @@ namespace ActionEnumeration
     private ToolStripDropDownButton displayDropDown;
     private ToolStripButton printPreviewButton;
     private ToolStripLabel statusLabel;
+    private ToolStripSeparator containerSeparator;
+    private ToolStripSeparator editSeparator;
+    private ToolStripSeparator exportSeparator;
+    private ToolStripSeparator filterEndSeparator;
+    private ToolStripSeparator formatSeparator;
+    private ToolStripSeparator insertSeparator;
+    private ToolStripSeparator legendSeparator;
+    private ToolStripSeparator navigationSeparator;
+    private ToolStripSeparator noteSeparator;
+    private ToolStripSeparator viewSeparator;
     private ToolStripLabel countLabel;
     private ToolStripSeparator toolStripSeparator1;
     private ToolStripSeparator toolStripSeparator2;
@@ -198,7 +208,7 @@ namespace ActionEnumeration
       ApplyDpiScaling(this.GetDeviceDpi(), this.GetDeviceDpi());
       SyncControlsFromOptions();
       // From here on, every settings change copies the settings onto the controls again.
-      ApplicationSettings.Instance.Changed += new EventHandler(OnDataChanged);
+      ApplicationSettings.Instance.SettingsChanged += new EventHandler(OnDataChanged);
       FilterRegistry.Instance.CurrentFilter.Changed += new EventHandler(OnCurrentFilterChanged);
     }
 
@@ -369,7 +379,7 @@ namespace ActionEnumeration
       set
       {
         presenter = value;
-        activeCollector = value;
+        DiagramView = value;
       }
     }
 
@@ -386,7 +396,7 @@ namespace ActionEnumeration
       set
       {
         options = value;
-        activeAnimationManager = value;
+        CurrentAnimationManager = value;
       }
     }
 
