@@ -491,7 +491,10 @@ namespace Tordaza.BowTieXP.Data
 
         public virtual void EndEdit()
         {
+            EditEntityCommand command = inEdit && HasChanges() ? new EditEntityCommand(this) : null;
             EndEditWithoutUndo();
+            if (command != null)
+                CommandManager.Inst.AddCommand(command);
         }
 
         /// <summary>
