@@ -19,7 +19,7 @@ namespace ActionEnumeration {
         ControlCaptionMap controlTags = new ControlCaptionMap();
 
         /// <summary>
-        /// These two arrays are the groups UpdateOptionVisibility shows or hides together. They
+        /// These two arrays are the groups LoadEntities shows or hides together. They
         /// must match the values added in ImpactTypeCustomFillAction.
         /// </summary>
         BbmEvent.Appearances[] incidentEventAppearances = { BbmEvent.Appearances.Hazard,
@@ -58,7 +58,7 @@ namespace ActionEnumeration {
         }
 
         /// <summary>
-        /// Adds all ten appearances whatever the methodology. UpdateOptionVisibility later hides
+        /// Adds all ten appearances whatever the methodology. LoadEntities later hides
         /// the ones that don't apply.
         /// </summary>
         void ImpactTypeCustomFillAction(BowTieCaseFile file, ListEdit l) {
@@ -83,7 +83,7 @@ namespace ActionEnumeration {
             l.Fill(lst, false);
         }
         #region EditorTemplate Members
-        public void UpdateOptionVisibility(Generic.List<Entity> ents, IBowTieList listEnt) {
+        public void LoadEntities(Generic.List<Entity> ents, IBowTieList listEnt) {
             // Needs at least one entity, because ents[0] is read even when listEnt is given. An
             // empty list throws.
             SetCaption(ents[0].OwningBowTieCaseFile);
@@ -128,7 +128,7 @@ namespace ActionEnumeration {
         /// <summary>
         /// Setting true makes the controls read-only, and setting false clears that.
         /// </summary>
-        public bool Attached {
+        public bool IsReadOnly {
             get { return editingFlag; }
             set {
                 if (value) {
@@ -155,7 +155,7 @@ namespace ActionEnumeration {
             set { entityEditorHelper = value; }
         }
 
-        public ControlCaptionMap Terms {
+        public ControlCaptionMap BindingManager {
             get { return controlTags; }
         }
         #endregion

@@ -38,7 +38,7 @@ namespace ActionEnumeration
     }
     
     
-    public TabControl TabStrip => null;
+    public TabControl Tabs => null;
     
     
     public EditorHelper EntityEditorHelper
@@ -54,10 +54,10 @@ namespace ActionEnumeration
     }
     
     
-    public ControlCaptionMap ControlBindings => controlTags;
+    public ControlCaptionMap BindingManager => controlTags;
     
     
-    public bool IsActive
+    public bool IsReadOnly
     {
       get
       {
@@ -65,7 +65,7 @@ namespace ActionEnumeration
       }
       set
       {
-        // The flag is set before UpdateBrowseEnabled runs, because that method reads IsActive.
+        // The flag is set before UpdateBrowseEnabled runs, because that method reads IsReadOnly.
         // While the flag is true the panel is read-only and Browse is disabled.
         if (value)
         {
@@ -99,7 +99,7 @@ namespace ActionEnumeration
     #endregion
     
     
-    public void ClearAttachment()
+    public void Reset()
     {
       attachment = null;
     }
@@ -109,7 +109,7 @@ namespace ActionEnumeration
     /// A null list clears the attachment. Exactly one entity is loaded and must be an Attachment,
     /// or the cast throws. An empty list or several entities throw NotSupportedException.
     /// </summary>
-    public void LoadAttachment(List<Entity> entities, IBowTieList list)
+    public void LoadEntities(List<Entity> entities, IBowTieList list)
     {
       if (entities == null)
       {
@@ -150,7 +150,7 @@ namespace ActionEnumeration
     /// </summary>
     private void UpdateBrowseEnabled()
     {
-      browseButton.Enabled = !IsActive && attachment != null && !attachment.IsReport;
+      browseButton.Enabled = !IsReadOnly && attachment != null && !attachment.IsReport;
     }
     
     private void BrowseButton_Click(object sender, EventArgs e)

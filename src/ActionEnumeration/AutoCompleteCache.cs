@@ -72,14 +72,14 @@ namespace ActionEnumeration
             if (editor.IsReadOnly)
                 return;
             // With no entities there is no type to key on, so nothing is applied.
-            if (helper.Entities == null
-                || helper.Entities.Count == 0)
+            if (helper.CurrentSelectedEntities == null
+                || helper.CurrentSelectedEntities.Count == 0)
             {
                 return;
             }
             // The entity type of the first edited entity picks the collections for every bound
             // text box.
-            string entityName = editor.EntityEditorHelper.Entities[0].GetType().ToString();
+            string entityName = editor.EntityEditorHelper.CurrentSelectedEntities[0].GetType().ToString();
             foreach (PropertyBinding spec in editor.BindingManager.Bindings)
             {
                 System.Windows.Forms.TextBox ctrl = spec.BoundControl as System.Windows.Forms.TextBox; 

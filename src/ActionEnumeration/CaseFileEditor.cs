@@ -60,7 +60,7 @@ namespace ActionEnumeration {
 		/// <summary>
 		/// Determines whether or not the editor is currently in edit mode.
 		/// </summary>
-		public bool IsAttached {
+		public bool IsReadOnly {
             get { return editingFlag; }
             set {
                 if ( value )
@@ -79,8 +79,8 @@ namespace ActionEnumeration {
             }
         }
 
-        #region Refresh
-        public void Refresh()
+        #region Reset
+        public void Reset()
         {
         }
         #endregion
@@ -138,7 +138,7 @@ namespace ActionEnumeration {
         /// <see cref="ControlCaptionMap"/>
         /// object.
         /// </summary>
-        public ControlCaptionMap Captions
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }

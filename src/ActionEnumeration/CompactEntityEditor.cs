@@ -21,7 +21,7 @@ namespace ActionEnumeration
             // Must run after InitializeComponent, because both text fields are null until it
             // creates them and would otherwise be registered as null keys.
             InitType();
-            EditorRegistry.InitStyle(this);
+            EditorRegistry.Register(this);
         }
 
         private void InitType()
@@ -30,7 +30,7 @@ namespace ActionEnumeration
             controlTags.Add(commentEdit, "Path");
         }
 
-        public bool Active
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             // The getter returns only this flag. It is never read back from the fields' read-only
@@ -66,12 +66,12 @@ namespace ActionEnumeration
             set { entityEditorHelper = value; }
         }
 
-        public ControlCaptionMap LabelMap
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }
 
-        public void SetData(List<Entity> entities, IBowTieList list)
+        public void LoadEntities(List<Entity> entities, IBowTieList list)
         {
         }
     }

@@ -36,7 +36,7 @@ namespace ActionEnumeration
             controlTags.Add(txtInitiatingEvents, IncidentExchange.ID_Title);
             controlTags.Add(txtAssumption, IncidentExchange.ID_AssumptionNotation);
 
-            EditorRegistry.NotifyViewControl(this);
+            EditorRegistry.Register(this);
         }
 
         //Note that the below properties and methods of this code file have been optimized for compact
@@ -54,7 +54,7 @@ namespace ActionEnumeration
             set { entityEditorHelper = value; }
         }
 
-        public ControlCaptionMap Registry
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }
@@ -65,7 +65,7 @@ namespace ActionEnumeration
         /// Sets and retrieves the editing state of this view.
         /// </summary>
         private bool editingFlag = false;
-        public bool IsAttached
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             set

@@ -121,7 +121,7 @@ namespace ActionEnumeration
                 notesEdit.Select();
         }
 
-        public bool IsAttached
+        public bool IsReadOnly
         {
             get
             {
@@ -143,9 +143,9 @@ namespace ActionEnumeration
         }
 
         /// <summary>
-        /// Refresh any connected objects from the contained object
+        /// Reset any connected objects from the contained object
         /// </summary>
-        public new void Refresh()
+        public new void Reset()
         {
 
         }
@@ -178,7 +178,7 @@ namespace ActionEnumeration
         /// <summary>
         /// This is the object that tracks GlobalValidation, LocalValidation and Mandatory status on this editor
         /// </summary>
-        public ControlCaptionMap Bindings
+        public ControlCaptionMap BindingManager
         {
             get
             {

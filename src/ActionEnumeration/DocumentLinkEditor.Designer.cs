@@ -48,11 +48,11 @@ namespace ActionEnumeration
             InitializeLocalizedStrings();
             fileBrowseButton.Text = UiText.DocumentLinkEditor_BtnBrowseText;
             fileOpenButton.Text = UiText.DocumentLinkEditor_BtnOpenText;
-            EditorRegistry.UpdateControlElements(this);
+            EditorRegistry.Register(this);
         }
 
         // Indicates whether this control is in ReadOnly mode
-        public bool EditMode
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             set
@@ -75,7 +75,7 @@ namespace ActionEnumeration
 
         public void Reset()
         {
-            // NOP, since the only action when EditMode changes is to enable or disable the controls
+            // NOP, since the only action when IsReadOnly changes is to enable or disable the controls
         }
 
         // Reference to the tab control where this editor control lives
@@ -94,7 +94,7 @@ namespace ActionEnumeration
             set { entityEditorHelper = value; }
         }
 
-        public ControlCaptionMap ControlLabels
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }
@@ -107,7 +107,7 @@ namespace ActionEnumeration
             controlTags.Add(txtPath_FilePath, "File Path");
         }
 
-        public void Populate(List<Entity> selectedEntities, IBowTieList _mainList)
+        public void LoadEntities(List<Entity> selectedEntities, IBowTieList _mainList)
         {
         }
 
@@ -118,12 +118,12 @@ namespace ActionEnumeration
             string[] draggedFiles = ShellDragDropHelper.GetFileNamesFromDrop(dragEvent);
             if (draggedFiles.Length == 1)
             {
-                txtPath_FilePath.Value = DocumentLink.DeduceRelativePath(EntityEditorHelper.CurrentBowTie.LastKnownPath, draggedFiles[0]);
+                txtPath_FilePath.Value = DocumentLink.DeduceRelativePath(EntityEditorHelper.CaseFile.LastKnownPath, draggedFiles[0]);
                 txtPath_FilePath.Touched = true;
             }
             else if (draggedFiles.Length > 1)
             {
-                string prompt = EntityEditorHelper.CurrentBowTie.ToTerm(UiText.DocumentLinkEditor_YouCanOnlyAssignOneDocumentPerDocumentLink);
+                string prompt = EntityEditorHelper.CaseFile.ToTerm(UiText.DocumentLinkEditor_YouCanOnlyAssignOneDocumentPerDocumentLink);
                 DialogResult result = MessageBox.Show(prompt, UiText.DocumentLinkEditor_Assigment, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
         }
@@ -156,9 +156,9 @@ namespace ActionEnumeration
                 if (result == DialogResult.OK)
                 {
                     if ((ModifierKeys & Keys.Shift) == Keys.Shift)
-                        txtPath_FilePath.Value = DocumentLink.DeduceRelativePath(EntityEditorHelper.CurrentBowTie.LastKnownPath, dlg.FileName);
+                        txtPath_FilePath.Value = DocumentLink.DeduceRelativePath(EntityEditorHelper.CaseFile.LastKnownPath, dlg.FileName);
                     else
-                        txtPath_FilePath.Value = DocumentLink.DeduceRelativePath(EntityEditorHelper.CurrentBowTie.LastKnownPath, ShellDragDropHelper.GetUniversalName(dlg.FileName));
+                        txtPath_FilePath.Value = DocumentLink.DeduceRelativePath(EntityEditorHelper.CaseFile.LastKnownPath, ShellDragDropHelper.GetUniversalName(dlg.FileName));
                     txtPath_FilePath.Touched = true;
                 }
             }
@@ -171,8 +171,8 @@ namespace ActionEnumeration
                 return;
 
             DocumentLink temp = null;
-            if (EntityEditorHelper.SelectedEntities != null && EntityEditorHelper.SelectedEntities.Count > 0)
-                temp = (EntityEditorHelper.SelectedEntities[0] as DocumentLink);
+            if (EntityEditorHelper.CurrentSelectedEntities != null && EntityEditorHelper.CurrentSelectedEntities.Count > 0)
+                temp = (EntityEditorHelper.CurrentSelectedEntities[0] as DocumentLink);
             if (temp != null)
                 temp.Open(path);
         }

@@ -46,7 +46,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Switches the editor's controls between their read-only and editable states.
         /// </summary>
-        public bool IsActive
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             set
@@ -85,7 +85,7 @@ namespace ActionEnumeration
             set { entityEditorHelper = value; }
         }
 
-        public ControlCaptionMap ControlNames
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }

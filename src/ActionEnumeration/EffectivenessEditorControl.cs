@@ -21,7 +21,7 @@ namespace ActionEnumeration
 	{
         IBowTieList shownComponent = null;
 
-        EditorContext componentPage = null;
+        EditorHelper componentPage = null;
 
         BowTieCaseFile bowTieCaseFile = null;
 
@@ -234,7 +234,7 @@ namespace ActionEnumeration
             LoadControls(entities, shownComponent);
         }
 
-        internal EditorContext SelectionContext
+        internal EditorHelper SelectionContext
         {
             get
             {

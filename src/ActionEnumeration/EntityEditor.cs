@@ -45,7 +45,7 @@ namespace ActionEnumeration
         /// Sets/gets whether to listen
         /// to entity change or not.
         /// </summary>
-        public bool Active
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             set
@@ -79,7 +79,7 @@ namespace ActionEnumeration
         /// Gets the container tab
         /// (NULL).
         /// </summary>
-        public TabControl TabHost
+        public TabControl Tabs
         {
             get { return null; }
         }
@@ -96,7 +96,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Returns the field caption map of the editor.
         /// </summary>
-        public ControlCaptionMap CaptionMap
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }
@@ -108,13 +108,13 @@ namespace ActionEnumeration
         /// </summary>
         private void SetupFieldMap()
         {
-            this.CaptionMap.Add(_TxtTCActorRole
+            this.BindingManager.Add(_TxtTCActorRole
                 , ResourceText.GetString("IncidentColumn_ActorRoleDescription"));
 
-            this.CaptionMap.Add(_TxtTCActorCode
+            this.BindingManager.Add(_TxtTCActorCode
                 , ResourceText.GetString("IncidentColumn_ActorCode"));
 
-            this.CaptionMap.Add(_TxtTCParticipation
+            this.BindingManager.Add(_TxtTCParticipation
                 , ResourceText.GetString("IncidentColumn_Participation"));
         }
 
@@ -124,7 +124,7 @@ namespace ActionEnumeration
         /// entered by user into
         /// other fields.
         /// </summary>
-        public void ApplyEntities(List<Entity> entities, IBowTieList imageList)
+        public void LoadEntities(List<Entity> entities, IBowTieList imageList)
         {
             // NA
         }

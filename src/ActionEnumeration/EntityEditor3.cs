@@ -44,7 +44,7 @@ namespace ActionEnumeration
         /// Setting true makes the fields read-only and false clears it; the getter returns the last
         /// value set, false until then.
         /// </summary>
-        public bool IsAttached
+        public bool IsReadOnly
         {
             set
             {
@@ -67,7 +67,7 @@ namespace ActionEnumeration
 
         }
 
-        public TabControl ParentTabs
+        public TabControl Tabs
         {
             get
             {
@@ -83,7 +83,7 @@ namespace ActionEnumeration
             set { entityEditorHelper = value; }
         }
 
-        public ControlCaptionMap Bindings
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }
@@ -98,7 +98,7 @@ namespace ActionEnumeration
             controlTags.Add(txtDescription, StringTable.GetResourceString(94005));
         }
 
-        public void Populate(List<Entity> entities, IBowTieList list)
+        public void LoadEntities(List<Entity> entities, IBowTieList list)
         {
         }
 

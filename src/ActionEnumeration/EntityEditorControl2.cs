@@ -58,7 +58,7 @@ namespace ActionEnumeration
         private void Initialise()
         {
             InitialiseControlPropertyBag();
-            EditorRegistry.ApplyResources(this);
+            EditorRegistry.Register(this);
 
             cntMain.ContentChanged += new EventHandler(cntMain_TextChanged);
         }
@@ -70,11 +70,11 @@ namespace ActionEnumeration
         void cntMain_TextChanged(object sender, EventArgs e)
         {
             // While locked, content changes do not mark entities as modified.
-            if (IsLocked) return;
+            if (IsReadOnly) return;
             if (cntMain.Enabled)
             {
                 // Every entity in the helper must be a FillOut, or the cast throws.
-                foreach (FillOut entity in EntityEditorHelper.Entities)
+                foreach (FillOut entity in EntityEditorHelper.CurrentSelectedEntities)
                 {
                     // Set last modified date
                     if (!entity.InEdit) entity.BeginEdit();
@@ -84,7 +84,7 @@ namespace ActionEnumeration
             }
         }
 
-        public bool IsLocked
+        public bool IsReadOnly
         {
             get
             {
@@ -111,13 +111,13 @@ namespace ActionEnumeration
 
 
 
-        public void ClearGrid()
+        public void Reset()
         {
             // The list is reset to empty rather than null.
             entities = new List<Entity>();
             cntMain.Reset();
         }
-        public TabControl ParentTabs { get { return null; } }
+        public TabControl Tabs { get { return null; } }
         /// <summary>
         /// Gets or sets the EntityEditor helper
         /// </summary>
@@ -132,7 +132,7 @@ namespace ActionEnumeration
                 entityEditorHelper = value;
             }
         }
-        public ControlCaptionMap Captions { get { return controlTags; } }
+        public ControlCaptionMap BindingManager { get { return controlTags; } }
 
         void InitialiseControlPropertyBag()
         {
@@ -219,20 +219,20 @@ namespace ActionEnumeration
         void cmdCopyText_Click(object sender, EventArgs e)
         {
             if (EntityEditorHelper == null) return;
-            if (EntityEditorHelper.Entities == null) return;
-            EntityActionService.CopyData(this, EntityEditorHelper.Entities.ToArray(), 0);
+            if (EntityEditorHelper.CurrentSelectedEntities == null) return;
+            EntityActionService.CopyData(this, EntityEditorHelper.CurrentSelectedEntities.ToArray(), 0);
         }
 
         void cmdPasteText_Click(object sender, EventArgs e)
         {
             if (EntityEditorHelper == null) return;
-            if (EntityEditorHelper.Entities == null) return;
+            if (EntityEditorHelper.CurrentSelectedEntities == null) return;
             // ToList never returns null, so only the emptiness check matters. The same FillOut
             // cast rule applies as when stamping edits.
-            List<FillOut> fillOuts = EntityEditorHelper.Entities.Select(entity => (FillOut)entity).ToList();
+            List<FillOut> fillOuts = EntityEditorHelper.CurrentSelectedEntities.Select(entity => (FillOut)entity).ToList();
             if (fillOuts != null && fillOuts.Any())
             {
-                EntityActionService.PasteData(this, EntityEditorHelper.Entities.Select(entity => (FillOut)entity).ToList());
+                EntityActionService.PasteData(this, EntityEditorHelper.CurrentSelectedEntities.Select(entity => (FillOut)entity).ToList());
             }
         }
 

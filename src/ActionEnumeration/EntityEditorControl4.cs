@@ -33,7 +33,7 @@ namespace ActionEnumeration
 		private void Init()
 		{
 			RegisterCaptions();
-			EditorRegistry.TranslateControl(this);
+			EditorRegistry.Register(this);
 		}
 
 		protected override void OnLoad(EventArgs e)
@@ -48,7 +48,7 @@ namespace ActionEnumeration
 
 		#region IEntityEditor Members
 
-		public bool IsSubscribed
+		public bool IsReadOnly
 		{
 			get{return editingFlag;}
 			set
@@ -73,7 +73,7 @@ namespace ActionEnumeration
 
 		}
 
-		public TabControl ParentTabs
+		public TabControl Tabs
 		{
 			// Always null.
 			get{return null;}
@@ -85,7 +85,7 @@ namespace ActionEnumeration
 			set{entityEditorHelper = value;}
 		}
 
-		public ControlCaptionMap Captions
+		public ControlCaptionMap BindingManager
 		{
 			get{ return controlTags;}
 		}
@@ -98,7 +98,7 @@ namespace ActionEnumeration
 			controlTags.Add(teMitigatingFactors, "MITIGATING FACTORS");
 		}
 
-		public void ApplyEntities(List<Entity> entities, IBowTieList parent)
+		public void LoadEntities(List<Entity> entities, IBowTieList parent)
 		{
 
 		}

@@ -87,7 +87,7 @@ namespace ActionEnumeration {
             EditorRegistry.Register(this);
         }
         
-        public bool ServerFileMode {
+        public bool IsReadOnly {
             get {
                 return this.editingFlag;
             }
@@ -112,13 +112,13 @@ namespace ActionEnumeration {
             }
         }
         
-        public void ClearEntities() {
+        public void Reset() {
             // Assigns a new list so that the list the caller passed to LoadEntities is left
             // unchanged.
             this.entities = new List<Entity>();
         }
         
-        public TabControl HostTabs {
+        public TabControl Tabs {
             get {
                 // Always null.
                 return null;
@@ -134,7 +134,7 @@ namespace ActionEnumeration {
             }
         }
         
-        public ControlCaptionMap TermMap {
+        public ControlCaptionMap BindingManager {
             get {
                 return this.controlTags;
             }
@@ -171,7 +171,7 @@ namespace ActionEnumeration {
             // The link is hidden before the count check so that an empty selection never leaves it
             // visible from an earlier load.
             this.serverDetailsLink.Visible = false;
-            // The caller's list is stored by reference, and ClearEntities later swaps in a new
+            // The caller's list is stored by reference, and Reset later swaps in a new
             // list instead of clearing this one.
             this.entities = entities;
             if ((entities.Count > 0)) {
@@ -255,7 +255,7 @@ namespace ActionEnumeration {
                 using (ReorderDialog dialog = new ReorderDialog(jobTitles)) {
                     Result result = dialog.ShowDialog(this);
                     if ((result == Result.OK)) {
-                        Entity.Reorder(jobTitles, dialog.OrderedItems);
+                        Entity.Reorder(jobTitles, dialog.NewEntitySequence);
                         // Both job title fields are refilled so that they show the new order.
                         this.jobTitleEdit.Fill(caseFile.GetTopLevelCollectionForType(typeof(JobTitle)), true);
                         this.secondJobTitleEdit.Fill(caseFile.GetTopLevelCollectionForType(typeof(JobTitle)), true);

@@ -22,7 +22,7 @@ namespace ActionEnumeration
 			EditorRegistry.Register (this);
 		}
 
-        public bool IsAttached
+        public bool IsReadOnly
 		{
 			get
 			{
@@ -71,7 +71,7 @@ namespace ActionEnumeration
 		}
 
 		
-		public ControlCaptionMap ControlTags
+		public ControlCaptionMap BindingManager
 		{
 			get
 			{
@@ -90,7 +90,7 @@ namespace ActionEnumeration
 			controlTags.Add (boolEdit3, StringTable.GetResourceString(335794));
 		}
 
-		public void ShowAnswers ( List<Entity>  entities, IBowTieList  bowTieList)
+		public void LoadEntities ( List<Entity>  entities, IBowTieList  bowTieList)
 		{
 			// With no entities the heading keeps its previous text while the list is still filled.
 			// The term comes from the first entity's case file only.

@@ -243,7 +243,7 @@ namespace ActionEnumeration
         public void RefreshEntities()
         {
             List<Entity> entitys = _Editor.CurrentSelectedEntities;
-            IBowTieList spreadsheetList = _Editor.CurrentList;
+            IBowTieList spreadsheetList = _Editor.List;
             if (entitys != null)
             {
                 _EntitysForRefreshPluginAtEnd = entitys;
@@ -310,12 +310,12 @@ namespace ActionEnumeration
             IsDirty = false;
             _EditWasUnderway = true;
             string tag = UiText.EntityEditorHostControl_Transaction_Edit +
-                         " " + _Editor.CurrentCaseFile.GetTypeDescription(_Editor.CurrentEntityType);
+                         " " + _Editor.CaseFile.GetTypeDescription(_Editor.CurrentEntityType);
             if (_Editor.CurrentSelectedEntities.Count > 1)
             {
                 tag = UiText.EntityEditorHostControl_Transaction_Edit +
                       " " + _Editor.CurrentSelectedEntities.Count.ToString() +
-                      " " + _Editor.CurrentCaseFile.GetPluralTypeDescription(_Editor.CurrentEntityType);
+                      " " + _Editor.CaseFile.GetPluralTypeDescription(_Editor.CurrentEntityType);
             }
             Tordaza.BowTieXP.CommandManager.Inst.BeginTransaction(tag);
             if (_GridEditor.HasOverriddenValues) _GridEditor.SaveEntityValues();
@@ -417,7 +417,7 @@ namespace ActionEnumeration
                     // Removing a delegate that is not subscribed does nothing.
                     entity.PropertiesChanged -= new EventHandler(OnPropertiesChanged);
                     entity.Deleted -= new EntityDeletedEventHandler(OnEntityDeleted);
-                    _Editor.CurrentCaseFile.TypeOrPropertyDescriptionChanged -= new EventHandler(OnEntityClassCriteriaChanged);
+                    _Editor.CaseFile.TypeOrPropertyDescriptionChanged -= new EventHandler(OnEntityClassCriteriaChanged);
                 }
                 if (IsDirty) CommitEdits();
             }
@@ -450,14 +450,14 @@ namespace ActionEnumeration
                 {
                     // The grid, the entity subscriptions and the panel are set up only when an
                     // editor exists for the entity type.
-                    _GridEditor.SetEntities(entitys, spreadsheetList);
+                    _GridEditor.LoadEntities(entitys, spreadsheetList);
                     foreach (Entity entity in entitys)
                     {
                         entity.PropertiesChanged += new EventHandler(OnPropertiesChanged);
                         entity.Deleted += new EntityDeletedEventHandler(OnEntityDeleted);
                     }
                     // One subscription per load, matching the removal loop above.
-                    _Editor.CurrentCaseFile.TypeOrPropertyDescriptionChanged += new EventHandler(OnEntityClassCriteriaChanged);
+                    _Editor.CaseFile.TypeOrPropertyDescriptionChanged += new EventHandler(OnEntityClassCriteriaChanged);
                     _Editor.AttachChangeHandlers(_Editor.CurrentEditorPanel, new EventHandler(OnEditorValueChanged));
                     _Editor.CurrentEditorPanel.Visible = true;
                     _HeaderLabel.SetTooltipText(UiText.EditEntityForm_ViewSelectionDetails + StringTable.GetResourceString(9720));
@@ -792,7 +792,7 @@ namespace ActionEnumeration
                 // A single entity is validated against the current list. A multiple selection is
                 // validated without list context.
                 if (_Editor.CurrentSelectedEntities.Count == 1)
-                    errors = entity.Validate(_Editor.CurrentList);
+                    errors = entity.Validate(_Editor.List);
                 else
                     errors = entity.Validate();
                 errorLists.Add(errors);

@@ -58,9 +58,9 @@ namespace ActionEnumeration
 		}
 
 		/// <summary>
-		///  Subscribed
+		///  IsReadOnly
 		/// </summary>
-		public bool Subscribed
+		public bool IsReadOnly
 		{
 			get
 			{
@@ -85,9 +85,9 @@ namespace ActionEnumeration
 		}
 
 		/// <summary>
-		///  ResetState
+		///  Reset
 		/// </summary>
-		public void ResetState()
+		public void Reset()
 		{
 		}
 
@@ -117,9 +117,9 @@ namespace ActionEnumeration
 			}
 		}
 		/// <summary>
-		///  Captions
+		///  BindingManager
 		/// </summary>
-		public ControlCaptionMap Captions
+		public ControlCaptionMap BindingManager
 		{
 			get
 			{
@@ -133,15 +133,15 @@ namespace ActionEnumeration
 			controlTags.Add(txtName, StringTable.GetResourceString(14444));
 			controlTags.Add(txtExternalID, StringTable.GetResourceString(94005));
 			// Registered with an empty caption so the colour and pattern field still has an entry
-			// in Captions.
+			// in BindingManager.
 			controlTags.Add(cbxActorFilter, "");
 		}
 		#endregion
 
 		/// <summary>
-		///  ShowCommonProperties
+		///  LoadEntities
 		/// </summary>
-		public void ShowCommonProperties(List<Entity> _lstEntities, IBowTieList _blstMultiSelection)
+		public void LoadEntities(List<Entity> _lstEntities, IBowTieList _blstMultiSelection)
 		{
 			EntityPropertyInfo[] _EntityPropertyValues = Entity.GetCommonEntityPropertyValues(_lstEntities);
 		}
@@ -153,7 +153,7 @@ namespace ActionEnumeration
 			// EntityEditorHelper must be set before the panel loads, since it is read here without
 			// a null check. The name field takes focus only when the config flag is on and the
 			// helper's type is TimelineActor.
-			if (Config.Inst.DoNotCodeFocusIfNotMandatory && this.EntityEditorHelper.MyType == typeof(Tordaza.BowTieXP.Data.Incidents.TimelineActor))
+			if (Config.Inst.DoNotCodeFocusIfNotMandatory && this.EntityEditorHelper.CurrentEntityType == typeof(Tordaza.BowTieXP.Data.Incidents.TimelineActor))
 			{
 				txtName.Select();
 			}

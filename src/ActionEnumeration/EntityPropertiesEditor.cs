@@ -62,7 +62,7 @@ namespace ActionEnumeration
     /// Gets or sets whether the editor is active; switches the read-only
     /// state of the edit controls.
     /// </summary>
-    public bool IsActive
+    public bool IsReadOnly
     {
       get { return editingFlag; }
       set
@@ -81,7 +81,7 @@ namespace ActionEnumeration
     /// <summary>
     /// This editor has no tab control.
     /// </summary>
-    public TabControl TabContainer
+    public TabControl Tabs
     {
       // Callers get null here and must not assume a tab control exists.
       get { return null; }
@@ -89,7 +89,7 @@ namespace ActionEnumeration
 
 
     /// <summary>
-    /// Assign this before IsActive changes. The setter passes the value to ControlStateHelper
+    /// Assign this before IsReadOnly changes. The setter passes the value to ControlStateHelper
     /// unchecked.
     /// </summary>
     public EditorHelper EntityEditorHelper
@@ -99,7 +99,7 @@ namespace ActionEnumeration
     }
 
 
-    public ControlCaptionMap ControlValues
+    public ControlCaptionMap BindingManager
     {
       get { return controlTags; }
     }
@@ -123,7 +123,7 @@ namespace ActionEnumeration
     /// </summary>
     /// <param name="selected"></param>
     /// <param name="blist"></param>
-    public void BindEntities(List<Entity> selected, IBowTieList blist)
+    public void LoadEntities(List<Entity> selected, IBowTieList blist)
     {
     }
 

@@ -51,7 +51,7 @@ namespace ActionEnumeration
     /// Gets or sets whether the editor is active; switches the read-only
     /// state of the edit controls.
     /// </summary>
-    public bool IsActive
+    public bool IsReadOnly
     {
       get { return editingFlag; }
       set
@@ -68,18 +68,18 @@ namespace ActionEnumeration
     /// <summary>
     /// Reloads the data shown in the editor.
     /// </summary>
-    public void RefreshData()
+    public void Reset()
     {
     }
 
-    public TabControl TabContainer
+    public TabControl Tabs
     {
       // Unlike EntityPropertiesEditor, this returns the tab control that holds the general page.
       get { return tabControl; }
     }
 
     /// <summary>
-    /// Assign this before IsActive changes. The setter passes the value to ControlStateHelper
+    /// Assign this before IsReadOnly changes. The setter passes the value to ControlStateHelper
     /// unchecked.
     /// </summary>
     public EditorHelper EntityEditorHelper
@@ -88,7 +88,7 @@ namespace ActionEnumeration
       set { entityEditorHelper = value; }
     }
 
-    public ControlCaptionMap ControlValues
+    public ControlCaptionMap BindingManager
     {
       get { return controlTags; }
     }
@@ -109,7 +109,7 @@ namespace ActionEnumeration
     /// </summary>
     /// <param name="selected">List of selected Entities.</param>
     /// <param name="blist">The current IBowTieList.</param>
-    public void BindEntities(List<Entity> selected, IBowTieList blist)
+    public void LoadEntities(List<Entity> selected, IBowTieList blist)
     {
     }
 

@@ -48,10 +48,10 @@ namespace ActionEnumeration
             InitializeBindingsList();
             // This replaces the button text assigned in InitializeComponent.
             btnViewCriteria.Text = UiText.EscalationFactorEditor_btnViewCriteriaText;
-            EditorRegistry.RedirectControlLeave(this);
+            EditorRegistry.Register(this);
         }
 
-        public bool IsActive
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             set
@@ -69,12 +69,12 @@ namespace ActionEnumeration
             }
         }
 
-        public void ClearOverrideGroup()
+        public void Reset()
         {
             overrideGroup = null;
         }
 
-        public TabControl TabHost
+        public TabControl Tabs
         {
             get { return null; }
         }
@@ -88,7 +88,7 @@ namespace ActionEnumeration
             }
         }
 
-        public ControlCaptionMap Bindings
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }
@@ -96,7 +96,7 @@ namespace ActionEnumeration
         private void InitializeBindingsList()
         {
             // Each edit control is paired with the same caption resource it shows, and callers
-            // read the pairs through Bindings.
+            // read the pairs through BindingManager.
             controlTags.Add(txtAcceptableFatalities, StringTable.GetResourceString(93651));
             controlTags.Add(txtExpectedFatalities, StringTable.GetResourceString(5162));
             controlTags.Add(txtConsequenceTooBad, StringTable.GetResourceString(14444));
@@ -105,7 +105,7 @@ namespace ActionEnumeration
             controlTags.Add(chkRequiresConsequenceTables, StringTable.GetResourceString(185718));
         }
 
-        public void UpdateForSelection(List<Entity> selectedEntities, IBowTieList owningList)
+        public void LoadEntities(List<Entity> selectedEntities, IBowTieList owningList)
         {
             // Reset first so a group from the previous selection never reaches the dialog.
             overrideGroup = null;
@@ -129,13 +129,13 @@ namespace ActionEnumeration
         private void btnViewCriteria_Click(object sender, EventArgs e)
         {
             // Without entities there is nothing to show, so no dialog opens.
-            if (EntityEditorHelper.Entities == null) return;
+            if (EntityEditorHelper.CurrentSelectedEntities == null) return;
 
             using (AcceptanceCriteriaDialog dlg = new AcceptanceCriteriaDialog())
             {
                 // This may be null, for example when several entities are selected.
                 dlg.OverrideGroup = overrideGroup;
-                dlg.Entities = EntityEditorHelper.Entities;
+                dlg.Entities = EntityEditorHelper.CurrentSelectedEntities;
                 dlg.ShowDialog(this);
             }
         }

@@ -13,14 +13,14 @@ namespace ActionEnumeration {
     internal sealed class FrameworkEditorPanel : UserControl, IEntityEditor {
         #region  Fields
 
-        private EditorContext entityEditorHelper;
+        private EditorHelper entityEditorHelper;
 
         private Tordaza.BowTieXP.Controls.TxtEdit titleEdit;
         private Tordaza.BowTieXP.Controls.TxtEdit nameEdit;
         private Tordaza.BowTieXP.Controls.DropDownEdit maturityLevelEdit;
         private Tordaza.BowTieXP.Controls.TxtEdit notesEdit;
         private bool editingFlag = false;
-        private ControlLabelMap controlTags = new ControlLabelMap();
+        private ControlCaptionMap controlTags = new ControlCaptionMap();
         private IContainer components = null;
         #endregion
 
@@ -48,7 +48,7 @@ namespace ActionEnumeration {
 
         #region IEntityEditor Members
 
-        public bool IsActive {
+        public bool IsReadOnly {
             get {
                 return editingFlag;
             }
@@ -65,16 +65,16 @@ namespace ActionEnumeration {
             }
         }
 
-        public void NotifyChanged() {
+        public void Reset() {
         }
 
-        public TabControl OwningTabControl {
+        public TabControl Tabs {
             get {
                 return null;
             }
         }
 
-        public EditorContext EntityEditorHelper {
+        public EditorHelper EntityEditorHelper {
             get {
                 return entityEditorHelper;
             }
@@ -83,7 +83,7 @@ namespace ActionEnumeration {
             }
         }
 
-        public ControlLabelMap Labels {
+        public ControlCaptionMap BindingManager {
             get {
                 return controlTags;
             }
@@ -121,12 +121,12 @@ namespace ActionEnumeration {
         }
         #region  Class Methods
 
-        public void SyncEntities(List<Entity> entities, IBowTieList list) { }
+        public void LoadEntities(List<Entity> entities, IBowTieList list) { }
         #endregion
 
         private void FillMaturityLevels(BowTieCaseFile caseFile, Tordaza.BowTieXP.Controls.DropDownEdit dropDown) {
-            EditorContext helper = EntityEditorHelper;
-            var framework = FindFramework(helper.Entities, helper.List);
+            EditorHelper helper = EntityEditorHelper;
+            var framework = FindFramework(helper.CurrentSelectedEntities, helper.List);
             // FindFramework throws when no single framework applies, so the drop-down is only
             // filled when one does.
             dropDown.Fill(framework.GetMaturityLevelsForBinding(), false);

@@ -23,7 +23,7 @@ namespace ActionEnumeration {
             // Must run after InitializeComponent, because the field controls are null until it
             // creates them and would otherwise be registered as null keys.
             InitType();
-            EditorRegistry.InitStyle(this);
+            EditorRegistry.Register(this);
         }
 
         private void InitType() {
@@ -42,7 +42,7 @@ namespace ActionEnumeration {
                 descriptionEdit.Select();
         }
 
-        public bool Active {
+        public bool IsReadOnly {
             get { return editingFlag; }
             // The getter returns only this flag. It is never read back from the controls'
             // read-only state.
@@ -70,11 +70,11 @@ namespace ActionEnumeration {
             set { entityEditorHelper = value; }
         }
 
-        public ControlCaptionMap LabelMap {
+        public ControlCaptionMap BindingManager {
             get { return controlTags; }
         }
 
-        public void SetData(List<Entity> entities, IBowTieList list) {
+        public void LoadEntities(List<Entity> entities, IBowTieList list) {
         }
     }
 }

@@ -72,7 +72,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Gets/sets whether the editor is in editing (read-only) mode
         /// </summary>
-        public bool Editing
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             set
@@ -92,9 +92,9 @@ namespace ActionEnumeration
             }
         }
 
-        public void ClearEntities()
+        public void Reset()
         {
-            // After this, RiskHasBeenSetFromConsequences returns false until SetEntities is called
+            // After this, RiskHasBeenSetFromConsequences returns false until LoadEntities is called
             // again.
             selectedHazards = null;
             riskAssessmentsControl.ClearEntities();
@@ -143,12 +143,12 @@ namespace ActionEnumeration
             dropDownCatalogueHazard.CustomFillAction = new Action<BowTieCaseFile, DropDownEdit>(dropDownCatalogueHazard_CustomFillAction);
         }
 
-        public ControlCaptionMap ControlTags
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }
 
-        public TabControl ParentTabs
+        public TabControl Tabs
         {
             get { return tabControlEditorTabs; }
         }
@@ -245,7 +245,7 @@ namespace ActionEnumeration
         /// </summary>
         void boolEditSetRisk_ValueChanged(object sender, EventArgs e)
         {
-            // Ignored while SetEntities is loading values.
+            // Ignored while LoadEntities is loading values.
             if (!valueChangeEnabled) return;
 
             object propValue = boolEditSetRisk.Value;
@@ -264,9 +264,9 @@ namespace ActionEnumeration
 
             // The catalogue list is filled only for exactly one hazard. Any other selection clears
             // it and disables it.
-            if (h?.EntitiesBeingEdited?.Count == 1)
+            if (h?.CurrentSelectedEntities?.Count == 1)
             {
-                var haz = (Hazard)EntityEditorHelper?.EntitiesBeingEdited[0];
+                var haz = (Hazard)EntityEditorHelper?.CurrentSelectedEntities[0];
 
                 // A hazard that already has a local hazard cannot change its catalogue link. On a
                 // read-only helper, the link can change only with a full repository read-write
@@ -279,7 +279,7 @@ namespace ActionEnumeration
                     b = spec?.Type == CheckoutSpec.Types.FullRepositoryReadWrite;
                 }
 
-                ddn.Enabled = b && !Editing;
+                ddn.Enabled = b && !IsReadOnly;
 
                 var ar = haz.GetGlobalHazardOptionsForBinding();
                 ddn.Fill(ar, true);
@@ -328,10 +328,10 @@ namespace ActionEnumeration
 
         private void SetRiskAssessmentsEnabled(bool enable)
         {
-            // Editing means read-only mode, so the risk assessments stay read-only whenever
-            // Editing is set or enable is false.
-            if (Editing || !enable) riskAssessmentsControl.SetReadOnly(true);
-            else riskAssessmentsControl.SetReadOnly(Editing);
+            // IsReadOnly means read-only mode, so the risk assessments stay read-only whenever
+            // IsReadOnly is set or enable is false.
+            if (IsReadOnly || !enable) riskAssessmentsControl.SetReadOnly(true);
+            else riskAssessmentsControl.SetReadOnly(IsReadOnly);
         }
 
         #region IEntityEdtior methods
@@ -340,7 +340,7 @@ namespace ActionEnumeration
         /// </summary>
         /// <param name="hazards">The entity or entities being manipulated in this case hazards/mechanisms</param>
         /// <param name="bowtieListView">For forms that need to delete then requerry this needs to be supplied</param>
-        public void SetEntities(List<Entity> hazards, IBowTieList bowtieListView)
+        public void LoadEntities(List<Entity> hazards, IBowTieList bowtieListView)
         {
             // Suppresses boolEditSetRisk_ValueChanged while the controls are refilled, so the
             // SetRiskAssessmentsEnabled call at the end is the one that applies.

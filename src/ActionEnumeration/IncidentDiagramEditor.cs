@@ -33,7 +33,7 @@ namespace ActionEnumeration
             EditorRegistry.Register(this);
         }
 
-        public bool IsAttached
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             // True sets the panel's controls read-only through the helper; false lifts that again.
@@ -52,7 +52,7 @@ namespace ActionEnumeration
             }
         }
 
-        public void NotifyEditorChanged()
+        public void Reset()
         {
         }
 
@@ -67,7 +67,7 @@ namespace ActionEnumeration
             set { entityEditorHelper = value; }
         }
 
-        public ControlCaptionMap ControlTexts
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }
@@ -81,7 +81,7 @@ namespace ActionEnumeration
             lstMethodology.CustomFillAction = new Action<BowTieCaseFile, ListEdit>(FillMethodologies);
         }
 
-        public void UpdateEnabledState(List<Entity> entities, IBowTieList list)
+        public void LoadEntities(List<Entity> entities, IBowTieList list)
         {
             // Callers must pass at least one entity, and the first must be an IncidentDiagram; an
             // empty list or another entity type throws here.
@@ -92,7 +92,7 @@ namespace ActionEnumeration
             bool canChooseMethodology = entities.Count == 1 && list != null && !diagram.IsPartOfCaseFileTree && diagram.IsEmptyDiagram();
             // Attaching makes the panel read-only, so method choice stays off while attached even
             // when the diagram qualifies.
-            lstMethodology.Enabled = canChooseMethodology && !IsAttached;
+            lstMethodology.Enabled = canChooseMethodology && !IsReadOnly;
         }
 
         private void LoadDiagram(IncidentDiagram diagram, BowTieCaseFile caseFile)
@@ -123,7 +123,7 @@ namespace ActionEnumeration
         {
             // Status texts come from the first selected diagram; if none is selected, or it is not
             // an IncidentDiagram, the list is not refilled.
-            IncidentDiagram diagram = EntityEditorHelper.SelectedEntities.FirstOrDefault() as IncidentDiagram;
+            IncidentDiagram diagram = EntityEditorHelper.CurrentSelectedEntities.FirstOrDefault() as IncidentDiagram;
             if (diagram != null)
             {
                 (object, string)[] statuses = new (object, string)[]

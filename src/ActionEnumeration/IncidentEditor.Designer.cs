@@ -49,7 +49,7 @@ namespace ActionEnumeration
 
         #region Properties
 
-        public bool IsEditing
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             set
@@ -72,7 +72,7 @@ namespace ActionEnumeration
         }
 
 
-        public TabControl ParentTabs
+        public TabControl Tabs
         {
             get { return null; }
         }
@@ -83,7 +83,7 @@ namespace ActionEnumeration
             set { entityEditorHelper = value; }
         }
 
-        public ControlCaptionMap Context
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }
@@ -100,7 +100,7 @@ namespace ActionEnumeration
 
 #region IEntityEditor Members
 
-        public void BindEntities(List<Entity> entities
+        public void LoadEntities(List<Entity> entities
             , IBowTieList list)
         {
             ApplyTerms(Config.Inst.CurrentFile);

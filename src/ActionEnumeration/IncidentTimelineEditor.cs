@@ -34,11 +34,11 @@ namespace ActionEnumeration {
 		private void InitializeComponent2() {
 			InitializeComponent3();
 
-			EditorRegistry.ApplyFonts( this );
+			EditorRegistry.Register( this );
 		}
 
 		private bool editingFlag = false;
-		public bool IsEditing {
+		public bool IsReadOnly {
 			get { return editingFlag; }
 			// Setting this to true makes the panel read-only and disables both buttons on both
 			// drop-downs. Setting it to false reverses both steps.
@@ -64,12 +64,12 @@ namespace ActionEnumeration {
 		/// <summary>
 		/// After this, CurrentDiagram falls back to the active list's owner.
 		/// </summary>
-		public void ClearContext() {
+		public void Reset() {
 			OwningFile = null;
 			IncidentDiagram = null;
 		}
 
-		public TabControl ParentTabs {
+		public TabControl Tabs {
 			get {
 				return null;
 			}
@@ -81,7 +81,7 @@ namespace ActionEnumeration {
 		}
 
 		private readonly ControlCaptionMap controlTags = new ControlCaptionMap();
-		public ControlCaptionMap CaptionMap {
+		public ControlCaptionMap BindingManager {
 			get { return controlTags; }
 		}
 		/// <summary>
@@ -133,14 +133,14 @@ namespace ActionEnumeration {
 			actorEdit.Fill( GetTimelineActors(), false );
 			locationEdit.Fill( GetTimelineLocations(), false );
 
-			// With no entities the add and reorder buttons stay disabled, whatever IsEditing is.
-			// Otherwise they follow the setter's rule of being enabled only while IsEditing is
+			// With no entities the add and reorder buttons stay disabled, whatever IsReadOnly is.
+			// Otherwise they follow the setter's rule of being enabled only while IsReadOnly is
 			// false.
 			if (entities.Count > 0) {
-				actorEdit.Button1Enabled = !IsEditing;
-				actorEdit.Button2Enabled = !IsEditing;
-				locationEdit.Button1Enabled = !IsEditing;
-				locationEdit.Button2Enabled = !IsEditing;
+				actorEdit.Button1Enabled = !IsReadOnly;
+				actorEdit.Button2Enabled = !IsReadOnly;
+				locationEdit.Button1Enabled = !IsReadOnly;
+				locationEdit.Button2Enabled = !IsReadOnly;
 			}
 			else {
 				actorEdit.Button1Enabled = false;
@@ -155,7 +155,7 @@ namespace ActionEnumeration {
 		private IncidentDiagram OwnerDiagram {
 			get {
 				// EntityEditorHelper must be assigned before this is read.
-				return EntityEditorHelper.ActiveList == null ? null : EntityEditorHelper.ActiveList.Owner as IncidentDiagram;
+				return EntityEditorHelper.List == null ? null : EntityEditorHelper.List.Owner as IncidentDiagram;
 			}
 		}
 		/// <summary>

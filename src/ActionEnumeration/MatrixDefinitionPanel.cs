@@ -11,7 +11,7 @@ namespace ActionEnumeration
     sealed partial class MatrixDefinitionPanel : UserControl, IEntityEditor
     {
         /// <summary>
-        /// Holds the last value given to EditingEnabled; it is never read back from the controls.
+        /// Holds the last value given to IsReadOnly; it is never read back from the controls.
         /// </summary>
         bool editingFlag = false;
         ControlCaptionMap controlTags = new ControlCaptionMap();
@@ -31,13 +31,13 @@ namespace ActionEnumeration
         {
             msc_InitializeBindings();
             // Runs only after the caption map is filled and the fill action is set.
-            EditorRegistry.InitMemberEntityEditor(this);
+            EditorRegistry.Register(this);
         }
 
         /// <summary>
         ///	Gets or sets whether the controls of the editor are locked against editing
         /// </summary>
-        public bool EditingEnabled
+        public bool IsReadOnly
         {
             get { return editingFlag; }
 
@@ -56,14 +56,14 @@ namespace ActionEnumeration
             }
         }
 
-        public void Commit()
+        public void Reset()
         {
         }
 
         /// <summary>
         /// Gets the tab control containing this editor, or null if none
         /// </summary>
-        public TabControl TabStrip { get { return null; } }
+        public TabControl Tabs { get { return null; } }
 
         /// <summary>
         ///	Gets or sets the helper for editing the entity
@@ -73,7 +73,7 @@ namespace ActionEnumeration
         /// <summary>
         ///	Returns the map of the editor's controls to their captions
         /// </summary>
-        public ControlCaptionMap CaptionMap { get { return controlTags; } }
+        public ControlCaptionMap BindingManager { get { return controlTags; } }
 
         void msc_InitializeBindings()
         {

@@ -42,10 +42,10 @@ namespace ActionEnumeration
         void Ctr()
         {
             FillBindingMap();
-            EditorRegistry.RegisterEditor(this);
+            EditorRegistry.Register(this);
         }
 
-        public bool IsBound
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             set
@@ -67,14 +67,14 @@ namespace ActionEnumeration
         {
         }
 
-        public TabControl HostedTabControl
+        public TabControl Tabs
         {
             get { return null; }
         }
 
         public EditorHelper EntityEditorHelper { get; set; }
 
-        public ControlCaptionMap BindingMap
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }
@@ -96,7 +96,7 @@ namespace ActionEnumeration
             };
         }
 
-        public void SetObjects(List<Tordaza.BowTieXP.Data.Entity> selectedEntitys, Tordaza.BowTieXP.Data.IBowTieList parentEntity)
+        public void LoadEntities(List<Tordaza.BowTieXP.Data.Entity> selectedEntitys, Tordaza.BowTieXP.Data.IBowTieList parentEntity)
         {
 
             ShowDescription(selectedEntitys);

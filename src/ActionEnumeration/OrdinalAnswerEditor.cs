@@ -7,7 +7,7 @@ namespace ActionEnumeration {
     using Tordaza.Windows.Forms;
 
     /// <summary>
-    /// Editor panel for one ordinal-answer question. BindingMap pairs each field control with its
+    /// Editor panel for one ordinal-answer question. BindingManager pairs each field control with its
     /// caption text.
     /// </summary>
     internal sealed class OrdinalAnswerEditor : UserControl, IEntityEditor {
@@ -40,7 +40,7 @@ namespace ActionEnumeration {
             EditorRegistry.Register(this);
         }
 
-        public bool IsActive {
+        public bool IsReadOnly {
             get {
                 return editingFlag;
             }
@@ -61,10 +61,10 @@ namespace ActionEnumeration {
         /// Hides Control.Refresh with 'new', so only calls through an OrdinalAnswerEditor reference
         /// reach this empty body; calls through a Control reference still repaint.
         /// </summary>
-        public new void Refresh() {
+        public new void Reset() {
         }
 
-        public TabControl ParentTabControl {
+        public TabControl Tabs {
             get {
                 return null;
             }
@@ -79,7 +79,7 @@ namespace ActionEnumeration {
             }
         }
 
-        public ControlCaptionMap BindingMap {
+        public ControlCaptionMap BindingManager {
             get {
                 return controlTags;
             }
@@ -106,7 +106,7 @@ namespace ActionEnumeration {
             polarityEdit.Fill(items, false);
         }
 
-        public void SetEntityContext(List<Entity> entities, IBowTieList list) {
+        public void LoadEntities(List<Entity> entities, IBowTieList list) {
             // Set on every call, even when no entities are passed.
             warningLabel.Text = UiText.QuestionEditor_WarningChangingAnswersHereIfYouHaveFilllOutsWhich;
             toolTip.SetToolTip(answersEdit, UiText.QuestionEditor_SpecifyALineSeparatedListOfOrdinalAnswerValuesUseENTER);

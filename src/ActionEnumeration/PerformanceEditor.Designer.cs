@@ -47,7 +47,7 @@ namespace ActionEnumeration
 
         #region Properties
 
-        public bool IsEditing
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             set
@@ -70,7 +70,7 @@ namespace ActionEnumeration
         }
 
 
-        public TabControl ParentTabs
+        public TabControl Tabs
         {
             get { return null; }
         }
@@ -81,7 +81,7 @@ namespace ActionEnumeration
             set { entityEditorHelper = value; }
         }
 
-        public ControlCaptionMap Context
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }
@@ -98,7 +98,7 @@ namespace ActionEnumeration
 
         #region IEntityEditor Members
 
-        public void BindEntities(List<Entity> entities, IBowTieList list)
+        public void LoadEntities(List<Entity> entities, IBowTieList list)
         {
             ApplyTerms(Config.Inst.CurrentFile);
             ClearFields();

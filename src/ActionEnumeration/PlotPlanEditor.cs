@@ -106,7 +106,7 @@ namespace ActionEnumeration
         /// </summary>
         void InitializeControlSet()
         {
-            // These captions map each bound control to the text CaptionMap reports for it.
+            // These captions map each bound control to the text BindingManager reports for it.
             controlTags.Add(guiTitle, "Title");
             controlTags.Add(guiSummary, "Summary(ies)");
             controlTags.Add(guiDescription, "Began");
@@ -126,9 +126,9 @@ namespace ActionEnumeration
         /// <summary>
         /// The setter switches every control between read-only and editable through
         /// ControlStateHelper. Both branches disable the add/reorder plot plan buttons.
-        /// ShowEntities sets them again for each selection.
+        /// LoadEntities sets them again for each selection.
         /// </summary>
-        public bool IsEditLocked
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             set
@@ -158,7 +158,7 @@ namespace ActionEnumeration
         /// Both incident references are cleared, so later handlers see no incident and return
         /// early.
         /// </summary>
-        public void ClearSelection()
+        public void Reset()
         {
             _incident = null;
             _newIncident = null;
@@ -166,7 +166,7 @@ namespace ActionEnumeration
             guiLocationEditableControl.SetLocation(null);
         }
 
-        public TabControl ParentTabControl => null;
+        public TabControl Tabs => null;
 
         public EditorHelper EntityEditorHelper
         {
@@ -184,9 +184,9 @@ namespace ActionEnumeration
         /// Defines an object that stores a collection of controls and their captions that are
         /// bound to properties of an Incident entity object
         /// </summary>
-        public ControlCaptionMap CaptionMap => controlTags;
+        public ControlCaptionMap BindingManager => controlTags;
 
-        public void ShowEntities(List<Entity> entities, IBowTieList list)
+        public void LoadEntities(List<Entity> entities, IBowTieList list)
         {
             if (entities == null || entities.Count == 0)
                 return;
@@ -233,21 +233,21 @@ namespace ActionEnumeration
             {
                 guiLatLongLabel.Text = entities[0].GetPropertyDescription("Incident") + " " + entities[0].GetPropertyDescription("Number");
 
-                guiPlotPlanDropDown.Button1Enabled = !IsEditLocked;
-                guiPlotPlanDropDown.Button2Enabled = !IsEditLocked;
+                guiPlotPlanDropDown.Button1Enabled = !IsReadOnly;
+                guiPlotPlanDropDown.Button2Enabled = !IsReadOnly;
             }
             else
             {
-                guiPlotPlanDropDown.Button1Enabled = !IsEditLocked;
-                guiPlotPlanDropDown.Button2Enabled = !IsEditLocked;
+                guiPlotPlanDropDown.Button1Enabled = !IsReadOnly;
+                guiPlotPlanDropDown.Button2Enabled = !IsReadOnly;
             }
 
             // rule: if we are read-only, we are done!
-            if (!IsEditLocked)
+            if (!IsReadOnly)
             {
                 // When unlocked, the add and reorder buttons follow whether the case file's plot
                 // plan collection is read-only. This overrides the values set just above.
-                bool tempB = !EntityEditorHelper.BowTieCaseFile.PlotPlans.IsReadOnly;
+                bool tempB = !EntityEditorHelper.CaseFile.PlotPlans.IsReadOnly;
                 guiPlotPlanDropDown.Button1Enabled = tempB;
                 guiPlotPlanDropDown.Button2Enabled = tempB;
             }
@@ -481,7 +481,7 @@ namespace ActionEnumeration
         {
             // Writes the editor's scale and X/Y to every edited entity that implements
             // IHasPlotPlanLocation, not just _incident. Entities without it are skipped.
-            foreach (var entity in EntityEditorHelper.AllCurrentlyEditedEntities)
+            foreach (var entity in EntityEditorHelper.CurrentSelectedEntities)
             {
                 var plotPlanLocationObject = entity as IHasPlotPlanLocation;
                 if (plotPlanLocationObject == null)
@@ -504,7 +504,7 @@ namespace ActionEnumeration
         {
             // Writes latitude and longitude to every edited entity that implements
             // IHasGeoLocation. Others are skipped.
-            foreach (var entity in EntityEditorHelper.AllCurrentlyEditedEntities)
+            foreach (var entity in EntityEditorHelper.CurrentSelectedEntities)
             {
                 var geoEntity = entity as IHasGeoLocation;
                 if (geoEntity == null)
@@ -562,7 +562,7 @@ namespace ActionEnumeration
                 return;
             }
 
-            if (IsEditLocked)
+            if (IsReadOnly)
             {
                 guiSetPlotPlanXYButton.Enabled = false;
                 return;
@@ -639,7 +639,7 @@ namespace ActionEnumeration
             }
 
             // nothing to do if this editor is read-only
-            if (IsEditLocked)
+            if (IsReadOnly)
             {
                 guiSetLatLongButton.Enabled = false;
                 return;
@@ -685,7 +685,7 @@ namespace ActionEnumeration
         }
 
         /// <summary>
-        /// true enables the controls, false disables them. ShowEntities passes true only when no
+        /// true enables the controls, false disables them. LoadEntities passes true only when no
         /// incident has an ObservationId.
         /// </summary>
         void SetStatusOfControlsAffectedByMethodology(bool flag)
@@ -821,7 +821,7 @@ namespace ActionEnumeration
             // The new plot plan is edited in a dialog. AddNewBowTieFileObject adds it to the list
             // only through the dialog's callback. On success the dropdown is refilled and the new
             // plan selected.
-            BowTieCaseFile entity = this.EntityEditorHelper.BowTieCaseFile;
+            BowTieCaseFile entity = this.EntityEditorHelper.CaseFile;
             IBowTieList list = entity.PlotPlans.PlotPlans;
 
             PlotPlan item = new PlotPlan(entity);
@@ -852,7 +852,7 @@ namespace ActionEnumeration
         {
             // Does nothing when there are no plot plans. On OK the list is reordered and the
             // dropdown refilled to show the new order.
-            BowTieCaseFile entity = this.EntityEditorHelper.BowTieCaseFile;
+            BowTieCaseFile entity = this.EntityEditorHelper.CaseFile;
             IBowTieList list = entity.PlotPlans.PlotPlans;
 
             if (list.Count > 0)
@@ -862,7 +862,7 @@ namespace ActionEnumeration
                     DialogResult result = editor.ShowDialog(this);
                     if (result == DialogResult.OK)
                     {
-                        Entity.Reorder(list, editor.Entities);
+                        Entity.Reorder(list, editor.NewEntitySequence);
                         guiPlotPlanDropDown.Fill(entity.GetAllEntitiesForBinding(typeof(PlotPlan)), true);
                     }
                 }

@@ -101,7 +101,7 @@ namespace ActionEnumeration
         #region IEntityEditor Members (Editing Enable/Disable)
         // --------------------------------------------------------------
 
-        public bool IsEditing
+        public bool IsReadOnly
         {
             get { return editingFlag; }
 
@@ -121,14 +121,14 @@ namespace ActionEnumeration
             }
         }
 
-        public void ClearPlan()
+        public void Reset()
         {
             // Only the record reference is dropped. The shown image stays loaded until it is
             // replaced or the control is disposed.
             m_currentPlotPlan = null;
         }
 
-        public TabControl ParentTabs => null;
+        public TabControl Tabs => null;
 
         public EditorHelper EntityEditorHelper { get => entityEditorHelper; set => entityEditorHelper = value; }
         #endregion
@@ -137,7 +137,7 @@ namespace ActionEnumeration
         #region Control Information Interface Wiring (F1 Popup)
         // ----------------------------------------------------------
 
-        public ControlCaptionMap ControlKeys => controlTags;
+        public ControlCaptionMap BindingManager => controlTags;
 
         private void InitControlInformationBindings()
         {
@@ -157,7 +157,7 @@ namespace ActionEnumeration
             toolTipMain.SetToolTip(btnFitPictureToPanel, UiText.Plotplaneditor_FitPictureToBounds);
         }
 
-        public void SetEntities(List<Entity> allEntities, IBowTieList maps)
+        public void LoadEntities(List<Entity> allEntities, IBowTieList maps)
         {
             m_currentPlotPlan = null;
 
@@ -224,7 +224,7 @@ namespace ActionEnumeration
         {
             // DragDrop checks the lock again rather than relying on DragEnter, because the drop is
             // what changes the record.
-            bool moveAllowed = (!IsEditing && m_currentPlotPlan != null);
+            bool moveAllowed = (!IsReadOnly && m_currentPlotPlan != null);
 
             if (!moveAllowed) 
                 return;
@@ -321,7 +321,7 @@ namespace ActionEnumeration
         /// <param name="e"></param>
         private void OnDragEnter(object sender, DragEventArgs e)
         {
-            bool moveAllowed = (!IsEditing && m_currentPlotPlan != null);
+            bool moveAllowed = (!IsReadOnly && m_currentPlotPlan != null);
 
             if (!moveAllowed)
                 return;
@@ -382,7 +382,7 @@ namespace ActionEnumeration
         private void EnableDrawingPectureControls()
         {
             // Changing the picture requires both an unlocked panel and a loaded plan.
-            bool editAllowed = (!IsEditing && m_currentPlotPlan != null);
+            bool editAllowed = (!IsReadOnly && m_currentPlotPlan != null);
             btnChangePicture.Enabled = editAllowed;
         }
 

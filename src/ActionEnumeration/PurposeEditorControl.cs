@@ -36,9 +36,9 @@ namespace ActionEnumeration
         private void Initialise()
         {
             InitialiseBowTieEditControlLookups();
-            EditorRegistry.Initialize(this);
+            EditorRegistry.Register(this);
         }
-        public bool IsBound
+        public bool IsReadOnly
         {
             get
             {
@@ -65,10 +65,10 @@ namespace ActionEnumeration
 
         #endregion Initialisation
 
-        public void ResetEditor()
+        public void Reset()
         { }
 
-        public TabControl TabHost
+        public TabControl Tabs
         {
             get
             {
@@ -88,7 +88,7 @@ namespace ActionEnumeration
                 entityEditorHelper = value;
             }
         }
-        public ControlCaptionMap ControlTerms
+        public ControlCaptionMap BindingManager
         {
             get
             {

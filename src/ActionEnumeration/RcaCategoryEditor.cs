@@ -67,14 +67,14 @@ namespace ActionEnumeration
         private void InitializeAdditionalComponents()
         {
             InitializeEditorControlList();
-            EditorRegistry.CreateTouchDecorations(this);
+            EditorRegistry.Register(this);
         }
 
         #endregion
 
         #region EntityEditor.
 
-        public bool Editing
+        public bool IsReadOnly
         {
             get
             {
@@ -105,13 +105,13 @@ namespace ActionEnumeration
         /// This drops the references to the case file and parent diagram once list handling is
         /// done.
         /// </summary>
-        public void PostEditorControlListHandling()
+        public void Reset()
         {
             OwningFile = null;
             ActualParent = null;
         }
 
-        public TabControl ParentTabs
+        public TabControl Tabs
         {
             get
             {
@@ -138,7 +138,7 @@ namespace ActionEnumeration
         {
         }
 
-        public ControlCaptionMap ControlTags
+        public ControlCaptionMap BindingManager
         {
             get
             {
@@ -175,7 +175,7 @@ namespace ActionEnumeration
         }
 
 
-        public void SetEditorControlValuesAndParent(List<Entity> loi, IBowTieList loj)
+        public void LoadEntities(List<Entity> loi, IBowTieList loj)
         {
             // Only the first entity is read, so loi must hold at least one item or indexing
             // throws. Every entity is assumed to share this case file.
@@ -212,7 +212,7 @@ namespace ActionEnumeration
         {
             get
             {
-                return (EntityEditorHelper.MyPageView == null ? null : EntityEditorHelper.MyPageView.Owner as IncidentDiagram);
+                return (EntityEditorHelper.List == null ? null : EntityEditorHelper.List.Owner as IncidentDiagram);
             }
         }
 
@@ -301,7 +301,7 @@ namespace ActionEnumeration
                     {
                         // The new order is applied only on OK. The dropdown is refilled afterwards
                         // so it shows that order.
-                        Entity.Reorder(rootCauseCategories, ordering.OrderedEntities);
+                        Entity.Reorder(rootCauseCategories, ordering.NewEntitySequence);
                         categoryEdit.Fill(OwningFile.GetAllEntitiesForBinding(typeof(RcaEventCategory)), true);
                     }
                 }

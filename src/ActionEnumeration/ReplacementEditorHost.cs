@@ -45,10 +45,10 @@ namespace ActionEnumeration
         void Ctr()
         {
             this.FillBindingMap();
-            EditorRegistry.RegisterEditor(this);
+            EditorRegistry.Register(this);
         }
 
-        public bool IsBound
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             set
@@ -70,7 +70,7 @@ namespace ActionEnumeration
         {
         }
 
-        public TabControl HostedTabControl
+        public TabControl Tabs
         {
             get
             {
@@ -90,7 +90,7 @@ namespace ActionEnumeration
 
         public EditorHelper EntityEditorHelper { get; set; }
 
-        public ControlCaptionMap BindingMap
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }
@@ -100,7 +100,7 @@ namespace ActionEnumeration
             editor.FillBindingMap(controlTags);
         }
 
-        public void SetObjects(List<Tordaza.BowTieXP.Data.Entity> selectedEntitys, Tordaza.BowTieXP.Data.IBowTieList parentEntity)
+        public void LoadEntities(List<Tordaza.BowTieXP.Data.Entity> selectedEntitys, Tordaza.BowTieXP.Data.IBowTieList parentEntity)
         {
             editor.SetObjects(selectedEntitys, parentEntity);
         }

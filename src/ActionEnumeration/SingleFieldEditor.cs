@@ -58,7 +58,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Switches the editor's controls between their read-only and editable states.
         /// </summary>
-        public bool IsActive
+        public bool IsReadOnly
         {
             // Returns the last value set; it is not read back from the controls.
             get { return editingFlag; }
@@ -93,8 +93,8 @@ namespace ActionEnumeration
         }
 
         /// <summary>
-        /// Stays null until assigned, and IsActive hands it to ControlStateHelper as it is, so set
-        /// it before toggling IsActive.
+        /// Stays null until assigned, and IsReadOnly hands it to ControlStateHelper as it is, so set
+        /// it before toggling IsReadOnly.
         /// </summary>
         public EditorHelper EntityEditorHelper
         {
@@ -102,7 +102,7 @@ namespace ActionEnumeration
             set { entityEditorHelper = value; }
         }
 
-        public ControlCaptionMap ControlNames
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }

@@ -130,7 +130,7 @@ namespace ActionEnumeration
 
         #region overrides
 
-        public bool IsAttached
+        public bool IsReadOnly
         {
             get
             {
@@ -152,9 +152,9 @@ namespace ActionEnumeration
         }
 
         /// <summary>
-        /// Refresh any connected objects from the contained object
+        /// Reset any connected objects from the contained object
         /// </summary>
-        public new void Refresh()
+        public new void Reset()
         {
 
         }
@@ -188,7 +188,7 @@ namespace ActionEnumeration
         /// <summary>
         /// This is the object that tracks GlobalValidation, LocalValidation and Mandatory status on this editor
         /// </summary>
-        public ControlCaptionMap Bindings
+        public ControlCaptionMap BindingManager
         {
             get
             {

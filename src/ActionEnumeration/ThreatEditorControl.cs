@@ -64,7 +64,7 @@ namespace ActionEnumeration {
             if (!FeatureFlags.Options.CriteriaEnabled) tabControl.TabPages.Remove(criteriaPage);
             EditorRegistry.Register(this);
         }
-        public bool IsBound {
+        public bool IsReadOnly {
             get {
                 return editingFlag;
             }
@@ -81,7 +81,7 @@ namespace ActionEnumeration {
             }
         }
         public void Reset() {}
-        public TabControl MainTabs {
+        public TabControl Tabs {
             get {
                 return tabControl;
             }
@@ -104,7 +104,7 @@ namespace ActionEnumeration {
                 descriptionLabel.Text = caseFile.ToTerm(description);
             }
         }
-        public ControlCaptionMap CaptionMap {
+        public ControlCaptionMap BindingManager {
             get {
                 return controlTags;
             }
@@ -128,7 +128,7 @@ namespace ActionEnumeration {
             controlTags.Add(criteriaNotesEdit,StringTable.GetResourceString(15052));
             controlTags.Add(derivedValueEdit,StringTable.GetResourceString(14600));
         }
-        public void UpdateForSelection(List<Entity> entities,IBowTieList list) {
+        public void LoadEntities(List<Entity> entities,IBowTieList list) {
             // Cleared first so a group found for an earlier selection never reaches the criteria
             // dialog.
             overrideGroup = null;
@@ -147,10 +147,10 @@ namespace ActionEnumeration {
         }
         private void viewCriteriaButton_Click(object sender,System.EventArgs e) {
             using (AcceptanceCriteriaDialog a =new AcceptanceCriteriaDialog()) {
-                // This stays null unless UpdateForSelection found a group for a single top-level
+                // This stays null unless LoadEntities found a group for a single top-level
                 // entity.
                 a.OverrideGroup = overrideGroup;
-                a.Entities = EntityEditorHelper.Entities;
+                a.Entities = EntityEditorHelper.CurrentSelectedEntities;
                 a.ShowDialog(this);
             }
         }

@@ -45,7 +45,7 @@ namespace ActionEnumeration
         /// Sets/gets whether to listen
         /// to entity change or not.
         /// </summary>
-        public bool Active
+        public bool IsReadOnly
         {
             get { return editingFlag; }
             set
@@ -79,7 +79,7 @@ namespace ActionEnumeration
         /// Gets the container tab
         /// (NULL).
         /// </summary>
-        public TabControl TabHost
+        public TabControl Tabs
         {
             get { return null; }
         }
@@ -96,7 +96,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Returns the field caption map of the editor.
         /// </summary>
-        public ControlCaptionMap CaptionMap
+        public ControlCaptionMap BindingManager
         {
             get { return controlTags; }
         }
@@ -108,13 +108,13 @@ namespace ActionEnumeration
         /// </summary>
         private void SetupFieldMap()
         {
-            this.CaptionMap.Add(_TxtTCActorRole
+            this.BindingManager.Add(_TxtTCActorRole
                 , ResourceText.GetString("IncidentColumn_ActorRoleDescription"));
 
-            this.CaptionMap.Add(_TxtTCActorCode
+            this.BindingManager.Add(_TxtTCActorCode
                 , ResourceText.GetString("IncidentColumn_Participation"));
 
-            this.CaptionMap.Add(_TxtTCParticipation
+            this.BindingManager.Add(_TxtTCParticipation
                 , StringTable.GetResourceString(94005));
         }
 
@@ -124,7 +124,7 @@ namespace ActionEnumeration
         /// entered by user into
         /// other fields.
         /// </summary>
-        public void ApplyEntities(List<Entity> entities, IBowTieList imageList)
+        public void LoadEntities(List<Entity> entities, IBowTieList imageList)
         {
             EntityPropertyInfo[] commonValues = Entity.GetCommonEntityPropertyValues(entities);
 
@@ -142,7 +142,7 @@ namespace ActionEnumeration
             // Focus moves only when the config flag is set and the helper's entity type is
             // TimelineActor. When the flag is set, the helper must already be assigned, or reading
             // EntityType throws.
-            if (Tordaza.BowTieXP.Config.Inst.DoNotCodeFocusIfNotMandatory && this.EntityEditorHelper.EntityType == typeof(Tordaza.BowTieXP.Data.Incidents.TimelineActor))
+            if (Tordaza.BowTieXP.Config.Inst.DoNotCodeFocusIfNotMandatory && this.EntityEditorHelper.CurrentEntityType == typeof(Tordaza.BowTieXP.Data.Incidents.TimelineActor))
             {
                 _TxtTCActorCode.Select();
             }

@@ -66,7 +66,7 @@ namespace ActionEnumeration {
       this.InitializeComponent();
       this.InitializeEditor();
       // The editor starts cleared and disabled until entities are supplied.
-      this.SetEntities(null, null);
+      this.LoadEntities(null, null);
       UpdateImagesForDpi(this.DeviceDpi, this.DeviceDpi);
     }
 
@@ -105,7 +105,7 @@ namespace ActionEnumeration {
     /// Stores the list's column widths and sort order for the current
     /// entity type.</summary>
     private void SaveViewState() {
-      // With entities null this returns, so ClearEntities and SetEntities(null, ...) can both call
+      // With entities null this returns, so ClearEntities and LoadEntities(null, ...) can both call
       // it in a row without failing.
       if (this.entities == null) return; // handy to allow multiple calls in a row
 
@@ -131,7 +131,7 @@ namespace ActionEnumeration {
       return false;
     }
 
-    public ControlCaptionMap Selection {  get { return controlTags; } }
+    public ControlCaptionMap BindingManager {  get { return controlTags; } }
 
     #region IEntityEditor
 
@@ -166,7 +166,7 @@ namespace ActionEnumeration {
     /// <param name="entities">The entities being represented in the editor or null if the
     /// control should clear itself of all data and hide if necessary.</param>
     /// <param name="bowTieList">The list the entities belong to.</param>
-    public void SetEntities(List<Entity> entities, IBowTieList bowTieList) {
+    public void LoadEntities(List<Entity> entities, IBowTieList bowTieList) {
       // SaveViewState reads this.entities and this.entityType, so it has to run before either is
       // replaced. Otherwise the layout of the previous entities would be stored under the new
       // type's key. The check compares references, so passing the same list again skips the save.

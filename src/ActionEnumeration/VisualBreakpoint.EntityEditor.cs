@@ -76,7 +76,7 @@ namespace ActionEnumeration
             // register the controls with their tags
             RegisterControlTags();
             // set up control event handlers
-            EditorRegistry.FinishUXControlWiring(this);
+            EditorRegistry.Register(this);
 
             // These handlers are attached after FinishUXControlWiring, in addition to whatever
             // wiring it does.
@@ -102,7 +102,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Freeze controls if ReadOnly
         /// </summary>
-        public bool IsEditing
+        public bool IsReadOnly
         {
             get
             {
@@ -142,7 +142,7 @@ namespace ActionEnumeration
         /// <summary>
         /// form specific code should have no child tabs
         /// </summary>
-        public TabControl ParentTabControl
+        public TabControl Tabs
         {
             get
             {
@@ -167,7 +167,7 @@ namespace ActionEnumeration
         }
         private EditorHelper entityEditorHelper;
 
-        public ControlCaptionMap CaptionMap
+        public ControlCaptionMap BindingManager
         {
             get
             {
@@ -187,7 +187,7 @@ namespace ActionEnumeration
         /// Set field values on entity selection 
         /// </summary>
         /// <param name="multipleSelectedEntities"></param>
-        public void SetEntities(List<Entity> multipleSelectedEntities, IBowTieList otherEntities)
+        public void LoadEntities(List<Entity> multipleSelectedEntities, IBowTieList otherEntities)
         {
             // Reset first, so a null or empty selection leaves no org unit loaded. The cast throws
             // if the first entity is not an OrgUnit.
@@ -204,9 +204,9 @@ namespace ActionEnumeration
             // The add and reorder buttons are enabled only when the editor is unlocked, something
             // is selected and the plot plan collection is writable.
             bool isEnabled = false;
-            if (!IsEditing &&
+            if (!IsReadOnly &&
                 multipleSelectedEntities.Count > 0)
-                isEnabled = !EntityEditorHelper.BowTieCaseFile.PlotPlans.IsReadOnly;
+                isEnabled = !EntityEditorHelper.CaseFile.PlotPlans.IsReadOnly;
             cbPlotPlan.Button1Enabled = isEnabled;
             cbPlotPlan.Button2Enabled = isEnabled;
 
@@ -251,7 +251,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Clear field values on entity selection 
         /// </summary>
-        public void ClearEntities()
+        public void Reset()
         {
             // Only the org unit and the location editors are cleared. The combo and button states
             // stay as they were.
@@ -278,7 +278,7 @@ namespace ActionEnumeration
             // Writes to every selected entity that has a plot plan location, not only parentOU.
             // BeginEdit runs only once per edit session, so repeated changes don't nest edits. The
             // helper is notified once, after the loop.
-            foreach (Entity ce in EntityEditorHelper.SelectedEntities)
+            foreach (Entity ce in EntityEditorHelper.CurrentSelectedEntities)
             {
                 IHasPlotPlanLocation ppl = ce as IHasPlotPlanLocation;
                 if (ppl != null)
@@ -298,7 +298,7 @@ namespace ActionEnumeration
         private void PropVisualBreakpoint_GeoLocation_EditValueChanged(object sender, EventArgs e)
         {
             // Same pattern for coordinates: every selected entity with a geo location gets them.
-            foreach (Entity ce in EntityEditorHelper.SelectedEntities)
+            foreach (Entity ce in EntityEditorHelper.CurrentSelectedEntities)
             {
                 IHasGeoLocation gh = ce as IHasGeoLocation;
                 if (gh != null)
@@ -314,7 +314,7 @@ namespace ActionEnumeration
 
         private void EditControlButton1Click(object sender, EventArgs e)
         {
-            BowTieCaseFile bowTieCaseFile = EntityEditorHelper.BowTieCaseFile;
+            BowTieCaseFile bowTieCaseFile = EntityEditorHelper.CaseFile;
             IBowTieList plotPlanList = bowTieCaseFile.PlotPlans.PlotPlans;
 
             // PlotPlan needs a constructor that takes the case file.
@@ -349,7 +349,7 @@ namespace ActionEnumeration
         }
         private void EditControlButton2Click(object sender, EventArgs e)
         {
-            BowTieCaseFile bowTieCaseFile = EntityEditorHelper.BowTieCaseFile;
+            BowTieCaseFile bowTieCaseFile = EntityEditorHelper.CaseFile;
             IBowTieList plotPlanList = bowTieCaseFile.PlotPlans.PlotPlans;
             // With no plot plans there is nothing to reorder, so no dialog opens.
             if (plotPlanList.Count > 0)
@@ -361,7 +361,7 @@ namespace ActionEnumeration
                     {
                         // The list is reordered only on OK. The combo is then refilled to show the
                         // new order.
-                        Entity.Reorder(plotPlanList, form.ReorderedCopy);
+                        Entity.Reorder(plotPlanList, form.NewEntitySequence);
 
                         cbPlotPlan.Fill(bowTieCaseFile.GetAllEntitiesForBinding(typeof(PlotPlan)), true);
                     }
