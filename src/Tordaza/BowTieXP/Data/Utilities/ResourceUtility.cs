@@ -24,7 +24,15 @@ namespace Tordaza.BowTieXP.Data.Utilities{
         public static String GetPassword(string pswKey) {
             String secret = GetSecret(pswKey);
             var pdb = new PasswordDeriveBytes(secret,new  byte[0]);
-            byte[] key128 = pdb.CryptDeriveKey("RC2", "MD5", 128, new byte[8]);
+            byte[] key128;
+            try {
+                key128 = pdb.CryptDeriveKey("RC2", "MD5", 128, new byte[8]);
+            } catch (NotSupportedException) {
+                // Without CryptoAPI (Mono) the same key is made by hand: a 128-bit key derived
+                // from an MD5 hash is the hash of the secret's UTF-8 bytes itself.
+                using (var md5 = MD5.Create())
+                    key128 = md5.ComputeHash(Encoding.UTF8.GetBytes(secret));
+            }
             for (int i = 0; i < key128.Length; i++){
                 // Clearing the top bit maps every byte to ASCII, so GetString gives one character
                 // per byte. For example, 0xC1 becomes 0x41, 'A'. The result is 16 characters.
@@ -103,6 +111,8 @@ namespace Tordaza.BowTieXP.Data.Utilities{
         /// </summary>
         private static void DecryptXmlDocument(XmlDocument xmlDoc) {
             if (xmlDoc == null) throw new ArgumentNullException("xmlDoc");
+            // A resource shipped in plain text has nothing to decrypt and needs no key.
+            if (xmlDoc.GetElementsByTagName("EncryptedData").Count == 0) return;
  
             using (Aes Key = CreateCryptoProvider()) {
            
