@@ -1,0 +1,96 @@
+namespace Tordaza.BowTieXP.Data.Incidents.Tripod
+{
+	using System.Collections.Generic;
+	using System.Linq;
+	using Tordaza.BowTieXP.Notifications;
+
+	/// <summary>
+	/// Library container that holds the top-level primary causes. Nested causes hang off each
+	/// cause's own list.
+	/// </summary>
+	[TypeDescription("Tripod Active Failure Types", "Tripod Active Failure Type Containers", "Trpd. 1C Cont.")]
+	public class TripodLevel1CauseContainer : ContainerEntity
+	{
+		public TripodLevel1CauseContainer(BowTieCaseFile owningBowTieCaseFile)
+			: base(owningBowTieCaseFile)
+		{
+			entityListLevel1Causes = new EntityList<TripodLevel1Cause>(this, false);
+		}
+
+		EntityList<TripodLevel1Cause> entityListLevel1Causes;
+
+		[PropertyDescription("#ItemType@m#", PropertyCategory.None)]
+		[CollectionType(typeof(TripodLevel1Cause))]
+		public EntityList<TripodLevel1Cause> TripodLevel1Causes { get { return entityListLevel1Causes; } }
+
+		/// <summary>
+		/// Returns a new list of the direct entries only, so changes to it never reach the
+		/// container.
+		/// </summary>
+		public ICollection<Level1Cause> Level1Causes { get { return entityListLevel1Causes.Cast<Level1Cause>().ToList(); } }
+
+        /// <summary>
+        /// Flattens depth-first, listing each cause before its descendants and finishing them
+        /// before its next sibling. Roots A (with child B, which has child C) and D give A, B, C,
+        /// D. A cause reachable twice appears twice, and a cycle recurses without end.
+        /// </summary>
+        internal Entity[] AllLevel1Causes
+        {
+            get
+            {
+                EntityList<TripodLevel1Cause> level1Causes = new EntityList<TripodLevel1Cause>();
+                foreach (TripodLevel1Cause level1Cause in TripodLevel1Causes)
+                {
+                    level1Causes.Add(level1Cause);
+                    flattenedLowerLevel(level1Causes, level1Cause);
+                }
+
+                return level1Causes.ToArray();
+            }
+        }
+
+        void flattenedLowerLevel(EntityList<TripodLevel1Cause> level1Causes, TripodLevel1Cause level1Cause)
+        {
+            foreach (TripodLevel1Cause lowerLevel1Cause in level1Cause.TripodLevel1Causes)
+            {
+                level1Causes.Add(lowerLevel1Cause);
+                flattenedLowerLevel(level1Causes, lowerLevel1Cause);
+            }
+        }
+
+		#region XML Serialisation
+
+		#region XmlWrite
+
+		internal override void Serialize(BowTieXmlWriter w)
+		{
+			w.BeginElement("TripodLevel1Causes");
+			base.Serialize(w);
+			w.WriteEntityList(TripodLevel1Causes, "Entries");
+			w.EndElement();
+		}
+		#endregion
+		#region XmlRead
+        internal override void Deserialize(XmlCaseReader r)
+		{
+			r.BeginElement("TripodLevel1Causes");
+			base.Deserialize(r);
+			r.ReadEntityList(TripodLevel1Causes, "Entries");
+			r.EndElement();
+		}
+		#endregion
+
+		#endregion
+
+		#region Protection
+
+        /// <summary>
+        /// Read-only state follows the case file's lookup table container. Without an owning case
+        /// file, the container is always editable.
+        /// </summary>
+        public override bool IsReadOnly 
+        { get { if (OwningBowTieCaseFile == null) return false; return OwningBowTieCaseFile.LookupTableContainer.IsReadOnly; } }
+
+		#endregion	
+	}
+}
