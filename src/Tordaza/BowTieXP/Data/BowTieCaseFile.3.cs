@@ -92,6 +92,16 @@ namespace Tordaza.BowTieXP.Data
 			ControlCategories.Deserialize(info);
 
 			SurveyTypes.Deserialize(info);
+
+			RiskMatrix1.ReadFromXml(info);
+			RiskMatrix2.ReadFromXml(info);
+			RiskMatrix3.ReadFromXml(info);
+			RiskMatrix4.ReadFromXml(info);
+			RiskMatrix5.ReadFromXml(info);
+			RiskMatrix6.ReadFromXml(info);
+			RiskMatrix7.ReadFromXml(info);
+			RiskMatrix8.ReadFromXml(info);
+
 			DocumentLinkGroupContainer.Deserialize(info);
 			WikiGroupContainer.Deserialize(info);
 
@@ -111,11 +121,19 @@ namespace Tordaza.BowTieXP.Data
 
 			BowTieGroupContainer.Deserialize(info);
 
+			DeserializeTypeDescriptions(info);
+
+			DeserializeTreeViewFilterProfiles(info);
+
+			DeserializeTreeViewToolTipItems(info);
+
 			SoobCategories.Deserialize(info);
 
 			SoobMatrixContainer.Deserialize(info);
 
 			Audits.Deserialize(info);
+
+			ReadCaseFileTail(info);
 		}
 
 		/// <summary>
