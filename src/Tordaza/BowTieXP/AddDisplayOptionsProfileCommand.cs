@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Data.Econsequences;
 using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP {

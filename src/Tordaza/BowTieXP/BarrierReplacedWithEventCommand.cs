@@ -4,7 +4,6 @@ using System.Linq;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Notifications;
 using Tordaza.BowTieXP.Data.Incidents;
-using Tordaza.BowTieXP.Forms;
 
 namespace Tordaza.BowTieXP {
     /// <summary>

@@ -1,6 +1,4 @@
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Data.Econsequences;
-using Tordaza.BowTieXP.Forms;
 using Northwoods.Go;
 using Tordaza.BowTieXP.Notifications;
 using Tordaza.BowTieXP.Data.Incidents;

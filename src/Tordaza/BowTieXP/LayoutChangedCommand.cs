@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Forms;
 using Northwoods.Go;
 using Tordaza.BowTieXP.Data.Incidents;
 

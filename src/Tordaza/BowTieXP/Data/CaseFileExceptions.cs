@@ -45,15 +45,4 @@ namespace Tordaza.BowTieXP.Data
 
         public string Target { get; private set; }
     }
-
-    /// <summary>
-    /// The program's internal API was used outside the running program (no plugin context).
-    /// </summary>
-    public class ActivationException : ApplicationException
-    {
-        public ActivationException(string message) :
-            base(message)
-        {
-        }
-    }
 }

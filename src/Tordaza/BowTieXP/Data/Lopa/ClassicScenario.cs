@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Web;
 using Northwoods.Go;
 using Northwoods;
-using Northwoods.Go.Library;
 using Newtonsoft.Json;
 using System.Diagnostics.Contracts;
 using System.Windows.Forms.DataVisualization.Charting;

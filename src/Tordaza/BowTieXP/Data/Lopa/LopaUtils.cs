@@ -10,7 +10,6 @@ using System.Threading;
 using Northwoods.Go;
 using System.Collections;
 using Northwoods;
-using Northwoods.Go.Library;
 using Newtonsoft.Json;
 using System.Diagnostics.Contracts;
 using System.Drawing;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Data.Controls;
 
 namespace Tordaza.BowTieXP.Data.UI
 {
