@@ -320,6 +320,11 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			}
 		}
 
+		// The plot plan location under the names of IHasPlotPlanLocation.
+		float IHasPlotPlanLocation.PPL_X { get { return PlotPlanX; } set { PlotPlanX = value; } }
+		float IHasPlotPlanLocation.PPL_Y { get { return PlotPlanY; } set { PlotPlanY = value; } }
+		float IHasPlotPlanLocation.PPL_S { get { return PlotPlanScale; } set { PlotPlanScale = value; } }
+
 		/// <summary>
 		/// This setter does not call ValidateWrite either. The value is written as a nullable
 		/// element, so no observation stays null through a save and load.
