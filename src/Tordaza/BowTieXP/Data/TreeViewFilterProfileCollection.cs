@@ -10,9 +10,13 @@ namespace Tordaza.BowTieXP.Data
     {
         private readonly List<TreeViewFilterProfile> profiles;
 
-        public TreeViewFilterProfileCollection(List<TreeViewFilterProfile> profiles)
+        /// <summary>
+        /// Over the given list, so profiles added to either are in both; without one, over a list
+        /// of its own.
+        /// </summary>
+        public TreeViewFilterProfileCollection(List<TreeViewFilterProfile> profiles = null)
         {
-            this.profiles = profiles;
+            this.profiles = profiles ?? new List<TreeViewFilterProfile>();
         }
 
         public int Count
