@@ -164,6 +164,64 @@ namespace Tordaza.BowTieXP.Data
             return entity;
         }
 
+        /// <summary>
+        /// A user-data key definition as the case file stores it.
+        /// </summary>
+        public partial class UserDataDefinition
+        {
+            internal void WriteToXml(BowTieXmlWriter writer)
+            {
+                writer.BeginElement("UserDataDefinition");
+                writer.WriteValue("KeyName", keyName);
+                writer.WriteValue("DisplayName", displayName);
+                writer.WriteValue("DefaultValue", DefaultValue);
+                writer.WriteValue("HideFromUI", HideFromUI);
+                writer.EndElement();
+            }
+
+            internal bool ReadFromXml(XmlCaseReader reader)
+            {
+                reader.BeginElement("UserDataDefinition");
+                keyName = reader.ReadStringElement("KeyName");
+                displayName = reader.ReadStringElement("DisplayName");
+                DefaultValue = reader.ReadStringElement("DefaultValue");
+                HideFromUI = reader.ReadBoolElement("HideFromUI");
+                reader.EndElement();
+                return !string.IsNullOrEmpty(keyName);
+            }
+        }
+
+        private EntityRegister childIndex;
+
+        /// <summary>
+        /// Index of the case file's entities by Guid and by register key.
+        /// </summary>
+        internal EntityRegister ChildIndex
+        {
+            get
+            {
+                if (childIndex == null)
+                    childIndex = new EntityRegister();
+                return childIndex;
+            }
+        }
+
+        private readonly Dictionary<Type, Entity> missingLookups = new Dictionary<Type, Entity>();
+
+        /// <summary>
+        /// Per lookup type, the placeholder that stands for a lookup value the file refers to but
+        /// does not hold.
+        /// </summary>
+        public Dictionary<Type, Entity> MissingLookups
+        {
+            get { return missingLookups; }
+        }
+
+        public static EntityTypes AllEntityTypes
+        {
+            get { return PropertyMetadataCache.AllEntityTypes; }
+        }
+
         #region Null values
 
         /// <summary>
@@ -292,11 +350,6 @@ namespace Tordaza.BowTieXP.Data
             return LicenseEnum.BowTieXP;
         }
 
-        /// <summary>
-        /// Set by the start from the licence check's result; a read-only navigator licence.
-        /// </summary>
-        public static bool IsNavigatorReadonlyLicense { get; set; }
-
         #endregion
 
         #region Header and settings
@@ -417,6 +470,7 @@ namespace Tordaza.BowTieXP.Data
         /// </summary>
         private void ReadCaseFileSettings(XmlCaseReader reader)
         {
+            ReadNullValues(reader);
             ReadContainersFromXml(reader);
             ReadUserDataKeys(reader);
             SerializedSpreadsheet = reader.ReadStringElement("SerializedSpreadsheet");
@@ -425,11 +479,49 @@ namespace Tordaza.BowTieXP.Data
         }
 
         /// <summary>
+        /// Numbers every null value, container and contained entity before the file is written.
+        /// </summary>
+        internal void AssignUniqueIds(BowTieXmlWriter writer)
+        {
+            foreach (Type type in AllNullValueTypes)
+                GetNullValueForType(type).AssignUniqueIds(writer);
+            foreach (Entity container in GetTopLevelCollections().Concat(new Entity[] { caseFiles, lookupTables, operationsAndRisks, incidentLookups }))
+                container.AssignUniqueIds(writer);
+        }
+
+        /// <summary>
+        /// Writes the null values first, so that links to them can be read; ReadNullValues reads
+        /// them in this order.
+        /// </summary>
+        internal void WriteNullValues(BowTieXmlWriter writer)
+        {
+            writer.BeginElement("NullValues");
+            Entity[] inReadOrder = new Entity[]
+            {
+                currentSystemCategory, currentSystemType, currentPlotPlan, currentActionCategory, currentActivityCategory,
+                currentActivityType, currentBrfCode, currentControlType, currentControlCategory, currentCriticality,
+                currentEffectiveness, currentHazardCategory, currentHazardBuildPhase, currentHazardType, currentJobTitle,
+                currentIncidentType, currentIncidentCategory, currentIncidentTier, currentOperationCategory, currentPriority,
+                currentSoobCategory, currentTaskFrequency, currentOperationType, currentOrgUnitType, currentOrgUnit,
+                currentThreatCategory, currentThreatType, currentConsequenceCategory, currentConsequenceType,
+                currentEscalationFactorCategory, currentEscalationFactorType, currentHazard, currentBowTieControl,
+                currentRcaEventCategory, currentBaseIncidentEvent, currentTimelineActor, currentTimelineLocation,
+                currentTimelineCategory, currentTimelineConfidenceLevel, currentQuestion, currentIncidentDiagram,
+                currentMaturityLevel, currentSurveyType,
+            };
+            foreach (Entity nullValue in inReadOrder)
+                nullValue.WriteTo(writer);
+            writer.EndElement();
+        }
+
+        /// <summary>
         /// The grouping containers of the case file tree, which hold no list of their own in the
         /// file.
         /// </summary>
         private void WriteContainersToXml(BowTieXmlWriter writer)
         {
+            AssignUniqueIds(writer);
+            WriteNullValues(writer);
             writer.BeginElement("Containers");
             caseFiles.Serialize(writer);
             lookupTables.Serialize(writer);
