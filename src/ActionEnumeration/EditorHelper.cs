@@ -168,6 +168,16 @@ namespace ActionEnumeration
             return null;
         }
 
+        /// <summary>
+        /// True when there is an editor for entities of the type.
+        /// </summary>
+        public static bool HasEditor(Type entityType)
+        {
+            for (Type t = entityType; t != null && t != typeof(Entity); t = t.BaseType)
+                if (FindEditorType(t.Name) != null) return true;
+            return false;
+        }
+
         private static Type FindEditorType(string entityTypeName)
         {
             foreach (string suffix in new[] { "Editor", "EditorControl" })

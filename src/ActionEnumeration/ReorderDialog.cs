@@ -38,10 +38,10 @@ namespace ActionEnumeration
 
             upButton.Text = "\u25B2";
             upButton.SetBounds(316, 8, 76, 26);
-            upButton.Click += (s, e) => Move(-1);
+            upButton.Click += (s, e) => MoveSelected(-1);
             downButton.Text = "\u25BC";
             downButton.SetBounds(316, 40, 76, 26);
-            downButton.Click += (s, e) => Move(1);
+            downButton.Click += (s, e) => MoveSelected(1);
             okButton.Text = "OK";
             okButton.SetBounds(316, 294, 76, 26);
             okButton.DialogResult = DialogResult.OK;
@@ -66,7 +66,7 @@ namespace ActionEnumeration
             get { return listBox.Items.Cast<Entity>().ToList(); }
         }
 
-        private void Move(int step)
+        private void MoveSelected(int step)
         {
             int i = listBox.SelectedIndex, j = i + step;
             if (i < 0 || j < 0 || j >= listBox.Items.Count) return;
