@@ -5,7 +5,7 @@ namespace ActionEnumeration {
         private System.Windows.Forms.Label selectLabel;
         private System.Windows.Forms.Button cancelButton;
         private System.Windows.Forms.Button okButton;
-        private EntityPicker entityPicker;
+        private EntitySelectorControl entityPicker;
         private System.Windows.Forms.Panel buttonPanel;
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace ActionEnumeration {
             this.cancelButton = new System.Windows.Forms.Button();
             this.okButton = new System.Windows.Forms.Button();
             this.selectLabel = new System.Windows.Forms.Label();
-            this.entityPicker = new EntityPicker();
+            this.entityPicker = new EntitySelectorControl();
             this.buttonPanel = new System.Windows.Forms.Panel();
             this.buttonPanel.SuspendLayout();
             this.SuspendLayout();

@@ -8,7 +8,7 @@ namespace ActionEnumeration
 	/* Control InlineEditLabel showing a title and a text,
 	 * both of which can be edited in place
 	 */
-	public sealed class InlineEditLabel : UserControl
+	public class InlineEditLabel : UserControl
 	{
 		/// <summary>
 		/// Static, so one active label is shared by all instances. It is set on right-click and
