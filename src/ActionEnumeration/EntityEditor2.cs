@@ -1,0 +1,188 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Tordaza.BowTieXP;
+using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.UI;
+
+namespace ActionEnumeration
+{
+    /// <summary>
+    /// The commands that create and delete entities from the diagrams and the main window. A new
+    /// entity is added to its list at once when it is then edited in place; else the entity
+    /// editor opens on it and OK adds it. Either way the addition is one undoable transaction.
+    /// </summary>
+    internal sealed class EntityEditor2
+    {
+        public class EntitySelectionEventArgs : EventArgs
+        {
+            public EntitySelectionEventArgs(List<Entity> selection)
+            {
+                Selection = selection;
+            }
+
+            public List<Entity> Selection { get; private set; }
+        }
+
+        private static EntityEditor2 instance;
+
+        public static EntityEditor2 Instance
+        {
+            get { return instance ?? (instance = new EntityEditor2()); }
+        }
+
+        private EntityEditor2()
+        {
+        }
+
+        /// <summary>
+        /// The window the entity editor opens over.
+        /// </summary>
+        public Form OwnerForm { get; set; }
+
+        public event Action<Entity> EntityRemoved;
+        public event Action<Entity> EntityChanged;
+        public event EventHandler<EntitySelectionEventArgs> SelectionChanged;
+
+        public void RaiseEntityRemoved(Entity entity)
+        {
+            EntityRemoved?.Invoke(entity);
+        }
+
+        public void RaiseSelectionChanged(List<Entity> selection)
+        {
+            SelectionChanged?.Invoke(this, new EntitySelectionEventArgs(selection));
+        }
+
+        #region Creating
+
+        private static Entity CreateEntity(IBowTieList list)
+        {
+            var entity = (Entity)Activator.CreateInstance(list.ItemType, new object[] { list.Owner.OwningBowTieCaseFile });
+            EntityUtility.Inst.SetAutoNumberingAndOtherDefaults(entity, list);
+            return entity;
+        }
+
+        private static bool InsertIntoList(Entity entity, IBowTieList list, int index, bool flag)
+        {
+            CommandManager.Inst.BeginTransaction(LocalizedStrings.Commands_Add + " " + entity.GetTypeDescription());
+            try
+            {
+                if (index < 0 || index >= list.Count) list.Add(entity);
+                else list.Insert(index, entity);
+            }
+            finally
+            {
+                CommandManager.Inst.EndTransaction();
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// A new entity in the list at index (-1: at the end): added at once for in-place
+        /// editing, else added when the user confirms it in the editor. Null when not added.
+        /// </summary>
+        private Entity AddEntity(IBowTieList list, int index, bool inPlaceEditing)
+        {
+            if (list == null || list.Owner == null || list.Owner.IsReadOnly) return null;
+            Entity entity = CreateEntity(list);
+            if (inPlaceEditing)
+            {
+                InsertIntoList(entity, list, index, false);
+                return entity;
+            }
+            var action = new EntityEditorForm.PendingAction(new EntityEditorForm.ItemActionHandler(InsertIntoList), entity, list, index, false);
+            EntityEditorForm.ShowEditorWithCallback(OwnerForm, entity, list, action, false);
+            return action.IsItemAdded ? entity : null;
+        }
+
+        /// <summary>
+        /// Adds a new entity to the collection, with the given property values, and edits it.
+        /// </summary>
+        public Entity AddNewEntity(IBowTieList collection, Dictionary<string, object> defaults)
+        {
+            if (collection == null || collection.Owner == null || collection.Owner.IsReadOnly) return null;
+            Entity entity = CreateEntity(collection);
+            if (defaults != null)
+                foreach (KeyValuePair<string, object> d in defaults)
+                    entity.SetPropertyWithoutUndo(d.Key, d.Value);
+            var action = new EntityEditorForm.PendingAction(new EntityEditorForm.ItemActionHandler(InsertIntoList), entity, collection, -1, false);
+            EntityEditorForm.ShowEditorWithCallback(OwnerForm, entity, collection, action, false);
+            return action.IsItemAdded ? entity : null;
+        }
+
+        public Entity AddThreat(Hazard hazard, bool inPlaceEditing)
+        {
+            return AddEntity(hazard.Threats, -1, inPlaceEditing);
+        }
+
+        public Entity AddConsequence(Hazard hazard, bool inPlaceEditing)
+        {
+            return AddEntity(hazard.Consequences, -1, inPlaceEditing);
+        }
+
+        public Entity AddBowTieControl(Threat threat, bool inPlaceEditing)
+        {
+            return AddEntity(threat.BowTieControls, -1, inPlaceEditing);
+        }
+
+        public Entity AddBowTieControl(Consequence consequence, bool inPlaceEditing)
+        {
+            return AddEntity(consequence.BowTieControls, -1, inPlaceEditing);
+        }
+
+        public Entity AddBowTieControl(EscalationFactor factor, bool inPlaceEditing)
+        {
+            return AddEntity(factor.BowTieControls, -1, inPlaceEditing);
+        }
+
+        /// <summary>
+        /// A new control right after the given one, in the same list.
+        /// </summary>
+        public Entity InsertBowTieControlAfter(BowTieControl control, bool inPlaceEditing)
+        {
+            IBowTieList list = control.ParentCollection;
+            return AddEntity(list, list.IndexOf(control) + 1, inPlaceEditing);
+        }
+
+        public Entity InsertBowTieControlBefore(BowTieControl control, bool inPlaceEditing)
+        {
+            IBowTieList list = control.ParentCollection;
+            return AddEntity(list, list.IndexOf(control), inPlaceEditing);
+        }
+
+        #endregion
+
+        #region Deleting
+
+        /// <summary>
+        /// Removes the selected entities from their lists in one undoable transaction; false (and
+        /// nothing removed) when one of them is read-only.
+        /// </summary>
+        public bool DeleteSelectedEntities(EntitySelectionContext selection)
+        {
+            SelectedEntity[] selected = selection.SelectedEntities;
+            if (selected.Any(s => s.Entity.IsReadOnly || s.EntityCollection == null)) return false;
+            CommandManager.Inst.BeginTransaction(LocalizedStrings.Commands_Delete);
+            try
+            {
+                foreach (SelectedEntity s in selected)
+                {
+                    int index = s.EntityCollection.IndexOf(s.Entity);
+                    if (index < 0) continue;
+                    s.EntityCollection.RemoveAt(index);
+                    CommandManager.Inst.AddCommand(new DeleteEntityCommand(s.EntityCollection, index, s.Entity));
+                    RaiseEntityRemoved(s.Entity);
+                }
+            }
+            finally
+            {
+                CommandManager.Inst.EndTransaction();
+            }
+            return true;
+        }
+
+        #endregion
+    }
+}
