@@ -43,6 +43,12 @@ namespace ActionEnumeration
         public event EventHandler ValueChanged;
 
         /// <summary>
+        /// Raised before the values are saved, so that editors with pending values of their own
+        /// write them to the entities.
+        /// </summary>
+        public event EventHandler CommitRequested;
+
+        /// <summary>
         /// The editor is shown in editorHost. With a given editor, that editor is used for every
         /// selection; with null, the editor is chosen by the entity type.
         /// </summary>
@@ -72,6 +78,14 @@ namespace ActionEnumeration
         }
 
         public IEntityEditor CurrentEditor { get; private set; }
+
+        /// <summary>
+        /// True when the entities' case file is checked out from the server.
+        /// </summary>
+        public bool IsServerLinked
+        {
+            get { return CaseFile != null && CaseFile.HasBowTieServerCheckout; }
+        }
 
         public Control CurrentEditorPanel
         {
@@ -316,6 +330,7 @@ namespace ActionEnumeration
         /// </summary>
         public void ApplyChanges()
         {
+            CommitRequested?.Invoke(this, EventArgs.Empty);
             SaveEditorValues(this, EventArgs.Empty);
             HasOtherChanges = false;
         }
@@ -347,6 +362,18 @@ namespace ActionEnumeration
         {
             if (IsSettingInitialControlValues) return;
             ValueChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Switches the text editing shortcuts (copy, paste, undo ...) of the text boxes in the
+        /// control on or off, e.g. while another control in it takes the keys.
+        /// </summary>
+        public void SetShortcutsEnabled(Control control, bool enabled)
+        {
+            var textBox = control as TextBoxBase;
+            if (textBox != null) textBox.ShortcutsEnabled = enabled;
+            foreach (Control child in control.Controls)
+                SetShortcutsEnabled(child, enabled);
         }
 
         #endregion

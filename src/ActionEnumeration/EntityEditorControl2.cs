@@ -161,7 +161,7 @@ namespace ActionEnumeration
                 cntMain.Enabled = true;
 
                 lnkCaseFileServer.Text = UiText.EditorLnkBowTieServer_ViewBowTieServerDetails;
-                lnkCaseFileServer.Visible = EntityEditorHelper.ShowCaseFileServerHyperlink;
+                lnkCaseFileServer.Visible = EntityEditorHelper.IsServerLinked;
 
             }
             else

@@ -231,7 +231,7 @@ namespace ActionEnumeration
             // returns true inside their handlers.
             _isDirty = true;
             if (EditSession != null)
-                EditSession.NotifyChanged();
+                EditSession.EditValueChanged();
             if (ContentChanged != null)
                 ContentChanged(this, new EventArgs());
         }
