@@ -53,7 +53,7 @@ namespace ActionEnumeration
     /// <summary>
     /// Reloads the data shown in the editor.
     /// </summary>
-    public void RefreshData()
+    public void Reset()
     {
     }
 
