@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.Incidents;
 using Tordaza.BowTieXP.Data.UI;
 
 namespace ActionEnumeration
@@ -83,10 +84,11 @@ namespace ActionEnumeration
         /// A new entity in the list at index (-1: at the end): added at once for in-place
         /// editing, else added when the user confirms it in the editor. Null when not added.
         /// </summary>
-        private Entity AddEntity(IBowTieList list, int index, bool inPlaceEditing)
+        private Entity AddEntity(IBowTieList list, int index, bool inPlaceEditing, Action<Entity> initialize = null)
         {
             if (list == null || list.Owner == null || list.Owner.IsReadOnly) return null;
             Entity entity = CreateEntity(list);
+            initialize?.Invoke(entity);
             if (inPlaceEditing)
             {
                 InsertIntoList(entity, list, index, false);
@@ -150,6 +152,19 @@ namespace ActionEnumeration
         {
             IBowTieList list = control.ParentCollection;
             return AddEntity(list, list.IndexOf(control), inPlaceEditing);
+        }
+
+        /// <summary>
+        /// A new event of the actor in the timeline column.
+        /// </summary>
+        public Entity AddTimelineEvent(TimelineColumn column, TimelineActor actor, bool inPlaceEditing)
+        {
+            return AddEntity(column.TimelineEvents, -1, inPlaceEditing, e => ((TimelineEvent)e).TimelineActor = actor);
+        }
+
+        public Entity AddTimelineActor(IncidentDiagram diagram, int index, bool inPlaceEditing)
+        {
+            return AddEntity(diagram.TimelineActors, index, inPlaceEditing);
         }
 
         #endregion
