@@ -145,7 +145,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Reset any connected objects from the contained object
         /// </summary>
-        public new void Reset()
+        public void Reset()
         {
 
         }

@@ -61,7 +61,7 @@ namespace ActionEnumeration {
         /// Hides Control.Refresh with 'new', so only calls through an OrdinalAnswerEditor reference
         /// reach this empty body; calls through a Control reference still repaint.
         /// </summary>
-        public new void Reset() {
+        public void Reset() {
         }
 
         public TabControl Tabs {
