@@ -155,6 +155,7 @@ namespace ActionEnumeration
                 foreach (PropertyBinding binding in editor.BindingManager.Bindings)
                     FillControl(binding);
                 editor.LoadEntities(entities, list);
+                AutoCompleteCache.Instance.ApplyAutoComplete(this, editor);
             }
             finally
             {
