@@ -167,6 +167,55 @@ namespace ActionEnumeration
             return AddEntity(diagram.TimelineActors, index, inPlaceEditing);
         }
 
+        public Entity AddPrecedingEvent(Entity target, bool inPlaceEditing)
+        {
+            return AddLinkedEvent(target as BaseIncidentEvent, true, inPlaceEditing);
+        }
+
+        public Entity AddFollowingEvent(Entity target, bool inPlaceEditing)
+        {
+            return AddLinkedEvent(target as BaseIncidentEvent, false, inPlaceEditing);
+        }
+
+        /// <summary>
+        /// A new event beside the target in its diagram, joined to it by a new edge: from the new
+        /// event to the target (preceding) or from the target to the new event (following).
+        /// </summary>
+        private Entity AddLinkedEvent(BaseIncidentEvent target, bool preceding, bool inPlaceEditing)
+        {
+            if (target == null || target.ParentCollection == null || target.IsReadOnly) return null;
+            IncidentDiagram diagram = target.Incident;
+            IBowTieList edges = target is RcaEvent ? (IBowTieList)diagram.RcaEdges : diagram.BbmEdges;
+            IBowTieList events = target.ParentCollection;
+            var newEvent = (BaseIncidentEvent)CreateEntity(events);
+
+            EntityEditorForm.ItemActionHandler add = (entity, list, index, flag) =>
+            {
+                CommandManager.Inst.BeginTransaction(LocalizedStrings.Commands_Add + " " + entity.GetTypeDescription());
+                try
+                {
+                    list.Add(entity);
+                    var edge = (BaseIncidentEdge)CreateEntity(edges);
+                    edge.FromIncidentEvent = preceding ? newEvent : target;
+                    edge.ToIncidentEvent = preceding ? target : newEvent;
+                    edges.Add(edge);
+                }
+                finally
+                {
+                    CommandManager.Inst.EndTransaction();
+                }
+                return true;
+            };
+            if (inPlaceEditing)
+            {
+                add(newEvent, events, -1, false);
+                return newEvent;
+            }
+            var action = new EntityEditorForm.PendingAction(add, newEvent, events, -1, false);
+            EntityEditorForm.ShowEditorWithCallback(OwnerForm, newEvent, events, action, false);
+            return action.IsItemAdded ? newEvent : null;
+        }
+
         #endregion
 
         #region Deleting
