@@ -463,9 +463,10 @@ namespace Tordaza.BowTieXP.Data
             }
 
             // The list is built before any Explode runs, so the set of questions is fixed;
-            // read-only questions and those without a MemberAttribute are excluded.
+            // only questions an older file marked for separate answers per linked element are
+            // exploded, read-only ones excepted.
             var hazards = bowTieCaseFile.Audits.GetAllContainedOfType<Question>()
-                                                .Where(i => !i.IsReadOnly && i.MemberAttribute != null)
+                                                .Where(i => !i.IsReadOnly && i.IsLegacyContextSensitiveQuestionToBeConverted)
                                                 .ToList();
 
             foreach (var hazard in hazards)

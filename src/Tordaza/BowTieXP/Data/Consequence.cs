@@ -515,7 +515,7 @@ namespace Tordaza.BowTieXP.Data
 
             if (caseFile == null) return;
 
-            Dictionary<string, List<Entity>> allByKey = caseFile.ChildIndex.GetEquivalencyLists(typeof(Consequence));
+            Dictionary<string, List<Entity>> allByKey = caseFile.ChildIndex.GetKeyIndex(typeof(Consequence));
 
             foreach (string key in allByKey.Keys)
             {

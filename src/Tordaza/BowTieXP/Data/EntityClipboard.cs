@@ -467,7 +467,7 @@ namespace Tordaza.BowTieXP.Data
 
         private Entity[] GetParentCollectionPath(Entity entity)
         {
-            Entity[] supportedCollections = entity.OwningBowTieCaseFile.GetTopLevelCollections();
+            Entity[] supportedCollections = entity.OwningBowTieCaseFile.GetTopLevelCollections().ToArray();
 
             Entity parent = entity;
             List<Entity> parentCollections = new List<Entity>();

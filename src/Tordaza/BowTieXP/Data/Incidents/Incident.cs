@@ -674,7 +674,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			if( value != readOnlyOverride )
 			{
 				readOnlyOverride = value;
-				OwningBowTieCaseFile.SendBowTieEvent( this, new EventArgs() );
+				OwningBowTieCaseFile.OnReadOnlyChanged( this, new EventArgs() );
 			}
 		}
 

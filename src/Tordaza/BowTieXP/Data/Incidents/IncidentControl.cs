@@ -666,7 +666,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
                     // Older files store the state as a link id. It is mapped through the
                     // incidents' legacy table, and an id missing from that table throws.
                     int content = reader.ReadLinkId("ControlState");
-                    this.Appearance = reader.CaseFile.Incidents.LegacyControlStates[content];
+                    this.Appearance = reader.CaseFile.Incidents.appearanceLookup[content];
                 }
                 else
                 {
