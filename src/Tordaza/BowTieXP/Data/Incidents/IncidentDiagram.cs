@@ -14,7 +14,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
     /// barrier-based methods (BSCAT, BFA, Tripod, with the Tripod failure nodes), RCA events and
     /// connectors for the root-cause methods, and columns, actors and locations for a timeline.
     /// </summary>
-    [TypeDescription("Incident Diagram", "Incident Diagrams", "Diag.")]
+    [TypeDescription("Incident Diagram", "Incident Diagrams", "Inc. diag.")]
     public partial class IncidentDiagram : Entity
     {
         public enum MethodologyTypes
