@@ -709,6 +709,11 @@ namespace Tordaza.BowTieXP.Data
             return items.Remove(item);
         }
 
+        public void Clear()
+        {
+            items.Clear();
+        }
+
         public IEnumerator<ClipEntity> GetEnumerator()
         {
             return items.GetEnumerator();
