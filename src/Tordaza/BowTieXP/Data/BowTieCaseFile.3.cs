@@ -19,6 +19,9 @@ namespace Tordaza.BowTieXP.Data
 		private void ReadContainers(XmlCaseReader info)
 		{
 			ReadCaseFileHeader(info);
+			// A file written by a newer version of the program is not read any further.
+			if (info.fileVersion > FileVersion.Current2)
+				throw new BowTieFileFormatTooNewException(info.fileVersion);
 			ReadCaseFileSettings(info);
 
 			SystemCategories.Deserialize(info);
