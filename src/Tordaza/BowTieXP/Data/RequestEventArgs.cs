@@ -111,19 +111,4 @@ namespace Tordaza.BowTieXP.Data
             get { return Entities.Count > 0 ? Entities[0] : null; }
         }
     }
-
-    /// <summary>
-    /// A report asks the user to select the entities of a type to report on; Cancel means the
-    /// user declined.
-    /// </summary>
-    public class IReportRequestSelectionEventArgs : EventArgs
-    {
-        public Type TypeToSelect { get; set; }
-
-        public bool SelectMultiple { get; set; }
-
-        public List<Entity> Selection { get; set; }
-
-        public bool Cancel { get; set; }
-    }
 }
