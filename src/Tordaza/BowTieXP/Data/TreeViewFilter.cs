@@ -54,6 +54,8 @@ namespace Tordaza.BowTieXP.Data
 
         public void CopyValuesFrom(TreeViewFilter source)
         {
+            if (source == this)
+                return;
             items.Clear();
             items.AddRange(source.items);
             OnChanged();
