@@ -33,11 +33,13 @@ namespace Tordaza.BowTieXP.Data
 
         /// <summary>
         /// True when the linking parent is not part of a case file tree, as with a copy held on the
-        /// clipboard.
+        /// clipboard, or one the clipboard has flagged.
         /// </summary>
         public bool IsOnClipboard
         {
-            get { return parent == null || !parent.IsPartOfCaseFileTree; }
+            get { return isOnClipboard || parent == null || !parent.IsPartOfCaseFileTree; }
+            set { isOnClipboard = value; }
         }
+        private bool isOnClipboard;
     }
 }

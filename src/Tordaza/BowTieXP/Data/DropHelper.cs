@@ -173,7 +173,7 @@ namespace Tordaza.BowTieXP.Data
             // Add as link, but not a document link onto an action
             if (dropCandidate.Parent != null &&
                (dropCandidate.OwningBowTieCaseFile == target.OwningBowTieCaseFile) &&
-               BowTieCaseFile.IsLinkable(dropCandidate))
+               BowTieCaseFile.IsLinkable(dropCandidate.GetType()))
             {
                 // A link needs a candidate already placed in the same case file and a link
                 // collection whose item type equals the candidate's exact runtime type; subclasses
@@ -189,7 +189,7 @@ namespace Tordaza.BowTieXP.Data
             }
 
             // add to a property first
-            if ((specificTargetCollection == null) && (dropCandidate.Parent != null) && BowTieCaseFile.HasNullValue(dropCandidate) &&
+            if ((specificTargetCollection == null) && (dropCandidate.Parent != null) && BowTieCaseFile.HasNullValue(dropCandidate.GetType()) &&
                 (dropCandidate.OwningBowTieCaseFile == target.OwningBowTieCaseFile))
             {
                 // Incident Event types #TimelineLocation& and #TimelineActor@s# should not be dropped into their previous respecive property slots
@@ -450,7 +450,7 @@ namespace Tordaza.BowTieXP.Data
                         // It is also allowed when autoFixLinkIssues is set and the exact type is
                         // one of the linkable top-level collection types. The resolve here is only
                         // a probe; its fails list is discarded.
-                        if ((resolveInCase != null) || (autoFixLinkIssues && (Array.IndexOf(BowTieCaseFile.AllLinkableTopLevelCollectionTypes,dropCandidate.EntityType) >= 0)))
+                        if ((resolveInCase != null) || (autoFixLinkIssues && (Array.IndexOf(target.OwningBowTieCaseFile.AllLinkableTopLevelCollectionTypes,dropCandidate.EntityType) >= 0)))
                         {
                             return DropSpec.ForLink(dropCandidate.EntityType);
                         }
@@ -491,7 +491,7 @@ namespace Tordaza.BowTieXP.Data
                         // through.
                         if((resolveInCase != null) &&  (!CheckValidAssignable(resolveInCase,target,assignableProperty)))
                             return DropSpec.ForNone();
-                        else if ((resolveInCase != null) || (autoFixLookupIssues && (Array.IndexOf(BowTieCaseFile.AllLinkableTopLevelCollectionTypes, dropCandidate.EntityType) >= 0)))
+                        else if ((resolveInCase != null) || (autoFixLookupIssues && (Array.IndexOf(target.OwningBowTieCaseFile.AllLinkableTopLevelCollectionTypes, dropCandidate.EntityType) >= 0)))
                             {
                                 return DropSpec.ForLookUpProperty(dropCandidate.EntityType, assignableProperty);
                             }

@@ -52,6 +52,14 @@ namespace Tordaza.BowTieXP.Data
         /// user data and owned children. Of another type, the name, code and description, the
         /// properties both types have and the user data are copied.
         /// </summary>
+        /// <summary>
+        /// A new entity of this entity's type in the case file of the given parent.
+        /// </summary>
+        public Entity CreateNewItemOfSameType(Entity parent)
+        {
+            return (Entity)Activator.CreateInstance(GetType(), new object[] { parent.OwningBowTieCaseFile });
+        }
+
         public Entity CreateCoercedClone(Entity cloneTarget, IBowTieList targetCollection)
         {
             Type type = cloneTarget.GetType();

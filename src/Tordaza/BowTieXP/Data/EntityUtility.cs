@@ -870,7 +870,7 @@ namespace Tordaza.BowTieXP.Data
                     // Enumerable.Reverse returns a new sequence, so the stored path stays
                     // root-first. This array lists the nearest ancestor first, and Skip(1) drops
                     // the entity itself.
-                    string[] titles = path.Reverse().Skip(1).Select(p => GetTitle(p, entityTextMaxLength)).ToArray();
+                    string[] titles = Enumerable.Reverse(path).Skip(1).Select(p => GetTitle(p, entityTextMaxLength)).ToArray();
 
                     concatenatedParentsArrays.Add(titles);
 

@@ -2513,7 +2513,7 @@ namespace Tordaza.BowTieXP.Data
 				return;
 
 			// We're moving, we're not orphaned
-			if (SelectionMover.MoveState.InMoveOperation)
+			if (SelectionMover.Instance.InMoveOperation)
 				return;
 
 			// Only server files drop the global link on a group change. Undo, redo and move
@@ -2539,6 +2539,12 @@ namespace Tordaza.BowTieXP.Data
 
 				return;
 			}
+		}
+	
+		/// <summary>The hazard's risk-derived description changed: views show it anew.</summary>
+		private void clearCachedDescription()
+		{
+			OnPropertiesChanged();
 		}
 	}
 }

@@ -29,7 +29,9 @@ namespace Tordaza.BowTieXP.Data
         /// </summary>
         public bool IsOnClipboard
         {
-            get { return propertyOwner == null || !propertyOwner.IsPartOfCaseFileTree; }
+            get { return isOnClipboard || propertyOwner == null || !propertyOwner.IsPartOfCaseFileTree; }
+            set { isOnClipboard = value; }
         }
+        private bool isOnClipboard;
     }
 }

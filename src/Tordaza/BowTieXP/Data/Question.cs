@@ -934,6 +934,12 @@ namespace Tordaza.BowTieXP.Data
         /// Returns the first question in the linkable set whose property matches text. An empty
         /// text or no match adds a message to errors, when a list is given, and returns null.
         /// </summary>
+        private static bool HasMatchingPropertyValue(string text, string propertyName, Entity entity, bool ignoreCase)
+        {
+            object value = entity.GetType().GetProperty(propertyName)?.GetValue(entity, null);
+            return string.Equals(text, value?.ToString(), ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+        }
+
         public static Question FindImportEquivalentEntity(string text, string propertyName, BowTieCaseFile dstFile, Type questionLinkorPropertyOwnerType, Audit dstAudit, bool ignoreCase, List<string> errors)
         {
             if (text == "")

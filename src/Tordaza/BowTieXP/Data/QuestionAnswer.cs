@@ -9,6 +9,8 @@ namespace Tordaza.BowTieXP.Data
    [TypeDescription("Answer", "Answers", "Answ.")]
    public class QuestionAnswer : Entity
    {
+      /// <summary>Set while reading: the answer was read from a file of the legacy format.</summary>
+      internal bool fileFormatNo;
       public QuestionAnswer(BowTieCaseFile owningBowTieCaseFile) : base(owningBowTieCaseFile) {
          // The answer starts with the case file's null question instead of null, so the Question
          // setter and Validate can call members on it without a null check.

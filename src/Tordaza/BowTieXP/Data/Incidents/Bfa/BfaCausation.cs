@@ -3,7 +3,6 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using Tordaza.BowTieXP.Data.Incidents.Bfa.Sir;
 	using Tordaza.BowTieXP.Notifications;
 
 	/// <summary>

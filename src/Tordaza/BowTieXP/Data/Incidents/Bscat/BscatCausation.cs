@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Linq;
-using Tordaza.BowTieXP.Core.Incidents;
-using Tordaza.BowTieXP.Core.Incidents.Sif;
-using Tordaza.BowTieXP.Core.Incidents.Sir;
 using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data.Incidents.Bscat {

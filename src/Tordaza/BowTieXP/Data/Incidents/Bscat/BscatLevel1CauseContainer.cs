@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Tordaza.BowTieXP.Data.Incidents.Sir;
 using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data.Incidents.Bscat {
