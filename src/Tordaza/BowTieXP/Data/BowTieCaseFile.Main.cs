@@ -94,6 +94,16 @@ namespace Tordaza.BowTieXP.Data
             audits = new AuditContainer(this);
             wikiGroups = new WikiGroupContainer(this);
 
+            RiskMatrix1 = new RiskMatrixData();
+            RiskMatrix2 = new RiskMatrixData();
+            RiskMatrix3 = new RiskMatrixData();
+            RiskMatrix4 = new RiskMatrixData();
+            RiskMatrix5 = new RiskMatrixData();
+            RiskMatrix6 = new RiskMatrixData();
+            RiskMatrix7 = new RiskMatrixData();
+            RiskMatrix8 = new RiskMatrixData();
+            lopaConfig = new LopaConfig(this);
+
             currentActionCategory = NullValue(new ActionCategory(this));
             currentActivityCategory = NullValue(new ActivityCategory(this));
             currentActivityType = NullValue(new ActivityType(this));
@@ -113,8 +123,8 @@ namespace Tordaza.BowTieXP.Data
             currentTaskFrequency = NullValue(new TaskFrequency(this));
             currentOperationType = NullValue(new OperationType(this));
             currentOrgUnitType = NullValue(new OrgUnitType(this));
-            currentOrgUnit = NullValue(new OrgUnit(this));
             currentPlotPlan = NullValue(new PlotPlan(this));
+            currentOrgUnit = NullValue(new OrgUnit(this));
             currentThreatCategory = NullValue(new ThreatCategory(this));
             currentThreatType = NullValue(new ThreatType(this));
             currentConsequenceCategory = NullValue(new ConsequenceCategory(this));
@@ -138,24 +148,14 @@ namespace Tordaza.BowTieXP.Data
             currentQuestion = NullValue(new Question(this));
             currentMaturityLevel = NullValue(new MaturityLevel(this));
 
-            RiskMatrix1 = new RiskMatrixData();
-            RiskMatrix2 = new RiskMatrixData();
-            RiskMatrix3 = new RiskMatrixData();
-            RiskMatrix4 = new RiskMatrixData();
-            RiskMatrix5 = new RiskMatrixData();
-            RiskMatrix6 = new RiskMatrixData();
-            RiskMatrix7 = new RiskMatrixData();
-            RiskMatrix8 = new RiskMatrixData();
-
             currentDiagramDisplayOptions = new DiagramDisplayOptions(this);
             diagramDisplayOptionsProfiles = new List<DiagramDisplayOptionsProfile>();
             CreateDefaultDisplayOptionsProfiles();
             treeViewFilter = new TreeViewFilter();
             treeViewFilterProfiles = new List<TreeViewFilterProfile>();
-            treeViewFilterProfileCollection = new TreeViewFilterProfileCollection();
+            treeViewFilterProfileCollection = new TreeViewFilterProfileCollection(treeViewFilterProfiles);
             CreateDefaultFilterProfile();
             treeViewToolTipItems = new List<TreeViewToolTipItem>();
-            lopaConfig = new LopaConfig(this);
         }
 
         private T NullValue<T>(T entity) where T : Entity
