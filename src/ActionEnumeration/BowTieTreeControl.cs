@@ -186,7 +186,7 @@ namespace ActionEnumeration
             // Register for locking
             toolStrips = new ToolStrip[] { topToolStrip, categoryToolStrip, matrixToolStrip, mainToolStrip };
             foreach (ToolStrip ts in toolStrips)
-                ToolStripRegistry.Instance.RegisterLockableControl(this.Name, ts);
+                ToolStripRegistry.Instance.RegisterToolStrip(this.Name, ts);
         }
 
         private void OnRestoreDefaultLayout(object sender, EventArgs e)

@@ -95,7 +95,7 @@ namespace ActionEnumeration
 			if (_currentCaseFile != null)
 			{
 				var caseFile = _currentCaseFile;
-				lblPrompt.Text = caseFile.ToTerm(UiStrings.FormCreateLocalBowtie_CopyOverBowTieControlSlDataFromGlobals);
+				lblPrompt.Text = caseFile.ToTerm(ReportListViewIds.FormCreateLocalBowtie_CopyOverBowTieControlSlDataFromGlobals);
 			}
 
 			PopulateSelectList();
@@ -144,7 +144,7 @@ namespace ActionEnumeration
 					clvSelectList.Items.Add(item);
 				}
 
-				var userData = new ClvItem(UiStrings.FormPasteSpecial_UserData);
+				var userData = new ClvItem(ReportListViewIds.FormPasteSpecial_UserData);
 				var userDataTag = new CheckedTag(_userDataTag) { IsChecked = true };
 				userData.Tag = userDataTag;
 				if (_feedback != null)
@@ -153,7 +153,7 @@ namespace ActionEnumeration
 				clvSelectList.Items.Add(userData);
 
 
-				var actionData = new ClvItem(caseFile.ToTerm(UiStrings.General_ActionData));
+				var actionData = new ClvItem(caseFile.ToTerm(ReportListViewIds.General_ActionData));
 				var actionDataTag = new CheckedTag(_actionDataTag) { IsChecked = false };
 				actionData.Tag = actionDataTag;
 				if (_feedback != null)

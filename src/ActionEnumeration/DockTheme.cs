@@ -347,6 +347,21 @@ namespace ActionEnumeration
                 }
             }
 
+            private readonly ToolTip toolTip = new ToolTip();
+
+            protected override void OnMouseMove(MouseEventArgs e)
+            {
+                base.OnMouseMove(e);
+                string tip = closeBounds.Contains(e.Location) ? PreviewControl.CloseText : null;
+                if (toolTip.GetToolTip(this) != (tip ?? "")) toolTip.SetToolTip(this, tip);
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                if (disposing) toolTip.Dispose();
+                base.Dispose(disposing);
+            }
+
             protected override void OnMouseUp(MouseEventArgs e)
             {
                 base.OnMouseUp(e);

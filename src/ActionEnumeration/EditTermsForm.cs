@@ -323,8 +323,8 @@ namespace ActionEnumeration
 				if (Directory.Exists(s))
 					dialog.InitialDirectory = s;
 
-				dialog.Title = UiStrings.FormEditPropertyDescriptions_SaveCurrentTerminologyAsExcel;
-				dialog.Filter = string.Format("Excel Format (*.xlsx)|*.xlsx|{0} (*.*)|*.*", UiStrings.FormMain_AllFiles);
+				dialog.Title = ReportListViewIds.FormEditPropertyDescriptions_SaveCurrentTerminologyAsExcel;
+				dialog.Filter = string.Format("Excel Format (*.xlsx)|*.xlsx|{0} (*.*)|*.*", ReportListViewIds.FormMain_AllFiles);
 				dialog.FilterIndex = 1;
 				dialog.RestoreDirectory = false;
 				dialog.ValidateNames = true;
@@ -343,7 +343,7 @@ namespace ActionEnumeration
 					}
 					catch (System.Exception ex)
 					{
-						MessageBox.Show(string.Format(UiStrings.FormEditPropertyDescriptions_AnErrorOccurredWhileAccessingTheFile0, ex.Message), UiStrings.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+						MessageBox.Show(string.Format(ReportListViewIds.FormEditPropertyDescriptions_AnErrorOccurredWhileAccessingTheFile0, ex.Message), ReportListViewIds.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					}
 				}
 			}
@@ -422,7 +422,7 @@ namespace ActionEnumeration
 				if (Directory.Exists(desktop))
 					dialog.InitialDirectory = desktop;
 
-				dialog.Title = UiStrings.FormEditPropertyDescriptions_LoadCurrentTerminologyFromExcel;
+				dialog.Title = ReportListViewIds.FormEditPropertyDescriptions_LoadCurrentTerminologyFromExcel;
 				dialog.Filter = "Excel Format (*.xlsx)|*.xlsx";
 				dialog.FilterIndex = 1;
 				dialog.RestoreDirectory = false;
@@ -533,7 +533,7 @@ namespace ActionEnumeration
 											}
 
 											if (!found)
-												errors.Add(string.Format(UiStrings.FormEditPropertyDescriptions_PropDescNotFoundFor0Row1, engTerm, rowNumber.ToString()));
+												errors.Add(string.Format(ReportListViewIds.FormEditPropertyDescriptions_PropDescNotFoundFor0Row1, engTerm, rowNumber.ToString()));
 										}
 										else
 										{
@@ -564,7 +564,7 @@ namespace ActionEnumeration
 											}
 
 											if (!found)
-												errors.Add(string.Format(UiStrings.FormEditPropertyDescriptions_TypeDescNotFoundFor0Row1, engTerm, rowNumber.ToString()));
+												errors.Add(string.Format(ReportListViewIds.FormEditPropertyDescriptions_TypeDescNotFoundFor0Row1, engTerm, rowNumber.ToString()));
 										}
 										else
 										{
@@ -586,7 +586,7 @@ namespace ActionEnumeration
 							Cursor = oldCursor;
 
 							StringBuilder sb = new StringBuilder();
-							sb.AppendLine(UiStrings.FormEditPropertyDescriptions_SomeErrorsWereEncounteredDuringXL);
+							sb.AppendLine(ReportListViewIds.FormEditPropertyDescriptions_SomeErrorsWereEncounteredDuringXL);
 							sb.AppendLine("");
 							foreach (string line in errors)
 							{
@@ -601,7 +601,7 @@ namespace ActionEnumeration
 					}
 					catch (System.Exception ex)
 					{
-						MessageBox.Show(string.Format(UiStrings.FormEditPropertyDescriptions_AnErrorOccurredWhileAccessingTheFile0, ex.Message), UiStrings.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+						MessageBox.Show(string.Format(ReportListViewIds.FormEditPropertyDescriptions_AnErrorOccurredWhileAccessingTheFile0, ex.Message), ReportListViewIds.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					}
 
 					Cursor = oldCursor;

@@ -390,10 +390,10 @@ namespace ActionEnumeration
             this.listView.BeginUpdate();
             this.listView.Columns.Clear();
             this.listView.Columns.AddRange(new ClvColumnHeader[] {
-                new ClvColumnHeader(){Text = UiStrings.MainListView_ParentType, SortDataType = SortDataType.String},
-                new ClvColumnHeader(){Text = UiStrings.MainListView_ParentName, SortDataType = SortDataType.String},
-                new ClvColumnHeader(){Text = UiStrings.MainListView_PropertyName, SortDataType = SortDataType.String},
-                new ClvColumnHeader(){Text = UiStrings.MainListView_Info, SortDataType = SortDataType.String}});
+                new ClvColumnHeader(){Text = ReportListViewIds.MainListView_ParentType, SortDataType = SortDataType.String},
+                new ClvColumnHeader(){Text = ReportListViewIds.MainListView_ParentName, SortDataType = SortDataType.String},
+                new ClvColumnHeader(){Text = ReportListViewIds.MainListView_PropertyName, SortDataType = SortDataType.String},
+                new ClvColumnHeader(){Text = ReportListViewIds.MainListView_Info, SortDataType = SortDataType.String}});
             this.listView.EndUpdate();
         }
 

@@ -96,7 +96,7 @@ namespace ActionEnumeration {
 			}
 			openFileDialog.CheckFileExists = true;
 			openFileDialog.Multiselect = false;
-			openFileDialog.Title = UiStrings.ImportExternalFileControl_SelectAnExternalDataFileToImport;
+			openFileDialog.Title = ReportListViewIds.ImportExternalFileControl_SelectAnExternalDataFileToImport;
 			openFileDialog.ValidateNames = true;
 			openFileDialog.CheckPathExists = true;
 			openFileDialog.RestoreDirectory = true;
@@ -129,10 +129,10 @@ namespace ActionEnumeration {
 					// the path, and that in turn leaves Update disabled.
 					comboBoxWorksheet.SelectedIndex = 0;
 				} catch (Exception ex) {
-					string s = UiStrings.ImportExternalFileControl_SorryCouldNotOpenThisXLFile + "\n" + ex.Message;
+					string s = ReportListViewIds.ImportExternalFileControl_SorryCouldNotOpenThisXLFile + "\n" + ex.Message;
 
 					ErrorReporter2.Instance.WriteLog(ex);
-					DialogResult dRes = MessageBox.Show(this, s, UiStrings.ImportExternalFileControl_Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					DialogResult dRes = MessageBox.Show(this, s, ReportListViewIds.ImportExternalFileControl_Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					FilePath = "";
 				}
 			} else {
@@ -193,7 +193,7 @@ namespace ActionEnumeration {
 			try {
 				ClearEntityCache();
 				ResetCounters();
-				lineItem = String.Format(UiStrings.FormUpdateFromExternalDataFile_UpdatingCurrentCaseFileDataFrom, FilePath);
+				lineItem = String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_UpdatingCurrentCaseFileDataFrom, FilePath);
 				WriteLine(lineItem);
 				List<ClipEntity> updateClips = new List<ClipEntity>();
 				int numClips;
@@ -208,32 +208,32 @@ namespace ActionEnumeration {
 						CommandManager.Inst.EndTransaction();
 				} else {
 					// The input data file doesn't have Entities. We should report this this way.
-					WriteLine(UiStrings.FormUpdateFromExternalDataFile_DataValiditionWarningNoValidData);
+					WriteLine(ReportListViewIds.FormUpdateFromExternalDataFile_DataValiditionWarningNoValidData);
 					validationWarningCount++;
 				}
 
 				WriteEmptyLine();
-				string r = UiStrings.FormUpdateFromExternalDataFile_Result;
+				string r = ReportListViewIds.FormUpdateFromExternalDataFile_Result;
 				WriteLine(r);
 
 				string reportText = r + "\n";
 
-				r = String.Format(UiStrings.FormUpdateFromExternalDataFile_InputDataValidationWarnings0, validationWarningCount);
+				r = String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_InputDataValidationWarnings0, validationWarningCount);
 				WriteLine(r);
 
 				reportText = reportText + r + "\n";
-				r = String.Format(UiStrings.FormUpdateFromExternalDataFile_EntityNotFoundWarnings0,
+				r = String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_EntityNotFoundWarnings0,
 					notFoundWarningCount);
 				WriteLine(r);
 
 				reportText = reportText + r + "\n";
 
-				r = String.Format(UiStrings.FormUpdateFromExternalDataFile_EntityUpdateWarnings0, updateWarningCount);
+				r = String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_EntityUpdateWarnings0, updateWarningCount);
 				WriteLine(r);
 
 				reportText = reportText + r + "\n";
 
-				r = String.Format(UiStrings.FormUpdateFromExternalDataFile_NumberOfEntitiesUpdated0, updatedEntityCount);
+				r = String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_NumberOfEntitiesUpdated0, updatedEntityCount);
 				WriteLine(r);
 
 				reportText = reportText + r + "\n";
@@ -242,13 +242,13 @@ namespace ActionEnumeration {
 				progressBar.Value = progressBar.Maximum;
 				// Replaces the trimmed view with the complete log once the run ends.
 				ShowFullLog();
-				MessageBox.Show(this, reportText, UiStrings.ImportExternalFileControl_Finished,
+				MessageBox.Show(this, reportText, ReportListViewIds.ImportExternalFileControl_Finished,
 					MessageBoxButtons.OK, MessageBoxIcon.Information);
 			} catch (Exception ex) {
-				string r = String.Format(UiStrings.FormUpdateFromExternalDataFile_ErrorDuringUpdate01, ex.Message, ex.StackTrace);
+				string r = String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_ErrorDuringUpdate01, ex.Message, ex.StackTrace);
 				WriteLine(r);
 				ShowFullLog();
-				DialogResult dRes = MessageBox.Show(this, r, UiStrings.Error, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				DialogResult dRes = MessageBox.Show(this, r, ReportListViewIds.Error, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 
 			progressBar.Value = 0;
@@ -256,20 +256,20 @@ namespace ActionEnumeration {
 		}
 
 		void UpdateEntities(List<ClipEntity> clips) {
-			string matchingFormat = UiStrings.FormUpdateFromExternalDataFile_Matching1FoundWith2Value3;
+			string matchingFormat = ReportListViewIds.FormUpdateFromExternalDataFile_Matching1FoundWith2Value3;
 			var copyOnlyExisting = checkBoxCopyOnlyExisting.Checked;
 			foreach (ClipEntity clip in clips) {
 				progressBar.Value++;
 				WriteEmptyLine();
 				// A RowIndex of -1 marks an item that did not come from a spreadsheet row.
 				if (clip.RowIndex != -1) {
-					WriteLine(UiStrings.FormUpdateFromExternalDataFile_ProcessingRowIndex + " " + clip.RowIndex);
+					WriteLine(ReportListViewIds.FormUpdateFromExternalDataFile_ProcessingRowIndex + " " + clip.RowIndex);
 				} else {
-					WriteLine(UiStrings.FormUpdateFromExternalDataFile_ProcessingItem + " ");
+					WriteLine(ReportListViewIds.FormUpdateFromExternalDataFile_ProcessingItem + " ");
 				}
 
 				List<Entity> matchedEntities = null;
-				string lookUpProblem = UiStrings.FormUpdateFromExternalDataFile_Id;
+				string lookUpProblem = ReportListViewIds.FormUpdateFromExternalDataFile_Id;
 				string entityId = "";
 				string sEntityType = CaseFile.GetTypeDescription(clip.EntityType);
 				string sEntityTypePlural = CaseFile.GetPluralTypeDescription(clip.EntityType);
@@ -284,7 +284,7 @@ namespace ActionEnumeration {
 					if (System.Array.IndexOf(typesMatchedByProperty, clip.EntityType) >= 0) {
 						// these are special cases where we use "Code" instead of "Id", because
 						// we always want to update these nodes, if possible.
-						lookUpProblem = UiStrings.FormUpdateFromExternalDataFile_Description;
+						lookUpProblem = ReportListViewIds.FormUpdateFromExternalDataFile_Description;
 						string sCodeName;
 						string sCodeValue;
 						string sCodeDescription;
@@ -296,13 +296,13 @@ namespace ActionEnumeration {
 								sCodeValue);
 						} else {
 							WriteLine(
-								String.Format(UiStrings.FormUpdateFromExternalDataFile_WarningCodeSpecifiedInFileIsEmpty));
+								String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_WarningCodeSpecifiedInFileIsEmpty));
 						}
 					}
 					else if (HasCode(clip.EntityType)) {
 						// these are special cases where we use "Code" instead of "Id", because
 						// we always want to update these nodes, if possible.
-						lookUpProblem = UiStrings.FormUpdateFromExternalDataFile_Code;
+						lookUpProblem = ReportListViewIds.FormUpdateFromExternalDataFile_Code;
 						string sCodeName;
 						string sCodeValue;
 						string sCodeDescription;
@@ -314,10 +314,10 @@ namespace ActionEnumeration {
 								sCodeName);
 						} else {
 							WriteLine(
-								String.Format(UiStrings.FormUpdateFromExternalDataFile_WarningCodeSpecifiedInFileIsEmpty));
+								String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_WarningCodeSpecifiedInFileIsEmpty));
 						}
 					} else
-						WriteLine(String.Format(UiStrings.FormUpdateFromExternalDataFile_WarningEntityType0DoesNotHaveA, sEntityType));
+						WriteLine(String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_WarningEntityType0DoesNotHaveA, sEntityType));
 				}
 
 				// A null result, from no lookup or from a type without the property, is reported
@@ -334,18 +334,18 @@ namespace ActionEnumeration {
 					// entities that carry it.
 					foreach (Entity modelEntity in matchedEntities) {
 						if (modelEntity.IsReadOnly) {
-							WriteLine(String.Format(UiStrings.FormUpdateFromExternalDataFile_UpdateWarning01IsReadOnly, sEntityType, modelEntity.Text));
+							WriteLine(String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_UpdateWarning01IsReadOnly, sEntityType, modelEntity.Text));
 							updateWarningCount++;
 						}
 						else {
-							WriteLine(UiStrings.FormUpdateFromExternalDataFile_Updating + " " + sEntityType);
+							WriteLine(ReportListViewIds.FormUpdateFromExternalDataFile_Updating + " " + sEntityType);
 							List<string> copyPropertiesDBG = new List<string>();
 							// The transaction opens only at the first writable match, so a run
 							// that changes nothing never opens one. It is ended only when it was
 							// started.
 							if (!transactionStarted) {
 								transactionStarted = true;
-								CommandManager.Inst.BeginTransaction(UiStrings.FormUpdateFromExternalDataFile_UpdateFromExternalData);
+								CommandManager.Inst.BeginTransaction(ReportListViewIds.FormUpdateFromExternalDataFile_UpdateFromExternalData);
 							}
 
 							// Counts entities, not properties. Each property that fails to copy
@@ -355,14 +355,14 @@ namespace ActionEnumeration {
 								copyPropertiesDBG);
 							foreach (string s in copyPropertiesDBG) {
 								updateWarningCount++;
-								WriteLine(UiStrings.FormUpdateFromExternalDataFile_UpdateWarning + " " + s);
+								WriteLine(ReportListViewIds.FormUpdateFromExternalDataFile_UpdateWarning + " " + s);
 							}
 						}
 					}
 				} else {
-					string entityWarning = String.Format(matchingFormat, UiStrings.FormUpdateFromExternalDataFile_None, sEntityType,
+					string entityWarning = String.Format(matchingFormat, ReportListViewIds.FormUpdateFromExternalDataFile_None, sEntityType,
 						lookUpProblem, entityId);
-					WriteLine(UiStrings.FormUpdateFromExternalDataFile_Warning + " " + entityWarning);
+					WriteLine(ReportListViewIds.FormUpdateFromExternalDataFile_Warning + " " + entityWarning);
 					notFoundWarningCount++;
 				}
 
@@ -491,11 +491,11 @@ namespace ActionEnumeration {
 			if (DataImportHelper.IsExcelFile(FilePath)) {
 				// Relies on LoadWorksheetNames having selected a sheet.
 				string worksheet = comboBoxWorksheet.SelectedItem.ToString();
-				WriteLine(String.Format(UiStrings.FormUpdateFromExternalDataFile_ReadingWorksheet0, worksheet));
+				WriteLine(String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_ReadingWorksheet0, worksheet));
 				sheetData = DataImportHelper.OpenFile(FilePath,
 					worksheet, pvFileType, DataImportHelper.OpenFileOptions.ReturnExcelCellMetadataObjects);
 			} else {
-				WriteLine(UiStrings.FormUpdateFromExternalDataFile_ReadingFile);
+				WriteLine(ReportListViewIds.FormUpdateFromExternalDataFile_ReadingFile);
 				sheetData = DataImportHelper.OpenFile(FilePath, "", pvFileType);
 			}
 
@@ -504,9 +504,9 @@ namespace ActionEnumeration {
 				false, validationErrors);
 
 			if (validationErrors.Any()) {
-				WriteLine(UiStrings.FormUpdateFromExternalDataFile_DataValidationWarningsIssued);
+				WriteLine(ReportListViewIds.FormUpdateFromExternalDataFile_DataValidationWarningsIssued);
 				foreach (var valueError in validationErrors) {
-					WriteLine(UiStrings.FormUpdateFromExternalDataFile_DataValidationWarning + " " + valueError);
+					WriteLine(ReportListViewIds.FormUpdateFromExternalDataFile_DataValidationWarning + " " + valueError);
 					validationWarningCount++;
 				}
 			}
@@ -514,7 +514,7 @@ namespace ActionEnumeration {
 			// Counts nested items as well, so this can differ from the row count logged below.
 			clipCount = CountClips(updateClips);
 			int numRows = sheetData.Rows.Count;
-			WriteLine(String.Format(UiStrings.FormUpdateFromExternalDataFile_ExternalDataFileContains0RowsWith,
+			WriteLine(String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_ExternalDataFileContains0RowsWith,
 				numRows, clipCount));
 			return updateClips;
 		}
@@ -543,7 +543,7 @@ namespace ActionEnumeration {
 		List<ClipEntity> ReadClipsFromScrapbookFile(out int clipCount) {
 			List<ClipEntity> updateClips = new List<ClipEntity>();
 			clipCount = 0;
-			string lineItem = UiStrings.FormUpdateFromExternalDataFile_ReadingScrapBookBtsFile;
+			string lineItem = ReportListViewIds.FormUpdateFromExternalDataFile_ReadingScrapBookBtsFile;
 			WriteLine(lineItem);
 			var bFile = ClipEntityFile.Deserialize(FilePath);
 			// Groups are flattened into their clip entities. Items of any other kind are skipped.
@@ -558,12 +558,12 @@ namespace ActionEnumeration {
 			}
 
 			var clipWarnings = new List<string>();
-			WriteLine(UiStrings.FormUpdateFromExternalDataFile_ExaminingHierarchy);
+			WriteLine(ReportListViewIds.FormUpdateFromExternalDataFile_ExaminingHierarchy);
 			// Sanitize may return a different list; its warnings are logged but not counted.
 			updateClips = ClipEntityImportHelper.Sanitize(CaseFile, updateClips, clipWarnings);
 			foreach (var cText in clipWarnings) WriteLine(cText);
 			clipCount = CountClips(updateClips);
-			WriteLine(String.Format(UiStrings.FormUpdateFromExternalDataFile_DataFileContains0ValidItemSToBe,
+			WriteLine(String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_DataFileContains0ValidItemSToBe,
 				clipCount));
 			return updateClips;
 		}
@@ -626,7 +626,7 @@ namespace ActionEnumeration {
 		}
 
 		List<Entity> FindByProperty(Type entityType, string propertyValue) {
-			string propertyName = UiStrings.FormUpdateFromExternalDataFile_Description;
+			string propertyName = ReportListViewIds.FormUpdateFromExternalDataFile_Description;
 			var propInfo = Entity.GetEditableEntityPropertyInfosForType(entityType)
 				.Where(info => info.PropertyName == propertyName)
 				.FirstOrDefault();

@@ -206,7 +206,7 @@ namespace ActionEnumeration
 		private void RegisterToolStrips()
 		{
 			ToolStrips = new ToolStrip[] { viewToolStrip, mainToolStrip, editToolStrip };
-			foreach (ToolStrip toolStrip in ToolStrips) ToolStripRegistry.Instance.Register(Name, toolStrip);
+			foreach (ToolStrip toolStrip in ToolStrips) ToolStripRegistry.Instance.RegisterToolStrip(Name, toolStrip);
 		}
 
 		#region Singleton Code

@@ -33,17 +33,17 @@ namespace ActionEnumeration
                 // other owner adds its own type description, as in "items on owner".
                 if (e.entityList.Owner is ContainerEntity)
                 {
-                    detailsPanel.Text = string.Format (MenuStrings.FormMain_Listview0, owningCaseFile.GetPluralTypeDescription(e.entityList.ItemType));
+                    detailsPanel.Text = string.Format (ReportListViewIds.FormMain_Listview0, owningCaseFile.GetPluralTypeDescription(e.entityList.ItemType));
                 }
                 else
                 {
-                    detailsPanel.Text = string.Format (MenuStrings.FormMain_Listview0On1, owningCaseFile.GetPluralTypeDescription(e.entityList.ItemType),
+                    detailsPanel.Text = string.Format (ReportListViewIds.FormMain_Listview0On1, owningCaseFile.GetPluralTypeDescription(e.entityList.ItemType),
                                     e.entityList.Owner.GetTypeDescription());
                 }
             }
             else
             {
-                detailsPanel.Text = MenuStrings.FormMain_ListviewNone;
+                detailsPanel.Text = ReportListViewIds.FormMain_ListviewNone;
             }
    
         }
@@ -66,11 +66,11 @@ namespace ActionEnumeration
 
             if (e == null || e.Hazard == null)
             {
-                hazardView.Text = MenuStrings.FormMain_Diagram;
+                hazardView.Text = ReportListViewIds.FormMain_Diagram;
             }
             else
             {
-                string text = MenuStrings.FormMain_Diagram + " \u2014 " + e.Hazard.Text;
+                string text = ReportListViewIds.FormMain_Diagram + " \u2014 " + e.Hazard.Text;
                 // Titles longer than 40 characters keep their first 37 and add "...", so the
                 // result is exactly 40 characters.
                 if (text.Length > 40)
@@ -99,11 +99,11 @@ namespace ActionEnumeration
 
             if (e == null || e.Diagram == null)
             {
-                diagramView.Text = MenuStrings.BscatDiagram;
+                diagramView.Text = ReportListViewIds.BscatDiagram;
             }
             else
             {
-                string text = TruncateTitle(MenuStrings.BscatDiagram 
+                string text = TruncateTitle(ReportListViewIds.BscatDiagram 
                     + " \u2014 " 
                     + e.Diagram.Text, 40);
                 diagramView.Text = text;
@@ -124,11 +124,11 @@ namespace ActionEnumeration
 
             if (e == null || e.Diagram == null)
             {
-                timelineView.Text = MenuStrings.FormMain_IncidentTimeline;
+                timelineView.Text = ReportListViewIds.FormMain_IncidentTimeline;
             }
             else
             {
-                string text = TruncateTitle(MenuStrings.FormMain_IncidentTimeline
+                string text = TruncateTitle(ReportListViewIds.FormMain_IncidentTimeline
                     + " \u2014 "
                     + e.Diagram.Text, 40);
                 timelineView.Text = text;
@@ -196,7 +196,7 @@ namespace ActionEnumeration
 
             // Unsaved work has no file name, so the report is titled with the untitled string.
             string name = null == Config.Inst.CurrentFileName
-                ? MenuStrings.FormMain_Untitled
+                ? ReportListViewIds.FormMain_Untitled
                 : Path.GetFileNameWithoutExtension(Config.Inst.CurrentFileName);
 
 			// The resolver lives only for the length of the report call and is disposed when it
@@ -226,8 +226,8 @@ namespace ActionEnumeration
             if (!Entity.AreOfSameEntityType(entities))
             {
                 MessageBoxChk mb = new MessageBoxChk ();
-                mb.Caption = MenuStrings.FormMain_EditInPopupEditor;
-                mb.Text = MenuStrings.FormMain_YourSelectionCanNotBeEditedInThePopupEditorBecauseThe;
+                mb.Caption = ReportListViewIds.FormMain_EditInPopupEditor;
+                mb.Text = ReportListViewIds.FormMain_YourSelectionCanNotBeEditedInThePopupEditorBecauseThe;
                 mb.Buttons = MessageBoxButtons.OK;
                 mb.DefaultButton = MessageBoxDefaultButton.Button1;
                 mb.Icon = MessageBoxIcon.Asterisk;
@@ -259,7 +259,7 @@ namespace ActionEnumeration
 
                 // If the active content is not a DockablePanel, null is passed on, which blurs the
                 // dock windows.
-                DockablePanel activePanel = m_DockPanel.ActiveContent as DockablePanel;
+                DockablePanel activePanel = dockPanel.ActiveContent as DockablePanel;
                 Control ctrlFocused = null;
                 if (activePanel != null)
                 {
@@ -426,24 +426,24 @@ namespace ActionEnumeration
             }
             catch (Tordaza.BowTieXP.Data.BowTieFileFormatTooNewException)
             {
-                string message = MenuStrings.FormMain_CanNotLoadFile + " \u201c" + fileToLoad + "\u201d. "
-                    + string.Format(MenuStrings.FormMain_ItWasWrittenUsingANewerVersionOf0ToBeAbleToLoadTheSelectedFileYouMustUpgrade0, 
+                string message = ReportListViewIds.FormMain_CanNotLoadFile + " \u201c" + fileToLoad + "\u201d. "
+                    + string.Format(ReportListViewIds.FormMain_ItWasWrittenUsingANewerVersionOf0ToBeAbleToLoadTheSelectedFileYouMustUpgrade0, 
                     LicenseManager2.Instance.GetLicenseName());
-                MessageBox.Show(this, message, MenuStrings.FormMain_FileVersionIncompatible, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(this, message, ReportListViewIds.FormMain_FileVersionIncompatible, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
             catch (Tordaza.BowTieXP.Data.FileNotRecognizedException ex)
             {
                 ErrorReporter2.Instance.WriteLog(ex);
                 string message = ex.Message;
-                DialogResult dr = MessageBox.Show(this, message, MenuStrings.FormMain_ErrorLoadingFile, 
+                DialogResult dr = MessageBox.Show(this, message, ReportListViewIds.FormMain_ErrorLoadingFile, 
                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
             catch (Exception ex)
             {
-                string message = MenuStrings.FormMain_CanNotLoadFile + " \u201c" + fileToLoad + "\u201d. "
-                    + string.Format(MenuStrings.FormMain_ToSeeTechnicalDetailsAboutTheErrorClickTheShowDetailsButtonIfYouBelieveThisToBeCausedByABugIn0PleaseClickTheSendBugReportButtonToSendABugReport,
+                string message = ReportListViewIds.FormMain_CanNotLoadFile + " \u201c" + fileToLoad + "\u201d. "
+                    + string.Format(ReportListViewIds.FormMain_ToSeeTechnicalDetailsAboutTheErrorClickTheShowDetailsButtonIfYouBelieveThisToBeCausedByABugIn0PleaseClickTheSendBugReportButtonToSendABugReport,
                     LicenseManager2.Instance.GetLicenseName());
-                string title = MenuStrings.FormMain_ErrorLoadingFile;
+                string title = ReportListViewIds.FormMain_ErrorLoadingFile;
                 ErrorReporter2.Instance.ShowReport(ex, message, title);
             }
             Cursor.Current = oldCursor;
@@ -475,8 +475,8 @@ namespace ActionEnumeration
         private void OnFocusDiagramRequested(object sender, System.EventArgs e)
 		{
             DiagramHost.Instance.Select();
-            relationshipModelItem.ShowPanel(false);
-            relationshipModelItem.ActivatePanel();
+            relationshipModelPanel.ShowPanel(false);
+            relationshipModelPanel.ActivatePanel();
 		}
 
         private void SetupDropDownMenu()

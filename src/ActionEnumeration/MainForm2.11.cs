@@ -33,7 +33,7 @@ namespace ActionEnumeration
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(17425), StringTable.GetResourceString(36533));
 			// Closing is cancelled when FileAsk returns false, and settings are saved only when
 			// the close goes ahead.
-			if (!FileAsk(PromptReason.Closing, showOverlay: false))
+			if (!FileAsk(PromptReason.ExitApplication, showOverlay: false))
 				e.Cancel = true;
 			else
 				SaveConfg();
@@ -340,23 +340,23 @@ namespace ActionEnumeration
 			if (offlineFile == null) return;
 			string filePath = offlineFile.FullPath;
 			if (!File.Exists(filePath)) return;
-			if (!FileAsk(PromptReason.OpenFile, showOverlay: false)) return;
+			if (!FileAsk(PromptReason.OpenAnotherFile, showOverlay: false)) return;
 
-			SetStatusText(UiStrings.FormMain_LoadingFile);
+			ShowStatusMessage(ReportListViewIds.FormMain_LoadingFile);
 			var cursor = Cursor.Current;
 			Cursor.Current = Cursors.WaitCursor;
 			ElapsedTimer.Start();
-			if (LoadCaseFile(filePath))
+			if (LoadFromPath(filePath))
 			{
 				// The layout text and the recent-files list change only after a successful load.
 				lastLayoutText = offlineFile.Name;
 				AddToRecentFiles(filePath);
-				SetStatusText(string.Format(UiStrings.FormMain_SuccessLoadTimeWas0Seconds, ElapsedTimer.ElapsedText()));
+				ShowStatusMessage(string.Format(ReportListViewIds.FormMain_SuccessLoadTimeWas0Seconds, ElapsedTimer.ElapsedText()));
 				UpdateTitle();
 			}
 			else
 			{
-				SetStatusText(UiStrings.FormMain_LoadFailed);
+				ShowStatusMessage(ReportListViewIds.FormMain_LoadFailed);
 			}
 			Cursor.Current = cursor;
 		}
@@ -366,8 +366,8 @@ namespace ActionEnumeration
 			if (offlineFile == null) return;
 			string filePath = offlineFile.FullPath;
 			if (!File.Exists(filePath)) return;
-			string message = UiStrings.FormMain_AreYouSureYouWantToDeleteThisOfflineServerFile;
-			string caption = UiStrings.BTSOfflineStoreDropDown_DeleteFromOfflineStore;
+			string message = ReportListViewIds.FormMain_AreYouSureYouWantToDeleteThisOfflineServerFile;
+			string caption = ReportListViewIds.BTSOfflineStoreDropDown_DeleteFromOfflineStore;
 			// Button2 (Cancel) is the default, so pressing Enter does not delete.
 			if (MessageBox.Show(this, message, caption, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.OK)
 				return;
@@ -392,7 +392,7 @@ namespace ActionEnumeration
 			{
 				// Any failure only shows a message. Steps that already ran, such as releasing the
 				// lock or deleting the lock file, are not undone.
-				message = UiStrings.FormMain_CannotDeleteFileAtThisMoment;
+				message = ReportListViewIds.FormMain_CannotDeleteFileAtThisMoment;
 				MessageBox.Show(this, message, caption, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
 			}
 			// The offline file list is refreshed whether or not the delete succeeded.

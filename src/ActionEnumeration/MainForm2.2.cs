@@ -59,44 +59,44 @@ namespace ActionEnumeration
 		{   
 			ConfigureTheme();        
             ConfigureDockingOptions();        
-            ScrapBookItem = new DockablePanel() {PersistId = StringTable.GetResourceString(16589), Text = ReportListViewIds.FormMainDocking_ScrapBook, Tag = StringTable.GetResourceString(16608)};
-			DiagramOverviewItem = new DockablePanel() {PersistId = StringTable.GetResourceString(16647), Text = ReportListViewIds.FormMainDocking_DiagramOverview, Tag = StringTable.GetResourceString(16678)};
-			FindResultsItem = new DockablePanel() {PersistId = StringTable.GetResourceString(16711), Text = ReportListViewIds.FormMainDocking_FindResults, Tag = StringTable.GetResourceString(4027)};
-			QualityChecksItem = new DockablePanel() {PersistId = StringTable.GetResourceString(16734), Text = ReportListViewIds.FormMainDocking_QualityChecks, Tag = StringTable.GetResourceString(14179)};
-			ColorLegendItem = new DockablePanel() {PersistId = StringTable.GetResourceString(16761), Text = ReportListViewIds.FormMain_ColorLegend, Tag = StringTable.GetResourceString(16784)};
-			TreeViewItem = new DockablePanel() {PersistId = StringTable.GetResourceString(16815), Text = ReportListViewIds.FormMainDocking_TreeView, Tag = StringTable.GetResourceString(16832)};
-			EditorItem = new DockablePanel() {PersistId = StringTable.GetResourceString(16857), Text = ReportListViewIds.FormMainDocking_Editor, Tag = StringTable.GetResourceString(16870)};
+            scrapBookPanel = new DockablePanel() {PersistId = StringTable.GetResourceString(16589), Text = ReportListViewIds.FormMainDocking_ScrapBook, Tag = StringTable.GetResourceString(16608)};
+			diagramOverviewPanel = new DockablePanel() {PersistId = StringTable.GetResourceString(16647), Text = ReportListViewIds.FormMainDocking_DiagramOverview, Tag = StringTable.GetResourceString(16678)};
+			findResultsPanel = new DockablePanel() {PersistId = StringTable.GetResourceString(16711), Text = ReportListViewIds.FormMainDocking_FindResults, Tag = StringTable.GetResourceString(4027)};
+			qualityChecksPanel = new DockablePanel() {PersistId = StringTable.GetResourceString(16734), Text = ReportListViewIds.FormMainDocking_QualityChecks, Tag = StringTable.GetResourceString(14179)};
+			colorLegendPanel = new DockablePanel() {PersistId = StringTable.GetResourceString(16761), Text = ReportListViewIds.FormMain_ColorLegend, Tag = StringTable.GetResourceString(16784)};
+			treeViewPanel = new DockablePanel() {PersistId = StringTable.GetResourceString(16815), Text = ReportListViewIds.FormMainDocking_TreeView, Tag = StringTable.GetResourceString(16832)};
+			editorPanel = new DockablePanel() {PersistId = StringTable.GetResourceString(16857), Text = ReportListViewIds.FormMainDocking_Editor, Tag = StringTable.GetResourceString(16870)};
 			detailsPanel = new DockablePanel() {PersistId = StringTable.GetResourceString(16887), Text = ReportListViewIds.FormMainDocking_ListView, Tag = StringTable.GetResourceString(16904)};
-			CaseOverviewItem = new DockablePanel() {PersistId = StringTable.GetResourceString(16929), Text = ReportListViewIds.FormMainDocking_CaseOverview, Tag = StringTable.GetResourceString(16954)};
-			RelationshipModelItem = new DockablePanel() {PersistId = StringTable.GetResourceString(16995), Text = ReportListViewIds.FormMainDocking_RelationshipModel, Tag = StringTable.GetResourceString(17030)};
+			caseOverviewPanel = new DockablePanel() {PersistId = StringTable.GetResourceString(16929), Text = ReportListViewIds.FormMainDocking_CaseOverview, Tag = StringTable.GetResourceString(16954)};
+			relationshipModelPanel = new DockablePanel() {PersistId = StringTable.GetResourceString(16995), Text = ReportListViewIds.FormMainDocking_RelationshipModel, Tag = StringTable.GetResourceString(17030)};
 			// The two diagram views cannot float, so they always stay inside the dock panel.
 			hazardView = new DockablePanel() {PersistId = StringTable.GetResourceString(17053), Text = ReportListViewIds.FormMain_Diagram, AllowFloating = false, Tag = StringTable.GetResourceString(17068)};
 			diagramView = new DockablePanel() {PersistId = StringTable.GetResourceString(17091), Text = ReportListViewIds.BscatDiagram, AllowFloating = false, Tag = StringTable.GetResourceString(8610)};
 			timelineView = new DockablePanel() {PersistId = StringTable.GetResourceString(17122), Text = ReportListViewIds.FormMain_IncidentTimeline, AllowFloating = true, Tag = StringTable.GetResourceString(17139)};
-			IncidentManagerItem = new DockablePanel() {PersistId = StringTable.GetResourceString(17162), Text = ReportListViewIds.FormMainDocking_IncidentManager, Tag = StringTable.GetResourceString(17193)};
-			SoobMatrixItem = new DockablePanel() {PersistId = StringTable.GetResourceString(17232), Text = ReportListViewIds.FormMainDocking_SoobMatrix, Tag = StringTable.GetResourceString(17265)};
-			SpreadSheetItem = new DockablePanel() {PersistId = StringTable.GetResourceString(17294), Text = ReportListViewIds.FormMainDocking_SpreadSheet, Tag = StringTable.GetResourceString(17317)};
+			incidentManagerPanel = new DockablePanel() {PersistId = StringTable.GetResourceString(17162), Text = ReportListViewIds.FormMainDocking_IncidentManager, Tag = StringTable.GetResourceString(17193)};
+			soobMatrixPanel = new DockablePanel() {PersistId = StringTable.GetResourceString(17232), Text = ReportListViewIds.FormMainDocking_SoobMatrix, Tag = StringTable.GetResourceString(17265)};
+			spreadSheetPanel = new DockablePanel() {PersistId = StringTable.GetResourceString(17294), Text = ReportListViewIds.FormMainDocking_SpreadSheet, Tag = StringTable.GetResourceString(17317)};
 
 			// Every panel must be in this array. ApplyIconDpi and both layout paths iterate only
 			// this array, so a panel left out keeps a stale DockPaneName and is never re-attached
 			// after a restore.
 			DockItems = new DockablePanel[] {
-				ScrapBookItem,				
-				DiagramOverviewItem,				
-				FindResultsItem,
-				QualityChecksItem,								
-				ColorLegendItem,
-				TreeViewItem,				
-				EditorItem,				
+				scrapBookPanel,				
+				diagramOverviewPanel,				
+				findResultsPanel,
+				qualityChecksPanel,								
+				colorLegendPanel,
+				treeViewPanel,				
+				editorPanel,				
 				detailsPanel,				
-				CaseOverviewItem,				
-				RelationshipModelItem,				
+				caseOverviewPanel,				
+				relationshipModelPanel,				
 				hazardView,				
 				diagramView,				
 				timelineView,				
-				IncidentManagerItem,				
-				SoobMatrixItem,							
-				SpreadSheetItem,
+				incidentManagerPanel,				
+				soobMatrixPanel,							
+				spreadSheetPanel,
 			};
 		
 			// Layout is suspended while all sixteen panels are docked, and ResumeLayout(true) then
@@ -138,13 +138,13 @@ namespace ActionEnumeration
                 dockTheme.ApplyPalette();
             }
             
-            toolStripExtender = new PageState();
+            pageState = new PageState();
 			// The theme is set before any panel is shown, which is why CreateDockItems runs
 			// ConfigureTheme before creating the panels.
 			dockPanel.Theme = dockTheme;
-			toolStripExtender.SetStyle(menuStrip, PageState.ToolStripStyle.Default, dockTheme);
-			toolStripExtender.SetStyle(toolStrip, PageState.ToolStripStyle.Default, dockTheme);
-			toolStripExtender.SetStyle(statusStrip, PageState.ToolStripStyle.Default, dockTheme);
+			pageState.SetStyle(mainMenu, PageState.ToolStripStyle.Default, dockTheme);
+			pageState.SetStyle(mainToolStrip, PageState.ToolStripStyle.Default, dockTheme);
+			pageState.SetStyle(statusStrip, PageState.ToolStripStyle.Default, dockTheme);
 		}
         
 		private void ConfigureDockingOptions()
@@ -174,26 +174,26 @@ namespace ActionEnumeration
 		{
 			// Clears every panel's DockPaneName before the default arrangement is built.
 			foreach (var c in DockItems) c.DockPaneName = null;
-			TreeViewItem.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockLeft);
-			ColorLegendItem.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockLeft);
-			// TreeViewItem must already be shown, or its Pane does not exist yet. The editor takes
+			treeViewPanel.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockLeft);
+			colorLegendPanel.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockLeft);
+			// treeViewPanel must already be shown, or its Pane does not exist yet. The editor takes
 			// 0.3 of the tree pane's space, split off at the bottom.
-			EditorItem.ShowDocked(TreeViewItem.Pane, WeifenLuo.WinFormsUI.Docking.DockAlignment.Bottom, 0.3);
+			editorPanel.ShowDocked(treeViewPanel.Pane, WeifenLuo.WinFormsUI.Docking.DockAlignment.Bottom, 0.3);
 			// Passing null adds the list view to the editor's pane instead of opening a new one,
-			// so EditorItem has to be shown first.
-			detailsPanel.ShowDocked(EditorItem.Pane, null);
-			CaseOverviewItem.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
-			RelationshipModelItem.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
+			// so editorPanel has to be shown first.
+			detailsPanel.ShowDocked(editorPanel.Pane, null);
+			caseOverviewPanel.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
+			relationshipModelPanel.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
 			hazardView.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
 			timelineView.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
-			IncidentManagerItem.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
+			incidentManagerPanel.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
 			diagramView.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
-			SoobMatrixItem.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
-			SpreadSheetItem.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
-			FindResultsItem.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockRight);
-			ScrapBookItem.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockRight);
-			QualityChecksItem.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockRight);
-			DiagramOverviewItem.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockRight);
+			soobMatrixPanel.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
+			spreadSheetPanel.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Document);
+			findResultsPanel.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockRight);
+			scrapBookPanel.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockRight);
+			qualityChecksPanel.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockRight);
+			diagramOverviewPanel.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockRight);
 		}
 
 		private void WriteTextFile(string path, string text)
@@ -251,9 +251,8 @@ namespace ActionEnumeration
 			foreach (var c in DockItems) c.DockPaneName = null;
 			dockPanel.LoadFromXml(stream, new DeserializeDockContent(FindNodeByPersistId)); 
 			// Panels the filter picks (ones left without a parent once the XML is loaded) are
-			// attached as Hidden, so they stay in the dock panel and can be shown again later. The
-			// filter delegate is built once, kept in a static field and reused on later restores.
-			foreach (var content in DockItems.Where(MainForm2.CachedDelegates.UnparentedNodeFilter ?? (MainForm2.CachedDelegates.UnparentedNodeFilter = new System.Func<DockablePanel, bool>(MainForm2.CachedDelegates.Cache.HasNoParent)))) content.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Hidden); 
+			// attached as Hidden, so they stay in the dock panel and can be shown again later.
+			foreach (var content in DockItems.Where(item => item.Parent == null)) content.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Hidden); 
 		}
 
 		protected override void OnDpiChanged(DpiChangedEventArgs e)

@@ -32,12 +32,12 @@ namespace ActionEnumeration
             catch (BowTieFileFormatTooNewException)
             {
                 // If the file version is too new we should alert the user that they must upgrade
-                string message = MenuStrings.FormMain_TheSelectedFileCannotBeLoadedBecause +
+                string message = ReportListViewIds.FormMain_TheSelectedFileCannotBeLoadedBecause +
                     Environment.NewLine + Environment.NewLine +
-                    String.Format(MenuStrings.FormMain_ItWasWrittenUsingANewerVersionOf0ToBeAbleToLoadTheSelectedFileYouMustUpgrade0, LicenseManager2.Instance.GetLicenseName());
+                    String.Format(ReportListViewIds.FormMain_ItWasWrittenUsingANewerVersionOf0ToBeAbleToLoadTheSelectedFileYouMustUpgrade0, LicenseManager2.Instance.GetLicenseName());
                 // A too-new file is not logged. The user only gets a warning that names the
                 // licensed product to upgrade.
-                MessageBox.Show(this, message, MenuStrings.FormMain_FileVersionIncompatible, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(this, message, ReportListViewIds.FormMain_FileVersionIncompatible, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
             catch (FileNotRecognizedException ex)
@@ -46,15 +46,15 @@ namespace ActionEnumeration
                 // as it is.
                 ErrorReporter2.Instance.WriteLog(ex);
                 string message = ex.Message;
-                DialogResult ret = MessageBox.Show(this, message, MenuStrings.Error, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                DialogResult ret = MessageBox.Show(this, message, ReportListViewIds.Error, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
             catch (Exception ex)
             {
-                string message = MenuStrings.FormMain_TheFileCouldNotBeLoaded_1 +
+                string message = ReportListViewIds.FormMain_TheFileCouldNotBeLoaded_1 +
                     Environment.NewLine + Environment.NewLine +
-                    String.Format(MenuStrings.FormMain_ToSeeTechnicalDetailsAboutTheErrorClickTheShowDetailsButtonIfYouBelieveThisToBeCausedByABugIn0PleaseClickTheSendBugReportButtonToSendABugReport, LicenseManager2.Instance.GetLicenseName());
-                string caption = MenuStrings.FormMain_ErrorLoadingFile;
+                    String.Format(ReportListViewIds.FormMain_ToSeeTechnicalDetailsAboutTheErrorClickTheShowDetailsButtonIfYouBelieveThisToBeCausedByABugIn0PleaseClickTheSendBugReportButtonToSendABugReport, LicenseManager2.Instance.GetLicenseName());
+                string caption = ReportListViewIds.FormMain_ErrorLoadingFile;
                 // Any other failure goes to ShowReport with the message and caption. There is no
                 // separate WriteLog call here.
                 ErrorReporter2.Instance.ShowReport(ex, message, caption);
@@ -115,12 +115,12 @@ namespace ActionEnumeration
             Analytics.Instance.TrackEvent("UI", "FormMain.menuItemFileExit_Click");
             // If the save-or-discard prompt returns false, the exit stops before the confirmation
             // box is shown.
-            if (!ensureTieInSavedOrDiscarded(PromptReason.Exit, false))
+            if (!FileAsk(PromptReason.ExitApplication, false))
                 return;
 
             MessageBoxChk msgBox = new MessageBoxChk();
-            msgBox.Caption = MenuStrings.FormMain_ConfirmExit;
-            msgBox.Text = MenuStrings.FormMain_AreYouSureYouWantToExit;
+            msgBox.Caption = ReportListViewIds.FormMain_ConfirmExit;
+            msgBox.Text = ReportListViewIds.FormMain_AreYouSureYouWantToExit;
             msgBox.Buttons = MessageBoxButtons.YesNo;
             // Button2 makes No the default, so pressing Enter does not exit.
             msgBox.DefaultButton = MessageBoxDefaultButton.Button2;
@@ -161,7 +161,7 @@ namespace ActionEnumeration
         private void OnRecentFileClick(object sender, EventArgs e)
         {
             Analytics.Instance.TrackEvent("UI", "FormMain.treeView_AfterSelect");
-            if (!ensureTieInSavedOrDiscarded(PromptReason.OpenRecentFile, false))
+            if (!FileAsk(PromptReason.OpenAnotherFile, false))
                 return;
 
             // The handler must be wired to a ToolStripMenuItem, or this cast throws. Its Tag holds
@@ -170,25 +170,25 @@ namespace ActionEnumeration
             string queryString = (string)item.Tag;
             if (queryString == null) return;
 
-            Log(MenuStrings.FormMain_LoadingFile);
+            ShowStatusMessage(ReportListViewIds.FormMain_LoadingFile);
             // The previous cursor is kept here and restored after both the success branch and the
             // failure branch.
             Cursor cur = Cursor.Current;
             Cursor.Current = Cursors.WaitCursor;
 
             ElapsedTimer.Start();
-            if (loadXmlFile(queryString))
+            if (LoadFromPath(queryString))
             {
                 // On success, the network check runs before the load time is logged and the home
                 // page controls are shown.
                 VerifyNetwork(queryString);
-                Log(string.Format(MenuStrings.FormMain_SuccessLoadTimeWas0Seconds, ElapsedTimer.ElapsedText()));
+                ShowStatusMessage(string.Format(ReportListViewIds.FormMain_SuccessLoadTimeWas0Seconds, ElapsedTimer.ElapsedText()));
                 ShowHomePageControls();
             }
             else
             {
                 tryOtherFileLoadMechanisms(queryString);
-                Log(MenuStrings.FormMain_LoadFailed);
+                ShowStatusMessage(ReportListViewIds.FormMain_LoadFailed);
             }
             Cursor.Current = cur;
         }
@@ -252,7 +252,7 @@ namespace ActionEnumeration
         {
             EntitySelectionContext context;
             SelectionKind currentApp;
-            GetContextFromForm(out currentApp, out context);
+            GetSelectionState(out currentApp, out context);
             // Other selection kinds need no view-mode update.
             switch (currentApp)
             {
@@ -275,7 +275,7 @@ namespace ActionEnumeration
             Cursor.Current = Cursors.WaitCursor;
             EntitySelectionContext context;
             SelectionKind currentApp;
-            GetContextFromForm(out currentApp, out context);
+            GetSelectionState(out currentApp, out context);
 
             // Selection kinds not listed open no editor, and the cursor is still restored.
             switch (currentApp)
@@ -321,7 +321,7 @@ namespace ActionEnumeration
             Analytics.Instance.TrackEvent("UI", "FormMain.menuItemShowEntityDiagram_Click");
             EntitySelectionContext context;
             SelectionKind currentApp;
-            GetContextFromForm(out currentApp, out context);
+            GetSelectionState(out currentApp, out context);
 
             if (currentApp == SelectionKind.First)
             {
@@ -351,7 +351,7 @@ namespace ActionEnumeration
             Analytics.Instance.TrackEvent("UI", "FormMain.menuItemAddAction_Click");
             EntitySelectionContext context;
             SelectionKind currentApp;
-            Instance.GetContextFromForm(out currentApp, out context);
+            Instance.GetSelectionState(out currentApp, out context);
             // Each check that fails adds nothing. An action is added only for exactly one selected
             // graphable entity that is not itself an Action.
             if (context == null)

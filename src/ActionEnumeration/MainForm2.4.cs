@@ -74,7 +74,7 @@ namespace ActionEnumeration
 		
 			Tordaza.BowTieXP.Data.UI.EntitySelectionContext selectionContext;
 			MainForm2.SelectionKind selectionKind;
-			GetSelectionContext(out selectionKind, out selectionContext);
+			GetSelectionState(out selectionKind, out selectionContext);
 
 			// These are the selected entities. The dialog below can replace them with the whole
 			// group.
@@ -111,7 +111,7 @@ namespace ActionEnumeration
             var previousCursor = Cursor.Current;
 			Cursor.Current = Cursors.WaitCursor;
 
-			var title = (Tordaza.BowTieXP.Config.Inst.CurrentFileName == null) ? UiStrings.FormMain_Untitled : Path.GetFileNameWithoutExtension(Tordaza.BowTieXP.Config.Inst.CurrentFileName);
+			var title = (Tordaza.BowTieXP.Config.Inst.CurrentFileName == null) ? ReportListViewIds.FormMain_Untitled : Path.GetFileNameWithoutExtension(Tordaza.BowTieXP.Config.Inst.CurrentFileName);
 			// The link resolver is disposed as soon as the report has been created.
 			using (Tordaza.BowTieXP.Reporting.LinkResolverContainer linkResolver = new Tordaza.BowTieXP.Reporting.LinkResolverContainer(this))
 			{			
@@ -129,7 +129,7 @@ namespace ActionEnumeration
 		
 			Tordaza.BowTieXP.Data.UI.EntitySelectionContext selectionContext;
 			MainForm2.SelectionKind selectionKind;
-			GetSelectionContext(out selectionKind, out selectionContext);
+			GetSelectionState(out selectionKind, out selectionContext);
 
 			if (selectionContext.IsSingleSelection)
 			{
@@ -154,7 +154,7 @@ namespace ActionEnumeration
 		{
 			Tordaza.BowTieXP.Data.UI.EntitySelectionContext selectionContext;
 			MainForm2.SelectionKind selectionKind;
-			GetSelectionContext(out selectionKind, out selectionContext);
+			GetSelectionState(out selectionKind, out selectionContext);
 
 			// Only a selection of kind First is searched; any other kind leaves the panels
 			// unchanged.
@@ -213,7 +213,7 @@ namespace ActionEnumeration
 		
 			Tordaza.BowTieXP.Data.UI.EntitySelectionContext selectionContext;
 			MainForm2.SelectionKind selectionKind;
-			GetSelectionContext(out selectionKind, out selectionContext);
+			GetSelectionState(out selectionKind, out selectionContext);
 
 			// Filters are added only for First or Second selections, and only for a single
 			// selected entity.
@@ -335,8 +335,8 @@ namespace ActionEnumeration
 
 				if (this.HasRiskAssessments())
 				{
-                    string message = UiStrings.FormMain_NoteMakingChangesToTheCurrentRiskAssessmentMatricesMayInvalidateAssessmentsAlreadyMade;
-                    answer = MessageBox.Show(this, message, UiStrings.FormMain_Warning, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
+                    string message = ReportListViewIds.FormMain_NoteMakingChangesToTheCurrentRiskAssessmentMatricesMayInvalidateAssessmentsAlreadyMade;
+                    answer = MessageBox.Show(this, message, ReportListViewIds.FormMain_Warning, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 				}
 
 				if (answer == DialogResult.Yes)
@@ -350,7 +350,7 @@ namespace ActionEnumeration
 						if (matrix.IsDifferent(backup))
 						{
 
-                            Tordaza.BowTieXP.CommandManager.Inst.BeginTransaction(UiStrings.FormMain_EditRiskMatrix);
+                            Tordaza.BowTieXP.CommandManager.Inst.BeginTransaction(ReportListViewIds.FormMain_EditRiskMatrix);
 							// The command receives the live matrix, the pre-edit backup and a
 							// Clone taken after the edit. This lets undo and redo move between
 							// both states.

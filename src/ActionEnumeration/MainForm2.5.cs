@@ -20,7 +20,7 @@ namespace ActionEnumeration
             EntitySelectionContext entityContext = null;
 
             SelectionKind entityType;
-            EntityTypeSelectedEntities(out entityType, out entityContext);
+            GetSelectionState(out entityType, out entityContext);
 
             // Regrouping applies only to a single selection of the First kind. The container type
             // decides whether incidents, groups or the hazards in a group are regrouped.
@@ -105,15 +105,15 @@ namespace ActionEnumeration
             if (currentFile == null) return;
 
             SelectionKind entityType;
-            EntityTypeSelectedEntities(out entityType, out EntitySelectionContext entityContext);
+            GetSelectionState(out entityType, out EntitySelectionContext entityContext);
 
             if (entityContext.CanCreateAsLocalHazards())
             {
                 // Duplicate selections collapse here, so each hazard is copied only once.
                 var hazards = entityContext.SelectedEntities.Select(x => x.Entity as Hazard).ToHashSet();
 
-                string actionStandard = MenuStrings.FormMainMenuHandlers_AddHazardSl;
-                if (entityContext.IsMultipleSelection) actionStandard = MenuStrings.FormMainMenuHandlers_AddHazardMl;
+                string actionStandard = ReportListViewIds.FormMainMenuHandlers_AddHazardSl;
+                if (entityContext.IsMultipleSelection) actionStandard = ReportListViewIds.FormMainMenuHandlers_AddHazardMl;
 
                 var firstHazard = hazards.First();
 
@@ -149,7 +149,7 @@ namespace ActionEnumeration
                                 newHazard.BeginEdit();
                                 // For example, parent code "H1" becomes "<LOCAL>: H1". If the
                                 // parent code is empty, Trim drops the trailing space.
-                                newHazard.Code = $"{MenuStrings.FormMainMenuHandlers_LOCAL}: {parentHazard.Code}".Trim();
+                                newHazard.Code = $"{ReportListViewIds.FormMainMenuHandlers_LOCAL}: {parentHazard.Code}".Trim();
                                 newHazard.EndEdit();
 
                                 if (firstNewHazard == null) firstNewHazard = newHazard;
@@ -180,15 +180,15 @@ namespace ActionEnumeration
                 // tooltip below.
                 string item = AppCore.Instance.ForwardList[0];
                 if (item.Length > 0)
-                    forwardButton.ToolTipText = string.Format(MenuStrings.FormMain_buttonTreeSelectionF_ForwardTo0Alt2, item);
+                    forwardButton.ToolTipText = string.Format(ReportListViewIds.FormMain_buttonTreeSelectionF_ForwardTo0Alt2, item);
                 else
-                    forwardButton.ToolTipText = MenuStrings.FormMain_buttonTreeSelectionF_ForwardAlt2;
+                    forwardButton.ToolTipText = ReportListViewIds.FormMain_buttonTreeSelectionF_ForwardAlt2;
             }
             else
             {
                 forwardMenuItem.Enabled = false;
                 forwardButton.Enabled = false;
-                forwardButton.ToolTipText = MenuStrings.FormMain_buttonTreeSelectionF_ForwardAlt2;
+                forwardButton.ToolTipText = ReportListViewIds.FormMain_buttonTreeSelectionF_ForwardAlt2;
             }
 
             if (AppCore.Instance.BackList.Length > 0)
@@ -200,15 +200,15 @@ namespace ActionEnumeration
                 // tooltip.
                 string item = AppCore.Instance.BackList[0];
                 if (item.Length > 0)
-                    backButton.ToolTipText = string.Format(MenuStrings.FormMain_buttonSelectionB_BackTo0Alt1, item);
+                    backButton.ToolTipText = string.Format(ReportListViewIds.FormMain_buttonSelectionB_BackTo0Alt1, item);
                 else
-                    backButton.ToolTipText = MenuStrings.FormMain_buttonSelectionB_BackAlt1;
+                    backButton.ToolTipText = ReportListViewIds.FormMain_buttonSelectionB_BackAlt1;
             }
             else
             {
                 backMenuItem.Enabled = false;
                 backButton.Enabled = false;
-                backButton.ToolTipText = MenuStrings.FormMain_buttonSelectionB_BackAlt1;
+                backButton.ToolTipText = ReportListViewIds.FormMain_buttonSelectionB_BackAlt1;
             }
         }
 

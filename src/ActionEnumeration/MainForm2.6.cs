@@ -273,7 +273,7 @@ namespace ActionEnumeration
 			// from its owner's Items and changing a collection while enumerating it throws. Every
 			// separator under the menu strip is removed here whatever the flags are, so the
 			// separators named earlier end up removed anyway.
-			foreach (ToolStripSeparator separator in ControlTools.EnumerateSeparatorsRecursive(menuStrip.Items, false).ToList())
+			foreach (ToolStripSeparator separator in ControlTools.EnumerateSeparatorsRecursive(mainMenu.Items, false).ToList())
 				DisableMenuItem(separator);
 		}
 
@@ -306,35 +306,35 @@ namespace ActionEnumeration
 		{
 			if (!FeatureFlags.Options.EnterpriseFeatures)
 			{
-				RelationshipModelItem.Disable();
+				relationshipModelPanel.Disable();
 			}
 			
 			if (!FeatureFlags.Options.IsRuntime)
 			{
-				BscatDiagramItem.Disable();
-				IncidentTimelineItem.Disable();
-				IncidentManagerItem.Disable();
+				diagramView.Disable();
+				timelineView.Disable();
+				incidentManagerPanel.Disable();
 			}
 			
 			if (!FeatureFlags.Options.MatrixEnabled)
 			{
-				SoobMatrixItem.Disable();
+				soobMatrixPanel.Disable();
 			}
 			
 			if (!FeatureFlags.Options.SpreadsheetEnabled)
 			{
-				SpreadSheetItem.Disable();
+				spreadSheetPanel.Disable();
 			}
 			
 			if (!FeatureFlags.Options.ScrapBookEnabled)
 			{
-				ScrapBookItem.Disable();
+				scrapBookPanel.Disable();
 			}
 			
 			if (!FeatureFlags.Options.ProfessionalEdition)
 			{
-				DiagramItem.Disable();
-				DiagramOverviewItem.Disable();
+				hazardView.Disable();
+				diagramOverviewPanel.Disable();
 			}
 		}
 		

@@ -25,7 +25,7 @@ namespace ActionEnumeration
                 if (target is string)
                 {
                     string url = target.ToString();
-                    SetStatusText(UiStrings.FormMain_DownloadingFile);
+                    ShowStatusMessage(ReportListViewIds.FormMain_DownloadingFile);
                     LoadFile(url, parameters);
                 }
                 else if (target is CheckoutSpec)
@@ -111,7 +111,7 @@ namespace ActionEnumeration
             }
             else
             {
-                MessageBox.Show(String.Format(UiStrings.FormMain_TheFile0CouldNotBeLoadedBecause, CommandLineArgs[0]));
+                MessageBox.Show(String.Format(ReportListViewIds.FormMain_TheFile0CouldNotBeLoadedBecause, CommandLineArgs[0]));
             }
         }
 
@@ -127,7 +127,7 @@ namespace ActionEnumeration
 
             if (localFile != null)
             {
-                SetStatusText(UiStrings.FormMain_LoadingFile);
+                ShowStatusMessage(ReportListViewIds.FormMain_LoadingFile);
                 Cursor previousCursor = Cursor.Current;
                 Cursor.Current = Cursors.WaitCursor;
                 // Started here so that FinishLoad can report the load time in the status bar.
@@ -147,10 +147,10 @@ namespace ActionEnumeration
                     }
                 }
 
-                if (LoadFromPath(localFile, false, false))
+                if (LoadFromPath(localFile))
                     FinishLoad(loadToken);
                 else
-                    SetStatusText(UiStrings.FormMain_LoadFailed);
+                    ShowStatusMessage(ReportListViewIds.FormMain_LoadFailed);
 
                 Cursor.Current = previousCursor;
                 // Deleting the temporary copy is best-effort. A failure leaves the file behind but
@@ -181,7 +181,7 @@ namespace ActionEnumeration
             SessionState.LoadToken = p_LoadToken;
             RefreshViews();
             Config.Inst.CurrentFile.SetFileVersionToLatest();
-            SetStatusText(String.Format(UiStrings.FormMain_SuccessLoadTimeWas0Seconds, ElapsedTimer.ElapsedText()));
+            ShowStatusMessage(String.Format(ReportListViewIds.FormMain_SuccessLoadTimeWas0Seconds, ElapsedTimer.ElapsedText()));
             UpdateTitle();
         }
 
@@ -202,15 +202,15 @@ namespace ActionEnumeration
             Focus();
             // Two separate steps: first the open file's close prompt, which can veto the exit,
             // then the exit confirmation.
-            if (!ConfirmCloseFile(PromptReason.Exit, false))
+            if (!FileAsk(PromptReason.ExitApplication, false))
             {
                 p_CancelEventArgs.Cancel = true;
             }
             else
             {
                 MessageBoxChk confirm = new MessageBoxChk();
-                confirm.Caption = UiStrings.FormMain_ConfirmExit;
-                confirm.Text = UiStrings.FormMain_AreYouSureYouWantToExit;
+                confirm.Caption = ReportListViewIds.FormMain_ConfirmExit;
+                confirm.Text = ReportListViewIds.FormMain_AreYouSureYouWantToExit;
                 confirm.Buttons = MessageBoxButtons.YesNo;
                 // No is the default button, so pressing Enter does not exit.
                 confirm.DefaultButton = MessageBoxDefaultButton.Button2;
@@ -257,7 +257,7 @@ namespace ActionEnumeration
             }
 
             // A non-null PatchVersion means a minor upgrade, otherwise a major one.
-            string text = (p_UpdateEventArgs.PatchVersion != null) ? UiStrings.FormMain_MinorUpgradeAvailable : UiStrings.FormMain_MajorUpgradeAvailable;
+            string text = (p_UpdateEventArgs.PatchVersion != null) ? ReportListViewIds.FormMain_MinorUpgradeAvailable : ReportListViewIds.FormMain_MajorUpgradeAvailable;
             progressBar.Visible = false;
             updateStatusLabel.Visible = true;
             updateStatusLabel.Text = text;
@@ -309,7 +309,7 @@ namespace ActionEnumeration
 
             progressBar.Visible = false;
             updateStatusLabel.Visible = true;
-            updateStatusLabel.Text = String.Format(UiStrings.FormMain_0IsUpToDate, LicenseManager2.Instance.GetLicenseName());
+            updateStatusLabel.Text = String.Format(ReportListViewIds.FormMain_0IsUpToDate, LicenseManager2.Instance.GetLicenseName());
             updateStatusLabel.Tag = null;
         }
 
@@ -323,7 +323,7 @@ namespace ActionEnumeration
 
             progressBar.Visible = false;
             updateStatusLabel.Visible = true;
-            updateStatusLabel.Text = UiStrings.UpdateCheckFailed;
+            updateStatusLabel.Text = ReportListViewIds.UpdateCheckFailed;
             updateStatusLabel.Tag = p_ErrorEventArgs;
         }
 
@@ -337,7 +337,7 @@ namespace ActionEnumeration
 
             progressBar.Visible = false;
             updateStatusLabel.Visible = true;
-            updateStatusLabel.Text = UiStrings.UpgradeFailed;
+            updateStatusLabel.Text = ReportListViewIds.UpgradeFailed;
             updateStatusLabel.Tag = p_ErrorEventArgs;
         }
 
@@ -348,13 +348,13 @@ namespace ActionEnumeration
             if (o is UpdateEvents.UpdateErrorEventArgs)
             {
                 UpdateEvents.UpdateErrorEventArgs updateCheckErrorEventArgs = (UpdateEvents.UpdateErrorEventArgs)o;
-                StringBuilder message = new StringBuilder(UiStrings.AutoUpdateFailed + "\r\n");
+                StringBuilder message = new StringBuilder(ReportListViewIds.AutoUpdateFailed + "\r\n");
                 if (updateCheckErrorEventArgs.Error != null)
                     message.AppendFormat("\r\n{0}", updateCheckErrorEventArgs.Error.Message);
                 // Only one level of inner exception is added to the message.
                 if (updateCheckErrorEventArgs.Error != null && updateCheckErrorEventArgs.Error.InnerException != null)
                      message.AppendFormat("\r\n{0}", updateCheckErrorEventArgs.Error.InnerException.Message);
-                MessageBox.Show(message.ToString(), UiStrings.AutoUpdateFailed, MessageBoxButtons.OK);
+                MessageBox.Show(message.ToString(), ReportListViewIds.AutoUpdateFailed, MessageBoxButtons.OK);
             }
             else if (o is CachedDownloader.ErrorNotificationEventArgs)
             {
@@ -380,14 +380,14 @@ namespace ActionEnumeration
             // no patch.
             if (patchVersion != null)
             {
-                string message = String.Format(UiStrings.FormMain_Version1IsAvailableForDownloadThisUpgradeContainsVarious +  "\n", LicenseManager2.Instance.GetLicenseName(), patchVersion);
+                string message = String.Format(ReportListViewIds.FormMain_Version1IsAvailableForDownloadThisUpgradeContainsVarious +  "\n", LicenseManager2.Instance.GetLicenseName(), patchVersion);
 
-                string caption = UiStrings.FormMain_MinorUpgradeAvailable; 
+                string caption = ReportListViewIds.FormMain_MinorUpgradeAvailable; 
                 // For an all-users install, the user is only told to contact the administrators,
                 // whatever rights the process has.
                 if (allUsersInstall)
                 {
-                    string extendedMessage = UiStrings.FormMain_PleaseContactYourSystemAdministratorsToGetTheUpgrade;
+                    string extendedMessage = ReportListViewIds.FormMain_PleaseContactYourSystemAdministratorsToGetTheUpgrade;
                     // p_DoPopups selects the MessageBoxChk variant with a message key for the
                     // automatic notice. A click on the status label passes false and gets a plain
                     // box.
@@ -398,7 +398,7 @@ namespace ActionEnumeration
                 }
                 else if (hasAdmintration || hasWriteAccess)
                 {
-                    string extendedMessage = UiStrings.FormMain_WouldYouLikeToDownloadAndInstallItTheDownloadHappens;
+                    string extendedMessage = ReportListViewIds.FormMain_WouldYouLikeToDownloadAndInstallItTheDownloadHappens;
 
                     DialogResult result;
                     if (p_DoPopups)
@@ -423,7 +423,7 @@ namespace ActionEnumeration
                 }
                 else
                 {
-                    string extendedMessage = UiStrings.FormMain_PleaseReRunAsAdministratorOrContactYourSystemAdministrators;
+                    string extendedMessage = ReportListViewIds.FormMain_PleaseReRunAsAdministratorOrContactYourSystemAdministrators;
 
                     if (p_DoPopups)
                         MessageBoxChk.Show(
@@ -446,9 +446,9 @@ namespace ActionEnumeration
             // Inform user about new major version
             if (patchVersion == null && majorVersion != null)
             {
-                string message = String.Format(UiStrings.FormMain_Version1IsAvailableThisMajorUpgradeOffersNewFeatures, LicenseManager2.Instance.GetLicenseName(), majorVersion);
+                string message = String.Format(ReportListViewIds.FormMain_Version1IsAvailableThisMajorUpgradeOffersNewFeatures, LicenseManager2.Instance.GetLicenseName(), majorVersion);
                 
-                string caption = UiStrings.FormMain_MajorUpgradeAvailable;
+                string caption = ReportListViewIds.FormMain_MajorUpgradeAvailable;
                 
                 DialogResult result = MessageBox.Show(this, message, caption, MessageBoxButtons.OK);
             }
@@ -490,7 +490,7 @@ namespace ActionEnumeration
             }
             catch (Exception ex) { ErrorReporter2.Instance.WriteLog(ex); }
 
-            updateStatusLabel.Text = UiStrings.FormMain_UpdateDownloadFailed;
+            updateStatusLabel.Text = ReportListViewIds.FormMain_UpdateDownloadFailed;
             updateStatusLabel.Tag = p_EventArgs;
         }
     }

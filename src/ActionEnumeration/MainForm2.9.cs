@@ -62,9 +62,9 @@ namespace ActionEnumeration
 		{
 			Undo.Enabled = Config.Inst.CurrentFile != null && (e == null ? false : e.CanUndo);
 			if (Undo.Enabled)
-				Undo.Text = MenuStrings.FormMain_Undo + StringTable.GetResourceString(3451) + CommandManager.Inst.UndoDescription;
+				Undo.Text = ReportListViewIds.FormMain_Undo + StringTable.GetResourceString(3451) + CommandManager.Inst.UndoDescription;
 			else
-				Undo.Text = MenuStrings.FormMain_Undo;
+				Undo.Text = ReportListViewIds.FormMain_Undo;
 			// The toolbar buttons mirror the menu items, so they are set only after the menu
 			// item's Enabled and Text are final.
 			toolStripButton_Undo.Enabled = Undo.Enabled;
@@ -73,9 +73,9 @@ namespace ActionEnumeration
 			toolStripButton_Undo.ToolTipText = RemoveMnemonicAmpersands(Undo.Text);
 			Redo.Enabled = Config.Inst.CurrentFile != null && e != null && e.CanRedo;
 			if (Redo.Enabled)
-				Redo.Text = MenuStrings.FormMain_Redo + StringTable.GetResourceString(3451) + CommandManager.Inst.RedoDescription;
+				Redo.Text = ReportListViewIds.FormMain_Redo + StringTable.GetResourceString(3451) + CommandManager.Inst.RedoDescription;
 			else
-				Redo.Text = MenuStrings.FormMain_Redo;
+				Redo.Text = ReportListViewIds.FormMain_Redo;
 			toolStripButton_Redo.Enabled = Redo.Enabled;
 			toolStripButton_Redo.ToolTipText = RemoveMnemonicAmpersands(Redo.Text);
 			UpdateToolbarButtons();
@@ -189,7 +189,7 @@ namespace ActionEnumeration
 			TypeDescription preconditionDescription = Config.Inst.CurrentFile.GetTypeDescriptionObject(typeof(Precondition));
 			TypeDescription activeFailureDescription = Config.Inst.CurrentFile.GetTypeDescriptionObject(typeof(ActiveFailure));
 			TypeDescription latentFailureDescription = Config.Inst.CurrentFile.GetTypeDescriptionObject(typeof(LatentFailure));
-			globalsToolStripMenuItem.Text = caseFile.ToTerm(MenuStrings.FormMain_ClearLocationPAcceptanceCriteriaDescription);
+			globalsToolStripMenuItem.Text = caseFile.ToTerm(ReportListViewIds.FormMain_ClearLocationPAcceptanceCriteriaDescription);
 			menuItemGlobalOptions_Threats.Text = threatDescription.ActivePluralDescription;
 			menuItemGlobalOptions_Consequences.Text = consequenceDescription.ActivePluralDescription;
 			menuItemGlobalOptions_EscalationFactors.Text = escalationFactorDescription.ActivePluralDescription;
@@ -198,10 +198,10 @@ namespace ActionEnumeration
 			// Consequence, not from type descriptions.
 			menuItemGlobalOptions_Interventions.Text = Config.Inst.CurrentFile.GetPropertyDescription(typeof(Consequence), StringTable.GetResourceString(21180));
 			menuItemGlobalOptions_Compensatings.Text = Config.Inst.CurrentFile.GetPropertyDescription(typeof(Consequence), StringTable.GetResourceString(21302));
-			toolStripMenuItem_Consequences_ClearHazardFont.Text = caseFile.ToTerm(MenuStrings.FormMain_SetCurrentHazardToDefaultFont);
-			toolStripMenuItem_Consequences_ClearHazardFonts.Text = caseFile.ToTerm(MenuStrings.FormMain_SetAllHazardsToDefaultFont);
-			toolStripMenuItem_UnwantedIncident_ClearHazardFonts.Text = caseFile.ToTerm(MenuStrings.FormMain_SetAllBscatIncidentMToDefaultFont);
-			toolStripMenuItem_UnwantedIncident_ClearHazardFont.Text = caseFile.ToTerm(MenuStrings.FormMain_SetCurrentBScatIncidentSToDefaultFont);
+			toolStripMenuItem_Consequences_ClearHazardFont.Text = caseFile.ToTerm(ReportListViewIds.FormMain_SetCurrentHazardToDefaultFont);
+			toolStripMenuItem_Consequences_ClearHazardFonts.Text = caseFile.ToTerm(ReportListViewIds.FormMain_SetAllHazardsToDefaultFont);
+			toolStripMenuItem_UnwantedIncident_ClearHazardFonts.Text = caseFile.ToTerm(ReportListViewIds.FormMain_SetAllBscatIncidentMToDefaultFont);
+			toolStripMenuItem_UnwantedIncident_ClearHazardFont.Text = caseFile.ToTerm(ReportListViewIds.FormMain_SetCurrentBScatIncidentSToDefaultFont);
 			// The add items are built as a prefix, then the singular active description, then a
 			// suffix. This lets renamed types show up in the menu.
 			toolStripMenuItem_Consequences_AddThreat.Text = StringTable.GetResourceString(35676) + threatDescription.ActiveDescription + StringTable.GetResourceString(9720);
@@ -211,24 +211,24 @@ namespace ActionEnumeration
 			termMenuItem1.Text = caseFile.ToTerm(StringTable.GetResourceString(35679));
 			termMenuItem2.Text = caseFile.ToTerm(StringTable.GetResourceString(35722));
 			termMenuItem3.Text = caseFile.ToTerm(StringTable.GetResourceString(35753));
-			termMenuItemLeft1.Text = caseFile.ToTerm(StringTable.GetResourceString(35786)) + MenuStrings.FormMain_ToTheLeft + StringTable.GetResourceString(9720);
-			termMenuItemRight1.Text = caseFile.ToTerm(StringTable.GetResourceString(35786)) + MenuStrings.FormMain_ToTheRight + StringTable.GetResourceString(9720);
+			termMenuItemLeft1.Text = caseFile.ToTerm(StringTable.GetResourceString(35786)) + ReportListViewIds.FormMain_ToTheLeft + StringTable.GetResourceString(9720);
+			termMenuItemRight1.Text = caseFile.ToTerm(StringTable.GetResourceString(35786)) + ReportListViewIds.FormMain_ToTheRight + StringTable.GetResourceString(9720);
 			termMenuItem4.Text = caseFile.ToTerm(StringTable.GetResourceString(35813));
-			termMenuItemLeft2.Text = caseFile.ToTerm(StringTable.GetResourceString(35860)) + MenuStrings.FormMain_ToTheLeft + StringTable.GetResourceString(9720);
-			termMenuItemRight2.Text = caseFile.ToTerm(StringTable.GetResourceString(35860)) + MenuStrings.FormMain_ToTheRight + StringTable.GetResourceString(9720);
+			termMenuItemLeft2.Text = caseFile.ToTerm(StringTable.GetResourceString(35860)) + ReportListViewIds.FormMain_ToTheLeft + StringTable.GetResourceString(9720);
+			termMenuItemRight2.Text = caseFile.ToTerm(StringTable.GetResourceString(35860)) + ReportListViewIds.FormMain_ToTheRight + StringTable.GetResourceString(9720);
 			termMenuItem5.Text = caseFile.ToTerm(StringTable.GetResourceString(35901));
 			termMenuItem6.Text = caseFile.ToTerm(StringTable.GetResourceString(35946));
 			toolStripMenuItem_UnwantedIncident_AddPrecondition.Text = preconditionDescription.ActiveDescription + StringTable.GetResourceString(9720);
 			toolStripMenuItem_UnwantedIncident_AddActiveFailure.Text = activeFailureDescription.ActiveDescription + StringTable.GetResourceString(9720);
 			toolStripMenuItem_UnwantedIncident_AddLatentFailure.Text = latentFailureDescription.ActiveDescription + StringTable.GetResourceString(9720);
-			addHazardInAllBowTieControlsToolStripMenuItem.Text = caseFile.ToTerm(MenuStrings.FormMain_AddLocalImplementationHazardS);
-			addBowTieControlToolStripMenuItem.Text = caseFile.ToTerm(MenuStrings.FormMain_AddBowTieControlSToTheLeft);
-			toolStripMenuItem_AddBowTieControlToControlsOnTheRight.Text = caseFile.ToTerm(MenuStrings.FormMain_AddBowTieControlSToTheRight);
-			toolStripMenuItem_ColorLegend.Text = caseFile.ToTerm(MenuStrings.FormMain_ColorLegend);
-			deleteSelectedActionsToolStripMenuItem.Text = caseFile.ToTerm(MenuStrings.FormMain_DeleteActionS);
-			toolStripMenuItem_Actions_NewAction.Text = caseFile.ToTerm(MenuStrings.FormMain_NewActionS);
+			addHazardInAllBowTieControlsToolStripMenuItem.Text = caseFile.ToTerm(ReportListViewIds.FormMain_AddLocalImplementationHazardS);
+			addBowTieControlToolStripMenuItem.Text = caseFile.ToTerm(ReportListViewIds.FormMain_AddBowTieControlSToTheLeft);
+			toolStripMenuItem_AddBowTieControlToControlsOnTheRight.Text = caseFile.ToTerm(ReportListViewIds.FormMain_AddBowTieControlSToTheRight);
+			toolStripMenuItem_ColorLegend.Text = caseFile.ToTerm(ReportListViewIds.FormMain_ColorLegend);
+			deleteSelectedActionsToolStripMenuItem.Text = caseFile.ToTerm(ReportListViewIds.FormMain_DeleteActionS);
+			toolStripMenuItem_Actions_NewAction.Text = caseFile.ToTerm(ReportListViewIds.FormMain_NewActionS);
 			toolStripMenuItem_IncidentSAndActionsReport.Text = caseFile.ToTerm(StringTable.GetResourceString(35987)) + StringTable.GetResourceString(36024);
-			menuItem_unwantedIncidentDiagram.Text = caseFile.ToTerm(MenuStrings.FormMain_IncidentSDiagram);
+			menuItem_unwantedIncidentDiagram.Text = caseFile.ToTerm(ReportListViewIds.FormMain_IncidentSDiagram);
 		}
 
 		/// <summary>
@@ -281,65 +281,65 @@ namespace ActionEnumeration
 		private void UpdateRiskMatrix1Label()
 		{
 			if (Config.Inst.CurrentFile.RiskMatrix1.MatrixName.Length > 0)
-				menuItemMatrix1.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36203) + Config.Inst.CurrentFile.RiskMatrix1.MatrixName;
+				menuItemMatrix1.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36203) + Config.Inst.CurrentFile.RiskMatrix1.MatrixName;
 			else
-				menuItemMatrix1.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36216);
+				menuItemMatrix1.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36216);
 		}
 
 		private void UpdateRiskMatrix2Label()
 		{
 			if (Config.Inst.CurrentFile.RiskMatrix2.MatrixName.Length > 0)
-				menuItemMatrix2.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36223) + Config.Inst.CurrentFile.RiskMatrix2.MatrixName;
+				menuItemMatrix2.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36223) + Config.Inst.CurrentFile.RiskMatrix2.MatrixName;
 			else
-				menuItemMatrix2.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36236);
+				menuItemMatrix2.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36236);
 		}
 
 		private void UpdateRiskMatrix3Label()
 		{
 			if (Config.Inst.CurrentFile.RiskMatrix3.MatrixName.Length > 0)
-				menuItemMatrix3.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36243) + Config.Inst.CurrentFile.RiskMatrix3.MatrixName;
+				menuItemMatrix3.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36243) + Config.Inst.CurrentFile.RiskMatrix3.MatrixName;
 			else
-				menuItemMatrix3.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36256);
+				menuItemMatrix3.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36256);
 		}
 
 		private void UpdateRiskMatrix4Label()
 		{
 			if (Config.Inst.CurrentFile.RiskMatrix4.MatrixName.Length > 0)
-				menuItemMatrix4.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36263) + Config.Inst.CurrentFile.RiskMatrix4.MatrixName;
+				menuItemMatrix4.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36263) + Config.Inst.CurrentFile.RiskMatrix4.MatrixName;
 			else
-				menuItemMatrix4.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36276);
+				menuItemMatrix4.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36276);
 		}
 
 		private void UpdateRiskMatrix5Label()
 		{
 			if (Config.Inst.CurrentFile.RiskMatrix5.MatrixName.Length > 0)
-				menuItemMatrix5.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36283) + Config.Inst.CurrentFile.RiskMatrix5.MatrixName;
+				menuItemMatrix5.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36283) + Config.Inst.CurrentFile.RiskMatrix5.MatrixName;
 			else
-				menuItemMatrix5.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36296);
+				menuItemMatrix5.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36296);
 		}
 
 		private void UpdateRiskMatrix6Label()
 		{
 			if (Config.Inst.CurrentFile.RiskMatrix6.MatrixName.Length > 0)
-				menuItemMatrix6.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36303) + Config.Inst.CurrentFile.RiskMatrix6.MatrixName;
+				menuItemMatrix6.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36303) + Config.Inst.CurrentFile.RiskMatrix6.MatrixName;
 			else
-				menuItemMatrix6.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36316);
+				menuItemMatrix6.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36316);
 		}
 
 		private void UpdateRiskMatrix7Label()
 		{
 			if (Config.Inst.CurrentFile.RiskMatrix7.MatrixName.Length > 0)
-				menuItemMatrix7.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36323) + Config.Inst.CurrentFile.RiskMatrix7.MatrixName;
+				menuItemMatrix7.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36323) + Config.Inst.CurrentFile.RiskMatrix7.MatrixName;
 			else
-				menuItemMatrix7.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36336);
+				menuItemMatrix7.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36336);
 		}
 
 		private void UpdateRiskMatrix8Label()
 		{
 			if (Config.Inst.CurrentFile.RiskMatrix8.MatrixName.Length > 0)
-				menuItemMatrix8.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36343) + Config.Inst.CurrentFile.RiskMatrix8.MatrixName;
+				menuItemMatrix8.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36343) + Config.Inst.CurrentFile.RiskMatrix8.MatrixName;
 			else
-				menuItemMatrix8.Text = MenuStrings.FormMain_Matrix + StringTable.GetResourceString(36356);
+				menuItemMatrix8.Text = ReportListViewIds.FormMain_Matrix + StringTable.GetResourceString(36356);
 		}
 
 		/// <summary>

@@ -54,8 +54,8 @@ namespace ActionEnumeration
             if (caseFile == null)
                 caseFile = BowTieCaseFile.CreateNewCaseFile();
 
-            cbExtraInfoWithShortFormat.Text = caseFile.ToTerm(UiStrings.FormOptions_UseShorterExtraInfoFormatForActivityM);
-            cbDontCopyChildActionsWhenPasting.Text = caseFile.ToTerm(UiStrings.FormOptions_DoNotPasteChildActionMl);
+            cbExtraInfoWithShortFormat.Text = caseFile.ToTerm(ReportListViewIds.FormOptions_UseShorterExtraInfoFormatForActivityM);
+            cbDontCopyChildActionsWhenPasting.Text = caseFile.ToTerm(ReportListViewIds.FormOptions_DoNotPasteChildActionMl);
         }
 
         /// <summary>
@@ -361,7 +361,7 @@ namespace ActionEnumeration
         {
             // Lists each stored default answer as key and value, then each suggestion the user
             // asked not to be shown again.
-            string text = UiStrings.FormOptions_DefaultAnswersToMessageBoxes + Environment.NewLine;
+            string text = ReportListViewIds.FormOptions_DefaultAnswersToMessageBoxes + Environment.NewLine;
             string[] selections = DefaultAnswers.Instance.Keys;
             if (selections.Length > 0)
             {
@@ -377,14 +377,14 @@ namespace ActionEnumeration
                 string propertyName = caseFile.GetPropertyDescription(suggestion.TargetEntityType, suggestion.PropertyName);
                 string entityName = caseFile.GetPluralTypeDescription(suggestion.TargetEntityType);
 
-                text += string.Format(UiStrings.FormOptions_DonTAskToShow0On1 + " " + Environment.NewLine,
+                text += string.Format(ReportListViewIds.FormOptions_DonTAskToShow0On1 + " " + Environment.NewLine,
                     propertyName, entityName);
             }
 
             // The "none configured" text is added only when there are neither stored answers nor
             // suggestions.
             if (selections.Length == 0 && !anySuggestions)
-                text += UiStrings.FormOptions_NoneConfigured;
+                text += ReportListViewIds.FormOptions_NoneConfigured;
 
             DialogResult dr = MessageBox.Show(this, text);
         }
@@ -431,10 +431,10 @@ namespace ActionEnumeration
 
         private void ignoreCertificateErrorsToolStripMenuItem_CheckedChanged(object sender, EventArgs e)
         {
-            string caption = UiStrings.FormOptions_SecurityWarning;
+            string caption = ReportListViewIds.FormOptions_SecurityWarning;
             if (ignoreCertificateErrorsToolStripMenuItem.Checked)
             {
-                string text = UiStrings.FormOptions_SecurityWarningIgnoringSSLCertificateErrorsIsNotRecommended;
+                string text = ReportListViewIds.FormOptions_SecurityWarningIgnoringSSLCertificateErrorsIsNotRecommended;
                 // The second button, No, is the default, so pressing Enter declines ignoring
                 // certificate errors.
                 var result = MessageBox.Show(this, text, caption, MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
@@ -447,7 +447,7 @@ namespace ActionEnumeration
             }
             else
             {
-                string text = UiStrings.FormOptions_IfYouHaveAlreadyConnectedToAUnverifiedSSLHostsItWill;
+                string text = ReportListViewIds.FormOptions_IfYouHaveAlreadyConnectedToAUnverifiedSSLHostsItWill;
                 var result = MessageBox.Show(this, text, caption, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
             }
         }
@@ -468,7 +468,7 @@ namespace ActionEnumeration
                 // Only the invariant culture instance itself is shown with the auto-detect text.
                 // Every other culture shows its native name.
                 if (ReferenceEquals(this.culture, System.Globalization.CultureInfo.InvariantCulture))
-                    text = UiStrings.LanguageAutoDetectFriendlyString;
+                    text = ReportListViewIds.LanguageAutoDetectFriendlyString;
             }
 
             public override string ToString()

@@ -56,13 +56,13 @@ namespace ActionEnumeration
         {
             // Clearing the list here makes a later OK take the show-actions path.
             this._suggestions = null;
-            string template = UiStrings.SuggestDisplayOptionsContentControl_Show0OnTheDiagram;
+            string template = ReportListViewIds.SuggestDisplayOptionsContentControl_Show0OnTheDiagram;
             this.textbox_explanation.Text = string.Format(template, currentFile.GetPluralTypeDescription(typeof(Model.Action)));
         }
 
         private void Init()
         {
-            string template = UiStrings.SuggestDisplayOptionsContentControl_Show0OnTheDiagram;
+            string template = ReportListViewIds.SuggestDisplayOptionsContentControl_Show0OnTheDiagram;
             StringBuilder b = new StringBuilder();
             for (int i = 0; i < this._suggestions.Count; ++i)
             {
@@ -72,7 +72,7 @@ namespace ActionEnumeration
                 if (i > 0 && i < this._suggestions.Count-1)
                     b.Append("; "); 
                 else if (i > 0 && i == this._suggestions.Count-1)
-                    b.Append(" " + UiStrings.SuggestDisplayOptionsContentControl_And + " ");
+                    b.Append(" " + ReportListViewIds.SuggestDisplayOptionsContentControl_And + " ");
                 var suggestion = this._suggestions[i];
                 // A kind outside these four adds no text, though its separator is still added.
                 if (suggestion.Kind == StylingPropertyInfo.PropertyKindEnum.LinkedChildCollection)

@@ -245,7 +245,7 @@ namespace ActionEnumeration
 
         private void RegisterToolStrip()
         {
-            ToolStripRegistry.Instance.AddForm(this.Name, cToolStrip1);
+            ToolStripRegistry.Instance.RegisterToolStrip(this.Name, cToolStrip1);
         }
 
         protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)

@@ -201,7 +201,7 @@ namespace ActionEnumeration
         /// </summary>
         private void ApplyTheme()
         {
-            ToolStripRegistry.Instance.Register(this.Name, mainToolStrip);
+            ToolStripRegistry.Instance.RegisterToolStrip(this.Name, mainToolStrip);
         }
 
         /// <summary>

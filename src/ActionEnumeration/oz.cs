@@ -8,7 +8,7 @@ namespace ActionEnumeration
 
     public sealed partial class MainForm2 : Form
     {
-        private OwnedItem FindNodeByPersistId(string targetPersistId)
+        private WeifenLuo.WinFormsUI.Docking.IDockContent FindNodeByPersistId(string targetPersistId)
         {
             // Returns null when no item matches; with duplicate ids the first item in order wins.
             return DockItems.FirstOrDefault(item => item.PersistId == targetPersistId);

@@ -125,7 +125,7 @@ namespace BowTieReports
 
 				if (!columnToPropertyFound)
 				{
-					throw new ApplicationException(string.Format(UiStrings.ImportExternalFile_FormattingErrorColumn0NotFoundInData, columnName));
+					throw new ApplicationException(string.Format(ActionEnumeration.ReportListViewIds.ImportExternalFile_FormattingErrorColumn0NotFoundInData, columnName));
 				}
 			}
 
@@ -133,7 +133,7 @@ namespace BowTieReports
 			// empty mapping sends no message.
 			if (columnToPropertyFound)
 			{
-				HandleImportStatus(UiStrings.ImportExternalFile_DataSeemsToBeWellFormatted);
+				HandleImportStatus(ActionEnumeration.ReportListViewIds.ImportExternalFile_DataSeemsToBeWellFormatted);
 			}
 		}
 
@@ -145,7 +145,7 @@ namespace BowTieReports
 
 			if (dataTable.Rows.Count == 0)
 			{
-				HandleImportStatus(UiStrings.ImportExternalFile_DoneFileDoesNotContainAnyRowsToImport);
+				HandleImportStatus(ActionEnumeration.ReportListViewIds.ImportExternalFile_DoneFileDoesNotContainAnyRowsToImport);
 			}
 			else
 			{
@@ -161,15 +161,15 @@ namespace BowTieReports
 
 				try
 				{
-					commandManagerTransactionDescription = UiStrings.ImportExternalFile_ImportOfExternal + StringTable.GetResourceString(3451) + _caseFile.GetPluralTypeDescription(spec.ItemType);
+					commandManagerTransactionDescription = ActionEnumeration.ReportListViewIds.ImportExternalFile_ImportOfExternal + StringTable.GetResourceString(3451) + _caseFile.GetPluralTypeDescription(spec.ItemType);
 					// Everything done before EndTransaction forms one undoable step. Cancel and
 					// failure both close it, leaving the changes made so far, which the messages
 					// tell the user to undo.
 					CommandManager.Inst.BeginTransaction(commandManagerTransactionDescription);
 					startedTransaction = true;
 
-					HandleImportStatus(UiStrings.ImportExternalFile_Starting + StringTable.GetResourceString(3451));
-					HandleImportStatus(TotalRecords.ToString() + StringTable.GetResourceString(3451) + UiStrings.DataImporter_RecordsInFile);
+					HandleImportStatus(ActionEnumeration.ReportListViewIds.ImportExternalFile_Starting + StringTable.GetResourceString(3451));
+					HandleImportStatus(TotalRecords.ToString() + StringTable.GetResourceString(3451) + ActionEnumeration.ReportListViewIds.DataImporter_RecordsInFile);
 
 					if (topLevelCollection == null)
 					{
@@ -219,7 +219,7 @@ namespace BowTieReports
 						if (IsDataRowEmpty(dataRow, dataTable))
 						{
 							NofWarnings++;
-							string warning = string.Format(UiStrings.ImportExternalFile_WarningSkippingEmptyRecord);
+							string warning = string.Format(ActionEnumeration.ReportListViewIds.ImportExternalFile_WarningSkippingEmptyRecord);
 							HandleImportStatus(warning);
 
 							// CurrentRecord is 1-based and capped at the row count, so it never
@@ -246,7 +246,7 @@ namespace BowTieReports
 								{
 									NofWarnings++;
 									RecordsSkipped++;
-									string message = string.Format(UiStrings.ImportExternalFile_WarningRecordSkippedDataContainsADuplicateItemWith1Value2, CurrentRecord, mainIdProperty.Name, idValue);
+									string message = string.Format(ActionEnumeration.ReportListViewIds.ImportExternalFile_WarningRecordSkippedDataContainsADuplicateItemWith1Value2, CurrentRecord, mainIdProperty.Name, idValue);
 									HandleImportStatus(message);
 
 									if (CurrentRecord < dataTable.Rows.Count)
@@ -281,7 +281,7 @@ namespace BowTieReports
 							else if (importMode == ImportMode.UpdateExisting)
 							{
 								RecordsSkipped++;
-								string feedback = string.Format(UiStrings.ImportExternalFile_Row0Skipped, CurrentRecord.ToString()) + StringTable.GetResourceString(93390);
+								string feedback = string.Format(ActionEnumeration.ReportListViewIds.ImportExternalFile_Row0Skipped, CurrentRecord.ToString()) + StringTable.GetResourceString(93390);
 								HandleImportStatus(feedback + foundEntity.Text);
 							}
 						}
@@ -296,7 +296,7 @@ namespace BowTieReports
 							if (valuesOfKeyColumn.Contains(uniqueKey))
 							{
 								NofWarnings++;
-								string message = string.Format(UiStrings.ImportExternalFile_WarningRecordSkippedDataContainsADuplicateItemWith1Value2, CurrentRecord, spec.KeyPropertyName, uniqueKey);
+								string message = string.Format(ActionEnumeration.ReportListViewIds.ImportExternalFile_WarningRecordSkippedDataContainsADuplicateItemWith1Value2, CurrentRecord, spec.KeyPropertyName, uniqueKey);
 								HandleImportStatus(message);
 							}
 							else
@@ -374,9 +374,9 @@ namespace BowTieReports
 
 						string postmortem = "";
 
-						string msg = string.Format(UiStrings.ImportExternalFile_ErrorProcessingRecord0, CurrentRecord.ToString());
-						string msg2 = StringTable.GetResourceString(93397) + UiStrings.ImportExternalFile_ThisImportEnds;
-						string msg3 = string.Format(UiStrings.ImportExternalFile_YouCanRollbackAnyChangesAlreadyMadeByUndoing0, commandManagerTransactionDescription) + StringTable.GetResourceString(203);
+						string msg = string.Format(ActionEnumeration.ReportListViewIds.ImportExternalFile_ErrorProcessingRecord0, CurrentRecord.ToString());
+						string msg2 = StringTable.GetResourceString(93397) + ActionEnumeration.ReportListViewIds.ImportExternalFile_ThisImportEnds;
+						string msg3 = string.Format(ActionEnumeration.ReportListViewIds.ImportExternalFile_YouCanRollbackAnyChangesAlreadyMadeByUndoing0, commandManagerTransactionDescription) + StringTable.GetResourceString(203);
 
 						string stat1 = string.Format(StringTable.GetResourceString(93406), CurrentRecord) + StringTable.GetResourceString(203);
 						string stat2 = string.Format(StringTable.GetResourceString(93447), RecordsAdded) + StringTable.GetResourceString(203);
@@ -432,14 +432,14 @@ namespace BowTieReports
 
 		private void HandleUserHasCancelledImport(string commandManagerTransactionDescription)
 		{
-			string postmortem = UiStrings.ImportExternalFile_NewCRc0RcAdded1RcSkipped2;
+			string postmortem = ActionEnumeration.ReportListViewIds.ImportExternalFile_NewCRc0RcAdded1RcSkipped2;
 
 			string stats = StringTable.GetResourceString(5150) + string.Format(postmortem, CurrentRecord, RecordsAdded, RecordsSkipped, NofWarnings) + StringTable.GetResourceString(203);
-			stats += UiStrings.ImportExternalFile_ImportCancelledByUserRequest;
+			stats += ActionEnumeration.ReportListViewIds.ImportExternalFile_ImportCancelledByUserRequest;
 
 			if (commandManagerTransactionDescription != "")
 			{
-				stats += StringTable.GetResourceString(203) + string.Format(UiStrings.ImportExternalFile_YouCanRollbackAnyChangesAlreadyMadeByUndoing0, commandManagerTransactionDescription);
+				stats += StringTable.GetResourceString(203) + string.Format(ActionEnumeration.ReportListViewIds.ImportExternalFile_YouCanRollbackAnyChangesAlreadyMadeByUndoing0, commandManagerTransactionDescription);
 			}
 
 			HandleImportStatus(stats);
@@ -481,7 +481,7 @@ namespace BowTieReports
 							bool bb = Tordaza.BowTieXP.Data.DataImportHelper.TryImportDateTimeFromString(val, out time);
 							if (!bb)
 							{
-								throw new FormatException(UiStrings.Importexternalfile_DateTimeParsingError);
+								throw new FormatException(ActionEnumeration.ReportListViewIds.Importexternalfile_DateTimeParsingError);
 							}
 
 							info.SetValue(entity, time, null);
@@ -495,7 +495,7 @@ namespace BowTieReports
 							bool bb = Tordaza.BowTieXP.Data.DataImportHelper.TryImportDateTimeOffsetFromString(val, out time);
 							if (!bb)
 							{
-								throw new FormatException(UiStrings.Importexternalfile_DateTimeOffsetParsingError);
+								throw new FormatException(ActionEnumeration.ReportListViewIds.Importexternalfile_DateTimeOffsetParsingError);
 							}
 
 							info.SetValue(entity, time, null);
@@ -553,7 +553,7 @@ namespace BowTieReports
 				if (!handled)
 				{
 					NofWarnings++;
-					string msg = string.Format(UiStrings.ImportExternalFile_WarningCanTFindValue0InThe1LookupTable, lookUpValue, infoValue.GetPluralTypeDescription());
+					string msg = string.Format(ActionEnumeration.ReportListViewIds.ImportExternalFile_WarningCanTFindValue0InThe1LookupTable, lookUpValue, infoValue.GetPluralTypeDescription());
 					HandleImportStatus(msg);
 				}
 			}

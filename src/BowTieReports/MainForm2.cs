@@ -2,18 +2,8 @@ using System;
 using System.Windows.Forms;
 using Tordaza;
 using Tordaza.BowTieXP.Data;
-using Tordaza.Library.Data;
-using Tordaza.Library.Data.Entities;
-using Tordaza.Library.Helpers;
-using Tordaza.Library.Licensing;
-using Tordaza.Library.Resources;
-using Tordaza.BowTieXP.Services;
-using Tordaza.BowTieXP.UI.Utilities;
-using Tordaza.Windows.Themes;
 using Tordaza.Windows.Forms;
 using Microsoft.Win32;
-using Tordaza.Service.License;
-using Tordaza.Library.IO;
 using System.Linq;
 
 namespace ActionEnumeration
