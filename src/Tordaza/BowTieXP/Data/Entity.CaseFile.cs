@@ -76,11 +76,54 @@ namespace Tordaza.BowTieXP.Data
         }
 
         /// <summary>
+        /// The description of a property and the category it is shown under.
+        /// </summary>
+        public string GetPropertyDescription(string propertyName, out PropertyCategory category)
+        {
+            PropertyDescription description = OwningBowTieCaseFile.GetPropertyDescriptionObject(this, propertyName);
+            category = description == null ? PropertyCategory.None : description.Category;
+            return description == null ? propertyName : description.ActiveDescription;
+        }
+
+        /// <summary>
         /// True when the case file's licence covers this entity's type.
         /// </summary>
         public bool IsLicensedType
         {
             get { return OwningBowTieCaseFile == null || OwningBowTieCaseFile.IsLicensedType(GetType()); }
+        }
+
+        /// <summary>
+        /// Registers in the target case file every user-data key this entity (and, with
+        /// recursive, every entity it owns) holds a value for.
+        /// </summary>
+        public void EnsureUserDataKeynamesAreRegistered(BowTieCaseFile target, bool recursive)
+        {
+            foreach (string key in UserData.UsedKeys)
+                if (!target.UserDataKeyExists(GetType(), key))
+                    target.AddUserDataKey(new BowTieCaseFile.UserDataDefinition(GetType(), key), -1);
+            if (recursive)
+                foreach (Entity child in GetAllContainedOfType<Entity>())
+                    child.EnsureUserDataKeynamesAreRegistered(target, false);
+        }
+
+        /// <summary>
+        /// The entities registered under the same key as the entity (itself included); just the
+        /// entity when its type has no register key.
+        /// </summary>
+        public static Entity[] GetGroupMembers(Entity entity)
+        {
+            if (entity.OwningBowTieCaseFile == null || !entity.IsPartOfCaseFileTree || !entity.OwningBowTieCaseFile.ChildIndex.IsIndexed(entity))
+                return new Entity[] { entity };
+            return entity.OwningBowTieCaseFile.ChildIndex.GetSameKeyEntities(entity);
+        }
+
+        /// <summary>
+        /// True when the entity's case file licence covers its type.
+        /// </summary>
+        public static bool CheckEntityLicensed(Entity entity)
+        {
+            return entity != null && entity.IsLicensedType;
         }
 
         /// <summary>
