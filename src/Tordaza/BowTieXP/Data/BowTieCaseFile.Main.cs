@@ -532,12 +532,14 @@ namespace Tordaza.BowTieXP.Data
 
         private void ReadContainersFromXml(XmlCaseReader reader)
         {
+            bool empty = reader.Reader.IsEmptyElement;
             reader.BeginElement("Containers");
             caseFiles.Deserialize(reader);
             lookupTables.Deserialize(reader);
             operationsAndRisks.Deserialize(reader);
             incidentLookups.Deserialize(reader);
-            reader.EndElement();
+            if (!empty)
+                reader.EndElement();
         }
 
         /// <summary>

@@ -76,8 +76,10 @@ namespace Tordaza.BowTieXP.Data
         {
             Dictionary<Entity, Entity> map = new Dictionary<Entity, Entity>();
             List<Entity> clones = new List<Entity>();
+            // A clone keeps its own type where the target holds a list of that type; it takes the
+            // target's type only where the target has no such list.
             foreach (Entity e in entities)
-                clones.Add(e.CloneInto(coercionTarget == null ? e.GetType() : coercionTarget.GetType(), e.OwningBowTieCaseFile, map, false));
+                clones.Add(e.CloneInto(coercionTarget == null || coercionTarget.GetNonLinkedChildCollections().Any(l => l.ItemType == e.GetType()) ? e.GetType() : coercionTarget.GetType(), e.OwningBowTieCaseFile, map, false));
             foreach (KeyValuePair<Entity, Entity> pair in map.ToArray())
                 pair.Key.CopyInto(pair.Value, map, clones.FirstOrDefault());
             return clones.ToArray();
