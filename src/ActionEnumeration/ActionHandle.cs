@@ -28,6 +28,12 @@ namespace ActionEnumeration
             FromEntity = entity;
         }
 
+        /// <summary>A handle of the view itself, bound to no entity (the timeline's add buttons).</summary>
+        internal ActionHandle(ICollapsibleDiagramView view, System.Action action)
+            : this(view, null, action, null)
+        {
+        }
+
         public HandleKinds HandleKind { get; set; }
 
         /// <summary>

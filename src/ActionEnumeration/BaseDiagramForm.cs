@@ -20,7 +20,7 @@ namespace ActionEnumeration
         /// The view, with a selection that draws its handles in their own layer and greys them
         /// while the view has no focus.
         /// </summary>
-        private sealed class DiagramGoView : GoView
+        private sealed class DiagramGoView : GoView, AnchorProvider
         {
             private readonly BaseDiagramForm form;
 
@@ -36,6 +36,16 @@ namespace ActionEnumeration
                 form.EndEditing();
                 form.BeginPrint(form, printDocument);
                 return printDocument;
+            }
+
+            public Point GetPointerLocation()
+            {
+                return Point.Round(GetMouseDocPoint());
+            }
+
+            public Point GetAnchorPoint()
+            {
+                return GetPointerLocation();
             }
 
             protected override GoSelection CreateSelection()
@@ -112,6 +122,8 @@ namespace ActionEnumeration
                 // A bow-tie presenter works through the view it is shown in.
                 BowTieGraphBase graph = value as BowTieGraphBase;
                 if (graph != null) graph.View = view;
+                ColumnLayout grid = value as ColumnLayout;
+                if (grid != null) grid.SetView(view);
             }
         }
 

@@ -77,6 +77,8 @@ namespace ActionEnumeration
 			pointerLocation = ((AnchorProvider)(object)layout.View).GetPointerLocation();
 			Relayout();
 		}
+		TimelineDiagramControl.DropPlacement IDropIndicator.Placement { get { return Edge; } }
+		void IDropIndicator.Reset() { HideIndicator(); }
 		public TimelineDiagramControl.DropPlacement Edge
 		{
 			get
@@ -85,7 +87,7 @@ namespace ActionEnumeration
 			}
 		}
 		/// <summary>
-		/// Clamps the pointer to a column. A ColumnAtX result of -1 becomes the first column and -2
+		/// Clamps the pointer to a column. A GetColumnIndexAt result of -1 becomes the first column and -2
 		/// becomes the last, so TargetX is never negative after this.
 		/// </summary>
 		private void Relayout()
@@ -94,7 +96,7 @@ namespace ActionEnumeration
 			int lastColumn = region.Width - 1;
 				
 			int x = pointerLocation.X;
-			targetColumn = layout.ColumnAtX(x);
+			targetColumn = layout.GetColumnIndexAt(x);
 			if (targetColumn == -1)
 				targetColumn = 0;
 			else if (targetColumn == -2)
@@ -103,23 +105,23 @@ namespace ActionEnumeration
 			TargetX = targetColumn;
 			TargetY = targetRow;
 				
-			indicatorX = (int)(layout.ColumnLeft(targetColumn) + layout.OffsetX);
+			indicatorX = (int)(layout.GetColumnLeft(targetColumn) + layout.RowHeaderWidth);
 				
 			totalHeight = layout.TotalHeight();
 				
-			columnWidth = layout.ColumnWidth(targetColumn);
-			rowHeight = layout.RowHeight(0);
+			columnWidth = (int)layout.GetColumnWidth(targetColumn);
+			rowHeight = (int)layout.GetRowHeight(0);
 			int left = indicatorX;
 			int right = indicatorX + columnWidth;
 			edge = TimelineDiagramControl.DropPlacement.None;
-			// Only a band of 3 * EdgeMargin inside each column edge picks a side. For example,
-			// with EdgeMargin 4 and a column spanning 100..180, x < 112 gives Before, x > 168
+			// Only a band of 3 * CellPadding inside each column edge picks a side. For example,
+			// with CellPadding 4 and a column spanning 100..180, x < 112 gives Before, x > 168
 			// gives After, and anything between leaves None, which draws nothing.
-			if (x < left + (3 * layout.EdgeMargin))
+			if (x < left + (3 * layout.CellPadding))
 			{
 				edge = TimelineDiagramControl.DropPlacement.Before;
 			}
-			else if (x > right - (3 * layout.EdgeMargin))
+			else if (x > right - (3 * layout.CellPadding))
 			{
 				edge = TimelineDiagramControl.DropPlacement.After;
 				// An After drop draws the bracket on the column's right boundary instead of its
@@ -142,7 +144,7 @@ namespace ActionEnumeration
 				float gapWidth = 15;
 				float armWidth = 20;
 				float armHeight = 20;
-				float top = -layout.HeaderHeight;
+				float top = -layout.ColumnHeaderHeight;
 				float height = 11;
 				// The height 11 is used only when the grid has a single column.
 				if (layout.GridSize.Width > 1)

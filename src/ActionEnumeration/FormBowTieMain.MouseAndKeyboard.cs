@@ -13,7 +13,7 @@ using Tordaza.BowTieXP.Data.Incidents;
         private GoRectangle incHole;
         private GoStroke goStroke1;
         private GoStroke goStroke2;
-        private TimelineDiagramControl.DropPlacement _markerType = TimelineDiagramControl.DropPlacement.Unknown;
+        private TimelineDiagramControl.DropPlacement _markerType = TimelineDiagramControl.DropPlacement.None;
         private int X1 = -1;
         private int Y1 = -1;
         private int Y2 = -1;
@@ -57,26 +57,26 @@ using Tordaza.BowTieXP.Data.Incidents;
 
         public void UpdateFromSelection()
         {
-            // Reset before the early returns, so Side reads Unknown whenever no layout is
+            // Reset before the early returns, so Side reads None whenever no layout is
             // available.
-            _markerType = TimelineDiagramControl.DropPlacement.Unknown;
+            _markerType = TimelineDiagramControl.DropPlacement.None;
 
             if (_timelineView == null || _tl == null)
                 return;
 
-            if (_tl.LevelSize.Height <= 1)
+            if (_tl.GridSize.Height <= 1)
                 return;
 
             GivenX = _timelineView.View.DocPosition.X;
-            GivenWidth = _tl.tlLifeLineHeadHeight + _tl.tlLifeLineSeparation;
+            GivenWidth = _tl.RowHeaderWidth;
 
             // The width source is chosen by priority: the view's doc position, then the first
             // actor with a shape, then a selected actor, where the last one selected wins.
-            if (_tl.incidentTimeLine.Length > 0)
+            if (_tl.Diagram != null)
             {
-                foreach (TimelineActor aInv in _tl.listTimelineActors)
+                foreach (TimelineActor aInv in _tl.Diagram.TimelineActors)
                 {
-                    var aObj = _tl.GetGOTimelineObject(aInv);
+                    var aObj = _tl.HitTest(aInv);
 
                     if (aObj != null)
                     {
@@ -108,10 +108,12 @@ using Tordaza.BowTieXP.Data.Incidents;
         }
 
         public TimelineDiagramControl.DropPlacement Side { get => _markerType; }
+        TimelineDiagramControl.DropPlacement IDropIndicator.Placement { get { return Side; } }
+        void IDropIndicator.Reset() { Hide(); }
 
         private void Locate()
         {
-            Size aSize = _tl.LevelSize;
+            Size aSize = _tl.GridSize;
 
             int gzih = aSize.Height - 1;
 
@@ -119,8 +121,8 @@ using Tordaza.BowTieXP.Data.Incidents;
             int XHole = WhereTemp.X;
             int YHole = WhereTemp.Y;
 
-            X1 = _tl.XCoordinateToLevel(XHole);
-            Y1 = _tl.YCoordinateToLevel(YHole);
+            X1 = _tl.GetColumnIndexAt(XHole);
+            Y1 = _tl.GetRowIndexAt(YHole);
 
             // Pointer levels of -1 and -2 are clamped to the first and last level, so the target
             // row is always within 0..Height-1.
@@ -132,27 +134,27 @@ using Tordaza.BowTieXP.Data.Incidents;
             TargetX = X1;
             TargetY = Y1;
 
-            Y1Hole = (Int32)_tl.LevelToYCoordinate(Y1);
-            X1Hole = _tl.GetReferenceTimePosition();
-            Y2 = (Int32)Math.Round((Double)_tl.tlLifeLineHeadHeight);
-            Width1Hole = _tl.LevelHeight(Y1);
+            Y1Hole = (Int32)_tl.GetRowTop(Y1);
+            X1Hole = (Int32)_tl.RowHeaderWidth;
+            Y2 = (Int32)Math.Round((Double)_tl.ColumnHeaderHeight);
+            Width1Hole = (Int32)_tl.GetRowHeight(Y1);
 
             int holeTop = Y1Hole;
             int holeBottom = Y1Hole + Width1Hole;
 
             // see what we are pointing at. Set the status
-            _markerType = TimelineDiagramControl.DropPlacement.Unknown;
+            _markerType = TimelineDiagramControl.DropPlacement.None;
 
             // The top band is tested first, so on a level shorter than six margins the left side
             // wins. Example: top 100, height 40, margin 4 gives left below y 112, right above y
-            // 128, and Unknown between.
-            if (YHole < holeTop + 3 * _tl.tlLifeLineMargin)
+            // 128, and None between.
+            if (YHole < holeTop + 3 * _tl.CellPadding)
             {
-                _markerType = TimelineDiagramControl.DropPlacement.PositionLeftSide;
+                _markerType = TimelineDiagramControl.DropPlacement.Before;
             }
-            else if (YHole > holeBottom - 3 * _tl.tlLifeLineMargin)
+            else if (YHole > holeBottom - 3 * _tl.CellPadding)
             {
-                _markerType = TimelineDiagramControl.DropPlacement.PositionRightSide;
+                _markerType = TimelineDiagramControl.DropPlacement.After;
                 // For the lower side the arrow is drawn on the level's bottom edge instead of its
                 // top.
                 Y1Hole = holeBottom;
@@ -160,7 +162,7 @@ using Tordaza.BowTieXP.Data.Incidents;
 
             RebuildGraphics();
 
-            // Set even when the placement is Unknown, in which case the group stays empty and
+            // Set even when the placement is None, in which case the group stays empty and
             // nothing is painted.
             Visible = true;
         }
@@ -176,7 +178,7 @@ using Tordaza.BowTieXP.Data.Incidents;
             _goItems.Clear();
 
             // check on the Status
-            if (_markerType == TimelineDiagramControl.DropPlacement.PositionLeftSide || _markerType == TimelineDiagramControl.DropPlacement.PositionRightSide)
+            if (_markerType == TimelineDiagramControl.DropPlacement.Before || _markerType == TimelineDiagramControl.DropPlacement.After)
             {
                 float w1 = 15f;
                 // Example: GivenWidth 40 gives a band 120 wide and 15 tall, centred vertically on
@@ -231,7 +233,7 @@ using Tordaza.BowTieXP.Data.Incidents;
             // -1 marks "no target" for callers reading TargetX/TargetY.
             TargetX = -1;
             TargetY = -1;
-            _markerType = TimelineDiagramControl.DropPlacement.Unknown;
+            _markerType = TimelineDiagramControl.DropPlacement.None;
             Visible = false;
         }
 

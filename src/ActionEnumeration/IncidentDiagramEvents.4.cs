@@ -243,7 +243,7 @@ namespace ActionEnumeration
             bool showExtraInfo = false;
             DiagramDisplayOptions displayOptions = ((Entity)sender).OwningBowTieCaseFile.DisplayOptions;
             showExtraInfo |= displayOptions.IsShowingAsExtraInfo(sender.GetType(), collection.ItemType);
-            bool showActionState = displayOptions.ShowActionState != EBarrierExtraInfoType.Nothing;
+            bool showActionState = displayOptions.ShowActionState != DiagramDisplayOptions.ShowActionStateEnum.None;
             if (collection.ItemType == typeof(Data.Action))
                 showExtraInfo |= showActionState;
             if (sender is BscatCausation || sender is BfaCausation)

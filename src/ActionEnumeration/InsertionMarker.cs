@@ -80,6 +80,8 @@ internal sealed class InsertionMarker : Northwoods.Go.GoShape,IDropIndicator
     this.UpdatePlacement();
   }
   
+  TimelineDiagramControl.DropPlacement IDropIndicator.Placement { get { return PlacementState; } }
+
   public TimelineDiagramControl.DropPlacement PlacementState {
     get {
       return this.placementState;
@@ -97,13 +99,13 @@ internal sealed class InsertionMarker : Northwoods.Go.GoShape,IDropIndicator
     int pointerX = this.pointerLocation.X;
     int pointerY = this.pointerLocation.Y;
     this.columnIndex = 
-        this.columnLayout.ColumnAt(pointerX);
-    // ColumnAt returns -1 left of the grid and -2 right of it. The pointer is clamped to the edge
+        this.columnLayout.GetColumnIndexAt(pointerX);
+    // GetColumnIndexAt returns -1 left of the grid and -2 right of it. The pointer is clamped to the edge
     // column so the indexes below stay valid.
     if(this.columnIndex == -1){ this.columnIndex = 0; /* left */
     } else if(this.columnIndex == -2){ this.columnIndex = lastColumn; /* right */
     }
-    this.rowIndex = this.columnLayout.RowAt(pointerY);
+    this.rowIndex = this.columnLayout.GetRowIndexAt(pointerY);
     // -1 above and -2 below the rows clamp to the first and last row, as for columns.
     if(this.rowIndex == -1){ this.rowIndex = 0; /* top */
     } else if(this.rowIndex == -2){ this.rowIndex = lastRow; /* bottom */
@@ -111,16 +113,16 @@ internal sealed class InsertionMarker : Northwoods.Go.GoShape,IDropIndicator
     this.TargetX = this.columnIndex;
     this.TargetY = this.rowIndex;
     this.cellLeft = (int)(
-        this.columnLayout.ColumnLeft(
+        this.columnLayout.GetColumnLeft(
             this.columnIndex) + 
-        this.columnLayout.OffsetX);
+        this.columnLayout.RowHeaderWidth);
     this.cellTop = 
-        (int)this.columnLayout.RowTop(rowIndex);
+        (int)this.columnLayout.GetRowTop(rowIndex);
     this.gridBottom = this.columnLayout.GetContentHeight();
     this.cellWidth = 
-        this.columnLayout.ColumnWidth(this.columnIndex);
+        (int)this.columnLayout.GetColumnWidth(this.columnIndex);
     this.cellHeight = 
-        this.columnLayout.RowHeight(this.rowIndex);
+        (int)this.columnLayout.GetRowHeight(this.rowIndex);
     int cellStart = this.cellLeft;
     int cellEnd = 
         
@@ -189,7 +191,7 @@ internal sealed class InsertionMarker : Northwoods.Go.GoShape,IDropIndicator
 	        this.cellLeft, -7);
 	      PointF leftLower = new PointF(
 	        this.cellLeft, this.gridBottom - 
-	         this.columnLayout.HeaderHeight + 7);
+	         this.columnLayout.ColumnHeaderHeight + 7);
 	      PointF leftBottom = new PointF(
 	        this.cellLeft - branchLength, 
 	          leftLower.Y + branchLength - 7);
@@ -220,7 +222,7 @@ internal sealed class InsertionMarker : Northwoods.Go.GoShape,IDropIndicator
 	        this.cellLeft + barWidth, -7);
 	      PointF rightLower = new PointF(
 	        this.cellLeft + barWidth, this.gridBottom - 
-	          this.columnLayout.HeaderHeight + 7);
+	          this.columnLayout.ColumnHeaderHeight + 7);
 	      PointF rightBottom = new PointF(
 	        this.cellLeft + barWidth + branchLength, 
 	          rightLower.Y + branchLength - 7);

@@ -315,8 +315,8 @@ namespace ActionEnumeration
                 if (_addColumnHandle != null) _addColumnHandle.Visible = false;
 
                 View.BeginUpdate();
-                Grid.PositionColumnHeaders(View.Document, false, View.DocPosition.X);
-                Grid.PositionRowHeaders(View.Document, false, View.DocPosition.Y);
+                Grid.PositionColumnHeaders(View.Document, false, View.DocPosition.Y);
+                Grid.PositionRowHeaders(View.Document, false, View.DocPosition.X);
                 View.EndUpdate();
             }
         }
@@ -1884,17 +1884,17 @@ namespace ActionEnumeration
             try
             {
                 Animator.Enabled = false;
-                Grid.PositionColumnHeaders(View.Document, false, 0f);
-                Grid.PositionRowHeaders(View.Document, false, -1e10f);
+                Grid.PositionColumnHeaders(View.Document, false, -1e10f);
+                Grid.PositionRowHeaders(View.Document, false, 0f);
 
                 base.ExportDiagram(title);
 
-                float headerX = 0f;
-                if (ApplicationSettings.Instance.FreezeHeaders) headerX = View.DocPosition.X;
-                Grid.PositionColumnHeaders(View.Document, false, headerX);
                 float headerY = 0f;
                 if (ApplicationSettings.Instance.FreezeHeaders) headerY = View.DocPosition.Y;
-                Grid.PositionRowHeaders(View.Document, false, headerY);
+                Grid.PositionColumnHeaders(View.Document, false, headerY);
+                float headerX = 0f;
+                if (ApplicationSettings.Instance.FreezeHeaders) headerX = View.DocPosition.X;
+                Grid.PositionRowHeaders(View.Document, false, headerX);
             }
             finally
             {
@@ -1914,17 +1914,17 @@ namespace ActionEnumeration
             try
             {
                 Animator.Enabled = false;
-                Grid.PositionColumnHeaders(View.Document, false, 0f);
-                Grid.PositionRowHeaders(View.Document, false, -1e10f);
+                Grid.PositionColumnHeaders(View.Document, false, -1e10f);
+                Grid.PositionRowHeaders(View.Document, false, 0f);
 
                 base.CopyDiagram();
 
-                float headerX = 0f;
-                if (ApplicationSettings.Instance.FreezeHeaders) headerX = View.DocPosition.X;
-                Grid.PositionColumnHeaders(View.Document, false, headerX);
                 float headerY = 0f;
                 if (ApplicationSettings.Instance.FreezeHeaders) headerY = View.DocPosition.Y;
-                Grid.PositionRowHeaders(View.Document, false, headerY);
+                Grid.PositionColumnHeaders(View.Document, false, headerY);
+                float headerX = 0f;
+                if (ApplicationSettings.Instance.FreezeHeaders) headerX = View.DocPosition.X;
+                Grid.PositionRowHeaders(View.Document, false, headerX);
             }
             finally
             {

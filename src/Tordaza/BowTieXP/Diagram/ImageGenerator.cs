@@ -434,7 +434,7 @@ namespace Tordaza.BowTieXP.Diagram
 			// sure that we won't have too much space around the layout later.
 			GoDocument doc = CreateDocument();
 			ColumnLayout updater = new ColumnLayout();
-			updater.UpdateModelDiagram(doc, id);
+			updater.Build(doc, id);
 
 			DrawPages(doc, options, image);
 			doc.Clear();
