@@ -1015,6 +1015,45 @@ namespace ActionEnumeration
                 EffectiveColorModifiedForEmphasis(colors.PatternColor));
         }
 
+        /// <summary>How many steps DarkerColor(color) darkens a fill.</summary>
+        private const int DarkerColorSteps = 8;
+
+        /// <summary>The colour a few steps darker, for the body of a shape drawn over a fill of that colour.</summary>
+        internal Color DarkerColor(Color color)
+        {
+            return DarkerColor(color, DarkerColorSteps);
+        }
+
+        /// <summary>Each of R, G and B lowered by steps (not below 0); alpha is kept.</summary>
+        internal static Color DarkerColor(Color color, int steps)
+        {
+            return Color.FromArgb(color.A, Math.Max(0, color.R - steps), Math.Max(0, color.G - steps), Math.Max(0, color.B - steps));
+        }
+
+        /// <summary>The colour as this shape shows it: washed out and emphasized as the shape is.</summary>
+        internal Color FixColor(Color color)
+        {
+            return EffectiveColorModifiedForEmphasis(EffectiveColorModifiedForWashOut(color));
+        }
+
+        /// <summary>The colour FixColor gives, as it looks painted over white.</summary>
+        internal Color GetActualFillColor(Color color)
+        {
+            Color shown = FixColor(color);
+            float alpha = shown.A / 255f;
+            return Color.FromArgb(255,
+                (int)Math.Round(shown.R * alpha + 255 * (1 - alpha)),
+                (int)Math.Round(shown.G * alpha + 255 * (1 - alpha)),
+                (int)Math.Round(shown.B * alpha + 255 * (1 - alpha)));
+        }
+
+        /// <summary>Black on a light background, white on a dark one.</summary>
+        internal static Color GetContrastColor(Color background)
+        {
+            double luminance = 0.299 * background.R + 0.587 * background.G + 0.114 * background.B;
+            return luminance > 140 ? Color.Black : Color.White;
+        }
+
         internal Color EffectiveColorModifiedForEmphasis(Color color)
         {
             return EffectiveColorModifiedForEmphasis(color, emphasized);

@@ -66,7 +66,7 @@ namespace ActionEnumeration
         public int DuplicateCount { get; set; }
 
         /// <summary>The entity whose value the row shows.</summary>
-        public Entity OwningEntity { get; private set; }
+        public Entity OwningEntity { get; internal set; }
 
         /// <summary>The height the last Layout gave the row.</summary>
         public float RowHeight

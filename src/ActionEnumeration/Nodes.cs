@@ -29,6 +29,21 @@ namespace ActionEnumeration {
     
         public HatchedRectangle() {
         }
+
+        /// <summary>The smallest size the rectangle takes, whatever bounds it is given.</summary>
+        public SizeF MinimumSize = SizeF.Empty;
+
+        /// <summary>Room the painting may take beyond the bounds (for the shadow and the pen).</summary>
+        public SizeF VerticalExtraSpace = SizeF.Empty;
+
+        /// <summary>The fill its owner shows while the rectangle is highlighted; Empty for the plain fill.</summary>
+        public Color HighlightColor = Color.Empty;
+
+        public override RectangleF ExpandPaintBounds(RectangleF rect, GoView view) {
+            rect = base.ExpandPaintBounds(rect, view);
+            rect.Inflate(VerticalExtraSpace.Width, VerticalExtraSpace.Height);
+            return rect;
+        }
     
         public override void ChangeValue(GoChangedEventArgs e, bool undo) {
             // Only ResizeHint is handled here. Every other change goes to the base class.
@@ -176,6 +191,8 @@ namespace ActionEnumeration {
     
         public override RectangleF Bounds {
             set {
+                if (value.Width < MinimumSize.Width) value.Width = MinimumSize.Width;
+                if (value.Height < MinimumSize.Height) value.Height = MinimumSize.Height;
                 base.Bounds = value;
                 // The gradient spans the shape's height, so the cached brush must be rebuilt after
                 // a resize.
