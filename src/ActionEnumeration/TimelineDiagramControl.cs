@@ -652,9 +652,9 @@ namespace ActionEnumeration
         private void UpdateToolbarFromConfig()
         {
             // exit if no file
-            if (CurrentFile == null) return;
+            if (ActiveBowTieCaseFile == null) return;
 
-            cbtnAddAction.ToolTipText = CurrentFile.ToTerm(StringTable.GetResourceString(252978));
+            cbtnAddAction.ToolTipText = ActiveBowTieCaseFile.ToTerm(StringTable.GetResourceString(252978));
             cbtnShowAnimations.ToolTipText = DiagramStrings.BscatDiagram_EnableAnimations;
             cbtnTooltips.ToolTipText = DiagramStrings.BscatDiagram_ShowTooltips;
             cbtnCopy.ToolTipText = DiagramStrings.BscatDiagram_CopyDiagramToClipboard;
@@ -673,13 +673,13 @@ namespace ActionEnumeration
             cbtnZoomTo100.ToolTipText = DiagramStrings.BscatDiagram_ZoomTo100;
 
 
-            cbtnImportTimelineEventsFromExcel.ToolTipText = CurrentFile.ToTerm(DiagramStrings.TimelineDiagramControl_ImportTimelineEventSListFromExcel);
-            cbtnTimelineActorSShowAllOrJustInUse.ToolTipText = CurrentFile.ToTerm(DiagramStrings.BscatDiagram_ShowAllTimelineActorMOrOnlyThoseInUse);
+            cbtnImportTimelineEventsFromExcel.ToolTipText = ActiveBowTieCaseFile.ToTerm(DiagramStrings.TimelineDiagramControl_ImportTimelineEventSListFromExcel);
+            cbtnTimelineActorSShowAllOrJustInUse.ToolTipText = ActiveBowTieCaseFile.ToTerm(DiagramStrings.BscatDiagram_ShowAllTimelineActorMOrOnlyThoseInUse);
             UpdateShowAllTimelineActorsToolTip();
 
-            _addEventHandle.ToolTipText = string.Format(DiagramStrings.Diagram_AddNew0, CurrentFile.GetTypeDescription(typeof(TimelineEvent)));
-            _addActorHandle.ToolTipText = string.Format(DiagramStrings.Diagram_AddNew0, CurrentFile.GetTypeDescription(typeof(TimelineActor)));
-            _addColumnHandle.ToolTipText = string.Format(DiagramStrings.Diagram_AddNew0, CurrentFile.GetTypeDescription(typeof(TimelineColumn)));
+            _addEventHandle.ToolTipText = string.Format(DiagramStrings.Diagram_AddNew0, ActiveBowTieCaseFile.GetTypeDescription(typeof(TimelineEvent)));
+            _addActorHandle.ToolTipText = string.Format(DiagramStrings.Diagram_AddNew0, ActiveBowTieCaseFile.GetTypeDescription(typeof(TimelineActor)));
+            _addColumnHandle.ToolTipText = string.Format(DiagramStrings.Diagram_AddNew0, ActiveBowTieCaseFile.GetTypeDescription(typeof(TimelineColumn)));
         }
 
         /// <summary>
@@ -700,6 +700,7 @@ namespace ActionEnumeration
                 EnableToolStrip();
             }
             base.OnSelectionChanged();
+            SelectionChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -794,7 +795,7 @@ namespace ActionEnumeration
             string message = "";
             if (ShowingData && Grid.OutOfOrderColumns.Count > 0)
             {
-                message = CurrentFile.ToTerm(DiagramStrings.TimelineDiagram_OneOrMoreTimelineColumnMAreNotInChronologicalOrder);
+                message = ActiveBowTieCaseFile.ToTerm(DiagramStrings.TimelineDiagram_OneOrMoreTimelineColumnMAreNotInChronologicalOrder);
             }
             ShowStatusMessage(StringTable.GetResourceString(279302), message, Color.Red);
         }
@@ -1453,7 +1454,7 @@ namespace ActionEnumeration
             }
 
             // The cache is cleared only when action state is shown.
-            if (CurrentFile.DisplayOptions.ShowActionState != 0)
+            if (ActiveBowTieCaseFile.DisplayOptions.ShowActionState != 0)
                 EditGroupIndicator.ClearCache();
 
             View.Document.Clear();
@@ -1547,7 +1548,7 @@ namespace ActionEnumeration
         /// </summary>
         private void OnViewMouseMove(object sender, MouseEventArgs e)
         {
-            if (CurrentFile == null) return;
+            if (ActiveBowTieCaseFile == null) return;
             if (_incidentDiagram == null) { return; }
 
             Grid.ClearHoverHighlights();
@@ -2094,7 +2095,7 @@ namespace ActionEnumeration
 
         private void UpdateShowAllTimelineActorsToolTip()
         {
-            BowTieCaseFile currentFile = CurrentFile;
+            BowTieCaseFile currentFile = ActiveBowTieCaseFile;
             if (currentFile == null) return;
 
             string toolTip = currentFile.ToTerm(DiagramStrings.BscatDiagram_ShowAllTimelineActorMOrOnlyThoseInUse);
