@@ -87,6 +87,14 @@ namespace ActionEnumeration
 
             Config.Inst.CurrentFileChanged += OnCurrentFileChanged;
             Application.Idle += OnApplicationIdle;
+            // Changes that came while the diagram was hidden are caught up when it shows again.
+            VisibleChanged += (sender, e) => { if (Visible) OnActivatedRefresh(sender, e); };
+        }
+
+        /// <summary>While the diagram is not shown, its change handlers only note what to redo.</summary>
+        protected bool IgnoreDiagramChangedEvents
+        {
+            get { return !Visible; }
         }
 
         private static void ReplaceTool(System.Collections.Generic.IList<GoTool> tools, Type replaced, GoTool tool)

@@ -48,6 +48,31 @@ namespace ActionEnumeration
             return item == null ? null : item.Entity;
         }
 
+        /// <summary>Toolbar updates wait while the selection is suspended.</summary>
+        private bool SuspendToolbarUpdates
+        {
+            get { return _selectionSuspended; }
+        }
+
+        /// <summary>True while shapes are being dragged in the view.</summary>
+        private bool IsIndraggingOperation
+        {
+            get { return View.Tool is GoToolDragging; }
+        }
+
+        /// <summary>Before the shapes are rebuilt or the diagram swapped: an edit on them ends.</summary>
+        private void OnDiagramChanging()
+        {
+            EndEditing();
+            IsEditing = false;
+        }
+
+        /// <summary>The display profiles offered for the diagram now shown.</summary>
+        private void UpdateProfileComboFromDiagram()
+        {
+            FillProfileList(ProfileComboBox);
+        }
+
         private static void HideToolStripItem(ToolStripItem item)
         {
             item.Visible = false;

@@ -2088,7 +2088,7 @@ namespace ActionEnumeration
             UpdateShowAllTimelineActorsToolTip();
             if (changed)
             {
-                ResetLayoutCache();
+                Grid.Reset();
                 UpdateDiagram();
             }
         }
