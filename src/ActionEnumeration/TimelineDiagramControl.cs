@@ -315,8 +315,8 @@ namespace ActionEnumeration
                 if (_addColumnHandle != null) _addColumnHandle.Visible = false;
 
                 View.BeginUpdate();
-                Grid.PositionColumnHeaders(View.Document, false, View.DocPosition.X);
-                Grid.PositionRowHeaders(View.Document, false, View.DocPosition.Y);
+                Grid.PositionColumnHeaders(View.Document, false, View.DocPosition.Y);
+                Grid.PositionRowHeaders(View.Document, false, View.DocPosition.X);
                 View.EndUpdate();
             }
         }
@@ -652,9 +652,9 @@ namespace ActionEnumeration
         private void UpdateToolbarFromConfig()
         {
             // exit if no file
-            if (CurrentFile == null) return;
+            if (ActiveBowTieCaseFile == null) return;
 
-            cbtnAddAction.ToolTipText = CurrentFile.ToTerm(StringTable.GetResourceString(252978));
+            cbtnAddAction.ToolTipText = ActiveBowTieCaseFile.ToTerm(StringTable.GetResourceString(252978));
             cbtnShowAnimations.ToolTipText = DiagramStrings.BscatDiagram_EnableAnimations;
             cbtnTooltips.ToolTipText = DiagramStrings.BscatDiagram_ShowTooltips;
             cbtnCopy.ToolTipText = DiagramStrings.BscatDiagram_CopyDiagramToClipboard;
@@ -673,13 +673,13 @@ namespace ActionEnumeration
             cbtnZoomTo100.ToolTipText = DiagramStrings.BscatDiagram_ZoomTo100;
 
 
-            cbtnImportTimelineEventsFromExcel.ToolTipText = CurrentFile.ToTerm(DiagramStrings.TimelineDiagramControl_ImportTimelineEventSListFromExcel);
-            cbtnTimelineActorSShowAllOrJustInUse.ToolTipText = CurrentFile.ToTerm(DiagramStrings.BscatDiagram_ShowAllTimelineActorMOrOnlyThoseInUse);
+            cbtnImportTimelineEventsFromExcel.ToolTipText = ActiveBowTieCaseFile.ToTerm(DiagramStrings.TimelineDiagramControl_ImportTimelineEventSListFromExcel);
+            cbtnTimelineActorSShowAllOrJustInUse.ToolTipText = ActiveBowTieCaseFile.ToTerm(DiagramStrings.BscatDiagram_ShowAllTimelineActorMOrOnlyThoseInUse);
             UpdateShowAllTimelineActorsToolTip();
 
-            _addEventHandle.ToolTipText = string.Format(DiagramStrings.Diagram_AddNew0, CurrentFile.GetTypeDescription(typeof(TimelineEvent)));
-            _addActorHandle.ToolTipText = string.Format(DiagramStrings.Diagram_AddNew0, CurrentFile.GetTypeDescription(typeof(TimelineActor)));
-            _addColumnHandle.ToolTipText = string.Format(DiagramStrings.Diagram_AddNew0, CurrentFile.GetTypeDescription(typeof(TimelineColumn)));
+            _addEventHandle.ToolTipText = string.Format(DiagramStrings.Diagram_AddNew0, ActiveBowTieCaseFile.GetTypeDescription(typeof(TimelineEvent)));
+            _addActorHandle.ToolTipText = string.Format(DiagramStrings.Diagram_AddNew0, ActiveBowTieCaseFile.GetTypeDescription(typeof(TimelineActor)));
+            _addColumnHandle.ToolTipText = string.Format(DiagramStrings.Diagram_AddNew0, ActiveBowTieCaseFile.GetTypeDescription(typeof(TimelineColumn)));
         }
 
         /// <summary>
@@ -700,6 +700,7 @@ namespace ActionEnumeration
                 EnableToolStrip();
             }
             base.OnSelectionChanged();
+            SelectionChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -794,7 +795,7 @@ namespace ActionEnumeration
             string message = "";
             if (ShowingData && Grid.OutOfOrderColumns.Count > 0)
             {
-                message = CurrentFile.ToTerm(DiagramStrings.TimelineDiagram_OneOrMoreTimelineColumnMAreNotInChronologicalOrder);
+                message = ActiveBowTieCaseFile.ToTerm(DiagramStrings.TimelineDiagram_OneOrMoreTimelineColumnMAreNotInChronologicalOrder);
             }
             ShowStatusMessage(StringTable.GetResourceString(279302), message, Color.Red);
         }
@@ -1453,7 +1454,7 @@ namespace ActionEnumeration
             }
 
             // The cache is cleared only when action state is shown.
-            if (CurrentFile.DisplayOptions.ShowActionState != 0)
+            if (ActiveBowTieCaseFile.DisplayOptions.ShowActionState != 0)
                 EditGroupIndicator.ClearCache();
 
             View.Document.Clear();
@@ -1547,7 +1548,7 @@ namespace ActionEnumeration
         /// </summary>
         private void OnViewMouseMove(object sender, MouseEventArgs e)
         {
-            if (CurrentFile == null) return;
+            if (ActiveBowTieCaseFile == null) return;
             if (_incidentDiagram == null) { return; }
 
             Grid.ClearHoverHighlights();
@@ -1884,17 +1885,17 @@ namespace ActionEnumeration
             try
             {
                 Animator.Enabled = false;
-                Grid.PositionColumnHeaders(View.Document, false, 0f);
-                Grid.PositionRowHeaders(View.Document, false, -1e10f);
+                Grid.PositionColumnHeaders(View.Document, false, -1e10f);
+                Grid.PositionRowHeaders(View.Document, false, 0f);
 
                 base.ExportDiagram(title);
 
-                float headerX = 0f;
-                if (ApplicationSettings.Instance.FreezeHeaders) headerX = View.DocPosition.X;
-                Grid.PositionColumnHeaders(View.Document, false, headerX);
                 float headerY = 0f;
                 if (ApplicationSettings.Instance.FreezeHeaders) headerY = View.DocPosition.Y;
-                Grid.PositionRowHeaders(View.Document, false, headerY);
+                Grid.PositionColumnHeaders(View.Document, false, headerY);
+                float headerX = 0f;
+                if (ApplicationSettings.Instance.FreezeHeaders) headerX = View.DocPosition.X;
+                Grid.PositionRowHeaders(View.Document, false, headerX);
             }
             finally
             {
@@ -1914,17 +1915,17 @@ namespace ActionEnumeration
             try
             {
                 Animator.Enabled = false;
-                Grid.PositionColumnHeaders(View.Document, false, 0f);
-                Grid.PositionRowHeaders(View.Document, false, -1e10f);
+                Grid.PositionColumnHeaders(View.Document, false, -1e10f);
+                Grid.PositionRowHeaders(View.Document, false, 0f);
 
                 base.CopyDiagram();
 
-                float headerX = 0f;
-                if (ApplicationSettings.Instance.FreezeHeaders) headerX = View.DocPosition.X;
-                Grid.PositionColumnHeaders(View.Document, false, headerX);
                 float headerY = 0f;
                 if (ApplicationSettings.Instance.FreezeHeaders) headerY = View.DocPosition.Y;
-                Grid.PositionRowHeaders(View.Document, false, headerY);
+                Grid.PositionColumnHeaders(View.Document, false, headerY);
+                float headerX = 0f;
+                if (ApplicationSettings.Instance.FreezeHeaders) headerX = View.DocPosition.X;
+                Grid.PositionRowHeaders(View.Document, false, headerX);
             }
             finally
             {
@@ -2087,14 +2088,14 @@ namespace ActionEnumeration
             UpdateShowAllTimelineActorsToolTip();
             if (changed)
             {
-                ResetLayoutCache();
+                Grid.Reset();
                 UpdateDiagram();
             }
         }
 
         private void UpdateShowAllTimelineActorsToolTip()
         {
-            BowTieCaseFile currentFile = CurrentFile;
+            BowTieCaseFile currentFile = ActiveBowTieCaseFile;
             if (currentFile == null) return;
 
             string toolTip = currentFile.ToTerm(DiagramStrings.BscatDiagram_ShowAllTimelineActorMOrOnlyThoseInUse);
