@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Tordaza.Windows.Forms;
 using System.Drawing;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Data.Delegates;
 using Tordaza.BowTieXP.Data.UI;
 using Microsoft.Win32;
 

@@ -7,7 +7,6 @@ namespace ActionEnumeration
     using global::Tordaza.BowTieXP.Data;
     using global::Tordaza.BowTieXP.Data.UI;
     using global::Tordaza.Windows.Forms;
-    using global::Tordaza.Windows.Forms.Excel;
 
     /// <summary>
     /// The soob matrix values editor.

@@ -15,6 +15,7 @@ namespace ActionEnumeration
     public sealed partial class BowTieTreeControl : UserControl, IBowTieDockableControl, IEntitySelector
     {
         private static BowTieTreeControl singleton = null;
+        private bool isOpen;
         private ToolStrip[] toolStrips;
         private ContextMenuStrip listContextMenu;
         private ToolStripMenuItem goToDefinitionItem;

@@ -136,7 +136,7 @@ namespace ActionEnumeration
             EntitySelectionContext selContext = new EntitySelectionContext();
 			foreach (Entity e in entityList)
 			{
-				if (list != null) selContext.Add(e, list, list);
+				if (list != null) selContext.Add(e, list);
 				else selContext.Add(e);
 			}
 			return selContext;

@@ -12,7 +12,7 @@ namespace Tordaza.BowTieXP.Data
 	/// followed by the Y label code (1, 2, ...), e.g. "C2" for the third column, second row.
 	/// A matrix without a name is not in use.
 	/// </summary>
-	public class RiskMatrixData
+	public partial class RiskMatrixData
 	{
 		/// <summary>
 		/// One cell: the index of its category in Categories, and an optional code shown instead

@@ -473,6 +473,24 @@ namespace Tordaza.Windows.Forms
             Invalidate();
         }
 
+        /// <summary>The columns in the order they are shown.</summary>
+        public ClvColumnHeader[] GetColumnsInCurrentDisplayOrder()
+        {
+            return displayOrder.ToArray();
+        }
+
+        /// <summary>Shows at display position i the column now shown at position order[i].</summary>
+        public void ReorderColumnDisplayOrder(int[] order)
+        {
+            List<ClvColumnHeader> shown = new List<ClvColumnHeader>(displayOrder);
+            displayOrder.Clear();
+            foreach (int i in order) displayOrder.Add(shown[i]);
+            foreach (ClvColumnHeader column in shown)
+                if (!displayOrder.Contains(column)) displayOrder.Add(column);
+            LayoutHostedControls();
+            Invalidate();
+        }
+
         /// <summary>Sets every column's width to its widest cell.</summary>
         public void AutoSizeColumnWidths(bool includeHeader)
         {
