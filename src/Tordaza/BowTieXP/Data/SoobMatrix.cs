@@ -11,7 +11,7 @@ namespace Tordaza.BowTieXP.Data
     /// filled cell.
     /// </summary>
     [TypeDescription("SIMOPS Matrix", "SIMOPS Matrices", "Mtx.")]
-    public class SoobMatrix : Entity, IHasCode
+    public partial class SoobMatrix : Entity, IHasCode
     {
         /// <summary>
         /// The kinds of rows a matrix has; they combine.
