@@ -108,7 +108,7 @@ namespace ActionEnumeration
 		private void HandleReportRequest(object sender, UnplacedItemsPad.ListViewEventArgs e)
 		{
 			var report = new ScrapBookSpreadsheetReport(Config.Inst.CurrentFile);
-			report.SourceListView = e.SourceListView;
+			report.SourceListView = e.ListView;
 			report.GenerateReport();
 		}
 

@@ -85,7 +85,7 @@ this.itemContextMenu.Opening += new System.ComponentModel.CancelEventHandler(thi
 // 
 this.clearMenuItem.Name = "menuItemNew";
 resources.ApplyResources(this.clearMenuItem, "menuItemNew");
-this.clearMenuItem.Click += new System.EventHandler(this.OnClearMenuItemClick);
+this.clearMenuItem.Click += new System.EventHandler(this.OnClearAllClick);
 // 
 // firstSeparator
 // 
@@ -242,7 +242,7 @@ this.exportButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.
 resources.ApplyResources(this.exportButton, "btnImage");
 this.exportButton.Name = "btnImage";
 this.exportButton.Tag = "Copy to clipboard";
-this.exportButton.Click += new System.EventHandler(this.OnExportButtonClick);
+this.exportButton.Click += new System.EventHandler(this.OnExportClick);
 // 
 // copyButton
 // 

@@ -29,6 +29,8 @@ namespace ActionEnumeration
         private BowTieCaseFile caseFile = null;
         private bool isOpen = true;
         private bool pendingOpenRefresh = false;
+        private ItemDragEventHandler itemDrag;
+        private ListChangedEventHandler itemFilter;
         private bool autoFixResolvingErrors = true;
         private bool autoFixMissingLinks = false;
         private bool readOnlyFlag = false;
