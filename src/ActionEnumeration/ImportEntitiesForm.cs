@@ -140,7 +140,7 @@ namespace ActionEnumeration
 			}
 			else
 			{
-				root = CaseFileTreePanel.BuildTree(this.caseFile);
+				root = CaseFileTreePanel.BuildCaseFileTree(this.caseFile, false);
 				this.RemoveExcludedItems(root.Items);
 				this.PrepareItem(root, 1);
 			}
