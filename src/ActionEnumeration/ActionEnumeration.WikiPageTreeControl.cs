@@ -62,7 +62,7 @@ namespace ActionEnumeration
         }
 
         #region Properties
-		public override int SortOrder
+		public override int DisplayOrder
 		{
 			get { return (0); }
 		}
@@ -96,7 +96,7 @@ namespace ActionEnumeration
 
 		#region Inherited methods
 
-		protected override void SetupColumns()
+		protected override void InitializeColumns()
 		{
 			m_lvDetail.Items.Clear();
 			m_lvDetail.Columns.Clear();

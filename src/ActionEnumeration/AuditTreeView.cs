@@ -46,7 +46,7 @@ namespace ActionEnumeration
 
 		#region | Public Properties |
 
-		public override int MaxDepth
+		public override int DisplayOrder
 		{
 			get { return 7; }
 		}
@@ -56,7 +56,7 @@ namespace ActionEnumeration
 			get { return StringTable.GetResourceString(185905); }
 		}
 
-		public override BowTieCaseFile.LicenseEnum LicenseType
+		public override BowTieCaseFile.LicenseEnum RequiredLicense
 		{
 			get { return BowTieCaseFile.LicenseEnum.Audit; }
 		}
@@ -76,7 +76,7 @@ namespace ActionEnumeration
 
 		#region | Protected Methods |
 
-		protected override void SetupColumns()
+		protected override void InitializeColumns()
 		{
 			if (_clipboard != null) _clipboard.Clear();
 

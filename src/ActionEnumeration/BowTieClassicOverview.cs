@@ -37,7 +37,7 @@ namespace ActionEnumeration
         }
 
         //----------
-        public override int SortIndex 
+        public override int DisplayOrder 
         {
             get { return (-1); }
         }
@@ -50,7 +50,7 @@ namespace ActionEnumeration
             }
         }
         //----------
-        public override BowTieCaseFile.LicenseEnum License
+        public override BowTieCaseFile.LicenseEnum RequiredLicense
         {
             get { return (BowTieCaseFile.LicenseEnum.BowTieXP); }
         }
@@ -140,7 +140,7 @@ namespace ActionEnumeration
             return (g);
         }
 
-        protected override void PopulateItems()
+        protected override void PopulateTree()
         {
             // With no case file, nothing is loaded and the header texts keep whatever they held
             // before.
@@ -169,7 +169,7 @@ namespace ActionEnumeration
         //----------
         //----------
         //--expand the top level nodes
-        public override void ExpandAll()
+        public override void CollapseAll()
         {
             // Only items in the root collection are expanded; the recursive overload collapses
             // every deeper level, so each group shows just its direct children.

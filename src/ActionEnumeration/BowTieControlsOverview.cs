@@ -22,7 +22,7 @@ namespace ActionEnumeration
 			TvwHighlightableEntityTypes = new[] { typeof(BowTieControl), typeof(EscalationFactor), typeof(Consequence), typeof(Threat), typeof(Hazard), typeof(BowTieGroup), typeof(Part) };
         }
 
-		public override int SortOrder
+		public override int DisplayOrder
 		{
 			get
 			{
@@ -31,7 +31,7 @@ namespace ActionEnumeration
 		}
 
 		public override string Title { get { return OverviewStrings.BowTieControlsOverview_Title; } }
-		public override BowTieCaseFile.LicenseEnum License { get { return BowTieCaseFile.LicenseEnum.BowTieXP; } }
+		public override BowTieCaseFile.LicenseEnum RequiredLicense { get { return BowTieCaseFile.LicenseEnum.BowTieXP; } }
         public override TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
         {
             get
@@ -44,7 +44,7 @@ namespace ActionEnumeration
             }
         }
 
-        protected override void RebuildTree()
+        protected override void InitializeColumns()
 		{
 			this.clvAll.Items.Clear();
 			this.clvAll.Columns.Clear();
@@ -326,7 +326,7 @@ namespace ActionEnumeration
 				if (args.Collection.Count == 1)
 				{
 					this.clvAll.BeginUpdate();
-					RebuildTree();
+					InitializeColumns();
 					this.clvAll.EndUpdate();
 				}
 			}
@@ -341,14 +341,14 @@ namespace ActionEnumeration
 				if (args.Collection.Count == 0)
 				{
 					this.clvAll.BeginUpdate();
-					RebuildTree();
+					InitializeColumns();
 					this.clvAll.EndUpdate();
 				}
 			}
 			base.OnEntityDeleted(sender, args);
 		}
 
-		protected override List<Entity> GetTreeSelectedEntities()
+		protected override List<Entity> GetSelectedEntities()
 		{
 			List<Entity> selectedEntities = new List<Entity>();
 			this.SelectedItems(this.clvAll.Items, selectedEntities);

@@ -49,9 +49,9 @@ namespace ActionEnumeration
 
         #region Overrides
 
-        public override int DisplayPriority => 0;
+        public override int DisplayOrder => 0;
 
-        public override string OverviewTitle => OverviewStrings.BowTieIncidentRelationsOverview_BowTieLinkedElementsInIncidentM;
+        public override string Title => OverviewStrings.BowTieIncidentRelationsOverview_BowTieLinkedElementsInIncidentM;
 
         public override BowTieCaseFile.LicenseEnum RequiredLicense => BowTieCaseFile.LicenseEnum.BowTieXPAndIncidentXP;
 
@@ -74,7 +74,7 @@ namespace ActionEnumeration
 
         #region Methods
 
-        protected override void BuildColumns()
+        protected override void InitializeColumns()
         {
             lsvResult.Items.Clear();
 
@@ -117,10 +117,10 @@ namespace ActionEnumeration
             //Set recursive sorting
             lsvResult.UseRecursiveSortForColumnClicks = true;
 
-            OnColumnsBuilt();
+            ApplyColumnTerms();
         }
 
-        protected override void OnColumnsBuilt()
+        protected override void ApplyColumnTerms()
         {
             //Do Nothing
         }
@@ -147,7 +147,7 @@ namespace ActionEnumeration
         /// removes what no longer does, so the tree is reconciled rather than rebuilt. The
         /// registers must be filled before sections 2 and 4, which read them.
         /// </summary>
-        protected override void RefreshTree()
+        protected override void PopulateTree()
         {
             if (CaseFile == null)
                 return;

@@ -39,7 +39,7 @@ namespace ActionEnumeration
 
         public override int DisplayOrder { get { return 0; } }
 
-        public override string DisplayName
+        public override string Title
         {
             get
             {
@@ -106,7 +106,7 @@ namespace ActionEnumeration
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
             lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.Date;
-            FitColumnWidths();
+            ResizeColumns();
             cFirstPopulate = true;
         }
 
@@ -122,7 +122,7 @@ namespace ActionEnumeration
             }
         }
 
-        protected override void FitColumnWidths()
+        protected override void ResizeColumns()
         {
             this.clvMain.AutoSizeColumnWidths(true);
 
@@ -231,7 +231,7 @@ namespace ActionEnumeration
             else
                 this.miCompletedRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumCompletedActions.ToString()) + this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_completed_action);
 
-            this.FitColumnWidths();
+            this.ResizeColumns();
             // The default sort runs only on the first populate after InitializeColumns. Later
             // refreshes keep the sort the user picked.
             if (cFirstPopulate)
@@ -249,7 +249,7 @@ namespace ActionEnumeration
 
         }
 
-        public override void ExpandAllItems()
+        public override void CollapseAll()
         {
             foreach (var lItem in this.clvMain.Items)
             {

@@ -47,7 +47,7 @@ namespace ActionEnumeration
             this._rae = new RiskMatrixColumnManager(this, this.lastColumnIndex);
         }
 
-        public override int InitialExpandDepth
+        public override int DisplayOrder
         {
             get
             {
@@ -55,7 +55,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string RegisterLabel
+        public override string Title
         {
             get
             {
@@ -63,7 +63,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override BowTieCaseFile.LicenseEnum LicenseType
+        public override BowTieCaseFile.LicenseEnum RequiredLicense
         {
             get
             {
@@ -87,7 +87,7 @@ namespace ActionEnumeration
             }
         }
 
-        protected override void RebuildColumns()
+        protected override void InitializeColumns()
         {
             // Items and both lookup maps are reset together, because RefreshTree reuses merged
             // rows found through _hashKeyToChildNode.
@@ -177,7 +177,7 @@ namespace ActionEnumeration
             base.HighLightOrgUnitNodes = highLightOrgUnitNodes;
         }
 
-        protected override void RefreshTree()
+        protected override void PopulateTree()
         {
             if (this.bowTieCaseFile == null)
             {
@@ -308,7 +308,7 @@ namespace ActionEnumeration
             }
         }
 
-        protected override void HandleNodeClick(object sender, EventArgs e)
+        protected override void OnEntityClicked(object sender, EventArgs e)
         {
             if (sender != null)
             {
@@ -319,7 +319,7 @@ namespace ActionEnumeration
                 {
                     this.ShowEntityInRegister(sender);
                 }
-                base.HandleNodeClick(sender, e);
+                base.OnEntityClicked(sender, e);
             }
         }
 

@@ -31,12 +31,12 @@ namespace ActionEnumeration
         #endregion /Declarations and Initialization
 
         #region Properties
-        public override int Priority
+        public override int DisplayOrder
         {
             get { return 0; }
         }
 
-        public override string FactorRegisterLabel
+        public override string Title
         {
             get { return OverviewStrings.EscalationFactorsOverview_EscalationFactorMRegisterLabelsUsed; }
         }
@@ -141,7 +141,7 @@ namespace ActionEnumeration
             // This is null when there is no audit context, which leaves nothing highlighted.
             HighLightOrgUnitNodes = list;
         }
-        protected override void LoadItems()
+        protected override void PopulateTree()
         {
 
             // Without an audit context nothing is loaded, and the column headers keep their
@@ -282,7 +282,7 @@ namespace ActionEnumeration
             item2.Expanded = false;
         }
 
-        protected override void OnEntityActivated(object entityObj, EventArgs e)
+        protected override void OnEntityClicked(object entityObj, EventArgs e)
         {
             if (entityObj != null)
             {
@@ -295,7 +295,7 @@ namespace ActionEnumeration
                     ActivateBarrier(entityObj);
                 }
 
-                base.OnEntityActivated(entityObj, e);
+                base.OnEntityClicked(entityObj, e);
             }
         }
         protected override List<ts.Entity> GetSelectedEntities()

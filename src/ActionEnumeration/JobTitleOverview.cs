@@ -45,7 +45,7 @@ namespace ActionEnumeration {
 		}
 		#endregion
 		#region Protected
-		public override int SortOrder {
+		public override int DisplayOrder {
 			get {
 				return 0;
 			}
@@ -71,7 +71,7 @@ namespace ActionEnumeration {
 				return tvwfltlc;
 			}
 		}
-		protected override void BuildColumns() {
+		protected override void InitializeColumns() {
 			// Clear the ClusterListView
 			clvView.Items.Clear();
 			clvView.Columns.Clear();
@@ -103,7 +103,7 @@ namespace ActionEnumeration {
 		/// <summary>
 		/// RefreshTree
 		/// </summary>
-		protected override void RefreshTree() {
+		protected override void PopulateTree() {
 			// Returns before SuspendDisplay so that suspend and resume stay paired.
 			if(AuditContext == null) {
 				return;
@@ -152,9 +152,9 @@ namespace ActionEnumeration {
 			}
 		}
 		/// <summary>
-		/// OnItemChanged
+		/// OnEntityChanged
 		/// </summary>
-		protected override void OnItemChanged(object sender, EventArgs e) {
+		protected override void OnEntityChanged(object sender, EventArgs e) {
 			// A null sender is ignored, including the base handling. Any other sender must be an
 			// Entity or the cast throws.
 			if(sender != null) {
@@ -164,7 +164,7 @@ namespace ActionEnumeration {
 					_OnEntity_ControlInvalidated(sender);
 				}
 				// Still here
-				base.OnItemChanged(sender, e);
+				base.OnEntityChanged(sender, e);
 			}
 		}
 		#endregion

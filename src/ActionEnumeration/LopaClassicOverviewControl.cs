@@ -55,14 +55,14 @@ namespace ActionEnumeration
             var col5 = c94a38ab1e3f922b4cef0d040df515b6a.Columns.Add("", 100, ContentAlignment.MiddleRight);
 
             c35e18ac4c9aeec46a3919bf6f7d9b24f();
-            ResizeFirstColumn();
+            ResizeColumns();
         }
 
         /// <summary>
         /// The width left after a 30 px margin, six 100 px slots and another 300 px, but never
         /// below 300. A 1500 px list gives 1500 - 30 - 600 - 300 = 570.
         /// </summary>
-        protected override void ResizeFirstColumn()
+        protected override void ResizeColumns()
         {
             int fixedColumnsWidth = 100;
             int width = c94a38ab1e3f922b4cef0d040df515b6a.Width - 30 - 6 * fixedColumnsWidth;
@@ -99,7 +99,7 @@ namespace ActionEnumeration
         /// Bails out with no case file, so the gap formats keep their last values. Headers and gap
         /// formats are set before any group is added because AddScenarioItem reads them.
         /// </summary>
-        protected override void PopulateView()
+        protected override void PopulateTree()
         {
             if (cbfdf20dccf6fb1aebd10d498ac49804b == null)
                 return;
@@ -123,7 +123,7 @@ namespace ActionEnumeration
             cc31e3ce5311cfb27e260f8e927558868();
         }
 
-        public override void cf2af71de434b0bfd97ec896f9bafacf0()
+        public override void CollapseAll()
         {
             foreach (var item in c94a38ab1e3f922b4cef0d040df515b6a.Items)
                 ExpandItem(item);

@@ -49,7 +49,7 @@ namespace ActionEnumeration {
 			}
 		}
 
-		protected override void  InitializeTree() {
+		protected override void  InitializeColumns() {
 			containerListView.Items.Clear();
 			containerListView.Columns.Clear();
 			containerListView.ShowTreeLines = true;

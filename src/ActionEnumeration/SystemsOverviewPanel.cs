@@ -49,7 +49,7 @@ namespace ActionEnumeration
 					};
 		}
 		
-		public override int SortIndex
+		public override int DisplayOrder
 		{
 			get
 			{
@@ -72,7 +72,7 @@ namespace ActionEnumeration
 			}
 		}
 		
-		public override BowTieCaseFile.LicenseEnum License
+		public override BowTieCaseFile.LicenseEnum RequiredLicense
 		{
 			get
 			{
@@ -94,7 +94,7 @@ namespace ActionEnumeration
 			}
 		}
 		
-		protected override void ResetView()
+		protected override void InitializeColumns()
 		{
 			
 				if (this.ItemCache != null)

@@ -81,7 +81,7 @@ namespace ActionEnumeration
 
         #region Methods
 
-        protected override void ResetTree()
+        protected override void InitializeColumns()
         {
             tvLineBowTie.Items.Clear();
             tvLineBowTie.Columns.Clear();
@@ -116,11 +116,11 @@ namespace ActionEnumeration
                     c.SortDataType = SortDataType.String;
                 }
             }
-            ResizeFirstColumn();
+            ResizeColumns();
             tvLineBowTie.AutoSizeLastColumn = true;
 
         }
-        protected override void ResizeFirstColumn()
+        protected override void ResizeColumns()
         {
             // The first column takes half the width left after 30 pixels, with a minimum of 500. A
             // width of 1230 gives 600, and 900 gives 435, which is raised to 500.
@@ -163,7 +163,7 @@ namespace ActionEnumeration
         /// <summary>
         /// The headers are set each refresh because their text goes through the case file's ToTerm.
         /// </summary>
-        protected override void RefreshTree()
+        protected override void PopulateTree()
         {
             if (_BowtieCaseFile == null) return;
             ApplyOrgUnitFilter();
@@ -316,7 +316,7 @@ namespace ActionEnumeration
             }
         }
 
-        protected override List<Entity> CollectSelectedEntities()
+        protected override List<Entity> GetEntitiesForActions()
         {
             List<Entity> selectedentities = new List<Entity>();
             AddSelectedClvItemsToList(tvLineBowTie.Items, selectedentities);
