@@ -80,24 +80,24 @@ namespace ActionEnumeration
 		{
 			if (_clipboard != null) _clipboard.Clear();
 
-			clvAudits.Items.Clear();
-			clvAudits.Columns.Clear();
+			ListView.Items.Clear();
+			ListView.Columns.Clear();
 
-			clvAudits.ShowRootTreeLines = true;
-			clvAudits.ShowTreeLines = true;
+			ListView.ShowRootTreeLines = true;
+			ListView.ShowTreeLines = true;
 
 			// Column order matters. PopulateTree sets the header text and LoadQuestion fills
 			// SubItems[1] to [5] by these indices.
-			ClvColumnHeader chNameHeader = clvAudits.Columns.Add("", 500);
-			ClvColumnHeader chControlsHeader = clvAudits.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chNameHeader = ListView.Columns.Add("", 500);
+			ClvColumnHeader chControlsHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
 			chControlsHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chMeasurementsHeader = clvAudits.Columns.Add("", 150, HorizontalAlignment.Center);
+			ClvColumnHeader chMeasurementsHeader = ListView.Columns.Add("", 150, HorizontalAlignment.Center);
 			chMeasurementsHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chActivityHeader = clvAudits.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chActivityHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
 			chActivityHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chQuestionnairesHeader = clvAudits.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chQuestionnairesHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
 			chQuestionnairesHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chResultHeader = clvAudits.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chResultHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
 		}
 
 		protected override void PopulateTree()
@@ -108,19 +108,19 @@ namespace ActionEnumeration
 			BeginUpdate();
 			TurnOffLiveUpdate();
 
-			clvAudits.Columns[0].Text = AuditContext.ToTerm(StringTable.GetResourceString(33620));
-			clvAudits.Columns[1].Text = AuditContext.ToTerm(StringTable.GetResourceString(185950));
-			clvAudits.Columns[2].Text = AuditContext.ToTerm(StringTable.GetResourceString(185997));
-			clvAudits.Columns[3].Text = AuditContext.ToTerm(StringTable.GetResourceString(186064));
-			clvAudits.Columns[4].Text = AuditContext.ToTerm(StringTable.GetResourceString(186113));
-			clvAudits.Columns[5].Text = AuditContext.ToTerm(StringTable.GetResourceString(186168));
+			ListView.Columns[0].Text = AuditContext.ToTerm(StringTable.GetResourceString(33620));
+			ListView.Columns[1].Text = AuditContext.ToTerm(StringTable.GetResourceString(185950));
+			ListView.Columns[2].Text = AuditContext.ToTerm(StringTable.GetResourceString(185997));
+			ListView.Columns[3].Text = AuditContext.ToTerm(StringTable.GetResourceString(186064));
+			ListView.Columns[4].Text = AuditContext.ToTerm(StringTable.GetResourceString(186113));
+			ListView.Columns[5].Text = AuditContext.ToTerm(StringTable.GetResourceString(186168));
 
 			foreach (Audit thisAudit in AuditContext.Audits.Audits)
 			{
 				LoadAudit(thisAudit);
 			}
 
-			InitializeClvItemCollectionExpanded(clvAudits.Items);
+			InitializeClvItemCollectionExpanded(ListView.Items);
 
 			EndUpdate();
 		}

@@ -72,15 +72,15 @@ namespace ActionEnumeration
         //--use the infrastructure for.  it clears the items directly
         protected override void InitializeColumns()
         {
-            this.treeView.Items.Clear();
+            this.ListView.Items.Clear();
             //--turn the tree lines on here as default
-            this.treeView.Columns.Clear();
-            treeView.ShowTreeLines = true;
-            treeView.ShowRootTreeLines = true;
+            this.ListView.Columns.Clear();
+            ListView.ShowTreeLines = true;
+            ListView.ShowRootTreeLines = true;
             //------------ add the columns ---------------
             //--this is where the columns are set for the ClassicOverview
             //--position 0
-            ClvColumnHeader colSpace = this.treeView.Columns.Add("", 500);
+            ClvColumnHeader colSpace = this.ListView.Columns.Add("", 500);
             //--position 1 and 2
             tvwFilter.UpdateMatrixFlags();
             // The three columns added next are addressed everywhere as ColumnEndIndex, +1 and +2,
@@ -88,11 +88,11 @@ namespace ActionEnumeration
             // category, build phase, description.
             tvwFilter.AddColumnHeaders();
             //--position = 3, but calc it as it can move.  it should be right after the attention
-            ClvColumnHeader colIcon = this.treeView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
+            ClvColumnHeader colIcon = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
             //--position = 4
-            this.treeView.Columns.Add("", 150, ContentAlignment.MiddleLeft);
+            this.ListView.Columns.Add("", 150, ContentAlignment.MiddleLeft);
             //--position = 5, but it is resized in local resize
-            this.treeView.Columns.Add("", 800, ContentAlignment.MiddleLeft);
+            this.ListView.Columns.Add("", 800, ContentAlignment.MiddleLeft);
             //------------ color them ------------------
             SetHeaderColumnColors();
             // Column 0 gets the tree width minus 30 minus 95 per enabled matrix, with a floor of
@@ -111,19 +111,19 @@ namespace ActionEnumeration
             //--select status has a fixed width
             int colStatus_Width = 95;
             //--set the selection width which takes into account the "rest of the columns" and the amount allocated to the minimum space left over
-            int colSelection_Width = this.treeView.Width - 30 - (colStatus_Width * tvwFilter.EnabledMatrixCount);
+            int colSelection_Width = this.ListView.Width - 30 - (colStatus_Width * tvwFilter.EnabledMatrixCount);
             //--when things get small, we keep shifting the widths, so we limit this by pushing them to the minimum allowable
             if (colSelection_Width < 400) colSelection_Width = 400;
             //--set the values
-            this.treeView.Columns[0].Width = colSelection_Width;
+            this.ListView.Columns[0].Width = colSelection_Width;
             //--now set all the matrix widths
             tvwFilter.SetColumnWidth(colStatus_Width);
             //--now set the rest
-            this.treeView.Columns[tvwFilter.ColumnEndIndex].Width = colStatus_Width;
+            this.ListView.Columns[tvwFilter.ColumnEndIndex].Width = colStatus_Width;
             // The category, build phase and description columns all get the same fixed width as
             // the matrix columns.
-            this.treeView.Columns[tvwFilter.ColumnEndIndex + 1].Width = colStatus_Width;
-            this.treeView.Columns[tvwFilter.ColumnEndIndex + 2].Width = colStatus_Width;
+            this.ListView.Columns[tvwFilter.ColumnEndIndex + 1].Width = colStatus_Width;
+            this.ListView.Columns[tvwFilter.ColumnEndIndex + 2].Width = colStatus_Width;
         }
         //----------
         //this gets the list of orgunits to do the highlighting on the top level
@@ -153,16 +153,16 @@ namespace ActionEnumeration
             //--Setup the matrix headers
             tvwFilter.SetColumnTitles();
             //--this is where the columns are set for the ClassicOverview
-            treeView.Columns[tvwFilter.ColumnEndIndex].Text = AuditContext.ToTerm(OverviewStrings.ClassicOverview_ColumnCaption);
+            ListView.Columns[tvwFilter.ColumnEndIndex].Text = AuditContext.ToTerm(OverviewStrings.ClassicOverview_ColumnCaption);
             // This header sits over the column that holds BuildPhase on hazard rows.
-            treeView.Columns[tvwFilter.ColumnEndIndex + 1].Text = AuditContext.ToTerm(StringTable.GetResourceString(185761));
-            treeView.Columns[tvwFilter.ColumnEndIndex + 2].Text = AuditContext.ToTerm(OverviewStrings.ClassicOverview_Description);
+            ListView.Columns[tvwFilter.ColumnEndIndex + 1].Text = AuditContext.ToTerm(StringTable.GetResourceString(185761));
+            ListView.Columns[tvwFilter.ColumnEndIndex + 2].Text = AuditContext.ToTerm(OverviewStrings.ClassicOverview_Description);
             
                 //------------ load -------------
             foreach (BowTieGroup bowTieGroup in AuditContext.BowTieGroupContainer.BowTieGroups)
                 LoadBowTieGroup(bowTieGroup);
             //--now order the bloody thing
-            ClvSort(treeView.Items);
+            ClvSort(ListView.Items);
             // This runs after the sort, so it works on the final node order.
             LocalFormatSortedNodes();
         } //--eom: populate items
@@ -173,7 +173,7 @@ namespace ActionEnumeration
         {
             // Only items in the root collection are expanded; the recursive overload collapses
             // every deeper level, so each group shows just its direct children.
-            using (IEnumerator<ClvItem> cv = treeView.Items.GetEnumerator())
+            using (IEnumerator<ClvItem> cv = ListView.Items.GetEnumerator())
             { while (cv.MoveNext()) ExpandAll(cv.Current); } //--go get on
         } //--eom: expand all
         //----------
@@ -182,7 +182,7 @@ namespace ActionEnumeration
         private void ExpandAll(ClvItem cvi)
         {
             //--first part...expand the top level items, collapse the rest
-            if (treeView.Items.IndexOf(cvi) >= 0) cvi.Expanded = true;
+            if (ListView.Items.IndexOf(cvi) >= 0) cvi.Expanded = true;
             else cvi.Expanded = false;
             //--now do the kiddo nodes
             foreach (ClvItem cv in cvi.Items) ExpandAll(cv);

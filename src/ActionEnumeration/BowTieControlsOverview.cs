@@ -46,39 +46,39 @@ namespace ActionEnumeration
 
         protected override void InitializeColumns()
 		{
-			this.clvAll.Items.Clear();
-			this.clvAll.Columns.Clear();
+			this.ListView.Items.Clear();
+			this.ListView.Columns.Clear();
 			this._rows = new Dictionary<string, ClvItem>();
 
 			this._names = new Dictionary<string, List<BowTieControl>>();
 
-			this.clvAll.ShowTreeLines = true;
-			this.clvAll.ShowRootTreeLines = true;
+			this.ListView.ShowTreeLines = true;
+			this.ListView.ShowRootTreeLines = true;
 			// Builds 12 columns, indices 0 to 11. PopulateTree and ShowProperties write captions
 			// and SubItems up to index 11, so the count and order must match.
-			var c = this.clvAll.Columns.Add("", 500);
+			var c = this.ListView.Columns.Add("", 500);
 			c.SortDataType = SortDataType.String;
-            c = this.clvAll.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            c = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             c.SortDataType = SortDataType.Integer;
-            c = this.clvAll.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            c = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             c.SortDataType = SortDataType.String;
-            c = this.clvAll.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            c = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
 			c.SortDataType = SortDataType.String;
-            c = this.clvAll.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            c = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             c.SortDataType = SortDataType.String;
-            c = this.clvAll.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            c = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             c.SortDataType = SortDataType.String;
-            c = this.clvAll.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            c = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             c.SortDataType = SortDataType.String;
-            c = this.clvAll.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            c = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             c.SortDataType = SortDataType.String;
-            c = this.clvAll.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            c = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             c.SortDataType = SortDataType.String;
-            c = this.clvAll.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            c = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             c.SortDataType = SortDataType.String;
-            c = this.clvAll.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            c = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             c.SortDataType = SortDataType.String;
-            c = this.clvAll.Columns.Add("", 800, ContentAlignment.MiddleLeft);
+            c = this.ListView.Columns.Add("", 800, ContentAlignment.MiddleLeft);
             c.SortDataType = SortDataType.String;
 
 			ResizeColumns();
@@ -89,20 +89,20 @@ namespace ActionEnumeration
 			int w2 = 200;
 			// Example: a 2000-pixel list gives 2000 - 30 - 1200 = 770; a 1500-pixel list gives
 			// 270, which is raised to 600. Column 11 keeps the width set in RebuildTree.
-			int w1 = this.clvAll.Width - 30 - w2 * 6;
+			int w1 = this.ListView.Width - 30 - w2 * 6;
 			if(w1<600)
 				w1 = 600;
-			this.clvAll.Columns[0].Width = w1;
-			this.clvAll.Columns[1].Width = 150;
-			this.clvAll.Columns[2].Width = w2;
-			this.clvAll.Columns[3].Width = w2;
-			this.clvAll.Columns[4].Width = w2;
-			this.clvAll.Columns[5].Width = w2;
-			this.clvAll.Columns[6].Width = w2;
-			this.clvAll.Columns[7].Width = w2;
-			this.clvAll.Columns[8].Width = w2;
-			this.clvAll.Columns[9].Width = w2;
-			this.clvAll.Columns[10].Width = w2;
+			this.ListView.Columns[0].Width = w1;
+			this.ListView.Columns[1].Width = 150;
+			this.ListView.Columns[2].Width = w2;
+			this.ListView.Columns[3].Width = w2;
+			this.ListView.Columns[4].Width = w2;
+			this.ListView.Columns[5].Width = w2;
+			this.ListView.Columns[6].Width = w2;
+			this.ListView.Columns[7].Width = w2;
+			this.ListView.Columns[8].Width = w2;
+			this.ListView.Columns[9].Width = w2;
+			this.ListView.Columns[10].Width = w2;
         }
 
         /// <summary>
@@ -151,23 +151,23 @@ namespace ActionEnumeration
             SetBowTieToBeHighLighted();
 
             if (this.AuditContext.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.Text)
-				this.clvAll.Columns[0].Text = this.AuditContext.ToTerm(OverviewStrings.BowTieControlsOverview_BowTieControlSGroupedByTextLabel);
+				this.ListView.Columns[0].Text = this.AuditContext.ToTerm(OverviewStrings.BowTieControlsOverview_BowTieControlSGroupedByTextLabel);
 			else if(this.AuditContext.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.CodeOnly)
-				this.clvAll.Columns[0].Text = this.AuditContext.ToTerm(OverviewStrings.BowTieControlsOverview_BowTieControlSGroupedByBowTieControlPCode);
+				this.ListView.Columns[0].Text = this.AuditContext.ToTerm(OverviewStrings.BowTieControlsOverview_BowTieControlSGroupedByBowTieControlPCode);
 			else if(this.AuditContext.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.NameOnly)
-				this.clvAll.Columns[0].Text = this.AuditContext.ToTerm(OverviewStrings.BowTieControlsOverview_BowTieControlSGroupedByBowTieControlPName);
+				this.ListView.Columns[0].Text = this.AuditContext.ToTerm(OverviewStrings.BowTieControlsOverview_BowTieControlSGroupedByBowTieControlPName);
 
-            this.clvAll.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
-            this.clvAll.Columns[2].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185096));
-			this.clvAll.Columns[3].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185141));
-			this.clvAll.Columns[4].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185204));
-			this.clvAll.Columns[5].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185263));
-			this.clvAll.Columns[6].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185322));
-			this.clvAll.Columns[7].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185369));
-			this.clvAll.Columns[8].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185420));
-			this.clvAll.Columns[9].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185473));
-			this.clvAll.Columns[10].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185522));
-			this.clvAll.Columns[11].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185601));
+            this.ListView.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
+            this.ListView.Columns[2].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185096));
+			this.ListView.Columns[3].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185141));
+			this.ListView.Columns[4].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185204));
+			this.ListView.Columns[5].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185263));
+			this.ListView.Columns[6].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185322));
+			this.ListView.Columns[7].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185369));
+			this.ListView.Columns[8].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185420));
+			this.ListView.Columns[9].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185473));
+			this.ListView.Columns[10].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185522));
+			this.ListView.Columns[11].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185601));
 			PrepareItems();
 
 			// The register refills both list and _names; the dictionary is cleared first so keys
@@ -184,7 +184,7 @@ namespace ActionEnumeration
             // ----
 
             List<ClvItem> remove = new List<ClvItem>();
-            foreach (ClvItem item in this.clvAll.Items)
+            foreach (ClvItem item in this.ListView.Items)
             {
                 // Only top-level rows are visited; each has its register key as Tag, and _rows
                 // must lose the key together with the row, or GetInstance would return a deleted
@@ -242,7 +242,7 @@ namespace ActionEnumeration
 					this.FillPath(row, path, 0);
 				}
 			}
-			PopulateImageList(this.clvAll.Items);
+			PopulateImageList(this.ListView.Items);
 			this.cba_YesNoMaybe();
 		}
 
@@ -291,7 +291,7 @@ namespace ActionEnumeration
 
         public override void CollapseAll()
 		{
-			foreach (ClvItem item in this.clvAll.Items)
+			foreach (ClvItem item in this.ListView.Items)
 			{
 				CollapseItem(item);
 			}
@@ -325,9 +325,9 @@ namespace ActionEnumeration
 				// EndUpdate keep the list from redrawing on every column change.
 				if (args.Collection.Count == 1)
 				{
-					this.clvAll.BeginUpdate();
+					this.ListView.BeginUpdate();
 					InitializeColumns();
-					this.clvAll.EndUpdate();
+					this.ListView.EndUpdate();
 				}
 			}
 			base.OnEntityAdded(sender, args);
@@ -340,9 +340,9 @@ namespace ActionEnumeration
 				// The matching rebuild happens when the last Part leaves the collection.
 				if (args.Collection.Count == 0)
 				{
-					this.clvAll.BeginUpdate();
+					this.ListView.BeginUpdate();
 					InitializeColumns();
-					this.clvAll.EndUpdate();
+					this.ListView.EndUpdate();
 				}
 			}
 			base.OnEntityDeleted(sender, args);
@@ -351,7 +351,7 @@ namespace ActionEnumeration
 		protected override List<Entity> GetSelectedEntities()
 		{
 			List<Entity> selectedEntities = new List<Entity>();
-			this.SelectedItems(this.clvAll.Items, selectedEntities);
+			this.SelectedItems(this.ListView.Items, selectedEntities);
 			return selectedEntities;
 		}
 		
@@ -400,7 +400,7 @@ namespace ActionEnumeration
 				row = new ClvItem("");
                 row.Tag = name;
                 row.Expanded = false;
-				this.clvAll.Items.Add(row);
+				this.ListView.Items.Add(row);
 				this._rows.Add(name, row);
 			}
 			row.Font = this.RegularFont;
@@ -678,14 +678,14 @@ namespace ActionEnumeration
 		{
 			var entities = new List<Entity>();
 
-			if (this.clvAll.SelectedItems.Count == 0)
+			if (this.ListView.SelectedItems.Count == 0)
 				return entities;
 
 			Entity entity = this.GetCurrentEntity();
 			if (entity != null)
 				entities.Add(entity);
 
-			foreach (ClvItem item in this.clvAll.SelectedItems)
+			foreach (ClvItem item in this.ListView.SelectedItems)
 			{
 				// With the flag off, the loop stops once any entity is collected, so at most one
 				// entity is returned, and group rows add nothing.

@@ -76,46 +76,46 @@ namespace ActionEnumeration
 
         protected override void InitializeColumns()
         {
-            lsvResult.Items.Clear();
+            ListView.Items.Clear();
 
-            lsvResult.Columns.Clear();
+            ListView.Columns.Clear();
 
             // Column order is relied on by index elsewhere: 0 is the name, 1 the link count shown
             // only above one, 2–6 are Missing, Unreliable, Inadequate, Failed and Effective, and 7
             // is the diagram count. Header texts and every SubItems index must be changed together
             // with this list.
-            var colHeader = lsvResult.Columns.Add("", 500);
+            var colHeader = ListView.Columns.Add("", 500);
 
-            colHeader = lsvResult.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleRight);
+            colHeader = ListView.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleRight);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
-            colHeader = lsvResult.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
+            colHeader = ListView.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
-            colHeader = lsvResult.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
+            colHeader = ListView.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
-            colHeader = lsvResult.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
+            colHeader = ListView.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
-            colHeader = lsvResult.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
+            colHeader = ListView.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
-            colHeader = lsvResult.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
+            colHeader = ListView.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
-            colHeader = lsvResult.Columns.Add("", 150, System.Drawing.ContentAlignment.MiddleRight);
+            colHeader = ListView.Columns.Add("", 150, System.Drawing.ContentAlignment.MiddleRight);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
             //Set recursive sorting
-            lsvResult.UseRecursiveSortForColumnClicks = true;
+            ListView.UseRecursiveSortForColumnClicks = true;
 
             ApplyColumnTerms();
         }
@@ -127,7 +127,7 @@ namespace ActionEnumeration
 
         public override void CollapseAll()
         {
-            foreach (ClvItem node in lsvResult.Items)
+            foreach (ClvItem node in ListView.Items)
             {
                 CollapseAll(node);
             }
@@ -402,7 +402,7 @@ namespace ActionEnumeration
             }
 
             // The final sort is recursive, so child rows are ordered within their parents too.
-            lsvResult.Sort(true);
+            ListView.Sort(true);
         }
 
         /// <summary>
@@ -445,14 +445,14 @@ namespace ActionEnumeration
         {
             var cBowTie = CaseFile;
 
-            lsvResult.Columns[0].Text = "";
-            lsvResult.Columns[1].Text = OverviewStrings.BscatBowTieRelationsOverview_LinksIfgt1;
-            lsvResult.Columns[2].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188394));
-            lsvResult.Columns[3].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188491));
-            lsvResult.Columns[4].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188594));
-            lsvResult.Columns[5].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188697));
-            lsvResult.Columns[6].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188792));
-            lsvResult.Columns[7].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188893));
+            ListView.Columns[0].Text = "";
+            ListView.Columns[1].Text = OverviewStrings.BscatBowTieRelationsOverview_LinksIfgt1;
+            ListView.Columns[2].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188394));
+            ListView.Columns[3].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188491));
+            ListView.Columns[4].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188594));
+            ListView.Columns[5].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188697));
+            ListView.Columns[6].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188792));
+            ListView.Columns[7].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188893));
         }
 
         /// <summary>
@@ -695,7 +695,7 @@ namespace ActionEnumeration
             ClvItemCollection retVal = null;
 
             if (parentNode == null)
-                retVal = lsvResult.Items;
+                retVal = ListView.Items;
             else
                 retVal = parentNode.Items;
 

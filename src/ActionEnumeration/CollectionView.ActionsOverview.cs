@@ -27,7 +27,7 @@ namespace ActionEnumeration
 
             // This handler runs after every column click and keeps the open group above the
             // completed group.
-            clvMain.AfterColumnClick += new Tordaza.Windows.Forms.ClvListViewEventHandler(listView1_AfterColumnClick);
+            ListView.AfterColumnClick += new Tordaza.Windows.Forms.ClvListViewEventHandler(listView1_AfterColumnClick);
             this.CanApplyOrgUnitFilter = true;
 
             // The required incident types are added after Priority, JobTitle and Action to make up
@@ -66,45 +66,45 @@ namespace ActionEnumeration
         /// </summary>
         protected override void InitializeColumns()
         {
-            this.clvMain.Items.Clear();
-            this.clvMain.Columns.Clear();
+            this.ListView.Items.Clear();
+            this.ListView.Columns.Clear();
             miOpenRoot = null;
             miCompletedRoot = null;
 
-            this.clvMain.ShowTreeLines = true;
-            this.clvMain.ShowRootTreeLines = true;
-            this.clvMain.UseRecursiveSortForColumnClicks = true;
-            var lCol = this.clvMain.Columns.Add("", 275);
+            this.ListView.ShowTreeLines = true;
+            this.ListView.ShowRootTreeLines = true;
+            this.ListView.UseRecursiveSortForColumnClicks = true;
+            var lCol = this.ListView.Columns.Add("", 275);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.Custom;
             lCol.CustomSortComparer = new ActionTextComparer();
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.Date;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.Date;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.Date;
             ResizeColumns();
             cFirstPopulate = true;
@@ -115,19 +115,19 @@ namespace ActionEnumeration
             // A recursive column sort can put the completed group above the open group. This moves
             // the open root back to index 0, so open actions always come first whatever the sort
             // direction.
-            if (this.clvMain.Items.IndexOf(this.miCompletedRoot) < this.clvMain.Items.IndexOf(this.miOpenRoot))
+            if (this.ListView.Items.IndexOf(this.miCompletedRoot) < this.ListView.Items.IndexOf(this.miOpenRoot))
             {
-                var lRemove = this.clvMain.Items.Remove(this.miOpenRoot);
-                this.clvMain.Items.Insert(0, this.miOpenRoot);
+                var lRemove = this.ListView.Items.Remove(this.miOpenRoot);
+                this.ListView.Items.Insert(0, this.miOpenRoot);
             }
         }
 
         protected override void ResizeColumns()
         {
-            this.clvMain.AutoSizeColumnWidths(true);
+            this.ListView.AutoSizeColumnWidths(true);
 
             // Having silly-wide columns is unbelievably unhelpful...
-            foreach (var lCol in this.clvMain.Columns)
+            foreach (var lCol in this.ListView.Columns)
                 if (lCol.Width > 400)
                     lCol.Width = 400;
         }
@@ -161,22 +161,22 @@ namespace ActionEnumeration
 
             // These column indices must match the order the columns are added in InitializeColumns
             // and the SubItems indices used in CreateActions.
-            this.clvMain.Columns[0].Text = Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Action);
-            this.clvMain.Columns[1].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Due_Date);
-            this.clvMain.Columns[2].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Party);
-            this.clvMain.Columns[3].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Priority);
-            this.clvMain.Columns[4].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Description);
-            this.clvMain.Columns[5].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Responsible_Org_Unit);
-            this.clvMain.Columns[6].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Ext_Ref);
-            this.clvMain.Columns[7].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completed_By);
-            this.clvMain.Columns[8].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_On);
-            this.clvMain.Columns[9].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completion_Comments);
-            this.clvMain.Columns[10].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Completed);
-            this.clvMain.Columns[11].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Creator);
-            this.clvMain.Columns[12].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Consultant);
-            this.clvMain.Columns[13].Text = this.Model.ToTerm(OverviewStrings.ActionsOverview_BelongsTo);
-            this.clvMain.Columns[14].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Incident);
-            this.clvMain.Columns[15].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_When);
+            this.ListView.Columns[0].Text = Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Action);
+            this.ListView.Columns[1].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Due_Date);
+            this.ListView.Columns[2].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Party);
+            this.ListView.Columns[3].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Priority);
+            this.ListView.Columns[4].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Description);
+            this.ListView.Columns[5].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Responsible_Org_Unit);
+            this.ListView.Columns[6].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Ext_Ref);
+            this.ListView.Columns[7].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completed_By);
+            this.ListView.Columns[8].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_On);
+            this.ListView.Columns[9].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completion_Comments);
+            this.ListView.Columns[10].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Completed);
+            this.ListView.Columns[11].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Creator);
+            this.ListView.Columns[12].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Consultant);
+            this.ListView.Columns[13].Text = this.Model.ToTerm(OverviewStrings.ActionsOverview_BelongsTo);
+            this.ListView.Columns[14].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Incident);
+            this.ListView.Columns[15].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_When);
 
             List<Tordaza.BowTieXP.Data.Action> lAll = Tordaza.BowTieXP.Data.Action.CollectActions(this.Model);
             var lx = lAll.Select(o => new { a = o, inc = o.GetNearestParent<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram>() });
@@ -193,7 +193,7 @@ namespace ActionEnumeration
             if (miOpenRoot == null)
             {
                 this.miOpenRoot = new Tordaza.Windows.Forms.ClvItem("");
-                this.clvMain.Items.Add(miOpenRoot);
+                this.ListView.Items.Add(miOpenRoot);
                 this.miOpenRoot.Tag = global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completed;
                 // The root's expanded state is set only when the row is created. After that, the
                 // user's expand or collapse choice survives a refresh.
@@ -209,7 +209,7 @@ namespace ActionEnumeration
             if (miCompletedRoot == null)
             {
                 this.miCompletedRoot = new Tordaza.Windows.Forms.ClvItem("");
-                this.clvMain.Items.Add(this.miCompletedRoot);
+                this.ListView.Items.Add(this.miCompletedRoot);
                 this.miCompletedRoot.Tag = global::Tordaza.BowTieXP.Resources.Strings.OpenAction;
                 this.miCompletedRoot.Expanded = false;
             }
@@ -241,9 +241,9 @@ namespace ActionEnumeration
                 // nested under each action. The next two sorts are not recursive and reorder only
                 // by due date (newest first) and then by party. Calling the handler after them
                 // puts the open root back on top.
-                this.clvMain.Sort(3, SortOrder.Ascending, true);
-                this.clvMain.Sort(1, SortOrder.Descending, false);
-                this.clvMain.Sort(2, SortOrder.Ascending, false);
+                this.ListView.Sort(3, SortOrder.Ascending, true);
+                this.ListView.Sort(1, SortOrder.Descending, false);
+                this.ListView.Sort(2, SortOrder.Ascending, false);
                 listView1_AfterColumnClick(null, null);
             }
 
@@ -251,7 +251,7 @@ namespace ActionEnumeration
 
         public override void CollapseAll()
         {
-            foreach (var lItem in this.clvMain.Items)
+            foreach (var lItem in this.ListView.Items)
             {
                 ExpandAllItems(lItem);
             }
@@ -260,7 +260,7 @@ namespace ActionEnumeration
         {
             // Rows at the top level of the list, which are the two group roots, are expanded.
             // Every nested row is collapsed.
-            if (this.clvMain.Items.IndexOf(item) >= 0)
+            if (this.ListView.Items.IndexOf(item) >= 0)
                 item.Expanded = true; //Do not collapse these
             else
                 item.Expanded = false;

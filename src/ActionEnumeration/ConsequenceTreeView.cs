@@ -91,16 +91,16 @@ namespace ActionEnumeration
         {
             // Items and both lookup maps are reset together, because RefreshTree reuses merged
             // rows found through _hashKeyToChildNode.
-            this.listControl.Items.Clear();
-            this.listControl.Columns.Clear();
+            this.ListView.Items.Clear();
+            this.ListView.Columns.Clear();
             this._hashKeyToChildNode = new Dictionary<string, ClvItem>();
             this._consIdToConsArray = new Dictionary<string, List<Consequence>>();
-            this.listControl.ShowTreeLines = true;
-            this.listControl.ShowRootTreeLines = true;
+            this.ListView.ShowTreeLines = true;
+            this.ListView.ShowRootTreeLines = true;
             // Header texts stay empty here and are set in RefreshTree, once a case file is
             // available for terminology.
-            ClvColumnHeader item = this.listControl.Columns.Add("", 400, ContentAlignment.MiddleLeft);
-            item = this.listControl.Columns.Add("", 35, ContentAlignment.MiddleLeft);
+            ClvColumnHeader item = this.ListView.Columns.Add("", 400, ContentAlignment.MiddleLeft);
+            item = this.ListView.Columns.Add("", 35, ContentAlignment.MiddleLeft);
             // The count column sorts as an integer. Every column left without a sort type falls
             // back to string sorting in the loop below.
             item.SortDataType = SortDataType.Integer;
@@ -108,11 +108,11 @@ namespace ActionEnumeration
             // columns matches the current case file.
             this._rae.UpdateMatrixFlags();
             this._rae.AddColumnHeaders();
-            item = this.listControl.Columns.Add("", 100, ContentAlignment.MiddleCenter);
-            item = this.listControl.Columns.Add("", 100, ContentAlignment.MiddleCenter);
-            item = this.listControl.Columns.Add("", 100, ContentAlignment.MiddleCenter);
-            item = this.listControl.Columns.Add("", 800, ContentAlignment.MiddleLeft);
-            foreach (ClvColumnHeader clvColumnHeader in this.listControl.Columns)
+            item = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
+            item = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
+            item = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
+            item = this.ListView.Columns.Add("", 800, ContentAlignment.MiddleLeft);
+            foreach (ClvColumnHeader clvColumnHeader in this.ListView.Columns)
             {
                 if (clvColumnHeader.SortDataType == SortDataType.None)
                 {
@@ -130,19 +130,19 @@ namespace ActionEnumeration
         protected override void ResizeColumns()
         {
             int num = 95;
-            int num2 = this.listControl.Width - 30 - num * 14;
+            int num2 = this.ListView.Width - 30 - num * 14;
             if (num2 < 400)
             {
                 num2 = 400;
             }
-            this.listControl.Columns[0].Width = num2;
-            this.listControl.Columns[1].Width = 35;
+            this.ListView.Columns[0].Width = num2;
+            this.ListView.Columns[1].Width = 35;
             this._rae.SetColumnWidth(num);
             // ColumnEndIndex is the first column after the matrix columns. The trailing category,
             // type, acceptance and description columns follow it in that order.
-            this.listControl.Columns[this._rae.ColumnEndIndex].Width = num;
-            this.listControl.Columns[this._rae.ColumnEndIndex + 1].Width = num;
-            this.listControl.Columns[this._rae.ColumnEndIndex + 2].Width = num2;
+            this.ListView.Columns[this._rae.ColumnEndIndex].Width = num;
+            this.ListView.Columns[this._rae.ColumnEndIndex + 1].Width = num;
+            this.ListView.Columns[this._rae.ColumnEndIndex + 2].Width = num2;
         }
 
         /// <summary>
@@ -185,12 +185,12 @@ namespace ActionEnumeration
             }
             this.FillOrgUnitHighlightList();
             this._rae.SetColumnTitles();
-            this.listControl.Columns[0].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(3420));
-            this.listControl.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
-            this.listControl.Columns[this._rae.ColumnEndIndex].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189412));
-            this.listControl.Columns[this._rae.ColumnEndIndex + 1].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189461));
-            this.listControl.Columns[this._rae.ColumnEndIndex + 2].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189502));
-            this.listControl.Columns[this._rae.ColumnEndIndex + 3].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189577));
+            this.ListView.Columns[0].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(3420));
+            this.ListView.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
+            this.ListView.Columns[this._rae.ColumnEndIndex].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189412));
+            this.ListView.Columns[this._rae.ColumnEndIndex + 1].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189461));
+            this.ListView.Columns[this._rae.ColumnEndIndex + 2].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189502));
+            this.ListView.Columns[this._rae.ColumnEndIndex + 3].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189577));
             this.UpdateColumnWidths();
             List<string> list = new List<string>();
             this._consIdToConsArray.Clear();
@@ -203,7 +203,7 @@ namespace ActionEnumeration
             // Merged rows are tagged with their consequence id. Any row whose id is no longer in
             // the register is removed and unmapped, so _hashKeyToChildNode never points at a row
             // that has left the list.
-            foreach (ClvItem clvItem in this.listControl.Items)
+            foreach (ClvItem clvItem in this.ListView.Items)
             {
                 string key = (string)clvItem.Tag;
                 if (!list.Contains(key))
@@ -252,7 +252,7 @@ namespace ActionEnumeration
                     this.CreateNode(parentForClasses, pathTo, 0);
                 }
             }
-            this.SortColumn(this.listControl.Items);
+            this.SortColumn(this.ListView.Items);
             this.PerformListControlSearch();
         }
 
@@ -302,7 +302,7 @@ namespace ActionEnumeration
 
         public override void CollapseAll()
         {
-            foreach (ClvItem clvItem in this.listControl.Items)
+            foreach (ClvItem clvItem in this.ListView.Items)
             {
                 clvItem.Expanded = false;
             }
@@ -326,7 +326,7 @@ namespace ActionEnumeration
         protected override List<Entity> GetSelectedEntities()
         {
             List<Entity> list = new List<Entity>();
-            this.CollectSelectedEntities(this.listControl.Items, list);
+            this.CollectSelectedEntities(this.ListView.Items, list);
             return list;
         }
 
@@ -385,7 +385,7 @@ namespace ActionEnumeration
                 clvItem = new ClvItem("");
                 clvItem.Tag = consId;
                 clvItem.Expanded = false;
-                this.listControl.Items.Add(clvItem);
+                this.ListView.Items.Add(clvItem);
                 this._hashKeyToChildNode.Add(consId, clvItem);
             }
             clvItem.Font = this.standardFont;
@@ -784,7 +784,7 @@ namespace ActionEnumeration
         protected override List<Entity> GetActionTargets()
         {
             List<Entity> list = new List<Entity>();
-            if (this.listControl.SelectedItems.Count == 0)
+            if (this.ListView.SelectedItems.Count == 0)
             {
                 return list;
             }
@@ -793,7 +793,7 @@ namespace ActionEnumeration
             {
                 list.Add(highLevelGroupContainerNodeSelected);
             }
-            foreach (object obj in this.listControl.SelectedItems)
+            foreach (object obj in this.ListView.SelectedItems)
             {
                 ClvItem clvItem = (ClvItem)obj;
                 // The check runs before each item, so with the option off a single entity or

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Tordaza.BowTieXP.Data;
+using Tordaza.Windows.Forms;
 
 namespace ActionEnumeration
 {
@@ -14,8 +15,21 @@ namespace ActionEnumeration
     /// </summary>
     public abstract class EntityOverviewBase : UserControl, IHasTreeViewFilterTopLevelCriteria
     {
+        private readonly ClvListView listView;
         private BowTieCaseFile caseFile;
         private Entity clickedEntity;
+
+        protected EntityOverviewBase()
+        {
+            listView = new ClvListView { Dock = DockStyle.Fill };
+            Controls.Add(listView);
+        }
+
+        /// <summary>The tree list the overview shows its entities in.</summary>
+        public ClvListView ListView
+        {
+            get { return listView; }
+        }
 
         /// <summary>Raised when an entity of the overview was clicked.</summary>
         public event EventHandler SelectionChanged;

@@ -60,26 +60,26 @@ namespace ActionEnumeration
         #region Methods
         protected override void InitializeColumns()
         {
-            lvItems.Items.Clear();
-            lvItems.Columns.Clear();
+            ListView.Items.Clear();
+            ListView.Columns.Clear();
             // Both caches are recreated together with the columns. _nodesUsed must hold exactly
-            // the register rows present in lvItems.Items.
+            // the register rows present in ListView.Items.
             _nodesUsed = new Dictionary<string,ClvItem>();
             _escalationFactorsUsed = new Dictionary<string, List<EscalationFactor>>();
 
-            lvItems.ShowTreeLines = true;
-            lvItems.ShowRootTreeLines = true;
-            ClvColumnHeader ch = lvItems.Columns.Add("", 500);
-            ch = lvItems.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            ListView.ShowTreeLines = true;
+            ListView.ShowRootTreeLines = true;
+            ClvColumnHeader ch = ListView.Columns.Add("", 500);
+            ch = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             ch.SortDataType = SortDataType.Integer;
-            ClvColumnHeader chRA = lvItems.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            ClvColumnHeader chCategory = lvItems.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            ClvColumnHeader chType = lvItems.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            ClvColumnHeader chDescription = lvItems.Columns.Add("", 800, ContentAlignment.MiddleLeft);
+            ClvColumnHeader chRA = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            ClvColumnHeader chCategory = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            ClvColumnHeader chType = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            ClvColumnHeader chDescription = ListView.Columns.Add("", 800, ContentAlignment.MiddleLeft);
 
             // Any column without an explicit sort type sorts as text. Only the count column was
             // set to Integer above.
-            foreach (ClvColumnHeader c in lvItems.Columns)
+            foreach (ClvColumnHeader c in ListView.Columns)
             {
                 if (c.SortDataType == SortDataType.None)
                 {
@@ -101,14 +101,14 @@ namespace ActionEnumeration
             // The first column takes the space left after six widths of 200 and a 30 pixel margin,
             // with a minimum of 600. For example, 2000 - 30 - 1200 = 770, while a width of 1800
             // gives 570, which is raised to 600.
-            int wFirst = lvItems.Width - 30 - (w * 6);
+            int wFirst = ListView.Width - 30 - (w * 6);
             if (wFirst < 600) wFirst = 600;
-            lvItems.Columns[0].Width = wFirst;
+            ListView.Columns[0].Width = wFirst;
 
-            lvItems.Columns[1].Width = w;
-            lvItems.Columns[2].Width = w;
-            lvItems.Columns[3].Width = w;
-            lvItems.Columns[4].Width = w;
+            ListView.Columns[1].Width = w;
+            ListView.Columns[2].Width = w;
+            ListView.Columns[3].Width = w;
+            ListView.Columns[4].Width = w;
         }
 
         /// <summary>
@@ -150,12 +150,12 @@ namespace ActionEnumeration
 
             CalculateHighlightedOrgUnits();
 
-            lvItems.Columns[0].Text = AuditContext.ToTerm(StringTable.GetResourceString(20966));
-            lvItems.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
-            lvItems.Columns[2].Text = AuditContext.ToTerm(StringTable.GetResourceString(187444));
-            lvItems.Columns[3].Text = AuditContext.ToTerm(StringTable.GetResourceString(187503));
-            lvItems.Columns[4].Text = AuditContext.ToTerm(StringTable.GetResourceString(187554));
-            lvItems.Columns[5].Text = AuditContext.ToTerm(StringTable.GetResourceString(187639));
+            ListView.Columns[0].Text = AuditContext.ToTerm(StringTable.GetResourceString(20966));
+            ListView.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
+            ListView.Columns[2].Text = AuditContext.ToTerm(StringTable.GetResourceString(187444));
+            ListView.Columns[3].Text = AuditContext.ToTerm(StringTable.GetResourceString(187503));
+            ListView.Columns[4].Text = AuditContext.ToTerm(StringTable.GetResourceString(187554));
+            ListView.Columns[5].Text = AuditContext.ToTerm(StringTable.GetResourceString(187639));
 
             BeginLoad();
 
@@ -170,7 +170,7 @@ namespace ActionEnumeration
             List<ClvItem> removeNodes = new List<ClvItem>();
             // Rows are collected first and removed after the loop, so the collection is not
             // changed while it is being enumerated.
-            foreach (ClvItem item in lvItems.Items)
+            foreach (ClvItem item in ListView.Items)
             {
                 string itemTag = (string) item.Tag;
                 if (!escalationFactorsUsed.Contains(itemTag))
@@ -218,7 +218,7 @@ namespace ActionEnumeration
                 }
             }
 
-            SortItems(lvItems.Items);
+            SortItems(ListView.Items);
             EndLoad();
         }
 
@@ -269,7 +269,7 @@ namespace ActionEnumeration
 
         public override void CollapseAll()
         {
-            foreach (ClvItem item in lvItems.Items)
+            foreach (ClvItem item in ListView.Items)
             {
                 CollapseAll(item);
             }
@@ -301,7 +301,7 @@ namespace ActionEnumeration
         protected override List<ts.Entity> GetSelectedEntities()
         {
             List<ts.Entity> entities = new List<Entity>();
-            CollectSelectedEntities(lvItems.Items, entities);
+            CollectSelectedEntities(ListView.Items, entities);
             return entities;
         }
         /// <summary>
@@ -355,7 +355,7 @@ namespace ActionEnumeration
                 item = new ClvItem("");
                 item.Tag = s;
                 item.Expanded = false;
-                lvItems.Items.Add(item);
+                ListView.Items.Add(item);
                 _nodesUsed.Add(s, item);
             }
             
@@ -507,12 +507,12 @@ namespace ActionEnumeration
         protected override List<Entity> GetEntitiesForActions()
         {
             List<ts.Entity> entities = new List<Entity>();
-            if (lvItems.SelectedItems.Count == 0) return entities;
+            if (ListView.SelectedItems.Count == 0) return entities;
 
             Entity entity = GetSelectedTreeEntity();
             if (entity != null) entities.Add(entity);
 
-            foreach (ClvItem item in lvItems.SelectedItems)
+            foreach (ClvItem item in ListView.SelectedItems)
             {
                 if (!FeatureFlags.Options.SelectAllUsages && entities.Count > 0)
                 {

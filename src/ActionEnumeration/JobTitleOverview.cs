@@ -73,14 +73,14 @@ namespace ActionEnumeration {
 		}
 		protected override void InitializeColumns() {
 			// Clear the ClusterListView
-			clvView.Items.Clear();
-			clvView.Columns.Clear();
+			ListView.Items.Clear();
+			ListView.Columns.Clear();
 
 			// Add columns
-			ClvColumnHeader clvch = clvView.Columns.Add("", 500);
+			ClvColumnHeader clvch = ListView.Columns.Add("", 500);
 			// Captions stay empty here and are filled in RefreshTree, once AuditContext is known.
-			clvView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-			clvView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+			ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+			ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
 
 			InitializeClvViewIcons();
 
@@ -94,11 +94,11 @@ namespace ActionEnumeration {
 		/// </summary>
 		protected override void ResizeColumns() {
 			int c0	= 500;
-			int c12	= (clvView.Width - 30 - c0) / 2;
+			int c12	= (ListView.Width - 30 - c0) / 2;
 			if(c12 < 100) c12 = 100;
-			clvView.Columns[0].Width = c0;
-			clvView.Columns[1].Width = c12;
-			clvView.Columns[2].Width = c12;
+			ListView.Columns[0].Width = c0;
+			ListView.Columns[1].Width = c12;
+			ListView.Columns[2].Width = c12;
 		}
 		/// <summary>
 		/// RefreshTree
@@ -113,9 +113,9 @@ namespace ActionEnumeration {
 			SuspendDisplay();
 
 			// Reset column headers
-			clvView.Columns[0].Text = AuditContext.GetTypeDescription(typeof(JobTitle));
-			clvView.Columns[1].Text = OverviewStrings.JobTitleOverview_ColumnCaption_Roles;
-			clvView.Columns[2].Text = OverviewStrings.JobTitleOverview_ColumnCaption_Remarks;
+			ListView.Columns[0].Text = AuditContext.GetTypeDescription(typeof(JobTitle));
+			ListView.Columns[1].Text = OverviewStrings.JobTitleOverview_ColumnCaption_Roles;
+			ListView.Columns[2].Text = OverviewStrings.JobTitleOverview_ColumnCaption_Remarks;
 
 			// Create a normal top-level item for each job title
 			foreach(JobTitle jobTitle in AuditContext.JobTitles.JobTitles) {
@@ -124,7 +124,7 @@ namespace ActionEnumeration {
 				LoadIRJobTitle(null, jobTitle);
 			}
 
-			SortItems(clvView.Items);
+			SortItems(ListView.Items);
 			ResumeDisplay();
 		}
 		/// <summary>
@@ -132,7 +132,7 @@ namespace ActionEnumeration {
 		/// </summary>
 		public override void CollapseAll() {
 			// Collapse items
-			foreach(ClvItem clvItem in clvView.Items) {
+			foreach(ClvItem clvItem in ListView.Items) {
 				CollapseAll(clvItem);
 			}
 		}
@@ -140,7 +140,7 @@ namespace ActionEnumeration {
 		/// CollapseAll.
 		/// </summary>
 		private void CollapseAll(ClvItem clvItemCurrent) {
-			if(! (clvView.Items.IndexOf(clvItemCurrent) < 0)) {
+			if(! (ListView.Items.IndexOf(clvItemCurrent) < 0)) {
 				clvItemCurrent.Expanded = false;
 			}
 			else {

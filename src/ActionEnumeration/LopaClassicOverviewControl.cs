@@ -42,17 +42,17 @@ namespace ActionEnumeration
         /// </summary>
         protected override void InitializeColumns()
         {
-            c94a38ab1e3f922b4cef0d040df515b6a.Items.Clear();
-            c94a38ab1e3f922b4cef0d040df515b6a.Columns.Clear();
-            c94a38ab1e3f922b4cef0d040df515b6a.ShowTreeLines = true;
-            c94a38ab1e3f922b4cef0d040df515b6a.ShowRootTreeLines = true;
+            ListView.Items.Clear();
+            ListView.Columns.Clear();
+            ListView.ShowTreeLines = true;
+            ListView.ShowRootTreeLines = true;
 
-            var col0 = c94a38ab1e3f922b4cef0d040df515b6a.Columns.Add("", 300);
-            var col1 = c94a38ab1e3f922b4cef0d040df515b6a.Columns.Add("", 300);
-            var colthrCategory = c94a38ab1e3f922b4cef0d040df515b6a.Columns.Add("", 200, ContentAlignment.MiddleCenter);
-            var col3 = c94a38ab1e3f922b4cef0d040df515b6a.Columns.Add("", 100, ContentAlignment.MiddleRight);
-            var colfiveCategory = c94a38ab1e3f922b4cef0d040df515b6a.Columns.Add("", 200, ContentAlignment.MiddleCenter);
-            var col5 = c94a38ab1e3f922b4cef0d040df515b6a.Columns.Add("", 100, ContentAlignment.MiddleRight);
+            var col0 = ListView.Columns.Add("", 300);
+            var col1 = ListView.Columns.Add("", 300);
+            var colthrCategory = ListView.Columns.Add("", 200, ContentAlignment.MiddleCenter);
+            var col3 = ListView.Columns.Add("", 100, ContentAlignment.MiddleRight);
+            var colfiveCategory = ListView.Columns.Add("", 200, ContentAlignment.MiddleCenter);
+            var col5 = ListView.Columns.Add("", 100, ContentAlignment.MiddleRight);
 
             c35e18ac4c9aeec46a3919bf6f7d9b24f();
             ResizeColumns();
@@ -65,13 +65,13 @@ namespace ActionEnumeration
         protected override void ResizeColumns()
         {
             int fixedColumnsWidth = 100;
-            int width = c94a38ab1e3f922b4cef0d040df515b6a.Width - 30 - 6 * fixedColumnsWidth;
+            int width = ListView.Width - 30 - 6 * fixedColumnsWidth;
 
             width = width - 300;
             if (width < 300)
                 width = 300;
 
-            c94a38ab1e3f922b4cef0d040df515b6a.Columns[0].Width = width;
+            ListView.Columns[0].Width = width;
         }
 
         /// <summary>
@@ -106,10 +106,10 @@ namespace ActionEnumeration
 
             HighLightOrgUnitNodes = GetOrgUnitGuids();
 
-            c94a38ab1e3f922b4cef0d040df515b6a.Columns[2].Text = cbfdf20dccf6fb1aebd10d498ac49804b.GetPropertyDescription(typeof(Consequence), "LP_ConsequenceCategoryBefore");
-            c94a38ab1e3f922b4cef0d040df515b6a.Columns[3].Text = OverviewStrings.LopaClassicOverview_Gap;
-            c94a38ab1e3f922b4cef0d040df515b6a.Columns[4].Text = cbfdf20dccf6fb1aebd10d498ac49804b.GetPropertyDescription(typeof(Consequence), "LP_ConsequenceCategoryAfter");
-            c94a38ab1e3f922b4cef0d040df515b6a.Columns[5].Text = OverviewStrings.LopaClassicOverview_Gap;
+            ListView.Columns[2].Text = cbfdf20dccf6fb1aebd10d498ac49804b.GetPropertyDescription(typeof(Consequence), "LP_ConsequenceCategoryBefore");
+            ListView.Columns[3].Text = OverviewStrings.LopaClassicOverview_Gap;
+            ListView.Columns[4].Text = cbfdf20dccf6fb1aebd10d498ac49804b.GetPropertyDescription(typeof(Consequence), "LP_ConsequenceCategoryAfter");
+            ListView.Columns[5].Text = OverviewStrings.LopaClassicOverview_Gap;
 
             currentGapFormat = cbfdf20dccf6fb1aebd10d498ac49804b.GetFormat(typeof(Consequence), "LP_ConsequenceCategoryBefore");
             futureGapFormat = cbfdf20dccf6fb1aebd10d498ac49804b.GetFormat(typeof(Consequence), "LP_ConsequenceCategoryAfter");
@@ -119,13 +119,13 @@ namespace ActionEnumeration
             foreach (var group in cbfdf20dccf6fb1aebd10d498ac49804b.BowTieGroupContainer.BowTieGroups)
                 AddBowTieGroup(group);
 
-            c314cfde79eca9bddd6f6d64609a125e6(c94a38ab1e3f922b4cef0d040df515b6a.Items);
+            c314cfde79eca9bddd6f6d64609a125e6(ListView.Items);
             cc31e3ce5311cfb27e260f8e927558868();
         }
 
         public override void CollapseAll()
         {
-            foreach (var item in c94a38ab1e3f922b4cef0d040df515b6a.Items)
+            foreach (var item in ListView.Items)
                 ExpandItem(item);
         }
 
@@ -135,7 +135,7 @@ namespace ActionEnumeration
         /// </summary>
         private void ExpandItem(ClvItem item)
         {
-            if (c94a38ab1e3f922b4cef0d040df515b6a.Items.IndexOf(item) >= 0)
+            if (ListView.Items.IndexOf(item) >= 0)
                 item.Expanded = true;
             else
                 item.Expanded = false;

@@ -50,22 +50,22 @@ namespace ActionEnumeration {
 		}
 
 		protected override void  InitializeColumns() {
-			containerListView.Items.Clear();
-			containerListView.Columns.Clear();
-			containerListView.ShowTreeLines = true;
-			containerListView.ShowRootTreeLines = true;
+			ListView.Items.Clear();
+			ListView.Columns.Clear();
+			ListView.ShowTreeLines = true;
+			ListView.ShowRootTreeLines = true;
 
 			// Column 0 holds the entity name. The risk-matrix columns follow it, then the category
 			// column and the type/hazard column.
-			ClvColumnHeader col0 = containerListView.Columns.Add("", 500);
+			ClvColumnHeader col0 = ListView.Columns.Add("", 500);
 			
 			columnManager.UpdateMatrixFlags();
 			columnManager.AddColumnHeaders();
 
 			// The two columns added here are addressed as ColumnEndIndex and ColumnEndIndex + 1 in
 			// every other method. They must stay directly after the matrix headers.
-			containerListView.Columns.Add("", 10, System.Drawing.ContentAlignment.MiddleCenter);
-			ClvColumnHeader col4 = containerListView.Columns.Add("", 10, System.Drawing.ContentAlignment.MiddleCenter);
+			ListView.Columns.Add("", 10, System.Drawing.ContentAlignment.MiddleCenter);
+			ClvColumnHeader col4 = ListView.Columns.Add("", 10, System.Drawing.ContentAlignment.MiddleCenter);
 
 			SetupColumns();
 			ResizeColumns();
@@ -76,13 +76,13 @@ namespace ActionEnumeration {
 			// The name column takes whatever is left after a 30 px margin and eight 100 px
 			// columns, with a minimum of 500. A 1500 px view gives 1500 - 30 - 800 = 670; a 1200
 			// px view would give 370, which is raised to 500.
-			int w0 = containerListView.Width - 30 - w * 8;
+			int w0 = ListView.Width - 30 - w * 8;
 			if (w0 < 500) w0 = 500;
-			containerListView.Columns[0].Width = w0;
+			ListView.Columns[0].Width = w0;
 
 			columnManager.SetColumnWidth(w);
-			containerListView.Columns[columnManager.ColumnEndIndex].Width = w;
-			containerListView.Columns[columnManager.ColumnEndIndex + 1].Width = w;
+			ListView.Columns[columnManager.ColumnEndIndex].Width = w;
+			ListView.Columns[columnManager.ColumnEndIndex + 1].Width = w;
 		}
 
 		protected override void  PopulateTree() {
@@ -92,25 +92,25 @@ namespace ActionEnumeration {
 
 			// Titles are set here rather than in InitializeTree because they use the case file's
 			// terminology.
-			containerListView.Columns[0].Text = CaseFile.GetTypeDescription(typeof(Operation));
+			ListView.Columns[0].Text = CaseFile.GetTypeDescription(typeof(Operation));
 			
 			columnManager.SetColumnTitles();
-			containerListView.Columns[columnManager.ColumnEndIndex].Text = OverviewStrings.ClassicOverview_ColumnCaption;
+			ListView.Columns[columnManager.ColumnEndIndex].Text = OverviewStrings.ClassicOverview_ColumnCaption;
 
-			containerListView.Columns[columnManager.ColumnEndIndex + 1].Text = CaseFile.ToTerm(Properties.Resources.Hazard_Title);
+			ListView.Columns[columnManager.ColumnEndIndex + 1].Text = CaseFile.ToTerm(Properties.Resources.Hazard_Title);
 
 			foreach (Operation c in CaseFile.OperationContainer.Operations) {
 				AddOperation(null, c);
 			}
 
-			SortItems(containerListView.Items);
+			SortItems(ListView.Items);
 
 			// Tree state is restored only after sorting, once all rows exist.
 			RestoreTreeState();
 		}
 
 		public override void CollapseAll() {
-			using (System.Collections.Generic.IEnumerator<ClvItem> en = containerListView.Items.GetEnumerator()) {
+			using (System.Collections.Generic.IEnumerator<ClvItem> en = ListView.Items.GetEnumerator()) {
 				while (en.MoveNext()) {
 					ClvItem item = en.Current;
 					CollapseAll(item);
@@ -119,7 +119,7 @@ namespace ActionEnumeration {
 		}
 
 		private void CollapseAll(ClvItem item) {
-			if (containerListView.Items.IndexOf(item) < 0) item.Expanded = false;
+			if (ListView.Items.IndexOf(item) < 0) item.Expanded = false;
 			else item.Expanded = false;
 
 			foreach (ClvItem child in item.Items) {

@@ -100,8 +100,8 @@ namespace ActionEnumeration
 				if (this.ItemCache != null)
 					this.ItemCache.Clear();
 			
-			this.TreeListView.Items.Clear();
-			this.TreeListView.Columns.Clear();
+			this.ListView.Items.Clear();
+			this.ListView.Columns.Clear();
 			
 			// Cleared so a header from a previous view is not looked up again when it is not
 			// re-added below.
@@ -110,24 +110,24 @@ namespace ActionEnumeration
 			this.responsibleColumn = null;
 			this.onlineStatusColumn = null;
 			this.onlineCriteriaColumn = null;
-			this.TreeListView.ShowRootTreeLines = true;
-			this.TreeListView.ShowTreeLines = true;
+			this.ListView.ShowRootTreeLines = true;
+			this.ListView.ShowTreeLines = true;
 			// Column order matters: name first, then (only when online is enabled) status and
 			// criteria, then category, type and responsible. AddPartItems writes SubItems[1] and
 			// [2] by position.
-			this.TreeListView.Columns.Add("", 400);
+			this.ListView.Columns.Add("", 400);
 			if (FeatureFlags.Options.OnlineEnabled)
 			{
-				this.onlineStatusColumn = this.TreeListView.Columns.Add("", 300, ContentAlignment.MiddleCenter);
+				this.onlineStatusColumn = this.ListView.Columns.Add("", 300, ContentAlignment.MiddleCenter);
 				this.onlineStatusColumn.SortDataType = SortDataType.String;
 				this.onlineStatusColumn.Text = OverviewStrings.SystemsOverview_OnlineStatus;
-				this.onlineCriteriaColumn = this.TreeListView.Columns.Add("", 350, ContentAlignment.MiddleLeft);
+				this.onlineCriteriaColumn = this.ListView.Columns.Add("", 350, ContentAlignment.MiddleLeft);
 				this.onlineCriteriaColumn.SortDataType = SortDataType.String;
 				this.onlineCriteriaColumn.Text = OverviewStrings.SystemsOverview_CriteriaIsOnlineWhen;
 			}
-			this.categoryColumn = this.TreeListView.Columns.Add("", 200);
-			this.systemTypeColumn = this.TreeListView.Columns.Add("", 200);
-			this.responsibleColumn = this.TreeListView.Columns.Add("", 300);
+			this.categoryColumn = this.ListView.Columns.Add("", 200);
+			this.systemTypeColumn = this.ListView.Columns.Add("", 200);
+			this.responsibleColumn = this.ListView.Columns.Add("", 300);
 		}
 		
 		
@@ -164,7 +164,7 @@ namespace ActionEnumeration
 				this.AddUserSystems(userSystemsItem);
 			}
 			
-				this.SortItems(this.TreeListView.Items);
+				this.SortItems(this.ListView.Items);
 			
 			this.EndPopulate();
 		}
@@ -191,7 +191,7 @@ namespace ActionEnumeration
 				item.Tag = tag;
 				item.Expanded = true;
 				item.Font = new Font(item.Font, FontStyle.Bold);
-				this.TreeListView.Items.Add(item);
+				this.ListView.Items.Add(item);
 			}
 			this.RefreshItem(item);
 			item.SetItemRowColors(Color.Black, Color.White);
@@ -202,7 +202,7 @@ namespace ActionEnumeration
 		public override void CollapseAll()
 		{
 			// Only top-level rows are collapsed; nested rows keep their own expanded state.
-			IEnumerator<ClvItem> enumerator = this.TreeListView.Items.GetEnumerator();
+			IEnumerator<ClvItem> enumerator = this.ListView.Items.GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
@@ -227,7 +227,7 @@ namespace ActionEnumeration
 		
 		private void AddBowTieSystems(ClvItem parentItem)
 		{
-				this.TreeListView.Columns[0].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(186316));
+				this.ListView.Columns[0].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(186316));
 				IEnumerator<BowTieSystemGroup> groups = this.AuditContext.SystemGroupContainer.SystemGroups.GetEnumerator();
 				try
 				{
@@ -261,7 +261,7 @@ namespace ActionEnumeration
 				}
 			
 			if (parentItem == null)
-				this.SortItems(this.TreeListView.Items);
+				this.SortItems(this.ListView.Items);
 			else
 				this.SortItems(parentItem.Items);
 		}
@@ -360,7 +360,7 @@ namespace ActionEnumeration
 			if (systemEntity != null)
 			{
 				this.SetOnlineStatus(item, systemEntity);
-				int categoryIndex = this.TreeListView.Columns.IndexOf(this.categoryColumn);
+				int categoryIndex = this.ListView.Columns.IndexOf(this.categoryColumn);
 				
 				// The index check guards against the column not being in the current view.
 				if (!(categoryIndex < 0))
@@ -371,7 +371,7 @@ namespace ActionEnumeration
 					item.SubItems[categoryIndex].BackColor = category.IsNullValue ? Color.Empty : category.Color;
 					item.SubItems[categoryIndex].ForeColor = category.IsNullValue ? Color.Black : category.TextColor;
 				}
-				int typeIndex = this.TreeListView.Columns.IndexOf(this.systemTypeColumn);
+				int typeIndex = this.ListView.Columns.IndexOf(this.systemTypeColumn);
 				
 				if (!(typeIndex < 0))
 				{
@@ -380,7 +380,7 @@ namespace ActionEnumeration
 					item.SubItems[typeIndex].BackColor = systemType.IsNullValue ? Color.Empty : systemType.Color;
 					item.SubItems[typeIndex].ForeColor = systemType.IsNullValue ? Color.Black : systemType.TextColor;
 				}
-				int responsibleIndex = this.TreeListView.Columns.IndexOf(this.responsibleColumn);
+				int responsibleIndex = this.ListView.Columns.IndexOf(this.responsibleColumn);
 				
 				if (!(responsibleIndex < 0))
 				{
@@ -398,8 +398,8 @@ namespace ActionEnumeration
 			{
 				return ;
 			}
-			int statusIndex = this.TreeListView.Columns.IndexOf(this.onlineStatusColumn);
-			int criteriaIndex = this.TreeListView.Columns.IndexOf(this.onlineCriteriaColumn);
+			int statusIndex = this.ListView.Columns.IndexOf(this.onlineStatusColumn);
+			int criteriaIndex = this.ListView.Columns.IndexOf(this.onlineCriteriaColumn);
 			IHasOnlineCriteria onlineCriteria = system;
 			
 			// Cells are reset first so that a system without status info shows blank, with no
@@ -534,7 +534,7 @@ namespace ActionEnumeration
 				}
 			
 			if (parentItem == null)
-				this.SortItems(this.TreeListView.Items);
+				this.SortItems(this.ListView.Items);
 			else
 				this.SortItems(parentItem.Items);
 		}

@@ -83,33 +83,33 @@ namespace ActionEnumeration
 
         protected override void InitializeColumns()
         {
-            tvLineBowTie.Items.Clear();
-            tvLineBowTie.Columns.Clear();
+            ListView.Items.Clear();
+            ListView.Columns.Clear();
             // New dictionaries replace the old ones because the rows they pointed to have just
             // been cleared.
             _ItemsByTypeAndText = new Dictionary<string, ClvItem>();
             _ThreatsByType = new Dictionary<string, List<Threat>>();
 
-            tvLineBowTie.ShowTreeLines = true;
-            tvLineBowTie.ShowRootTreeLines = true;
+            ListView.ShowTreeLines = true;
+            ListView.ShowRootTreeLines = true;
 
             ClvColumnHeader column;
 
             // Seven columns are added; indexes 0 to 6 must match the headers set in RefreshTree
             // and the SubItems indexes used in SetLineBowTieLabels.
-            column = tvLineBowTie.Columns.Add("", 500);
-            column = tvLineBowTie.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            column = ListView.Columns.Add("", 500);
+            column = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             // The count column sorts numerically, so "10" sorts after "9".
             column.SortDataType = SortDataType.Integer;
             
-            tvLineBowTie.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            tvLineBowTie.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            column = tvLineBowTie.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            tvLineBowTie.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            column = tvLineBowTie.Columns.Add("", 800, ContentAlignment.MiddleLeft); //Description
+            ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            column = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            column = ListView.Columns.Add("", 800, ContentAlignment.MiddleLeft); //Description
 
             // Any column without an explicit sort type sorts as text.
-            foreach (ClvColumnHeader c in tvLineBowTie.Columns)
+            foreach (ClvColumnHeader c in ListView.Columns)
             {
                 if (c.SortDataType == SortDataType.None)
                 {
@@ -117,16 +117,16 @@ namespace ActionEnumeration
                 }
             }
             ResizeColumns();
-            tvLineBowTie.AutoSizeLastColumn = true;
+            ListView.AutoSizeLastColumn = true;
 
         }
         protected override void ResizeColumns()
         {
             // The first column takes half the width left after 30 pixels, with a minimum of 500. A
             // width of 1230 gives 600, and 900 gives 435, which is raised to 500.
-            int width = Convert.ToInt32((tvLineBowTie.Width - 30) * .5);
+            int width = Convert.ToInt32((ListView.Width - 30) * .5);
             if (width < 500) width = 500;
-            tvLineBowTie.Columns[0].Width = width;
+            ListView.Columns[0].Width = width;
         }
 
         /// <summary>
@@ -167,13 +167,13 @@ namespace ActionEnumeration
         {
             if (_BowtieCaseFile == null) return;
             ApplyOrgUnitFilter();
-            tvLineBowTie.Columns[0].Text = _BowtieCaseFile.ToTerm(OverviewStrings.ThreatsOverview_Undesiredevent);
-            tvLineBowTie.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
-            tvLineBowTie.Columns[2].Text = _BowtieCaseFile.ToTerm(OverviewStrings.MajorHazard);
-            tvLineBowTie.Columns[3].Text = _BowtieCaseFile.ToTerm(OverviewStrings.CommonThreatType);
-            tvLineBowTie.Columns[4].Text = _BowtieCaseFile.ToTerm(OverviewStrings.TaskFrequency);
-            tvLineBowTie.Columns[5].Text = _BowtieCaseFile.ToTerm(OverviewStrings.ThreatAcceptanceCriteriaMet);
-            tvLineBowTie.Columns[6].Text = _BowtieCaseFile.ToTerm(OverviewStrings.ThreatDescription);
+            ListView.Columns[0].Text = _BowtieCaseFile.ToTerm(OverviewStrings.ThreatsOverview_Undesiredevent);
+            ListView.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
+            ListView.Columns[2].Text = _BowtieCaseFile.ToTerm(OverviewStrings.MajorHazard);
+            ListView.Columns[3].Text = _BowtieCaseFile.ToTerm(OverviewStrings.CommonThreatType);
+            ListView.Columns[4].Text = _BowtieCaseFile.ToTerm(OverviewStrings.TaskFrequency);
+            ListView.Columns[5].Text = _BowtieCaseFile.ToTerm(OverviewStrings.ThreatAcceptanceCriteriaMet);
+            ListView.Columns[6].Text = _BowtieCaseFile.ToTerm(OverviewStrings.ThreatDescription);
 
             InitCleanColumnWidthsAndVisibility();
 
@@ -194,7 +194,7 @@ namespace ActionEnumeration
             // Top-level rows survive a refresh and are reused through _ItemsByTypeAndText. Rows
             // whose key is no longer in the register are dropped from the cache as well, so a
             // returning key gets a fresh row.
-            foreach (ClvItem item in tvLineBowTie.Items)
+            foreach (ClvItem item in ListView.Items)
             {
                 // Top-level rows always carry their string key as Tag (see CreateLineBowTieItem).
                 string strItem = (string)item.Tag;
@@ -241,7 +241,7 @@ namespace ActionEnumeration
                 }
             }
             
-            SortClvItems(tvLineBowTie.Items);
+            SortClvItems(ListView.Items);
             UpdateCounters();
         }
 
@@ -290,7 +290,7 @@ namespace ActionEnumeration
         /// </summary>
         public override void CollapseAll()
         {
-            foreach (ClvItem item in tvLineBowTie.Items)
+            foreach (ClvItem item in ListView.Items)
             {
                 CollapseItems(item);
             }
@@ -319,7 +319,7 @@ namespace ActionEnumeration
         protected override List<Entity> GetEntitiesForActions()
         {
             List<Entity> selectedentities = new List<Entity>();
-            AddSelectedClvItemsToList(tvLineBowTie.Items, selectedentities);
+            AddSelectedClvItemsToList(ListView.Items, selectedentities);
             return selectedentities;
         }
 
@@ -379,7 +379,7 @@ namespace ActionEnumeration
                 cLvItem = new ClvItem("");
                 cLvItem.Tag = strItemByTypeAndText;
                 cLvItem.Expanded = false;
-                tvLineBowTie.Items.Add(cLvItem);
+                ListView.Items.Add(cLvItem);
                 _ItemsByTypeAndText.Add(strItemByTypeAndText, cLvItem);
             }
             cLvItem.Font = _DefaultFont;
@@ -536,13 +536,13 @@ namespace ActionEnumeration
         {
             // filter similar items
             List<Entity> selectedEntities = new List<Entity>();
-            if (tvLineBowTie.SelectedItems.Count == 0) return selectedEntities;
+            if (ListView.SelectedItems.Count == 0) return selectedEntities;
 
             Entity entity = GetEntityFromClipBoard();
             if (entity != null)
                 selectedEntities.Add(entity);
 
-            foreach (ClvItem item in tvLineBowTie.SelectedItems)
+            foreach (ClvItem item in ListView.SelectedItems)
             {
                 // With ApplyToSimilar off, at most one entity is returned: the clipboard entity,
                 // or else the first selected entity row. Type rows are skipped in that mode.
