@@ -103,19 +103,19 @@ namespace ActionEnumeration
 		protected override void PopulateTree()
 		{
 			// Returns before BeginUpdate, so no update is left open when there is no context.
-			if (AuditContext == null) return;
+			if (CaseFile == null) return;
 
 			BeginUpdate();
 			TurnOffLiveUpdate();
 
-			ListView.Columns[0].Text = AuditContext.ToTerm(StringTable.GetResourceString(33620));
-			ListView.Columns[1].Text = AuditContext.ToTerm(StringTable.GetResourceString(185950));
-			ListView.Columns[2].Text = AuditContext.ToTerm(StringTable.GetResourceString(185997));
-			ListView.Columns[3].Text = AuditContext.ToTerm(StringTable.GetResourceString(186064));
-			ListView.Columns[4].Text = AuditContext.ToTerm(StringTable.GetResourceString(186113));
-			ListView.Columns[5].Text = AuditContext.ToTerm(StringTable.GetResourceString(186168));
+			ListView.Columns[0].Text = CaseFile.ToTerm(StringTable.GetResourceString(33620));
+			ListView.Columns[1].Text = CaseFile.ToTerm(StringTable.GetResourceString(185950));
+			ListView.Columns[2].Text = CaseFile.ToTerm(StringTable.GetResourceString(185997));
+			ListView.Columns[3].Text = CaseFile.ToTerm(StringTable.GetResourceString(186064));
+			ListView.Columns[4].Text = CaseFile.ToTerm(StringTable.GetResourceString(186113));
+			ListView.Columns[5].Text = CaseFile.ToTerm(StringTable.GetResourceString(186168));
 
-			foreach (Audit thisAudit in AuditContext.Audits.Audits)
+			foreach (Audit thisAudit in CaseFile.Audits.Audits)
 			{
 				LoadAudit(thisAudit);
 			}
@@ -359,15 +359,15 @@ namespace ActionEnumeration
 
 			if (author_CounterpartText == StringTable.GetResourceString(22945))
 			{
-				strTypeDescription = AuditContext.GetPluralTypeDescription(typeof(BowTieControl));
+				strTypeDescription = CaseFile.GetPluralTypeDescription(typeof(BowTieControl));
 			}
 			else if (author_CounterpartText == StringTable.GetResourceString(186197))
 			{
-				strTypeDescription = AuditContext.GetPluralTypeDescription(typeof(Questionnaire));
+				strTypeDescription = CaseFile.GetPluralTypeDescription(typeof(Questionnaire));
 			}
 			else if (author_CounterpartText == StringTable.GetResourceString(183999))
 			{
-				strTypeDescription = AuditContext.GetPluralTypeDescription(typeof(Activity));
+				strTypeDescription = CaseFile.GetPluralTypeDescription(typeof(Activity));
 			}
 			else
 			{

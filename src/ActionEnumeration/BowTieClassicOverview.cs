@@ -131,12 +131,12 @@ namespace ActionEnumeration
         {
             // With no case file this returns null rather than an empty list, and null is what goes
             // into HighLightOrgUnitNodes.
-            if (AuditContext == null) return null;
+            if (CaseFile == null) return null;
             //--gets the level one bowtie group orgunitids
-            var g = AuditContext.BowTieGroupContainer.BowTieGroups.SelectMany(bg => bg.OrgUnits).Distinct().Select(ou => ou.Guid).ToList();
+            var g = CaseFile.BowTieGroupContainer.BowTieGroups.SelectMany(bg => bg.OrgUnits).Distinct().Select(ou => ou.Guid).ToList();
             // Groups with no org units are represented by the guid of OrgUnitNullValue, so they
             // can still be highlighted by the org-unit filter.
-            if (AuditContext.BowTieGroupContainer.BowTieGroups.Any(bg => bg.OrgUnits.Count() == 0)) g.Add(AuditContext.OrgUnitNullValue.Guid);
+            if (CaseFile.BowTieGroupContainer.BowTieGroups.Any(bg => bg.OrgUnits.Count() == 0)) g.Add(CaseFile.OrgUnitNullValue.Guid);
             return (g);
         }
 
@@ -144,7 +144,7 @@ namespace ActionEnumeration
         {
             // With no case file, nothing is loaded and the header texts keep whatever they held
             // before.
-            if (AuditContext == null) return;
+            if (CaseFile == null) return;
 
             //--get the OrgUnitIds that are going to be hilighted on the level one bowties only
             HighLightOrgUnitNodes = OrgUnitsOnTheMatrix();
@@ -153,13 +153,13 @@ namespace ActionEnumeration
             //--Setup the matrix headers
             tvwFilter.SetColumnTitles();
             //--this is where the columns are set for the ClassicOverview
-            ListView.Columns[tvwFilter.ColumnEndIndex].Text = AuditContext.ToTerm(OverviewStrings.ClassicOverview_ColumnCaption);
+            ListView.Columns[tvwFilter.ColumnEndIndex].Text = CaseFile.ToTerm(OverviewStrings.ClassicOverview_ColumnCaption);
             // This header sits over the column that holds BuildPhase on hazard rows.
-            ListView.Columns[tvwFilter.ColumnEndIndex + 1].Text = AuditContext.ToTerm(StringTable.GetResourceString(185761));
-            ListView.Columns[tvwFilter.ColumnEndIndex + 2].Text = AuditContext.ToTerm(OverviewStrings.ClassicOverview_Description);
+            ListView.Columns[tvwFilter.ColumnEndIndex + 1].Text = CaseFile.ToTerm(StringTable.GetResourceString(185761));
+            ListView.Columns[tvwFilter.ColumnEndIndex + 2].Text = CaseFile.ToTerm(OverviewStrings.ClassicOverview_Description);
             
                 //------------ load -------------
-            foreach (BowTieGroup bowTieGroup in AuditContext.BowTieGroupContainer.BowTieGroups)
+            foreach (BowTieGroup bowTieGroup in CaseFile.BowTieGroupContainer.BowTieGroups)
                 LoadBowTieGroup(bowTieGroup);
             //--now order the bloody thing
             ClvSort(ListView.Items);
@@ -209,12 +209,12 @@ namespace ActionEnumeration
                 //--this is a wierdo, but meh, you know how it goes
                 ClvItem tn = AddClvItem((ClvItem)null, b, true);
                 //--set a special fonturalism
-                tn.Font = new Font(FRESH_CLV_FONT, FRESH_CLV_FONT.Style | FontStyle.Bold);
+                tn.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Bold);
                 //--color it
                 tn.SetItemRowColors(Color.DarkBlue, Color.White);
 
                 //--now load the first column, which is the description
-                tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = FRESH_CLV_FONT;
+                tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = StandardFont;
                 // A group row fills only the description cell; its category and phase cells stay
                 // empty.
                 tn.SubItems[tvwFilter.ColumnEndIndex + 2].Text = b.Description;
@@ -235,11 +235,11 @@ namespace ActionEnumeration
             if (itm == null) return;
             ClvItem tn = AddClvItem(itemParent, itm, true);
             //--set a special fonturalism
-            tn.Font = new Font(FRESH_CLV_FONT, FRESH_CLV_FONT.Style | FontStyle.Bold);
+            tn.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Bold);
             //--color it
             tn.SetItemRowColors(Color.Black, SystemColors.Info);
             //--load up the matrix column
-            tvwFilter.PopulateRowItem(tn, AuditContext, itm);
+            tvwFilter.PopulateRowItem(tn, CaseFile, itm);
             //--and be done with it
             if (itm.Category.IsNullValue == false)
             {
@@ -260,9 +260,9 @@ namespace ActionEnumeration
             // Only hazards fill the build phase column; threat and consequence rows leave it
             // untouched.
             tn.SubItems[tvwFilter.ColumnEndIndex + 1].Text = itm.BuildPhase.Text;
-            tn.SubItems[tvwFilter.ColumnEndIndex + 1].Font = FRESH_CLV_FONT;
+            tn.SubItems[tvwFilter.ColumnEndIndex + 1].Font = StandardFont;
             tn.SubItems[tvwFilter.ColumnEndIndex + 2].Text = itm.Description;
-            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = FRESH_CLV_FONT;
+            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = StandardFont;
             //--- now the threathorse --- //
             foreach (Threat itmThreat in itm.Threats) LoadThreatCom(tn, itmThreat);
             //--------- CONSEQUENCES------------//
@@ -282,16 +282,16 @@ namespace ActionEnumeration
             // left them.
             ClvItem tn = AddClvItem(itemParent, itmThreat, false);
             //--set a special fonturalism
-            tn.Font = FRESH_CLV_FONT;
+            tn.Font = StandardFont;
             //--color it
             tn.SetItemRowColors(Color.Black, Color.White);
             if (itmThreat.Category.IsNullValue == false)
             {
                 tn.SubItems[tvwFilter.ColumnEndIndex].BackColor = itmThreat.Category.Color;
                 tn.SubItems[tvwFilter.ColumnEndIndex].ForeColor = itmThreat.Category.TextColor;
-                // This sets the category cell to bold regardless of the style FRESH_CLV_FONT
+                // This sets the category cell to bold regardless of the style StandardFont
                 // already has, unlike the hazard row, which adds Bold to that style.
-                tn.SubItems[tvwFilter.ColumnEndIndex].Font = new Font(FRESH_CLV_FONT, FontStyle.Bold);
+                tn.SubItems[tvwFilter.ColumnEndIndex].Font = new Font(StandardFont, FontStyle.Bold);
                 tn.SubItems[tvwFilter.ColumnEndIndex].Text = itmThreat.Category.Code;
             }
             else
@@ -303,7 +303,7 @@ namespace ActionEnumeration
                 tn.SubItems[tvwFilter.ColumnEndIndex].Font = tn.Font;
                 tn.SubItems[tvwFilter.ColumnEndIndex].Text = "";
             }
-            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = FRESH_CLV_FONT;
+            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = StandardFont;
             tn.SubItems[tvwFilter.ColumnEndIndex + 2].Text = itmThreat.Description;
         } //--eom: LoadThreatCom
         //----------
@@ -316,18 +316,18 @@ namespace ActionEnumeration
             if (itmConsequence == null) return;
             ClvItem tn = AddClvItem(itemParent, itmConsequence, true);
             //--set a special fonturalism
-            tn.Font = FRESH_CLV_FONT;
+            tn.Font = StandardFont;
             //--color it
             tn.SetItemRowColors(Color.Black, Color.White);
             //--build out the matrix column
-            tvwFilter.PopulateRowItem(tn, AuditContext, itmConsequence);
+            tvwFilter.PopulateRowItem(tn, CaseFile, itmConsequence);
             if (itmConsequence.Category.IsNullValue == false)
             {
                 tn.SubItems[tvwFilter.ColumnEndIndex].BackColor = itmConsequence.Category.Color;
                 tn.SubItems[tvwFilter.ColumnEndIndex].ForeColor = itmConsequence.Category.TextColor;
                 // Consequences use the same category cell layout as threats, but they also get
                 // matrix values from PopulateRowItem above.
-                tn.SubItems[tvwFilter.ColumnEndIndex].Font = new Font(FRESH_CLV_FONT, FontStyle.Bold);
+                tn.SubItems[tvwFilter.ColumnEndIndex].Font = new Font(StandardFont, FontStyle.Bold);
                 tn.SubItems[tvwFilter.ColumnEndIndex].Text = itmConsequence.Category.Code;
             }
             else
@@ -337,7 +337,7 @@ namespace ActionEnumeration
                 tn.SubItems[tvwFilter.ColumnEndIndex].Font = tn.Font;
                 tn.SubItems[tvwFilter.ColumnEndIndex].Text = "";
             }
-            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = FRESH_CLV_FONT;
+            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = StandardFont;
             tn.SubItems[tvwFilter.ColumnEndIndex + 2].Text = itmConsequence.Description;
         } //--eom: load consequence
         //----------

@@ -113,11 +113,11 @@ namespace ActionEnumeration
         {
             IEnumerable<Guid> highLightOrgUnitNodes = null;
             List<BowTieGroup> bowTieGroupsHavingControls = new List<BowTieGroup>();
-            if (AuditContext != null)
+            if (CaseFile != null)
             {
                 List<Guid> guids = new List<Guid>();
 
-                foreach (var bwtGroup in AuditContext.BowTieGroupContainer.BowTieGroups)
+                foreach (var bwtGroup in CaseFile.BowTieGroupContainer.BowTieGroups)
                 {
                     var ctrls = bwtGroup.GetAllContainedOfType<BowTieControl>();
                     if (ctrls.Any())
@@ -129,11 +129,11 @@ namespace ActionEnumeration
                 // Bow ties without org units are shown under the null org unit, so its node must
                 // be highlighted as well.
                 if (bowTieGroupsHavingControls.Any(c => !c.OrgUnits.Any()))
-                    guids.Add(AuditContext.OrgUnitNullValue.Guid);
+                    guids.Add(CaseFile.OrgUnitNullValue.Guid);
 
                 highLightOrgUnitNodes = guids;
             }
-            // With no AuditContext, the highlight set becomes null.
+            // With no CaseFile, the highlight set becomes null.
             HighLightOrgUnitNodes = highLightOrgUnitNodes;
 
         }
@@ -142,7 +142,7 @@ namespace ActionEnumeration
 
         protected override void PopulateTree()
 		{
-			if (this.AuditContext == null)
+			if (this.CaseFile == null)
 			{
 				return;
 			}
@@ -150,31 +150,31 @@ namespace ActionEnumeration
             // every bow tie that contains controls.
             SetBowTieToBeHighLighted();
 
-            if (this.AuditContext.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.Text)
-				this.ListView.Columns[0].Text = this.AuditContext.ToTerm(OverviewStrings.BowTieControlsOverview_BowTieControlSGroupedByTextLabel);
-			else if(this.AuditContext.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.CodeOnly)
-				this.ListView.Columns[0].Text = this.AuditContext.ToTerm(OverviewStrings.BowTieControlsOverview_BowTieControlSGroupedByBowTieControlPCode);
-			else if(this.AuditContext.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.NameOnly)
-				this.ListView.Columns[0].Text = this.AuditContext.ToTerm(OverviewStrings.BowTieControlsOverview_BowTieControlSGroupedByBowTieControlPName);
+            if (this.CaseFile.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.Text)
+				this.ListView.Columns[0].Text = this.CaseFile.ToTerm(OverviewStrings.BowTieControlsOverview_BowTieControlSGroupedByTextLabel);
+			else if(this.CaseFile.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.CodeOnly)
+				this.ListView.Columns[0].Text = this.CaseFile.ToTerm(OverviewStrings.BowTieControlsOverview_BowTieControlSGroupedByBowTieControlPCode);
+			else if(this.CaseFile.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.NameOnly)
+				this.ListView.Columns[0].Text = this.CaseFile.ToTerm(OverviewStrings.BowTieControlsOverview_BowTieControlSGroupedByBowTieControlPName);
 
             this.ListView.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
-            this.ListView.Columns[2].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185096));
-			this.ListView.Columns[3].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185141));
-			this.ListView.Columns[4].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185204));
-			this.ListView.Columns[5].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185263));
-			this.ListView.Columns[6].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185322));
-			this.ListView.Columns[7].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185369));
-			this.ListView.Columns[8].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185420));
-			this.ListView.Columns[9].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185473));
-			this.ListView.Columns[10].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185522));
-			this.ListView.Columns[11].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(185601));
+            this.ListView.Columns[2].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185096));
+			this.ListView.Columns[3].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185141));
+			this.ListView.Columns[4].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185204));
+			this.ListView.Columns[5].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185263));
+			this.ListView.Columns[6].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185322));
+			this.ListView.Columns[7].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185369));
+			this.ListView.Columns[8].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185420));
+			this.ListView.Columns[9].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185473));
+			this.ListView.Columns[10].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185522));
+			this.ListView.Columns[11].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185601));
 			PrepareItems();
 
 			// The register refills both list and _names; the dictionary is cleared first so keys
 			// from an earlier run cannot linger.
 			this._names.Clear();
 			List<string> list = new List<string>();
-			BowTieControl.GetBowTieControlRegister(this.AuditContext, list, this._names);
+			BowTieControl.GetBowTieControlRegister(this.CaseFile, list, this._names);
 
             // ----
             //  remove controls where the container BowTieGroup is not visible (because of org unit filter)
@@ -210,11 +210,11 @@ namespace ActionEnumeration
 					// The first control supplies the group's label; the key mode decides whether
 					// text, code or name is shown.
 					BowTieControl slave = items[0];
-					if (this.AuditContext.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.Text)
+					if (this.CaseFile.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.Text)
 						txt = slave.Text;
-					else if (this.AuditContext.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.CodeOnly)
+					else if (this.CaseFile.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.CodeOnly)
 						txt = slave.Code;
-					else if (this.AuditContext.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.NameOnly)
+					else if (this.CaseFile.BowTieControlRegisterKeyMode == BowTieCaseFile.RegisterKeyModeEnum.NameOnly)
 						txt = slave.Name;
 
 					row.Text = txt;
@@ -403,7 +403,7 @@ namespace ActionEnumeration
 				this.ListView.Items.Add(row);
 				this._rows.Add(name, row);
 			}
-			row.Font = this.RegularFont;
+			row.Font = this.StandardFont;
 			row.SetItemRowColors(Color.DarkBlue, Color.White);
 			this.PopulateGreyText(row);
             return row;
@@ -424,12 +424,12 @@ namespace ActionEnumeration
 			// is dark blue and bold.
 			if (index < path.Length-1)
 			{
-				dataRow.Font = new Font(RegularFont, RegularFont.Style);
+				dataRow.Font = new Font(StandardFont, StandardFont.Style);
 				dataRow.SetItemRowColors(Color.Black, Color.White);
             }
             else
 			{
-				dataRow.Font = new Font(RegularFont, RegularFont.Style | FontStyle.Bold);
+				dataRow.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Bold);
 				dataRow.SetItemRowColors(Color.DarkBlue, Color.White);
             }
             // Exact type check; only a BowTieControl node gets its own property cells, filled from
@@ -665,7 +665,7 @@ namespace ActionEnumeration
 
 			if (description != null)
 			{
-				row.SubItems[11].Font = this.RegularFont;
+				row.SubItems[11].Font = this.StandardFont;
 				row.SubItems[11].Text = description;
 			}
 			else

@@ -633,7 +633,7 @@ namespace ActionEnumeration
             var visiblePart = false;
             var expand = false;
 
-            var normFont = new System.Drawing.Font(BaseFont, BaseFont.Style | System.Drawing.FontStyle.Bold);
+            var normFont = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Bold);
 
             var text = "";
 
@@ -665,24 +665,24 @@ namespace ActionEnumeration
             {
                 visiblePart = visible;
                 text = CaseFile.ToTerm(StringTable.GetResourceString(184747));
-                normFont = new System.Drawing.Font(BaseFont, BaseFont.Style | System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
+                normFont = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
             }
             else if (elemKey == StringTable.GetResourceString(188959))
             {
                 visiblePart = visible;
-                normFont = new System.Drawing.Font(BaseFont, BaseFont.Style | System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
+                normFont = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
                 text = CaseFile.ToTerm(StringTable.GetResourceString(184788));
             }
             else if (elemKey == StringTable.GetResourceString(188996))
             {
                 visiblePart = visible;
-                normFont = new System.Drawing.Font(BaseFont, BaseFont.Style | System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
+                normFont = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
                 text = CaseFile.ToTerm(StringTable.GetResourceString(184829));
             }
             else if (elemKey == StringTable.GetResourceString(189033))
             {
                 visiblePart = visible;
-                normFont = new System.Drawing.Font(BaseFont, BaseFont.Style | System.Drawing.FontStyle.Regular | System.Drawing.FontStyle.Italic);
+                normFont = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Regular | System.Drawing.FontStyle.Italic);
                 text = StringTable.GetResourceString(189033);
             }
             else

@@ -157,28 +157,28 @@ namespace ActionEnumeration
 
         protected override void ApplyColumnTerms()
         {
-            if (this.Model == null) return;
+            if (this.CaseFile == null) return;
 
             // These column indices must match the order the columns are added in InitializeColumns
             // and the SubItems indices used in CreateActions.
-            this.ListView.Columns[0].Text = Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Action);
-            this.ListView.Columns[1].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Due_Date);
-            this.ListView.Columns[2].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Party);
-            this.ListView.Columns[3].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Priority);
-            this.ListView.Columns[4].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Description);
-            this.ListView.Columns[5].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Responsible_Org_Unit);
-            this.ListView.Columns[6].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Ext_Ref);
-            this.ListView.Columns[7].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completed_By);
-            this.ListView.Columns[8].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_On);
-            this.ListView.Columns[9].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completion_Comments);
-            this.ListView.Columns[10].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Completed);
-            this.ListView.Columns[11].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Creator);
-            this.ListView.Columns[12].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Consultant);
-            this.ListView.Columns[13].Text = this.Model.ToTerm(OverviewStrings.ActionsOverview_BelongsTo);
-            this.ListView.Columns[14].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Incident);
-            this.ListView.Columns[15].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_When);
+            this.ListView.Columns[0].Text = CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Action);
+            this.ListView.Columns[1].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Due_Date);
+            this.ListView.Columns[2].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Party);
+            this.ListView.Columns[3].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Priority);
+            this.ListView.Columns[4].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Description);
+            this.ListView.Columns[5].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Responsible_Org_Unit);
+            this.ListView.Columns[6].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Ext_Ref);
+            this.ListView.Columns[7].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completed_By);
+            this.ListView.Columns[8].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_On);
+            this.ListView.Columns[9].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completion_Comments);
+            this.ListView.Columns[10].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Completed);
+            this.ListView.Columns[11].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Creator);
+            this.ListView.Columns[12].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Consultant);
+            this.ListView.Columns[13].Text = this.CaseFile.ToTerm(OverviewStrings.ActionsOverview_BelongsTo);
+            this.ListView.Columns[14].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Incident);
+            this.ListView.Columns[15].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_When);
 
-            List<Tordaza.BowTieXP.Data.Action> lAll = Tordaza.BowTieXP.Data.Action.CollectActions(this.Model);
+            List<Tordaza.BowTieXP.Data.Action> lAll = Tordaza.BowTieXP.Data.Action.CollectActions(this.CaseFile);
             var lx = lAll.Select(o => new { a = o, inc = o.GetNearestParent<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram>() });
             // An action is kept if its nearest incident diagram has a licensed methodology, or if
             // it sits directly under an Incident. Every other action is left out of both groups
@@ -200,9 +200,9 @@ namespace ActionEnumeration
                 this.miOpenRoot.Expanded = true;
             }
             SetBowtieXPViewStyle(this.miOpenRoot);
-            // The group root uses the bold form of futureXpStyleFont, and action rows use the
+            // The group root uses the bold form of StandardFont, and action rows use the
             // plain form.
-            this.miOpenRoot.Font = new System.Drawing.Font(this.futureXpStyleFont, this.futureXpStyleFont.Style | System.Drawing.FontStyle.Bold);
+            this.miOpenRoot.Font = new System.Drawing.Font(this.StandardFont, this.StandardFont.Style | System.Drawing.FontStyle.Bold);
             this.miOpenRoot.SetItemRowColors(System.Drawing.Color.Maroon, System.Drawing.SystemColors.Info);
 
             this.miCompletedRoot = GetClvItemByTag(null, global::Tordaza.BowTieXP.Resources.Strings.OpenAction);
@@ -214,7 +214,7 @@ namespace ActionEnumeration
                 this.miCompletedRoot.Expanded = false;
             }
             SetBowtieXPViewStyle(this.miCompletedRoot);
-            this.miCompletedRoot.Font = new System.Drawing.Font(this.futureXpStyleFont, this.futureXpStyleFont.Style | System.Drawing.FontStyle.Bold);
+            this.miCompletedRoot.Font = new System.Drawing.Font(this.StandardFont, this.StandardFont.Style | System.Drawing.FontStyle.Bold);
             this.miCompletedRoot.SetItemRowColors(System.Drawing.Color.Maroon, System.Drawing.SystemColors.Info);
 
 
@@ -223,13 +223,13 @@ namespace ActionEnumeration
             // The counts come from CreateActionItems and cover only the displayed actions. The
             // singular text is used only for exactly 1, so 0 gets the plural form.
             if (this.cNumOpenActions != 1)
-                this.miOpenRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumOpenActions.ToString()) + this.Model.ToTerm(OverviewStrings.ActionsOverview_ActionsOpen);
+                this.miOpenRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumOpenActions.ToString()) + this.CaseFile.ToTerm(OverviewStrings.ActionsOverview_ActionsOpen);
             else
-                this.miOpenRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumOpenActions.ToString()) + this.Model.ToTerm(OverviewStrings.ActionsOverview_ActionOpen);
+                this.miOpenRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumOpenActions.ToString()) + this.CaseFile.ToTerm(OverviewStrings.ActionsOverview_ActionOpen);
             if (this.cNumCompletedActions != 1)
-                this.miCompletedRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumCompletedActions.ToString()) + this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Completed);
+                this.miCompletedRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumCompletedActions.ToString()) + this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Completed);
             else
-                this.miCompletedRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumCompletedActions.ToString()) + this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_completed_action);
+                this.miCompletedRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumCompletedActions.ToString()) + this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_completed_action);
 
             this.ResizeColumns();
             // The default sort runs only on the first populate after InitializeColumns. Later
@@ -334,7 +334,7 @@ namespace ActionEnumeration
                 return;
 
             Tordaza.Windows.Forms.ClvItem lActionRow = GetOrCreateClvItemFromEntity(completedOrOpenRoot, p, false);
-            lActionRow.Font = this.futureXpStyleFont;
+            lActionRow.Font = this.StandardFont;
             lActionRow.SetItemRowColors(Color.Black, Color.White);
 
             // The due date cell is blank when there is no target date. An overdue date is shown in
@@ -421,7 +421,7 @@ namespace ActionEnumeration
                     continue;
                 lParent = GetOrCreateClvItemFromEntity(lParent, lNode, true);
                 lParent.SetItemRowColors(Color.Black, Color.White);
-                lParent.Font = this.futureXpStyleFont;
+                lParent.Font = this.StandardFont;
             }
         }
 

@@ -154,10 +154,10 @@ namespace ActionEnumeration
         {
             IEnumerable<Guid> highLightOrgUnitNodes = null;
             List<BowTieGroup> list = new List<BowTieGroup>();
-            if (this.bowTieCaseFile != null)
+            if (this.CaseFile != null)
             {
                 List<Guid> list2 = new List<Guid>();
-                foreach (BowTieGroup bowTieGroup in this.bowTieCaseFile.BowTieGroupContainer.BowTieGroups)
+                foreach (BowTieGroup bowTieGroup in this.CaseFile.BowTieGroupContainer.BowTieGroups)
                 {
                     if (bowTieGroup.GetAllContainedOfType<Consequence>().Any<Consequence>())
                     {
@@ -170,7 +170,7 @@ namespace ActionEnumeration
                                select ou.Guid);
                 if (list.Any((BowTieGroup g) => !g.OrgUnits.Any<OrgUnit>()))
                 {
-                    list2.Add(this.bowTieCaseFile.OrgUnitNullValue.Guid);
+                    list2.Add(this.CaseFile.OrgUnitNullValue.Guid);
                 }
                 highLightOrgUnitNodes = list2;
             }
@@ -179,22 +179,22 @@ namespace ActionEnumeration
 
         protected override void PopulateTree()
         {
-            if (this.bowTieCaseFile == null)
+            if (this.CaseFile == null)
             {
                 return;
             }
             this.FillOrgUnitHighlightList();
             this._rae.SetColumnTitles();
-            this.ListView.Columns[0].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(3420));
+            this.ListView.Columns[0].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(3420));
             this.ListView.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
-            this.ListView.Columns[this._rae.ColumnEndIndex].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189412));
-            this.ListView.Columns[this._rae.ColumnEndIndex + 1].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189461));
-            this.ListView.Columns[this._rae.ColumnEndIndex + 2].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189502));
-            this.ListView.Columns[this._rae.ColumnEndIndex + 3].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189577));
+            this.ListView.Columns[this._rae.ColumnEndIndex].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189412));
+            this.ListView.Columns[this._rae.ColumnEndIndex + 1].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189461));
+            this.ListView.Columns[this._rae.ColumnEndIndex + 2].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189502));
+            this.ListView.Columns[this._rae.ColumnEndIndex + 3].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189577));
             this.UpdateColumnWidths();
             List<string> list = new List<string>();
             this._consIdToConsArray.Clear();
-            Consequence.GetConsequenceRegister(this.bowTieCaseFile, list, this._consIdToConsArray);
+            Consequence.GetConsequenceRegister(this.CaseFile, list, this._consIdToConsArray);
             // The org-unit filter must run before the stale-row pass below, so rows whose
             // occurrences have all been filtered out are removed along with rows for deleted
             // consequences.
@@ -388,7 +388,7 @@ namespace ActionEnumeration
                 this.ListView.Items.Add(clvItem);
                 this._hashKeyToChildNode.Add(consId, clvItem);
             }
-            clvItem.Font = this.standardFont;
+            clvItem.Font = this.StandardFont;
             clvItem.SetItemRowColors(Color.DarkBlue, Color.White);
             this.SetNodeRiskAssessmentToDefaultBackColor(clvItem);
             return clvItem;
@@ -414,7 +414,7 @@ namespace ActionEnumeration
                             ClvItem clvItem = this.CreateChildClvItem(parent, entity, flag);
                             if (index < path.Length - 1)
                             {
-                                clvItem.Font = new Font(this.standardFont, this.standardFont.Style);
+                                clvItem.Font = new Font(this.StandardFont, this.StandardFont.Style);
                                 clvItem.SetItemRowColors(Color.Black, Color.White);
                             }
                             else
@@ -598,7 +598,7 @@ namespace ActionEnumeration
             // The row is filled from the snapshot first, and SetRiskAssessments then resets the
             // cells whose values differ among occurrences. Reversing the two calls would let
             // PopulateRowItem repaint those cells.
-            this._rae.PopulateRowItem(nodeConsequence, this.bowTieCaseFile, snapshot);
+            this._rae.PopulateRowItem(nodeConsequence, this.CaseFile, snapshot);
             this.SetRiskAssessments(nodeConsequence, snapshot);
             nodeConsequence.SubItems[this._rae.ColumnEndIndex].Text = "";
             // A null category means the occurrences differ and gets the default back color. A
@@ -610,7 +610,7 @@ namespace ActionEnumeration
                 {
                     nodeConsequence.SubItems[this._rae.ColumnEndIndex].BackColor = consequenceCategory.Color;
                     nodeConsequence.SubItems[this._rae.ColumnEndIndex].ForeColor = consequenceCategory.TextColor;
-                    nodeConsequence.SubItems[this._rae.ColumnEndIndex].Font = new Font(this.standardFont, FontStyle.Bold);
+                    nodeConsequence.SubItems[this._rae.ColumnEndIndex].Font = new Font(this.StandardFont, FontStyle.Bold);
                     nodeConsequence.SubItems[this._rae.ColumnEndIndex].Text = consequenceCategory.Code;
                 }
                 else
@@ -628,7 +628,7 @@ namespace ActionEnumeration
                 {
                     nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].BackColor = consequenceType.Color;
                     nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].ForeColor = consequenceType.TextColor;
-                    nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].Font = new Font(this.standardFont, FontStyle.Bold);
+                    nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].Font = new Font(this.StandardFont, FontStyle.Bold);
                     nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].Text = consequenceType.Code;
                 }
                 else
@@ -644,7 +644,7 @@ namespace ActionEnumeration
             // cells with the default back color and no text.
             if (text2 != null)
             {
-                nodeConsequence.SubItems[this._rae.ColumnEndIndex + 2].Font = this.standardFont;
+                nodeConsequence.SubItems[this._rae.ColumnEndIndex + 2].Font = this.StandardFont;
                 nodeConsequence.SubItems[this._rae.ColumnEndIndex + 2].Text = text2;
             }
             else
@@ -653,7 +653,7 @@ namespace ActionEnumeration
             }
             if (text != null)
             {
-                nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3].Font = this.standardFont;
+                nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3].Font = this.StandardFont;
                 nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3].Text = text;
                 return;
             }

@@ -69,6 +69,12 @@ namespace ActionEnumeration
             }
         }
 
+        /// <summary>The font of the list's ordinary items; bold and italic items derive from it.</summary>
+        protected System.Drawing.Font StandardFont
+        {
+            get { return listView.Font; }
+        }
+
         /// <summary>The entities selected in the overview (the last clicked one by default).</summary>
         public List<Entity> SelectedEntities
         {

@@ -120,10 +120,10 @@ namespace ActionEnumeration
 
             List<ts.BowTieGroup> btGroups = new List<BowTieGroup>();
 
-            if (AuditContext != null)
+            if (CaseFile != null)
             {
                 List<System.Guid> ll = new List<System.Guid>();
-                foreach(BowTieGroup btGroup in AuditContext.BowTieGroupContainer.BowTieGroups)
+                foreach(BowTieGroup btGroup in CaseFile.BowTieGroupContainer.BowTieGroups)
                 {
                     BowTieGroup btG = btGroup;
                     // Only groups that contain at least one escalation factor add their org units
@@ -134,7 +134,7 @@ namespace ActionEnumeration
                 ll.AddRange(btGroups.SelectMany(c => c.OrgUnits).Distinct().Select(c => c.Guid));
                 // Groups with no org unit are represented by the null-value org unit, so that node
                 // is highlighted too.
-                if (btGroups.Any(c => !c.OrgUnits.Any())) ll.Add(AuditContext.OrgUnitNullValue.Guid);
+                if (btGroups.Any(c => !c.OrgUnits.Any())) ll.Add(CaseFile.OrgUnitNullValue.Guid);
                 list = ll;
             }
 
@@ -146,22 +146,22 @@ namespace ActionEnumeration
 
             // Without an audit context nothing is loaded, and the column headers keep their
             // previous text.
-            if (AuditContext == null) return;
+            if (CaseFile == null) return;
 
             CalculateHighlightedOrgUnits();
 
-            ListView.Columns[0].Text = AuditContext.ToTerm(StringTable.GetResourceString(20966));
+            ListView.Columns[0].Text = CaseFile.ToTerm(StringTable.GetResourceString(20966));
             ListView.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
-            ListView.Columns[2].Text = AuditContext.ToTerm(StringTable.GetResourceString(187444));
-            ListView.Columns[3].Text = AuditContext.ToTerm(StringTable.GetResourceString(187503));
-            ListView.Columns[4].Text = AuditContext.ToTerm(StringTable.GetResourceString(187554));
-            ListView.Columns[5].Text = AuditContext.ToTerm(StringTable.GetResourceString(187639));
+            ListView.Columns[2].Text = CaseFile.ToTerm(StringTable.GetResourceString(187444));
+            ListView.Columns[3].Text = CaseFile.ToTerm(StringTable.GetResourceString(187503));
+            ListView.Columns[4].Text = CaseFile.ToTerm(StringTable.GetResourceString(187554));
+            ListView.Columns[5].Text = CaseFile.ToTerm(StringTable.GetResourceString(187639));
 
             BeginLoad();
 
             List<string> escalationFactorsUsed = new List<string>();
             _escalationFactorsUsed.Clear();
-            EscalationFactor.GetEscalationFactorRegister(AuditContext, escalationFactorsUsed, _escalationFactorsUsed);
+            EscalationFactor.GetEscalationFactorRegister(CaseFile, escalationFactorsUsed, _escalationFactorsUsed);
             // Filtering has to run before stale rows are deleted, so rows for labels that now
             // exist only outside top-level groups are removed as well.
             RemoveFactorsOutsideTopLevelGroups(escalationFactorsUsed, _escalationFactorsUsed);
@@ -359,7 +359,7 @@ namespace ActionEnumeration
                 _nodesUsed.Add(s, item);
             }
             
-            item.Font = ItemFont;
+            item.Font = StandardFont;
             item.SetItemRowColors(Color.DarkBlue, Color.White);
             InitializeItem(item);
             return item;
@@ -384,14 +384,14 @@ namespace ActionEnumeration
             ClvItem item = GetOrCreateChildItem(itmParent, entity, mustSubChildsExist);
             if (i < e.Length - 1)
             {
-                item.Font = new Font(ItemFont, ItemFont.Style);
+                item.Font = new Font(StandardFont, StandardFont.Style);
                 item.SetItemRowColors(Color.Black, Color.White);
                 
             }
             else
             {
                 //Last child
-                item.Font = new Font(ItemFont, ItemFont.Style | FontStyle.Bold);
+                item.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Bold);
                 item.SetItemRowColors(Color.DarkBlue, Color.White);
             }
 
@@ -490,7 +490,7 @@ namespace ActionEnumeration
                 item.SubItems[4].Text = strAcceptedCriteriaProperty;
             }
             else ShowMixedValues(item.SubItems[4]);
-            item.SubItems[5].Font = ItemFont;
+            item.SubItems[5].Font = StandardFont;
             if (strDescriptionProperty != null)
             {
                 item.SubItems[5].Text = strDescriptionProperty;

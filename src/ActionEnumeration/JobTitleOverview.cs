@@ -78,7 +78,7 @@ namespace ActionEnumeration {
 
 			// Add columns
 			ClvColumnHeader clvch = ListView.Columns.Add("", 500);
-			// Captions stay empty here and are filled in RefreshTree, once AuditContext is known.
+			// Captions stay empty here and are filled in RefreshTree, once CaseFile is known.
 			ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
 			ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
 
@@ -105,7 +105,7 @@ namespace ActionEnumeration {
 		/// </summary>
 		protected override void PopulateTree() {
 			// Returns before SuspendDisplay so that suspend and resume stay paired.
-			if(AuditContext == null) {
+			if(CaseFile == null) {
 				return;
 			}
 
@@ -113,12 +113,12 @@ namespace ActionEnumeration {
 			SuspendDisplay();
 
 			// Reset column headers
-			ListView.Columns[0].Text = AuditContext.GetTypeDescription(typeof(JobTitle));
+			ListView.Columns[0].Text = CaseFile.GetTypeDescription(typeof(JobTitle));
 			ListView.Columns[1].Text = OverviewStrings.JobTitleOverview_ColumnCaption_Roles;
 			ListView.Columns[2].Text = OverviewStrings.JobTitleOverview_ColumnCaption_Remarks;
 
 			// Create a normal top-level item for each job title
-			foreach(JobTitle jobTitle in AuditContext.JobTitles.JobTitles) {
+			foreach(JobTitle jobTitle in CaseFile.JobTitles.JobTitles) {
 				// A null parent makes each job title a top-level row. Subordinate titles are added
 				// by LoadIRJobTitle itself.
 				LoadIRJobTitle(null, jobTitle);
@@ -198,7 +198,7 @@ namespace ActionEnumeration {
 			ClvItem clvItemOperations				= null;
 			// Operations get a folder only when that type is licensed, otherwise clvItemOperations
 			// stays null.
-			if(AuditContext.IsLicensedType(typeof(Operation))) {
+			if(CaseFile.IsLicensedType(typeof(Operation))) {
 				clvItemOperations	= AddFolderItem(clvItem, jobTitle, KeyOperations);
 			}
 
@@ -248,7 +248,7 @@ namespace ActionEnumeration {
 				Operation o = propertyOwner.PropertyOwner as Operation;
 				// The licence test matches the one that decides whether the operations folder
 				// exists. Without a licence, operations fall through to the later checks.
-				if(o != null && AuditContext.IsLicensedType(typeof(Operation))) {
+				if(o != null && CaseFile.IsLicensedType(typeof(Operation))) {
 					bAnyItemsAdded = true;
 					AddIRItemOperation(clvItemOperations, jobTitle, o);
 					continue;
@@ -371,7 +371,7 @@ namespace ActionEnumeration {
 			if(clvItemFolder != null) {
 				// Add document links with their owners one level below
 				clvItemFolder.Font	= new Font(StandardFont, StandardFont.Style | FontStyle.Italic);
-				clvItemFolder.Text	= AuditContext.ToTerm("Document_Links");
+				clvItemFolder.Text	= CaseFile.ToTerm("Document_Links");
 				clvItemFolder.SetItemRowColors(Color.DarkGreen, Color.White);
 
 				// Dictionary key order is not defined, so each link's owner rows are sorted below.
@@ -592,8 +592,8 @@ namespace ActionEnumeration {
 				// Set font, text and colors
 				clvItemFolder.Font	= new Font(StandardFont, StandardFont.Style | FontStyle.Italic);
                 // Special case for competencies
-                if(sTag != KeyCompetencies) clvItemFolder.Text	= AuditContext.GetPluralTypeDescription(type);
-                else clvItemFolder.Text = AuditContext.ToTerm(OverviewStrings.JobTitleOverview_ActivityCompetenciesAccumulated);
+                if(sTag != KeyCompetencies) clvItemFolder.Text	= CaseFile.GetPluralTypeDescription(type);
+                else clvItemFolder.Text = CaseFile.ToTerm(OverviewStrings.JobTitleOverview_ActivityCompetenciesAccumulated);
 				clvItemFolder.SetItemRowColors(Color.DarkGreen, Color.White);
 			}
 
@@ -900,17 +900,17 @@ namespace ActionEnumeration {
 				clvItem.SetItemRowColors(Color.Black, Color.White);
 				if(bpdoAction.HasDateTarget) {
 					// Create string
-					sTextInformation	= string.Format(AuditContext.ToTerm(BowTieResources.JobTitleOverview_ActionDueDateFormat), bpdoAction.DateTarget);
+					sTextInformation	= string.Format(CaseFile.ToTerm(BowTieResources.JobTitleOverview_ActionDueDateFormat), bpdoAction.DateTarget);
 				}
 				if(! bpdoAction.Priority.IsNullValue) {
 					if(sTextInformation.Trim().Length > 0)
 						sTextInformation += BowTieResources.General_Comma;
-					sTextInformation	+= string.Format(AuditContext.ToTerm(BowTieResources.JobTitleOverview_ActionPriorityFormat), bpdoAction.Priority.Description);
+					sTextInformation	+= string.Format(CaseFile.ToTerm(BowTieResources.JobTitleOverview_ActionPriorityFormat), bpdoAction.Priority.Description);
 				}
 			}
 			else {
 				clvItem.SetItemRowColors(Color.FromArgb(90, 90, 90), Color.White);
-				sTextInformation = AuditContext.ToTerm(BowTieResources.JobTitleOverview_ActionCompleted);
+				sTextInformation = CaseFile.ToTerm(BowTieResources.JobTitleOverview_ActionCompleted);
 			}
 
 			clvItem.SubItems[2].Text= sTextInformation;

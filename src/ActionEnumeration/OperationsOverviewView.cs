@@ -137,8 +137,8 @@ namespace ActionEnumeration {
 
 			// Top-level operations are bold and use the Info back colour; nested operations are
 			// regular on white.
-			if (parentItem == null) item.Font = new System.Drawing.Font(itemFont, itemFont.Style | System.Drawing.FontStyle.Bold);
-			else item.Font = new System.Drawing.Font(itemFont, itemFont.Style | System.Drawing.FontStyle.Regular);
+			if (parentItem == null) item.Font = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Bold);
+			else item.Font = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Regular);
 
 			foreach (Hazard h in hazards) {
 				AddHazard(item, operation, h, System.Drawing.Color.Black);
@@ -209,7 +209,7 @@ namespace ActionEnumeration {
 			if (hazard == null) return;
 			ClvItem item = AddEntityItem(parentItem, hazard, true);
 
-			item.Font = itemFont;
+			item.Font = StandardFont;
 			item.SetItemRowColors(foreColor, System.Drawing.Color.White);
 
 			columnManager.PopulateRowItem(item, CaseFile, hazard);
@@ -244,7 +244,7 @@ namespace ActionEnumeration {
 
 			ClvItem item = AddEntityItem(parentItem, consequence, false);
 			
-			item.Font = itemFont;
+			item.Font = StandardFont;
 			item.SetItemRowColors(System.Drawing.Color.Black, System.Drawing.Color.White);
 			
 			BowTieCaseFile f = CaseFile;
@@ -255,7 +255,7 @@ namespace ActionEnumeration {
 				item.SubItems[columnManager.ColumnEndIndex].BackColor = consequence.Category.Color;
 				item.SubItems[columnManager.ColumnEndIndex].ForeColor = consequence.Category.TextColor;
 				// Consequence category codes are shown in bold.
-				item.SubItems[columnManager.ColumnEndIndex].Font = new System.Drawing.Font(itemFont, itemFont.Style | System.Drawing.FontStyle.Bold);
+				item.SubItems[columnManager.ColumnEndIndex].Font = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Bold);
 				item.SubItems[columnManager.ColumnEndIndex].Text = consequence.Category.Code;
 			} else {
 				item.SubItems[columnManager.ColumnEndIndex].BackColor = item.BackColor;
@@ -272,7 +272,7 @@ namespace ActionEnumeration {
 
 			ClvItem item = AddEntityItem(parentItem, threat, false);
 			
-			item.Font = itemFont;
+			item.Font = StandardFont;
 			item.SetItemRowColors(System.Drawing.Color.Black, System.Drawing.Color.White);
 
 			if (!threat.Category.IsNullValue) {
@@ -292,7 +292,7 @@ namespace ActionEnumeration {
 			if (hazard == null) return;
 			ClvItem item = AddEntityItem(parentItem, hazard, false);
 			
-			item.Font = itemFont;
+			item.Font = StandardFont;
 			item.SetItemRowColors(System.Drawing.Color.DarkGray, System.Drawing.Color.White);
 			
 			if (!hazard.Category.IsNullValue) {
@@ -306,7 +306,7 @@ namespace ActionEnumeration {
 			}
 
 			// This replaces the font set above, so parent-hazard rows end up italic in dark grey.
-			item.Font = new System.Drawing.Font(itemFont, itemFont.Style | System.Drawing.FontStyle.Italic);
+			item.Font = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Italic);
 		}
 
 		protected override void Dispose(bool disposing) {

@@ -134,7 +134,7 @@ namespace ActionEnumeration
 		protected override void PopulateTree()
 		{
 			// Returns before BeginPopulate, so no EndPopulate is needed on this path.
-			if (this.AuditContext == null)
+			if (this.CaseFile == null)
 			{
 				return ;
 			}
@@ -142,10 +142,10 @@ namespace ActionEnumeration
 			this.PreparePopulate();
 			
 			// Captions are set here rather than in ResetView because ToTerm needs the case file's
-			// AuditContext.
-			this.categoryColumn.Text = this.AuditContext.ToTerm(StringTable.GetResourceString(186349));
-			this.systemTypeColumn.Text = this.AuditContext.ToTerm(StringTable.GetResourceString(186400));
-			this.responsibleColumn.Text = this.AuditContext.ToTerm(StringTable.GetResourceString(186455));
+			// CaseFile.
+			this.categoryColumn.Text = this.CaseFile.ToTerm(StringTable.GetResourceString(186349));
+			this.systemTypeColumn.Text = this.CaseFile.ToTerm(StringTable.GetResourceString(186400));
+			this.responsibleColumn.Text = this.CaseFile.ToTerm(StringTable.GetResourceString(186455));
 			
 			ClvItem bowTieSystemsItem = null;
 			
@@ -173,7 +173,7 @@ namespace ActionEnumeration
 		{
 			// Stays empty for any type other than the two system types.
 			string tag = "";
-			string caption = this.AuditContext.GetPluralTypeDescription(entityType);
+			string caption = this.CaseFile.GetPluralTypeDescription(entityType);
 			if (entityType == typeof(BowTieSystem))
 			{
 				tag = StringTable.GetResourceString(186512);
@@ -227,8 +227,8 @@ namespace ActionEnumeration
 		
 		private void AddBowTieSystems(ClvItem parentItem)
 		{
-				this.ListView.Columns[0].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(186316));
-				IEnumerator<BowTieSystemGroup> groups = this.AuditContext.SystemGroupContainer.SystemGroups.GetEnumerator();
+				this.ListView.Columns[0].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(186316));
+				IEnumerator<BowTieSystemGroup> groups = this.CaseFile.SystemGroupContainer.SystemGroups.GetEnumerator();
 				try
 				{
 					while (groups.MoveNext())
@@ -275,7 +275,7 @@ namespace ActionEnumeration
 		private void AddSystemItem(ClvItem parentItem, Entity entity, List<BowTieControl> allControls)
 		{
 			ClvItem item = this.AddEntityItem(parentItem, entity, false);
-			item.Font = new Font(ItemFont, ItemFont.Style);
+			item.Font = new Font(StandardFont, StandardFont.Style);
 			
 			IBowTieList children = null;
 			IBowTieList parts = null;
@@ -482,7 +482,7 @@ namespace ActionEnumeration
 				}
 				text = string.Format(StringTable.GetResourceString(184133), escalationFactorDescription, control.GetAbbreviatedTypeDescription(), control.Text);
 				ClvItem controlItem = this.AddEntityItem(parentItem, control, false, text);
-				controlItem.Font = new Font(ItemFont, ItemFont.Style | FontStyle.Italic);
+				controlItem.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Italic);
 				controlItem.SetItemRowColors(Color.Black, Color.White);
 				this.AddConsequenceOrThreatItem(controlItem, control);
 			}
@@ -496,7 +496,7 @@ namespace ActionEnumeration
 			{
 				string text = string.Format(OverviewStrings.ActivitiesOverview_Main01, consequenceOrThreat.GetTypeDescription(), consequenceOrThreat.Text);
 				ClvItem item = this.AddEntityItem(controlItem, consequenceOrThreat, false, text);
-				item.Font = new Font(ItemFont, ItemFont.Style | FontStyle.Italic);
+				item.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Italic);
 				item.SetItemRowColors(Color.Black, Color.White);
 				
 				this.AddHazardItem(item, control.Hazard);
@@ -508,14 +508,14 @@ namespace ActionEnumeration
 			if (hazard != null)
 			{
 				ClvItem item = this.AddEntityItem(parentItem, hazard, false);
-				item.Font = new Font(ItemFont, ItemFont.Style | FontStyle.Italic);
+				item.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Italic);
 				item.SetItemRowColors(Color.Black, Color.White);
 			}
 		}
 		
 		private void AddUserSystems(ClvItem parentItem)
 		{
-				IEnumerator<UserSystem> userSystems = this.AuditContext.UserSystemContainer.UserSystems.GetEnumerator();
+				IEnumerator<UserSystem> userSystems = this.CaseFile.UserSystemContainer.UserSystems.GetEnumerator();
 				
 				try
 				{

@@ -137,10 +137,10 @@ namespace ActionEnumeration
         {
             IEnumerable<Guid> enumerableUnitGuids = null;
             var bowtieGroupContainBowties = new List<BowTieGroup>();
-            if (_BowtieCaseFile != null)
+            if (CaseFile != null)
             {
                 var lstUnitGuids = new List<Guid>();
-                foreach (var bowtieGroup in _BowtieCaseFile.BowTieGroupContainer.BowTieGroups)
+                foreach (var bowtieGroup in CaseFile.BowTieGroupContainer.BowTieGroups)
                 {
                     if (bowtieGroup.GetAllContainedOfType<Threat>().Any())
                         bowtieGroupContainBowties.Add(bowtieGroup);
@@ -152,7 +152,7 @@ namespace ActionEnumeration
                 // Groups without any org unit are represented by the case file's null-value unit,
                 // so they still count as highlighted.
                 if (bowtieGroupContainBowties.Any(x => x.OrgUnits.Any()== false))
-                    lstUnitGuids.Add(_BowtieCaseFile.OrgUnitNullValue.Guid);
+                    lstUnitGuids.Add(CaseFile.OrgUnitNullValue.Guid);
 
                 enumerableUnitGuids = lstUnitGuids;
 
@@ -165,15 +165,15 @@ namespace ActionEnumeration
         /// </summary>
         protected override void PopulateTree()
         {
-            if (_BowtieCaseFile == null) return;
+            if (CaseFile == null) return;
             ApplyOrgUnitFilter();
-            ListView.Columns[0].Text = _BowtieCaseFile.ToTerm(OverviewStrings.ThreatsOverview_Undesiredevent);
+            ListView.Columns[0].Text = CaseFile.ToTerm(OverviewStrings.ThreatsOverview_Undesiredevent);
             ListView.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
-            ListView.Columns[2].Text = _BowtieCaseFile.ToTerm(OverviewStrings.MajorHazard);
-            ListView.Columns[3].Text = _BowtieCaseFile.ToTerm(OverviewStrings.CommonThreatType);
-            ListView.Columns[4].Text = _BowtieCaseFile.ToTerm(OverviewStrings.TaskFrequency);
-            ListView.Columns[5].Text = _BowtieCaseFile.ToTerm(OverviewStrings.ThreatAcceptanceCriteriaMet);
-            ListView.Columns[6].Text = _BowtieCaseFile.ToTerm(OverviewStrings.ThreatDescription);
+            ListView.Columns[2].Text = CaseFile.ToTerm(OverviewStrings.MajorHazard);
+            ListView.Columns[3].Text = CaseFile.ToTerm(OverviewStrings.CommonThreatType);
+            ListView.Columns[4].Text = CaseFile.ToTerm(OverviewStrings.TaskFrequency);
+            ListView.Columns[5].Text = CaseFile.ToTerm(OverviewStrings.ThreatAcceptanceCriteriaMet);
+            ListView.Columns[6].Text = CaseFile.ToTerm(OverviewStrings.ThreatDescription);
 
             InitCleanColumnWidthsAndVisibility();
 
@@ -182,7 +182,7 @@ namespace ActionEnumeration
             // GetThreatRegister fills the dictionary passed in, so it is emptied first to avoid
             // carrying over last refresh's threats.
             _ThreatsByType.Clear();
-            Threat.GetThreatRegister(_BowtieCaseFile, lstItemsByTypeAndText, _ThreatsByType);
+            Threat.GetThreatRegister(CaseFile, lstItemsByTypeAndText, _ThreatsByType);
 
             // Org-unit filtering runs before stale rows are removed, so types with no applicable
             // threat lose their rows too.
@@ -382,7 +382,7 @@ namespace ActionEnumeration
                 ListView.Items.Add(cLvItem);
                 _ItemsByTypeAndText.Add(strItemByTypeAndText, cLvItem);
             }
-            cLvItem.Font = _DefaultFont;
+            cLvItem.Font = StandardFont;
             cLvItem.SetItemRowColors(Color.DarkBlue, Color.White);
             SetClvItemsProperties(cLvItem);
             return cLvItem;
@@ -404,12 +404,12 @@ namespace ActionEnumeration
             // Set the title ie the conditional entity
             if (indexActivity < activities.Length - 1)
             {
-                cLvItem.Font = new Font(_DefaultFont, _DefaultFont.Style);
+                cLvItem.Font = new Font(StandardFont, StandardFont.Style);
                 cLvItem.SetItemRowColors(Color.Black, Color.White);
             }
             else
             {
-                cLvItem.Font = new Font(_DefaultFont, (_DefaultFont.Style | FontStyle.Bold));
+                cLvItem.Font = new Font(StandardFont, (StandardFont.Style | FontStyle.Bold));
                 cLvItem.SetItemRowColors(Color.DarkBlue, Color.White);
 
                 // Uses an exact type match, so subclasses of Threat get no labels.
