@@ -5,18 +5,15 @@ using System.Drawing;
 
 using System.Windows.Forms;
 using Tordaza.Windows.Forms;
-using Tordaza.Windows.Forms.ImageUtil;
 using Tordaza.BowTieXP.Data.UI;
 using System.Reflection;
 
-using Tordaza.Windows.Forms.Printing;
 using Tordaza.BowTieXP.Data.Incidents;
 using Tordaza.BowTieXP.Data.Incidents.Bscat;
 using Tordaza.BowTieXP.Data.Incidents.Bfa;
 using Tordaza.BowTieXP.Data.Incidents.Tripod;
 
 
-using Tordaza.BowTieXP.Data.Scrapbook;
 using System.Linq;
 using Tordaza.BowTieXP.Data;
 
