@@ -46,7 +46,7 @@ namespace ActionEnumeration
 
 		#region | Public Properties |
 
-		public override int MaxDepth
+		public override int DisplayOrder
 		{
 			get { return 7; }
 		}
@@ -56,7 +56,7 @@ namespace ActionEnumeration
 			get { return StringTable.GetResourceString(185905); }
 		}
 
-		public override BowTieCaseFile.LicenseEnum LicenseType
+		public override BowTieCaseFile.LicenseEnum RequiredLicense
 		{
 			get { return BowTieCaseFile.LicenseEnum.Audit; }
 		}
@@ -76,51 +76,51 @@ namespace ActionEnumeration
 
 		#region | Protected Methods |
 
-		protected override void SetupColumns()
+		protected override void InitializeColumns()
 		{
 			if (_clipboard != null) _clipboard.Clear();
 
-			clvAudits.Items.Clear();
-			clvAudits.Columns.Clear();
+			ListView.Items.Clear();
+			ListView.Columns.Clear();
 
-			clvAudits.ShowRootTreeLines = true;
-			clvAudits.ShowTreeLines = true;
+			ListView.ShowRootTreeLines = true;
+			ListView.ShowTreeLines = true;
 
 			// Column order matters. PopulateTree sets the header text and LoadQuestion fills
 			// SubItems[1] to [5] by these indices.
-			ClvColumnHeader chNameHeader = clvAudits.Columns.Add("", 500);
-			ClvColumnHeader chControlsHeader = clvAudits.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chNameHeader = ListView.Columns.Add("", 500);
+			ClvColumnHeader chControlsHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
 			chControlsHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chMeasurementsHeader = clvAudits.Columns.Add("", 150, HorizontalAlignment.Center);
+			ClvColumnHeader chMeasurementsHeader = ListView.Columns.Add("", 150, HorizontalAlignment.Center);
 			chMeasurementsHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chActivityHeader = clvAudits.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chActivityHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
 			chActivityHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chQuestionnairesHeader = clvAudits.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chQuestionnairesHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
 			chQuestionnairesHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chResultHeader = clvAudits.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chResultHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
 		}
 
 		protected override void PopulateTree()
 		{
 			// Returns before BeginUpdate, so no update is left open when there is no context.
-			if (AuditContext == null) return;
+			if (CaseFile == null) return;
 
 			BeginUpdate();
 			TurnOffLiveUpdate();
 
-			clvAudits.Columns[0].Text = AuditContext.ToTerm(StringTable.GetResourceString(33620));
-			clvAudits.Columns[1].Text = AuditContext.ToTerm(StringTable.GetResourceString(185950));
-			clvAudits.Columns[2].Text = AuditContext.ToTerm(StringTable.GetResourceString(185997));
-			clvAudits.Columns[3].Text = AuditContext.ToTerm(StringTable.GetResourceString(186064));
-			clvAudits.Columns[4].Text = AuditContext.ToTerm(StringTable.GetResourceString(186113));
-			clvAudits.Columns[5].Text = AuditContext.ToTerm(StringTable.GetResourceString(186168));
+			ListView.Columns[0].Text = CaseFile.ToTerm(StringTable.GetResourceString(33620));
+			ListView.Columns[1].Text = CaseFile.ToTerm(StringTable.GetResourceString(185950));
+			ListView.Columns[2].Text = CaseFile.ToTerm(StringTable.GetResourceString(185997));
+			ListView.Columns[3].Text = CaseFile.ToTerm(StringTable.GetResourceString(186064));
+			ListView.Columns[4].Text = CaseFile.ToTerm(StringTable.GetResourceString(186113));
+			ListView.Columns[5].Text = CaseFile.ToTerm(StringTable.GetResourceString(186168));
 
-			foreach (Audit thisAudit in AuditContext.Audits.Audits)
+			foreach (Audit thisAudit in CaseFile.Audits.Audits)
 			{
 				LoadAudit(thisAudit);
 			}
 
-			InitializeClvItemCollectionExpanded(clvAudits.Items);
+			InitializeClvItemCollectionExpanded(ListView.Items);
 
 			EndUpdate();
 		}
@@ -359,15 +359,15 @@ namespace ActionEnumeration
 
 			if (author_CounterpartText == StringTable.GetResourceString(22945))
 			{
-				strTypeDescription = AuditContext.GetPluralTypeDescription(typeof(BowTieControl));
+				strTypeDescription = CaseFile.GetPluralTypeDescription(typeof(BowTieControl));
 			}
 			else if (author_CounterpartText == StringTable.GetResourceString(186197))
 			{
-				strTypeDescription = AuditContext.GetPluralTypeDescription(typeof(Questionnaire));
+				strTypeDescription = CaseFile.GetPluralTypeDescription(typeof(Questionnaire));
 			}
 			else if (author_CounterpartText == StringTable.GetResourceString(183999))
 			{
-				strTypeDescription = AuditContext.GetPluralTypeDescription(typeof(Activity));
+				strTypeDescription = CaseFile.GetPluralTypeDescription(typeof(Activity));
 			}
 			else
 			{

@@ -37,7 +37,7 @@ namespace ActionEnumeration
         }
 
         //----------
-        public override int SortIndex 
+        public override int DisplayOrder 
         {
             get { return (-1); }
         }
@@ -50,7 +50,7 @@ namespace ActionEnumeration
             }
         }
         //----------
-        public override BowTieCaseFile.LicenseEnum License
+        public override BowTieCaseFile.LicenseEnum RequiredLicense
         {
             get { return (BowTieCaseFile.LicenseEnum.BowTieXP); }
         }
@@ -72,15 +72,15 @@ namespace ActionEnumeration
         //--use the infrastructure for.  it clears the items directly
         protected override void InitializeColumns()
         {
-            this.treeView.Items.Clear();
+            this.ListView.Items.Clear();
             //--turn the tree lines on here as default
-            this.treeView.Columns.Clear();
-            treeView.ShowTreeLines = true;
-            treeView.ShowRootTreeLines = true;
+            this.ListView.Columns.Clear();
+            ListView.ShowTreeLines = true;
+            ListView.ShowRootTreeLines = true;
             //------------ add the columns ---------------
             //--this is where the columns are set for the ClassicOverview
             //--position 0
-            ClvColumnHeader colSpace = this.treeView.Columns.Add("", 500);
+            ClvColumnHeader colSpace = this.ListView.Columns.Add("", 500);
             //--position 1 and 2
             tvwFilter.UpdateMatrixFlags();
             // The three columns added next are addressed everywhere as ColumnEndIndex, +1 and +2,
@@ -88,11 +88,11 @@ namespace ActionEnumeration
             // category, build phase, description.
             tvwFilter.AddColumnHeaders();
             //--position = 3, but calc it as it can move.  it should be right after the attention
-            ClvColumnHeader colIcon = this.treeView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
+            ClvColumnHeader colIcon = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
             //--position = 4
-            this.treeView.Columns.Add("", 150, ContentAlignment.MiddleLeft);
+            this.ListView.Columns.Add("", 150, ContentAlignment.MiddleLeft);
             //--position = 5, but it is resized in local resize
-            this.treeView.Columns.Add("", 800, ContentAlignment.MiddleLeft);
+            this.ListView.Columns.Add("", 800, ContentAlignment.MiddleLeft);
             //------------ color them ------------------
             SetHeaderColumnColors();
             // Column 0 gets the tree width minus 30 minus 95 per enabled matrix, with a floor of
@@ -111,19 +111,19 @@ namespace ActionEnumeration
             //--select status has a fixed width
             int colStatus_Width = 95;
             //--set the selection width which takes into account the "rest of the columns" and the amount allocated to the minimum space left over
-            int colSelection_Width = this.treeView.Width - 30 - (colStatus_Width * tvwFilter.EnabledMatrixCount);
+            int colSelection_Width = this.ListView.Width - 30 - (colStatus_Width * tvwFilter.EnabledMatrixCount);
             //--when things get small, we keep shifting the widths, so we limit this by pushing them to the minimum allowable
             if (colSelection_Width < 400) colSelection_Width = 400;
             //--set the values
-            this.treeView.Columns[0].Width = colSelection_Width;
+            this.ListView.Columns[0].Width = colSelection_Width;
             //--now set all the matrix widths
             tvwFilter.SetColumnWidth(colStatus_Width);
             //--now set the rest
-            this.treeView.Columns[tvwFilter.ColumnEndIndex].Width = colStatus_Width;
+            this.ListView.Columns[tvwFilter.ColumnEndIndex].Width = colStatus_Width;
             // The category, build phase and description columns all get the same fixed width as
             // the matrix columns.
-            this.treeView.Columns[tvwFilter.ColumnEndIndex + 1].Width = colStatus_Width;
-            this.treeView.Columns[tvwFilter.ColumnEndIndex + 2].Width = colStatus_Width;
+            this.ListView.Columns[tvwFilter.ColumnEndIndex + 1].Width = colStatus_Width;
+            this.ListView.Columns[tvwFilter.ColumnEndIndex + 2].Width = colStatus_Width;
         }
         //----------
         //this gets the list of orgunits to do the highlighting on the top level
@@ -131,20 +131,20 @@ namespace ActionEnumeration
         {
             // With no case file this returns null rather than an empty list, and null is what goes
             // into HighLightOrgUnitNodes.
-            if (AuditContext == null) return null;
+            if (CaseFile == null) return null;
             //--gets the level one bowtie group orgunitids
-            var g = AuditContext.BowTieGroupContainer.BowTieGroups.SelectMany(bg => bg.OrgUnits).Distinct().Select(ou => ou.Guid).ToList();
+            var g = CaseFile.BowTieGroupContainer.BowTieGroups.SelectMany(bg => bg.OrgUnits).Distinct().Select(ou => ou.Guid).ToList();
             // Groups with no org units are represented by the guid of OrgUnitNullValue, so they
             // can still be highlighted by the org-unit filter.
-            if (AuditContext.BowTieGroupContainer.BowTieGroups.Any(bg => bg.OrgUnits.Count() == 0)) g.Add(AuditContext.OrgUnitNullValue.Guid);
+            if (CaseFile.BowTieGroupContainer.BowTieGroups.Any(bg => bg.OrgUnits.Count() == 0)) g.Add(CaseFile.OrgUnitNullValue.Guid);
             return (g);
         }
 
-        protected override void PopulateItems()
+        protected override void PopulateTree()
         {
             // With no case file, nothing is loaded and the header texts keep whatever they held
             // before.
-            if (AuditContext == null) return;
+            if (CaseFile == null) return;
 
             //--get the OrgUnitIds that are going to be hilighted on the level one bowties only
             HighLightOrgUnitNodes = OrgUnitsOnTheMatrix();
@@ -153,27 +153,27 @@ namespace ActionEnumeration
             //--Setup the matrix headers
             tvwFilter.SetColumnTitles();
             //--this is where the columns are set for the ClassicOverview
-            treeView.Columns[tvwFilter.ColumnEndIndex].Text = AuditContext.ToTerm(OverviewStrings.ClassicOverview_ColumnCaption);
+            ListView.Columns[tvwFilter.ColumnEndIndex].Text = CaseFile.ToTerm(OverviewStrings.ClassicOverview_ColumnCaption);
             // This header sits over the column that holds BuildPhase on hazard rows.
-            treeView.Columns[tvwFilter.ColumnEndIndex + 1].Text = AuditContext.ToTerm(StringTable.GetResourceString(185761));
-            treeView.Columns[tvwFilter.ColumnEndIndex + 2].Text = AuditContext.ToTerm(OverviewStrings.ClassicOverview_Description);
+            ListView.Columns[tvwFilter.ColumnEndIndex + 1].Text = CaseFile.ToTerm(StringTable.GetResourceString(185761));
+            ListView.Columns[tvwFilter.ColumnEndIndex + 2].Text = CaseFile.ToTerm(OverviewStrings.ClassicOverview_Description);
             
                 //------------ load -------------
-            foreach (BowTieGroup bowTieGroup in AuditContext.BowTieGroupContainer.BowTieGroups)
+            foreach (BowTieGroup bowTieGroup in CaseFile.BowTieGroupContainer.BowTieGroups)
                 LoadBowTieGroup(bowTieGroup);
             //--now order the bloody thing
-            ClvSort(treeView.Items);
+            ClvSort(ListView.Items);
             // This runs after the sort, so it works on the final node order.
             LocalFormatSortedNodes();
         } //--eom: populate items
         //----------
         //----------
         //--expand the top level nodes
-        public override void ExpandAll()
+        public override void CollapseAll()
         {
             // Only items in the root collection are expanded; the recursive overload collapses
             // every deeper level, so each group shows just its direct children.
-            using (IEnumerator<ClvItem> cv = treeView.Items.GetEnumerator())
+            using (IEnumerator<ClvItem> cv = ListView.Items.GetEnumerator())
             { while (cv.MoveNext()) ExpandAll(cv.Current); } //--go get on
         } //--eom: expand all
         //----------
@@ -182,7 +182,7 @@ namespace ActionEnumeration
         private void ExpandAll(ClvItem cvi)
         {
             //--first part...expand the top level items, collapse the rest
-            if (treeView.Items.IndexOf(cvi) >= 0) cvi.Expanded = true;
+            if (ListView.Items.IndexOf(cvi) >= 0) cvi.Expanded = true;
             else cvi.Expanded = false;
             //--now do the kiddo nodes
             foreach (ClvItem cv in cvi.Items) ExpandAll(cv);
@@ -209,12 +209,12 @@ namespace ActionEnumeration
                 //--this is a wierdo, but meh, you know how it goes
                 ClvItem tn = AddClvItem((ClvItem)null, b, true);
                 //--set a special fonturalism
-                tn.Font = new Font(FRESH_CLV_FONT, FRESH_CLV_FONT.Style | FontStyle.Bold);
+                tn.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Bold);
                 //--color it
                 tn.SetItemRowColors(Color.DarkBlue, Color.White);
 
                 //--now load the first column, which is the description
-                tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = FRESH_CLV_FONT;
+                tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = StandardFont;
                 // A group row fills only the description cell; its category and phase cells stay
                 // empty.
                 tn.SubItems[tvwFilter.ColumnEndIndex + 2].Text = b.Description;
@@ -235,11 +235,11 @@ namespace ActionEnumeration
             if (itm == null) return;
             ClvItem tn = AddClvItem(itemParent, itm, true);
             //--set a special fonturalism
-            tn.Font = new Font(FRESH_CLV_FONT, FRESH_CLV_FONT.Style | FontStyle.Bold);
+            tn.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Bold);
             //--color it
             tn.SetItemRowColors(Color.Black, SystemColors.Info);
             //--load up the matrix column
-            tvwFilter.PopulateRowItem(tn, AuditContext, itm);
+            tvwFilter.PopulateRowItem(tn, CaseFile, itm);
             //--and be done with it
             if (itm.Category.IsNullValue == false)
             {
@@ -260,9 +260,9 @@ namespace ActionEnumeration
             // Only hazards fill the build phase column; threat and consequence rows leave it
             // untouched.
             tn.SubItems[tvwFilter.ColumnEndIndex + 1].Text = itm.BuildPhase.Text;
-            tn.SubItems[tvwFilter.ColumnEndIndex + 1].Font = FRESH_CLV_FONT;
+            tn.SubItems[tvwFilter.ColumnEndIndex + 1].Font = StandardFont;
             tn.SubItems[tvwFilter.ColumnEndIndex + 2].Text = itm.Description;
-            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = FRESH_CLV_FONT;
+            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = StandardFont;
             //--- now the threathorse --- //
             foreach (Threat itmThreat in itm.Threats) LoadThreatCom(tn, itmThreat);
             //--------- CONSEQUENCES------------//
@@ -282,16 +282,16 @@ namespace ActionEnumeration
             // left them.
             ClvItem tn = AddClvItem(itemParent, itmThreat, false);
             //--set a special fonturalism
-            tn.Font = FRESH_CLV_FONT;
+            tn.Font = StandardFont;
             //--color it
             tn.SetItemRowColors(Color.Black, Color.White);
             if (itmThreat.Category.IsNullValue == false)
             {
                 tn.SubItems[tvwFilter.ColumnEndIndex].BackColor = itmThreat.Category.Color;
                 tn.SubItems[tvwFilter.ColumnEndIndex].ForeColor = itmThreat.Category.TextColor;
-                // This sets the category cell to bold regardless of the style FRESH_CLV_FONT
+                // This sets the category cell to bold regardless of the style StandardFont
                 // already has, unlike the hazard row, which adds Bold to that style.
-                tn.SubItems[tvwFilter.ColumnEndIndex].Font = new Font(FRESH_CLV_FONT, FontStyle.Bold);
+                tn.SubItems[tvwFilter.ColumnEndIndex].Font = new Font(StandardFont, FontStyle.Bold);
                 tn.SubItems[tvwFilter.ColumnEndIndex].Text = itmThreat.Category.Code;
             }
             else
@@ -303,7 +303,7 @@ namespace ActionEnumeration
                 tn.SubItems[tvwFilter.ColumnEndIndex].Font = tn.Font;
                 tn.SubItems[tvwFilter.ColumnEndIndex].Text = "";
             }
-            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = FRESH_CLV_FONT;
+            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = StandardFont;
             tn.SubItems[tvwFilter.ColumnEndIndex + 2].Text = itmThreat.Description;
         } //--eom: LoadThreatCom
         //----------
@@ -316,18 +316,18 @@ namespace ActionEnumeration
             if (itmConsequence == null) return;
             ClvItem tn = AddClvItem(itemParent, itmConsequence, true);
             //--set a special fonturalism
-            tn.Font = FRESH_CLV_FONT;
+            tn.Font = StandardFont;
             //--color it
             tn.SetItemRowColors(Color.Black, Color.White);
             //--build out the matrix column
-            tvwFilter.PopulateRowItem(tn, AuditContext, itmConsequence);
+            tvwFilter.PopulateRowItem(tn, CaseFile, itmConsequence);
             if (itmConsequence.Category.IsNullValue == false)
             {
                 tn.SubItems[tvwFilter.ColumnEndIndex].BackColor = itmConsequence.Category.Color;
                 tn.SubItems[tvwFilter.ColumnEndIndex].ForeColor = itmConsequence.Category.TextColor;
                 // Consequences use the same category cell layout as threats, but they also get
                 // matrix values from PopulateRowItem above.
-                tn.SubItems[tvwFilter.ColumnEndIndex].Font = new Font(FRESH_CLV_FONT, FontStyle.Bold);
+                tn.SubItems[tvwFilter.ColumnEndIndex].Font = new Font(StandardFont, FontStyle.Bold);
                 tn.SubItems[tvwFilter.ColumnEndIndex].Text = itmConsequence.Category.Code;
             }
             else
@@ -337,7 +337,7 @@ namespace ActionEnumeration
                 tn.SubItems[tvwFilter.ColumnEndIndex].Font = tn.Font;
                 tn.SubItems[tvwFilter.ColumnEndIndex].Text = "";
             }
-            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = FRESH_CLV_FONT;
+            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = StandardFont;
             tn.SubItems[tvwFilter.ColumnEndIndex + 2].Text = itmConsequence.Description;
         } //--eom: load consequence
         //----------

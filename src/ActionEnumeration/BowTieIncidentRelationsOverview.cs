@@ -49,9 +49,9 @@ namespace ActionEnumeration
 
         #region Overrides
 
-        public override int DisplayPriority => 0;
+        public override int DisplayOrder => 0;
 
-        public override string OverviewTitle => OverviewStrings.BowTieIncidentRelationsOverview_BowTieLinkedElementsInIncidentM;
+        public override string Title => OverviewStrings.BowTieIncidentRelationsOverview_BowTieLinkedElementsInIncidentM;
 
         public override BowTieCaseFile.LicenseEnum RequiredLicense => BowTieCaseFile.LicenseEnum.BowTieXPAndIncidentXP;
 
@@ -74,60 +74,60 @@ namespace ActionEnumeration
 
         #region Methods
 
-        protected override void BuildColumns()
+        protected override void InitializeColumns()
         {
-            lsvResult.Items.Clear();
+            ListView.Items.Clear();
 
-            lsvResult.Columns.Clear();
+            ListView.Columns.Clear();
 
             // Column order is relied on by index elsewhere: 0 is the name, 1 the link count shown
             // only above one, 2–6 are Missing, Unreliable, Inadequate, Failed and Effective, and 7
             // is the diagram count. Header texts and every SubItems index must be changed together
             // with this list.
-            var colHeader = lsvResult.Columns.Add("", 500);
+            var colHeader = ListView.Columns.Add("", 500);
 
-            colHeader = lsvResult.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleRight);
+            colHeader = ListView.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleRight);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
-            colHeader = lsvResult.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
+            colHeader = ListView.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
-            colHeader = lsvResult.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
+            colHeader = ListView.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
-            colHeader = lsvResult.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
+            colHeader = ListView.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
-            colHeader = lsvResult.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
+            colHeader = ListView.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
-            colHeader = lsvResult.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
+            colHeader = ListView.Columns.Add("", 100, System.Drawing.ContentAlignment.MiddleCenter);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
-            colHeader = lsvResult.Columns.Add("", 150, System.Drawing.ContentAlignment.MiddleRight);
+            colHeader = ListView.Columns.Add("", 150, System.Drawing.ContentAlignment.MiddleRight);
             colHeader.SortDataType = SortDataType.Custom;
             colHeader.CustomSortComparer = new ColumnSortComparer(colHeader);
 
             //Set recursive sorting
-            lsvResult.UseRecursiveSortForColumnClicks = true;
+            ListView.UseRecursiveSortForColumnClicks = true;
 
-            OnColumnsBuilt();
+            ApplyColumnTerms();
         }
 
-        protected override void OnColumnsBuilt()
+        protected override void ApplyColumnTerms()
         {
             //Do Nothing
         }
 
         public override void CollapseAll()
         {
-            foreach (ClvItem node in lsvResult.Items)
+            foreach (ClvItem node in ListView.Items)
             {
                 CollapseAll(node);
             }
@@ -147,7 +147,7 @@ namespace ActionEnumeration
         /// removes what no longer does, so the tree is reconciled rather than rebuilt. The
         /// registers must be filled before sections 2 and 4, which read them.
         /// </summary>
-        protected override void RefreshTree()
+        protected override void PopulateTree()
         {
             if (CaseFile == null)
                 return;
@@ -402,7 +402,7 @@ namespace ActionEnumeration
             }
 
             // The final sort is recursive, so child rows are ordered within their parents too.
-            lsvResult.Sort(true);
+            ListView.Sort(true);
         }
 
         /// <summary>
@@ -445,14 +445,14 @@ namespace ActionEnumeration
         {
             var cBowTie = CaseFile;
 
-            lsvResult.Columns[0].Text = "";
-            lsvResult.Columns[1].Text = OverviewStrings.BscatBowTieRelationsOverview_LinksIfgt1;
-            lsvResult.Columns[2].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188394));
-            lsvResult.Columns[3].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188491));
-            lsvResult.Columns[4].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188594));
-            lsvResult.Columns[5].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188697));
-            lsvResult.Columns[6].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188792));
-            lsvResult.Columns[7].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188893));
+            ListView.Columns[0].Text = "";
+            ListView.Columns[1].Text = OverviewStrings.BscatBowTieRelationsOverview_LinksIfgt1;
+            ListView.Columns[2].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188394));
+            ListView.Columns[3].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188491));
+            ListView.Columns[4].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188594));
+            ListView.Columns[5].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188697));
+            ListView.Columns[6].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188792));
+            ListView.Columns[7].Text = cBowTie == null ? "" : cBowTie.ToTerm(StringTable.GetResourceString(188893));
         }
 
         /// <summary>
@@ -633,7 +633,7 @@ namespace ActionEnumeration
             var visiblePart = false;
             var expand = false;
 
-            var normFont = new System.Drawing.Font(BaseFont, BaseFont.Style | System.Drawing.FontStyle.Bold);
+            var normFont = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Bold);
 
             var text = "";
 
@@ -665,24 +665,24 @@ namespace ActionEnumeration
             {
                 visiblePart = visible;
                 text = CaseFile.ToTerm(StringTable.GetResourceString(184747));
-                normFont = new System.Drawing.Font(BaseFont, BaseFont.Style | System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
+                normFont = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
             }
             else if (elemKey == StringTable.GetResourceString(188959))
             {
                 visiblePart = visible;
-                normFont = new System.Drawing.Font(BaseFont, BaseFont.Style | System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
+                normFont = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
                 text = CaseFile.ToTerm(StringTable.GetResourceString(184788));
             }
             else if (elemKey == StringTable.GetResourceString(188996))
             {
                 visiblePart = visible;
-                normFont = new System.Drawing.Font(BaseFont, BaseFont.Style | System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
+                normFont = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic);
                 text = CaseFile.ToTerm(StringTable.GetResourceString(184829));
             }
             else if (elemKey == StringTable.GetResourceString(189033))
             {
                 visiblePart = visible;
-                normFont = new System.Drawing.Font(BaseFont, BaseFont.Style | System.Drawing.FontStyle.Regular | System.Drawing.FontStyle.Italic);
+                normFont = new System.Drawing.Font(StandardFont, StandardFont.Style | System.Drawing.FontStyle.Regular | System.Drawing.FontStyle.Italic);
                 text = StringTable.GetResourceString(189033);
             }
             else
@@ -695,7 +695,7 @@ namespace ActionEnumeration
             ClvItemCollection retVal = null;
 
             if (parentNode == null)
-                retVal = lsvResult.Items;
+                retVal = ListView.Items;
             else
                 retVal = parentNode.Items;
 

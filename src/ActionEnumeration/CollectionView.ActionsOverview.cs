@@ -27,7 +27,7 @@ namespace ActionEnumeration
 
             // This handler runs after every column click and keeps the open group above the
             // completed group.
-            clvMain.AfterColumnClick += new Tordaza.Windows.Forms.ClvListViewEventHandler(listView1_AfterColumnClick);
+            ListView.AfterColumnClick += new Tordaza.Windows.Forms.ClvListViewEventHandler(listView1_AfterColumnClick);
             this.CanApplyOrgUnitFilter = true;
 
             // The required incident types are added after Priority, JobTitle and Action to make up
@@ -39,7 +39,7 @@ namespace ActionEnumeration
 
         public override int DisplayOrder { get { return 0; } }
 
-        public override string DisplayName
+        public override string Title
         {
             get
             {
@@ -66,47 +66,47 @@ namespace ActionEnumeration
         /// </summary>
         protected override void InitializeColumns()
         {
-            this.clvMain.Items.Clear();
-            this.clvMain.Columns.Clear();
+            this.ListView.Items.Clear();
+            this.ListView.Columns.Clear();
             miOpenRoot = null;
             miCompletedRoot = null;
 
-            this.clvMain.ShowTreeLines = true;
-            this.clvMain.ShowRootTreeLines = true;
-            this.clvMain.UseRecursiveSortForColumnClicks = true;
-            var lCol = this.clvMain.Columns.Add("", 275);
+            this.ListView.ShowTreeLines = true;
+            this.ListView.ShowRootTreeLines = true;
+            this.ListView.UseRecursiveSortForColumnClicks = true;
+            var lCol = this.ListView.Columns.Add("", 275);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.Custom;
             lCol.CustomSortComparer = new ActionTextComparer();
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.Date;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.Date;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
-            lCol = this.clvMain.Columns.Add("", 10, ContentAlignment.MiddleLeft);
+            lCol = this.ListView.Columns.Add("", 10, ContentAlignment.MiddleLeft);
             lCol.SortDataType = Tordaza.Windows.Forms.SortDataType.Date;
-            FitColumnWidths();
+            ResizeColumns();
             cFirstPopulate = true;
         }
 
@@ -115,19 +115,19 @@ namespace ActionEnumeration
             // A recursive column sort can put the completed group above the open group. This moves
             // the open root back to index 0, so open actions always come first whatever the sort
             // direction.
-            if (this.clvMain.Items.IndexOf(this.miCompletedRoot) < this.clvMain.Items.IndexOf(this.miOpenRoot))
+            if (this.ListView.Items.IndexOf(this.miCompletedRoot) < this.ListView.Items.IndexOf(this.miOpenRoot))
             {
-                var lRemove = this.clvMain.Items.Remove(this.miOpenRoot);
-                this.clvMain.Items.Insert(0, this.miOpenRoot);
+                var lRemove = this.ListView.Items.Remove(this.miOpenRoot);
+                this.ListView.Items.Insert(0, this.miOpenRoot);
             }
         }
 
-        protected override void FitColumnWidths()
+        protected override void ResizeColumns()
         {
-            this.clvMain.AutoSizeColumnWidths(true);
+            this.ListView.AutoSizeColumnWidths(true);
 
             // Having silly-wide columns is unbelievably unhelpful...
-            foreach (var lCol in this.clvMain.Columns)
+            foreach (var lCol in this.ListView.Columns)
                 if (lCol.Width > 400)
                     lCol.Width = 400;
         }
@@ -157,28 +157,28 @@ namespace ActionEnumeration
 
         protected override void ApplyColumnTerms()
         {
-            if (this.Model == null) return;
+            if (this.CaseFile == null) return;
 
             // These column indices must match the order the columns are added in InitializeColumns
             // and the SubItems indices used in CreateActions.
-            this.clvMain.Columns[0].Text = Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Action);
-            this.clvMain.Columns[1].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Due_Date);
-            this.clvMain.Columns[2].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Party);
-            this.clvMain.Columns[3].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Priority);
-            this.clvMain.Columns[4].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Description);
-            this.clvMain.Columns[5].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Responsible_Org_Unit);
-            this.clvMain.Columns[6].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Ext_Ref);
-            this.clvMain.Columns[7].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completed_By);
-            this.clvMain.Columns[8].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_On);
-            this.clvMain.Columns[9].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completion_Comments);
-            this.clvMain.Columns[10].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Completed);
-            this.clvMain.Columns[11].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Creator);
-            this.clvMain.Columns[12].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Consultant);
-            this.clvMain.Columns[13].Text = this.Model.ToTerm(OverviewStrings.ActionsOverview_BelongsTo);
-            this.clvMain.Columns[14].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Incident);
-            this.clvMain.Columns[15].Text = this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_When);
+            this.ListView.Columns[0].Text = CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Action);
+            this.ListView.Columns[1].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Due_Date);
+            this.ListView.Columns[2].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Party);
+            this.ListView.Columns[3].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Priority);
+            this.ListView.Columns[4].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Description);
+            this.ListView.Columns[5].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Responsible_Org_Unit);
+            this.ListView.Columns[6].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Ext_Ref);
+            this.ListView.Columns[7].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completed_By);
+            this.ListView.Columns[8].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_On);
+            this.ListView.Columns[9].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completion_Comments);
+            this.ListView.Columns[10].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Completed);
+            this.ListView.Columns[11].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Creator);
+            this.ListView.Columns[12].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Consultant);
+            this.ListView.Columns[13].Text = this.CaseFile.ToTerm(OverviewStrings.ActionsOverview_BelongsTo);
+            this.ListView.Columns[14].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Incident);
+            this.ListView.Columns[15].Text = this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_When);
 
-            List<Tordaza.BowTieXP.Data.Action> lAll = Tordaza.BowTieXP.Data.Action.CollectActions(this.Model);
+            List<Tordaza.BowTieXP.Data.Action> lAll = Tordaza.BowTieXP.Data.Action.CollectActions(this.CaseFile);
             var lx = lAll.Select(o => new { a = o, inc = o.GetNearestParent<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram>() });
             // An action is kept if its nearest incident diagram has a licensed methodology, or if
             // it sits directly under an Incident. Every other action is left out of both groups
@@ -193,28 +193,28 @@ namespace ActionEnumeration
             if (miOpenRoot == null)
             {
                 this.miOpenRoot = new Tordaza.Windows.Forms.ClvItem("");
-                this.clvMain.Items.Add(miOpenRoot);
+                this.ListView.Items.Add(miOpenRoot);
                 this.miOpenRoot.Tag = global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completed;
                 // The root's expanded state is set only when the row is created. After that, the
                 // user's expand or collapse choice survives a refresh.
                 this.miOpenRoot.Expanded = true;
             }
             SetBowtieXPViewStyle(this.miOpenRoot);
-            // The group root uses the bold form of futureXpStyleFont, and action rows use the
+            // The group root uses the bold form of StandardFont, and action rows use the
             // plain form.
-            this.miOpenRoot.Font = new System.Drawing.Font(this.futureXpStyleFont, this.futureXpStyleFont.Style | System.Drawing.FontStyle.Bold);
+            this.miOpenRoot.Font = new System.Drawing.Font(this.StandardFont, this.StandardFont.Style | System.Drawing.FontStyle.Bold);
             this.miOpenRoot.SetItemRowColors(System.Drawing.Color.Maroon, System.Drawing.SystemColors.Info);
 
             this.miCompletedRoot = GetClvItemByTag(null, global::Tordaza.BowTieXP.Resources.Strings.OpenAction);
             if (miCompletedRoot == null)
             {
                 this.miCompletedRoot = new Tordaza.Windows.Forms.ClvItem("");
-                this.clvMain.Items.Add(this.miCompletedRoot);
+                this.ListView.Items.Add(this.miCompletedRoot);
                 this.miCompletedRoot.Tag = global::Tordaza.BowTieXP.Resources.Strings.OpenAction;
                 this.miCompletedRoot.Expanded = false;
             }
             SetBowtieXPViewStyle(this.miCompletedRoot);
-            this.miCompletedRoot.Font = new System.Drawing.Font(this.futureXpStyleFont, this.futureXpStyleFont.Style | System.Drawing.FontStyle.Bold);
+            this.miCompletedRoot.Font = new System.Drawing.Font(this.StandardFont, this.StandardFont.Style | System.Drawing.FontStyle.Bold);
             this.miCompletedRoot.SetItemRowColors(System.Drawing.Color.Maroon, System.Drawing.SystemColors.Info);
 
 
@@ -223,15 +223,15 @@ namespace ActionEnumeration
             // The counts come from CreateActionItems and cover only the displayed actions. The
             // singular text is used only for exactly 1, so 0 gets the plural form.
             if (this.cNumOpenActions != 1)
-                this.miOpenRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumOpenActions.ToString()) + this.Model.ToTerm(OverviewStrings.ActionsOverview_ActionsOpen);
+                this.miOpenRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumOpenActions.ToString()) + this.CaseFile.ToTerm(OverviewStrings.ActionsOverview_ActionsOpen);
             else
-                this.miOpenRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumOpenActions.ToString()) + this.Model.ToTerm(OverviewStrings.ActionsOverview_ActionOpen);
+                this.miOpenRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumOpenActions.ToString()) + this.CaseFile.ToTerm(OverviewStrings.ActionsOverview_ActionOpen);
             if (this.cNumCompletedActions != 1)
-                this.miCompletedRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumCompletedActions.ToString()) + this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Completed);
+                this.miCompletedRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumCompletedActions.ToString()) + this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.Completed);
             else
-                this.miCompletedRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumCompletedActions.ToString()) + this.Model.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_completed_action);
+                this.miCompletedRoot.Text = string.Format(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Group_actions, this.cNumCompletedActions.ToString()) + this.CaseFile.ToTerm(global::Tordaza.BowTieXP.Resources.Strings.CollectionView_completed_action);
 
-            this.FitColumnWidths();
+            this.ResizeColumns();
             // The default sort runs only on the first populate after InitializeColumns. Later
             // refreshes keep the sort the user picked.
             if (cFirstPopulate)
@@ -241,17 +241,17 @@ namespace ActionEnumeration
                 // nested under each action. The next two sorts are not recursive and reorder only
                 // by due date (newest first) and then by party. Calling the handler after them
                 // puts the open root back on top.
-                this.clvMain.Sort(3, SortOrder.Ascending, true);
-                this.clvMain.Sort(1, SortOrder.Descending, false);
-                this.clvMain.Sort(2, SortOrder.Ascending, false);
+                this.ListView.Sort(3, SortOrder.Ascending, true);
+                this.ListView.Sort(1, SortOrder.Descending, false);
+                this.ListView.Sort(2, SortOrder.Ascending, false);
                 listView1_AfterColumnClick(null, null);
             }
 
         }
 
-        public override void ExpandAllItems()
+        public override void CollapseAll()
         {
-            foreach (var lItem in this.clvMain.Items)
+            foreach (var lItem in this.ListView.Items)
             {
                 ExpandAllItems(lItem);
             }
@@ -260,7 +260,7 @@ namespace ActionEnumeration
         {
             // Rows at the top level of the list, which are the two group roots, are expanded.
             // Every nested row is collapsed.
-            if (this.clvMain.Items.IndexOf(item) >= 0)
+            if (this.ListView.Items.IndexOf(item) >= 0)
                 item.Expanded = true; //Do not collapse these
             else
                 item.Expanded = false;
@@ -334,7 +334,7 @@ namespace ActionEnumeration
                 return;
 
             Tordaza.Windows.Forms.ClvItem lActionRow = GetOrCreateClvItemFromEntity(completedOrOpenRoot, p, false);
-            lActionRow.Font = this.futureXpStyleFont;
+            lActionRow.Font = this.StandardFont;
             lActionRow.SetItemRowColors(Color.Black, Color.White);
 
             // The due date cell is blank when there is no target date. An overdue date is shown in
@@ -421,7 +421,7 @@ namespace ActionEnumeration
                     continue;
                 lParent = GetOrCreateClvItemFromEntity(lParent, lNode, true);
                 lParent.SetItemRowColors(Color.Black, Color.White);
-                lParent.Font = this.futureXpStyleFont;
+                lParent.Font = this.StandardFont;
             }
         }
 

@@ -47,7 +47,7 @@ namespace ActionEnumeration
             this._rae = new RiskMatrixColumnManager(this, this.lastColumnIndex);
         }
 
-        public override int InitialExpandDepth
+        public override int DisplayOrder
         {
             get
             {
@@ -55,7 +55,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override string RegisterLabel
+        public override string Title
         {
             get
             {
@@ -63,7 +63,7 @@ namespace ActionEnumeration
             }
         }
 
-        public override BowTieCaseFile.LicenseEnum LicenseType
+        public override BowTieCaseFile.LicenseEnum RequiredLicense
         {
             get
             {
@@ -87,20 +87,20 @@ namespace ActionEnumeration
             }
         }
 
-        protected override void RebuildColumns()
+        protected override void InitializeColumns()
         {
             // Items and both lookup maps are reset together, because RefreshTree reuses merged
             // rows found through _hashKeyToChildNode.
-            this.listControl.Items.Clear();
-            this.listControl.Columns.Clear();
+            this.ListView.Items.Clear();
+            this.ListView.Columns.Clear();
             this._hashKeyToChildNode = new Dictionary<string, ClvItem>();
             this._consIdToConsArray = new Dictionary<string, List<Consequence>>();
-            this.listControl.ShowTreeLines = true;
-            this.listControl.ShowRootTreeLines = true;
+            this.ListView.ShowTreeLines = true;
+            this.ListView.ShowRootTreeLines = true;
             // Header texts stay empty here and are set in RefreshTree, once a case file is
             // available for terminology.
-            ClvColumnHeader item = this.listControl.Columns.Add("", 400, ContentAlignment.MiddleLeft);
-            item = this.listControl.Columns.Add("", 35, ContentAlignment.MiddleLeft);
+            ClvColumnHeader item = this.ListView.Columns.Add("", 400, ContentAlignment.MiddleLeft);
+            item = this.ListView.Columns.Add("", 35, ContentAlignment.MiddleLeft);
             // The count column sorts as an integer. Every column left without a sort type falls
             // back to string sorting in the loop below.
             item.SortDataType = SortDataType.Integer;
@@ -108,11 +108,11 @@ namespace ActionEnumeration
             // columns matches the current case file.
             this._rae.UpdateMatrixFlags();
             this._rae.AddColumnHeaders();
-            item = this.listControl.Columns.Add("", 100, ContentAlignment.MiddleCenter);
-            item = this.listControl.Columns.Add("", 100, ContentAlignment.MiddleCenter);
-            item = this.listControl.Columns.Add("", 100, ContentAlignment.MiddleCenter);
-            item = this.listControl.Columns.Add("", 800, ContentAlignment.MiddleLeft);
-            foreach (ClvColumnHeader clvColumnHeader in this.listControl.Columns)
+            item = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
+            item = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
+            item = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
+            item = this.ListView.Columns.Add("", 800, ContentAlignment.MiddleLeft);
+            foreach (ClvColumnHeader clvColumnHeader in this.ListView.Columns)
             {
                 if (clvColumnHeader.SortDataType == SortDataType.None)
                 {
@@ -130,19 +130,19 @@ namespace ActionEnumeration
         protected override void ResizeColumns()
         {
             int num = 95;
-            int num2 = this.listControl.Width - 30 - num * 14;
+            int num2 = this.ListView.Width - 30 - num * 14;
             if (num2 < 400)
             {
                 num2 = 400;
             }
-            this.listControl.Columns[0].Width = num2;
-            this.listControl.Columns[1].Width = 35;
+            this.ListView.Columns[0].Width = num2;
+            this.ListView.Columns[1].Width = 35;
             this._rae.SetColumnWidth(num);
             // ColumnEndIndex is the first column after the matrix columns. The trailing category,
             // type, acceptance and description columns follow it in that order.
-            this.listControl.Columns[this._rae.ColumnEndIndex].Width = num;
-            this.listControl.Columns[this._rae.ColumnEndIndex + 1].Width = num;
-            this.listControl.Columns[this._rae.ColumnEndIndex + 2].Width = num2;
+            this.ListView.Columns[this._rae.ColumnEndIndex].Width = num;
+            this.ListView.Columns[this._rae.ColumnEndIndex + 1].Width = num;
+            this.ListView.Columns[this._rae.ColumnEndIndex + 2].Width = num2;
         }
 
         /// <summary>
@@ -154,10 +154,10 @@ namespace ActionEnumeration
         {
             IEnumerable<Guid> highLightOrgUnitNodes = null;
             List<BowTieGroup> list = new List<BowTieGroup>();
-            if (this.bowTieCaseFile != null)
+            if (this.CaseFile != null)
             {
                 List<Guid> list2 = new List<Guid>();
-                foreach (BowTieGroup bowTieGroup in this.bowTieCaseFile.BowTieGroupContainer.BowTieGroups)
+                foreach (BowTieGroup bowTieGroup in this.CaseFile.BowTieGroupContainer.BowTieGroups)
                 {
                     if (bowTieGroup.GetAllContainedOfType<Consequence>().Any<Consequence>())
                     {
@@ -170,31 +170,31 @@ namespace ActionEnumeration
                                select ou.Guid);
                 if (list.Any((BowTieGroup g) => !g.OrgUnits.Any<OrgUnit>()))
                 {
-                    list2.Add(this.bowTieCaseFile.OrgUnitNullValue.Guid);
+                    list2.Add(this.CaseFile.OrgUnitNullValue.Guid);
                 }
                 highLightOrgUnitNodes = list2;
             }
             base.HighLightOrgUnitNodes = highLightOrgUnitNodes;
         }
 
-        protected override void RefreshTree()
+        protected override void PopulateTree()
         {
-            if (this.bowTieCaseFile == null)
+            if (this.CaseFile == null)
             {
                 return;
             }
             this.FillOrgUnitHighlightList();
             this._rae.SetColumnTitles();
-            this.listControl.Columns[0].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(3420));
-            this.listControl.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
-            this.listControl.Columns[this._rae.ColumnEndIndex].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189412));
-            this.listControl.Columns[this._rae.ColumnEndIndex + 1].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189461));
-            this.listControl.Columns[this._rae.ColumnEndIndex + 2].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189502));
-            this.listControl.Columns[this._rae.ColumnEndIndex + 3].Text = this.bowTieCaseFile.ToTerm(StringTable.GetResourceString(189577));
+            this.ListView.Columns[0].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(3420));
+            this.ListView.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
+            this.ListView.Columns[this._rae.ColumnEndIndex].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189412));
+            this.ListView.Columns[this._rae.ColumnEndIndex + 1].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189461));
+            this.ListView.Columns[this._rae.ColumnEndIndex + 2].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189502));
+            this.ListView.Columns[this._rae.ColumnEndIndex + 3].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189577));
             this.UpdateColumnWidths();
             List<string> list = new List<string>();
             this._consIdToConsArray.Clear();
-            Consequence.GetConsequenceRegister(this.bowTieCaseFile, list, this._consIdToConsArray);
+            Consequence.GetConsequenceRegister(this.CaseFile, list, this._consIdToConsArray);
             // The org-unit filter must run before the stale-row pass below, so rows whose
             // occurrences have all been filtered out are removed along with rows for deleted
             // consequences.
@@ -203,7 +203,7 @@ namespace ActionEnumeration
             // Merged rows are tagged with their consequence id. Any row whose id is no longer in
             // the register is removed and unmapped, so _hashKeyToChildNode never points at a row
             // that has left the list.
-            foreach (ClvItem clvItem in this.listControl.Items)
+            foreach (ClvItem clvItem in this.ListView.Items)
             {
                 string key = (string)clvItem.Tag;
                 if (!list.Contains(key))
@@ -252,7 +252,7 @@ namespace ActionEnumeration
                     this.CreateNode(parentForClasses, pathTo, 0);
                 }
             }
-            this.SortColumn(this.listControl.Items);
+            this.SortColumn(this.ListView.Items);
             this.PerformListControlSearch();
         }
 
@@ -302,13 +302,13 @@ namespace ActionEnumeration
 
         public override void CollapseAll()
         {
-            foreach (ClvItem clvItem in this.listControl.Items)
+            foreach (ClvItem clvItem in this.ListView.Items)
             {
                 clvItem.Expanded = false;
             }
         }
 
-        protected override void HandleNodeClick(object sender, EventArgs e)
+        protected override void OnEntityClicked(object sender, EventArgs e)
         {
             if (sender != null)
             {
@@ -319,14 +319,14 @@ namespace ActionEnumeration
                 {
                     this.ShowEntityInRegister(sender);
                 }
-                base.HandleNodeClick(sender, e);
+                base.OnEntityClicked(sender, e);
             }
         }
 
         protected override List<Entity> GetSelectedEntities()
         {
             List<Entity> list = new List<Entity>();
-            this.CollectSelectedEntities(this.listControl.Items, list);
+            this.CollectSelectedEntities(this.ListView.Items, list);
             return list;
         }
 
@@ -385,10 +385,10 @@ namespace ActionEnumeration
                 clvItem = new ClvItem("");
                 clvItem.Tag = consId;
                 clvItem.Expanded = false;
-                this.listControl.Items.Add(clvItem);
+                this.ListView.Items.Add(clvItem);
                 this._hashKeyToChildNode.Add(consId, clvItem);
             }
-            clvItem.Font = this.standardFont;
+            clvItem.Font = this.StandardFont;
             clvItem.SetItemRowColors(Color.DarkBlue, Color.White);
             this.SetNodeRiskAssessmentToDefaultBackColor(clvItem);
             return clvItem;
@@ -414,7 +414,7 @@ namespace ActionEnumeration
                             ClvItem clvItem = this.CreateChildClvItem(parent, entity, flag);
                             if (index < path.Length - 1)
                             {
-                                clvItem.Font = new Font(this.standardFont, this.standardFont.Style);
+                                clvItem.Font = new Font(this.StandardFont, this.StandardFont.Style);
                                 clvItem.SetItemRowColors(Color.Black, Color.White);
                             }
                             else
@@ -598,7 +598,7 @@ namespace ActionEnumeration
             // The row is filled from the snapshot first, and SetRiskAssessments then resets the
             // cells whose values differ among occurrences. Reversing the two calls would let
             // PopulateRowItem repaint those cells.
-            this._rae.PopulateRowItem(nodeConsequence, this.bowTieCaseFile, snapshot);
+            this._rae.PopulateRowItem(nodeConsequence, this.CaseFile, snapshot);
             this.SetRiskAssessments(nodeConsequence, snapshot);
             nodeConsequence.SubItems[this._rae.ColumnEndIndex].Text = "";
             // A null category means the occurrences differ and gets the default back color. A
@@ -610,7 +610,7 @@ namespace ActionEnumeration
                 {
                     nodeConsequence.SubItems[this._rae.ColumnEndIndex].BackColor = consequenceCategory.Color;
                     nodeConsequence.SubItems[this._rae.ColumnEndIndex].ForeColor = consequenceCategory.TextColor;
-                    nodeConsequence.SubItems[this._rae.ColumnEndIndex].Font = new Font(this.standardFont, FontStyle.Bold);
+                    nodeConsequence.SubItems[this._rae.ColumnEndIndex].Font = new Font(this.StandardFont, FontStyle.Bold);
                     nodeConsequence.SubItems[this._rae.ColumnEndIndex].Text = consequenceCategory.Code;
                 }
                 else
@@ -628,7 +628,7 @@ namespace ActionEnumeration
                 {
                     nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].BackColor = consequenceType.Color;
                     nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].ForeColor = consequenceType.TextColor;
-                    nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].Font = new Font(this.standardFont, FontStyle.Bold);
+                    nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].Font = new Font(this.StandardFont, FontStyle.Bold);
                     nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].Text = consequenceType.Code;
                 }
                 else
@@ -644,7 +644,7 @@ namespace ActionEnumeration
             // cells with the default back color and no text.
             if (text2 != null)
             {
-                nodeConsequence.SubItems[this._rae.ColumnEndIndex + 2].Font = this.standardFont;
+                nodeConsequence.SubItems[this._rae.ColumnEndIndex + 2].Font = this.StandardFont;
                 nodeConsequence.SubItems[this._rae.ColumnEndIndex + 2].Text = text2;
             }
             else
@@ -653,7 +653,7 @@ namespace ActionEnumeration
             }
             if (text != null)
             {
-                nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3].Font = this.standardFont;
+                nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3].Font = this.StandardFont;
                 nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3].Text = text;
                 return;
             }
@@ -784,7 +784,7 @@ namespace ActionEnumeration
         protected override List<Entity> GetActionTargets()
         {
             List<Entity> list = new List<Entity>();
-            if (this.listControl.SelectedItems.Count == 0)
+            if (this.ListView.SelectedItems.Count == 0)
             {
                 return list;
             }
@@ -793,7 +793,7 @@ namespace ActionEnumeration
             {
                 list.Add(highLevelGroupContainerNodeSelected);
             }
-            foreach (object obj in this.listControl.SelectedItems)
+            foreach (object obj in this.ListView.SelectedItems)
             {
                 ClvItem clvItem = (ClvItem)obj;
                 // The check runs before each item, so with the option off a single entity or

@@ -49,7 +49,7 @@ namespace ActionEnumeration
 					};
 		}
 		
-		public override int SortIndex
+		public override int DisplayOrder
 		{
 			get
 			{
@@ -72,7 +72,7 @@ namespace ActionEnumeration
 			}
 		}
 		
-		public override BowTieCaseFile.LicenseEnum License
+		public override BowTieCaseFile.LicenseEnum RequiredLicense
 		{
 			get
 			{
@@ -94,14 +94,14 @@ namespace ActionEnumeration
 			}
 		}
 		
-		protected override void ResetView()
+		protected override void InitializeColumns()
 		{
 			
 				if (this.ItemCache != null)
 					this.ItemCache.Clear();
 			
-			this.TreeListView.Items.Clear();
-			this.TreeListView.Columns.Clear();
+			this.ListView.Items.Clear();
+			this.ListView.Columns.Clear();
 			
 			// Cleared so a header from a previous view is not looked up again when it is not
 			// re-added below.
@@ -110,31 +110,31 @@ namespace ActionEnumeration
 			this.responsibleColumn = null;
 			this.onlineStatusColumn = null;
 			this.onlineCriteriaColumn = null;
-			this.TreeListView.ShowRootTreeLines = true;
-			this.TreeListView.ShowTreeLines = true;
+			this.ListView.ShowRootTreeLines = true;
+			this.ListView.ShowTreeLines = true;
 			// Column order matters: name first, then (only when online is enabled) status and
 			// criteria, then category, type and responsible. AddPartItems writes SubItems[1] and
 			// [2] by position.
-			this.TreeListView.Columns.Add("", 400);
+			this.ListView.Columns.Add("", 400);
 			if (FeatureFlags.Options.OnlineEnabled)
 			{
-				this.onlineStatusColumn = this.TreeListView.Columns.Add("", 300, ContentAlignment.MiddleCenter);
+				this.onlineStatusColumn = this.ListView.Columns.Add("", 300, ContentAlignment.MiddleCenter);
 				this.onlineStatusColumn.SortDataType = SortDataType.String;
 				this.onlineStatusColumn.Text = OverviewStrings.SystemsOverview_OnlineStatus;
-				this.onlineCriteriaColumn = this.TreeListView.Columns.Add("", 350, ContentAlignment.MiddleLeft);
+				this.onlineCriteriaColumn = this.ListView.Columns.Add("", 350, ContentAlignment.MiddleLeft);
 				this.onlineCriteriaColumn.SortDataType = SortDataType.String;
 				this.onlineCriteriaColumn.Text = OverviewStrings.SystemsOverview_CriteriaIsOnlineWhen;
 			}
-			this.categoryColumn = this.TreeListView.Columns.Add("", 200);
-			this.systemTypeColumn = this.TreeListView.Columns.Add("", 200);
-			this.responsibleColumn = this.TreeListView.Columns.Add("", 300);
+			this.categoryColumn = this.ListView.Columns.Add("", 200);
+			this.systemTypeColumn = this.ListView.Columns.Add("", 200);
+			this.responsibleColumn = this.ListView.Columns.Add("", 300);
 		}
 		
 		
 		protected override void PopulateTree()
 		{
 			// Returns before BeginPopulate, so no EndPopulate is needed on this path.
-			if (this.AuditContext == null)
+			if (this.CaseFile == null)
 			{
 				return ;
 			}
@@ -142,10 +142,10 @@ namespace ActionEnumeration
 			this.PreparePopulate();
 			
 			// Captions are set here rather than in ResetView because ToTerm needs the case file's
-			// AuditContext.
-			this.categoryColumn.Text = this.AuditContext.ToTerm(StringTable.GetResourceString(186349));
-			this.systemTypeColumn.Text = this.AuditContext.ToTerm(StringTable.GetResourceString(186400));
-			this.responsibleColumn.Text = this.AuditContext.ToTerm(StringTable.GetResourceString(186455));
+			// CaseFile.
+			this.categoryColumn.Text = this.CaseFile.ToTerm(StringTable.GetResourceString(186349));
+			this.systemTypeColumn.Text = this.CaseFile.ToTerm(StringTable.GetResourceString(186400));
+			this.responsibleColumn.Text = this.CaseFile.ToTerm(StringTable.GetResourceString(186455));
 			
 			ClvItem bowTieSystemsItem = null;
 			
@@ -164,7 +164,7 @@ namespace ActionEnumeration
 				this.AddUserSystems(userSystemsItem);
 			}
 			
-				this.SortItems(this.TreeListView.Items);
+				this.SortItems(this.ListView.Items);
 			
 			this.EndPopulate();
 		}
@@ -173,7 +173,7 @@ namespace ActionEnumeration
 		{
 			// Stays empty for any type other than the two system types.
 			string tag = "";
-			string caption = this.AuditContext.GetPluralTypeDescription(entityType);
+			string caption = this.CaseFile.GetPluralTypeDescription(entityType);
 			if (entityType == typeof(BowTieSystem))
 			{
 				tag = StringTable.GetResourceString(186512);
@@ -191,7 +191,7 @@ namespace ActionEnumeration
 				item.Tag = tag;
 				item.Expanded = true;
 				item.Font = new Font(item.Font, FontStyle.Bold);
-				this.TreeListView.Items.Add(item);
+				this.ListView.Items.Add(item);
 			}
 			this.RefreshItem(item);
 			item.SetItemRowColors(Color.Black, Color.White);
@@ -202,7 +202,7 @@ namespace ActionEnumeration
 		public override void CollapseAll()
 		{
 			// Only top-level rows are collapsed; nested rows keep their own expanded state.
-			IEnumerator<ClvItem> enumerator = this.TreeListView.Items.GetEnumerator();
+			IEnumerator<ClvItem> enumerator = this.ListView.Items.GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
@@ -227,8 +227,8 @@ namespace ActionEnumeration
 		
 		private void AddBowTieSystems(ClvItem parentItem)
 		{
-				this.TreeListView.Columns[0].Text = this.AuditContext.ToTerm(StringTable.GetResourceString(186316));
-				IEnumerator<BowTieSystemGroup> groups = this.AuditContext.SystemGroupContainer.SystemGroups.GetEnumerator();
+				this.ListView.Columns[0].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(186316));
+				IEnumerator<BowTieSystemGroup> groups = this.CaseFile.SystemGroupContainer.SystemGroups.GetEnumerator();
 				try
 				{
 					while (groups.MoveNext())
@@ -261,7 +261,7 @@ namespace ActionEnumeration
 				}
 			
 			if (parentItem == null)
-				this.SortItems(this.TreeListView.Items);
+				this.SortItems(this.ListView.Items);
 			else
 				this.SortItems(parentItem.Items);
 		}
@@ -275,7 +275,7 @@ namespace ActionEnumeration
 		private void AddSystemItem(ClvItem parentItem, Entity entity, List<BowTieControl> allControls)
 		{
 			ClvItem item = this.AddEntityItem(parentItem, entity, false);
-			item.Font = new Font(ItemFont, ItemFont.Style);
+			item.Font = new Font(StandardFont, StandardFont.Style);
 			
 			IBowTieList children = null;
 			IBowTieList parts = null;
@@ -360,7 +360,7 @@ namespace ActionEnumeration
 			if (systemEntity != null)
 			{
 				this.SetOnlineStatus(item, systemEntity);
-				int categoryIndex = this.TreeListView.Columns.IndexOf(this.categoryColumn);
+				int categoryIndex = this.ListView.Columns.IndexOf(this.categoryColumn);
 				
 				// The index check guards against the column not being in the current view.
 				if (!(categoryIndex < 0))
@@ -371,7 +371,7 @@ namespace ActionEnumeration
 					item.SubItems[categoryIndex].BackColor = category.IsNullValue ? Color.Empty : category.Color;
 					item.SubItems[categoryIndex].ForeColor = category.IsNullValue ? Color.Black : category.TextColor;
 				}
-				int typeIndex = this.TreeListView.Columns.IndexOf(this.systemTypeColumn);
+				int typeIndex = this.ListView.Columns.IndexOf(this.systemTypeColumn);
 				
 				if (!(typeIndex < 0))
 				{
@@ -380,7 +380,7 @@ namespace ActionEnumeration
 					item.SubItems[typeIndex].BackColor = systemType.IsNullValue ? Color.Empty : systemType.Color;
 					item.SubItems[typeIndex].ForeColor = systemType.IsNullValue ? Color.Black : systemType.TextColor;
 				}
-				int responsibleIndex = this.TreeListView.Columns.IndexOf(this.responsibleColumn);
+				int responsibleIndex = this.ListView.Columns.IndexOf(this.responsibleColumn);
 				
 				if (!(responsibleIndex < 0))
 				{
@@ -398,8 +398,8 @@ namespace ActionEnumeration
 			{
 				return ;
 			}
-			int statusIndex = this.TreeListView.Columns.IndexOf(this.onlineStatusColumn);
-			int criteriaIndex = this.TreeListView.Columns.IndexOf(this.onlineCriteriaColumn);
+			int statusIndex = this.ListView.Columns.IndexOf(this.onlineStatusColumn);
+			int criteriaIndex = this.ListView.Columns.IndexOf(this.onlineCriteriaColumn);
 			IHasOnlineCriteria onlineCriteria = system;
 			
 			// Cells are reset first so that a system without status info shows blank, with no
@@ -482,7 +482,7 @@ namespace ActionEnumeration
 				}
 				text = string.Format(StringTable.GetResourceString(184133), escalationFactorDescription, control.GetAbbreviatedTypeDescription(), control.Text);
 				ClvItem controlItem = this.AddEntityItem(parentItem, control, false, text);
-				controlItem.Font = new Font(ItemFont, ItemFont.Style | FontStyle.Italic);
+				controlItem.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Italic);
 				controlItem.SetItemRowColors(Color.Black, Color.White);
 				this.AddConsequenceOrThreatItem(controlItem, control);
 			}
@@ -496,7 +496,7 @@ namespace ActionEnumeration
 			{
 				string text = string.Format(OverviewStrings.ActivitiesOverview_Main01, consequenceOrThreat.GetTypeDescription(), consequenceOrThreat.Text);
 				ClvItem item = this.AddEntityItem(controlItem, consequenceOrThreat, false, text);
-				item.Font = new Font(ItemFont, ItemFont.Style | FontStyle.Italic);
+				item.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Italic);
 				item.SetItemRowColors(Color.Black, Color.White);
 				
 				this.AddHazardItem(item, control.Hazard);
@@ -508,14 +508,14 @@ namespace ActionEnumeration
 			if (hazard != null)
 			{
 				ClvItem item = this.AddEntityItem(parentItem, hazard, false);
-				item.Font = new Font(ItemFont, ItemFont.Style | FontStyle.Italic);
+				item.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Italic);
 				item.SetItemRowColors(Color.Black, Color.White);
 			}
 		}
 		
 		private void AddUserSystems(ClvItem parentItem)
 		{
-				IEnumerator<UserSystem> userSystems = this.AuditContext.UserSystemContainer.UserSystems.GetEnumerator();
+				IEnumerator<UserSystem> userSystems = this.CaseFile.UserSystemContainer.UserSystems.GetEnumerator();
 				
 				try
 				{
@@ -534,7 +534,7 @@ namespace ActionEnumeration
 				}
 			
 			if (parentItem == null)
-				this.SortItems(this.TreeListView.Items);
+				this.SortItems(this.ListView.Items);
 			else
 				this.SortItems(parentItem.Items);
 		}

@@ -81,52 +81,52 @@ namespace ActionEnumeration
 
         #region Methods
 
-        protected override void ResetTree()
+        protected override void InitializeColumns()
         {
-            tvLineBowTie.Items.Clear();
-            tvLineBowTie.Columns.Clear();
+            ListView.Items.Clear();
+            ListView.Columns.Clear();
             // New dictionaries replace the old ones because the rows they pointed to have just
             // been cleared.
             _ItemsByTypeAndText = new Dictionary<string, ClvItem>();
             _ThreatsByType = new Dictionary<string, List<Threat>>();
 
-            tvLineBowTie.ShowTreeLines = true;
-            tvLineBowTie.ShowRootTreeLines = true;
+            ListView.ShowTreeLines = true;
+            ListView.ShowRootTreeLines = true;
 
             ClvColumnHeader column;
 
             // Seven columns are added; indexes 0 to 6 must match the headers set in RefreshTree
             // and the SubItems indexes used in SetLineBowTieLabels.
-            column = tvLineBowTie.Columns.Add("", 500);
-            column = tvLineBowTie.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            column = ListView.Columns.Add("", 500);
+            column = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             // The count column sorts numerically, so "10" sorts after "9".
             column.SortDataType = SortDataType.Integer;
             
-            tvLineBowTie.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            tvLineBowTie.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            column = tvLineBowTie.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            tvLineBowTie.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            column = tvLineBowTie.Columns.Add("", 800, ContentAlignment.MiddleLeft); //Description
+            ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            column = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            column = ListView.Columns.Add("", 800, ContentAlignment.MiddleLeft); //Description
 
             // Any column without an explicit sort type sorts as text.
-            foreach (ClvColumnHeader c in tvLineBowTie.Columns)
+            foreach (ClvColumnHeader c in ListView.Columns)
             {
                 if (c.SortDataType == SortDataType.None)
                 {
                     c.SortDataType = SortDataType.String;
                 }
             }
-            ResizeFirstColumn();
-            tvLineBowTie.AutoSizeLastColumn = true;
+            ResizeColumns();
+            ListView.AutoSizeLastColumn = true;
 
         }
-        protected override void ResizeFirstColumn()
+        protected override void ResizeColumns()
         {
             // The first column takes half the width left after 30 pixels, with a minimum of 500. A
             // width of 1230 gives 600, and 900 gives 435, which is raised to 500.
-            int width = Convert.ToInt32((tvLineBowTie.Width - 30) * .5);
+            int width = Convert.ToInt32((ListView.Width - 30) * .5);
             if (width < 500) width = 500;
-            tvLineBowTie.Columns[0].Width = width;
+            ListView.Columns[0].Width = width;
         }
 
         /// <summary>
@@ -137,10 +137,10 @@ namespace ActionEnumeration
         {
             IEnumerable<Guid> enumerableUnitGuids = null;
             var bowtieGroupContainBowties = new List<BowTieGroup>();
-            if (_BowtieCaseFile != null)
+            if (CaseFile != null)
             {
                 var lstUnitGuids = new List<Guid>();
-                foreach (var bowtieGroup in _BowtieCaseFile.BowTieGroupContainer.BowTieGroups)
+                foreach (var bowtieGroup in CaseFile.BowTieGroupContainer.BowTieGroups)
                 {
                     if (bowtieGroup.GetAllContainedOfType<Threat>().Any())
                         bowtieGroupContainBowties.Add(bowtieGroup);
@@ -152,7 +152,7 @@ namespace ActionEnumeration
                 // Groups without any org unit are represented by the case file's null-value unit,
                 // so they still count as highlighted.
                 if (bowtieGroupContainBowties.Any(x => x.OrgUnits.Any()== false))
-                    lstUnitGuids.Add(_BowtieCaseFile.OrgUnitNullValue.Guid);
+                    lstUnitGuids.Add(CaseFile.OrgUnitNullValue.Guid);
 
                 enumerableUnitGuids = lstUnitGuids;
 
@@ -163,17 +163,17 @@ namespace ActionEnumeration
         /// <summary>
         /// The headers are set each refresh because their text goes through the case file's ToTerm.
         /// </summary>
-        protected override void RefreshTree()
+        protected override void PopulateTree()
         {
-            if (_BowtieCaseFile == null) return;
+            if (CaseFile == null) return;
             ApplyOrgUnitFilter();
-            tvLineBowTie.Columns[0].Text = _BowtieCaseFile.ToTerm(OverviewStrings.ThreatsOverview_Undesiredevent);
-            tvLineBowTie.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
-            tvLineBowTie.Columns[2].Text = _BowtieCaseFile.ToTerm(OverviewStrings.MajorHazard);
-            tvLineBowTie.Columns[3].Text = _BowtieCaseFile.ToTerm(OverviewStrings.CommonThreatType);
-            tvLineBowTie.Columns[4].Text = _BowtieCaseFile.ToTerm(OverviewStrings.TaskFrequency);
-            tvLineBowTie.Columns[5].Text = _BowtieCaseFile.ToTerm(OverviewStrings.ThreatAcceptanceCriteriaMet);
-            tvLineBowTie.Columns[6].Text = _BowtieCaseFile.ToTerm(OverviewStrings.ThreatDescription);
+            ListView.Columns[0].Text = CaseFile.ToTerm(OverviewStrings.ThreatsOverview_Undesiredevent);
+            ListView.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
+            ListView.Columns[2].Text = CaseFile.ToTerm(OverviewStrings.MajorHazard);
+            ListView.Columns[3].Text = CaseFile.ToTerm(OverviewStrings.CommonThreatType);
+            ListView.Columns[4].Text = CaseFile.ToTerm(OverviewStrings.TaskFrequency);
+            ListView.Columns[5].Text = CaseFile.ToTerm(OverviewStrings.ThreatAcceptanceCriteriaMet);
+            ListView.Columns[6].Text = CaseFile.ToTerm(OverviewStrings.ThreatDescription);
 
             InitCleanColumnWidthsAndVisibility();
 
@@ -182,7 +182,7 @@ namespace ActionEnumeration
             // GetThreatRegister fills the dictionary passed in, so it is emptied first to avoid
             // carrying over last refresh's threats.
             _ThreatsByType.Clear();
-            Threat.GetThreatRegister(_BowtieCaseFile, lstItemsByTypeAndText, _ThreatsByType);
+            Threat.GetThreatRegister(CaseFile, lstItemsByTypeAndText, _ThreatsByType);
 
             // Org-unit filtering runs before stale rows are removed, so types with no applicable
             // threat lose their rows too.
@@ -194,7 +194,7 @@ namespace ActionEnumeration
             // Top-level rows survive a refresh and are reused through _ItemsByTypeAndText. Rows
             // whose key is no longer in the register are dropped from the cache as well, so a
             // returning key gets a fresh row.
-            foreach (ClvItem item in tvLineBowTie.Items)
+            foreach (ClvItem item in ListView.Items)
             {
                 // Top-level rows always carry their string key as Tag (see CreateLineBowTieItem).
                 string strItem = (string)item.Tag;
@@ -241,7 +241,7 @@ namespace ActionEnumeration
                 }
             }
             
-            SortClvItems(tvLineBowTie.Items);
+            SortClvItems(ListView.Items);
             UpdateCounters();
         }
 
@@ -290,7 +290,7 @@ namespace ActionEnumeration
         /// </summary>
         public override void CollapseAll()
         {
-            foreach (ClvItem item in tvLineBowTie.Items)
+            foreach (ClvItem item in ListView.Items)
             {
                 CollapseItems(item);
             }
@@ -316,10 +316,10 @@ namespace ActionEnumeration
             }
         }
 
-        protected override List<Entity> CollectSelectedEntities()
+        protected override List<Entity> GetEntitiesForActions()
         {
             List<Entity> selectedentities = new List<Entity>();
-            AddSelectedClvItemsToList(tvLineBowTie.Items, selectedentities);
+            AddSelectedClvItemsToList(ListView.Items, selectedentities);
             return selectedentities;
         }
 
@@ -379,10 +379,10 @@ namespace ActionEnumeration
                 cLvItem = new ClvItem("");
                 cLvItem.Tag = strItemByTypeAndText;
                 cLvItem.Expanded = false;
-                tvLineBowTie.Items.Add(cLvItem);
+                ListView.Items.Add(cLvItem);
                 _ItemsByTypeAndText.Add(strItemByTypeAndText, cLvItem);
             }
-            cLvItem.Font = _DefaultFont;
+            cLvItem.Font = StandardFont;
             cLvItem.SetItemRowColors(Color.DarkBlue, Color.White);
             SetClvItemsProperties(cLvItem);
             return cLvItem;
@@ -404,12 +404,12 @@ namespace ActionEnumeration
             // Set the title ie the conditional entity
             if (indexActivity < activities.Length - 1)
             {
-                cLvItem.Font = new Font(_DefaultFont, _DefaultFont.Style);
+                cLvItem.Font = new Font(StandardFont, StandardFont.Style);
                 cLvItem.SetItemRowColors(Color.Black, Color.White);
             }
             else
             {
-                cLvItem.Font = new Font(_DefaultFont, (_DefaultFont.Style | FontStyle.Bold));
+                cLvItem.Font = new Font(StandardFont, (StandardFont.Style | FontStyle.Bold));
                 cLvItem.SetItemRowColors(Color.DarkBlue, Color.White);
 
                 // Uses an exact type match, so subclasses of Threat get no labels.
@@ -536,13 +536,13 @@ namespace ActionEnumeration
         {
             // filter similar items
             List<Entity> selectedEntities = new List<Entity>();
-            if (tvLineBowTie.SelectedItems.Count == 0) return selectedEntities;
+            if (ListView.SelectedItems.Count == 0) return selectedEntities;
 
             Entity entity = GetEntityFromClipBoard();
             if (entity != null)
                 selectedEntities.Add(entity);
 
-            foreach (ClvItem item in tvLineBowTie.SelectedItems)
+            foreach (ClvItem item in ListView.SelectedItems)
             {
                 // With ApplyToSimilar off, at most one entity is returned: the clipboard entity,
                 // or else the first selected entity row. Type rows are skipped in that mode.
