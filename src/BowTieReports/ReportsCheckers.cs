@@ -1,7 +1,6 @@
 using Tordaza.BowTieXP.Data;
 using System;
 using System.Linq;
-using Tordaza.BowTieXP.Support;
 using Tordaza.BowTieXP.Language.NonLocalized.Languages;
 
 namespace BowTieReports
