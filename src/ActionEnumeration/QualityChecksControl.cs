@@ -1,5 +1,4 @@
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Data.Plugins;
 using Tordaza.Windows.Forms;
 using System;
 using System.Collections.Generic;
