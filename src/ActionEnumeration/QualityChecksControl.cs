@@ -70,9 +70,10 @@ namespace ActionEnumeration
 
         /// <summary>
         /// The checks this program holds (every class implementing IQualityCheck, found as the report chooser
-        /// finds reports) and the plug-ins' checks, those the file's licence does not allow left out.
+        /// finds reports) and the plug-ins' checks; like reports, those the file's licence does not allow, or whose
+        /// sections the tree-view filter hides, are left out.
         /// </summary>
-        public static List<IQualityCheck> GetLicensedChecks(BowTieCaseFile file, IEnumerable<IQualityCheck> pluginChecks)
+        public static List<IQualityCheck> GetOfferedChecks(BowTieCaseFile file, IEnumerable<IQualityCheck> pluginChecks)
         {
             List<IQualityCheck> checks = new List<IQualityCheck>();
             var assembly = System.Reflection.Assembly.GetAssembly(typeof(IQualityCheck));
@@ -82,7 +83,13 @@ namespace ActionEnumeration
                     checks.Add((IQualityCheck)Activator.CreateInstance(type, true));
             }
             checks.AddRange(pluginChecks);
-            return checks.FindAll(check => BowTieCaseFile.IsCheckLicenseEnum(file, check.License));
+            return checks.FindAll(check => BowTieCaseFile.IsCheckLicenseEnum(file, check.License) && IsVisibleInTree(file, check));
+        }
+
+        private static bool IsVisibleInTree(BowTieCaseFile file, IQualityCheck check)
+        {
+            if (check is IHasTreeViewFilterTopLevelCriteria t) return t.TvwFilterTopLevelCrit.IsVisible(file.TreeViewFilter);
+            else return true;
         }
 
         private void RefreshChecks()
@@ -92,7 +99,7 @@ namespace ActionEnumeration
             checkList.Items.Clear();
             if (caseFile != null)
             {
-                foreach (IQualityCheck check in GetLicensedChecks(caseFile, pluginChecks))
+                foreach (IQualityCheck check in GetOfferedChecks(caseFile, pluginChecks))
                 {
                     EntityList<Entity> entities = check.GetEntities(caseFile);
                     results[check] = entities;

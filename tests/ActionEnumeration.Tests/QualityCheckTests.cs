@@ -45,7 +45,7 @@ namespace ActionEnumeration.Tests
             typedControl.Actions.Add(actionWithParty);
             untypedControl.Actions.Add(actionWithoutParty);
 
-            Dictionary<string, List<Entity>> found = QualityChecksControl.GetLicensedChecks(file, new IQualityCheck[0])
+            Dictionary<string, List<Entity>> found = QualityChecksControl.GetOfferedChecks(file, new IQualityCheck[0])
                 .ToDictionary(check => check.GetType().Name, check => check.GetEntities(file).Cast<Entity>().ToList());
 
             Assert.Equal(new Entity[] { untypedControl }, found["ControlsWithoutTypeCheck"]);
@@ -58,13 +58,13 @@ namespace ActionEnumeration.Tests
         {
             var file = new BowTieCaseFile();
             SetLicence(file, BowTieCaseFile.LicenseEnum.BowTieXP);
-            List<string> offered = QualityChecksControl.GetLicensedChecks(file, new IQualityCheck[0]).Select(check => check.GetType().Name).ToList();
+            List<string> offered = QualityChecksControl.GetOfferedChecks(file, new IQualityCheck[0]).Select(check => check.GetType().Name).ToList();
             Assert.Contains("ControlsWithoutTypeCheck", offered);
             Assert.DoesNotContain("LopaBarrierPfdCheck", offered);
             Assert.DoesNotContain("TimelineEventsWithoutActor", offered);
 
             SetLicence(file, BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Lopa);
-            Assert.Contains("LopaBarrierPfdCheck", QualityChecksControl.GetLicensedChecks(file, new IQualityCheck[0]).Select(check => check.GetType().Name));
+            Assert.Contains("LopaBarrierPfdCheck", QualityChecksControl.GetOfferedChecks(file, new IQualityCheck[0]).Select(check => check.GetType().Name));
         }
     }
 }
