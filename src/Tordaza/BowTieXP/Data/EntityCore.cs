@@ -274,12 +274,11 @@ namespace Tordaza.BowTieXP.Data
         }
 
         /// <summary>
-        /// Called by the setter of a linked property before the value is stored: the entity must
-        /// be writable, and a missing value is given as the case file's null value, never as null.
+        /// Called by the setter of a linked property before the value is stored: a missing value
+        /// is given as the case file's null value, never as null.
         /// </summary>
         protected void AssertSetAllowed(Type ownerType, Entity value)
         {
-            EnsureWritable();
             if (value == null)
                 throw new ArgumentNullException("value", string.Format("A property of {0} cannot be set to null; use the null value", ownerType.Name));
         }
@@ -624,6 +623,18 @@ namespace Tordaza.BowTieXP.Data
             foreach (PropertyInfo p in GetEditableProperties(GetType()))
                 result.Add(new EntityPropertyInfo(p, p.GetValue(this, null)));
             return result.ToArray();
+        }
+
+        /// <summary>
+        /// The calculated properties (described, read-only) with their current values.
+        /// </summary>
+        public EntityPropertyInfo[] GetCalculatedDataPropertyInfos()
+        {
+            return GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
+                .Where(p => p.CanRead && p.GetSetMethod() == null && p.GetIndexParameters().Length == 0
+                    && p.GetCustomAttributes(typeof(PropertyDescriptionAttribute), true).Length > 0
+                    && !typeof(IBowTieList).IsAssignableFrom(p.PropertyType))
+                .Select(p => new EntityPropertyInfo(p, p.GetValue(this, null))).ToArray();
         }
 
         public static EntityPropertyInfo[] GetEditableEntityPropertyInfosForType(Type type)
@@ -1069,16 +1080,6 @@ namespace Tordaza.BowTieXP.Data
             return provider == null ? null : provider.GetRegisterKey();
         }
 
-        /// <summary>
-        /// The entities registered under the same key as the entity (itself included); just the
-        /// entity when its type has no register key.
-        /// </summary>
-        public static Entity[] GetGroupMembers(Entity entity)
-        {
-            if (entity.OwningBowTieCaseFile == null || !entity.IsPartOfCaseFileTree || !entity.OwningBowTieCaseFile.ChildIndex.IsIndexed(entity))
-                return new Entity[] { entity };
-            return entity.OwningBowTieCaseFile.ChildIndex.GetSameKeyEntities(entity);
-        }
 
         /// <summary>
         /// The names of the properties shown as code, name and description of the type (by their
