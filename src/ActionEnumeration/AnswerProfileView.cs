@@ -395,7 +395,7 @@ namespace ActionEnumeration
 
             newClvItem.SubItems[0].Text = met.Text;
 
-            var count = qnnRes.Data.ResponseCount;
+            var count = qnnRes.Data.N;
 
             // Aggregate rows show no count when aggregate details are hidden.
             if (aggregateNode == false || (aggregateNode == true && ShowAggregateDetails == true))

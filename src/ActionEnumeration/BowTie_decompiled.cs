@@ -96,7 +96,7 @@ namespace ActionEnumeration
 			this.isAggregated = this.profileData is AggregatedQuestionAnswerProfileData;
 			this.positiveValue = this.profileData.PnBarGraphPositiveValue;
 			this.negativeValue = this.profileData.PnBarGraphNegativeValue;
-			this.responseCount = this.profileData.ResponseCount;
+			this.responseCount = this.profileData.N;
 		}
 
 		public bool Highlighted

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
-using Tordaza.Graphics;
 using Tordaza.Windows.Forms;
 
 namespace ActionEnumeration

@@ -73,7 +73,7 @@ namespace ActionEnumeration {
             float pos0ve = 0;
             float negve = 0;
             bool hasRemarks = false;
-            int n = profile.ResponseCount;
+            int n = profile.N;
             bool noAnswerSelected = n == 0;
             string answerText = "";
             // Values and the remark flag are read only when there are responses. With none, the

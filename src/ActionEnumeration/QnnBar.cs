@@ -4,8 +4,6 @@ using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP;
 using System.Drawing;
 using Northwoods.Go;
-using Tordaza.BowTieXP.Display.Interfaces;
-using Tordaza.BowTieXP.Display;
 
 namespace ActionEnumeration
 {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using Tordaza.BowTieXP.Data.Incidents.Tripod;
 using System.Linq;
-using Tordaza.BowTieXP.Data.Incidents.IncidentDiagram;
+using Tordaza.BowTieXP.Data.Incidents;
 
 namespace ActionEnumeration {
     /// <summary>

@@ -221,3 +221,8 @@ namespace Tordaza.BowTieXP.Data {
 		Center = 2,
 	}
 }
+namespace ActionEnumeration {
+	public interface IHasExtraInfo {
+		System.Collections.Generic.List<ExtraInfoBox> ExtraInfoItems { get; }
+	}
+}

@@ -80,9 +80,6 @@ namespace ActionEnumeration {
 		Standard = 1,
 		Detailed = 2,
 	}
-	public interface IHasExtraInfo {
-		System.Collections.Generic.List<ExtraInfoItem> ExtraInfoItems { get; }
-	}
 	public enum ValidationState : int {
 		/// <summary>
 		/// Invalid is -1, so default(ValidationState) and a zeroed field read as Valid, not

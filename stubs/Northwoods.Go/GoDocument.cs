@@ -321,6 +321,9 @@ namespace Northwoods.Go
 
         internal int Count { get { return items.Count; } }
 
+        /// <summary>True while the layer holds no objects.</summary>
+        public bool IsEmpty { get { return items.Count == 0; } }
+
         public GoLayerEnumerator GetEnumerator()
         {
             return new GoLayerEnumerator(items.ToArray());

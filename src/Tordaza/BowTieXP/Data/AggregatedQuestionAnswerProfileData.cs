@@ -72,7 +72,7 @@ namespace Tordaza.BowTieXP.Data
             // Both constructors zero the totals before rolling up because rollUpAggregates only
             // overwrites them when the children report at least one response. With no responses
             // the profile keeps a count of 0 and both means at 0.
-            ResponseCount = 0;
+            N = 0;
             PnBarGraphPositiveValue = 0f;
             PnBarGraphNegativeValue = 0f;
 
@@ -120,7 +120,7 @@ namespace Tordaza.BowTieXP.Data
             _question = central;
             _answers = new List<QuestionAnswer>();
             _remarks = new Dictionary<string, List<QuestionAnswer>>();
-            ResponseCount = 0;
+            N = 0;
             PnBarGraphPositiveValue = 0f;
             PnBarGraphNegativeValue = 0f;
 
@@ -147,7 +147,7 @@ namespace Tordaza.BowTieXP.Data
 
             foreach (IQuestionAnswerProfileData qpd in _profileChildren)
             {
-                int pN = qpd.ResponseCount;
+                int pN = qpd.N;
                 totalNForSums += pN;
                 sumPos += pN * qpd.PnBarGraphPositiveValue;
                 sumNeg += pN * qpd.PnBarGraphNegativeValue;
@@ -173,7 +173,7 @@ namespace Tordaza.BowTieXP.Data
             // constructor stay.
             if (totalNForSums > 0)
             {
-                ResponseCount = totalNForSums;
+                N = totalNForSums;
                 PnBarGraphPositiveValue = sumPos/totalNForSums;
                 PnBarGraphNegativeValue = sumNeg/totalNForSums;
             }
@@ -233,7 +233,7 @@ namespace Tordaza.BowTieXP.Data
         /// Number returned when considering all completed answers for the question.
         /// This number should be &gt;= 0.
         /// </summary>
-        public int ResponseCount
+        public int N
         {
             get { return _n; }
             private set { _n = value; }
@@ -270,7 +270,7 @@ namespace Tordaza.BowTieXP.Data
 
         public bool IsInRange(float lMin, float rMax)
         {
-            return IsInRange(lMin, rMax, PnBarGraphNegativeValue, PnBarGraphPositiveValue, ResponseCount);
+            return IsInRange(lMin, rMax, PnBarGraphNegativeValue, PnBarGraphPositiveValue, N);
         }
             
         private bool IsInRange(float cl, float cr, float nv, float pv, int n)
