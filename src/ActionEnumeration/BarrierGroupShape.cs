@@ -176,9 +176,9 @@ namespace ActionEnumeration
         private void ApplyColorsToBGBox(HatchedRectangle bgBox,
             Color color)
         {
-            bgBox.FillColor = this.ToDiagramColor(color);
-            bgBox.HatchColor = this.ToDiagramColor(Color.White);
-            bgBox.Pen = new Pen(this.ToDiagramColor(color));
+            bgBox.FillColor = this.FixColor(color);
+            bgBox.HatchColor = this.FixColor(Color.White);
+            bgBox.Pen = new Pen(this.FixColor(color));
         }
 
         #endregion
@@ -615,7 +615,7 @@ namespace ActionEnumeration
             ApplyColorsToBGBox(this.DarkGreyStripe, Color.FromArgb(80, 80, 80));
             ApplyColorsToBGBox(this.MidGreyStripe, Color.FromArgb(144, 144, 144));
             ApplyColorsToBGBox(this.LightGreyStripe, Color.FromArgb(208, 208, 208));
-            this.ExtraInfoFlag.Pen = new Pen(this.ApplyWashOut(this.ToDiagramColor(Color.Black)));
+            this.ExtraInfoFlag.Pen = new Pen(this.FixColor(Color.Black));
 
             DiagramDisplayOptions displayOptions = Entities[0].OwningBowTieCaseFile.DisplayOptions;
             IHasColors colors = Content as IHasColors;
@@ -628,31 +628,31 @@ namespace ActionEnumeration
 
             if (colorInFlagBox)
             {
-                this.ExtraInfoFlag.FillColor = this.ApplyWashOut(this.ToDiagramColor(colors.Color));
+                this.ExtraInfoFlag.FillColor = this.FixColor(colors.Color);
                 // The hatch uses the pattern colour only in Gradients mode. Otherwise it matches
                 // the fill, so no hatch shows.
-                this.ExtraInfoFlag.HatchColor = this.ApplyWashOut(this.ToDiagramColor(
+                this.ExtraInfoFlag.HatchColor = this.FixColor(
                     displayOptions.ColorizeExtraInfo == DiagramDisplayOptions.ColorizeExtraInfoModeEnum.Gradients
                         ? colors.PatternColor
-                        : colors.Color));
-                this.TextFrame.FillColor = this.ApplyWashOut(this.ToDiagramColor(Color.White));
-                this.TextFrame.HatchColor = this.ApplyWashOut(this.ToDiagramColor(Color.White));
-                this.TextBlock.TextColor = this.ApplyWashOut(this.ToDiagramColor(this.TextColor));
+                        : colors.Color);
+                this.TextFrame.FillColor = this.FixColor(Color.White);
+                this.TextFrame.HatchColor = this.FixColor(Color.White);
+                this.TextBlock.TextColor = this.FixColor(this.TextColor);
             }
             else if (colorInMainShape)
             {
-                this.TextFrame.FillColor = this.ApplyWashOut(this.ToDiagramColor(colors.Color));
-                this.TextFrame.HatchColor = this.ApplyWashOut(this.ToDiagramColor(
+                this.TextFrame.FillColor = this.FixColor(colors.Color);
+                this.TextFrame.HatchColor = this.FixColor(
                     displayOptions.ColorizeExtraInfo == DiagramDisplayOptions.ColorizeExtraInfoModeEnum.Gradients
                         ? colors.PatternColor
-                        : colors.Color));
-                this.TextBlock.TextColor = this.ApplyWashOut(this.ToDiagramColor(colors.TextColor));
+                        : colors.Color);
+                this.TextBlock.TextColor = this.FixColor(colors.TextColor);
             }
             else
             {
-                this.TextFrame.FillColor = this.ApplyWashOut(this.ToDiagramColor(Color.White));
-                this.TextFrame.HatchColor = this.ApplyWashOut(this.ToDiagramColor(Color.White));
-                this.TextBlock.TextColor = this.ApplyWashOut(this.ToDiagramColor(this.TextColor));
+                this.TextFrame.FillColor = this.FixColor(Color.White);
+                this.TextFrame.HatchColor = this.FixColor(Color.White);
+                this.TextBlock.TextColor = this.FixColor(this.TextColor);
             }
             this.InvalidateViews();
         }

@@ -12,9 +12,9 @@ namespace ActionEnumeration
         protected override void ApplyColors()
         {
             base.ApplyColors();
-            BodyFrame.GradientStartColor = this.AdjustColor(System.Drawing.Color.Blue);
-            BodyFrame.GradientEndColor = this.AdjustColor(System.Drawing.Color.White);
-            BodyFrame.Pen = new System.Drawing.Pen(this.AdjustColor(this.AdjustColor(System.Drawing.Color.Black)));
+            BodyFrame.GradientStartColor = this.FixColor(System.Drawing.Color.Blue);
+            BodyFrame.GradientEndColor = this.FixColor(System.Drawing.Color.White);
+            BodyFrame.Pen = new System.Drawing.Pen(this.FixColor(this.FixColor(System.Drawing.Color.Black)));
             BodyFrame.HatchStyle = (System.Drawing.Drawing2D.HatchStyle)(-1);
         }
         protected override bool HasVisibleChildren()

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
+using Action = System.Action;
 
 namespace ActionEnumeration
 {

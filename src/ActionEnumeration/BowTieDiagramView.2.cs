@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Tordaza.BowTieXP.Core;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.UI;
 using Northwoods.Go;

@@ -31,14 +31,14 @@ namespace ActionEnumeration
         
         #region Methods
         /// <summary>
-        /// Fill runs from adjusted red to adjusted white. Each colour goes through AdjustColor.
+        /// Fill runs from adjusted red to adjusted white. Each colour goes through FixColor.
         /// </summary>
         protected override void ApplyColors() {
             base.ApplyColors();
             var shape = BodyFrame;
-            shape.PrimaryColor = this.AdjustColor(Color.Red);
-            shape.SecondaryColor = this.AdjustColor(Color.White);
-            shape.Pen = new System.Drawing.Pen(this.AdjustColor(this.AdjustColor(Color.Black)));
+            shape.PrimaryColor = this.FixColor(Color.Red);
+            shape.SecondaryColor = this.FixColor(Color.White);
+            shape.Pen = new System.Drawing.Pen(this.FixColor(this.FixColor(Color.Black)));
             shape.FillHatchStyle = (HatchStyle)(-1);
         }
         protected override bool HasVisibleChildren() {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using Tordaza.BowTieXP;
-using Tordaza.BowTieXP.MessageHandling;
 using Tordaza.BowTieXP.Data;
 using Tordaza.Windows.Forms;
 

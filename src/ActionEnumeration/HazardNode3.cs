@@ -179,8 +179,8 @@ namespace ActionEnumeration
         
         protected override void ApplyColors() {
             base.ApplyColors();
-            Color mainColor = this.AdjustColor(Color.Red);
-            Color accentColor = this.AdjustColor(Color.Orange);
+            Color mainColor = this.FixColor(Color.Red);
+            Color accentColor = this.FixColor(Color.Orange);
             var shape = ellipse;
             shape.Brush = (Brush)GradientBrushes.CreateGradientBrush(this.ellipse.Height, mainColor, accentColor);
             shape.Pen = new System.Drawing.Pen(mainColor);

@@ -141,8 +141,8 @@ namespace ActionEnumeration
         protected override void ApplyColors()
         {
             base.ApplyColors();
-            ellipse.Brush = (Brush)GradientBrushes.CreateGradientBrush(ellipse.Height, this.AdjustColor(Color.Red), this.AdjustColor(Color.Orange));
-            ellipse.Pen = new Pen(this.AdjustColor(Color.Red));
+            ellipse.Brush = (Brush)GradientBrushes.CreateGradientBrush(ellipse.Height, this.FixColor(Color.Red), this.FixColor(Color.Orange));
+            ellipse.Pen = new Pen(this.FixColor(Color.Red));
         }
         protected override bool HasVisibleChildren()
         {

@@ -7,7 +7,6 @@ using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
 using Northwoods.Go;
-using Northwoods.Go.Layout;
 
 namespace ActionEnumeration
 {

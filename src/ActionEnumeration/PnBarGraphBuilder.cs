@@ -3,14 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Diagram;
 using BowTieServer.Shared;
 
 namespace ActionEnumeration {
     internal sealed class PnBarGraphBuilder {
-        private readonly AuditBarGraphDataHelper barGraphDataHelper;
+        private readonly AuditFilter barGraphDataHelper;
         public PnBarGraphBuilder(BowTieCaseFile caseFile, IEnumerable<FillOut> fillOuts) {
             if (fillOuts == null) return;
-            barGraphDataHelper = new AuditBarGraphDataHelper(fillOuts);
+            barGraphDataHelper = new AuditFilter();
+            barGraphDataHelper.SetEntityContext(fillOuts);
         }
         /// <summary>
         /// Keys that are neither kind of profile are skipped, so the array can be shorter than the
@@ -18,7 +20,8 @@ namespace ActionEnumeration {
         /// </summary>
         public WebPnBarData[] BuildBarData(BowTieControl control, float rangeStart = -1f, float rangeEnd = 1f) {
             List<WebPnBarData> list = new List<WebPnBarData>();
-            OrderedDictionary<IQuestionAnswerProfileData, List<Entity>> overallDataset = barGraphDataHelper.GetAnswerProfileData(control, rangeStart, rangeEnd);
+            barGraphDataHelper.SetRangeFilter(rangeStart, rangeEnd);
+            OrderedDictionary<IQuestionAnswerProfileData, List<Entity>> overallDataset = barGraphDataHelper.GetProfileDataForControls(new List<BowTieControl> { control });
             foreach (IQuestionAnswerProfileData key in overallDataset.Keys) {
                 WebPnBarData barGraphData = null;
                 QuestionAnswerProfileData q = key as QuestionAnswerProfileData;

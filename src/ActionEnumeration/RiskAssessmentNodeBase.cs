@@ -306,8 +306,8 @@ namespace ActionEnumeration
             // InvalidCastException otherwise.
             IHasRiskAssessments tEntity = (IHasRiskAssessments)this.Entity;
             BowTieCaseFile tCaseFile = this.Entity.OwningBowTieCaseFile;
-            System.Drawing.Color pCol = this.NotReadOnlyColor(Color.White);
-            System.Drawing.Color tCol = this.NotReadOnlyColor(Color.White);
+            System.Drawing.Color pCol = this.FixColor(Color.White);
+            System.Drawing.Color tCol = this.FixColor(Color.White);
 
             // Each initial badge takes its code, tooltip and colours from the case file's matrix
             // with the same number, using the entity's initial description.
@@ -316,43 +316,43 @@ namespace ActionEnumeration
                   this.initialLabel1.Text = tCaseFile.RiskMatrix1.GetAssessmentDisplayCode(tEntity.RiskAssessment1);
                   this.UpdateToolTip(initialLabel1, tCaseFile.RiskMatrix1, tEntity.RiskAssessment1, tEntity.InitialRiskAssessmentDescription);
                   tCaseFile.RiskMatrix1.GetRiskAssessmentColors(tEntity.RiskAssessment1, out pCol, out tCol);
-                  this.initialLabel1.FillColor = this.NotReadOnlyColor(pCol);
-                  this.initialLabel1.TextColor = this.NotReadOnlyColor(tCol);
+                  this.initialLabel1.FillColor = this.FixColor(pCol);
+                  this.initialLabel1.TextColor = this.FixColor(tCol);
                   this.initialLabel2.Text = tCaseFile.RiskMatrix2.GetAssessmentDisplayCode(tEntity.RiskAssessment2);
                   this.UpdateToolTip(initialLabel2, tCaseFile.RiskMatrix2, tEntity.RiskAssessment2, tEntity.InitialRiskAssessmentDescription);
                   tCaseFile.RiskMatrix2.GetRiskAssessmentColors(tEntity.RiskAssessment2, out pCol, out tCol);
-                  this.initialLabel2.FillColor = this.NotReadOnlyColor(pCol);
-                  this.initialLabel2.TextColor = this.NotReadOnlyColor(tCol);
+                  this.initialLabel2.FillColor = this.FixColor(pCol);
+                  this.initialLabel2.TextColor = this.FixColor(tCol);
                   this.initialLabel3.Text = tCaseFile.RiskMatrix3.GetAssessmentDisplayCode(tEntity.RiskAssessment3);
                   this.UpdateToolTip(initialLabel3, tCaseFile.RiskMatrix3, tEntity.RiskAssessment3, tEntity.InitialRiskAssessmentDescription);
                   tCaseFile.RiskMatrix3.GetRiskAssessmentColors(tEntity.RiskAssessment3, out pCol, out tCol);
-                  this.initialLabel3.FillColor = this.NotReadOnlyColor(pCol);
-                  this.initialLabel3.TextColor = this.NotReadOnlyColor(tCol);
+                  this.initialLabel3.FillColor = this.FixColor(pCol);
+                  this.initialLabel3.TextColor = this.FixColor(tCol);
                   this.initialLabel4.Text = tCaseFile.RiskMatrix4.GetAssessmentDisplayCode(tEntity.RiskAssessment4);
                   this.UpdateToolTip(initialLabel4, tCaseFile.RiskMatrix4, tEntity.RiskAssessment4, tEntity.InitialRiskAssessmentDescription);
                   tCaseFile.RiskMatrix4.GetRiskAssessmentColors(tEntity.RiskAssessment4, out pCol, out tCol);
-                  this.initialLabel4.FillColor = this.NotReadOnlyColor(pCol);
-                  this.initialLabel4.TextColor = this.NotReadOnlyColor(tCol);
+                  this.initialLabel4.FillColor = this.FixColor(pCol);
+                  this.initialLabel4.TextColor = this.FixColor(tCol);
                   this.initialLabel5.Text = tCaseFile.RiskMatrix5.GetAssessmentDisplayCode(tEntity.RiskAssessment5);
                   this.UpdateToolTip(initialLabel5, tCaseFile.RiskMatrix5, tEntity.RiskAssessment5, tEntity.InitialRiskAssessmentDescription);
                   tCaseFile.RiskMatrix5.GetRiskAssessmentColors(tEntity.RiskAssessment5, out pCol, out tCol);
-                  this.initialLabel5.FillColor = this.NotReadOnlyColor(pCol);
-                  this.initialLabel5.TextColor = this.NotReadOnlyColor(tCol);
+                  this.initialLabel5.FillColor = this.FixColor(pCol);
+                  this.initialLabel5.TextColor = this.FixColor(tCol);
                   this.initialLabel6.Text = tCaseFile.RiskMatrix6.GetAssessmentDisplayCode(tEntity.RiskAssessment6);
                   this.UpdateToolTip(initialLabel6, tCaseFile.RiskMatrix6, tEntity.RiskAssessment6, tEntity.InitialRiskAssessmentDescription);
                   tCaseFile.RiskMatrix6.GetRiskAssessmentColors(tEntity.RiskAssessment6, out pCol, out tCol);
-                  this.initialLabel6.FillColor = this.NotReadOnlyColor(pCol);
-                  this.initialLabel6.TextColor = this.NotReadOnlyColor(tCol);
+                  this.initialLabel6.FillColor = this.FixColor(pCol);
+                  this.initialLabel6.TextColor = this.FixColor(tCol);
                   this.initialLabel7.Text = tCaseFile.RiskMatrix7.GetAssessmentDisplayCode(tEntity.RiskAssessment7);
                   this.UpdateToolTip(initialLabel7, tCaseFile.RiskMatrix7, tEntity.RiskAssessment7, tEntity.InitialRiskAssessmentDescription);
                   tCaseFile.RiskMatrix7.GetRiskAssessmentColors(tEntity.RiskAssessment7, out pCol, out tCol);
-                  this.initialLabel7.FillColor = this.NotReadOnlyColor(pCol);
-                  this.initialLabel7.TextColor = this.NotReadOnlyColor(tCol);
+                  this.initialLabel7.FillColor = this.FixColor(pCol);
+                  this.initialLabel7.TextColor = this.FixColor(tCol);
                   this.initialLabel8.Text = tCaseFile.RiskMatrix8.GetAssessmentDisplayCode(tEntity.RiskAssessment8);
                   this.UpdateToolTip(initialLabel8, tCaseFile.RiskMatrix8, tEntity.RiskAssessment8, tEntity.InitialRiskAssessmentDescription);
                   tCaseFile.RiskMatrix8.GetRiskAssessmentColors(tEntity.RiskAssessment8, out pCol, out tCol);
-                  this.initialLabel8.FillColor = this.NotReadOnlyColor(pCol);
-                  this.initialLabel8.TextColor = this.NotReadOnlyColor(tCol);
+                  this.initialLabel8.FillColor = this.FixColor(pCol);
+                  this.initialLabel8.TextColor = this.FixColor(tCol);
                }
             else
                {
@@ -361,40 +361,40 @@ namespace ActionEnumeration
                   // badge.
                   this.initialLabel1.Text = "";
                   this.initialLabel1.ToolTip = "";
-                  this.initialLabel1.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.initialLabel1.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.initialLabel1.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.initialLabel1.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.initialLabel2.Text = "";
                   this.initialLabel2.ToolTip = "";
-                  this.initialLabel2.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.initialLabel2.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.initialLabel2.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.initialLabel2.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.initialLabel3.Text = "";
                   this.initialLabel3.ToolTip = "";
-                  this.initialLabel3.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.initialLabel3.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.initialLabel3.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.initialLabel3.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.initialLabel4.Text = "";
                   this.initialLabel4.ToolTip = "";
-                  this.initialLabel4.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.initialLabel4.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.initialLabel4.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.initialLabel4.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.initialLabel5.Text = "";
                   this.initialLabel5.ToolTip = "";
-                  this.initialLabel5.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.initialLabel5.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.initialLabel5.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.initialLabel5.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.initialLabel6.Text = "";
                   this.initialLabel6.ToolTip = "";
-                  this.initialLabel6.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.initialLabel6.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.initialLabel6.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.initialLabel6.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.initialLabel7.Text = "";
                   this.initialLabel7.ToolTip = "";
-                  this.initialLabel7.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.initialLabel7.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.initialLabel7.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.initialLabel7.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.initialLabel8.Text = "";
                   this.initialLabel8.ToolTip = "";
-                  this.initialLabel8.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.initialLabel8.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.initialLabel8.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.initialLabel8.TextColor = this.FixColor(System.Drawing.Color.White);
                }
 
-            pCol = this.NotReadOnlyColor(Color.White);
-            tCol = this.NotReadOnlyColor(Color.White);
+            pCol = this.FixColor(Color.White);
+            tCol = this.FixColor(Color.White);
 
             if (this.ShowResidualAssessments)
                {
@@ -403,79 +403,79 @@ namespace ActionEnumeration
                   this.residualLabel1.Text = tCaseFile.RiskMatrix1.GetAssessmentDisplayCode(tEntity.ResidualRiskAssessment1);
                   this.UpdateToolTip(residualLabel1, tCaseFile.RiskMatrix1, tEntity.ResidualRiskAssessment1, tEntity.ResidualRiskAssessmentDescription);
                   tCaseFile.RiskMatrix1.GetRiskAssessmentColors(tEntity.ResidualRiskAssessment1, out pCol, out tCol);
-                  this.residualLabel1.FillColor = this.NotReadOnlyColor(pCol);
-                  this.residualLabel1.TextColor = this.NotReadOnlyColor(tCol);
+                  this.residualLabel1.FillColor = this.FixColor(pCol);
+                  this.residualLabel1.TextColor = this.FixColor(tCol);
                   this.residualLabel2.Text = tCaseFile.RiskMatrix2.GetAssessmentDisplayCode(tEntity.ResidualRiskAssessment2);
                   this.UpdateToolTip(residualLabel2, tCaseFile.RiskMatrix2, tEntity.ResidualRiskAssessment2, tEntity.ResidualRiskAssessmentDescription);
                   tCaseFile.RiskMatrix2.GetRiskAssessmentColors(tEntity.ResidualRiskAssessment2, out pCol, out tCol);
-                  this.residualLabel2.FillColor = this.NotReadOnlyColor(pCol);
-                  this.residualLabel2.TextColor = this.NotReadOnlyColor(tCol);
+                  this.residualLabel2.FillColor = this.FixColor(pCol);
+                  this.residualLabel2.TextColor = this.FixColor(tCol);
                   this.residualLabel3.Text = tCaseFile.RiskMatrix3.GetAssessmentDisplayCode(tEntity.ResidualRiskAssessment3);
                   this.UpdateToolTip(residualLabel3, tCaseFile.RiskMatrix3, tEntity.ResidualRiskAssessment3, tEntity.ResidualRiskAssessmentDescription);
                   tCaseFile.RiskMatrix3.GetRiskAssessmentColors(tEntity.ResidualRiskAssessment3, out pCol, out tCol);
-                  this.residualLabel3.FillColor = this.NotReadOnlyColor(pCol);
-                  this.residualLabel3.TextColor = this.NotReadOnlyColor(tCol);
+                  this.residualLabel3.FillColor = this.FixColor(pCol);
+                  this.residualLabel3.TextColor = this.FixColor(tCol);
                   this.residualLabel4.Text = tCaseFile.RiskMatrix4.GetAssessmentDisplayCode(tEntity.ResidualRiskAssessment4);
                   this.UpdateToolTip(residualLabel4, tCaseFile.RiskMatrix4, tEntity.ResidualRiskAssessment4, tEntity.ResidualRiskAssessmentDescription);
                   tCaseFile.RiskMatrix4.GetRiskAssessmentColors(tEntity.ResidualRiskAssessment4, out pCol, out tCol);
-                  this.residualLabel4.FillColor = this.NotReadOnlyColor(pCol);
-                  this.residualLabel4.TextColor = this.NotReadOnlyColor(tCol);
+                  this.residualLabel4.FillColor = this.FixColor(pCol);
+                  this.residualLabel4.TextColor = this.FixColor(tCol);
                   this.residualLabel5.Text = tCaseFile.RiskMatrix5.GetAssessmentDisplayCode(tEntity.ResidualRiskAssessment5);
                   this.UpdateToolTip(residualLabel5, tCaseFile.RiskMatrix5, tEntity.ResidualRiskAssessment5, tEntity.ResidualRiskAssessmentDescription);
                   tCaseFile.RiskMatrix5.GetRiskAssessmentColors(tEntity.ResidualRiskAssessment5, out pCol, out tCol);
-                  this.residualLabel5.FillColor = this.NotReadOnlyColor(pCol);
-                  this.residualLabel5.TextColor = this.NotReadOnlyColor(tCol);
+                  this.residualLabel5.FillColor = this.FixColor(pCol);
+                  this.residualLabel5.TextColor = this.FixColor(tCol);
                   this.residualLabel6.Text = tCaseFile.RiskMatrix6.GetAssessmentDisplayCode(tEntity.ResidualRiskAssessment6);
                   this.UpdateToolTip(residualLabel6, tCaseFile.RiskMatrix6, tEntity.ResidualRiskAssessment6, tEntity.ResidualRiskAssessmentDescription);
                   tCaseFile.RiskMatrix6.GetRiskAssessmentColors(tEntity.ResidualRiskAssessment6, out pCol, out tCol);
-                  this.residualLabel6.FillColor = this.NotReadOnlyColor(pCol);
-                  this.residualLabel6.TextColor = this.NotReadOnlyColor(tCol);
+                  this.residualLabel6.FillColor = this.FixColor(pCol);
+                  this.residualLabel6.TextColor = this.FixColor(tCol);
                   this.residualLabel7.Text = tCaseFile.RiskMatrix7.GetAssessmentDisplayCode(tEntity.ResidualRiskAssessment7);
                   this.UpdateToolTip(residualLabel7, tCaseFile.RiskMatrix7, tEntity.ResidualRiskAssessment7, tEntity.ResidualRiskAssessmentDescription);
                   tCaseFile.RiskMatrix7.GetRiskAssessmentColors(tEntity.ResidualRiskAssessment7, out pCol, out tCol);
-                  this.residualLabel7.FillColor = this.NotReadOnlyColor(pCol);
-                  this.residualLabel7.TextColor = this.NotReadOnlyColor(tCol);
+                  this.residualLabel7.FillColor = this.FixColor(pCol);
+                  this.residualLabel7.TextColor = this.FixColor(tCol);
                   this.residualLabel8.Text = tCaseFile.RiskMatrix8.GetAssessmentDisplayCode(tEntity.ResidualRiskAssessment8);
                   this.UpdateToolTip(residualLabel8, tCaseFile.RiskMatrix8, tEntity.ResidualRiskAssessment8, tEntity.ResidualRiskAssessmentDescription);
                   tCaseFile.RiskMatrix8.GetRiskAssessmentColors(tEntity.ResidualRiskAssessment8, out pCol, out tCol);
-                  this.residualLabel8.FillColor = this.NotReadOnlyColor(pCol);
-                  this.residualLabel8.TextColor = this.NotReadOnlyColor(tCol);
+                  this.residualLabel8.FillColor = this.FixColor(pCol);
+                  this.residualLabel8.TextColor = this.FixColor(tCol);
                }
             else
                {
                   // Same reset as the initial row, for the residual badges.
                   this.residualLabel1.Text = "";
                   this.residualLabel1.ToolTip = "";
-                  this.residualLabel1.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.residualLabel1.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.residualLabel1.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.residualLabel1.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.residualLabel2.Text = "";
                   this.residualLabel2.ToolTip = "";
-                  this.residualLabel2.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.residualLabel2.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.residualLabel2.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.residualLabel2.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.residualLabel3.Text = "";
                   this.residualLabel3.ToolTip = "";
-                  this.residualLabel3.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.residualLabel3.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.residualLabel3.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.residualLabel3.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.residualLabel4.Text = "";
                   this.residualLabel4.ToolTip = "";
-                  this.residualLabel4.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.residualLabel4.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.residualLabel4.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.residualLabel4.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.residualLabel5.Text = "";
                   this.residualLabel5.ToolTip = "";
-                  this.residualLabel5.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.residualLabel5.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.residualLabel5.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.residualLabel5.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.residualLabel6.Text = "";
                   this.residualLabel6.ToolTip = "";
-                  this.residualLabel6.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.residualLabel6.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.residualLabel6.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.residualLabel6.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.residualLabel7.Text = "";
                   this.residualLabel7.ToolTip = "";
-                  this.residualLabel7.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.residualLabel7.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.residualLabel7.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.residualLabel7.TextColor = this.FixColor(System.Drawing.Color.White);
                   this.residualLabel8.Text = "";
                   this.residualLabel8.ToolTip = "";
-                  this.residualLabel8.FillColor = this.NotReadOnlyColor(System.Drawing.Color.White);
-                  this.residualLabel8.TextColor = this.NotReadOnlyColor(System.Drawing.Color.White);
+                  this.residualLabel8.FillColor = this.FixColor(System.Drawing.Color.White);
+                  this.residualLabel8.TextColor = this.FixColor(System.Drawing.Color.White);
                }
          }
         

@@ -222,6 +222,14 @@ namespace Tordaza.BowTieXP.Data {
 	}
 }
 namespace ActionEnumeration {
+	public interface ITreeNode {
+		System.Guid Id { get; }
+		ITreeNode Parent { get; }
+		System.Collections.Generic.IEnumerable<ITreeNode> Children { get; }
+		object Tag { get; }
+		string Text { get; }
+		bool InitiallyExpanded { get; set; }
+	}
 	public interface IHasExtraInfo {
 		System.Collections.Generic.List<ExtraInfoBox> ExtraInfoItems { get; }
 	}

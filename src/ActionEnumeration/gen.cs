@@ -22,14 +22,6 @@ namespace ActionEnumeration {
 		Disabled = 0,
 		Enabled = 1,
 	}
-	public interface ITreeNode {
-		System.Guid Id { get; }
-		ITreeNode Parent { get; }
-		System.Collections.Generic.IEnumerable<ITreeNode> Children { get; }
-		object Tag { get; }
-		string Text { get; }
-		bool InitiallyExpanded { get; set; }
-	}
 	public enum ChoiceMode : int {
 		No = 0,
 		Yes = 1,
