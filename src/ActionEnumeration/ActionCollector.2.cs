@@ -193,7 +193,7 @@ namespace ActionEnumeration
             if (node is StretchableNode controlNode)
                 controlNode.SetControlContent(content, isExpanded);
             node.RefreshAll();
-            node.AddToLayer(document);
+            node.AttachToDocument(document);
             return node;
         }
 
@@ -203,7 +203,7 @@ namespace ActionEnumeration
             if (item.Entity != null)
             {
                 DiagramDisplayOptions.VisualBarrierGroupingMode grouping = item.Entity.OwningBowTieCaseFile.DisplayOptions.VisualBarrierGrouping;
-                groupBarriers = grouping != DiagramDisplayOptions.VisualBarrierGroupingMode.None;
+                groupBarriers = grouping != DiagramDisplayOptions.VisualBarrierGroupingMode.Off;
             }
             // A node that can't expand starts at its nearest expandable ancestor. It then animates
             // out from there to its place, instead of from wherever it was last.

@@ -272,7 +272,7 @@ namespace ActionEnumeration
 		private void PlaceNode(			DiagramItem															hazardItem,			float																x,			float																y			)
 		{
 			var header=new HazardNode4(			(Tordaza.BowTieXP.Data.Hazard)hazardItem.Entity,			hazardItem.BowTieList,			this			);
-			header.AddToLayer(			document			);
+			header.AttachToDocument(			document			);
 			header.RefreshAll();
 			header.Relayout();
 			var spacing=hazardSpacing;

@@ -261,7 +261,7 @@ namespace ActionEnumeration {
             var boxEntity = entity as Tordaza.BowTieXP.Data.BowTieControl;
             // The entity is dereferenced here, so it must not be null.
             var groupingMode = entity.OwningBowTieCaseFile.DisplayOptions.VisualBarrierGrouping;
-            var cbBoxIsPartOfGrouping = groupingMode != Tordaza.BowTieXP.Data.DiagramDisplayOptions.VisualBarrierGroupingMode.Ungrouped;
+            var cbBoxIsPartOfGrouping = groupingMode != Tordaza.BowTieXP.Data.DiagramDisplayOptions.VisualBarrierGroupingMode.Off;
 
             // Only grouped controls whose override is true resolve to the shared group item. Every
             // other entity resolves to its own item in the list.

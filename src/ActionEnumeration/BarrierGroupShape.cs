@@ -318,9 +318,9 @@ namespace ActionEnumeration
         {
             // An empty group or any read-only control hides the add-control label.
             bool readOnly = Entities == null || Entities.Count == 0 || Entities.Any(e => e.IsReadOnly);
-            ControlLabel.Visible = !readOnly && IsAdornmentAllowed(ControlLabel);
-            DetailMarker.Visible = CollapseHandleVisible && IsAdornmentAllowed(DetailMarker);
-            SelectionMarker.Visible = CollapseHandleVisible && IsAdornmentAllowed(SelectionMarker);
+            ControlLabel.Visible = !readOnly && IsNearProbePoint(ControlLabel);
+            DetailMarker.Visible = CollapseHandleVisible && IsNearProbePoint(DetailMarker);
+            SelectionMarker.Visible = CollapseHandleVisible && IsNearProbePoint(SelectionMarker);
             EntityMarker.UpdateVisibility();
             base.UpdateAdornmentVisibility();
         }
@@ -623,7 +623,7 @@ namespace ActionEnumeration
                 displayOptions.ExtraInfoColorLocation == DiagramDisplayOptions.ExtraInfoColorLocationEnum.FlagBox &&
                 colors != null && displayOptions.VisualBarrierGroupingColorizeMainShape;
             bool colorInMainShape =
-                displayOptions.ExtraInfoColorLocation == DiagramDisplayOptions.ExtraInfoColorLocationEnum.MainShape &&
+                displayOptions.ExtraInfoColorLocation == DiagramDisplayOptions.ExtraInfoColorLocationEnum.FullyFill &&
                 colors != null && displayOptions.VisualBarrierGroupingColorizeMainShape;
 
             if (colorInFlagBox)

@@ -12,10 +12,10 @@ namespace ActionEnumeration
         protected override void ApplyColors()
         {
             base.ApplyColors();
-            BodyFrame.GradientStartColor = this.FixColor(System.Drawing.Color.Blue);
-            BodyFrame.GradientEndColor = this.FixColor(System.Drawing.Color.White);
+            BodyFrame.FillColor = this.FixColor(System.Drawing.Color.Blue);
+            BodyFrame.HatchColor = this.FixColor(System.Drawing.Color.White);
             BodyFrame.Pen = new System.Drawing.Pen(this.FixColor(this.FixColor(System.Drawing.Color.Black)));
-            BodyFrame.HatchStyle = (System.Drawing.Drawing2D.HatchStyle)(-1);
+            BodyFrame.Hatch = (System.Drawing.Drawing2D.HatchStyle)(-1);
         }
         protected override bool HasVisibleChildren()
         {

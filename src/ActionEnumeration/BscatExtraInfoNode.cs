@@ -113,7 +113,7 @@ namespace ActionEnumeration
 
         public override ColorsAndPattern GetColors()
         {
-            return GetWashoutColors(DefaultColors);
+            return EffectiveColorModifiedForWashOut(DefaultColors);
         }
 
         protected override bool ShowsExtraInfo { get { return true; } }

@@ -279,7 +279,7 @@ namespace ActionEnumeration
                 {
                     string text = String.Format(StringTable.GetResourceString(13852), BbmEvent.GetAppearanceDescription(this.Entity.OwningBowTieCaseFile, appearance), appearancesCount[appearance]);
 
-                    ExtraInfoItems[--index].AppendText(Entity, text, WashOutColors, Emphasized, 1);
+                    ExtraInfoItems[--index].Attach(Entity, text, WashOutColors, Emphasized, 1);
                 }
             }
 
@@ -289,7 +289,7 @@ namespace ActionEnumeration
                 // The singular word is chosen for a count of exactly 1. Zero never gets here.
                 string usedOnText = DiagramStrings.BowTieGoControl_UsedOn + Entity.OwningBowTieCaseFile.ToTerm(String.Format(StringTable.GetResourceString(290142), linkedBbmEvents, (linkedBbmEvents == 1 ? StringTable.GetResourceString(290184) : StringTable.GetResourceString(290181))));
 
-                ExtraInfoItems[--index].AppendText(Entity, usedOnText, WashOutColors, Emphasized, 1);
+                ExtraInfoItems[--index].Attach(Entity, usedOnText, WashOutColors, Emphasized, 1);
 
             }
 
@@ -299,7 +299,7 @@ namespace ActionEnumeration
 
                 string usedOnText = DiagramStrings.BowTieGoControl_UsedOn + Entity.OwningBowTieCaseFile.ToTerm(String.Format(StringTable.GetResourceString(290187), linkedIncidentCount, (linkedIncidentCount == 1 ? StringTable.GetResourceString(290184) : StringTable.GetResourceString(290181))));
 
-                ExtraInfoItems[--index].AppendText(Entity, usedOnText, WashOutColors, Emphasized, 1);
+                ExtraInfoItems[--index].Attach(Entity, usedOnText, WashOutColors, Emphasized, 1);
 
             }
         }

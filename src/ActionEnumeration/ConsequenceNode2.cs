@@ -36,10 +36,10 @@ namespace ActionEnumeration
         protected override void ApplyColors() {
             base.ApplyColors();
             var shape = BodyFrame;
-            shape.PrimaryColor = this.FixColor(Color.Red);
-            shape.SecondaryColor = this.FixColor(Color.White);
+            shape.FillColor = this.FixColor(Color.Red);
+            shape.HatchColor = this.FixColor(Color.White);
             shape.Pen = new System.Drawing.Pen(this.FixColor(this.FixColor(Color.Black)));
-            shape.FillHatchStyle = (HatchStyle)(-1);
+            shape.Hatch = (HatchStyle)(-1);
         }
         protected override bool HasVisibleChildren() {
             return false;

@@ -319,7 +319,7 @@ namespace ActionEnumeration
                 // gives top-left (200, -130).
                 drawingObject.Location = new PointF(sourceP.X * nodeDistance - drawingObject.Width / 2, sourceP.Y * nodeDistance - drawingObject.Height / 2);
                 node.Style = drawingObject;
-                drawingObject.AddToLayer(document);
+                drawingObject.AttachToDocument(document);
             }
         }
 

@@ -84,7 +84,7 @@ namespace ActionEnumeration
 			if (Entity == null)
 				return;
 
-			controlButton.Visible = ShowDetail(controlButton);
+			controlButton.Visible = IsNearProbePoint(controlButton);
 
 			if (FeatureFlags.Options.EditGroupsEnabled)
 				expandButton.RefreshVisibility();

@@ -79,8 +79,8 @@ namespace ActionEnumeration
             if (this.Entity == null) {
                 return;
             }
-            ThreatHandle.Visible = IsAdornmentVisible(ThreatHandle);
-            ConsequenceHandle.Visible = IsAdornmentVisible(ConsequenceHandle);
+            ThreatHandle.Visible = IsNearProbePoint(ThreatHandle);
+            ConsequenceHandle.Visible = IsNearProbePoint(ConsequenceHandle);
             base.UpdateAdornmentVisibility();
         }
         

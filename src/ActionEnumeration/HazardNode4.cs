@@ -233,7 +233,7 @@ namespace ActionEnumeration
 				foreach (Data.Incidents.BbmEvent.Appearances appearance in this.appearanceCounts.Keys)
 				{
 					string line = string.Format(DiagramStrings.BowTieGoNode_UsedOn, Data.Incidents.BbmEvent.GetAppearanceDescription(this.Entity.OwningBowTieCaseFile, appearance), this.appearanceCounts[appearance]);
-					this.ExtraInfoItems[--itemIndex].SetText(this.Entity, line, this.WashOutColors, this.Emphasized, 1);
+					this.ExtraInfoItems[--itemIndex].Attach(this.Entity, line, this.WashOutColors, this.Emphasized, 1);
 				}
 			}
 
@@ -241,7 +241,7 @@ namespace ActionEnumeration
 			{
 				string eventDiagMsg = DiagramStrings.BowTieGoControl_UsedOn + this.Entity.OwningBowTieCaseFile.ToTerm(
 					string.Format(DiagramStrings.BowTieGoNode_UsedOnEventDiagramCount, this.eventDiagramCount, this.eventDiagramCount == 1 ? DiagramStrings.BowTieGoNode_UsedOnEventDiagram : DiagramStrings.BowTieGoNode_UsedOnEventDiagrams));
-				this.ExtraInfoItems[--itemIndex].SetText(this.Entity, eventDiagMsg, this.WashOutColors, this.Emphasized, 1);
+				this.ExtraInfoItems[--itemIndex].Attach(this.Entity, eventDiagMsg, this.WashOutColors, this.Emphasized, 1);
 			}
 
 			int ivoLinkCount = this.linkedIncidents.Count;
@@ -249,7 +249,7 @@ namespace ActionEnumeration
 			{
 				string ivoLinkedMsg = DiagramStrings.BowTieGoControl_UsedOn + this.Entity.OwningBowTieCaseFile.ToTerm(
 					string.Format(DiagramStrings.BowTieGoNode_UsedOnLinkedToTheIVO, ivoLinkCount, ivoLinkCount == 1 ? DiagramStrings.BowTieGoNode_UsedOnEventDiagram : DiagramStrings.BowTieGoNode_UsedOnEventDiagrams));
-				this.ExtraInfoItems[--itemIndex].SetText(this.Entity, ivoLinkedMsg, this.WashOutColors, this.Emphasized, 1);
+				this.ExtraInfoItems[--itemIndex].Attach(this.Entity, ivoLinkedMsg, this.WashOutColors, this.Emphasized, 1);
 			}
 		}
 

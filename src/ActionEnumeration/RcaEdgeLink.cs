@@ -625,7 +625,7 @@ namespace ActionEnumeration
 			// Causal drag handles are only created for orthogonal causes linked to the model
 			if ( OrthogonalCause && Entity != null )
 			{
-				DragPort = new ActionHandle ( ( ICollapsibleDiagramView ) MyView , Entity , new Action ( PositionCausalDragPort ) , typeof ( RcaEvent ) );
+				DragPort = new ActionHandle ( ( ICollapsibleDiagramView ) MyView , Entity , new System.Action ( PositionCausalDragPort ) , typeof ( RcaEvent ) );
 				DragPort.AutoShow = false;
 			}
 		}

@@ -94,7 +94,7 @@ namespace ActionEnumeration
 						BbmEvent.GetAppearanceDescription(Entity.OwningBowTieCaseFile, appearance),
 						mVariableEvents[appearance]);
 
-					ExtraInfoItems[--row].SetupText(Entity, mess, WashOutColors, Emphasized, 1);
+					ExtraInfoItems[--row].Attach(Entity, mess, WashOutColors, Emphasized, 1);
 				}
 			}
 
@@ -103,7 +103,7 @@ namespace ActionEnumeration
 				string mess = DiagramStrings.BowTieGoControl_UsedOn + Entity.OwningBowTieCaseFile.ToTerm(
 					string.Format("{0} {1}", mSafeguardsFailed, mSafeguardsFailed == 1 ? DiagramStrings.BowTieGoControl_Threat : DiagramStrings.BowTieGoControl_Threats));
 
-				ExtraInfoItems[--row].SetupText(Entity, mess, WashOutColors, Emphasized, 1);
+				ExtraInfoItems[--row].Attach(Entity, mess, WashOutColors, Emphasized, 1);
 			}
 
 			int count = mIncidents.Count;
@@ -113,7 +113,7 @@ namespace ActionEnumeration
 					Entity.OwningBowTieCaseFile.ToTerm(string.Format("{0} {1}", count,
 					count == 1 ? DiagramStrings.BowTieGoControl_Incident : DiagramStrings.BowTieGoControl_Incidents));
 
-				ExtraInfoItems[--row].SetupText(Entity, mess, WashOutColors, Emphasized, 1);
+				ExtraInfoItems[--row].Attach(Entity, mess, WashOutColors, Emphasized, 1);
 			}
 		}
 
@@ -124,7 +124,7 @@ namespace ActionEnumeration
 		{
 			base.CreateAdornments();
 
-			incidentLabel = new ActionHandle(DiagramView, Entity, new Action(this.DoOnEditing), typeof(BowTieControl));
+			incidentLabel = new ActionHandle(DiagramView, Entity, new System.Action(this.DoOnEditing), typeof(BowTieControl));
 			adornments.Add(incidentLabel);
 
 			if (FeatureFlags.Options.EditGroupsEnabled)
@@ -165,7 +165,7 @@ namespace ActionEnumeration
 		protected override void UpdateAdornmentVisibility()
 		{
 			if (Entity == null) return;
-			incidentLabel.Visible = CanModifyGraph(incidentLabel);
+			incidentLabel.Visible = IsNearProbePoint(incidentLabel);
 			// expandButton exists only when ShowEditGroups is on, so every use of it checks the
 			// same flag.
 			if (FeatureFlags.Options.EditGroupsEnabled) expandButton.RefreshVisibility();
