@@ -300,7 +300,7 @@ namespace ActionEnumeration
 		}
 		internal bool IsLayoutSupported(			Tordaza.BowTieXP.Data.BowTieControl															control		)
 		{
-			var state=ServiceRegistry.Get<TraversalState>(			);
+			var state=DiagramFilter.Get<TraversalState>(			);
 			// Without a registered TraversalState, no layout is supported.
 			if(state==null)
 				return false;

@@ -128,7 +128,7 @@ namespace ActionEnumeration
             if (Entity == null)
                 return;
 
-            bowTieButton.Visible = this.ShouldGoHandleBeVisible(bowTieButton);
+            bowTieButton.Visible = this.IsNearProbePoint(bowTieButton);
 
             //SHOW/HIDE RISK ASSESSMENTS
             if (FeatureFlags.Options.EnableRiskAssessments) expandControl.RefreshVisibility();
@@ -192,7 +192,7 @@ namespace ActionEnumeration
             get
             {
                 // Each of these flags is false when no TraversalState is registered.
-                return ServiceRegistry.Has<TraversalState>() && ServiceRegistry.Get<TraversalState>().ShowIncidentDetails;
+                return DiagramFilter.Has<TraversalState>() && DiagramFilter.Get<TraversalState>().ShowIncidentDetails;
             }
         }
 
@@ -200,7 +200,7 @@ namespace ActionEnumeration
         {
             get
             {
-                return ServiceRegistry.Has<TraversalState>() && ServiceRegistry.Get<TraversalState>().ShowActions;
+                return DiagramFilter.Has<TraversalState>() && DiagramFilter.Get<TraversalState>().ShowActions;
             }
         }
 
@@ -208,7 +208,7 @@ namespace ActionEnumeration
         {
             get
             {
-                return ServiceRegistry.Has<TraversalState>() && ServiceRegistry.Get<TraversalState>().ShowLatentFailures;
+                return DiagramFilter.Has<TraversalState>() && DiagramFilter.Get<TraversalState>().ShowLatentFailures;
             }
         }
 
@@ -242,7 +242,7 @@ namespace ActionEnumeration
             if (this.DiagramView == null)
                 return count;
 
-            TraversalState traversalState = ServiceRegistry.Get<TraversalState>();
+            TraversalState traversalState = DiagramFilter.Get<TraversalState>();
             // Returning here leaves the lists and counts from the previous call in place.
             if (traversalState == null)
                 return count;

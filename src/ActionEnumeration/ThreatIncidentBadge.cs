@@ -37,7 +37,7 @@ namespace ActionEnumeration
 		/// <summary>
 		/// Without a collector the empty stack is used, so Filters is never null.
 		/// </summary>
-		private FilterStack Filters => mConsequenceTemplate != null ? mConsequenceTemplate.FilterStack : FilterStack.EmptyStack; 
+		private FilterStack Filters => mConsequenceTemplate != null ? mConsequenceTemplate.DiagramFilter : FilterStack.EmptyStack; 
 
 		protected override ColorsAndPattern DefaultColors => new ColorsAndPattern(Color.Blue, (HatchStyle)(-1), Color.White); 
 
@@ -177,7 +177,7 @@ namespace ActionEnumeration
 		/// </summary>
 		private void DoOnEditing()
 		{
-			GraphableEntity node = EntityEditor2.Instance.AddBowTieControl((Threat)Entity, Tordaza.BowTieXP.Config.Inst.UseInPlaceEditing);
+			GraphableEntity node = EntityEditor2.Instance.AddBowTieControl((Threat)Entity, Tordaza.BowTieXP.Config.Inst.UseInPlaceEditing) as GraphableEntity;
 			// A null node skips expanding parents.
 			if (node != null) node.ExpandParents();
 			BowTieDiagramView.Instance.SelectEntity(node);

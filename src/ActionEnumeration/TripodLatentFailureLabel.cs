@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using Tordaza.BowTieXP.Data.Incidents.Tripod;
 using System.Linq;
-using Tordaza.BowTieXP.Data.Incidents;
+using static Tordaza.BowTieXP.Data.Incidents.IncidentDiagram;
 
 namespace ActionEnumeration {
     /// <summary>
@@ -35,7 +35,7 @@ namespace ActionEnumeration {
         }
 
         public override Tordaza.BowTieXP.Data.ColorsAndPattern GetColors() {
-            return ApplyWashOutColors(ResolveColors(defaultColors));
+            return EffectiveColorModifiedForWashOut(ResolveColors(defaultColors));
         }
 
         protected override int MinTextHeight {
