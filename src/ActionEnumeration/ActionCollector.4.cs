@@ -13,8 +13,30 @@ namespace ActionEnumeration
 
 	internal sealed partial class ActionCollector : BowTieGraphBase, ICollapsibleDiagramView
 	{
+		/// <summary>
+		/// The incident controls that link to the given control, in back-link order.
+		/// </summary>
+		private static IEnumerable<IncidentControl> GetParentIncidents(BowTieControl source)
+		{
+			ParentIncidentEnumerable enumerable = new ParentIncidentEnumerable(-2);
+			enumerable.BowTieSource = source;
+			return enumerable;
+		}
+
 		private sealed partial class ParentIncidentEnumerable : IEnumerable<IncidentControl>, IEnumerable, IEnumerator<IncidentControl>, IDisposable, IEnumerator
 		{
+			private int state;
+			private IncidentControl current;
+			private int initialThreadId;
+			private BowTieControl bowTieSource;
+
+			public BowTieControl BowTieSource;
+
+			private BackLink[] backLinks;
+			private BackLink currentLink;
+			private IncidentControl parentIncident;
+			private int linkIndex;
+
 			/// <summary>
 			/// Compiler-style iterator over the parent incidents. State 0 means ready, 1 means
 			/// suspended after a yield, -1 means running or finished, and -2 means not yet
