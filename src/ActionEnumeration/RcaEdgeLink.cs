@@ -137,7 +137,7 @@ namespace ActionEnumeration
 			bmh.Bounds = new RectangleF ( Position.X - offX , Position.Y - offY , Size.Width + padX , Size.Height + padY );
 
 			if ( View != null )
-				bmh.Focused = View.Focused;
+				bmh.IsFocused = View.Focused;
 
 			return bmh;
 		}
