@@ -272,7 +272,7 @@ namespace ActionEnumeration
 		private void PlaceNode(			DiagramItem															hazardItem,			float																x,			float																y			)
 		{
 			var header=new HazardNode4(			(Tordaza.BowTieXP.Data.Hazard)hazardItem.Entity,			hazardItem.BowTieList,			this			);
-			header.AddToLayer(			document			);
+			header.AttachToDocument(			document			);
 			header.RefreshAll();
 			header.Relayout();
 			var spacing=hazardSpacing;
@@ -300,7 +300,7 @@ namespace ActionEnumeration
 		}
 		internal bool IsLayoutSupported(			Tordaza.BowTieXP.Data.BowTieControl															control		)
 		{
-			var state=ServiceRegistry.Get<TraversalState>(			);
+			var state=DiagramFilter.Get<TraversalState>(			);
 			// Without a registered TraversalState, no layout is supported.
 			if(state==null)
 				return false;

@@ -128,7 +128,7 @@ namespace ActionEnumeration
             if (Entity == null)
                 return;
 
-            bowTieButton.Visible = this.ShouldGoHandleBeVisible(bowTieButton);
+            bowTieButton.Visible = this.IsNearProbePoint(bowTieButton);
 
             //SHOW/HIDE RISK ASSESSMENTS
             if (FeatureFlags.Options.EnableRiskAssessments) expandControl.RefreshVisibility();
@@ -192,7 +192,7 @@ namespace ActionEnumeration
             get
             {
                 // Each of these flags is false when no TraversalState is registered.
-                return ServiceRegistry.Has<TraversalState>() && ServiceRegistry.Get<TraversalState>().ShowIncidentDetails;
+                return DiagramFilter.Has<TraversalState>() && DiagramFilter.Get<TraversalState>().ShowIncidentDetails;
             }
         }
 
@@ -200,7 +200,7 @@ namespace ActionEnumeration
         {
             get
             {
-                return ServiceRegistry.Has<TraversalState>() && ServiceRegistry.Get<TraversalState>().ShowActions;
+                return DiagramFilter.Has<TraversalState>() && DiagramFilter.Get<TraversalState>().ShowActions;
             }
         }
 
@@ -208,7 +208,7 @@ namespace ActionEnumeration
         {
             get
             {
-                return ServiceRegistry.Has<TraversalState>() && ServiceRegistry.Get<TraversalState>().ShowLatentFailures;
+                return DiagramFilter.Has<TraversalState>() && DiagramFilter.Get<TraversalState>().ShowLatentFailures;
             }
         }
 
@@ -242,7 +242,7 @@ namespace ActionEnumeration
             if (this.DiagramView == null)
                 return count;
 
-            TraversalState traversalState = ServiceRegistry.Get<TraversalState>();
+            TraversalState traversalState = DiagramFilter.Get<TraversalState>();
             // Returning here leaves the lists and counts from the previous call in place.
             if (traversalState == null)
                 return count;
@@ -279,7 +279,7 @@ namespace ActionEnumeration
                 {
                     string text = String.Format(StringTable.GetResourceString(13852), BbmEvent.GetAppearanceDescription(this.Entity.OwningBowTieCaseFile, appearance), appearancesCount[appearance]);
 
-                    ExtraInfoItems[--index].AppendText(Entity, text, WashOutColors, Emphasized, 1);
+                    ExtraInfoItems[--index].Attach(Entity, text, WashOutColors, Emphasized, 1);
                 }
             }
 
@@ -289,7 +289,7 @@ namespace ActionEnumeration
                 // The singular word is chosen for a count of exactly 1. Zero never gets here.
                 string usedOnText = DiagramStrings.BowTieGoControl_UsedOn + Entity.OwningBowTieCaseFile.ToTerm(String.Format(StringTable.GetResourceString(290142), linkedBbmEvents, (linkedBbmEvents == 1 ? StringTable.GetResourceString(290184) : StringTable.GetResourceString(290181))));
 
-                ExtraInfoItems[--index].AppendText(Entity, usedOnText, WashOutColors, Emphasized, 1);
+                ExtraInfoItems[--index].Attach(Entity, usedOnText, WashOutColors, Emphasized, 1);
 
             }
 
@@ -299,7 +299,7 @@ namespace ActionEnumeration
 
                 string usedOnText = DiagramStrings.BowTieGoControl_UsedOn + Entity.OwningBowTieCaseFile.ToTerm(String.Format(StringTable.GetResourceString(290187), linkedIncidentCount, (linkedIncidentCount == 1 ? StringTable.GetResourceString(290184) : StringTable.GetResourceString(290181))));
 
-                ExtraInfoItems[--index].AppendText(Entity, usedOnText, WashOutColors, Emphasized, 1);
+                ExtraInfoItems[--index].Attach(Entity, usedOnText, WashOutColors, Emphasized, 1);
 
             }
         }

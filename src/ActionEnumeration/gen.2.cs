@@ -221,3 +221,16 @@ namespace Tordaza.BowTieXP.Data {
 		Center = 2,
 	}
 }
+namespace ActionEnumeration {
+	public interface ITreeNode {
+		System.Guid Id { get; }
+		ITreeNode Parent { get; }
+		System.Collections.Generic.IEnumerable<ITreeNode> Children { get; }
+		object Tag { get; }
+		string Text { get; }
+		bool InitiallyExpanded { get; set; }
+	}
+	public interface IHasExtraInfo {
+		System.Collections.Generic.List<ExtraInfoBox> ExtraInfoItems { get; }
+	}
+}
