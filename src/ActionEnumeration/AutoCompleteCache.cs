@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Controls;
-using Tordaza.BowTieXP.Util;
 using Northwoods.Go;
 
 namespace ActionEnumeration

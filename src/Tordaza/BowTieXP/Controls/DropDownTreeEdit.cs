@@ -211,7 +211,7 @@ namespace Tordaza.BowTieXP.Controls
             // children.
             if(bc.MissingLookups.ContainsKey(list.ItemType))
             {
-                foreach (var missingLookup in bc.MissingLookups[list.ItemType])
+                foreach (var missingLookup in new[] { bc.MissingLookups[list.ItemType] })
                 {
                     cbValue.Nodes.Add(CreateComboTreeNode(missingLookup));
                 }
