@@ -4,7 +4,7 @@ using System.Resources;
 namespace ActionEnumeration
 {
     [GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0"), global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    internal sealed class ReportStrings {
+    internal sealed partial class ReportStrings {
 
         private static global::System.Resources.ResourceManager resourceMan;
 
