@@ -1,7 +1,6 @@
 using System;
 using Tordaza.BowTieXP.Data;
 using Ralnono.XL;
-using Ralnono.Utility;
 using Ralnono.Reporting;
 using System.Drawing;
 using System.Collections.Generic;

@@ -7,10 +7,8 @@ using Tordaza.BowTieXP.Data;
 
 using Ralnono.Reporting;
 using Ralnono.OpenXml.Docx;
-using Ralnono.OpenXml.Xlsx;
 
 
-using Tordaza.BowTieXP.Windows.Forms;
 
 namespace ActionEnumeration
 {

@@ -8,9 +8,7 @@ using System.Text;
 using System.Windows.Forms;
 using Tordaza.BowTieXP.Controls;
 using Tordaza.BowTieXP.Data;
-using Tordaza.CSharpExtensions;
 using Tordaza.Windows.Forms;
-using Tordaza.X;
 
 namespace ActionEnumeration
 {

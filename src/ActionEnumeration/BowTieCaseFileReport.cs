@@ -9,9 +9,6 @@ using Ralnono.Reporting;
 using Ralnono.OpenXml.Docx;
 
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Data.Assets;
-using Tordaza.BowTieXP.Data.Hazards;
-using Tordaza.BowTieXP.Data.BowTieMainRoot;
 using ies = Tordaza.BowTieXP.Data.Incidents;
 using Tordaza.BowTieXP.Diagram;
 

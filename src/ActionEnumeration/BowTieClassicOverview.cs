@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Tordaza.Windows.Forms;
 using System.ComponentModel;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.BusinessLogicLayer;
 using System.Linq;
 
 namespace ActionEnumeration

@@ -2,12 +2,8 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using Northwoods.Go;
-using Northwoods.Go.Routing;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Display;
-using Tordaza.BowTieXP.Display.Editor;
-using Tordaza.BowTieXP.Display.Interfaces;
 
 namespace ActionEnumeration
 {

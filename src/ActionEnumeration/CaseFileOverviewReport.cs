@@ -4,16 +4,11 @@ using System.Windows.Forms;
 
 using Ralnono;
 using Ralnono.Reporting;
-using Ralnono.View.Db;
-using Ralnono.Web;
 using Ralnono.OpenXml;
 using Ralnono.OpenXml.Docx;
-using Ralnono.Utility;
 
 using Tordaza.Windows.Forms;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Presentation;
-using Tordaza.BowTieXP.Presentation.Forms;
 
 
 namespace ActionEnumeration

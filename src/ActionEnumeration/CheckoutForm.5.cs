@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.UI;
-using Tordaza.BowTieXP.LogEditing.UI;
-using Tordaza.BowTieXP.UI;
 using Tordaza.Windows.Forms;
 using BowTieServer.Shared.Cfe;
 

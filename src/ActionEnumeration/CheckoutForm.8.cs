@@ -1,5 +1,4 @@
 using BowTieServer.Shared.Cfe;
-using Tordaza.BowTieXP.BowTieServer;
 using Tordaza.BowTieXP.Data;
 using Tordaza.Windows.Forms;
 using System;

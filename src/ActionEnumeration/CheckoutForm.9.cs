@@ -1,4 +1,3 @@
-using Tordaza.BowTieXP.BowTieServer;
 using Tordaza.Windows.Forms;
 using BowTieServer.Shared.Cfe;
 using System;

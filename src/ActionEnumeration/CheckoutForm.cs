@@ -8,14 +8,8 @@ using System.Windows.Forms;
 
 using Tordaza;
 using Tordaza.BowTieXP;
-using Tordaza.BowTieXP.Data.Attributes;
-using Tordaza.BowTieXP.Data.Controls;
-using Tordaza.BowTieXP.Data.Diagram;
 using Tordaza.BowTieXP.Data.Entity;
-using Tordaza.BowTieXP.Data.Link;
 using Tordaza.BowTieXP.Data.UI;
-using Tordaza.BowTieXP.Extensions;
-using Tordaza.BowTieXP.BowTieServer;
 using Tordaza.Windows.Forms;
 
 using BowTieDb;

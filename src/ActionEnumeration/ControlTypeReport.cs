@@ -6,7 +6,6 @@ using System.Data;
 using Tordaza.BowTieXP.Data;
 
 using Ralnono.Reporting;
-using Ralnono.Drawing;
 using Ralnono.XL;
 
 namespace ActionEnumeration

@@ -1,7 +1,4 @@
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Helpers;
-using Tordaza.BowTieXP.UI;
-using Tordaza.Commands;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -10,7 +7,6 @@ using System.Windows.Forms;
 using Tordaza.Windows.Forms;
 using Tordaza.BowTieXP.Controls;
 using Tordaza;
-using Tordaza.CustomDSL;
 using Tordaza.BowTieXP.Properties;
 using System.Web;
 

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 
 using Tordaza.BowTieXP.Data;
-using Ralnono.Drawing;
 using Ralnono.Reporting;
 using Ralnono.XL;
 using System.Windows.Forms;

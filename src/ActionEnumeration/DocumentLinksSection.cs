@@ -1,16 +1,13 @@
 using System.Diagnostics;
 using Ralnono.OpenXml.Docx;
 using Ralnono.Reporting;
-using Ralnono.Reporting.Docx;
 using Tordaza.BowTieXP.Data;
 using DocumentFormat.OpenXml.Wordprocessing;
 using System.Collections.Generic;
 using System;
-using Tordaza.BowTieXP.Data.Editing;
 using System.Linq;
 using Tordaza.BowTieXP.Diagram;
 using System.Threading;
-using Tordaza.BowTieXP.Reporting.Options;
 using ThreadState = System.Threading.ThreadState;
 
 namespace ActionEnumeration

@@ -1,7 +1,6 @@
 #region "Using Directives"
 using System.Windows.Forms;
 using System.Drawing;
-using Tordaza.BowTieXP.Preferences;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Controls;
 using System.ComponentModel;

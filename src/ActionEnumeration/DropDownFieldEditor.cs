@@ -2,7 +2,6 @@
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using Tordaza.BowTieXP.Preferences;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Controls;
 

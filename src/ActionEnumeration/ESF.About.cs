@@ -9,14 +9,6 @@ using Tordaza;
 using Tordaza.Windows.Forms;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.UI.ClientServices;
-using Tordaza.BowTieXP.UI.Common.Delegates;
-using Tordaza.BowTieXP.UI.Common.Helpers.ExtensionMethodClasses;
-using Tordaza.BowTieXP.UI.Common.UiServices.GoServices;
-using Tordaza.BowTieXP.UI.CommonInterfaces;
-using Tordaza.BowTieXP.UI.CommonInterfaces.EventArgs;
-using Tordaza.BowTieXP.UI.DialogForms;
-using Tordaza.BowTieXP.UI.Forms;
 
 namespace ActionEnumeration
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Tordaza.BowTieXP.Controls;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Localization;
-using Tordaza.BowTieXP.UIInputValidation;
 
 namespace ActionEnumeration
 {

@@ -5,8 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.XPath;
-using BowTieXP;
-using Tordaza.BowTieXP.GraphViewer;
 using Northwoods.Go;
 using Tordaza.BowTieXP.Properties;
 using Tordaza.BowTieXP.Controls;

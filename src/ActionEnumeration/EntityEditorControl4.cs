@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Data;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Controls;
-using Tordaza.BowTieXP.XmlDB;
 using Tordaza.BowTieXP.Data;
 
 namespace ActionEnumeration

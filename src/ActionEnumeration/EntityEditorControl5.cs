@@ -5,7 +5,6 @@ namespace ActionEnumeration {
     using System.Collections.Generic;
     using System.Windows.Forms;
     using Tordaza.Windows.Forms;
-    using Tordaza.BowTieXP.Controls.Extensions.LevelOfRisk;
     using System.ComponentModel;
     using System.Drawing;
     using Northwoods.Go;
@@ -14,8 +13,6 @@ namespace ActionEnumeration {
     using ExcX = Tordaza.BowTieXP.Exceptions;
     using Tordaza.BowTieXP.Controls;
     using Tordaza.BowTieXP.Data;
-    using Tordaza.BowTieXP.Data.Extensions;
-    using Tordaza.BowTieXP.Data.Types.ISO31000;
     
     
     internal sealed class EntityEditorControl5 : UserControl, IEntityEditor {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Tordaza.BowTieXP.Controls;
 using Tordaza.BowTieXP.Data;
 using Tordaza.Windows.Forms;
-using Tordaza.BowTieXP.Presenter;
 
 namespace ActionEnumeration
 {

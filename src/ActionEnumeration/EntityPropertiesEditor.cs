@@ -7,9 +7,6 @@ namespace ActionEnumeration
   using System.Windows.Forms;
   using Tordaza.BowTieXP.Controls;
   using Tordaza.BowTieXP.Data;
-  using Tordaza.BowTieXP.Data.DataDefinition;
-  using Tordaza.BowTieXP.Data.Format;
-  using Tordaza.BowTieXP.Utility;
 
 
   /// <summary>

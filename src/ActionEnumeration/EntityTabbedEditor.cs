@@ -6,9 +6,6 @@ namespace ActionEnumeration
   using System.Windows.Forms;
   using Tordaza.BowTieXP.Controls;
   using Tordaza.BowTieXP.Data;
-  using Tordaza.BowTieXP.Data.DataDefinition;
-  using Tordaza.BowTieXP.Data.Format;
-  using Tordaza.BowTieXP.Utility;
 
   /// <summary>
   /// User Control with a tab page for displaying and editing entity properties.

@@ -8,10 +8,8 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 
 using SpreadsheetGear;
-using SpreadsheetGear.Charts;
 
 using Tordaza.Windows.Forms;
-using Tordaza.Windows.Forms.Extensions;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.UI;

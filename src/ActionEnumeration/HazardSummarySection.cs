@@ -1,17 +1,13 @@
 using System.Windows.Forms;
 using Ralnono.OpenXml.Docx;
 using Ralnono.Reporting;
-using Ralnono.Reporting.Docx;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Data.Resources;
 using System.Drawing;
 using System.Text;
 using System;
 using Tordaza.BowTieXP.Diagram;
 using System.IO;
-using Tordaza.BowTieXP.Data.Editing;
 using Tordaza.BowTieXP.Reporting;
-using Tordaza.BowTieXP.Reporting.Options;
 
 namespace ActionEnumeration
 {

@@ -12,9 +12,7 @@ using Ralnono.Reporting;
 using System.Reflection;
 
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Forms;
 using Tordaza.BowTieXP.Data.Incidents;
-using Tordaza.BowTieXP.Report;
 
 namespace ActionEnumeration
 {

@@ -6,11 +6,6 @@ using Ralnono.OpenXml.Docx;
 using DocumentFormat.OpenXml.Wordprocessing;
 
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Data.Administration;
-using Tordaza.BowTieXP.Data.AuditComponents;
-using Tordaza.BowTieXP.Data.EntityComponents;
-using Tordaza.BowTieXP.Data.Geometry;
-using Tordaza.BowTieXP.Data.ThreatComponents;
 using Tordaza.BowTieXP.Data.Incidents;
 
 using Action = Tordaza.BowTieXP.Data.Action;

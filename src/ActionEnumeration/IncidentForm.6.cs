@@ -7,8 +7,6 @@ using System.Windows.Forms;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
 using Tordaza.Windows.Forms;
-using Tordaza.Windows.Forms.ControlMore;
-using Tordaza.Xml;
 
 namespace ActionEnumeration
 {

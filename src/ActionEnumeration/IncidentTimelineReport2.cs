@@ -8,8 +8,6 @@ using Tordaza.BowTieXP.Diagram;
 using Tordaza.BowTieXP.Data.Incidents;
 using System.Windows.Forms;
 using Tordaza.BowTieXP.Data;
-using Account;
-using Ralnono.BowTieXP.Product.Reports.Docx;
 
 namespace ActionEnumeration
 {

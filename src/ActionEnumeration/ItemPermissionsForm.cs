@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using BowTieDb;
-using Tordaza.BowTieXP.BowTieServer;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
 using Tordaza.Windows.Forms;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using Northwoods.Go;
 using Tordaza.BowTieXP.Diagram;
-using Tordaza.BowTieXP.Diagram.Commands;
 using Svg = Tordaza.BowTieXP.Diagram.Svg;
 using Mat = Tordaza.BowTieXP.Diagram.Mat;
 using Tordaza.BowTieXP.Data.Incidents.Bscat;

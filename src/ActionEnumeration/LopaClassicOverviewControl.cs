@@ -4,7 +4,6 @@ using System.Linq;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Lopa;
 using Tordaza.Windows.Forms;
-using Utils;
 using System.Windows.Forms;
 using System.Drawing;
 

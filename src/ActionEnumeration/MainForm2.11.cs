@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
 using Tordaza.BowTieXP;
-using Tordaza.BowTieXP.BowTieServer;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
 using Tordaza.BowTieXP.Data.UI;

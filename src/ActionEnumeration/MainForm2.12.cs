@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Tordaza.BowTieXP;
-using Tordaza.BowTieXP.BowTieServer;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
 using Tordaza.BowTieXP.Data.Incidents.Tripod;

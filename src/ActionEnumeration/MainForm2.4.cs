@@ -1,16 +1,10 @@
 using System;
 using System.Windows.Forms;
 using System.Data;
-using BowTieXP.Controls;
 using System.IO;
 using System.Linq;
 using Tordaza.BowTieXP.Controls;
 using Tordaza.BowTieXP;
-using Tordaza.BowTieXP.Controls.SgControls;
-using BowTieXP.Business;
-using Tordaza.BowTieXP.Settings;
-using Tordaza.BowTieXP.Data.UC;
-using BowTieXP.Data.BowTie;
 
 namespace ActionEnumeration
 {

@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Helpers;
 
 namespace ActionEnumeration
 {

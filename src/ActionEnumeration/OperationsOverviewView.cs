@@ -3,7 +3,6 @@ namespace ActionEnumeration {
 
 	using Tordaza;
 	using Tordaza.BowTieXP.Data;
-	using Tordaza.BowTieXP.Utilities;
 	using Tordaza.Windows.Forms;
 
 

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 
 using Tordaza.Windows.Forms;
-using Tordaza.BowTieXP.BowTieServer;
 
 namespace ActionEnumeration
 {

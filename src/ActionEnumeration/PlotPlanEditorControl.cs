@@ -9,7 +9,6 @@ namespace ActionEnumeration
     using System.Windows.Forms;
     using Tordaza.BowTieXP.Controls;
     using Tordaza.BowTieXP.Data;
-    using Tordaza.Extensions;
     using Tordaza.Windows.Forms;
 
     /// <summary>

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Linq;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Widget;
 using Tordaza.Windows.Forms;
 
 namespace ActionEnumeration

@@ -1,13 +1,8 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Tordaza.Common;
-using Tordaza.BowTieXP.Common.Core;
-using Tordaza.BowTieXP.Common.Classes.MultiThreading;
 using Tordaza.BowTieXP.Controls;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Events;
-using Tordaza.BowTieXP.Reports;
 using D = Tordaza.BowTieXP.Data;
 
 namespace ActionEnumeration

@@ -1,7 +1,6 @@
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
 using Tordaza.BowTieXP.Diagram.Svg;
-using Tordaza.BowTieXP.Resources;
 using Northwoods.Go;
 using System;
 using System.Drawing;

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using Tordaza.BowTieXP.Data;
 using Ralnono.Reporting;
-using Tordaza.BowTieXP.Framework;
 using Ralnono.OpenXml.Docx;
-using Ralnono.OpenXml.Xlsx;
 
 namespace ActionEnumeration
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Tordaza.BowTieXP.UI;
 using Tordaza.BowTieXP.Data;
 
 using System.Diagnostics;

@@ -5,14 +5,10 @@ using System.Web;
 
 using Ralnono;
 using Ralnono.Reporting;
-using Ralnono.Utility;
-using Ralnono.View.Db;
 using Ralnono.XL;
 
 using Tordaza.Windows.Forms;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Presentation;
-using Tordaza.BowTieXP.Presentation.Forms;
 
 
 namespace ActionEnumeration

@@ -9,8 +9,6 @@ using System.Drawing.Drawing2D;
 
 using Tordaza;
 
-using Tordaza.UtilityXP;
-using Tordaza.BowTieXP.BowTieServer;
 using Tordaza.Windows.Forms;
 
 namespace ActionEnumeration

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Ralnono.OpenXml.Docx;
 using Ralnono.Reporting;
-using Tordaza.BowTieXP.BowTieServer;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Reporting;
 using Newtonsoft.Json;

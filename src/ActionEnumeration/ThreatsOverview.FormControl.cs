@@ -1,8 +1,6 @@
 #region Using Directives
 
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Lib;
-using Tordaza.BowTieXP.UIControls;
 using Tordaza.Windows.Forms;
 using System;
 using System.Collections;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 
-using Ralnono.OpenXml.Excel;
 
 using Ralnono.Reporting;
 using Ralnono.OpenXml.Docx;

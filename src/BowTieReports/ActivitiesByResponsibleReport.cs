@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Tordaza.BowTieXP.Data;
 using Ralnono.OpenXml.Docx;
 using Ralnono.Reporting;
-using Ralnono.BowTieXP;
 
 namespace BowTieReports
 {

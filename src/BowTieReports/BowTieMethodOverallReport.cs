@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tordaza.BowTieXP.Data ;
-using Tordaza.BowTieXP.Interface;
 using Tordaza.BowTieXP.Data.Lopa ;
 using Ralnono.XL ;
 using Ralnono.Reporting ;

@@ -2,7 +2,6 @@ using Ralnono;
 using Ralnono.Reporting;
 using Ralnono.XL;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Win.BowTie;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using BowTieServer.Web.Shared.Wiki.Nodes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using BowTieServer.Web.Shared.Wiki.Nodes;
 
 namespace BowTieServer.Web.Shared.Wiki
 {
