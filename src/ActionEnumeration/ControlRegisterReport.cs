@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 using Data = Tordaza.BowTieXP.Data;
-using BowTieData = Tordaza.BowTieXP.Data.BowTieData;
 
 namespace ActionEnumeration
 {
