@@ -102,7 +102,7 @@ namespace ActionEnumeration {
         cells[0].Value = ReportStrings.Report_Path + StringTable.GetResourceString(35671);
         cells[0].Font = wordObj.FontTableColumnHeader;
         cells[1].Font = wordObj.FontNormal;
-        cells[1].Value = BowTieReportSectionBase.ConcatenatedTextsWithTokens(ac, false, true, StringTable.GetResourceString(404033)) + StringTable.GetResourceString(203);
+        cells[1].Value = BowTieReportSectionBase.ConcatenatedTextsWithTokens(BowTieReportSectionBase.GetBackLinkEntities(ac), false, true, StringTable.GetResourceString(404033)) + StringTable.GetResourceString(203);
         cells[1].ForegroundColor = Color.DarkGreen;
         wordObj.WriteTableRow(cells);
         cells[0].Value = ac.GetPropertyDescription(StringTable.GetResourceString(93828)) + StringTable.GetResourceString(35671);

@@ -177,7 +177,7 @@ namespace ActionEnumeration
 		public override void GenerateReport()
 		{
 			GenerateDocument(
-				this.CaseFile,
+				this.CaseContext,
 				this.CaseFileTitle);
 		}
 
@@ -217,7 +217,7 @@ namespace ActionEnumeration
 			if (this.SelectedIncidentDiagrams == null)
 			{
 				this.SelectedIncidentDiagrams = new List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram>();
-				foreach (Tordaza.BowTieXP.Data.Incidents.Incident incident in this.CaseFile.Incidents.Incidents)
+				foreach (Tordaza.BowTieXP.Data.Incidents.Incident incident in this.CaseContext.Incidents.Incidents)
 				{
 					foreach (Tordaza.BowTieXP.Data.Incidents.IncidentDiagram incidentDiagram in incident.IncidentDiagrams)
 						if (incidentDiagram.IsBarrierBasedMethodology) SelectedIncidentDiagrams.Add(incidentDiagram);

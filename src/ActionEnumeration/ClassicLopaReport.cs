@@ -65,7 +65,7 @@ namespace ActionEnumeration
         /// </summary>
         public override string ReportName
         {
-            get { return Localization.Word.Scenarios; }
+            get { return ReportStrings.Word_Scenarios; }
         }
 
         /// <summary>

@@ -218,7 +218,7 @@ namespace ActionEnumeration
 				List<ControlSortKey> regs = new List<ControlSortKey>();
 				foreach (Data.BowTieControl c in ctrls) {
 				 Data.Entity[] ets = GetBackLinkEntities(c);
-				 string ctrlDesc = BowTieReportSectionBase.ConcatenatedTextsWithTokens(ets, true, false, Tordaza.Utils.BowTieResources.BowTieManagementRiskControlMultiple);
+				 string ctrlDesc = BowTieReportSectionBase.ConcatenatedTextsWithTokens(ets, true, false, BowTieResources.BowTieManagementRiskControlMultiple);
 				 ControlSortKey comb = new ControlSortKey(c, ctrlDesc);
 					regs.Add(comb);										
 				}

@@ -151,7 +151,7 @@ namespace ActionEnumeration
                 foreach (DocumentLinkGroup dlg in doc.DocumentLinkGroupContainer.DocumentLinkGroups)
                 {
                     // The deepest group sets the indentation width for the whole sheet.
-                    int l = this.GetMaxDepth(dlg.DocumentLinks, link => link.DocumentLinks);
+                    int l = GetMaxDepth(dlg.DocumentLinks, link => link.DocumentLinks);
                     if (l > maxLevel) { maxLevel = l; }
                 }
                 WriteTableHeader(doc, xl, maxLevel);

@@ -569,7 +569,7 @@ namespace ActionEnumeration
 				strbuilder.Append((d.Code + " " + d.Name).Trim());
 				if (!string.IsNullOrEmpty(d.Location))
 				{
-					strbuilder.Append(" [" + d.Location + " ");
+					strbuilder.Append(" [" + d.Location + "]");
 				}
 			}
 			return strbuilder.ToString().Trim();

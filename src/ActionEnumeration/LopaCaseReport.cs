@@ -124,7 +124,7 @@ namespace ActionEnumeration
             xLHelper.SubTitle = Title;
             xLHelper.MarginLeft = 500;
             xLHelper.MarginRight = 500;
-            IWorkbook workbook = xLHelper.OpenDocument(bWithXMLHeader: true);
+            IWorkbook workbook = xLHelper.OpenDocument(true);
             xLHelper.UseCellTextWrapping = true;
 
 

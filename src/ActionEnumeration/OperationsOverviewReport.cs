@@ -41,14 +41,14 @@ namespace ActionEnumeration
     /// </summary>
     public override string Category
     {
-      get { return Strings.MyStringResources.RptOperationsOverview_WebPageTitle; }
+      get { return ReportStrings.RptOperationsOverview_WebPageTitle; }
     }
 
     /// <summary>Additional information shown with the report.
     /// </summary>
     public override string Description
     {
-      get { return Strings.MyStringResources.EmptyString; }
+      get { return ReportStrings.EmptyString; }
     }
 
     /// <summary>Returns array of <see cref="BowTieCaseFile.LicenseEnum"/> types that this report is supported for.
@@ -69,7 +69,7 @@ namespace ActionEnumeration
     /// </summary>
     public override string ReportName
     {
-      get { return Strings.MyStringResources.RptOperationsOverview_MenuReportTypeDescription; }
+      get { return ReportStrings.RptOperationsOverview_MenuReportTypeDescription; }
     }
 
     /// <summary>Operation selected for this report. When not set,

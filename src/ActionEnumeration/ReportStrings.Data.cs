@@ -117,5 +117,21 @@ namespace ActionEnumeration
         internal static string Term_BowTieGroup { get { return "Bow tie group"; } }
         internal static string Term_Hazard { get { return "Hazard"; } }
         internal static string Verification { get { return "Verification"; } }
+        internal static string General_ActivityOrThreatControls { get { return "Activity or threat controls"; } }
+        internal static string General_Code { get { return "Code"; } }
+        internal static string General_Control { get { return "Control"; } }
+        internal static string General_Controls { get { return "Controls"; } }
+        internal static string General_Description { get { return "Description"; } }
+        internal static string General_Frequency { get { return "Frequency"; } }
+        internal static string General_Responsible { get { return "Responsible"; } }
+        internal static string General_Verification { get { return "Verification"; } }
+        internal static string SharePoint_Loc { get { return "Location"; } }
+        internal static string Concern { get { return "Concern"; } }
+        internal static string Hazard { get { return "Hazard"; } }
+        internal static string XTabs_Category { get { return "Category"; } }
+        internal static string RptOperationsOverview_WebPageTitle { get { return "Operations overview"; } }
+        internal static string EmptyString { get { return ""; } }
+        internal static string RptOperationsOverview_MenuReportTypeDescription { get { return "Operations overview report"; } }
+        internal static string Word_Scenarios { get { return "Scenarios"; } }
     }
 }

@@ -77,7 +77,7 @@ namespace ActionEnumeration
         }
         public override string Category
         {
-            get { return XTabs_Category; }
+            get { return ReportStrings.XTabs_Category; }
         }
         public override string Description
         {

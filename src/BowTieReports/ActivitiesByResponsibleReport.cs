@@ -300,7 +300,7 @@ namespace BowTieReports
                                 foreach (BowTieControl ctrl in linkedControls)
                                 {
                                     // need to get the causes linked to this control
-                                    GraphableEntity[] ge = GetBTchainUptreeConnectedToControl(ctrl);
+                                    GraphableEntity[] ge = GetCausesAndDamagesFromControl(ctrl);
 
                                     // indent the displayed control heirarchy
                                     string cTxt = "";

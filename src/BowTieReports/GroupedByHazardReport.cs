@@ -12,7 +12,7 @@ namespace BowTieReports
     {
         #region Overrides
         public override string Title { get { return ReportStrings.RptActivitiesGroupedByHazAndResponsible_Title; } }
-        public override string Category { get { return General_ActivityOrThreatControls; } }
+        public override string Category { get { return ReportStrings.General_ActivityOrThreatControls; } }
         public override string Description { get { return ""; } }
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; } }
         public override string ReportName { get { return ReportStrings.Report_FileName_ActivitiesGroupedByHazardAndResponsible; } }
@@ -112,14 +112,14 @@ namespace BowTieReports
                         Cell.SetBorders(cells2, true);
 
 
-                        cells1[0].Value = activityTypeDescription.GetPropertyDescription(General_Code);
-                        cells1[1].Value = activityTypeDescription.GetPropertyDescription(General_Description);
+                        cells1[0].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Code);
+                        cells1[1].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Description);
 
-                        cells2[0].Value = General_Control;
-                        cells2[1].Value = activityTypeDescription.GetPropertyDescription(General_Responsible);
-                        cells2[2].Value = caseFileEditor.ToTerm(SharePoint_Loc);
-                        cells2[3].Value = activityTypeDescription.GetPropertyDescription(General_Verification);
-                        cells2[4].Value = activityTypeDescription.GetPropertyDescription(General_Frequency);
+                        cells2[0].Value = ReportStrings.General_Control;
+                        cells2[1].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Responsible);
+                        cells2[2].Value = caseFileEditor.ToTerm(ReportStrings.SharePoint_Loc);
+                        cells2[3].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Verification);
+                        cells2[4].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Frequency);
 
                         docx.WriteTableRow(cells1);
                         docx.WriteTableRow(cells2);
@@ -135,12 +135,12 @@ namespace BowTieReports
                         Cell.SetFont(cells3, docx.FontTableColumnHeader);
 
 
-                        cells3[0].Value = activityTypeDescription.GetPropertyDescription(General_Code);
-                        cells3[1].Value = activityTypeDescription.GetPropertyDescription(General_Description);
-                        cells3[2].Value = activityTypeDescription.GetPropertyDescription(General_Responsible);
-                        cells3[3].Value = caseFileEditor.ToTerm(SharePoint_Loc);
-                        cells3[4].Value = activityTypeDescription.GetPropertyDescription(General_Verification);
-                        cells3[5].Value = activityTypeDescription.GetPropertyDescription(General_Frequency);
+                        cells3[0].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Code);
+                        cells3[1].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Description);
+                        cells3[2].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Responsible);
+                        cells3[3].Value = caseFileEditor.ToTerm(ReportStrings.SharePoint_Loc);
+                        cells3[4].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Verification);
+                        cells3[5].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Frequency);
 
                         docx.WriteTableRow(cells3);
 
@@ -151,7 +151,7 @@ namespace BowTieReports
 
                     // The same layout flag is passed on, so the activity rows follow the header
                     // layout written just above.
-                    RptGenerateActivityGroupsFromHazard(caseFileEditor, caseFileTitle1, docx, hazard, IncludeTable);
+                    WriteActivitiesTable(caseFileEditor, caseFileTitle1, docx, hazard, IncludeTable);
 
                     // Two blank lines separate one hazard's block from the next hazard heading.
                     docx.NewLine();

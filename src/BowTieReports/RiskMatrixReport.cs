@@ -92,7 +92,7 @@ namespace BowTieReports
                     useNewPage = true;
                 }
                 writer.SetFont(writer.FontHeader1);
-                writer.Write(caseFile.ToTerm(Strings.Concern) + ": " + group.Text);
+                writer.Write(caseFile.ToTerm(ReportStrings.Concern) + ": " + group.Text);
 
                 foreach (Hazard hazard in group.Hazards)
                 {
@@ -336,7 +336,7 @@ namespace BowTieReports
                         writer.NewLine();
                         showHazard = true;
                         writer.SetFont(writer.FontHeader3);
-                        writer.Write(caseFile.ToTerm(Strings.Hazard) + ": " + hazard.Text);
+                        writer.Write(caseFile.ToTerm(ReportStrings.Hazard) + ": " + hazard.Text);
                         writer.WriteTableRow(headerCells);
                     }
                     writer.WriteTableRow(valueCells);

@@ -13,7 +13,7 @@ namespace BowTieReports
     {
         #region Overrides
         public override string Title { get { return ReportStrings.RptActivitiesBySingleResponsible_Title; } }
-        public override string Category { get { return General_ActivityOrThreatControls; } }
+        public override string Category { get { return ReportStrings.General_ActivityOrThreatControls; } }
         public override string Description { get { return ""; } }
         public override BowTieCaseFile.LicenseEnum[] RequiredLicenses { get { return new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.BowTieXP }; } }
         public override string ReportName { get { return ReportStrings.Report_FileName_ActivitiesBySingleResponsible; } }
@@ -114,12 +114,12 @@ namespace BowTieReports
             Cell.SetFont(cells1, report.FontTableColumnHeader);
 
             cells1[0].Value = activityTypeDescription.ActiveDescription;
-            cells1[1].Value = activityTypeDescription.GetPropertyDescription(General_Code);
-            cells1[2].Value = activityTypeDescription.GetPropertyDescription(General_Description);
-            cells1[3].Value = caseFileEditor.ToTerm(General_Controls);
-            cells1[4].Value = caseFileEditor.ToTerm(SharePoint_Loc);
-            cells1[5].Value = activityTypeDescription.GetPropertyDescription(General_Verification);
-            cells1[6].Value = activityTypeDescription.GetPropertyDescription(General_Frequency);
+            cells1[1].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Code);
+            cells1[2].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Description);
+            cells1[3].Value = caseFileEditor.ToTerm(ReportStrings.General_Controls);
+            cells1[4].Value = caseFileEditor.ToTerm(ReportStrings.SharePoint_Loc);
+            cells1[5].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Verification);
+            cells1[6].Value = activityTypeDescription.GetPropertyDescription(ReportStrings.General_Frequency);
 
 
             List<Activity> activitiesByJobTitle = new List<Activity>();
