@@ -35,7 +35,7 @@ namespace ActionEnumeration
 
                 if (c.Parent is BowTieControl)
                 {
-                    GraphableEntity hazard = ((BowTieControl)c.Parent).ConsequenceOrThreat;
+                    GraphableEntity hazard = (GraphableEntity)((BowTieControl)c.Parent).ConsequenceOrThreat;
                     if (hazard == null) continue;
 
                     hazard = (GraphableEntity)hazard.Parent;
@@ -50,7 +50,7 @@ namespace ActionEnumeration
 
                 if (l.PropertyOwner.Parent is BowTieControl)
                 {
-                    GraphableEntity hazard = ((BowTieControl)l.PropertyOwner.Parent).ConsequenceOrThreat;
+                    GraphableEntity hazard = (GraphableEntity)((BowTieControl)l.PropertyOwner.Parent).ConsequenceOrThreat;
                     if (hazard == null) continue;
                     
                     hazard = (GraphableEntity)hazard.Parent;
@@ -69,7 +69,7 @@ namespace ActionEnumeration
         /// <returns>An XmlDocument representing the entity's children.</returns>
         public XmlDocument ToXml()
         {
-            return c8a960a0527ace4547c1e9118884b91c7();
+            return CreateXmlDocument();
         }
     }
 }

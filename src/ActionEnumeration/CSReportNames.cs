@@ -30,3 +30,16 @@ namespace ActionEnumeration
         internal static string Hazard { get { return "Hazard"; } }
     }
 }
+
+namespace ActionEnumeration
+{
+    /// <summary>
+    /// The captions the sectioned hazard report puts before its records. The key names give the
+    /// texts.
+    /// </summary>
+    internal static class RecordCaptions
+    {
+        internal static string RecordCaption_Hazard { get { return "Hazard "; } }
+        internal static string RecordCaption_Colon { get { return ": "; } }
+    }
+}

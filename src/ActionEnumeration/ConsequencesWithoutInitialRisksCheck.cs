@@ -5,7 +5,7 @@ namespace ActionEnumeration
 {
     /// <summary>
     /// Lists every consequence of every hazard, across all bow-tie groups, whose
-    /// HasAnyInitialRisksAssessed is false.
+    /// HasAnyRisksAssessed (the initial assessments) is false.
     /// </summary>
     public sealed class ConsequencesWithoutInitialRisksCheck : BowTieXPQualityCheck<Consequence>, IHasTreeViewFilterTopLevelCriteria
     {
@@ -41,7 +41,7 @@ namespace ActionEnumeration
                     foreach (var grandGrandChild in grandChild.Consequences)
                     {
                         // The empty branch drops assessed consequences; all others are added.
-                        if (grandGrandChild.HasAnyInitialRisksAssessed) { }
+                        if (grandGrandChild.HasAnyRisksAssessed) { }
                         else ret.Add(grandGrandChild);
                     }
                 }

@@ -25,7 +25,7 @@ namespace ActionEnumeration
 
             // Systems without criteria are dropped first, so an offline or unknown system with no
             // criteria is never flagged; any one status condition is enough.
-            foreach (var sys in file.SystemGroupContainer.GetAllContainedOfType<BowTieSystem>().Where(c => !c.NoCriteriaSet() && (!c.IsAvailable || c.IsAmber || c.Status == OnlineStatus.Offline || c.Status== OnlineStatus.Unknown)))
+            foreach (var sys in file.SystemGroupContainer.GetAllContainedOfType<BowTieSystem>().Where(c => !IHasOnlineCriteriaExtensions.NoCriteriaSet(c) && (!c.IsAvailable || c.IsAmber || c.Status == OnlineStatus.Offline || c.Status== OnlineStatus.Unknown)))
             {
                 ret.Add(sys);
             }

@@ -378,7 +378,7 @@ namespace ActionEnumeration
 
         private string addOrgList(Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, XLHelper helper)
         {
-			ReadOnlyCollection<Entity> orgUnitsList = caseFile.GetAllEntitiesForLinking( typeof( OrgUnit ) );
+			ReadOnlyCollection<Entity> orgUnitsList = Array.AsReadOnly(caseFile.GetAllEntitiesForLinking( typeof( OrgUnit ) ));
 
 			// No org units: no named range is created and callers treat "" as "no list".
 			if( orgUnitsList.Count == 0 ) return "";

@@ -133,5 +133,6 @@ namespace ActionEnumeration
         internal static string EmptyString { get { return ""; } }
         internal static string RptOperationsOverview_MenuReportTypeDescription { get { return "Operations overview report"; } }
         internal static string Word_Scenarios { get { return "Scenarios"; } }
+        internal static string ScrapBook_CaseFile { get { return "Case file"; } }
     }
 }

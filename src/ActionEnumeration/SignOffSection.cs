@@ -112,7 +112,7 @@ namespace ActionEnumeration
             //
             // SignOff By.
             //
-            cell[0].Value = hazard.GetPropertyDescription(nameof(Hazard.SignOffBy));
+            cell[0].Value = hazard.GetPropertyDescription(nameof(Hazard.SignOffAuthorized));
             cell[1].Value = "";;
 
             helper.WriteTableRow(cell);
@@ -243,7 +243,7 @@ namespace ActionEnumeration
 
                 helper.SetWritingContextCell(tableCells[1]);
 
-                writer.WriteMarkDown(item.Description); 
+                writer.WriteMarkDown(item.Description, null); 
 
                 // The supervisor goes below the description in the same cell, set off by a blank
                 // line.
@@ -261,7 +261,7 @@ namespace ActionEnumeration
 
                 if (!string.IsNullOrEmpty(item.Remarks))
                 {
-                    writer.WriteMarkDown(item.Remarks); 
+                    writer.WriteMarkDown(item.Remarks, null); 
                 }
 
                 // The owner and the participants go below the remarks in the third cell.

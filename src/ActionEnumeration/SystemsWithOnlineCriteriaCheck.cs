@@ -26,7 +26,7 @@ namespace ActionEnumeration
 
             // Flags every system with criteria set, whatever its status; this is the exact
             // complement of the check for systems without criteria.
-            foreach (var sys in file.SystemGroupContainer.GetAllContainedOfType<BowTieSystem>().Where(c => !c.NoCriteriaSet()))
+            foreach (var sys in file.SystemGroupContainer.GetAllContainedOfType<BowTieSystem>().Where(c => !IHasOnlineCriteriaExtensions.NoCriteriaSet(c)))
             {
                 ret.Add(sys);
             }

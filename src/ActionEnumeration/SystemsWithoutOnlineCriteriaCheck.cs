@@ -22,7 +22,7 @@ namespace ActionEnumeration
 
             // Together with SystemsWithOnlineCriteriaCheck this lists each system exactly once;
             // none of these systems can appear in OfflineOrAmberSystemsCheck.
-            foreach (var sys in file.SystemGroupContainer.GetAllContainedOfType<BowTieSystem>().Where(c => c.NoCriteriaSet()))
+            foreach (var sys in file.SystemGroupContainer.GetAllContainedOfType<BowTieSystem>().Where(c => IHasOnlineCriteriaExtensions.NoCriteriaSet(c)))
             {
                 ret.Add(sys);
             }

@@ -309,10 +309,10 @@ namespace ActionEnumeration
         void SetCellPadding(Cell[] cells)
         {
             Cell.SetCellPadding(cells,
-                        paddingLeft: 50,
-                        paddingTop: 40,
-                        paddingBottom: 40,
-                        paddingRight: 100);
+                        leftTwips: 50,
+                        topTwips: 40,
+                        bottomTwips: 40,
+                        rightTwips: 100);
         }
         #endregion SetCellPadding
     }

@@ -307,7 +307,7 @@ namespace BowTieReports
             /// </summary>
             public DocumentLinkOrderComparer(BowTieCaseFile caseFile)
             {
-                referenceList = caseFile.GetAllEntitiesForLinking(typeof(DocumentLink));
+                referenceList = Array.AsReadOnly(caseFile.GetAllEntitiesForLinking(typeof(DocumentLink)));
             }
 
             /// <summary>

@@ -232,7 +232,7 @@ namespace BowTieReports
                 // The questionnaire row is bold on light yellow so it stands apart from the white
                 // fill-out rows under it.
                 Cell[] array = helper.GetNewCells(columnWidths);
-                Cell.SetBorders(array, flag: true);
+                Cell.SetBorders(array, on: true);
                 Cell.SetColors(array, helper.ColorHeader, System.Drawing.Color.LightYellow);
                 Cell.SetFont(array, helper.FontNormalBold);
                 // Only the code-and-description part is trimmed; the translated prefix is kept as
@@ -267,7 +267,7 @@ namespace BowTieReports
         void WriteFillOutRow(BowTieCaseFile caseFile, XLHelper helper, Questionnaire questionnaire, FillOut fillOut, HashSet<Hazard> hazards, HashSet<BowTieGroup> groups, HashSet<OrgUnit> allowedOrgUnits)
         {
             Cell[] array = helper.GetNewCells(columnWidths);
-            Cell.SetBorders(array, flag: true);
+            Cell.SetBorders(array, on: true);
             Cell.SetFont(array, helper.FontNormal);
             Cell.SetColors(array, System.Drawing.Color.Black, System.Drawing.Color.White);
             array[0].Value = fillOut.Text.Trim();
@@ -281,7 +281,7 @@ namespace BowTieReports
         void WriteHeaderRow(BowTieCaseFile caseFile, XLHelper helper)
         {
             Cell[] array = helper.GetNewCells(columnWidths);
-            Cell.SetBorders(array, flag: true);
+            Cell.SetBorders(array, on: true);
             Cell.SetHorizontalAlign(array, Ralnono.Reporting.HorizontalAlignment.Center);
             Cell.SetVerticalAlign(array, Ralnono.Reporting.VerticalAlignment.Middle);
             Cell.SetColors(array, helper.ColorHeader, System.Drawing.Color.Yellow);

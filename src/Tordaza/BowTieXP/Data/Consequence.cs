@@ -11,7 +11,7 @@ namespace Tordaza.BowTieXP.Data
     /// mitigate it and a risk assessment per risk matrix (before and after the controls).
     /// </summary>
     [TypeDescription("Consequence", "Consequences", "Csq.")]
-    public class Consequence : GraphableEntity, IRegisterKeyProvider, IHasCode, IHasRiskAssessments
+    public partial class Consequence : GraphableEntity, IRegisterKeyProvider, IHasCode, IHasRiskAssessments
     {
         private ConsequenceCategory _category;
         private ConsequenceType     _type;
