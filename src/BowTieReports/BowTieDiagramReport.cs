@@ -279,7 +279,7 @@ namespace BowTieReports
                 OrderedDictionary<IQuestionAnswerProfileData, List<Entity>> profileData = null;
                 if (filter != null)
                 {
-                    profileData = filter.GetProfileDataForControl(control);
+                    profileData = filter.GetProfileDataForControls(new List<BowTieControl> { control });
                 }
                 if (profileData != null)
                 {

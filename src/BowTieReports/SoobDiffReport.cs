@@ -310,7 +310,7 @@ namespace BowTieReports
                     leftText += @" - " + entityDetail; // -123456.4 - 112345.6 - ALARP Crit             
                 }
 
-                if (compInfo.Modification != SoobMatrixComparer.CompareInfo.ModificationEnum.NotModified)
+                if (compInfo.Modification != SoobMatrixComparer.CompareInfo.Modifications.None)
                 {
                     // Modified entries are always prefixed with the modification text, even when
                     // the section description is empty.
@@ -346,7 +346,7 @@ namespace BowTieReports
                     rightText = rightText + @" - " + entityDetail; // -123456.4 - 112345.6 - ALARP Crit             
                 }
 
-                if (compInfo.Modification != SoobMatrixComparer.CompareInfo.ModificationEnum.NotModified)
+                if (compInfo.Modification != SoobMatrixComparer.CompareInfo.Modifications.None)
                 {
                     rightText = SoobMatrixComparer.CompareInfo.ModificationToPrettyText(compInfo.Modification) + ": " + rightSectionDescription + getValueInParenIfRequired(rightSectionDescription, ": ") + rightText;
                 }

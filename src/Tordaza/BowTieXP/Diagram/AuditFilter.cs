@@ -10,7 +10,7 @@ namespace Tordaza.BowTieXP.Diagram
     /// Shows the answers of the chosen fill-outs on the controls' questions, and with a narrowed
     /// range hides the controls none of whose answer profiles lies in that range.
     /// </summary>
-    public class AuditFilter : IBowTieFilter
+    public partial class AuditFilter : IBowTieFilter
     {
         private FillOut[] fillOuts = new FillOut[0];
         private float rangeMinimum = -1f;
