@@ -922,7 +922,7 @@ namespace ActionEnumeration
 
 			// Entity cells are always locked. Salmon marks an entity that HasNullValue reports,
 			// grey marks all others.
-			if (e != null && BowTieCaseFile.HasNullValue(e))
+			if (e != null && BowTieCaseFile.HasNullValue(e.GetType()))
 			{
 				sheet.Cells[row, col].Interior.Color = Colors.LightSalmon;
 				sheet.Cells[row, col].Locked = true;

@@ -43,3 +43,15 @@ namespace ActionEnumeration
         internal static string RecordCaption_Colon { get { return ": "; } }
     }
 }
+
+namespace ActionEnumeration
+{
+    /// <summary>
+    /// The chooser category names of the reports on the activity structure. The key names give
+    /// the texts.
+    /// </summary>
+    internal static class Images
+    {
+        internal static string ActivityStructureBranch { get { return "Activity structure branch"; } }
+    }
+}
