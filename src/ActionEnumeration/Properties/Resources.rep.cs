@@ -11,5 +11,8 @@ namespace ActionEnumeration.Properties
         internal static string Str389 { get { return "Str389"; } }
         internal static string Str540 { get { return "Str540"; } }
         internal static string Str9843 { get { return "Str9843"; } }
+        internal static string BowTieListViewSettingsSection { get { return "BowTieListViewSettings"; } }
+        internal static string Hazard_Title { get { return "Hazard"; } }
+        internal static string Statusbar_Add { get { return "Add "; } }
     }
 }
