@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml;
 
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
@@ -34,7 +35,18 @@ namespace ActionEnumeration
         protected abstract string TemplateFileName { get; }
 
         public override string Description { get { return Summary; } }
-        public override string ReportName { get { return ReportCode; } }
+        public override string ReportName { get { return reportName ?? ReportCode; } }
+
+        private string reportName;
+
+        /// <summary>
+        /// Takes the report name from the report code as it stands now, after the report's data
+        /// (its incident, say) has been chosen.
+        /// </summary>
+        protected void UpdateReportName()
+        {
+            reportName = ReportCode;
+        }
 
         /// <summary>
         /// The tags of the content controls this report fills.
@@ -116,6 +128,67 @@ namespace ActionEnumeration
             Tag tagElement = properties.GetFirstChild<Tag>();
             if (tagElement == null) tagElement = properties.AppendChild(new Tag());
             tagElement.Val = tag;
+        }
+
+        private const string StoredValuesNamespace = "urn:report-stored-values";
+
+        /// <summary>
+        /// The values stored in the document under the key by WriteStoredValues (from an earlier
+        /// run on the same document); none when there are none.
+        /// </summary>
+        public static List<string> ReadStoredValues(WordprocessingDocument document, string key)
+        {
+            List<string> values = new List<string>();
+            if (document == null) return values;
+            foreach (CustomXmlPart part in document.MainDocumentPart.CustomXmlParts)
+            {
+                XmlElement root = ReadStoredValuesRoot(part, key);
+                if (root == null) continue;
+                foreach (XmlElement element in root.ChildNodes.OfType<XmlElement>())
+                    values.Add(element.InnerText);
+            }
+            return values;
+        }
+
+        /// <summary>
+        /// Stores the values in the document under the key, as a custom XML part; with replace,
+        /// values stored before under the key go.
+        /// </summary>
+        public static void WriteStoredValues(WordprocessingDocument document, string key, IEnumerable<string> values, bool replace)
+        {
+            MainDocumentPart main = document.MainDocumentPart;
+            if (replace)
+            {
+                foreach (CustomXmlPart part in main.CustomXmlParts.ToList())
+                    if (ReadStoredValuesRoot(part, key) != null) main.DeletePart(part);
+            }
+            XmlDocument xml = new XmlDocument();
+            XmlElement root = xml.CreateElement("storedValues", StoredValuesNamespace);
+            root.SetAttribute("key", key);
+            xml.AppendChild(root);
+            foreach (string value in values)
+            {
+                XmlElement element = xml.CreateElement("value", StoredValuesNamespace);
+                element.InnerText = value;
+                root.AppendChild(element);
+            }
+            CustomXmlPart newPart = main.AddCustomXmlPart(CustomXmlPartType.CustomXml);
+            using (Stream stream = newPart.GetStream(FileMode.Create))
+                xml.Save(stream);
+        }
+
+        private static XmlElement ReadStoredValuesRoot(CustomXmlPart part, string key)
+        {
+            XmlDocument xml = new XmlDocument();
+            try
+            {
+                using (Stream stream = part.GetStream())
+                    xml.Load(stream);
+            }
+            catch (XmlException) { return null; }
+            XmlElement root = xml.DocumentElement;
+            if (root == null || root.NamespaceURI != StoredValuesNamespace || root.GetAttribute("key") != key) return null;
+            return root;
         }
 
         /// <summary>

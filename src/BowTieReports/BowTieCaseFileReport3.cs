@@ -70,7 +70,6 @@ namespace BowTieReports
 
             string termSubTitle = caseFile.ToTerm(this.Title);
             
-            FindQuestionsControlsActivitiesQuestionnaries(caseFile, _questions);
 
             // indexed by question
             Dictionary<Question, List<BowTieControl>> controlsByQuestion = new Dictionary<Question, List<BowTieControl>>();

@@ -109,7 +109,6 @@ namespace BowTieReports {
                 }
             }
             #endregion
-            WriteCommonDocumentHeaders(bowTieCaseFile, questions);
 
             #region headers
             // The first four columns are question text, answer count, average negative and average
