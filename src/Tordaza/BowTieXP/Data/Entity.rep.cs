@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data
 {
