@@ -70,12 +70,6 @@ namespace ActionEnumeration
       }
     }
 
-    /// <summary>
-    /// The actions to report on (from the incident diagram panel's actions report request);
-    /// null reports every action of the case file.
-    /// </summary>
-    public List<Tordaza.BowTieXP.Data.Action> SpecificActionsToReport { get; set; }
-
     public override void GenerateReport()
     {
 
@@ -113,7 +107,7 @@ namespace ActionEnumeration
       lReport.Write(string.Format(ReportStrings.Report_CasePrefixWithTitle, pCaseFileTitle));
       lReport.NewLine();
 
-      List<Tordaza.BowTieXP.Data.Action> pActions = SpecificActionsToReport ?? Tordaza.BowTieXP.Data.Action.CollectActions(pBowTieCaseFile);
+      List<Tordaza.BowTieXP.Data.Action> pActions = Tordaza.BowTieXP.Data.Action.CollectActions(pBowTieCaseFile);
       // Unlicensed actions are dropped before sorting, so both the listing and the empty check
       // below see licensed actions only.
       List<Tordaza.BowTieXP.Data.Action> pActionSet = pActions.Where(pAction => Entity.CheckEntityLicensed(pAction)).ToList();
