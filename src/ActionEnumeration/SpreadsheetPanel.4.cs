@@ -208,17 +208,16 @@ namespace ActionEnumeration {
         }
 
         private void OnCellFormatClick(object sender, EventArgs e) {
-            // The clicked item is expected to be a FormatTag; its Value is passed on to the
-            // command.
-            workbookView.ActiveCommandManager.Execute(new SetCellFormatCommand(workbookView.RangeSelection, ((FormatTag)sender).Value));
+            // The sender is the colour button; its chosen colour is passed on to the command.
+            workbookView.ActiveCommandManager.Execute(new SetCellFormatCommand(workbookView.RangeSelection, ((ColorToolStripButton)sender).SelectedColor));
         }
 
         private void OnCellStyleClick(object sender, EventArgs e) {
-            workbookView.ActiveCommandManager.Execute(new SetCellStyleCommand(workbookView.RangeSelection, ((FormatTag)sender).Value));
+            workbookView.ActiveCommandManager.Execute(new SetCellStyleCommand(workbookView.RangeSelection, ((ColorToolStripButton)sender).SelectedColor));
         }
 
         private void OnCellBorderClick(object sender, EventArgs e) {
-            workbookView.ActiveCommandManager.Execute(new SetCellBorderCommand(workbookView.RangeSelection, ((FormatTag)sender).Value));
+            workbookView.ActiveCommandManager.Execute(new SetCellBorderCommand(workbookView.RangeSelection, ((ColorToolStripButton)sender).SelectedColor));
         }
 
         private void OnCalculateClick(object sender, EventArgs e) {
@@ -288,13 +287,13 @@ namespace ActionEnumeration {
         }
 
         private void OnRangeSelectionChanged(object sender, RangeSelectionChangedEventArgs e) {
-            if (workbookView.RangeSelection != null) selectionKind = SpreadsheetPanel.SelectionKind.RangeSelected; else selectionKind = SpreadsheetPanel.SelectionKind.Unknown;
+            if (workbookView.RangeSelection != null) selectionKind = SpreadsheetPanel.SelectionKind.Cells; else selectionKind = SpreadsheetPanel.SelectionKind.None;
             RefreshControlStates(workbookView.ActiveWorksheet);
             RefreshEmptySelectionState();
         }
 
         private void OnShapeSelectionChanged(object sender, ShapeSelectionChangedEventArgs e) {
-            if (workbookView.ShapeSelection != null) selectionKind = SpreadsheetPanel.SelectionKind.ShapeSelected; else selectionKind = SpreadsheetPanel.SelectionKind.Unknown;
+            if (workbookView.ShapeSelection != null) selectionKind = SpreadsheetPanel.SelectionKind.Shapes; else selectionKind = SpreadsheetPanel.SelectionKind.None;
             RefreshControlStates(workbookView.ActiveWorksheet);
         }
 

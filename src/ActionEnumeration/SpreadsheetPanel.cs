@@ -180,7 +180,7 @@ namespace ActionEnumeration {
 		private bool developerModeEnabled = false;
 		
 		private bool isSpreadsheetCreated = false;
-		private SpreadsheetControl workbookView = null;
+		private WorkbookView workbookView = null;
 		private SpreadsheetGear.Windows.Forms.FormulaBar formulaBar = null;
 		private Tordaza.BowTieXP.Data.BowTieCaseFile caseFile = null;
 		private bool isCollecting = false;
@@ -355,7 +355,7 @@ namespace ActionEnumeration {
 				return;
 			
 			Console.WriteLine(StringTable.GetResourceString(459188));
-			this.workbookView = new SpreadsheetControl();
+			this.workbookView = new WorkbookView();
 			//
 			// this.workbookView
 			//
@@ -389,7 +389,7 @@ namespace ActionEnumeration {
 			// The flag is set before InitializeWorkbook, so a call back into this method during
 			// initialisation returns early and does not build a second control.
 			isSpreadsheetCreated = true;
-			InitializeWorkbook();
+			InitializeSpreadsheet();
 		}
 
 		private void CreateWorkbookSet() {

@@ -23,6 +23,7 @@ namespace SpreadsheetGear
 
     public interface IWorkbooks : IEnumerable
     {
+        IWorkbook Add();
         void Close();
     }
 
@@ -60,6 +61,8 @@ namespace SpreadsheetGear
         void Select();
         ISheet MoveAfter(ISheet sheet);
         ISheet MoveBefore(ISheet sheet);
+        ISheet CopyAfter(ISheet sheet);
+        ISheet CopyBefore(ISheet sheet);
     }
 
     public interface IWorksheet : ISheet
@@ -89,7 +92,7 @@ namespace SpreadsheetGear
         int SplitRows { get; set; }
         int SplitColumns { get; set; }
         bool FreezePanes { get; set; }
-        int Zoom { get; }
+        int Zoom { get; set; }
         void SetSelection(IRange selection, IRange activeCell, int activeCellIndex);
     }
 
@@ -125,7 +128,8 @@ namespace SpreadsheetGear
         public void CalculateFull() { Calculate(); }
         public void CalculateFullRebuild() { Calculate(); }
 
-        internal IWorkbook Add()
+        /// <summary>Adds a new workbook with one empty sheet.</summary>
+        public IWorkbook Add()
         {
             XLWorkbook xl = new XLWorkbook();
             xl.AddWorksheet("Sheet1");
@@ -289,6 +293,18 @@ namespace SpreadsheetGear
             return this;
         }
 
+        /// <summary>Puts a copy of this sheet (of any workbook) after or before the sheet given, in that sheet's workbook.</summary>
+        public ISheet CopyAfter(ISheet sheet) { return CopyTo((Worksheet)sheet, 1); }
+        public ISheet CopyBefore(ISheet sheet) { return CopyTo((Worksheet)sheet, 0); }
+
+        ISheet CopyTo(Worksheet other, int offset)
+        {
+            XLWorkbook book = other.Owner.Book;
+            string name = Name;
+            for (int n = 2; book.Worksheets.Contains(name); n++) name = Name + " (" + n + ")";
+            return other.Owner.Wrap(Sheet.CopyTo(book, name, other.Sheet.Position + offset));
+        }
+
         public IRange Cells { get { return new Range(this, 0, 0, SpreadsheetGear.Range.MaxRow, SpreadsheetGear.Range.MaxColumn); } }
         public IRange Range { get { return Cells; } }
 
@@ -364,7 +380,7 @@ namespace SpreadsheetGear
         public int SplitColumns { get { return splitColumns; } set { splitColumns = value; Apply(); } }
         public bool FreezePanes { get { return freeze; } set { freeze = value; Apply(); } }
 
-        public int Zoom { get { return ws.Sheet.SheetView.ZoomScale; } }
+        public int Zoom { get { return ws.Sheet.SheetView.ZoomScale; } set { ws.Sheet.SheetView.ZoomScale = value; } }
 
         void Apply()
         {

@@ -38,7 +38,7 @@ namespace SpreadsheetGear.Commands
     {
         readonly SpreadsheetGear.Windows.Forms.WorkbookView view;
 
-        internal CommandManager(SpreadsheetGear.Windows.Forms.WorkbookView view) { this.view = view; }
+        protected internal CommandManager(SpreadsheetGear.Windows.Forms.WorkbookView view) { this.view = view; }
 
         public bool Execute(Command command)
         {
@@ -181,9 +181,16 @@ namespace SpreadsheetGear.Windows.Forms
             }
         }
 
-        /// <summary>Serializes access to the workbook set between threads.</summary>
-        public void GetLock() { Monitor.Enter(LockObject); }
-        public void ReleaseLock() { Monitor.Exit(LockObject); }
+        /// <summary>Serializes access to the workbook set between threads. When the outermost lock is
+        /// released on the view's own thread, the grid is reloaded to show what was changed under it.</summary>
+        public void GetLock() { Monitor.Enter(LockObject); lockDepth++; }
+        public void ReleaseLock()
+        {
+            bool outermost = --lockDepth == 0;
+            Monitor.Exit(LockObject);
+            if (outermost && IsHandleCreated && !InvokeRequired) RefreshGrid();
+        }
+        int lockDepth;
         object LockObject { get { return (object)workbookSet ?? this; } }
 
         /// <summary>Commits the cell being edited; false when the edit could not be committed.</summary>
