@@ -224,8 +224,14 @@ namespace ActionEnumeration
 			}
 		}
 
+		/// <summary>
+		/// Changes made while the controls are being loaded are the panel's own echoes and are not
+		/// shown again.
+		/// </summary>
 		private void OnDisplayOptionsChanged(object sender, EventArgs e)
 		{
+			if (!isLoaded)
+				return;
 			RefreshView();
 		}
 
