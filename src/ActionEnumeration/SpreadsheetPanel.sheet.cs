@@ -123,8 +123,19 @@ namespace ActionEnumeration
 			{
 				workbookView.ReleaseLock();
 			}
+			// A stored workbook that can't be read (for example one written in another format) is
+			// skipped; the case file sheets are complete without it.
 			if (!string.IsNullOrEmpty(caseFile.SerializedSpreadsheet))
-				InsertSheetsFrom(Convert.FromBase64String(caseFile.SerializedSpreadsheet));
+			{
+				try
+				{
+					InsertSheetsFrom(Convert.FromBase64String(caseFile.SerializedSpreadsheet));
+				}
+				catch (Exception ex)
+				{
+					ErrorReporter2.Instance.WriteLog(ex);
+				}
+			}
 			RefreshControlStates(workbookView.ActiveWorksheet);
 		}
 
@@ -162,7 +173,7 @@ namespace ActionEnumeration
 		/// </summary>
 		private void InsertSheetsFrom(byte[] data)
 		{
-			string path = Path.GetTempFileName();
+			string path = TempWorkbookPath();
 			try
 			{
 				File.WriteAllBytes(path, data);
@@ -172,6 +183,11 @@ namespace ActionEnumeration
 			{
 				File.Delete(path);
 			}
+		}
+
+		private static string TempWorkbookPath()
+		{
+			return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
 		}
 
 		private void InsertSheetsFrom(string path)
@@ -200,7 +216,7 @@ namespace ActionEnumeration
 		{
 			if (!isSpreadsheetCreated || workbookView.ActiveWorkbook == null)
 				return;
-			string path = Path.GetTempFileName() + ".xlsx";
+			string path = TempWorkbookPath();
 			workbookView.GetLock();
 			try
 			{
