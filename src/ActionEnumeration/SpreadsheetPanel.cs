@@ -386,7 +386,7 @@ namespace ActionEnumeration {
 			this.formulaBar.Dock = System.Windows.Forms.DockStyle.Top;
 			this.contentPanel.Controls.Add(this.formulaBar);
 			
-			// The flag is set before InitializeWorkbook, so a call back into this method during
+			// The flag is set before InitializeSpreadsheet, so a call back into this method during
 			// initialisation returns early and does not build a second control.
 			isSpreadsheetCreated = true;
 			InitializeSpreadsheet();
