@@ -8,7 +8,6 @@ using System.Windows.Forms;
 
 using Tordaza;
 using Tordaza.BowTieXP;
-using Tordaza.BowTieXP.Data.Entity;
 using Tordaza.BowTieXP.Data.UI;
 using Tordaza.Windows.Forms;
 

@@ -1,32 +1,11 @@
 using BowTieServer;
 using BowTieServer.Shared;
 using BowTieServer.Shared.Cfe;
-using BowTieServer.Shared.DTO;
-using BowTieServer.Shared.ServiceProxies;
-using BowTieServer.Shared.ServiceProxies.Cfe;
-using BowTieServer.Shared.ServiceProxies.Cqm;
-using BowTieServer.Shared.ServiceProxies.DynFormsAndProcs;
-using BowTieServer.Shared.ServiceProxies.Lib;
-using BowTieServer.Shared.ServiceProxies.Pm;
-using BowTieServer.Shared.ServiceProxies.Psm;
-using BowTieServer.Shared.ServiceProxies.ReDoc;
-using BowTieServer.Shared.ServiceProxies.Rm;
-using BowTieServer.Shared.ServiceProxies.RmApi;
-using BowTieServer.Shared.ServiceProxies.Notifications;
-using BowTieServer.Test;
 using System;
 using System.IO;
 using System.Runtime.Serialization.Json;
 using System.Net.NetworkInformation;
-using BowTieServer.Shared.Cfe.WorkflowV2.Definitions;
-using BowTieServer.Shared.ServiceProxies.TemplateUserFields;
-using BowTieServer.Shared.DTO.Formsandprocedures;
-using BowTieServer.Shared.Cfe.WorkflowV2.Dtos;
 using Newtonsoft.Json;
-using BowTieServer.Shared.Cfe.WorkflowV2;
-using BowTieServer.Shared.ServiceProxies.TaskManager;
-using BowTieServer.Shared.Models.TaskManager;
-using BowTieServer.Shared.Exceptions;
 
 namespace BowTieServer.Shared {
 	/// <summary>
