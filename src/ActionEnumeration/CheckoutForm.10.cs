@@ -171,12 +171,12 @@ resources.ApplyResources(sixthToolSeparator, (StringTable.GetResourceString(1559
 resources.ApplyResources(checkoutGroupMenuItem, (StringTable.GetResourceString(155973)));
 checkoutGroupMenuItem.Name = (StringTable.GetResourceString(155973));
 checkoutGroupMenuItem.Tag = (StringTable.GetResourceString(8610));
-checkoutGroupMenuItem.Click += new System.EventHandler(OnCheckoutGroupClick);
+checkoutGroupMenuItem.Click += new System.EventHandler(CheckOutLinkedIncidentsButton_Click);
 
 resources.ApplyResources(collapseMenuItem, (StringTable.GetResourceString(156072)));
 collapseMenuItem.Name = (StringTable.GetResourceString(156072));
 collapseMenuItem.Tag = (StringTable.GetResourceString(8610));
-collapseMenuItem.Click += new System.EventHandler(OnCollapseClick);
+collapseMenuItem.Click += new System.EventHandler(CollapseAllButton_Click);
 
 seventhToolSeparator.Name = (StringTable.GetResourceString(156171));
 resources.ApplyResources(seventhToolSeparator, (StringTable.GetResourceString(156171)));
@@ -197,7 +197,7 @@ resources.ApplyResources(fourthToolSeparator, (StringTable.GetResourceString(156
 resources.ApplyResources(checkoutMenuItem, (StringTable.GetResourceString(156343)));
 checkoutMenuItem.Name = (StringTable.GetResourceString(156343));
 checkoutMenuItem.Tag = (StringTable.GetResourceString(156406));
-checkoutMenuItem.Click += new System.EventHandler(OnCheckoutMenuClick);
+checkoutMenuItem.Click += new System.EventHandler(OnOkClicked);
 
 resources.ApplyResources(acceptButton, (StringTable.GetResourceString(156429)));
 acceptButton.DialogResult = System.Windows.Forms.DialogResult.OK;
@@ -349,7 +349,7 @@ searchToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.I
 resources.ApplyResources(searchToolButton, (StringTable.GetResourceString(157102)));
 searchToolButton.Name = (StringTable.GetResourceString(157102));
 searchToolButton.Tag = (StringTable.GetResourceString(157143));
-searchToolButton.Click += new System.EventHandler(OnSearchClick);
+searchToolButton.Click += new System.EventHandler(OptionsButton_Click);
 
 eighthToolSeparator.Name = (StringTable.GetResourceString(157143));
 resources.ApplyResources(eighthToolSeparator, (StringTable.GetResourceString(157143)));
@@ -358,7 +358,7 @@ reloadToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.I
 resources.ApplyResources(reloadToolButton, (StringTable.GetResourceString(157182)));
 reloadToolButton.Name = (StringTable.GetResourceString(157182));
 reloadToolButton.Tag = (StringTable.GetResourceString(157211));
-reloadToolButton.Click += new System.EventHandler(OnReloadClick);
+reloadToolButton.Click += new System.EventHandler(ReloadToolButton_Click);
 
 filterDropDownButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
 resources.ApplyResources(filterDropDownButton, (StringTable.GetResourceString(3210)));
@@ -392,8 +392,8 @@ MinimizeBox = false;
 Name = (StringTable.GetResourceString(17692));
 ShowInTaskbar = false;
 Tag = (StringTable.GetResourceString(38602));
-FormClosing += new System.Windows.Forms.FormClosingEventHandler(CheckoutFormClosing);
-this.VisibleChanged += new System.EventHandler(CheckoutFormVisibleChanged);
+FormClosing += new System.Windows.Forms.FormClosingEventHandler(CheckoutForm_FormClosing);
+this.VisibleChanged += new System.EventHandler(CheckoutForm_VisibleChanged);
 contextMenu.ResumeLayout(false);
 leftPanel.ResumeLayout(false);
 leftPanel.PerformLayout();

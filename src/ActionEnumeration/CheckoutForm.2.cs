@@ -45,7 +45,7 @@ namespace ActionEnumeration {
             if(FeatureFlags.Options.IsRuntime) {
                 this.itemListView.Columns.Add(
                     new Tordaza.Windows.Forms.ClvColumnHeader(
-                        AuditContext.ToTerm(
+                        CaseFile.ToTerm(
                             StringTable.GetResourceString(154338)), 100) { MinimumWidth = 75, });
             }
 
@@ -489,7 +489,7 @@ namespace ActionEnumeration {
             // The walk is depth-first, and each match comes before its children. Items without a
             // BowTieDataObject are not returned, but their children are still searched.
             foreach(Tordaza.Windows.Forms.ClvItem item in items) {
-                if(item.DataObject is Tordaza.BowTieXP.Data.BowTieDataObject dob) {
+                if(item.DataObject is Tordaza.BowTieXP.Data.Entity dob) {
                     // A null guid list matches nothing, but the whole tree is still walked.
                     if(guidList?.Contains(dob.Guid) == true) {
                         yield return item;

@@ -16,7 +16,7 @@ namespace ActionEnumeration
     {
       // The reset runs with autoExpand off, and it is switched back on only at the end.
       autoExpand = false;
-      selectionNotifier.Reset();
+      selectionNotifier.ClearSelection();
       AcceptButton = acceptButton;
       dateColumn.Visible = Config.Inst.BowTieServer_ShowAddColumnInCheckOutUI;
       PositionPlaceholder();
@@ -156,7 +156,7 @@ namespace ActionEnumeration
       itemListView.EndUpdate();
 
       SetTreeViewLabels();
-      UpdateOrgUnitFilter(items.OrgUnits);
+      LoadOrgUnits(items.OrgUnits);
     }
     
     private void AddBowTieGroups(SelectableItemList items, BowTieCaseFile file)
@@ -189,7 +189,7 @@ namespace ActionEnumeration
           if (item.Hazards.Any() && !item.Hazards.Any(ExcludesHazard)) { showWarningThatReferencingItemCanNotBeDisplayed = true; continue; }
         ClvItem group = AddItemRow(rootItem, null, item, items.RepositoryId);
         ItemTag groupClvInfo = (ItemTag)group.Tag;
-        if (selectedIndex >= 0) if (item.OrgUnits != null) group.SubItems[selectedIndex].Text = BuildSortedUnitList(item.OrgUnits, false, 30);
+        if (selectedIndex >= 0) if (item.OrgUnits != null) group.SubItems[selectedIndex].Text = GetOrgUnitsText(item.OrgUnits, false, 30);
         foreach (HazardItem hazard in item.Hazards)
         {
           if (Config.Inst.BowTieServer_HideHazardsWithoutAnyPurposeSet)

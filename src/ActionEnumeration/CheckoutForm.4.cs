@@ -29,8 +29,8 @@ namespace ActionEnumeration
             itemComplianceFrameworksContainer.Expanded = complianceFrameworkExpanded;
             // A value saved in rowRegistry overrides the form's default expansion for this
             // container.
-            if (this.rowRegistry.ComplianceFrameworksContainerExpanded.HasValue)
-                itemComplianceFrameworksContainer.Expanded = this.rowRegistry.ComplianceFrameworksContainerExpanded.Value;
+            if (this.rowRegistry.SavedFlag4.HasValue)
+                itemComplianceFrameworksContainer.Expanded = this.rowRegistry.SavedFlag4.Value;
 
             itemComplianceFrameworksContainer.Font = new Font ( itemComplianceFrameworksContainer.Font, FontStyle.Bold );
             itemComplianceFrameworksContainer.ImageIndex = 1;
@@ -60,8 +60,8 @@ namespace ActionEnumeration
 
             itemAudistsContainer.Expanded = auditExpanded;
             // A saved expansion value overrides the default, as for the other containers.
-            if (this.rowRegistry.AuditsContainerExpanded.HasValue)
-                itemAudistsContainer.Expanded = this.rowRegistry.AuditsContainerExpanded.Value;
+            if (this.rowRegistry.SavedFlag5.HasValue)
+                itemAudistsContainer.Expanded = this.rowRegistry.SavedFlag5.Value;
 
             itemAudistsContainer.Font = new Font ( itemAudistsContainer.Font, FontStyle.Bold );
             itemAudistsContainer.ImageIndex = 3;
@@ -79,7 +79,7 @@ namespace ActionEnumeration
             foreach (var cmp in pSelectableItemList.Audits)
             {
                 var cmpItem = AddItemRow ( itemAudistsContainer, null, cmp, pSelectableItemList.RepositoryId );
-                cmpItem.SubItems[selectedIndex].Text = FormatOrgUnitNames ( cmp.OrgUnits, true, 30 );
+                cmpItem.SubItems[selectedIndex].Text = GetOrgUnitsText ( cmp.OrgUnits, true, 30 );
             }
         }
 
@@ -200,7 +200,7 @@ namespace ActionEnumeration
                     // An empty or unknown organisation unit leaves the column text unchanged.
                     if (cmp.OrgUnit != null && cmp.OrgUnit != Guid.Empty)
                     {
-                        var orgUnit = this.selectableItems.OrgUnits.FirstOrDefault ( o => o.ItemGuid == cmp.OrgUnit );
+                        var orgUnit = this.selectableItems.OrgUnits.FirstOrDefault ( o => o.Id == cmp.OrgUnit );
                         if (orgUnit != null)
                         {
                             szOrg = orgUnit.Name;

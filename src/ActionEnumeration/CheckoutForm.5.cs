@@ -243,7 +243,7 @@ namespace ActionEnumeration
 				{
 					this.ApplyRepositoryColumnAction(item, columnIndex);
 				}
-				this.RefreshSelectionState();
+				this.UpdateAcceptButton();
 			}
 			// Reapplied even when the click hit no row.
 			this.ApplyTextFilter();

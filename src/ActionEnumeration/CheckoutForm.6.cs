@@ -106,8 +106,8 @@ namespace ActionEnumeration
             // Only bow-tie items are compared with the already checked-out ids. Other item types
             // never set the re-checkout flag.
             var t = checkoutSpec.Items
-              .Where(x => (int)x.ItemType == (int)CheckoutItem.ItemTypeEnum.BowTie)
-              .Select((a) => a.ItemId);
+              .Where(x => x.Type == CheckoutItem.Types.BowTieGroup)
+              .Select((a) => a.ItemGuid);
 
             foreach (var itemId in t)
             {

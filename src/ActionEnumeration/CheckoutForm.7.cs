@@ -47,7 +47,7 @@ namespace ActionEnumeration
 					foreach (var g in dict[BowTieServer.Shared.Cfe.CheckoutItem.Types.DocumentLinkGroup])
 					{
 						if (!items.Any(existing => existing.ItemGuid == g && existing.Type == BowTieServer.Shared.Cfe.CheckoutItem.Types.DocumentLinkGroup)
-							&& selectableItems.DocumentLinkGroups.Any(group => group.ItemGuid == g)
+							&& selectableItems.DocumentLinkGroups.Any(group => group.ItemId == g)
 							&& !documentLinkGroups.Contains(g))
 							documentLinkGroups.Add(g);
 					}
@@ -57,7 +57,7 @@ namespace ActionEnumeration
 					foreach (var g in dict[BowTieServer.Shared.Cfe.CheckoutItem.Types.BowTieSystemGroup])
 					{
 						if (!items.Any(existing => existing.ItemGuid == g && existing.Type == BowTieServer.Shared.Cfe.CheckoutItem.Types.BowTieSystemGroup)
-							&& selectableItems.BowTieSystemGroups.Any(group => group.ItemGuid == g)
+							&& selectableItems.BowTieSystemGroups.Any(group => group.ItemId == g)
 							&& !systemGroups.Contains(g))
 						{
 							systemGroups.Add(g);
@@ -69,7 +69,7 @@ namespace ActionEnumeration
 					foreach (var g in dict[BowTieServer.Shared.Cfe.CheckoutItem.Types.WikiGroup])
 					{
 						if (!items.Any(existing => existing.ItemGuid == g && existing.Type == BowTieServer.Shared.Cfe.CheckoutItem.Types.WikiGroup)
-							&& selectableItems.WikiGroups.Any(group => group.ItemGuid == g)
+							&& selectableItems.WikiGroups.Any(group => group.ItemId == g)
 							&& !wikiGroups.Contains(g))
 						{
 							wikiGroups.Add(g);
@@ -81,7 +81,7 @@ namespace ActionEnumeration
 					foreach (var g in dict[BowTieServer.Shared.Cfe.CheckoutItem.Types.ManagementSystem])
 					{
 						if (!items.Any(existing => existing.ItemGuid == g && existing.Type == BowTieServer.Shared.Cfe.CheckoutItem.Types.ManagementSystem)
-							&& selectableItems.ManagementSystems.Any(system => system.ItemGuid == g)
+							&& selectableItems.ManagementSystems.Any(system => system.ItemId == g)
 							&& !managementSystems.Contains(g))
 						{
 							managementSystems.Add(g);
@@ -101,7 +101,7 @@ namespace ActionEnumeration
 					foreach (var g in dict[BowTieServer.Shared.Cfe.CheckoutItem.Types.DocumentLinkGroup])
 					{
 						if (!items.Any(existing => existing.ItemGuid == g && existing.Type == BowTieServer.Shared.Cfe.CheckoutItem.Types.DocumentLinkGroup)
-							&& selectableItems.DocumentLinkGroups.Any(group => group.ItemGuid == g)
+							&& selectableItems.DocumentLinkGroups.Any(group => group.ItemId == g)
 							&& !documentLinkGroups.Contains(g))
 						{
 							documentLinkGroups.Add(g);
@@ -145,21 +145,21 @@ namespace ActionEnumeration
 
 			var isChecked = radioButton.Checked;
 			itemListView.Enabled = isChecked;
-			UpdateControlState();
+			UpdateAcceptButton();
 		}
 		private void OnDisableListChecked(object sender, EventArgs e)
 		{
 			var radioButton = (RadioButton)sender;
 			var isChecked = radioButton.Checked;
 			itemListView.Enabled = !isChecked;
-			UpdateControlState();
+			UpdateAcceptButton();
 		}
 		private void OnNoneSelectedChecked(object sender, EventArgs e)
 		{
 			var radioButton = (RadioButton)sender;
 			var isChecked = radioButton.Checked;
 			itemListView.Enabled = !isChecked;
-			UpdateControlState();
+			UpdateAcceptButton();
 		}
 		/// <summary>
 		/// Settings and list layout are restored before base.OnLoad, so Load handlers already see

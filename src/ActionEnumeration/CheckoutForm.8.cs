@@ -173,7 +173,7 @@ namespace ActionEnumeration
             lvTag.IsPending = lvPending;
          }
          itemListView.Invalidate();
-         UpdateSelectionState();
+         UpdateAcceptButton();
       }
 
       //------------------------------------------------------------------------
@@ -508,7 +508,7 @@ namespace ActionEnumeration
             contextItem.Expanded = true;
 
          itemListView.Invalidate();
-         UpdateSelectionState();
+         UpdateAcceptButton();
       }
 
       //------------------------------------------------------------------------
@@ -535,7 +535,7 @@ namespace ActionEnumeration
             contextItem.Expanded = true;
 
          itemListView.Invalidate();
-         UpdateSelectionState();
+         UpdateAcceptButton();
       }
 
       //------------------------------------------------------------------------
@@ -550,7 +550,7 @@ namespace ActionEnumeration
          ClearCheckStates(contextItem.Items);
 
          itemListView.Invalidate();
-         UpdateSelectionState();
+         UpdateAcceptButton();
       }
 
       //------------------------------------------------------------------------

@@ -70,7 +70,7 @@ namespace ActionEnumeration
             if (checkoutSpec == null) return;
             // Incidents linked to both a group and a hazard are gathered only once.
             var incidentIds = new List<Guid>();
-            foreach (var groupItem in checkoutSpec.Items.Where(item => item.CheckoutItemType == CheckoutItem.Types.BowTieGroup))
+            foreach (var groupItem in checkoutSpec.Items.Where(item => item.Type == CheckoutItem.Types.BowTieGroup))
             {
                 var linkedItems = GetWeakLinkItemsByType(groupItem.ItemGuid,
                     CheckoutItem.Types.BowTieGroup, false);
@@ -87,7 +87,7 @@ namespace ActionEnumeration
                     }
                 }
             }
-            foreach (var hazardItem in checkoutSpec.Items.Where(item => item.CheckoutItemType == CheckoutItem.Types.Hazard))
+            foreach (var hazardItem in checkoutSpec.Items.Where(item => item.Type == CheckoutItem.Types.Hazard))
             {
                 var linkedItems = GetWeakLinkItemsByType(hazardItem.ItemGuid,
                     CheckoutItem.Types.Hazard, false);
@@ -293,8 +293,8 @@ namespace ActionEnumeration
                     visibleOrgUnitIds = visibleOrgUnitIds.Take(maxCount);
                 }
                 var labels =
-                selectableItems.OrgUnits.Where(unit => visibleOrgUnitIds.Contains(unit.Id)).OrderBy(unit => unit.DisplayName).Select(unit =>
-                    unit.Label);
+                selectableItems.OrgUnits.Where(unit => visibleOrgUnitIds.Contains(unit.Id)).OrderBy(unit => unit.Name).Select(unit =>
+                    unit.Name);
                 var joinedLabels = string.Join(StringTable.GetResourceString(6152), labels.ToArray());
                 var text = new StringBuilder("");
                 if (unassignedText != "")

@@ -176,7 +176,7 @@ namespace ActionEnumeration {
 			InitializeComponent();
 
 			selectionNotifier = new TreeSelectorControl();
-			selectionNotifier.SelectionChanged += new EventHandler(OnSelectorSelectionChanged);
+			selectionNotifier.SelectionChanged += new EventHandler(OrgUnitSelector_SelectionChanged);
 
 			// InitializeTree configures itemListView, so it has to run after InitializeComponent.
 			InitializeTree();

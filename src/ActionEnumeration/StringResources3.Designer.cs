@@ -9,7 +9,7 @@ namespace ActionEnumeration
     // with the /str option, or rebuild your VS project.
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    internal sealed class StringResources3 {
+    internal sealed partial class StringResources3 {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

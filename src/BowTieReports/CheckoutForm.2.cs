@@ -144,7 +144,7 @@ namespace ActionEnumeration {
                             ApplyItemColumnAction(newItem, 3);
                             itemListView.Invalidate();
                             itemListView.EnsureVisible(newItem);
-                            UpdateButtons();
+                            UpdateAcceptButton();
                         }
                     } else MessageBox.Show(this, StringResources3.BowTieServerInfoDisplayForm_CheckedOutMsg, StringResources3.BowTieServerExplorerForm_BowTieServerMessage, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     // The cursor is restored on both the success and the failure path.

@@ -31,7 +31,7 @@ namespace ActionEnumeration
         private string FindOrgUnitName(IncidentItem ii)
         {
             Guid? ou = ii.OrgUnit;
-            return selectableItems.OrgUnits.Where(tel => tel.Guid == ou).FirstOrDefault()?.Name;
+            return selectableItems.OrgUnits.Where(tel => tel.Id == ou).FirstOrDefault()?.Name;
         }
 
         private sealed class ExpansionState

@@ -137,7 +137,7 @@ namespace ActionEnumeration
                 return false;
             else
             {
-                var blk = selectableItems.RepoBlockingRWData.Where(x=>x.Tag == StringConstants.EDIT)
+                var blk = selectableItems.RepoBlockingRWData.Where(x=>x.IsEditingRefData)
                     .FirstOrDefault();
                 var isCheckedOutByAnotherUser = !selectableItems.CanCheckoutForEditRefData
                     && blk != null

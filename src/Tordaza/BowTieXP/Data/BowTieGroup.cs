@@ -9,7 +9,7 @@ namespace Tordaza.BowTieXP.Data
   /// applies to and holding its own diagram display profiles.
   /// </summary>
   [TypeDescription("Bow Tie Group", "Bow Tie Groups", "Grp.")]
-  public class BowTieGroup : Entity, ICanSetReadOnly
+  public partial class BowTieGroup : Entity, ICanSetReadOnly
   {
     public BowTieGroup(BowTieCaseFile b) : base(b)
     {
