@@ -65,8 +65,14 @@ namespace Tordaza.BowTieXP.BowTieServer
                 throw new UriFormatException(url);
         }
 
-        /// <summary>No server is ever reached.</summary>
-        public bool AssertConnection(IWin32Window owner, bool silent) { return false; }
+        /// <summary>No server is ever reached; unless silent, the user is told that nothing could be loaded from it.</summary>
+        public bool AssertConnection(IWin32Window owner, bool silent)
+        {
+            if (!silent)
+                MessageBox.Show(owner, string.Format(StringResources3.BowTieServerExplorerForm_CouldNotLoadDataFrom, ServerUrl),
+                    StringResources3.BowTieServerExplorerForm_BowTieServerMessage, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            return false;
+        }
 
         public CompatibilityResult IsCompatible(IWin32Window owner)
         {
