@@ -8,7 +8,6 @@ using System.Windows.Forms;
 
 using Tordaza;
 using Tordaza.BowTieXP;
-using Tordaza.BowTieXP.Data.Entity;
 using Tordaza.BowTieXP.Data.UI;
 using Tordaza.Windows.Forms;
 
@@ -177,7 +176,7 @@ namespace ActionEnumeration {
 			InitializeComponent();
 
 			selectionNotifier = new TreeSelectorControl();
-			selectionNotifier.SelectionChanged += new EventHandler(OnSelectorSelectionChanged);
+			selectionNotifier.SelectionChanged += new EventHandler(OrgUnitSelector_SelectionChanged);
 
 			// InitializeTree configures itemListView, so it has to run after InitializeComponent.
 			InitializeTree();
