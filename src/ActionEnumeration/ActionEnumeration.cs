@@ -72,7 +72,7 @@ namespace ActionEnumeration
         /// </summary>
         public System.Xml.XmlDocument ToXml()
         {
-            return CreateXmlDocument();
+            return CreateSvgDocument();
         }
     }
 
@@ -123,7 +123,7 @@ namespace ActionEnumeration
 
         public System.Xml.XmlDocument ToXml()
         {
-            return CreateXmlDocument();
+            return CreateSvgDocument();
         }
 
         private void AddActivities(Tordaza.BowTieXP.Data.BowTieControl control, Tordaza.BowTieXP.Data.EntityList<Tordaza.BowTieXP.Data.Entity> entities)
@@ -186,7 +186,7 @@ namespace ActionEnumeration
 
         public System.Xml.XmlDocument ToXml()
         {
-            return CreateXmlDocument();
+            return CreateSvgDocument();
         }
 
         private void AddBrfCodes(Tordaza.BowTieXP.Data.BowTieControl control, Tordaza.BowTieXP.Data.EntityList<Tordaza.BowTieXP.Data.Entity> entities)
@@ -251,7 +251,7 @@ namespace ActionEnumeration
 
         public System.Xml.XmlDocument ToXml()
         {
-            return CreateXmlDocument();
+            return CreateSvgDocument();
         }
 
         private void AddAccountables(Tordaza.BowTieXP.Data.BowTieControl control, Tordaza.BowTieXP.Data.EntityList<Tordaza.BowTieXP.Data.Entity> entities)
@@ -306,7 +306,7 @@ namespace ActionEnumeration
 
         public System.Xml.XmlDocument ToXml()
         {
-            return CreateXmlDocument();
+            return CreateSvgDocument();
         }
     }
 
@@ -355,7 +355,7 @@ namespace ActionEnumeration
 
         public System.Xml.XmlDocument ToXml()
         {
-            return CreateXmlDocument();
+            return CreateSvgDocument();
         }
     }
 
@@ -403,7 +403,7 @@ namespace ActionEnumeration
 
         public System.Xml.XmlDocument ToXml()
         {
-            return CreateXmlDocument();
+            return CreateSvgDocument();
         }
     }
 
@@ -445,7 +445,7 @@ namespace ActionEnumeration
 
         public System.Xml.XmlDocument ToXml()
         {
-            return CreateXmlDocument();
+            return CreateSvgDocument();
         }
     }
 }

@@ -51,7 +51,7 @@ namespace ActionEnumeration
             return result;
         }
 
-        public System.Xml.XmlDocument ToXml() { return CreateXmlDocument(); }
+        public System.Xml.XmlDocument ToXml() { return CreateSvgDocument(); }
     }
 
     internal sealed class HazardThreatConsequenceModel : BowTieDiagramBase, IXmlExportable
@@ -79,7 +79,7 @@ namespace ActionEnumeration
             Northwoods.Go.GoDocument doc = DiagramHost.ReportMethods.DiagramView.Document;
 
             // create top-level operation node and position at the middle
-            DiagramItem hazard = BowTieDiagramBase.CreateItem(op);
+            DiagramItem hazard = BowTieDiagramBase.CreateNode(op);
             // Location is the top-left corner, so shifting by half the size centres the operation
             // node on the origin, which is the circle's centre.
             hazard.Location = new System.Drawing.PointF(-hazard.Width / 2, -hazard.Height / 2);
@@ -229,7 +229,7 @@ namespace ActionEnumeration
 
                         if (o is Tordaza.BowTieXP.Data.Hazard)
                         {
-                            nn = BowTieDiagramBase.CreateItem(o);
+                            nn = BowTieDiagramBase.CreateNode(o);
                         }
                         else
                         {
@@ -239,10 +239,10 @@ namespace ActionEnumeration
                             if (hazardNode == null)
                             { // create hazard node and link
                                 hazardNode = (Tordaza.BowTieXP.Data.Hazard)((Tordaza.BowTieXP.Data.GraphableEntity)o).Parent;
-                                lastHazardNode = BowTieDiagramBase.CreateItem(hazardNode);
+                                lastHazardNode = BowTieDiagramBase.CreateNode(hazardNode);
                             }
 
-                            nn = BowTieDiagramBase.CreateItem(o);
+                            nn = BowTieDiagramBase.CreateNode(o);
                             Shapes.Add(nn);
                             Northwoods.Go.GoLink edge = BowTieDiagramBase.CreateLink();
                             edge.FromPort = lastHazardNode.CenterPort;
@@ -287,7 +287,7 @@ namespace ActionEnumeration
             }
         }
 
-        public System.Xml.XmlDocument ToXml() { return CreateXmlDocument(); }
+        public System.Xml.XmlDocument ToXml() { return CreateSvgDocument(); }
 
         private sealed class HazardOrderComparer : System.Collections.IComparer
         {

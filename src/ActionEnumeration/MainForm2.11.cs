@@ -192,7 +192,7 @@ namespace ActionEnumeration
 		{
 			switch (e.DialogMode)
 			{
-				case ConnectionManager.DialogMode.OpenMultiple:
+				case ConnectionManager.DialogMode.Open:
 					string[] filePaths = FileDialogHelper.Instance.ShowOpenDialogMultiple(this, FileDialogHelper.FileDialogKind.Miscellaneous);
 					if (filePaths != null && filePaths.Length > 0)
 					{
@@ -200,7 +200,7 @@ namespace ActionEnumeration
 						e.FileNames = filePaths;
 					}
 					break;
-				case ConnectionManager.DialogMode.Open2:
+				case ConnectionManager.DialogMode.Save:
 					e.FilePath = FileDialogHelper.Instance.ShowSaveDialogWithName(this, FileDialogHelper.FileDialogKind.Miscellaneous, e.FilePath);
 					break;
 				default:

@@ -113,7 +113,7 @@ namespace ActionEnumeration
             // a type test, and the && before it short-circuits.
             Entity eSelectedEntity = entitySelectionContext.IsEmptySelection ? null : entitySelectionContext.SelectedEntity.Entity;
             IBowTieList eciParentChildEntityCollection 
-                = entitySelectionContext?.SelectedEntity?.EntityChildCollectionContext;
+                = entitySelectionContext?.SelectedEntity?.EntityCollection;
 
             #region "New"
             // For First, the selected entity's AllowAddChildren decides. For Second, the owner of
@@ -357,8 +357,8 @@ namespace ActionEnumeration
             // including Second, when all selected items share one reorderable collection.
             changeOrderItem.Enabled = enumSelectionKind != SelectionKind.Second
                 && entitySelectionContext.IsSingleSelection
-                && entitySelectionContext.SelectedEntity.EntityChildCollectionContext != null
-                && Entity.CanReorder(entitySelectionContext.SelectedEntity.EntityChildCollectionContext)
+                && entitySelectionContext.SelectedEntity.EntityCollection != null
+                && Entity.CanReorder(entitySelectionContext.SelectedEntity.EntityCollection)
                 || entitySelectionContext.AreAllFromSameCollection
                 && Entity.CanReorder(entitySelectionContext.SelectedEntity.EntityCollection);
 
@@ -572,10 +572,10 @@ namespace ActionEnumeration
                     && (eSelectedEntity is ContainerEntity
                         && ((ContainerEntity)eSelectedEntity).ContainsLookupValues
                         && ((ContainerEntity)eSelectedEntity).ContainedItemType != typeof(SoobCategory)
-                        || (entitySelectionContext.SelectedEntity.EntityChildCollectionContext != null
-                        && !Entity.IsLinkCollection(entitySelectionContext.SelectedEntity.EntityChildCollectionContext)
-                        && BowTieCaseFile.IsLinkable(entitySelectionContext.SelectedEntity.EntityChildCollectionContext.ItemType)
-                        && entitySelectionContext.SelectedEntity.EntityChildCollectionContext.ItemType != typeof(Hazard)));
+                        || (entitySelectionContext.SelectedEntity.EntityCollection != null
+                        && !Entity.IsLinkCollection(entitySelectionContext.SelectedEntity.EntityCollection)
+                        && BowTieCaseFile.IsLinkable(entitySelectionContext.SelectedEntity.EntityCollection.ItemType)
+                        && entitySelectionContext.SelectedEntity.EntityCollection.ItemType != typeof(Hazard)));
 
             this.ctxMainEntityFindWhereUsed.Visible = this.ctxMainEntityFindWhereUsed.Enabled;
 

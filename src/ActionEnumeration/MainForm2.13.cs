@@ -119,9 +119,9 @@ public sealed partial class MainForm2 : Form
 
         // The selected item's own child collection takes precedence; the shared sibling collection
         // is only used when that is absent or not reorderable.
-        if (selectionContext.IsSingleSelection && selectionContext.SelectedEntity.EntityChildCollectionContext != null && Entity.CanReorder(selectionContext.SelectedEntity.EntityChildCollectionContext))
+        if (selectionContext.IsSingleSelection && selectionContext.SelectedEntity.EntityCollection != null && Entity.CanReorder(selectionContext.SelectedEntity.EntityCollection))
         {
-            sTypeReordering = selectionContext.SelectedEntity.EntityChildCollectionContext.Owner.OwningBowTieCaseFile.GetTypeDescription(selectionContext.SelectedEntity.EntityChildCollectionContext.ItemType);
+            sTypeReordering = selectionContext.SelectedEntity.EntityCollection.Owner.OwningBowTieCaseFile.GetTypeDescription(selectionContext.SelectedEntity.EntityCollection.ItemType);
         }
         else if (selectionContext.AreAllFromSameCollection && Entity.CanReorder(selectionContext.SelectedEntity.EntityCollection))
         {
@@ -299,16 +299,16 @@ public sealed partial class MainForm2 : Form
                     var sAssignedItemText = entity.OwningBowTieCaseFile.GetPluralTypeDescription(selectionContext.SelectedEntity.EntityCollection.ItemType);
                     newItem.Text = string.Format(ReportListViewIds.FormMain_AssignLinked0, sAssignedItemText);
                 }
-                else if (selectionContext.SelectedEntity.EntityChildCollectionContext != null &&
-                    Entity.IsLinkCollection(selectionContext.SelectedEntity.EntityChildCollectionContext))
+                else if (selectionContext.SelectedEntity.EntityCollection != null &&
+                    Entity.IsLinkCollection(selectionContext.SelectedEntity.EntityCollection))
                 {
-                    var sAssignedItemText = entity.OwningBowTieCaseFile.GetPluralTypeDescription(selectionContext.SelectedEntity.EntityChildCollectionContext.ItemType);
+                    var sAssignedItemText = entity.OwningBowTieCaseFile.GetPluralTypeDescription(selectionContext.SelectedEntity.EntityCollection.ItemType);
                     newItem.Text = ReportListViewIds.FormMain_EditNew_AssignLinks;
                     newItem.Text = string.Format(ReportListViewIds.FormMain_AssignLinked0, sAssignedItemText);
                 }
-                else if (selectionContext.SelectedEntity.EntityChildCollectionContext != null)
+                else if (selectionContext.SelectedEntity.EntityCollection != null)
                 {
-                    var sTypeCreating = entity.OwningBowTieCaseFile.GetTypeDescription(selectionContext.SelectedEntity.EntityChildCollectionContext.ItemType);
+                    var sTypeCreating = entity.OwningBowTieCaseFile.GetTypeDescription(selectionContext.SelectedEntity.EntityCollection.ItemType);
                     var sNew = string.Format(ReportListViewIds.FormMain_XmiEditNew_New0, sTypeCreating);
                     newItem.Text = sNew;
                 }

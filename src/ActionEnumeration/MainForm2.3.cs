@@ -327,7 +327,7 @@ namespace ActionEnumeration
             {
                 // A selected entity is required here. The new entity is added to its child
                 // collection context.
-                Entity newEntity = EntityEditor2.Instance.AddNewEntity(context.SelectedEntity.EntityChildCollectionContext, null);
+                Entity newEntity = EntityEditor2.Instance.AddNewEntity(context.SelectedEntity.EntityCollection, null);
                 if (newEntity != null)
                 {
                     Incident incident = newEntity as Incident;

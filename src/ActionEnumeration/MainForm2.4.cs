@@ -168,16 +168,16 @@ namespace ActionEnumeration
 							
 				// Property back-links are looked up only for item types that have a null value.
 				// They are searched as references to that type's null-value entity.
-				if ( Tordaza.BowTieXP.Data.BowTieCaseFile.HasNullValue( selectionContext.SelectedEntity.EntityChildCollectionContext.ItemType) )
+				if ( Tordaza.BowTieXP.Data.BowTieCaseFile.HasNullValue( selectionContext.SelectedEntity.EntityCollection.ItemType) )
 				{
-					Tordaza.BowTieXP.Data.Entity nullValue = Tordaza.BowTieXP.Config.Inst.CurrentFile.GetNullValueForType(selectionContext.SelectedEntity.EntityChildCollectionContext.ItemType);
+					Tordaza.BowTieXP.Data.Entity nullValue = Tordaza.BowTieXP.Config.Inst.CurrentFile.GetNullValueForType(selectionContext.SelectedEntity.EntityCollection.ItemType);
 					propertyBackLinks = Tordaza.BowTieXP.Config.Inst.CurrentFile.FindNoValueAssignedBackLinks(nullValue);
 				}
 
 				// Link back-links are looked up only for linkable item types.
-				if (Tordaza.BowTieXP.Data.BowTieCaseFile.IsLinkable(selectionContext.SelectedEntity.EntityChildCollectionContext.ItemType))
+				if (Tordaza.BowTieXP.Data.BowTieCaseFile.IsLinkable(selectionContext.SelectedEntity.EntityCollection.ItemType))
 				{
-					Type itemType = selectionContext.SelectedEntity.EntityChildCollectionContext.ItemType;
+					Type itemType = selectionContext.SelectedEntity.EntityCollection.ItemType;
 					backLinks = Tordaza.BowTieXP.Config.Inst.CurrentFile.FindNoLinksAssignedBackLinks(itemType);
 				}
 				

@@ -129,7 +129,7 @@ namespace ActionEnumeration
                     {
                         var selectedForFile = frm.BuildOptions();
                         var entityChildCollectionInfo = selectedForFile.Selected;
-                        var mitigationLogTypes = entityChildCollectionInfo.Select(x => x.EntityType).ToArray();
+                        var mitigationLogTypes = entityChildCollectionInfo.Select(x => x.CollectionItemType).ToArray();
                         var isIncludeControlsAndUserData = selectedForFile.UserData;
                         var isIncludeActionsAndControlSeverityRestraints = selectedForFile.ActionData;
 
@@ -212,7 +212,7 @@ namespace ActionEnumeration
             }
         }
 
-        private void OnListViewExport(object sender, AppCore.ClvEventArgs e)
+        private void OnListViewExport(object sender, Tordaza.Windows.Forms.ClvEventArgs e)
         {
             // The report is built from whichever list view raised the event, against the file that
             // is current at that moment.

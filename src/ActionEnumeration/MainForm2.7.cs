@@ -138,8 +138,8 @@ namespace ActionEnumeration
             DisplayOptionsAutoAdapter.Inst.SuggestShowActions += OnSuggestShowActions;
             SpreadsheetPanel.Instance.ValuesChanged += OnSpreadsheetValuesChanged;
             BowTieDiagramView.Instance.DisplayChanged += OnDiagramDisplayChanged;
-            EntityActionService.EntityActionRequested += HandleEntityAction;
-            EntityActionService.EntitySelectorRequested += OnEntitySelectorRequested;
+            EntityActionService.EntityActionRequested += HandleEditEntities;
+            EntityActionService.EntitySelectorRequested += HandleFileDialogRequest;
             EntityActionService.FillOutReportRequested += ShowFillOutReport;
             BowTieDiagramView.Instance.ViewLayoutChanged += OnDiagramLayoutChanged;
             CurrentSession.EntityUrls.ValidationRequested += ValidateSpecAndRepo;

@@ -254,7 +254,7 @@ namespace ActionEnumeration
             // load is not restored.
             Config.Inst.AutoSaveInterval = (int)udAutoSaveInterval.Value * 60;
             // The timer gets the same value in seconds.
-            AutoSaveHost.Instance.TimerInterval = Config.Inst.AutoSaveInterval;
+            AutoSaveHost.Instance.Interval = Config.Inst.AutoSaveInterval;
 
             Config.Inst.IgnoreLicensesNextToExe = cbIgnoreLicensesNextToExe.Checked;
             Config.Inst.IgnoreLicensesInCommonAppData = cbIgnoreLicensesInAppData.Checked;

@@ -103,10 +103,10 @@ namespace ActionEnumeration {
 		System.Drawing.Rectangle GetDockRectangle(System.Drawing.Point point);
 		void Reset();
 		bool IsDockStateValid(WeifenLuo.WinFormsUI.Docking.DockState dockState);
-		bool CanDockToPane(DockPaneBase pane);
+		bool CanDockToPane(WeifenLuo.WinFormsUI.Docking.DockPane pane);
 		void SetFloatingBounds(System.Drawing.Rectangle bounds);
-		void DockTo(DockPaneBase pane, System.Windows.Forms.DockStyle dockStyle, int contentIndex);
-		void DockTo(DockWindowBase window, System.Windows.Forms.DockStyle dockStyle);
+		void DockTo(WeifenLuo.WinFormsUI.Docking.DockPane pane, System.Windows.Forms.DockStyle dockStyle, int contentIndex);
+		void DockTo(WeifenLuo.WinFormsUI.Docking.DockWindow window, System.Windows.Forms.DockStyle dockStyle);
 	}
 	/// <summary>
 	/// Idle is 0 and is the default. Loaded and Failed are the outcomes.

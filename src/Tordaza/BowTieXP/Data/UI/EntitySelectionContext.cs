@@ -8,7 +8,7 @@ namespace Tordaza.BowTieXP.Data.UI
     /// The entities selected in a view, each with the collection it was selected in (a link
     /// collection when a link was selected), and what the selection allows.
     /// </summary>
-    public class EntitySelectionContext
+    public partial class EntitySelectionContext
     {
         private readonly List<SelectedEntity> selected = new List<SelectedEntity>();
 
