@@ -57,6 +57,26 @@ namespace ActionEnumeration
             CaseFileTreePanel.Instance.GoToInDocumentFocusInEntityList(entity, true);
         }
 
+        /// <summary>Shows the entity shown before the current one.</summary>
+        public void GoBack()
+        {
+            if (back.Count == 0) return;
+            if (current != null) forward.Add(current);
+            current = back[back.Count - 1];
+            back.RemoveAt(back.Count - 1);
+            CaseFileTreePanel.Instance.GoToInDocumentFocusInEntityList(current, false);
+        }
+
+        /// <summary>Shows the entity left by going back.</summary>
+        public void GoForward()
+        {
+            if (forward.Count == 0) return;
+            if (current != null) back.Add(current);
+            current = forward[forward.Count - 1];
+            forward.RemoveAt(forward.Count - 1);
+            CaseFileTreePanel.Instance.GoToInDocumentFocusInEntityList(current, false);
+        }
+
         public IGroupByParms<Incident>[] GetIncidentGroupBys()
         {
             return incidentGroupBys ?? (incidentGroupBys = Stored<Incident>());

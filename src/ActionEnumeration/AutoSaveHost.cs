@@ -43,7 +43,7 @@ namespace ActionEnumeration
             {
                 string folder = Path.Combine(Config.AppDataFolder, "AutoSave");
                 Directory.CreateDirectory(folder);
-                string name = string.IsNullOrEmpty(Config.Inst.CurrentFileName) ? "Untitled.btf" : Path.GetFileName(Config.Inst.CurrentFileName);
+                string name = string.IsNullOrEmpty(Config.Inst.CurrentFileName) ? "Untitled.bow" : Path.GetFileName(Config.Inst.CurrentFileName);
                 file.Serialize(Path.Combine(folder, name), false);
             }
             catch (Exception ex)

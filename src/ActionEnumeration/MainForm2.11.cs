@@ -35,7 +35,7 @@ namespace ActionEnumeration
 			if (!FileAsk(PromptReason.ExitApplication, showOverlay: false))
 				e.Cancel = true;
 			else
-				SaveConfg();
+				SaveApplicationState();
 		}
 
 		private void OnCollectionModified(object sender, CollectionModifiedEventArgs e)
@@ -326,7 +326,7 @@ namespace ActionEnumeration
 
 		private void HandleRefresh(object sender, EventArgs e)
 		{
-			RefreshAll();
+			RefreshViews();
 		}
 
 		#endregion

@@ -558,7 +558,7 @@ namespace ActionEnumeration
             bool bCanShowLinks = entitySelectionContext.IsSingleSelection
                 && eSelectedEntity.GetType() != typeof(SoobCategory)
                 && (BowTieCaseFile.IsLinkable(eSelectedEntity.GetType())
-                || BowTieCaseFile.HasNullValue(eSelectedEntity));
+                || BowTieCaseFile.HasNullValue(eSelectedEntity.GetType()));
 
             this.ctxMainEntityShow.Enabled = bCanShowLinks
                 && (eSelectedEntity.BackLinkCount > 0 || eSelectedEntity.PropertyBackLinkCount > 0);

@@ -98,6 +98,7 @@ namespace ActionEnumeration
 				soobMatrixPanel,							
 				spreadSheetPanel,
 			};
+			HostViews();
 		
 			// Layout is suspended while all sixteen panels are docked, and ResumeLayout(true) then
 			// runs the pending layout once.
@@ -249,7 +250,7 @@ namespace ActionEnumeration
 			// DockPaneName is cleared here too, exactly as in ApplyDockLayout, before the saved
 			// XML is loaded.
 			foreach (var c in DockItems) c.DockPaneName = null;
-			dockPanel.LoadFromXml(stream, new DeserializeDockContent(FindNodeByPersistId)); 
+			dockPanel.LoadFromXml(stream, new WeifenLuo.WinFormsUI.Docking.DeserializeDockContent(FindNodeByPersistId)); 
 			// Panels the filter picks (ones left without a parent once the XML is loaded) are
 			// attached as Hidden, so they stay in the dock panel and can be shown again later.
 			foreach (var content in DockItems.Where(item => item.Parent == null)) content.ShowDocked(dockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Hidden); 

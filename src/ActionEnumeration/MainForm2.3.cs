@@ -80,7 +80,7 @@ namespace ActionEnumeration
         private void OnAboutClick(object sender, EventArgs e)
         {
             Analytics.Instance.TrackEvent("UI", "FormMain.menuItemFileCreateFromTemplate_Click");
-            using (AboutBox frm = new AboutBox())
+            using (AboutForm frm = new AboutForm())
             {
                 frm.ShowDialog(this);
             }
@@ -196,7 +196,7 @@ namespace ActionEnumeration
         void ShowSettingsDialog(object sender, EventArgs e)
         {
             Analytics.Instance.TrackEvent("UI", "FormMain.menuItemFileAppOptions_Click");
-            using (OptionsDialog frm = new OptionsDialog())
+            using (OptionsForm frm = new OptionsForm())
             {
                 DialogResult result = frm.ShowDialog(this);
             }

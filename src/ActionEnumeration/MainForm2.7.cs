@@ -19,20 +19,20 @@ namespace ActionEnumeration
             CommandManager.Inst.StacksChanged += UpdateUndoRedoMenus;
             EntityClipboard.Inst.ClipboardChanged += RefreshOnUiThread;
 
-            CaseFileTreePanel.Instance.RequestEditEntities += OnRequestEditEntities;
-            EntityTreePanel.Instance.RequestEditEntities += OnRequestEditEntities;
-            BowTieDiagramView.Instance.RequestEditEntities += OnRequestEditEntities;
+            CaseFileTreePanel.Instance.RequestEditEntities += HandleEditEntities;
+            EntityTreePanel.Instance.RequestEditEntities += HandleEditEntities;
+            BowTieDiagramView.Instance.RequestEditEntities += HandleEditEntities;
             BowTieDiagramView.Instance.RequestGoToDefinition += OnRequestGoToDefinition;
-            TreePanel.Instance.RequestEditEntities += OnRequestEditEntities;
-            GraphPanel.Instance.RequestEditEntities += OnRequestEditEntities;
-            TablePanel.Instance.RequestEditEntities += OnRequestEditEntities;
+            TreePanel.Instance.RequestEditEntities += HandleEditEntities;
+            GraphPanel.Instance.RequestEditEntities += HandleEditEntities;
+            TablePanel.Instance.RequestEditEntities += HandleEditEntities;
             // The incident and timeline editors send edit requests only in runtime mode. The same
             // gate covers their selection, menu-state, drag and close events below, but not their
             // edit-mode events.
             if (FeatureFlags.Options.IsRuntime)
             {
-                IncidentDiagramEvents.Instance.RequestEditEntities += OnRequestEditEntities;
-                TimelineDiagramControl.Instance.RequestEditEntities += OnRequestEditEntities;
+                IncidentDiagramEvents.Instance.RequestEditEntities += HandleEditEntities;
+                TimelineDiagramControl.Instance.RequestEditEntities += HandleEditEntities;
             }
             GraphPanel.Instance.RequestGoToDefinition += OnRequestGoToDefinition;
             GraphPanel.Instance.RequestOverviewReport += OnRequestOverviewReport;
@@ -101,7 +101,7 @@ namespace ActionEnumeration
             AttachDragDrop(GraphPanel.Instance);
             AttachDragDrop(TablePanel.Instance);
             AttachDragDrop(BowTieDiagramView.Instance);
-            BowTieDiagramView.Instance.ItemDrag += HandleItemDrag;
+            BowTieDiagramView.Instance.ItemDrag += DragDropHandler.Instance.OnItemDrag;
             BowTieDiagramView.Instance.EditModeEntered += OnEditModeEntered;
             BowTieDiagramView.Instance.EditModeExited += OnEditModeExited;
             IncidentDiagramEvents.Instance.EditModeEntered += OnEditModeEntered;
@@ -111,9 +111,9 @@ namespace ActionEnumeration
             if (FeatureFlags.Options.IsRuntime)
             {
                 AttachDragDrop(IncidentDiagramEvents.Instance);
-                IncidentDiagramEvents.Instance.ItemDrag += HandleItemDrag;
+                IncidentDiagramEvents.Instance.ItemDrag += DragDropHandler.Instance.OnItemDrag;
                 AttachDragDrop(TimelineDiagramControl.Instance);
-                TimelineDiagramControl.Instance.ItemDrag += HandleItemDrag;
+                TimelineDiagramControl.Instance.ItemDrag += DragDropHandler.Instance.OnItemDrag;
                 TimelineDiagramControl.Instance.CloseRequested += OnTimelineCloseRequested;
             }
             // The pad's drag events go straight to the shared DragDropHandler rather than through

@@ -221,7 +221,7 @@ namespace ActionEnumeration
                 if (result == DialogResult.No)
                     p_CancelEventArgs.Cancel = true;
                 else
-                    ShutDown();
+                    SaveApplicationState();
             }
         }
 

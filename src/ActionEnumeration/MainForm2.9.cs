@@ -17,6 +17,9 @@ namespace ActionEnumeration
 		/// </summary>
 		private void OnCurrentFileChanged(object sender, EventArgs e)
 		{
+			// What the licence allows goes with the file that becomes current.
+			if (Config.Inst.CurrentFile != null) Config.Inst.CurrentFile.License = FeatureFlags.Options.License;
+			RefreshViews();
 			IncidentForm.Instance.RefreshView();
 			UpdateMenuTexts();
 		}
@@ -120,12 +123,12 @@ namespace ActionEnumeration
 			// visibility then follows whether the server session is connected.
 			if (Config.Inst.IsBowTieServerFile && Config.Inst.CurrentFile.HasBowTieServerCheckout && Config.Inst.ReadOnlyStatus == ReadOnlyStatus.ReadWrite)
 			{
-				bool showCheckinButtons = CaseFileHost.ServerSession.Connected;
+				bool showCheckinButtons = CurrentSession.EntityUrls.ConnectionToServer != null;
 				toolbarItemCheckInOut.Enabled = showCheckinButtons;
 				toolbarItemCheckInOut.Visible = showCheckinButtons;
 				// Cancelling a reservation is enabled when there are unsaved commands or the
 				// reservation belongs to this user.
-				toolbarItemServer_CancelReservation.Enabled = showCheckinButtons && (!CommandManager.Inst.Clean || CaseFileHost.ServerSession.CurrentFileIsMyReservation());
+				toolbarItemServer_CancelReservation.Enabled = showCheckinButtons && (!CommandManager.Inst.Clean || CurrentSession.EntityUrls.CheckoutId != Guid.Empty);
 				toolbarItemServer_CancelReservation.Visible = showCheckinButtons;
 				toolbarItemAsyncMessages.Enabled = showCheckinButtons;
 				toolbarItemAsyncMessages.Visible = showCheckinButtons;

@@ -18,6 +18,9 @@ namespace ActionEnumeration
         /// (declining them ends the program), runs the licence check, then runs the main window
         /// with the case file named on the command line, saying over it why the check refused.
         /// </summary>
+        /// <summary>The licence check's result; plug-ins ask it for their activation.</summary>
+        private static ActivationResult activation;
+
         [STAThread]
         static void Main(string[] args)
         {
@@ -43,6 +46,7 @@ namespace ActionEnumeration
             }
 
             ActivationResult licence = FeatureFlags.Activate();
+            activation = licence;
 
             Instance = new MainForm2();
             Instance.CommandLineArgs = args;

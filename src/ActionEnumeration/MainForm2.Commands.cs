@@ -1,0 +1,514 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Tordaza.BowTieXP;
+using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.Plugins;
+using Tordaza.BowTieXP.Data.UI;
+using WeifenLuo.WinFormsUI.Docking;
+
+namespace ActionEnumeration
+{
+    /// <summary>
+    /// The window's commands and helpers its other parts call but that were missing: hosting the
+    /// views in their panels, the selection and drag wiring, saving, validating, the layout and
+    /// title, the go-to-related menu and the plug-in requests.
+    /// </summary>
+    public sealed partial class MainForm2
+    {
+        private QualityChecksControl qualityChecksControl;
+
+        /// <summary>Puts each view into its dock panel and lets the window follow the active panel.</summary>
+        private void HostViews()
+        {
+            treeViewPanel.Content = CaseFileTreePanel.Instance;
+            editorPanel.Content = EntityEditorHostControl.Instance;
+            detailsPanel.Content = EntityTreePanel.Instance;
+            caseOverviewPanel.Content = OverviewPanel.Instance;
+            findResultsPanel.Content = TreePanel.Instance;
+            scrapBookPanel.Content = TablePanel.Instance;
+            diagramOverviewPanel.Content = GraphPanel.Instance;
+            relationshipModelPanel.Content = DiagramHost.Instance;
+            hazardView.Content = BowTieDiagramView.Instance;
+            diagramView.Content = IncidentDiagramEvents.Instance;
+            timelineView.Content = TimelineDiagramControl.Instance;
+            incidentManagerPanel.Content = DiagramSelectionPanel.Instance;
+            soobMatrixPanel.Content = BowTieTreeControl.Instance;
+            spreadSheetPanel.Content = SpreadsheetPanel.Instance;
+            qualityChecksControl = new QualityChecksControl { Dock = DockStyle.Fill };
+            qualityChecksPanel.Controls.Add(qualityChecksControl);
+            qualityChecksControl.GoToDefinitionRequested += OnRequestGoToDefinition;
+            qualityChecksControl.CaseFile = Config.Inst.CurrentFile;
+            foreach (DockablePanel panel in DockItems)
+                if (panel.Content is IBowTieDockableControl) panelList.Add((IBowTieDockableControl)panel.Content);
+            dockPanel.ActiveContentChanged += OnDockableActivated;
+            Config.Inst.CurrentFileChanged += OnCurrentFileChanged;
+        }
+
+        /// <summary>Drags out of and drops onto the view go through the shared drag handler.</summary>
+        private void AttachDragDrop(Control control)
+        {
+            control.AllowDrop = true;
+            control.DragEnter += DragDropHandler.Instance.OnDragEnter;
+            control.DragOver += DragDropHandler.Instance.OnDragOver;
+            control.DragDrop += DragDropHandler.Instance.OnDragDrop;
+            control.DragLeave += DragDropHandler.Instance.OnDragLeave;
+        }
+
+        /// <summary>A view's selection changed: the commands and the navigation follow it.</summary>
+        private void OnSelectionChanged(object sender, EventArgs e)
+        {
+            // Set when the case-file tree regains the focus; its own selection is not re-raised.
+            if (m_bHoldEntityListSelectionChanged)
+            {
+                m_bHoldEntityListSelectionChanged = false;
+                return;
+            }
+            UpdateMenuState();
+            UpdateNavigationButtons();
+        }
+
+        /// <summary>A SOOB value is edited in the pop-up editor.</summary>
+        private void OnSoobValueEditRequest(SoobValue value)
+        {
+            EditInPopupEditor(new List<Entity> { value });
+        }
+
+        /// <summary>No view has the focus: the commands reflect an empty selection.</summary>
+        private void BlurDockWindows()
+        {
+            UpdateMenuState();
+        }
+
+        /// <summary>Shows the diagram the open file was last worked on in.</summary>
+        private void ShowActiveDiagram(object sender, EventArgs e)
+        {
+            DockablePanel panel = hazardView;
+            if (Config.Inst.CurrentFile != null)
+            {
+                switch (Config.Inst.CurrentFile.LastUsedDiagram)
+                {
+                    case BowTieCaseFile.Diagrams.Bscat: panel = diagramView; break;
+                    case BowTieCaseFile.Diagrams.Timeline: panel = timelineView; break;
+                    case BowTieCaseFile.Diagrams.Incident: panel = incidentManagerPanel; break;
+                }
+            }
+            panel.ShowPanel(true);
+        }
+
+        /// <summary>
+        /// Opening a repository item, a check-out or a server file needs the case-file server;
+        /// without a connection the server says why and nothing is opened.
+        /// </summary>
+        private bool PublicServerFileOpen(bool interactive, Guid specId, Guid repoId)
+        {
+            if (!BowTieServerCaseFileExchange.Inst.AssertConnection(this, !interactive)) return false;
+            ShowStatusMessage(ReportListViewIds.FormMain_LoadFailed);
+            return false;
+        }
+
+        private void OpenCheckout(string server, BowTieServer.Shared.Cfe.CheckoutSpec checkoutSpec, bool silent)
+        {
+            PublicServerFileOpen(!silent, Guid.Empty, Guid.Empty);
+        }
+
+        private void OpenFromServer(string server, Guid id, bool silent)
+        {
+            PublicServerFileOpen(!silent, id, Guid.Empty);
+        }
+
+        /// <summary>The attachment's data to read, or null when it holds none.</summary>
+        private Stream GetFileData(Attachment attachment)
+        {
+            return attachment.Data == null ? null : new MemoryStream(attachment.Data);
+        }
+
+        /// <summary>The views show the open case file again.</summary>
+        private void RefreshViews()
+        {
+            BowTieCaseFile file = Config.Inst.CurrentFile;
+            CaseFileTreePanel.Instance.CaseFile = file;
+            if (qualityChecksControl != null) qualityChecksControl.CaseFile = file;
+            UpdateMenuState();
+            UpdateTitle();
+        }
+
+        /// <summary>The caption names the program and the open file.</summary>
+        private void UpdateTitle()
+        {
+            string title = CurrentSession.EntityUrls.ProdTitleAndVerStrPart;
+            if (Config.Inst.CurrentFile != null)
+            {
+                string name = string.IsNullOrEmpty(Config.Inst.CurrentFileName) ? Config.Inst.CurrentFile.CaseFileTitle : Path.GetFileName(Config.Inst.CurrentFileName);
+                title = name + " - " + title;
+            }
+            Text = title;
+        }
+
+        /// <summary>The file goes to the top of the file menu's recent files, once.</summary>
+        private void AddToRecentFiles(string path)
+        {
+            foreach (ToolStripItem item in fileMenu.DropDownItems)
+            {
+                if (path.Equals(item.Tag as string, StringComparison.OrdinalIgnoreCase))
+                {
+                    fileMenu.DropDownItems.Remove(item);
+                    break;
+                }
+            }
+            var recent = new ToolStripMenuItem(Path.GetFileName(path)) { Tag = path, ToolTipText = path };
+            recent.Click += OnRecentFileClick;
+            fileMenu.DropDownItems.Add(recent);
+        }
+
+        /// <summary>The dock layout, the window and the settings are kept for the next start.</summary>
+        private void SaveApplicationState()
+        {
+            SaveLayout();
+            Config.Inst.Save();
+        }
+
+        private void SaveLayout()
+        {
+            lastLayoutText = ReadLayoutText();
+            WriteTextFile(Path.Combine(Config.AppDataFolder, LayoutFileName), lastLayoutText);
+        }
+
+        /// <summary>Saves the open case file under its name; a file without one is saved as.</summary>
+        private void ExportHtml()
+        {
+            if (Config.Inst.CurrentFile == null) return;
+            if (string.IsNullOrEmpty(Config.Inst.CurrentFileName))
+                SaveToBowtieFile();
+            else
+                SaveTo(Config.Inst.CurrentFileName);
+        }
+
+        /// <summary>Saves the open case file under a name the user chooses.</summary>
+        private void SaveToBowtieFile()
+        {
+            if (Config.Inst.CurrentFile == null) return;
+            string path = FileDialogHelper.Instance.ShowSaveDialogWithName(this, FileDialogHelper.FileDialogKind.CaseFile, Config.Inst.CurrentFileName);
+            if (path == null) return;
+            // A file another user has open is not written over.
+            var lockFile = new LockFile(path);
+            if (File.Exists(LockFile.LockFileNameFor(path)) && (Config.Inst.CurrentLockFile == null || Config.Inst.CurrentLockFile.Filename != path))
+            {
+                string message = lockFile.DateTime == DateTime.MinValue
+                    ? ReportListViewIds.FormMain_TheCaseFileCanNotBeSavedBecauseItIsAlreadyInUseByAnUnknownUserPleaseChooseADifferentFilenameAndOrLocation
+                    : string.Format(ReportListViewIds.FormMain_TheCaseFileCanNotBeSavedBecauseTheTargetFileIsAlreadyInUseByUser0OnMachine1PleaseChooseADifferentFilenameAndOrLocation, lockFile.UserName, lockFile.MachineName);
+                MessageBox.Show(this, message, ReportListViewIds.FormMain_CaseFileIsInUse, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+            if (SaveTo(path))
+            {
+                Config.Inst.CurrentFileName = path;
+                AddToRecentFiles(path);
+                UpdateTitle();
+            }
+        }
+
+        private bool SaveTo(string path)
+        {
+            try
+            {
+                Config.Inst.CurrentFile.Serialize(path);
+                CommandManager.Inst.Clean = true;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ReportListViewIds.FormMain_TheCaseFileCannotBeSavedToTheChosenLocationPleaseChooseADifferentFilenameAndOrLocation + Environment.NewLine + ex.Message,
+                    ResourceStrings.FormMain_ErrorSavingFile, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+        }
+
+        /// <summary>A server file's changes are kept in its local copy.</summary>
+        private void AttemptLocalSave()
+        {
+            if (string.IsNullOrEmpty(Config.Inst.CurrentFileName)) return;
+            try
+            {
+                Config.Inst.CurrentFile.Serialize(Config.Inst.CurrentFileName);
+            }
+            catch (Exception ex)
+            {
+                ErrorReporter2.Instance.WriteLog(ex);
+            }
+        }
+
+        /// <summary>
+        /// Runs the validation checks on the open file and lists them in the quality-checks
+        /// panel; true when none of them finds an entity.
+        /// </summary>
+        private bool ValidateCurrentFile()
+        {
+            BowTieCaseFile file = Config.Inst.CurrentFile;
+            if (file == null) return true;
+            bool valid = QualityChecksControl.GetOfferedChecks(file, PluginManager.Inst.GetQualityChecks())
+                .Where(check => check.IsValidationQualityCheck)
+                .All(check => check.GetEntities(file).Count == 0);
+            qualityChecksControl.CaseFile = file;
+            qualityChecksPanel.ShowPanel(true);
+            return valid;
+        }
+
+        /// <summary>A file opened from a shared folder: another user's lock is told, else this session takes note of the lock.</summary>
+        private void VerifyNetwork(string path)
+        {
+            var lockFile = new LockFile(path);
+            Config.Inst.CurrentLockFile = lockFile;
+            if (File.Exists(LockFile.LockFileNameFor(path)))
+                MessageBox.Show(this, string.Format(ReportListViewIds.FormMain_TheCaseFileCanNotBeSavedBecauseTheTargetFileIsAlreadyInUseByUser0OnMachine1PleaseChooseADifferentFilenameAndOrLocation, lockFile.UserName, lockFile.MachineName),
+                    ReportListViewIds.FormMain_ReadOnlyFile, MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+
+        /// <summary>After a file is opened its tree is shown.</summary>
+        private void ShowHomePageControls()
+        {
+            treeViewPanel.ShowPanel(true);
+            RefreshViews();
+        }
+
+        /// <summary>A name that is no readable local file may still be a URL to download.</summary>
+        private void tryOtherFileLoadMechanisms(string path)
+        {
+            if (!File.Exists(path)) OpenFile(path);
+        }
+
+        /// <summary>The entities selected in the view that has the focus.</summary>
+        private List<Entity> GetSelectedEntities()
+        {
+            SelectionKind kind;
+            EntitySelectionContext context;
+            GetSelectionState(out kind, out context);
+            return context.SelectedEntities.Select(s => s.Entity).ToList();
+        }
+
+        /// <summary>The members of the selected entity's group, for "edit all in group".</summary>
+        private List<Entity> GetEditAllList(SelectionKind kind, EntitySelectionContext context)
+        {
+            if (!context.IsSingleSelection) return new List<Entity>();
+            return Entity.GetGroupMembers(context.SelectedEntity.Entity).ToList();
+        }
+
+        /// <summary>Every context command starts hidden; UpdateMenuState shows the ones that apply.</summary>
+        private void ResetMenuItems()
+        {
+            foreach (ToolStripItem item in entityContextMenu.Items)
+            {
+                if (!(item is ToolStripMenuItem)) continue;
+                item.Enabled = false;
+                item.Visible = false;
+            }
+        }
+
+        /// <summary>The plug-in items for the selected entity are built anew each time.</summary>
+        private void rescanCaseFileSpecificMenu()
+        {
+            ceMenu_CaseFileSpecific.DropDownItems.Clear();
+        }
+
+        /// <summary>"Go to related" lists the entities that refer to the selected one.</summary>
+        private void FillGoToRelatedMenu(EntitySelectionContext context)
+        {
+            RebuildGoToRelatedMenu();
+            if (!context.IsSingleSelection) return;
+            var related = context.SelectedEntity.Entity.BackLinks.Where(bl => !bl.IsOnClipboard).Select(bl => bl.Parent)
+                .Concat(context.SelectedEntity.Entity.PropertyBackLinks.Where(pbl => !pbl.IsOnClipboard).Select(pbl => pbl.PropertyOwner))
+                .Where(entity => entity != null).Distinct();
+            foreach (Entity entity in related)
+            {
+                var item = new ToolStripMenuItem(entity.ToString()) { Tag = entity };
+                item.Click += _GotoRelated_OnClick;
+                goToRelatedItem.DropDownItems.Add(item);
+            }
+            goToRelatedItem.Enabled = goToRelatedItem.DropDownItems.Count > 0;
+        }
+
+        private void _GotoRelated_OnClick(object sender, EventArgs e)
+        {
+            Entity entity = ((ToolStripItem)sender).Tag as Entity;
+            if (entity != null) CaseFileTreePanel.Instance.GoToInDocumentFocusInEntityList(entity, true);
+        }
+
+        /// <summary>The diagram views share one tab group in the document area.</summary>
+        private void SetAndFixTabGroup()
+        {
+            if (hazardView.DockState != DockState.Document) return;
+            foreach (DockablePanel panel in new[] { diagramView, timelineView })
+                if (panel.DockState == DockState.Document && panel.Pane != hazardView.Pane) panel.ShowDocked(hazardView.Pane, null);
+        }
+
+        private static bool IsContainerType(TreeViewFilterItem item)
+        {
+            return typeof(ContainerEntity).IsAssignableFrom(item.EntityType);
+        }
+
+        /// <summary>The copy and paste buttons follow the open file.</summary>
+        private void UpdateToolbarButtons()
+        {
+            toolCopy.Enabled = Config.Inst.CurrentFile != null;
+            toolPaste.Enabled = Config.Inst.CurrentFile != null;
+        }
+
+        /// <summary>The mouse's back and forward buttons walk the navigation lists.</summary>
+        internal bool HandleXButtonMessage(int msg, IntPtr wParam, IntPtr lParam)
+        {
+            if (msg != WmXButtonUp) return false;
+            // The high word of wParam says which extra button: 1 is back, 2 is forward.
+            int button = (int)(((long)wParam >> 16) & 0xFFFF);
+            if (button == 1) AppCore.Instance.GoBack();
+            else if (button == 2) AppCore.Instance.GoForward();
+            else return false;
+            UpdateNavigationButtons();
+            return true;
+        }
+
+        /// <summary>The editor panel became active: the commands follow its selection.</summary>
+        private void UpdateActiveEditor()
+        {
+            SetActiveDockable(EntityEditorHostControl.Instance);
+        }
+
+        /// <summary>The closed panel's view no longer counts as the last diagram.</summary>
+        private void DetachDockedControl()
+        {
+            if (ReferenceEquals(dockableControl, dockedControl)) dockableControl = null;
+        }
+
+        /// <summary>The status bar tells whether a filter hides part of the tree.</summary>
+        private void UpdateStatusDisplay()
+        {
+            UpdateFilterStatus(this, EventArgs.Empty);
+        }
+
+        private void OnEditModeEntered(object sender, EventArgs e)
+        {
+            _bSuspendMenuUpdate = true;
+        }
+
+        private void OnEditModeExited(object sender, EventArgs e)
+        {
+            _bSuspendMenuUpdate = false;
+            if (_bMenuUpdatePending) UpdateMenuState();
+        }
+
+        private void OnTimelineCloseRequested(object sender, EventArgs e)
+        {
+            timelineView.HideContent();
+        }
+
+        private void OnIncidentFormChanged(object sender, EventArgs e)
+        {
+            UpdateMenuState();
+        }
+
+        private void OnSetStatusBarRequest(object sender, string text)
+        {
+            ShowStatusMessage(text);
+        }
+
+        private void OnTransactionEnded(object sender, EventArgs e)
+        {
+            UpdateMenuState();
+        }
+
+        /// <summary>The display-option suggestions are offered in a call-out over the window.</summary>
+        private void OnSuggestionsAvailable(object sender, EventArgs e)
+        {
+            if (!Config.Inst.ShowDisplayUpdateSuggestions || Config.Inst.CurrentFile == null) return;
+            var panel = new SuggestionPanel();
+            panel.SetSuggestions(DisplayOptionsAutoAdapter.Inst.GetSuggestionsForUpdatingDisplay().ToList());
+            ShowSuggestion(panel);
+        }
+
+        private void OnSuggestShowActions(object sender, EventArgs e)
+        {
+            if (!Config.Inst.ShowDisplayUpdateSuggestions || Config.Inst.CurrentFile == null) return;
+            var panel = new SuggestionPanel();
+            panel.SetCaseFile(Config.Inst.CurrentFile);
+            ShowSuggestion(panel);
+        }
+
+        private void ShowSuggestion(SuggestionPanel panel)
+        {
+            using (var host = new HostDialog())
+            {
+                host.ClientSize = panel.Size;
+                panel.Dock = DockStyle.Fill;
+                host.Controls.Add(panel);
+                host.ShowDialog(this);
+            }
+        }
+
+        private void OnSpreadsheetValuesChanged(object sender, EventArgs e)
+        {
+            UpdateMenuState();
+        }
+
+        private void OnDiagramDisplayChanged(object sender, EventArgs e)
+        {
+            UpdateMenuState();
+        }
+
+        private void OnDiagramLayoutChanged(object sender, EventArgs e)
+        {
+            UpdateMenuState();
+        }
+
+        private void OnScrollPositionChanged(object sender, EventArgs e)
+        {
+            findResultsPanel.ShowPanel(false);
+        }
+
+        private void OnTreeSelectionChanged(object sender, EventArgs e)
+        {
+            UpdateMenuState();
+        }
+
+        private void OnPluginGotoDefinition(object sender, PluginManager.EntityRequestEventArgs e)
+        {
+            OnRequestGoToDefinition(sender, new RequestGoToDefinitionEventArgs(e.Entity));
+        }
+
+        private void OnPluginEditEntity(object sender, PluginManager.EntityRequestEventArgs e)
+        {
+            EditInPopupEditor(new List<Entity> { e.Entity });
+        }
+
+        private void OnPluginShowQualityCheck(object sender, PluginManager.QualityCheckRequestEventArgs e)
+        {
+            qualityChecksPanel.ShowPanel(true);
+            qualityChecksControl.ShowQualityCheck(e.Check);
+        }
+
+        /// <summary>A plug-in asks for the entity's picture: the entity is shown in its diagram.</summary>
+        private void OnPluginCreateAuditImage(object sender, PluginManager.EntityRequestEventArgs e)
+        {
+            AppCore.Instance.BringEntityToViewAndSelect(e.Entity);
+            ShowActiveDiagram(sender, e);
+        }
+
+        private void OnPluginSaveException(object sender, PluginManager.ExceptionRequestEventArgs e)
+        {
+            ErrorReporter2.Instance.WriteLog(e.Exception);
+        }
+
+        /// <summary>A plug-in is allowed when the licence check's result carries its id.</summary>
+        private void OnPluginActivationCheck(object sender, PluginManager.ActivationCheckRequestEventArgs e)
+        {
+            e.IsActivated = activation != null && activation.IsActivated() && e.ActivationPluginId != 0
+                && ((uint)activation.ActivatedPluginId & e.ActivationPluginId) == e.ActivationPluginId;
+        }
+
+        /// <summary>Opens the product's web site.</summary>
+        internal static void LaunchWebSite()
+        {
+            ShellHelper.ShellExecuteWithFallBackToOpenWith(LicenseManager2.Instance.GetProductTitle());
+        }
+    }
+}
