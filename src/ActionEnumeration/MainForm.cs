@@ -83,7 +83,7 @@ namespace ActionEnumeration
             // Location is the top-left corner, so shifting by half the size centres the operation
             // node on the origin, which is the circle's centre.
             hazard.Location = new System.Drawing.PointF(-hazard.Width / 2, -hazard.Height / 2);
-            hazard.AddToDocument(doc);
+            hazard.AttachToDocument(doc);
             Shapes.Add(hazard);
 
             Tordaza.BowTieXP.Data.EntityList<Tordaza.BowTieXP.Data.Entity> children = new Tordaza.BowTieXP.Data.EntityList<Tordaza.BowTieXP.Data.Entity>();
@@ -252,7 +252,7 @@ namespace ActionEnumeration
                         }
 
                         nn.Location = new System.Drawing.PointF((float)x - nn.Width / 2, (float)y - nn.Height / 2);
-                        nn.AddToDocument(doc);
+                        nn.AttachToDocument(doc);
                         Shapes.Add(nn);
                         Northwoods.Go.GoLink ll2 = BowTieDiagramBase.CreateLink();
                         ll2.FromPort = hazard.CenterPort;
@@ -281,7 +281,7 @@ namespace ActionEnumeration
                     lastHazardNode.UserTag = hazardNode;
                     lastHazardNode.Location = new System.Drawing.PointF((float)x - lastHazardNode.Width / 2, (float)y - lastHazardNode.Height / 2);
                     lastHazardNode.Caption = hazardNode.Text;
-                    lastHazardNode.AddToDocument(doc);
+                    lastHazardNode.AttachToDocument(doc);
                     Shapes.Add(lastHazardNode);
                 }
             }

@@ -26,10 +26,11 @@ namespace ActionEnumeration
             treeViewPanel.Content = CaseFileTreePanel.Instance;
             editorPanel.Content = EntityEditorHostControl.Instance;
             detailsPanel.Content = EntityTreePanel.Instance;
-            caseOverviewPanel.Content = OverviewPanel.Instance;
+            caseOverviewPanel.Content = GraphPanel.Instance;
             findResultsPanel.Content = TreePanel.Instance;
-            scrapBookPanel.Content = TablePanel.Instance;
-            diagramOverviewPanel.Content = GraphPanel.Instance;
+            scrapBookPanel.Content = UnplacedItemsPad.Instance;
+            diagramOverviewPanel.Content = OverviewPanel.Instance;
+            colorLegendPanel.Content = NotesPanel.Instance;
             relationshipModelPanel.Content = DiagramHost.Instance;
             hazardView.Content = BowTieDiagramView.Instance;
             diagramView.Content = IncidentDiagramEvents.Instance;
@@ -141,7 +142,7 @@ namespace ActionEnumeration
             string title = CurrentSession.EntityUrls.ProdTitleAndVerStrPart;
             if (Config.Inst.CurrentFile != null)
             {
-                string name = string.IsNullOrEmpty(Config.Inst.CurrentFileName) ? Config.Inst.CurrentFile.CaseFileTitle : Path.GetFileName(Config.Inst.CurrentFileName);
+                string name = string.IsNullOrEmpty(Config.Inst.CurrentFileName) ? ReportListViewIds.FormMain_Untitled : Path.GetFileName(Config.Inst.CurrentFileName);
                 title = name + " - " + title;
             }
             Text = title;
@@ -386,15 +387,26 @@ namespace ActionEnumeration
             UpdateFilterStatus(this, EventArgs.Empty);
         }
 
+        /// <summary>While a diagram text is edited in place, the commands follow the editing state.</summary>
         private void OnEditModeEntered(object sender, EventArgs e)
         {
-            _bSuspendMenuUpdate = true;
+            UpdateMenuState();
         }
 
         private void OnEditModeExited(object sender, EventArgs e)
         {
+            UpdateMenuState();
+        }
+
+        /// <summary>The menus are not rebuilt for each change inside a command transaction.</summary>
+        private void OnTransactionBegun(object sender, EventArgs e)
+        {
+            _bSuspendMenuUpdate = true;
+        }
+
+        private void OnBeforeTransactionEnded(object sender, EventArgs e)
+        {
             _bSuspendMenuUpdate = false;
-            if (_bMenuUpdatePending) UpdateMenuState();
         }
 
         private void OnTimelineCloseRequested(object sender, EventArgs e)
@@ -414,7 +426,7 @@ namespace ActionEnumeration
 
         private void OnTransactionEnded(object sender, EventArgs e)
         {
-            UpdateMenuState();
+            if (_bMenuUpdatePending) UpdateMenuState();
         }
 
         /// <summary>The display-option suggestions are offered in a call-out over the window.</summary>
@@ -498,11 +510,13 @@ namespace ActionEnumeration
             ErrorReporter2.Instance.WriteLog(e.Exception);
         }
 
-        /// <summary>A plug-in is allowed when the licence check's result carries its id.</summary>
+        /// <summary>
+        /// A plug-in that needs an activation of its own stays off: the program reads no plug-in
+        /// activation keys, and nothing passes the check without one.
+        /// </summary>
         private void OnPluginActivationCheck(object sender, PluginManager.ActivationCheckRequestEventArgs e)
         {
-            e.IsActivated = activation != null && activation.IsActivated() && e.ActivationPluginId != 0
-                && ((uint)activation.ActivatedPluginId & e.ActivationPluginId) == e.ActivationPluginId;
+            e.IsActivated = false;
         }
 
         /// <summary>Opens the product's web site.</summary>
