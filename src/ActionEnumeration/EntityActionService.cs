@@ -9,7 +9,7 @@ namespace ActionEnumeration
     /// Requests from the editors that the main window carries out: a fill-out report, and the
     /// readable description of an enum value.
     /// </summary>
-    internal static class EntityActionService
+    internal static partial class EntityActionService
     {
         /// <summary>Entities are to be edited.</summary>
         public static event RequestEditEntitiesEventHandler EntityActionRequested;
