@@ -194,13 +194,9 @@ namespace ActionEnumeration
             string path = FileDialogHelper.Instance.ShowSaveDialogWithName(this, FileDialogHelper.FileDialogKind.CaseFile, Config.Inst.CurrentFileName);
             if (path == null) return;
             // A file another user has open is not written over.
-            var lockFile = new LockFile(path);
             if (File.Exists(LockFile.LockFileNameFor(path)) && (Config.Inst.CurrentLockFile == null || Config.Inst.CurrentLockFile.Filename != path))
             {
-                string message = lockFile.DateTime == DateTime.MinValue
-                    ? ReportListViewIds.FormMain_TheCaseFileCanNotBeSavedBecauseItIsAlreadyInUseByAnUnknownUserPleaseChooseADifferentFilenameAndOrLocation
-                    : string.Format(ReportListViewIds.FormMain_TheCaseFileCanNotBeSavedBecauseTheTargetFileIsAlreadyInUseByUser0OnMachine1PleaseChooseADifferentFilenameAndOrLocation, lockFile.UserName, lockFile.MachineName);
-                MessageBox.Show(this, message, ReportListViewIds.FormMain_CaseFileIsInUse, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                ShowSaveCaseFileError(new LockFile(path));
                 return;
             }
             if (SaveTo(path))
@@ -221,8 +217,8 @@ namespace ActionEnumeration
             }
             catch (Exception ex)
             {
-                MessageBox.Show(this, ReportListViewIds.FormMain_TheCaseFileCannotBeSavedToTheChosenLocationPleaseChooseADifferentFilenameAndOrLocation + Environment.NewLine + ex.Message,
-                    ResourceStrings.FormMain_ErrorSavingFile, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                ErrorReporter2.Instance.WriteLog(ex);
+                ShowSaveCaseFileError(null);
                 return false;
             }
         }
@@ -257,14 +253,12 @@ namespace ActionEnumeration
             return valid;
         }
 
-        /// <summary>A file opened from a shared folder: another user's lock is told, else this session takes note of the lock.</summary>
+        /// <summary>A file another user has open is opened all the same, with a warning that saving may fail.</summary>
         private void VerifyNetwork(string path)
         {
             var lockFile = new LockFile(path);
             Config.Inst.CurrentLockFile = lockFile;
-            if (File.Exists(LockFile.LockFileNameFor(path)))
-                MessageBox.Show(this, string.Format(ReportListViewIds.FormMain_TheCaseFileCanNotBeSavedBecauseTheTargetFileIsAlreadyInUseByUser0OnMachine1PleaseChooseADifferentFilenameAndOrLocation, lockFile.UserName, lockFile.MachineName),
-                    ReportListViewIds.FormMain_ReadOnlyFile, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            if (File.Exists(LockFile.LockFileNameFor(path))) ShowOpenLockWarning(lockFile);
         }
 
         /// <summary>After a file is opened its tree is shown.</summary>
@@ -517,6 +511,73 @@ namespace ActionEnumeration
         private void OnPluginActivationCheck(object sender, PluginManager.ActivationCheckRequestEventArgs e)
         {
             e.IsActivated = false;
+        }
+
+        /// <summary>
+        /// The case-file commands the window's code names but that had no menu item: new, open,
+        /// save, save as, import, exit; the case-file and program settings, about; the diagram
+        /// layout commands. The window's closing and resizing go through their handlers.
+        /// </summary>
+        private void JoinCommands()
+        {
+            ToolStripItem[] caseFileCommands =
+            {
+                Command("&New", Keys.Control | Keys.N, OnNewFileClick),
+                Command("&Open...", Keys.Control | Keys.O, OnOpenClick),
+                Command("&Save", Keys.Control | Keys.S, OnFocusButtonClick),
+                Command("Save &as...", Keys.None, OnRunPrimaryAction),
+                Command("&Import from case file...", Keys.None, OnOpenFileClick),
+                new ToolStripSeparator(),
+            };
+            for (int i = 0; i < caseFileCommands.Length; i++) fileMenu.DropDownItems.Insert(i, caseFileCommands[i]);
+            fileMenu.DropDownItems.Add(new ToolStripSeparator());
+            fileMenu.DropDownItems.Add(Command("E&xit", Keys.None, OnExitClick));
+            settingsMenu.DropDownItems.AddRange(new ToolStripItem[]
+            {
+                Command("&Terms...", Keys.None, ShowAboutDialog),
+                Command("&Null values...", Keys.None, ShowSettingsDialog2),
+                Command("&Colours...", Keys.None, ShowDialogAndRefresh),
+                Command("Tool-&tips...", Keys.None, ShowToolTipsDialog),
+                Command("&Report settings...", Keys.None, ShowReportSettings),
+                new ToolStripSeparator(),
+                Command("&Options...", Keys.None, ShowSettingsDialog),
+            });
+            diagramMenu.DropDownItems.AddRange(new ToolStripItem[]
+            {
+                Command("Refresh layout", Keys.None, RefreshDockableControl),
+                Command("Reload layout", Keys.None, ActivateDockableControl),
+                Command("Rebuild layout", Keys.None, ResetDockableControl),
+                Command("Show diagram", Keys.None, ShowActiveDiagram),
+            });
+            helpMenu.DropDownItems.Add(Command("&About...", Keys.None, OnAboutClick));
+            Closing += HandleFormClosing;
+            Resize += HandleResize;
+        }
+
+        private static ToolStripMenuItem Command(string text, Keys keys, EventHandler handler)
+        {
+            var item = new ToolStripMenuItem(text) { ShortcutKeys = keys };
+            item.Click += handler;
+            return item;
+        }
+
+        /// <summary>A new, empty case file becomes the open one, once the open one is saved or discarded.</summary>
+        private void OnNewFileClick(object sender, EventArgs e)
+        {
+            if (!FileAsk(PromptReason.CreateNewFile, false)) return;
+            Config.Inst.CurrentFileName = null;
+            // A fresh file each time: Config.Inst.EmptyCaseFile keeps one instance, edits and all.
+            Config.Inst.CurrentFile = new BowTieCaseFile();
+            CommandManager.Inst.Clear();
+        }
+
+        /// <summary>Opens a case file chosen in the file dialog, as a recent file is opened.</summary>
+        private void OnOpenClick(object sender, EventArgs e)
+        {
+            string path = FileDialogHelper.Instance.ShowOpenDialog(this, FileDialogHelper.FileDialogKind.CaseFile);
+            if (path == null) return;
+            OnRecentFileClick(new ToolStripMenuItem { Tag = path }, e);
+            if (path == Config.Inst.CurrentFileName) AddToRecentFiles(path);
         }
 
         /// <summary>Opens the product's web site.</summary>

@@ -25,6 +25,7 @@ namespace ActionEnumeration
             // With no file open, undo and redo are off and the server buttons hidden.
             UpdateUndoRedoMenus(null, null);
             UpdateServerControls();
+            JoinCommands();
         }
 
         /// <summary>
