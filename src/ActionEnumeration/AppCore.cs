@@ -119,6 +119,8 @@ namespace ActionEnumeration
         /// <summary>The case-file tree is rebuilt with the new grouping.</summary>
         private static void RefreshTree()
         {
+            // The tree is built when its case file is set; the same file set again is ignored.
+            CaseFileTreePanel.Instance.CaseFile = null;
             CaseFileTreePanel.Instance.CaseFile = Config.Inst.CurrentFile;
         }
     }

@@ -45,6 +45,7 @@ namespace ActionEnumeration
             foreach (DockablePanel panel in DockItems)
                 if (panel.Content is IBowTieDockableControl) panelList.Add((IBowTieDockableControl)panel.Content);
             dockPanel.ActiveContentChanged += OnDockableActivated;
+            UpdateEvents.Instance.UpgradeFailed += HandleUpgradeFailed;
             Config.Inst.CurrentFileChanged += OnCurrentFileChanged;
         }
 
@@ -290,15 +291,11 @@ namespace ActionEnumeration
             return Entity.GetGroupMembers(context.SelectedEntity.Entity).ToList();
         }
 
-        /// <summary>Every context command starts hidden; UpdateMenuState shows the ones that apply.</summary>
+        /// <summary>Every context command starts disabled; UpdateMenuState enables the ones that apply.</summary>
         private void ResetMenuItems()
         {
             foreach (ToolStripItem item in entityContextMenu.Items)
-            {
-                if (!(item is ToolStripMenuItem)) continue;
-                item.Enabled = false;
-                item.Visible = false;
-            }
+                if (item is ToolStripMenuItem) item.Enabled = false;
         }
 
         /// <summary>The plug-in items for the selected entity are built anew each time.</summary>
