@@ -39,7 +39,8 @@ namespace ActionEnumeration
             soobMatrixPanel.Content = BowTieTreeControl.Instance;
             spreadSheetPanel.Content = SpreadsheetPanel.Instance;
             qualityChecksControl = new QualityChecksControl { Dock = DockStyle.Fill };
-            qualityChecksPanel.Controls.Add(qualityChecksControl);
+            // Set as the panel's content: a panel without content is hidden when the panels sync.
+            qualityChecksPanel.Content = qualityChecksControl;
             qualityChecksControl.GoToDefinitionRequested += OnRequestGoToDefinition;
             qualityChecksControl.CaseFile = Config.Inst.CurrentFile;
             foreach (DockablePanel panel in DockItems)
@@ -47,6 +48,25 @@ namespace ActionEnumeration
             dockPanel.ActiveContentChanged += OnDockableActivated;
             UpdateEvents.Instance.UpgradeFailed += HandleUpgradeFailed;
             Config.Inst.CurrentFileChanged += OnCurrentFileChanged;
+            Config.Inst.CurrentFileChanged += WatchRiskMatrices;
+            Application.AddMessageFilter(viewState);
+        }
+
+        private BowTieCaseFile riskMatricesFile;
+
+        /// <summary>The risk-matrix menu items follow the names of the open file's matrices.</summary>
+        private void WatchRiskMatrices(object sender, EventArgs e)
+        {
+            foreach (RiskMatrixData matrix in RiskMatrices(riskMatricesFile)) matrix.MatrixChanged -= OnRiskMatrixChanged;
+            riskMatricesFile = Config.Inst.CurrentFile;
+            foreach (RiskMatrixData matrix in RiskMatrices(riskMatricesFile)) matrix.MatrixChanged += OnRiskMatrixChanged;
+            UpdateRiskMatrixLabels();
+        }
+
+        private static RiskMatrixData[] RiskMatrices(BowTieCaseFile file)
+        {
+            if (file == null) return new RiskMatrixData[0];
+            return new[] { file.RiskMatrix1, file.RiskMatrix2, file.RiskMatrix3, file.RiskMatrix4, file.RiskMatrix5, file.RiskMatrix6, file.RiskMatrix7, file.RiskMatrix8 };
         }
 
         /// <summary>Drags out of and drops onto the view go through the shared drag handler.</summary>
@@ -70,6 +90,8 @@ namespace ActionEnumeration
             }
             UpdateMenuState();
             UpdateNavigationButtons();
+            // A selection made in a tree or list brings its hazard or incident diagram forward.
+            if (sender is IEntitySelector) UpdateDiagramSelection(((IEntitySelector)sender).GetCurrentSelectionContext(), false);
         }
 
         /// <summary>A SOOB value is edited in the pop-up editor.</summary>
@@ -547,7 +569,9 @@ namespace ActionEnumeration
                 Command("Show diagram", Keys.None, ShowActiveDiagram),
             });
             helpMenu.DropDownItems.Add(Command("&About...", Keys.None, OnAboutClick));
-            Closing += HandleFormClosing;
+            reportsMenuItem.DropDownItems.Add(Command("Report on the selection", Keys.None, GenerateSelectedReport));
+            // The exit command asks and saves itself before it ends the program.
+            FormClosing += (sender, e) => { if (e.CloseReason != CloseReason.ApplicationExitCall) HandleFormClosing(sender, e); };
             Resize += HandleResize;
         }
 

@@ -107,6 +107,7 @@ namespace ActionEnumeration
         private void OnMenuOpening(object sender, EventArgs e)
         {
             UpdateMenuState();
+            RefreshEditMenuSeparators();
         }
 
         /// <summary>
