@@ -8,6 +8,7 @@ using SpreadsheetGear;
 using System.Net.Security;
 using System.Runtime.CompilerServices;
 using Tordaza.BowTieXP.Data.Plugins;
+using ICustomEditorControl = Tordaza.BowTieXP.Data.Plugins.ICustomEditorControl;
 
 namespace ActionEnumeration {
 	internal sealed class CustomEditorHelper {

@@ -10,7 +10,6 @@ namespace ActionEnumeration {
     using Northwoods.Go;
     using Tordaza.BowTieXP;
     using Result = System.Windows.Forms.DialogResult;
-    using ExcX = Tordaza.BowTieXP.Exceptions;
     using Tordaza.BowTieXP.Controls;
     using Tordaza.BowTieXP.Data;
     

@@ -8,7 +8,6 @@ using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
 using Northwoods.Go;
 using SpreadsheetGear;
-using XTables = Tordaza.BowTieXP.Data.Incidents.Tables;
 
 namespace ActionEnumeration
 {

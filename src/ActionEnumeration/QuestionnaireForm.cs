@@ -74,12 +74,12 @@ namespace ActionEnumeration
                             selectedEntities.Add(hazard);
                 }
                 
-                bowTieView.c16728e2941f4c576c9818a8bca49bd1f<BowTieGroup>(hazards.ToArray());
+                bowTieView.AddButtons<BowTieGroup>(hazards.ToArray());
                 
                 if(selectedEntities.Any())
                 {
-                    bowTieView.c915d9d8f2b429efbf992b9505cd2aeab();
-                    bowTieView.c4402dd6f0b02987367c0cae1d18d894d(selectedEntities);
+                    bowTieView.ClearSelection();
+                    bowTieView.SelectEntities(selectedEntities);
                 }
             }
         }
@@ -176,7 +176,7 @@ namespace ActionEnumeration
                 if (!ShowCriteria)
                     return new Hazard[] { };
 
-                List<Hazard> hazards= bowTieView.c8a129a8e8a11b1460ae7415f9719628f<Hazard>();
+                List<Hazard> hazards= bowTieView.Selected<Hazard>();
                 lastSelectedHazardGuids = hazards.Select(hazard => hazard.Guid).ToList();
                 return hazards;
             }

@@ -28,7 +28,7 @@ namespace Tordaza.BowTieXP.Controls
         /// </summary>
         private void InitializeComponent()
         {
-            this.locDateTimePicker1 = new BowTieReports.DateTimeOffsetPicker();
+            this.locDateTimePicker1 = new ActionEnumeration.DateTimeOffsetPicker();
             this.SuspendLayout();
             // 
             // locDateTimePicker1
@@ -53,6 +53,6 @@ namespace Tordaza.BowTieXP.Controls
 
         #endregion
 
-        private BowTieReports.DateTimeOffsetPicker locDateTimePicker1;
+        private ActionEnumeration.DateTimeOffsetPicker locDateTimePicker1;
     }
 }
