@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Plugins;
+using ICustomEditorControl = Tordaza.BowTieXP.Data.Plugins.ICustomEditorControl;
 using Tordaza.Windows.Forms;
 using Tordaza.BowTieXP.Data.UI;
 

@@ -6,6 +6,7 @@ using System.Linq;
 
 using Tordaza.BowTieXP.Data;
 using Tordaza.Windows.Forms;
+using Tordaza.BowTieXP.Properties;
 
 namespace ActionEnumeration
 {

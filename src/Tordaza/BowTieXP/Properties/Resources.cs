@@ -1,16 +1,44 @@
-using System.Drawing;
-
 namespace Tordaza.BowTieXP.Properties
 {
     /// <summary>
-    /// The program's resource texts and images. The key names give the texts ({n} marks the n-th argument the
-    /// caller formats in); images are drawn in code.
+    /// The program's resource texts. The key names give the texts; the xlbl_ keys are the names of the entity
+    /// properties they stand for, the svg keys the names of the SVG images (drawn by DpiTools.ImageFromSvg).
     /// </summary>
-    internal partial class Resources
+    internal class Resources
     {
+        internal static string BowTieListViewSettingsSection { get { return "BowTieListView"; } }
         internal static string ExceptionAssertNull { get { return "Value must not be null"; } }
+        internal static string Hazard_Title { get { return "Hazard"; } }
+        internal static string Statusbar_Add { get { return "Add "; } }
         internal static string TermHazard { get { return "Hazard"; } }
         internal static string TermParent { get { return "Parent"; } }
         internal static string TermTopEvent { get { return "Top event"; } }
+        internal static string _term_escalation_factor { get { return "Escalation factor"; } }
+        internal static string _term_supporting_documents { get { return "Supporting documents"; } }
+        internal static string _xlbl_EffectivenesRating { get { return "Effectiveness"; } }
+        internal static string _xlbl_Verification { get { return "Verification"; } }
+        internal static string _xlbl_code { get { return "Code"; } }
+        internal static string _xlbl_name { get { return "Name"; } }
+        internal static string item_delete { get { return "item_delete"; } }
+        internal static string item_select { get { return "item_select"; } }
+        internal static string @lock { get { return "lock"; } }
+        internal static string plus { get { return "plus"; } }
+        internal static string term_consequences { get { return "Consequences"; } }
+        internal static string term_description { get { return "Description"; } }
+        internal static string term_threat { get { return "Threats"; } }
+        internal static string xLbl_BowTieX_Accountable { get { return "Accountable"; } }
+        internal static string xlbl_BowTieX_Category { get { return "Category"; } }
+        internal static string xlbl_EventSecurity_ControlType { get { return "ControlType"; } }
+        internal static string xlbl_EventSecurity_Criticality { get { return "Criticality"; } }
+    }
+}
+
+namespace ActionEnumeration.Properties
+{
+    /// <summary>
+    /// The same resource texts, under the name the ActionEnumeration files use (Properties.Resources).
+    /// </summary>
+    internal sealed class Resources : Tordaza.BowTieXP.Properties.Resources
+    {
     }
 }
