@@ -692,7 +692,7 @@ namespace ActionEnumeration
 
             Entity wFirst = selectedEntities[0];
 
-            string wMessage = caseFile.ToTerm(string.Format(UiText.AttachmentCollectionEditorControl_AreYouSureYouWantToDeleteAttachment, wFirst.GetShortenedText()));
+            string wMessage = caseFile.ToTerm(string.Format(UiText.AttachmentCollectionEditorControl_AreYouSureYouWantToDeleteAttachment, wFirst.GetShortenedText(100, true)));
 
             string caption = caseFile.ToTerm(UiText.AttachmentCollectionEditorControl_DeleteAttachmentSl);
             // The caption without its trailing period becomes the undo description for a single

@@ -729,7 +729,7 @@ namespace ActionEnumeration
 
             // Cases, if one entity is a stub/insert/delete and the other isn't
             if (x.GetType() == y.GetType() &&
-                BowTieCaseFile.HasNullValue(x) && BowTieCaseFile.HasNullValue(y) &&
+                BowTieCaseFile.HasNullValue(x.GetType()) && BowTieCaseFile.HasNullValue(y.GetType()) &&
                 x.IsNullValue && y.IsNullValue)
             {
                 return true;

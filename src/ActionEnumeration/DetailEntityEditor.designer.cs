@@ -190,6 +190,7 @@ namespace ActionEnumeration
 
         #region generated form
 
+        private System.ComponentModel.IContainer components = null;
         private Tordaza.BowTieXP.Controls.TxtEdit detailsEdit;
         private Tordaza.BowTieXP.Controls.TxtEdit notesEdit;
         private Tordaza.BowTieXP.Controls.TxtEdit mainTextEdit;

@@ -222,7 +222,7 @@ namespace ActionEnumeration
 				listViewTerms.Items.Add(i);
 
 				// Sorts by the original term in column 0.
-				listViewTerms.Sort(0, SortOrder.Ascending, true);
+				listViewTerms.Sort(0, System.Windows.Forms.SortOrder.Ascending, true);
 			}
 
 			listViewTerms.EndUpdate();

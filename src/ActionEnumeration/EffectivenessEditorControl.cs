@@ -909,7 +909,7 @@ namespace ActionEnumeration
             // clvColumnHeader1
             // 
             clvColumnHeader1.BackColor = SystemColors.Control;
-            clvColumnHeader1.DefaultSortOrder = SortOrder.None;
+            clvColumnHeader1.DefaultSortOrder = System.Windows.Forms.SortOrder.None;
             clvColumnHeader1.MinimumWidth = 100;
             clvColumnHeader1.SortDataType = SortDataType.String;
             clvColumnHeader1.Tag = null;
@@ -919,7 +919,7 @@ namespace ActionEnumeration
             // clvColumnHeader2
             // 
             clvColumnHeader2.BackColor = SystemColors.Control;
-            clvColumnHeader2.DefaultSortOrder = SortOrder.None;
+            clvColumnHeader2.DefaultSortOrder = System.Windows.Forms.SortOrder.None;
             clvColumnHeader2.DisplayIndex = 1;
             clvColumnHeader2.SortDataType = SortDataType.String;
             clvColumnHeader2.Tag = null;

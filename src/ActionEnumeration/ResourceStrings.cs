@@ -8,7 +8,7 @@ namespace ActionEnumeration
 {
 [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
 [DebuggerNonUserCode]
-internal sealed class ResourceStrings
+internal sealed partial class ResourceStrings
 {
 	private static ResourceManager resourceMan;
 
