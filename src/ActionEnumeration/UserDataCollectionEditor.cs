@@ -835,6 +835,12 @@ namespace ActionEnumeration {
     }
 
     /// <summary>
+    /// If the editor is opened, its value is committed and it is closed.</summary>
+    public void EndEdit() {
+      if (this.isEditing) this.CommitEdit(this.editBox);
+    }
+
+    /// <summary>
     /// Helper to shut down the editbox.</summary>
     private void EndEdit(System.Windows.Forms.TextBox textBox) {
       // The handlers are detached before hiding and disposing the box. The focus change caused by
