@@ -24,7 +24,7 @@ namespace ActionEnumeration
             }
             // Mixed entity types throw, since the property and link comparison below reads
             // everything from the first entity's type.
-            if (!Tordaza.BowTieXP.Data.Entity.AreOfSameEntityType(entities)) throw new System.ArgumentException(ResourceStrings.ce431d0c3583508387d6923350548bb6f(245909));
+            if (!Tordaza.BowTieXP.Data.Entity.AreOfSameEntityType(entities)) throw new System.ArgumentException(StringTable.GetResourceString(245909));
             Tordaza.BowTieXP.Data.Entity first = entities[0];
             Tordaza.BowTieXP.Data.EntityPropertyInfo[] editableProperties = Tordaza.BowTieXP.Data.Entity.GetEditableEntityPropertyInfosForType(first.GetType());
             Tordaza.BowTieXP.Data.EntityPropertyInfo[] commonProperties = Tordaza.BowTieXP.Data.Entity.GetCommonEntityPropertyValues(entities);
@@ -41,7 +41,7 @@ namespace ActionEnumeration
                         continue;
                     }
 
-                    if (name.EndsWith(ResourceStrings.ce431d0c3583508387d6923350548bb6f(246053)))
+                    if (name.EndsWith(StringTable.GetResourceString(246053)))
                     {
                         continue;
                     }
@@ -92,7 +92,7 @@ namespace ActionEnumeration
             if (first is Tordaza.BowTieXP.Data.BowTieControl)
             {
                 System.Collections.Generic.IEnumerable<Tordaza.BowTieXP.Data.BowTieControl> controls = entities.Cast<Tordaza.BowTieXP.Data.BowTieControl>();
-                if (Tordaza.BowTieXP.Data.BowTieControl.HaveDiffsInPerformanceData(controls)) differingProperties.Add(ResourceStrings.ce431d0c3583508387d6923350548bb6f(245490));
+                if (Tordaza.BowTieXP.Data.BowTieControl.HaveDiffsInPerformanceData(controls)) differingProperties.Add(StringTable.GetResourceString(245490));
             }
         }
     }

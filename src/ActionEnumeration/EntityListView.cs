@@ -69,7 +69,7 @@ namespace ActionEnumeration
 			Entity e = (Entity)Activator.CreateInstance(m_entityType, doc);
 
 			var columnHeader = columnHeaderBuilder == null
-				? e.CreateColumnHeaders()
+				? ListItemHelper.ToColumnHeaders(e.CreateColumnHeaders())
 				: columnHeaderBuilder(e);
 
 			listView.Columns.Clear();
@@ -123,7 +123,7 @@ namespace ActionEnumeration
 				return;
 
 			foreach (Entity e in m_entities) {
-				var item = itemBuilder == null ? e.CreateListViewItem() : itemBuilder(e);
+				var item = itemBuilder == null ? ListItemHelper.ToClvItem(e.CreateListViewItem()) : itemBuilder(e);
 				ClvListView.ReplaceText(item, UiText.NoValueAssigned, "");
 
 				// Using the same index for both states keeps the icon unchanged when an item is

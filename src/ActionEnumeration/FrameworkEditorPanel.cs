@@ -36,7 +36,7 @@ namespace ActionEnumeration {
 
         private void InitializeEditor() {
             RegisterControls();
-            EditorBinder.Bind(this);
+            EditorRegistry.Register(this);
         }
 
         protected override void OnLoad(EventArgs e) {

@@ -272,7 +272,7 @@ namespace ActionEnumeration {
                     if (itemType == typeof(Tordaza.BowTieXP.Data.Question)) {
                         candidates = Tordaza.BowTieXP.Data.Question.GetAllQuestionsForLinking(sourceEntities[0], FindAudit());
                     } else {
-                        candidates = linkedCollection.Owner.OwningBowTieCaseFile.GetAllEntitiesForLinking(itemType);
+                        candidates = System.Array.AsReadOnly(linkedCollection.Owner.OwningBowTieCaseFile.GetAllEntitiesForLinking(itemType));
                     }
                     items = CreateTreeItems(candidates);
                 } else {
@@ -288,7 +288,7 @@ namespace ActionEnumeration {
                     if (systemGroup == null) throw new System.ApplicationException("unable to assign part");
                     candidates = new System.Collections.ObjectModel.ReadOnlyCollection<Tordaza.BowTieXP.Data.Entity>(((Tordaza.BowTieXP.Data.BowTieSystemGroup)systemGroup).Parts.Cast<Tordaza.BowTieXP.Data.Entity>().ToList());
                 } else {
-                    candidates = linkedCollection.Owner.OwningBowTieCaseFile.GetAllEntitiesForLinking(itemType);
+                    candidates = System.Array.AsReadOnly(linkedCollection.Owner.OwningBowTieCaseFile.GetAllEntitiesForLinking(itemType));
                 }
                 items = CreateFlatItems(candidates);
             }
