@@ -6,7 +6,6 @@ using System.Linq;
 
 using Tordaza.BowTieXP.Data;
 using Tordaza.Windows.Forms;
-using Tordaza.BowTieXP.Properties;
 
 namespace ActionEnumeration
 {

@@ -13,6 +13,11 @@ namespace Tordaza.BowTieXP.Properties
         internal static string TermHazard { get { return "Hazard"; } }
         internal static string TermParent { get { return "Parent"; } }
         internal static string TermTopEvent { get { return "Top event"; } }
+        // Named by a hash: the texts follow from their one use (a section title and its heading, a separator
+        // after a label).
+        internal static string _05bda2d09c3e49afae26d43bddfb0c30 { get { return "Unplaced barriers"; } }
+        internal static string _5c6de66a1f0f41c7a2dbbfc74c1602be { get { return "Unplaced barriers"; } }
+        internal static string _60bb5609f16b47ea9ec34da03aa57ed8 { get { return ": "; } }
         internal static string _term_escalation_factor { get { return "Escalation factor"; } }
         internal static string _term_supporting_documents { get { return "Supporting documents"; } }
         internal static string _xlbl_EffectivenesRating { get { return "Effectiveness"; } }
@@ -37,6 +42,16 @@ namespace ActionEnumeration.Properties
 {
     /// <summary>
     /// The same resource texts, under the name the ActionEnumeration files use (Properties.Resources).
+    /// </summary>
+    internal sealed class Resources : Tordaza.BowTieXP.Properties.Resources
+    {
+    }
+}
+
+namespace ActionEnumeration
+{
+    /// <summary>
+    /// The same resource texts, for the ActionEnumeration files that name the class without its namespace.
     /// </summary>
     internal sealed class Resources : Tordaza.BowTieXP.Properties.Resources
     {
