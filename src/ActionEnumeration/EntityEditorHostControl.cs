@@ -790,12 +790,8 @@ namespace ActionEnumeration
             foreach (Entity entity in _Editor.CurrentSelectedEntities)
             {
                 ValidationError[] errors;
-                // A single entity is validated against the current list. A multiple selection is
-                // validated without list context.
-                if (_Editor.CurrentSelectedEntities.Count == 1)
-                    errors = entity.Validate(_Editor.List);
-                else
-                    errors = entity.Validate();
+                // Entities validate themselves; no check of theirs takes the list they are in.
+                errors = entity.Validate();
                 errorLists.Add(errors);
             }
             ValidationError[] mergedErrors = ValidationError.Merge(errorLists);
