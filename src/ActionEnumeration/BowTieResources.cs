@@ -5,7 +5,7 @@ namespace ActionEnumeration
     /// the n-th argument the caller formats in. The *_Accountable/_Responsible/SignOff*/ActionParty keys are the
     /// names of the entity properties they stand for.
     /// </summary>
-    internal static class BowTieResources
+    internal static partial class BowTieResources
     {
         internal static string Action_ActionParty { get { return "ActionParty"; } }
         internal static string Activity_Responsible { get { return "Responsible"; } }
