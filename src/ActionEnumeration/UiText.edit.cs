@@ -6,7 +6,7 @@ namespace ActionEnumeration
     /// </summary>
     internal sealed partial class UiText
     {
-        internal static string IncidentEventEditor_Caption { get { return "Text"; } }
+        internal static string IncidentEventEditor_Caption { get { return "Name"; } }
         internal static string IncidentEventEditor_Description { get { return "Description"; } }
         internal static string IncidentLevelResults_Shared_Consequence { get { return "Consequence"; } }
         internal static string IncidentLevelResults_Shared_Event { get { return "Event"; } }
