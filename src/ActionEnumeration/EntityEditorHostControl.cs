@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Plugins;
+using ICustomEditorControl = Tordaza.BowTieXP.Data.Plugins.ICustomEditorControl;
 using Tordaza.Windows.Forms;
 using Tordaza.BowTieXP.Data.UI;
 
@@ -789,12 +790,8 @@ namespace ActionEnumeration
             foreach (Entity entity in _Editor.CurrentSelectedEntities)
             {
                 ValidationError[] errors;
-                // A single entity is validated against the current list. A multiple selection is
-                // validated without list context.
-                if (_Editor.CurrentSelectedEntities.Count == 1)
-                    errors = entity.Validate(_Editor.List);
-                else
-                    errors = entity.Validate();
+                // Entities validate themselves; no check of theirs takes the list they are in.
+                errors = entity.Validate();
                 errorLists.Add(errors);
             }
             ValidationError[] mergedErrors = ValidationError.Merge(errorLists);
