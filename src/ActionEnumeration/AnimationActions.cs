@@ -32,7 +32,7 @@ namespace ActionEnumeration
         public override void Advance()
         {
             // Runs on every Advance call, with no IsFinished check.
-            owner.ExecuteCommand();
+            owner.FitToContent();
         }
     }
 }

@@ -366,6 +366,16 @@ namespace ActionEnumeration
                 form.FitToContent();
             }
         }
+
+        /// <summary>
+        /// Lays the host's diagram out again after its items were expanded or collapsed, and fits
+        /// the view to it (animated while animations are on).
+        /// </summary>
+        public void Apply(Northwoods.Go.GoView view)
+        {
+            Host.RefreshLayout();
+            AnimateRescale(view);
+        }
         #endregion
 
         #region IDisposable Members

@@ -275,7 +275,7 @@ namespace ActionEnumeration
             // scrolls to it.
             if (element is GraphableEntity)
                 ((GraphableEntity)element).ExpandParents();
-            base.RevealEntity(element, element.ParentCollection);
+            base.RevealEntity(element);
         }
 
         #endregion

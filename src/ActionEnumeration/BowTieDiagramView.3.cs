@@ -20,7 +20,7 @@ namespace ActionEnumeration
             if (aGoObject is ActionShape myActionShape)
             {
                 var ent = myActionShape.Entity.Parent;
-                var entParent = EntityLookup.FindDiagramItem(ent, ent.ParentCollection);
+                var entParent = Presenter.HitTest(ent, ent.ParentCollection);
                 return entParent == null || IsExcludedObject(entParent);
             }
             return false;
@@ -290,7 +290,7 @@ namespace ActionEnumeration
             string aVisBarrGrouping = "";
             if (CanEdit
                  && ActiveBowTieCaseFile != null
-                 && ActiveBowTieCaseFile.DisplayOptions.VisualBarrierGrouping != VbGroupEnum.None)
+                 && ActiveBowTieCaseFile.DisplayOptions.VisualBarrierGrouping != DiagramDisplayOptions.VisualBarrierGroupingMode.Off)
             {
                 var a = ActiveBowTieCaseFile;
                 aVisBarrGrouping = a.ToTerm(DiagramStrings.BowTieDiagramControl_BowTieControlSGroupingIsOn);

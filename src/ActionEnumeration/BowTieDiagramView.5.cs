@@ -256,7 +256,7 @@ namespace ActionEnumeration
 
 		private void ApplyFillOutSelection(bool raiseEvents) {
 			AuditFilter auditFilter = FilterRegistry.Instance.AuditFilter;
-			var array = auditFilter.FillOuts.Select(ca => ca.Id).ToArray<Guid>();
+			var array = auditFilter.FillOuts.Select(ca => ca.Guid).ToArray<Guid>();
 			fillOutTree.SetCheckedIds(array, raiseEvents, true, false);
 		}
 
@@ -303,7 +303,7 @@ namespace ActionEnumeration
 					enumerable = enumerable2;
 				}
 				// The date filter runs last, on fill-outs already narrowed by org unit.
-				enumerable = this.FilterByDate(enumerable, this.dateRange.StartDate, this.dateRange.EndDate, this.dateRange.ShowMostRecentOnly);
+				enumerable = FilterByDate(enumerable, this.dateRange.StartDate, this.dateRange.EndDate, this.dateRange.ShowMostRecentOnly);
 				auditFilter.SetEntityContext(enumerable);
 				this.isInitialized = false;
 				Console.WriteLine(string.Format(StringTable.GetResourceString(247338), this.hasQuestionMatch));

@@ -74,14 +74,14 @@ namespace ActionEnumeration
 				connectorStyle.CaptureState();
 			}
 
-			List<TreeNode2<OrgUnit>> data = TreeNode2<OrgUnit>.BuildNestedTree<OrgUnit>(orgUnits, x => x.Name, x => x.OrgUnits);
+			List<TreeNode2<OrgUnit>> data = TreeNode2<OrgUnit>.BuildNestedTree<OrgUnit>(orgUnits, x => x.Text, x => x.OrgUnits);
 			connectorStyle.LoadNodes(data);
 		}
 
 		private void SelectOrgUnitIds()
 		{
 			List<OrgUnit> orgUnits = GetOrgUnits(hazard);
-			connectorStyle.ApplyHighlight(orgUnits.Select(x => x.Id));
+			connectorStyle.ApplyHighlight(orgUnits.Select(x => x.Guid));
 		}
 
 		/// <summary>
@@ -98,7 +98,7 @@ namespace ActionEnumeration
 				return fillOuts.Where(f => f.Date >= fromUtc && f.Date <= toUtc);
 			}
 
-			ILookup<Questionnaire, FillOut> byQuestionnaire = fillOuts.ToLookup(f => f.Questionnaire);
+			ILookup<Questionnaire, FillOut> byQuestionnaire = fillOuts.ToLookup(f => f.GetNearestParent<Questionnaire>());
 			var latest = new List<FillOut>();
 			foreach (IGrouping<Questionnaire, FillOut> group in byQuestionnaire)
 			{
@@ -121,16 +121,16 @@ namespace ActionEnumeration
 				if (from == DateTime.MinValue && to == DateTime.MaxValue)
 					return diagrams;
 				if (from != DateTime.MinValue && to == DateTime.MaxValue)
-					return diagrams.Where(d => d.Incident.Date >= fromUtc);
+					return diagrams.Where(d => d.Incident.DateAndTime >= fromUtc);
 				if (from == DateTime.MinValue && to != DateTime.MaxValue)
-					return diagrams.Where(d => d.Incident.Date <= toUtc);
-				return diagrams.Where(d => d.Incident.Date >= fromUtc && d.Incident.Date <= toUtc);
+					return diagrams.Where(d => d.Incident.DateAndTime <= toUtc);
+				return diagrams.Where(d => d.Incident.DateAndTime >= fromUtc && d.Incident.DateAndTime <= toUtc);
 			}
 
 			// With latestOnly the range is ignored. Per org unit only the newest incident is kept,
 			// together with all of its diagrams.
 			ILookup<Entity, IncidentDiagram> byIncident = diagrams.ToLookup<IncidentDiagram, Entity>(d => d.Incident);
-			IOrderedEnumerable<Incident> incidents = diagrams.Select(d => d.Incident).Distinct().OrderByDescending(i => i.Date);
+			IOrderedEnumerable<Incident> incidents = diagrams.Select(d => d.Incident).Distinct().OrderByDescending(i => i.DateAndTime);
 			var result = new List<IncidentDiagram>();
 			// ToLookup keeps the newest-first order inside each group, so First() is the latest
 			// incident of that org unit.
@@ -210,7 +210,7 @@ namespace ActionEnumeration
 			{
 				if (obj is DiagramItem item)
 				{
-					RevealEntity(item);
+					RevealEntity(item.Entity);
 					break;
 				}
 			}

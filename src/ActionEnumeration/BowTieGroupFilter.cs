@@ -4,8 +4,6 @@ using Northwoods.Go;
 using Tordaza;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
-using Tracing = Tordaza.Cor.Tracing;
-using Utils = Tordaza.Cor.Utils;
 
 namespace ActionEnumeration
 {

@@ -5,7 +5,7 @@ namespace ActionEnumeration {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal sealed class DiagramStrings {
+    internal sealed partial class DiagramStrings {
         
         /// <summary>
         /// Manager shared by every property of this class. It stays null until the ResourceManager

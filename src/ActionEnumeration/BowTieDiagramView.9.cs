@@ -1,0 +1,341 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Northwoods.Go;
+using Tordaza.BowTieXP;
+using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.UI;
+
+namespace ActionEnumeration
+{
+    /// <summary>
+    /// The bow-tie view's set-up of its tool strips and trees, its commands, selection, print
+    /// preparation and the display settings it takes from ApplicationSettings.
+    /// </summary>
+    public sealed partial class BowTieDiagramView : BaseDiagramForm
+    {
+        /// <summary>The case file whose audits, org units and header settings the view uses.</summary>
+        private BowTieCaseFile AuditContext
+        {
+            get { return ActiveBowTieCaseFile; }
+        }
+
+        #region Display settings
+
+        /// <summary>The diagram settings copied from ApplicationSettings.</summary>
+        internal int DiagramStyle { get; private set; }
+        internal int ConnectorMode { get; private set; }
+        internal int LabelMode { get; private set; }
+        internal int BarrierMode { get; private set; }
+
+        /// <summary>
+        /// Puts the display check boxes into the display drop-down (once) and enables the options
+        /// that depend on another one.
+        /// </summary>
+        private void UpdateDisplayDropDown()
+        {
+            if (displayDropDown.DropDownItems.Count == 0)
+            {
+                showBarriersCheckBox.Text = typeof(BowTieControl).Name;
+                showConsequencesCheckBox.Text = typeof(Consequence).Name;
+                showHazardsCheckBox.Text = typeof(Hazard).Name;
+                showLinksCheckBox.Text = DiagramStrings.BowTieDiagram_ShowLinks;
+                showCausesCheckBox.Text = typeof(Threat).Name;
+                foreach (CheckBox checkBox in new[] { showHazardsCheckBox, showCausesCheckBox, showBarriersCheckBox, showConsequencesCheckBox, showLinksCheckBox })
+                    displayDropDown.DropDownItems.Add(new ToolStripControlHost(checkBox) { BackColor = Color.Transparent });
+            }
+            showTopLevelLinksOption.Enabled = showLinksOption.Checked;
+        }
+
+        /// <summary>Puts the option check boxes into the layout drop-down (once).</summary>
+        private void UpdateSettingsDropDown()
+        {
+            if (layoutDropDown.DropDownItems.Count == 0)
+            {
+                foreach (CheckBox checkBox in new[] { showLinksOption, showTopLevelLinksOption, showCodesOption, showFreeTextOption, showTripodOption, expandCheckBox })
+                    layoutDropDown.DropDownItems.Add(new ToolStripControlHost(checkBox) { BackColor = Color.Transparent });
+            }
+        }
+
+        private void UpdateFontToolStrips()
+        {
+            foreach (ToolStrip toolStrip in legendPanel.Controls.OfType<ToolStrip>())
+                toolStrip.Font = Font;
+        }
+
+        private void UpdateRightToLeftToolStrips()
+        {
+            foreach (ToolStrip toolStrip in legendPanel.Controls.OfType<ToolStrip>())
+                toolStrip.RightToLeft = RightToLeft;
+        }
+
+        /// <summary>The panel of tool strips stands above the diagram, wrapping its strips.</summary>
+        private void UpdateSearchGridPlacement()
+        {
+            legendPanel.Dock = DockStyle.Top;
+            legendPanel.AutoSize = true;
+            legendPanel.WrapContents = true;
+            View.BringToFront();
+        }
+
+        /// <summary>The view's own appearance: a white, non-linking canvas that drags in real time.</summary>
+        private void SetupDocumentAppearance()
+        {
+            View.BackColor = Color.White;
+            View.AllowLink = false;
+            View.AllowInsert = false;
+            View.DragsRealtime = true;
+        }
+
+        /// <summary>The trees in the drop-downs: date range, score range, fill-outs and org units.</summary>
+        private void SetupTrees()
+        {
+            InitializeDropDown();
+            AddRangeSlider();
+            InitializeFillOutTree();
+            BindSettingsEvents();
+        }
+
+        /// <summary>Loads the org units and fill-outs of the case file into their trees and re-applies the audit filter.</summary>
+        private void SetContext()
+        {
+            LoadOrgUnits();
+            SelectOrgUnitIds();
+            RebuildEntityTree();
+            RefreshFromCurrentFilter();
+        }
+
+        private void _radialPalette_IndentTextChanged(object sender, EventArgs e)
+        {
+            RebuildEntityTree();
+            RefreshFromCurrentFilter();
+        }
+
+        private void _radialPalette_StackSelectionChanged(object sender, EventArgs e)
+        {
+            RebuildEntityTree();
+            RefreshFromCurrentFilter();
+        }
+
+        private void OnFillOutSelectionChanged(object sender, EventArgs e)
+        {
+            RefreshFromCurrentFilter();
+        }
+
+        /// <summary>The checked grouping mode becomes the case file's barrier grouping.</summary>
+        private void OnBarrierGroupingCheckedChanged(object sender, EventArgs e)
+        {
+            RadioButton radioButton = (RadioButton)sender;
+            if (!radioButton.Checked || ActiveBowTieCaseFile == null) return;
+            ActiveBowTieCaseFile.DisplayOptions.VisualBarrierGrouping = (DiagramDisplayOptions.VisualBarrierGroupingMode)radioButton.Tag;
+            RefreshDiagram();
+        }
+
+        /// <summary>Shows that colours or texts come from user data, whose values the diagram takes as they are.</summary>
+        private void ShowUserDataWarning()
+        {
+            SetGridInfo("UserData", DiagramStrings.GoToolButtonEditGroupMembers_UserDataDiff, Color.Red);
+        }
+
+        #endregion
+
+        #region Selection
+
+        /// <summary>
+        /// Selects the node of the entity; with followHazard the view first shows the hazard the
+        /// entity belongs to, with reveal the node is scrolled into view.
+        /// </summary>
+        private void SelectEntity(Entity element, bool followHazard, bool reveal)
+        {
+            if (element == null)
+            {
+                View.Selection.Clear();
+                return;
+            }
+            SelectEntities(new List<Entity> { element }, followHazard, reveal);
+        }
+
+        private void SelectEntity(EntitySelectionContext context, bool followHazard, bool reveal)
+        {
+            if (context == null || context.IsEmptySelection)
+            {
+                View.Selection.Clear();
+                return;
+            }
+            SelectEntities(context.GetAllUniqueEntities(), followHazard, reveal);
+        }
+
+        private void SelectEntities(List<Entity> entities, bool followHazard, bool reveal)
+        {
+            Entity first = entities[0];
+            Hazard owner = first as Hazard ?? first.GetNearestParent<Hazard>();
+            if (followHazard && owner != null && owner != hazard) CurrentHazard = owner;
+            SelectEntities(entities);
+            if (reveal && View.Selection.Count > 0) RevealEntity(first);
+        }
+
+        private Entity GetEntityAtDropPosition(DragEventArgs e)
+        {
+            PointF docPoint = View.ConvertViewToDoc(View.PointToClient(new Point(e.X, e.Y)));
+            for (GoObject picked = View.PickObject(true, false, docPoint, false); picked != null; picked = picked.Parent)
+            {
+                DiagramItem item = picked as DiagramItem;
+                if (item != null) return item.Entity;
+            }
+            return null;
+        }
+
+        private bool IsIndraggingOperation
+        {
+            get { return isDragging || View.Tool is GoToolDragging; }
+        }
+
+        /// <summary>Another hazard's control that stands for a global control.</summary>
+        private static bool IsRelevantControl(BowTieControl control)
+        {
+            return control.GlobalBowTieControl != null && !control.GlobalBowTieControl.IsNullValue;
+        }
+
+        /// <summary>Two controls are one barrier when they stand for the same global control, or one stands for the other.</summary>
+        private static bool IsMatchingControl(BowTieControl control, BowTieControl changed)
+        {
+            return control.GlobalBowTieControl == changed.GlobalBowTieControl || control.GlobalBowTieControl == changed;
+        }
+
+        #endregion
+
+        #region Commands
+
+        private void ExecuteFirstCommand()
+        {
+            EndCurrentEdit();
+            CommandManager.Inst.Undo();
+        }
+
+        private void ExecuteSecondCommand()
+        {
+            EndCurrentEdit();
+            CommandManager.Inst.Redo();
+        }
+
+        /// <summary>Adds a threat to the hazard.</summary>
+        private void ExecuteThirdCommand()
+        {
+            if (!CanEdit) return;
+            ShowNewEntity(EntityEditor2.Instance.AddThreat(hazard, Config.Inst.UseInPlaceEditing));
+        }
+
+        /// <summary>Adds a barrier to the selected threat.</summary>
+        private void ExecuteFourthCommand()
+        {
+            Threat threat = SelectedEntity as Threat;
+            if (!CanEdit || threat == null) return;
+            ShowNewEntity(EntityEditor2.Instance.AddBowTieControl(threat, Config.Inst.UseInPlaceEditing));
+        }
+
+        /// <summary>Adds a barrier to the selected consequence.</summary>
+        private void PrepareSelection()
+        {
+            Consequence consequence = SelectedEntity as Consequence;
+            if (!CanEdit || consequence == null) return;
+            ShowNewEntity(EntityEditor2.Instance.AddBowTieControl(consequence, Config.Inst.UseInPlaceEditing));
+        }
+
+        /// <summary>Inserts a barrier after the selected barrier.</summary>
+        private void ExecuteFifthCommand()
+        {
+            BowTieControl control = SelectedEntity as BowTieControl;
+            if (!CanEdit || control == null) return;
+            ShowNewEntity(EntityEditor2.Instance.InsertBowTieControlAfter(control, Config.Inst.UseInPlaceEditing));
+        }
+
+        /// <summary>Adds an escalation factor to the selected barrier.</summary>
+        private void ExecuteSixthCommand()
+        {
+            BowTieControl control = SelectedEntity as BowTieControl;
+            if (!CanEdit || control == null) return;
+            ShowNewEntity(EntityEditor2.Instance.AddNewEntity(control.EscalationFactors, null));
+        }
+
+        /// <summary>Selects an added entity and, with in-place editing on, opens its editor.</summary>
+        private void ShowNewEntity(Entity added)
+        {
+            GraphableEntity entity = added as GraphableEntity;
+            if (entity == null) return;
+            entity.ExpandParents();
+            SelectEntity(entity);
+            if (Config.Inst.UseInPlaceEditing) BeginInPlaceEdit(entity, true);
+        }
+
+        private void EditSelectedItem()
+        {
+            EditOrShowEntities(GetCurrentSelectionContext().GetAllUniqueEntities());
+        }
+
+        private static void CopyToClipboard(string text)
+        {
+            if (!string.IsNullOrEmpty(text)) Clipboard.SetText(text);
+        }
+
+        private void EndCurrentEdit()
+        {
+            EndInPlaceEditing(true);
+        }
+
+        /// <summary>The diagram settings dialog.</summary>
+        private static void OpenSettings(IWin32Window owner)
+        {
+            using (OptionsForm form = new OptionsForm())
+                form.ShowDialog(owner);
+        }
+
+        private void ResetDiagram(bool resetView)
+        {
+            ResetDiagram();
+            if (resetView) ResetView();
+        }
+
+        #endregion
+
+        #region Print
+
+        /// <summary>Ends an edit and drops the selection, whose handles are not printed.</summary>
+        private void PreparePrint()
+        {
+            EndCurrentEdit();
+            View.Selection.Clear();
+        }
+
+        private bool CanPrintPreview()
+        {
+            return hazard != null && HasContent;
+        }
+
+        /// <summary>
+        /// Puts the header fields (code, name, top event, description and date of the hazard)
+        /// under the bow tie, on the print grid.
+        /// </summary>
+        private void PrepareDocumentForPrint(GoDocument document)
+        {
+            RemoveHeaderFooterObjects(document);
+            if (hazard == null || AuditContext == null) return;
+            RectangleF bounds = document.ComputeBounds();
+            float originX = bounds.Left;
+            float originY = GetMaxBottomInRectangle(document, bounds) + smallSpacing;
+            AddHeaderFooterItem(document, originX, originY, 0, 0, 1, 1, false, LocalizedStrings.ClipEntity_Code, hazard.Code, out legendBox1, out legendEntry1, out legendLabel1);
+            AddHeaderFooterItem(document, originX, originY, 1, 0, 2, 1, false, LocalizedStrings.ClipEntity_Name, hazard.Name, out legendBox2, out legendEntry2, out legendLabel2);
+            AddHeaderFooterItem(document, originX, originY, 3, 0, 2, 1, false, hazard.GetTypeDescription(), hazard.TopEvent, out legendBox3, out legendEntry3, out legendLabel3);
+            AddHeaderFooterItem(document, originX, originY, 0, 1, 4, 1, true, LocalizedStrings.ClipEntity_Description, hazard.Description, out legendBox4, out legendEntry4, out legendLabel4);
+            AddHeaderFooterItem(document, originX, originY, 4, 1, 1, 1, false, "", DateTime.Now.ToShortDateString(), out legendBox5, out legendEntry5, out legendLabel5);
+        }
+
+        private void RestoreDocumentAfterLayout(GoDocument document)
+        {
+            RemoveHeaderFooterObjects(document);
+        }
+
+        #endregion
+    }
+}
