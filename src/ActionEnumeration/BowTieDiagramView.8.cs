@@ -60,7 +60,7 @@ namespace ActionEnumeration
         public event EventHandler ViewLayoutChanged;
 
         /// <summary>Passes the entities to the editor, through the main window.</summary>
-        private void EditOrShowEntities(List<Entity> entities)
+        internal void EditOrShowEntities(List<Entity> entities)
         {
             if (entities.Count == 0) return;
             RequestEditEntities?.Invoke(this, new RequestEditEntitiesEventArgs(entities));
@@ -100,7 +100,7 @@ namespace ActionEnumeration
         /// </summary>
         internal bool CanEdit
         {
-            get { return IsEditable && hazard != null; }
+            get { return IsEditable && !editingSuspended && hazard != null; }
         }
 
         /// <summary>The counterpart of UnsubscribeHazard.</summary>

@@ -7,6 +7,7 @@ using Northwoods.Go;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.UI;
+using Tordaza.BowTieXP.Diagram;
 
 namespace ActionEnumeration
 {
@@ -202,6 +203,57 @@ namespace ActionEnumeration
         private static bool IsMatchingControl(BowTieControl control, BowTieControl changed)
         {
             return control.GlobalBowTieControl == changed.GlobalBowTieControl || control.GlobalBowTieControl == changed;
+        }
+
+        #endregion
+
+
+        #region Called from the main window
+
+        private bool editingSuspended;
+
+        /// <summary>While the bow tie may not be edited (read-only), an edit ends and nothing can be changed in the view.</summary>
+        public void SuspendEditing()
+        {
+            EndCurrentEdit();
+            editingSuspended = true;
+            SetViewEditable(false);
+            UpdateMenuState();
+        }
+
+        public void ResumeEditing()
+        {
+            editingSuspended = false;
+            SetViewEditable(true);
+            UpdateMenuState();
+        }
+
+        private void SetViewEditable(bool editable)
+        {
+            View.AllowEdit = View.AllowDelete = View.AllowMove = View.AllowInsert = editable;
+        }
+
+        /// <summary>The view mode changed in the main window: the bow tie and the commands follow.</summary>
+        public void UpdateViewMode()
+        {
+            RefreshDiagram();
+            UpdateMenuState();
+        }
+
+        /// <summary>A new, empty advanced filter, added to the current filters.</summary>
+        public AdvancedDiagramFilter CreateAdvancedFilter()
+        {
+            AdvancedDiagramFilter filter = new AdvancedDiagramFilter();
+            List<IBowTieFilter> filters = FilterRegistry.Instance.CurrentFilter.ActiveFilters.ToList();
+            filters.Add(filter);
+            SetFilters(filters);
+            return filter;
+        }
+
+        /// <summary>Lays the bow tie out again (after its colours or shown items changed).</summary>
+        public void DoLayout()
+        {
+            RefreshLayout();
         }
 
         #endregion

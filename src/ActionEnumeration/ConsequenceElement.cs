@@ -118,7 +118,7 @@ namespace ActionEnumeration
             BowTieDiagramView.Instance.SelectEntity(linkedEntity);
 
             if (Tordaza.BowTieXP.Config.Inst.UseInPlaceEditing)
-                BowTieDiagramView.Instance.CreateDependantObjectInUI(linkedEntity, true);
+                BowTieDiagramView.Instance.BeginInPlaceEdit(linkedEntity, true);
 
         }
 

@@ -338,6 +338,12 @@ namespace ActionEnumeration
             BodyFrame.Shadowed = DropShadowed;
         }
 
+        /// <summary>Applies the drop shadow to a node placed in a document by a report layout.</summary>
+        internal void ApplyShadow(GoDocument document)
+        {
+            ApplyShadow();
+        }
+
         internal virtual bool AddDropShadows
         {
             get

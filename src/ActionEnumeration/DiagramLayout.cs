@@ -313,7 +313,7 @@ namespace ActionEnumeration
 
                 PointF sourceP = i_layoutDocument.Nodes[i].Location;
 
-                DiagramItem drawingObject = BowTieDiagramBase.NewShape(node.Entity);
+                DiagramItem drawingObject = BowTieDiagramBase.CreateNode(node.Entity);
                 // Layout positions are centres in layout units. They are scaled by nodeDistance
                 // and shifted by half the shape size. For example, (0.5, -0.2) with a 100×60 shape
                 // gives top-left (200, -130).

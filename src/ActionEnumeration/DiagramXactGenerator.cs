@@ -191,7 +191,7 @@ internal class BowTieDiagramBase {
         shape.Text = item.Caption;
         shape.Size = item.Size;
         shape.Font = (BowTieFont)item.TextFont;
-        shape.TextColor = item.TextColor;
+        if (shape is SvgDefaultShape defaultShape) defaultShape.TextColor = item.TextColor; else ((SvgTopEvent)shape).TextColor = item.TextColor;
         shape.Location = new PointF(
             item.Location.X + offsetX,
             item.Location.Y + offsetY);
@@ -268,7 +268,7 @@ internal class BowTieDiagramBase {
         DiagramItem rootNode = CreateNode(Root);
         // The root's centre is placed at (0,0), and the columns are positioned relative to it.
         rootNode.Location = new PointF(-rootNode.Width / 2, -rootNode.Height / 2);
-        rootNode.AddToLayer(Document);
+        rootNode.AttachToDocument(Document);
         Shapes.Add(rootNode);
         //
         //  The children potentially must be separated into the left and right child columns.
@@ -319,7 +319,7 @@ internal class BowTieDiagramBase {
                 // go to the child's RightPort, the side that faces the root.
                 float x = rootNode.Location.X - 50 - node.Width;
                 node.Location = new PointF(x, nextY);
-                node.AddToLayer(Document);
+                node.AttachToDocument(Document);
                 GoLink link = CreateLink();
                 link.FromPort = rootNode.CenterPort;
                 link.ToPort = node.RightPort;
@@ -345,7 +345,7 @@ internal class BowTieDiagramBase {
                 // child's LeftPort.
                 float x = rootNode.Location.X + rootNode.Width + 50;
                 node.Location = new PointF(x, nextY);
-                node.AddToLayer(Document);
+                node.AttachToDocument(Document);
                 GoLink link = CreateLink();
                 link.FromPort = rootNode.CenterPort;
                 link.ToPort = node.LeftPort;

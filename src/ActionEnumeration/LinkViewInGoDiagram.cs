@@ -398,7 +398,7 @@ namespace ActionEnumeration
         {
             // Opens the editor only for two or more entities.
             if (AreEntitiesSelected)
-                BowTieDiagramView.Instance.EditItems(SelectedEntities.ToList());
+                BowTieDiagramView.Instance.EditOrShowEntities(SelectedEntities.ToList());
         }
 
         public override string Label

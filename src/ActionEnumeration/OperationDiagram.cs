@@ -41,7 +41,7 @@ namespace ActionEnumeration
             // Centres the operation node on the origin. A 100 × 60 node is placed at (-50, -30),
             // and every other node is positioned relative to it.
             operationNode.Location = new PointF(0 - operationNode.Width / 2, 0 - operationNode.Height / 2);
-            operationNode.AddToDocument(this.Document);
+            operationNode.AttachToDocument(this.Document);
             this.Shapes.Add(operationNode);
 
             // process responsible node & add it too
@@ -58,7 +58,7 @@ namespace ActionEnumeration
                 // their heights.
                 float y = operationNode.Location.Y + (operationNode.Height - responsibleNode.Height) / 2;
                 responsibleNode.Location = new PointF(x, y);
-                responsibleNode.AddToDocument(this.Document);
+                responsibleNode.AttachToDocument(this.Document);
                 this.Shapes.Add(responsibleNode);
 
                 // link operation & responsible entitiy
@@ -173,7 +173,7 @@ namespace ActionEnumeration
 
                 // assign location & render
                 hazardNode.Location = new PointF(currentX, nodeY);
-                hazardNode.AddToDocument(this.Document);
+                hazardNode.AttachToDocument(this.Document);
                 this.Shapes.Add(hazardNode);
 
                 // link to operation
@@ -250,7 +250,7 @@ namespace ActionEnumeration
                     // HorizontalSpacing gap.
                     float leftX = hazardNode.Location.X - HorizontalSpacing - node.Width;
                     node.Location = new PointF(leftX, currentY);
-                    node.AddToDocument(this.Document);
+                    node.AttachToDocument(this.Document);
                     this.Shapes.Add(node);
 
                     // link
@@ -282,7 +282,7 @@ namespace ActionEnumeration
                     DiagramItem node = jobTitleNodes[j];
                     float rightX = hazardNode.Location.X + hazardNode.Width + HorizontalSpacing;
                     node.Location = new PointF(rightX, currentY);
-                    node.AddToDocument(this.Document);
+                    node.AttachToDocument(this.Document);
                     this.Shapes.Add(node);
 
                     // link
@@ -416,7 +416,7 @@ namespace ActionEnumeration
 
         public System.Xml.XmlDocument ToXml()
         {
-            return this.ToXmlDocument();
+            return this.CreateSvgDocument();
         }
     }
 }

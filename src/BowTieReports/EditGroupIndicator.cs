@@ -329,7 +329,7 @@ namespace BowTieReports
             // The group editor opens only when there is more than one member.
             Entity[] groupMembers = Entity.GetGroupMembers(BoundEntity);
             if (groupMembers.Length > 1)
-                BowTieDiagramView.Instance.LaunchGroupEditor(groupMembers.ToList());
+                BowTieDiagramView.Instance.EditOrShowEntities(groupMembers.ToList());
         }
 
         /// <summary>

@@ -50,7 +50,7 @@ namespace BowTieReports
 
 		public override void BuildDiagram()
 		{
-			var opShape = CreateShape(Root);
+			var opShape = CreateNode(Root);
 			// Places the operation's centre at the origin, so both columns are laid out relative
 			// to (0,0).
 			opShape.Location = new PointF(-opShape.Width / 2, -opShape.Height / 2);
@@ -116,8 +116,8 @@ namespace BowTieReports
 			foreach (var entity in entities)
 			{
 				Entity ent = entity;
-				if (ent is Hazard) { shapes.Add(CreateShape(ent)); }
-				else { shapes.Add(CreateShape(ent, ShapeSize)); }
+				if (ent is Hazard) { shapes.Add(CreateNode(ent)); }
+				else { shapes.Add(CreateNode(ent, ShapeSize)); }
 			}
 			float LeftHeightTotal = 0;
 

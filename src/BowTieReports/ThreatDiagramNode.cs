@@ -36,7 +36,7 @@ namespace BowTieReports
 		/// </summary>
 		public XmlDocument ToXml()
 		{
-			return CMLDocumentforThreatOperations();
+			return CreateSvgDocument();
 		}
 	}
 }
