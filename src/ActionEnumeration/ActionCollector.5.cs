@@ -156,10 +156,9 @@ namespace ActionEnumeration
                                     break;
                                 }
                                 incident = parentEntity as IncidentControl;
-                                // Causations are walked only when neither the BFA nor the BSCAT
-                                // skip flag is set; if either is set, both kinds are skipped, not
-                                // just the flagged one.
-                                if (!filter.SkipBfaCausations && !filter.SkipBscatCausations)
+                                // Causations (BFA and BSCAT alike) are walked only while the
+                                // filter shows causations.
+                                if (filter.ShowCausations)
                                 {
                                     bfaCausationEnumerator = incident.BfaCausations.GetEnumerator();
                                     state = -4;
@@ -238,10 +237,9 @@ namespace ActionEnumeration
                                 break;
 
                             case Step.TripodStart:
-                                // Linked failures are skipped only when the filter both restricts
-                                // Tripod and does not include it; if the restriction is off,
-                                // Tripod items are always walked.
-                                if (filter.RestrictTripod && !filter.IncludeTripod)
+                                // Linked failures are skipped when the filter hides the Tripod
+                                // failures.
+                                if (!filter.ShowTripodFailures)
                                 {
                                     step = Step.EndOfIncident;
                                     break;

@@ -250,6 +250,16 @@ namespace ActionEnumeration
             return filter;
         }
 
+        /// <summary>The display profile picked in the profile list; null for none.</summary>
+        public DiagramDisplayOptionsProfile CurrentSelectedProfile
+        {
+            get
+            {
+                ProfileItem item = SelectorComboBox == null ? null : SelectorComboBox.SelectedItem as ProfileItem;
+                return item == null ? null : item.Profile;
+            }
+        }
+
         /// <summary>Lays the bow tie out again (after its colours or shown items changed).</summary>
         public void DoLayout()
         {

@@ -451,7 +451,7 @@ internal sealed class ActivitiesAndHazardsDiagram : BowTieDiagramBase {
 	public override void BuildDiagram() {
 		// This kind shows the report instead of running the column layout, so Shapes and Links are
 		// not filled here.
-		DiagramHost.ReportMethods.ShowActivitiesAndHazardsReport();
+		DiagramHost.ReportMethods.ShowActivitiesAndHazards();
 	}
 
 }

@@ -30,6 +30,8 @@ namespace ActionEnumeration
 
         internal static class MyStringResources
         {
+            internal static string EmptyString { get { return ""; } }
+            internal static string RptOperationsOverview_MenuReportTypeDescription { get { return "Operations overview report"; } }
             internal static string RptOperationsOverview_WebPageTitle { get { return "Operations overview"; } }
         }
     }
