@@ -349,7 +349,7 @@ namespace ActionEnumeration
             if (newControl != null) newControl.ExpandParents();
 
             BowTieDiagramView.Instance.SelectEntity(newControl);
-            if (Config.Inst.UseInPlaceEditing) BowTieDiagramView.Instance.BeginInPlaceEdit(newControl, true);
+            if (Config.Inst.UseInPlaceEditing) BowTieDiagramView.Instance.BeginInPlaceEditing(newControl, true);
         }
 
 

@@ -14,7 +14,7 @@ namespace ActionEnumeration
     /// GoView with the program's mouse tools, passes the view's events, the case file's coming and
     /// going and the keyboard on to the virtual hooks the diagrams override, and prints.
     /// </summary>
-    public abstract class BaseDiagramForm : UserControl, IBowTieDockableControl
+    public abstract partial class BaseDiagramForm : UserControl, IBowTieDockableControl
     {
         /// <summary>
         /// The view, with a selection that draws its handles in their own layer and greys them
@@ -472,104 +472,7 @@ namespace ActionEnumeration
 
         protected virtual void EndEditing()
         {
-        }
-
-        #endregion
-
-
-        #region In-place editing
-
-        private TextBox inPlaceEditor;
-        private GraphableEntity inPlaceEntity;
-
-        /// <summary>The entity's name, the text that in-place editing changes; null where it has none.</summary>
-        private static System.Reflection.PropertyInfo GetEditableText(Entity entity)
-        {
-            System.Reflection.PropertyInfo property = entity == null ? null : entity.GetType().GetProperty("Name", typeof(string));
-            return property != null && property.CanWrite ? property : null;
-        }
-
-        /// <summary>
-        /// Whether a click on the object can open the in-place editor: one selected entity, shown
-        /// by the clicked node, not read-only and with a name to edit.
-        /// </summary>
-        protected virtual bool CanEditInPlace(GoObject clicked, PointF docPoint, EntitySelectionContext context)
-        {
-            if (clicked == null || context == null || !context.IsSingleSelection) return false;
-            GraphableEntity entity = context.SelectedEntity.Entity as GraphableEntity;
-            if (entity == null || entity.IsReadOnly || GetEditableText(entity) == null) return false;
-            DiagramItem item = clicked as DiagramItem ?? clicked.ParentNode as DiagramItem;
-            return item != null && item.Entity == entity && item.Bounds.Contains(docPoint);
-        }
-
-        /// <summary>
-        /// Opens a text box over the node with the entity's name; Enter or leaving it stores the
-        /// text as one undoable edit, Escape drops it.
-        /// </summary>
-        protected virtual void StartInPlaceEditing(GoObject node, PointF docPoint, GraphableEntity entity, bool selectAll)
-        {
-            System.Reflection.PropertyInfo property = GetEditableText(entity);
-            if (node == null || property == null) return;
             EndInPlaceEditing(true);
-            inPlaceEntity = entity;
-            inPlaceEditor = new TextBox
-            {
-                Multiline = true,
-                Text = (string)property.GetValue(entity, null) ?? "",
-                Bounds = view.ConvertDocToView(node.Bounds)
-            };
-            inPlaceEditor.KeyDown += (sender, e) =>
-            {
-                if (e.KeyCode == Keys.Enter && !e.Shift) { e.SuppressKeyPress = true; EndInPlaceEditing(true); }
-                else if (e.KeyCode == Keys.Escape) { e.SuppressKeyPress = true; EndInPlaceEditing(false); }
-            };
-            inPlaceEditor.Leave += (sender, e) => EndInPlaceEditing(true);
-            view.Controls.Add(inPlaceEditor);
-            inPlaceEditor.Focus();
-            if (selectAll) inPlaceEditor.SelectAll();
-            else inPlaceEditor.Select(inPlaceEditor.TextLength, 0);
-        }
-
-        /// <summary>Opens the in-place editor on the node that shows the entity.</summary>
-        public virtual void BeginInPlaceEdit(GraphableEntity entity, bool selectAll)
-        {
-            if (entity == null || DiagramView == null) return;
-            DiagramItem item = DiagramView.HitTest(entity, entity.ParentCollection);
-            if (item == null) return;
-            ScrollIntoView(item);
-            StartInPlaceEditing(item, item.Center, entity, selectAll);
-        }
-
-        /// <summary>Whether the in-place editor is open.</summary>
-        protected bool IsEditingInPlace
-        {
-            get { return inPlaceEditor != null; }
-        }
-
-        /// <summary>Closes the in-place editor, storing its text when asked and changed.</summary>
-        protected void EndInPlaceEditing(bool store)
-        {
-            TextBox editor = inPlaceEditor;
-            GraphableEntity entity = inPlaceEntity;
-            if (editor == null) return;
-            inPlaceEditor = null;
-            inPlaceEntity = null;
-            System.Reflection.PropertyInfo property = GetEditableText(entity);
-            if (store && property != null && editor.Text != (string)property.GetValue(entity, null))
-            {
-                CommandManager.Inst.BeginTransaction(LocalizedStrings.Commands_Edit + " " + entity.GetTypeDescription());
-                try
-                {
-                    property.SetValue(entity, editor.Text, null);
-                }
-                finally
-                {
-                    CommandManager.Inst.EndTransaction();
-                }
-            }
-            view.Controls.Remove(editor);
-            editor.Dispose();
-            view.Focus();
         }
 
         #endregion

@@ -332,11 +332,11 @@ namespace ActionEnumeration
 
             EntitySelectionContext selectionContext = GetCurrentSelectionContext();
             if (Tordaza.BowTieXP.Config.Inst.UseInPlaceEditing
-                && CanEditInPlace(gea.GoObject, gea.DocPoint, selectionContext))
+                && ShouldEditInPlace(gea.GoObject, gea.DocPoint, selectionContext))
             {
                 // In-place editing works on the single primary selected entity. The dialog path
                 // below takes all of them.
-                StartInPlaceEditing(gea.GoObject, gea.DocPoint, (GraphableEntity)selectionContext.SelectedEntity.Entity, false);
+                DisplayPopupEditorAtDocPosition(gea.GoObject, gea.DocPoint, (GraphableEntity)selectionContext.SelectedEntity.Entity, false);
             }
             else
             {

@@ -328,7 +328,7 @@ namespace ActionEnumeration
             if (entity == null) return;
             entity.ExpandParents();
             SelectEntity(entity);
-            if (Config.Inst.UseInPlaceEditing) BeginInPlaceEdit(entity, true);
+            if (Config.Inst.UseInPlaceEditing) BeginInPlaceEditing(entity, true);
         }
 
         private void EditSelectedItem()
@@ -341,9 +341,10 @@ namespace ActionEnumeration
             if (!string.IsNullOrEmpty(text)) Clipboard.SetText(text);
         }
 
+        /// <summary>Ends an in-place edit, keeping its text.</summary>
         private void EndCurrentEdit()
         {
-            EndInPlaceEditing(true);
+            base.EndEditing();
         }
 
         /// <summary>The diagram settings dialog.</summary>

@@ -118,7 +118,7 @@ namespace ActionEnumeration
             BowTieDiagramView.Instance.SelectEntity(linkedEntity);
 
             if (Tordaza.BowTieXP.Config.Inst.UseInPlaceEditing)
-                BowTieDiagramView.Instance.BeginInPlaceEdit(linkedEntity, true);
+                BowTieDiagramView.Instance.BeginInPlaceEditing(linkedEntity, true);
 
         }
 

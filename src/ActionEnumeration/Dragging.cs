@@ -185,8 +185,8 @@ namespace ActionEnumeration
 				{
 					// The edge tool gets the shape's entities and pin state before it becomes the
 					// active tool and this tool stops.
-					IncidentDiagramEvents.Instance.AddEdgeTool.ToEntity = edgeSourceShape.ToEntity;
-					IncidentDiagramEvents.Instance.AddEdgeTool.FromEntity = edgeSourceShape.FromEntity;
+					IncidentDiagramEvents.Instance.AddEdgeTool.TargetEntity = edgeSourceShape.ToEntity;
+					IncidentDiagramEvents.Instance.AddEdgeTool.SourceEntity = edgeSourceShape.FromEntity;
 					IncidentDiagramEvents.Instance.AddEdgeTool.IsPinned = edgeSourceShape.IsPinned;
 					IncidentDiagramEvents.Instance.View.Tool = IncidentDiagramEvents.Instance.AddEdgeTool;
 					StopTool();

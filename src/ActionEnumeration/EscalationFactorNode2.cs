@@ -105,7 +105,7 @@ namespace ActionEnumeration
 			// Selection happens before in-place editing starts, so the editor opens on the newly
 			// added control.
 			if (Config.Inst.UseInPlaceEditing)
-				BowTieDiagramView.Instance.BeginInPlaceEdit(control, true);
+				BowTieDiagramView.Instance.BeginInPlaceEditing(control, true);
 		}
 
 		#endregion Methods

@@ -95,7 +95,7 @@ namespace ActionEnumeration
             }
             BowTieDiagramView.Instance.SelectEntity(threat);
             if (Config.Inst.UseInPlaceEditing) {
-                BowTieDiagramView.Instance.BeginInPlaceEdit(threat, true);
+                BowTieDiagramView.Instance.BeginInPlaceEditing(threat, true);
             }
         }
         
@@ -106,7 +106,7 @@ namespace ActionEnumeration
             }
             BowTieDiagramView.Instance.SelectEntity(consequence);
             if (Config.Inst.UseInPlaceEditing) {
-                BowTieDiagramView.Instance.BeginInPlaceEdit(consequence, true);
+                BowTieDiagramView.Instance.BeginInPlaceEditing(consequence, true);
             }
         }
         

@@ -181,7 +181,7 @@ namespace ActionEnumeration
 			// A null node skips expanding parents.
 			if (node != null) node.ExpandParents();
 			BowTieDiagramView.Instance.SelectEntity(node);
-			if (Tordaza.BowTieXP.Config.Inst.UseInPlaceEditing) BowTieDiagramView.Instance.BeginInPlaceEdit(node, true);
+			if (Tordaza.BowTieXP.Config.Inst.UseInPlaceEditing) BowTieDiagramView.Instance.BeginInPlaceEditing(node, true);
 		}
 	}
 }
