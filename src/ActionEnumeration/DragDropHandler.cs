@@ -1050,7 +1050,7 @@ namespace ActionEnumeration
       {
          // The link belongs to the current file, not necessarily to the target collection's owner.
          DocumentLink dl = new DocumentLink(Config.Inst.CurrentFile);
-         dl.LocationAsAbsolutePath = location;
+         dl.Location = location;
 
          // Try to get the name field
          try

@@ -17,7 +17,7 @@ namespace BowTieReports
 		}
 		public static bool IsEventSlotFree(CellGrid grid, int x, int y)
 		{
-			return !grid[x, y].Value;
+			return !grid[x, y].IsLinked;
 		}
 		public static bool IsEdgePathFree(CellGrid grid, BaseIncidentEdge edge)
 		{
@@ -55,12 +55,12 @@ namespace BowTieReports
 				BbmEdge bbmEdge = (BbmEdge)edge;
 				for (int x = startX; x < startX + length; x++)
 				{
-					edgeGrid[x, row].IncidentEdge = bbmEdge;
+					edgeGrid[x, row].Edge = bbmEdge;
 					if (x < bbmEdge.IncidentControls.Count)
 					{
 						IncidentControl control = bbmEdge.IncidentControls[x];
-						if (control.BscatCausations.Count > 0) edgeGrid[x, row + 1].BscatCausation = control.BscatCausations[0];
-						if (control.BfaCausations.Count > 0) edgeGrid[x, row + 1].BfaCausation = control.BfaCausations[0];
+						if (control.BscatCausations.Count > 0) edgeGrid[x, row + 1].BscatCause = control.BscatCausations[0];
+						if (control.BfaCausations.Count > 0) edgeGrid[x, row + 1].BfaCause = control.BfaCausations[0];
 					}
 				}
 			}
@@ -78,7 +78,7 @@ namespace BowTieReports
 			{
 				for (int row = rowStart; row < rowStart + source.RowCount; row++)
 				{
-					if (source[row, column].Value && target[row + deltaX, column + deltaY].Value) return false;
+					if (source[row, column].IsLinked && target[row + deltaX, column + deltaY].IsLinked) return false;
 				}
 			}
 			return true;
@@ -103,7 +103,7 @@ namespace BowTieReports
 			{
 				for (int row = rowStart; row < rowStart + source.RowCount; row++)
 				{
-					if (!source[row, column].Value) continue;
+					if (!source[row, column].IsLinked) continue;
 					if (source[row, column].IncidentEvent != null)
 					{
 						target[row + deltaX, column + deltaY].IncidentEvent = source[row, column].IncidentEvent;
@@ -112,18 +112,18 @@ namespace BowTieReports
 						source[row, column].IncidentEvent.TopologicalX = row + deltaX;
 						source[row, column].IncidentEvent.TopologicalY = column + deltaY;
 					}
-					if (source[row, column].IncidentEdge != null)
+					if (source[row, column].Edge != null)
 					{
-						target[row + deltaX, column + deltaY].IncidentEdge = source[row, column].IncidentEdge;
-						source[row, column].IncidentEdge.TopologicalY = column + deltaY;
+						target[row + deltaX, column + deltaY].Edge = source[row, column].Edge;
+						source[row, column].Edge.TopologicalY = column + deltaY;
 					}
-					if (source[row, column].BscatCausation != null)
+					if (source[row, column].BscatCause != null)
 					{
-						target[row + deltaX, column + deltaY].BscatCausation = source[row, column].BscatCausation;
+						target[row + deltaX, column + deltaY].BscatCause = source[row, column].BscatCause;
 					}
-					if (source[row, column].BfaCausation != null)
+					if (source[row, column].BfaCause != null)
 					{
-						target[row + deltaX, column + deltaY].BfaCausation = source[row, column].BfaCausation;
+						target[row + deltaX, column + deltaY].BfaCause = source[row, column].BfaCause;
 					}
 				}
 			}
