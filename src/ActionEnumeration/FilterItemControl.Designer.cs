@@ -50,11 +50,11 @@ namespace ActionEnumeration
 
             var buttonImageSize = Tordaza.Windows.Forms.DpiTools.From96Dpi(dpi, new System.Drawing.Size(16, 16));
             lblSelect.Size = buttonImageSize;
-            lblSelect.Image = Tordaza.Windows.Forms.DpiTools.ImageFromSvg(Resources.item_select, iconSize);
+            lblSelect.Image = Tordaza.Windows.Forms.DpiTools.ImageFromSvg(Properties.Resources.item_select, iconSize);
             lblSelect.Location = Tordaza.Windows.Forms.DpiTools.From96Dpi(dpi, new System.Drawing.Point(3, 1));
 
             lblClear.Size = buttonImageSize;
-            lblClear.Image = Tordaza.Windows.Forms.DpiTools.ImageFromSvg(Resources.item_delete, iconSize);
+            lblClear.Image = Tordaza.Windows.Forms.DpiTools.ImageFromSvg(Properties.Resources.item_delete, iconSize);
             lblClear.Location = Tordaza.Windows.Forms.DpiTools.From96Dpi(dpi, new System.Drawing.Point(25, 1));
 
             lblText.Location = Tordaza.Windows.Forms.DpiTools.From96Dpi(dpi, new System.Drawing.Point(49, 1));
