@@ -33,7 +33,7 @@ namespace Tordaza.BowTieXP.Data
         {
             BowTieCaseFile caseFile = entity.OwningBowTieCaseFile;
             if (caseFile == null) return;
-            foreach (Entity member in caseFile.GetAllContainedOfType<Entity>())
+            foreach (Entity member in caseFile.GetAllEntitiesForLinking(entity.GetType()))
             {
                 if (member.GetType() != entity.GetType() || member.IsNullValue) continue;
                 string key = GetGroupRegisterKey(member);
