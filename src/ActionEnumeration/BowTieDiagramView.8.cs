@@ -174,6 +174,7 @@ namespace ActionEnumeration
                 return;
             }
             Presenter.UpdateModelHazard(hazard, FilterRegistry.Instance.CurrentFilter);
+            ViewLayoutChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private void OnTransactionBegun(object sender, EventArgs e)

@@ -88,6 +88,32 @@ namespace ActionEnumeration
             View.AllowLink = false;
             View.AllowInsert = false;
             View.DragsRealtime = true;
+            View.ControlAdded += OnViewControlAdded;
+            View.ControlRemoved += OnViewControlRemoved;
+            ApplicationSettings.Instance.SettingsChanged += OnDisplaySettingsChanged;
+        }
+
+        /// <summary>The in-place editor is a text box over the view: while it is there, the view is in edit mode.</summary>
+        private void OnViewControlAdded(object sender, ControlEventArgs e)
+        {
+            if (!(e.Control is TextBox)) return;
+            isEditing = true;
+            EditModeEntered?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void OnViewControlRemoved(object sender, ControlEventArgs e)
+        {
+            if (!(e.Control is TextBox)) return;
+            isEditing = false;
+            EditModeExited?.Invoke(this, EventArgs.Empty);
+            RefreshDiagram();
+        }
+
+        /// <summary>Labels, notes and the other display settings show in the bow tie at once.</summary>
+        private void OnDisplaySettingsChanged(object sender, EventArgs e)
+        {
+            RefreshDiagram();
+            DisplayChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>The trees in the drop-downs: date range, score range, fill-outs and org units.</summary>
@@ -132,6 +158,7 @@ namespace ActionEnumeration
             if (!radioButton.Checked || ActiveBowTieCaseFile == null) return;
             ActiveBowTieCaseFile.DisplayOptions.VisualBarrierGrouping = (DiagramDisplayOptions.VisualBarrierGroupingMode)radioButton.Tag;
             RefreshDiagram();
+            DisplayChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Shows that colours or texts come from user data, whose values the diagram takes as they are.</summary>
