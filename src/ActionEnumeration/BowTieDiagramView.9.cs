@@ -31,33 +31,54 @@ namespace ActionEnumeration
         internal int LabelMode { get; private set; }
         internal int BarrierMode { get; private set; }
 
+        private bool displayDropDownFilled;
+        private bool settingsDropDownFilled;
+
         /// <summary>
-        /// Puts the display check boxes into the display drop-down (once) and enables the options
-        /// that depend on another one.
+        /// Puts the display check boxes into the display drop-down (once; a check writes the
+        /// setting back).
         /// </summary>
         private void UpdateDisplayDropDown()
         {
-            if (displayDropDown.DropDownItems.Count == 0)
+            if (displayDropDownFilled) return;
+            displayDropDownFilled = true;
+            showHazardsCheckBox.Text = typeof(Hazard).Name;
+            showCausesCheckBox.Text = typeof(Threat).Name;
+            showBarriersCheckBox.Text = typeof(BowTieControl).Name;
+            showConsequencesCheckBox.Text = typeof(Consequence).Name;
+            showLinksCheckBox.Text = DiagramStrings.BowTieDiagram_ShowLinks;
+            AddSettingCheckBox(displayDropDown, showHazardsCheckBox, value => ApplicationSettings.Instance.ShowHazards = value);
+            AddSettingCheckBox(displayDropDown, showCausesCheckBox, value => ApplicationSettings.Instance.ShowCauses = value);
+            AddSettingCheckBox(displayDropDown, showBarriersCheckBox, value => ApplicationSettings.Instance.ShowBarriers = value);
+            AddSettingCheckBox(displayDropDown, showConsequencesCheckBox, value => ApplicationSettings.Instance.ShowConsequences = value);
+            AddSettingCheckBox(displayDropDown, showLinksCheckBox, value => ApplicationSettings.Instance.ShowLinkedItems = value);
+        }
+
+        /// <summary>
+        /// Puts the option check boxes into the settings drop-down (once; a check writes the
+        /// setting back); "top-level links only" applies only while links are shown.
+        /// </summary>
+        private void UpdateSettingsDropDown()
+        {
+            if (!settingsDropDownFilled)
             {
-                showBarriersCheckBox.Text = typeof(BowTieControl).Name;
-                showConsequencesCheckBox.Text = typeof(Consequence).Name;
-                showHazardsCheckBox.Text = typeof(Hazard).Name;
-                showLinksCheckBox.Text = DiagramStrings.BowTieDiagram_ShowLinks;
-                showCausesCheckBox.Text = typeof(Threat).Name;
-                foreach (CheckBox checkBox in new[] { showHazardsCheckBox, showCausesCheckBox, showBarriersCheckBox, showConsequencesCheckBox, showLinksCheckBox })
-                    displayDropDown.DropDownItems.Add(new ToolStripControlHost(checkBox) { BackColor = Color.Transparent });
+                settingsDropDownFilled = true;
+                AddSettingCheckBox(settingsDropDown, showLinksOption, value => ApplicationSettings.Instance.ShowLinks = value);
+                AddSettingCheckBox(settingsDropDown, showTopLevelLinksOption, value => ApplicationSettings.Instance.ShowTopLevelLinksOnly = value);
+                AddSettingCheckBox(settingsDropDown, showCodesOption, value => ApplicationSettings.Instance.ShowCodesOnly = value);
+                AddSettingCheckBox(settingsDropDown, showFreeTextOption, value => ApplicationSettings.Instance.ShowFreeText = value);
+                AddSettingCheckBox(settingsDropDown, showTripodOption, value => ApplicationSettings.Instance.ShowTripodCausations = value);
+                AddSettingCheckBox(settingsDropDown, expandCheckBox, value => ApplicationSettings.Instance.OnlyShowBrfSummary = value);
             }
             showTopLevelLinksOption.Enabled = showLinksOption.Checked;
         }
 
-        /// <summary>Puts the option check boxes into the layout drop-down (once).</summary>
-        private void UpdateSettingsDropDown()
+        private static void AddSettingCheckBox(ToolStripDropDownButton dropDown, CheckBox checkBox, Action<bool> store)
         {
-            if (layoutDropDown.DropDownItems.Count == 0)
-            {
-                foreach (CheckBox checkBox in new[] { showLinksOption, showTopLevelLinksOption, showCodesOption, showFreeTextOption, showTripodOption, expandCheckBox })
-                    layoutDropDown.DropDownItems.Add(new ToolStripControlHost(checkBox) { BackColor = Color.Transparent });
-            }
+            checkBox.BackColor = Color.Transparent;
+            checkBox.AutoSize = true;
+            checkBox.CheckedChanged += (sender, e) => store(checkBox.Checked);
+            dropDown.DropDownItems.Add(new ToolStripControlHost(checkBox));
         }
 
         private void UpdateFontToolStrips()
