@@ -410,7 +410,7 @@ namespace ActionEnumeration
          {
             // On failed validation the effect stays None and the tooltip message is left
             // unchanged.
-            if (pad.ValidateDrop(target.Entity, target.EntityChildCollectionContext, di, out effect, out toolTipMessage))
+            if (pad.ValidateDrop(target.Entity, target.EntityCollection, di, out effect, out toolTipMessage))
             {
                dragEventArgs.Effect = effect;
                StatusBarHost.Instance.ToolTipMessage = toolTipMessage;
@@ -422,7 +422,7 @@ namespace ActionEnumeration
             string errorMessage;
             // The return value is not used. The effect and tooltip always come from the out
             // parameters, and the error message is discarded.
-            DragDropLogic.CanDropClips(target.Entity, target.EntityChildCollectionContext, clips.ToList(), true, true, out effect, out toolTipMessage, out errorMessage);
+            DragDropLogic.CanDropClips(target.Entity, target.EntityCollection, clips.ToList(), true, true, out effect, out toolTipMessage, out errorMessage);
             dragEventArgs.Effect = effect;
             StatusBarHost.Instance.ToolTipMessage = toolTipMessage;
             sender.OnDraggingOver(types);
@@ -436,7 +436,7 @@ namespace ActionEnumeration
 
             // If ordinary dropping is refused, only incident diagram events get a second chance:
             // linking level 1 causes as a new causation.
-            if (DragDropLogic.CanDropEntities(target.Entity, target.EntityChildCollectionContext, entities, out effect, out toolTipMessage, out errorMessage))
+            if (DragDropLogic.CanDropEntities(target.Entity, target.EntityCollection, entities, out effect, out toolTipMessage, out errorMessage))
             {
                dragEventArgs.Effect = effect;
                StatusBarHost.Instance.ToolTipMessage = toolTipMessage;
@@ -480,11 +480,11 @@ namespace ActionEnumeration
                return;
             toolTipMessage = string.Format(ReportListViewIds.DragAndDrop_ToolTip_AddCreateDocLinks, targetEntity.GetTypeDescription(), Config.Inst.CurrentFile.GetPropertyDescription(targetEntity, "DocumentLinks"));
          }
-         else if (ec.SelectedEntity.EntityChildCollectionContext != null && ec.SelectedEntity.EntityChildCollectionContext.ItemType == typeof(DocumentLink))
+         else if (ec.SelectedEntity.EntityCollection != null && ec.SelectedEntity.EntityCollection.ItemType == typeof(DocumentLink))
          {  // Allow dropping onto a link property - add will create new child document links if supported on the specified node's parent.
             if (targetEntity.OwningBowTieCaseFile.IsReadOnly)
                return;
-            toolTipMessage = string.Format(ReportListViewIds.DragAndDrop_ToolTip_AddCreateDocLinks, ec.SelectedEntity.EntityChildCollectionContext.Owner.GetTypeDescription(), Config.Inst.CurrentFile.GetPropertyDescription(ec.SelectedEntity.EntityChildCollectionContext));
+            toolTipMessage = string.Format(ReportListViewIds.DragAndDrop_ToolTip_AddCreateDocLinks, ec.SelectedEntity.EntityCollection.Owner.GetTypeDescription(), Config.Inst.CurrentFile.GetPropertyDescription(ec.SelectedEntity.EntityCollection));
          }
 
          // When neither branch matched, the effect stays None as set by the caller.
@@ -648,7 +648,7 @@ namespace ActionEnumeration
             SelectDropTarget(sender, ec.SelectedEntity.Entity);
             if (!TryDropOnTimeline(sender, ec.SelectedEntity.Entity, di))
             {
-               UnplacedItemsPad.Instance.DropEntities(MainForm2.Instance, ec.SelectedEntity.Entity, ec.SelectedEntity.EntityChildCollectionContext, di);
+               UnplacedItemsPad.Instance.DropEntities(MainForm2.Instance, ec.SelectedEntity.Entity, ec.SelectedEntity.EntityCollection, di);
             }
          }
          else if (isClipDrop)
@@ -682,7 +682,7 @@ namespace ActionEnumeration
             // skipped, and only then is an ordinary drop executed. Each short-circuits the next.
             if (!TryCreateCausation(sender, ec.SelectedEntity.Entity, di) && !IsTimelineItemDrop(sender, ec.SelectedEntity.Entity, entities.ToArray(), di))
             {
-               DragDropLogic.ExecuteDrop(MainForm2.Instance, ec.SelectedEntity.Entity, ec.SelectedEntity.EntityChildCollectionContext, entities);
+               DragDropLogic.ExecuteDrop(MainForm2.Instance, ec.SelectedEntity.Entity, ec.SelectedEntity.EntityCollection, entities);
             }
          }
       }
@@ -859,10 +859,10 @@ namespace ActionEnumeration
             SelectDropTarget(sender, ec.SelectedEntity.Entity);
             AddDocLinksToEntity(target.Entity, dragEventArgs);
          }
-         else if (ec.SelectedEntity.EntityChildCollectionContext.ItemType == typeof(DocumentLink))
+         else if (ec.SelectedEntity.EntityCollection.ItemType == typeof(DocumentLink))
          {   // Drop onto a link list - creates new document links in it
             SelectDropTarget(sender, ec.SelectedEntity.Entity);
-            AddDocLinksToEntityLinkList(ec.SelectedEntity.EntityChildCollectionContext, dragEventArgs);
+            AddDocLinksToEntityLinkList(ec.SelectedEntity.EntityCollection, dragEventArgs);
          }
       }
 
