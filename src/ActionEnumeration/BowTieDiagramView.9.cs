@@ -35,18 +35,23 @@ namespace ActionEnumeration
         private bool settingsDropDownFilled;
 
         /// <summary>
-        /// Puts the display check boxes into the display drop-down (once; a check writes the
-        /// setting back).
+        /// Names the display check boxes and puts them into the display drop-down (once; a check
+        /// writes the setting back).
         /// </summary>
         private void UpdateDisplayDropDown()
         {
+            // The check boxes are named after the item types in the case file's terms.
+            BowTieCaseFile caseFile = Config.Inst.CurrentFile;
+            if (caseFile != null)
+            {
+                showHazardsCheckBox.Text = caseFile.GetPluralTypeDescription(typeof(Hazard));
+                showCausesCheckBox.Text = caseFile.GetPluralTypeDescription(typeof(Threat));
+                showBarriersCheckBox.Text = caseFile.GetPluralTypeDescription(typeof(BowTieControl));
+                showConsequencesCheckBox.Text = caseFile.GetPluralTypeDescription(typeof(Consequence));
+            }
+            showLinksCheckBox.Text = DiagramStrings.BowTieDiagram_ShowLinks;
             if (displayDropDownFilled) return;
             displayDropDownFilled = true;
-            showHazardsCheckBox.Text = typeof(Hazard).Name;
-            showCausesCheckBox.Text = typeof(Threat).Name;
-            showBarriersCheckBox.Text = typeof(BowTieControl).Name;
-            showConsequencesCheckBox.Text = typeof(Consequence).Name;
-            showLinksCheckBox.Text = DiagramStrings.BowTieDiagram_ShowLinks;
             AddSettingCheckBox(displayDropDown, showHazardsCheckBox, value => ApplicationSettings.Instance.ShowHazards = value);
             AddSettingCheckBox(displayDropDown, showCausesCheckBox, value => ApplicationSettings.Instance.ShowCauses = value);
             AddSettingCheckBox(displayDropDown, showBarriersCheckBox, value => ApplicationSettings.Instance.ShowBarriers = value);
