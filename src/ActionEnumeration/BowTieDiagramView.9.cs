@@ -190,7 +190,7 @@ namespace ActionEnumeration
         /// <summary>Shows that colours or texts come from user data, whose values the diagram takes as they are.</summary>
         private void ShowUserDataWarning()
         {
-            SetGridInfo("UserData", DiagramStrings.GoToolButtonEditGroupMembers_UserDataDiff, Color.Red);
+            SetGridInfo("UserData", DiagramStrings.BowTieDiagramView_UserDataShown, Color.Red);
         }
 
         #endregion

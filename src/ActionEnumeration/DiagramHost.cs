@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Northwoods.Go;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.UI;
 
 namespace ActionEnumeration
 {
@@ -12,7 +13,7 @@ namespace ActionEnumeration
     /// and its subclasses) draw into. It builds the models an entity can be the root of, as menu
     /// items, draws the case-file-wide models, and passes a clicked node on as the selection.
     /// </summary>
-    internal sealed class DiagramHost : UserControl
+    internal sealed class DiagramHost : UserControl, IEntitySelector
     {
         private static DiagramHost instance;
         private readonly GoView view;
@@ -50,16 +51,27 @@ namespace ActionEnumeration
         /// <summary>A model was drawn and the panel wants to be shown.</summary>
         public event EventHandler FocusDiagramRequested;
 
+        private Entity selectedEntity;
+
         private void OnObjectSingleClicked(object sender, GoObjectEventArgs e)
         {
             for (GoObject picked = e.GoObject; picked != null; picked = picked.Parent)
             {
                 DiagramItem item = picked as DiagramItem;
                 if (item == null || item.Entity == null) continue;
-                SelectionChanged?.Invoke(item.Entity, EventArgs.Empty);
+                selectedEntity = item.Entity;
+                SelectionChanged?.Invoke(this, EventArgs.Empty);
                 EntitySelected?.Invoke(item.Entity, EventArgs.Empty);
                 return;
             }
+        }
+
+        /// <summary>The entity of the node picked last.</summary>
+        public EntitySelectionContext GetCurrentSelectionContext()
+        {
+            EntitySelectionContext context = new EntitySelectionContext();
+            if (selectedEntity != null && selectedEntity.IsPartOfCaseFileTree) context.Add(selectedEntity);
+            return context;
         }
 
         #region Models
@@ -135,6 +147,7 @@ namespace ActionEnumeration
         private void ShowModel(Func<BowTieDiagramBase> create)
         {
             view.Document = new GoDocument();
+            selectedEntity = null;
             BowTieDiagramBase model = create();
             model.CaseFile = model.Root == null ? null : model.Root.OwningBowTieCaseFile;
             model.BuildDiagram();

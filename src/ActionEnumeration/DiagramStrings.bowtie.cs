@@ -18,5 +18,6 @@ namespace ActionEnumeration
         internal static string BowTieGoControl_Incidents { get { return "incidents"; } }
         internal static string Operation_Short { get { return " Op. "; } }
         internal static string ThreatPanel_TableFormat_MyThreats_Row { get { return "Threat"; } }
+        internal static string BowTieDiagramView_UserDataShown { get { return "The diagram shows user data (colours, texts or filter values)"; } }
     }
 }
