@@ -14,7 +14,7 @@ namespace ActionEnumeration
     /// GoView with the program's mouse tools, passes the view's events, the case file's coming and
     /// going and the keyboard on to the virtual hooks the diagrams override, and prints.
     /// </summary>
-    public abstract class BaseDiagramForm : UserControl, IBowTieDockableControl
+    public abstract partial class BaseDiagramForm : UserControl, IBowTieDockableControl
     {
         /// <summary>
         /// The view, with a selection that draws its handles in their own layer and greys them
@@ -472,11 +472,28 @@ namespace ActionEnumeration
 
         protected virtual void EndEditing()
         {
+            EndInPlaceEditing(true);
         }
 
         #endregion
 
         #region Profiles, header and footer
+
+        /// <summary>A display options profile as an entry of the profile list.</summary>
+        public sealed class ProfileItem
+        {
+            public ProfileItem(DiagramDisplayOptionsProfile profile)
+            {
+                Profile = profile;
+            }
+
+            public DiagramDisplayOptionsProfile Profile { get; private set; }
+
+            public override string ToString()
+            {
+                return Profile == null ? "" : Profile.Name;
+            }
+        }
 
         protected virtual ToolStripComboBox ProfileComboBox
         {

@@ -12,7 +12,7 @@ using Tordaza.BowTieXP.Data.UI;
 
 namespace ActionEnumeration
 {
-    internal class DiagramItem : GoShape
+    internal partial class DiagramItem : GoShape
     {
         #region fields
 
@@ -336,6 +336,12 @@ namespace ActionEnumeration
         {
             Shadowed = DropShadowed;
             BodyFrame.Shadowed = DropShadowed;
+        }
+
+        /// <summary>Applies the drop shadow to a node placed in a document by a report layout.</summary>
+        internal void ApplyShadow(GoDocument document)
+        {
+            ApplyShadow();
         }
 
         internal virtual bool AddDropShadows
