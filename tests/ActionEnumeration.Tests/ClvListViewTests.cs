@@ -64,8 +64,8 @@ namespace ActionEnumeration.Tests
         {
             var list = Fill(out var open, out _);
             // The overview's default sort: priority ascending, then due date descending.
-            list.Sort(3, SortOrder.Ascending, true);
-            list.Sort(1, SortOrder.Descending, false);
+            list.Sort(3, System.Windows.Forms.SortOrder.Ascending, true);
+            list.Sort(1, System.Windows.Forms.SortOrder.Descending, false);
 
             Assert.Equal(new[] { list.Columns[3], list.Columns[1] }, list.SortColumns);
             // Priority compares as a number (2 before 10); the two priority-2 rows by date, latest first.
