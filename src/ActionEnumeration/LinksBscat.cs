@@ -4,13 +4,13 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using Northwoods.Go;
 using Tordaza.BowTieXP.Diagram;
-using Svg = Tordaza.BowTieXP.Diagram.Svg;
-using Mat = Tordaza.BowTieXP.Diagram.Mat;
 using Tordaza.BowTieXP.Data.Incidents.Bscat;
 using Tordaza.BowTieXP.Data;
 
 namespace ActionEnumeration
 {
+    using Svg = Tordaza.BowTieXP.Diagram.Svg;
+
     #region BscatCausationShape
     /// <summary>
     /// Diagram item that lists, for each of three levels, a free-text row and that level's causes.
