@@ -14,7 +14,7 @@ namespace ActionEnumeration
     /// GoView with the program's mouse tools, passes the view's events, the case file's coming and
     /// going and the keyboard on to the virtual hooks the diagrams override, and prints.
     /// </summary>
-    public abstract class BaseDiagramForm : UserControl, IBowTieDockableControl
+    public abstract partial class BaseDiagramForm : UserControl, IBowTieDockableControl
     {
         /// <summary>
         /// The view, with a selection that draws its handles in their own layer and greys them

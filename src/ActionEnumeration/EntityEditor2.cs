@@ -14,7 +14,7 @@ namespace ActionEnumeration
     /// entity is added to its list at once when it is then edited in place; else the entity
     /// editor opens on it and OK adds it. Either way the addition is one undoable transaction.
     /// </summary>
-    internal sealed class EntityEditor2
+    internal sealed partial class EntityEditor2
     {
         public class EntitySelectionEventArgs : EventArgs
         {

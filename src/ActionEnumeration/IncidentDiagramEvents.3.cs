@@ -295,5 +295,5 @@ namespace ActionEnumeration {
 			    }  void OnRefreshRequested( object sender, System.EventArgs e ) {
 			   // Every element's FontChanged lands here: the view is redrawn first, then the
 			   // layout menu items are brought up to date.
-			   RefreshDiagramView();
+			   RefreshDiagram();
 			    UpdateLayoutMenuItems(); }}}

@@ -93,7 +93,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -104,7 +104,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -115,7 +115,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -126,7 +126,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -154,7 +154,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -165,7 +165,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -176,7 +176,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -187,7 +187,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -201,7 +201,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -212,7 +212,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -317,7 +317,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -328,7 +328,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -339,7 +339,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -350,7 +350,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     // This branch, like several others, passes the report instance to Initialize
                     // as a third argument. Keep that argument when merging these branches with the
                     // plain two-argument ones.
@@ -364,7 +364,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -375,7 +375,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -386,7 +386,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -397,7 +397,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -408,7 +408,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -419,7 +419,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -430,7 +430,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -441,7 +441,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -452,7 +452,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -605,7 +605,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -820,7 +820,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -831,7 +831,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -941,7 +941,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -952,7 +952,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -963,7 +963,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities, report);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -974,7 +974,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;
@@ -985,7 +985,7 @@ namespace ActionEnumeration {
                     ChooseGroupedEntitiesForm form = dialog;
                     Tordaza.BowTieXP.Data.BowTieCaseFile file = caseFile;
                     Tordaza.BowTieXP.Data.Entity[] entities;
-                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards;
+                    entities = caseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray();
                     form.Setup<Tordaza.BowTieXP.Data.BowTieGroup>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     proceed = result == System.Windows.Forms.DialogResult.OK;

@@ -41,8 +41,8 @@ namespace ActionEnumeration
         {
             ICollection<IncidentDiagram.MethodologyTypes> methodologies = GetMethodologyTypes(licenses);
             return incidents
-                .SelectMany(incident => incident.Diagrams)
-                .Where(diagram => methodologies.Contains(diagram.Methodology))
+                .SelectMany(incident => incident.IncidentDiagrams)
+                .Where(diagram => methodologies.Contains(diagram.MethodologyType))
                 .ToList();
         }
 
@@ -202,7 +202,7 @@ namespace ActionEnumeration
                         {
                             // Builds a tree of BowTieGroups covering every hazard, nested ones
                             // included.
-                            form.Setup<BowTieGroup>(report.CaseFile, report.CaseFile.BowTieGroupContainer.AllRecursiveHazards);
+                            form.Setup<BowTieGroup>(report.CaseFile, report.CaseFile.BowTieGroupContainer.AllRecursiveHazards.ToArray());
                         }
                         e.Cancel = true;
                         var okCancel = form.ShowDialog(this);

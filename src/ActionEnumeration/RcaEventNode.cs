@@ -92,7 +92,7 @@ namespace ActionEnumeration {
 			this._glblImageText = new AlignedTextBlock();
 			this._glblImageText.Size = new System.Drawing.SizeF(19, 19);
 			this._glblImageText.Visible = false;
-			this._glblImageText.Font = new System.Drawing.Font(FontFamily.GenericSansSerif, 7, FontStyle.Bold);
+			this._glblImageText.Font = new System.Drawing.Font(FontFamily.GenericSansSerif, 7, System.Drawing.FontStyle.Bold);
 			this._glblImageText.TextColor = System.Drawing.Color.White;
 			this.ShapeGroup.Add(this._glblImageText);
 

@@ -30,6 +30,14 @@ namespace ActionEnumeration {
             }
         }
 
+        /// <summary>
+        /// The entity's own colours where it has them, else the given defaults.
+        /// </summary>
+        private Tordaza.BowTieXP.Data.ColorsAndPattern ResolveColors(Tordaza.BowTieXP.Data.ColorsAndPattern defaults) {
+            Tordaza.BowTieXP.Data.ColorsAndPattern own = Tordaza.BowTieXP.Data.ColorsAndPattern.GetFromEntity(Entity);
+            return own.Color.IsEmpty || own.Color.A == 0 ? defaults : own;
+        }
+
         protected override Tordaza.BowTieXP.Data.ColorsAndPattern DefaultColors {
             get { return defaultColors; }
         }

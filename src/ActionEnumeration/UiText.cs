@@ -9,7 +9,7 @@ namespace ActionEnumeration {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal sealed class UiText {
+    internal sealed partial class UiText {
         
         /// <summary>
         /// Held for the rest of the process once created; nothing in this class resets it. All text
