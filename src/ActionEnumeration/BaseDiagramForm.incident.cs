@@ -14,6 +14,12 @@ namespace ActionEnumeration
     /// </summary>
     public abstract partial class BaseDiagramForm
     {
+        /// <summary>The case file of the diagram shown.</summary>
+        internal BowTieCaseFile CaseFile
+        {
+            get { return ActiveBowTieCaseFile; }
+        }
+
         private TextBox inPlaceEditor;
         private Entity inPlaceEntity;
 

@@ -12,7 +12,7 @@ using Tordaza.BowTieXP.Data.UI;
 
 namespace ActionEnumeration
 {
-    internal class DiagramItem : GoShape
+    internal partial class DiagramItem : GoShape
     {
         #region fields
 

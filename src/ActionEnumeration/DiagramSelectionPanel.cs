@@ -22,7 +22,7 @@ namespace ActionEnumeration
 
         /// <summary>
         /// Carries what a report load needs. TimeLineGuids starts as an empty list rather than
-        /// null, and Direction defaults to Forward.
+        /// null, and Direction defaults to Read.
         /// </summary>
         public sealed class ReportLoadEventArgs : EventArgs
         {
@@ -32,7 +32,7 @@ namespace ActionEnumeration
             List<Guid> _TimeLineGuids = new List<Guid>();
             bool _RestoreDiagramCutUps = false;
             bool _HasMetaData = false;
-            ReportDirection _Direction = ReportDirection.Forward;
+            ReportDirection _Direction = ReportDirection.Read;
 
 
             public string FilePath
@@ -73,8 +73,8 @@ namespace ActionEnumeration
 
             public enum ReportDirection
             {
-                Forward,
-                Backward
+                Read,
+                Import
             }
 
             public ReportDirection Direction

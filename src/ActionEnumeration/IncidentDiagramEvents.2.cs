@@ -139,10 +139,11 @@ namespace ActionEnumeration
 				UpdateCommandStates();
 			}
 			base.OnSelectionChanged();
+			RaiseSelectionChanged();
 		}
 		public override EntitySelectionContext GetCurrentSelectionContext()
 		{
-			EntitySelectionContext result = new EntitySelectionContext();
+			EntitySelectionContext result = SelectionContextFromView();
 			using (GoCollectionEnumerator enumer = View.Selection.GetEnumerator())
 			{
 				while (enumer.MoveNext())
@@ -279,7 +280,7 @@ namespace ActionEnumeration
 		private void ShowDiagramWarning()
 		{
 			String text = "";
-			int level = Presenter.ExpandLevel;
+			int level = Presenter.ModelLevel;
 			// Example: at level 2 only the causations warning can appear; at level 1 both can; at
 			// level 3 or more the banner text stays empty.
 			if (level < 3)
@@ -357,7 +358,7 @@ namespace ActionEnumeration
 					if (currentIncident != null)
 					{
 						// At level 3 ShowDiagramWarning builds no warning text.
-						Presenter.ExpandLevel = 3;
+						Presenter.ModelLevel = 3;
 
 						SubscribeToDiagram(currentIncident);
 						BuildDiagram();

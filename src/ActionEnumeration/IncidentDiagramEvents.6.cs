@@ -111,7 +111,7 @@ namespace ActionEnumeration
             // The layout's position changes are grouped into one named transaction.
             CommandManager.Inst.BeginTransaction("Update Node Positions");
             IncidentDiagram layout = this.currentIncident;
-            var allInnerEvents = this.Presenter.AllInnerEvents;
+            var allInnerEvents = this.Presenter.Incident2;
             TopologicalLayout.ApplyLayout(layout, allInnerEvents);
             CommandManager.Inst.EndTransaction();
             this.RefreshDiagram();
@@ -170,7 +170,7 @@ namespace ActionEnumeration
 
         private void ExportSvg(object sender, EventArgs e)
         {
-            IXmlExportable editor = this.DiagramEditor as IXmlExportable;
+            IXmlExportable editor = this.Presenter as IXmlExportable;
             if (editor != null)
             {
                 XmlDocument svgDoc = editor.ToXml();

@@ -134,6 +134,7 @@ namespace ActionEnumeration
 			{
 				presenter = value;
 				DiagramView = value;
+				value?.SetView(View);
 			}
 		}
 

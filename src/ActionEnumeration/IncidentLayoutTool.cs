@@ -221,7 +221,7 @@ namespace ActionEnumeration
 					c188b1b8ba0f152ac3c8761a6d3ef4027(nodes, (Tordaza.BowTieXP.Data.Incidents.Tripod.Precondition)n.Entity);
 					trees.Add(n, nodes);
 				}
-				else if (n is HazardNode2 || n is BscatCausationShape || n is TripodLatentFailureNode)
+				else if (n is BscatCausationShape || n is TripodLatentFailureNode)
 				{
 					List<DiagramItem> nodes = new List<DiagramItem>();
 					c038c71abbcc817d12e6db08732e9f7ae(nodes, (GraphableEntity)n.Entity);

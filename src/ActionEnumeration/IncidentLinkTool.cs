@@ -136,9 +136,9 @@ namespace ActionEnumeration
                 // The source end wins when set; otherwise the preview is drawn from the target
                 // entity.
                 if( SourceEntity != null)
-                    fromObject = IncidentDiagramEvents.Instance.Presenter.GetIncidentObjectView( SourceEntity);
+                    fromObject = IncidentDiagramEvents.Instance.Presenter.FindDisplayItem( SourceEntity);
                 else if( TargetEntity != null)
-                    fromObject = IncidentDiagramEvents.Instance.Presenter.GetIncidentObjectView(TargetEntity);
+                    fromObject = IncidentDiagramEvents.Instance.Presenter.FindDisplayItem(TargetEntity);
                 else
                     throw new ArgumentException();
 
@@ -176,8 +176,8 @@ namespace ActionEnumeration
             // Uses the last loaded case file's line thickness, or the default when no case file is
             // loaded.
             float thick = DiagramDisplayOptions.DiagramLineThicknessDefault;
-            if (IncidentDiagramEvents.Instance.LastLoadedCaseFile != null)
-                thick = IncidentDiagramEvents.Instance.LastLoadedCaseFile.DisplayOptions.DiagramLineThickness;
+            if (IncidentDiagramEvents.Instance.CaseFile != null)
+                thick = IncidentDiagramEvents.Instance.CaseFile.DisplayOptions.DiagramLineThickness;
             // Before CreateLink and after Stop there is no preview, and this call does nothing.
             if( workingLink != null)
                 workingLink.Pen = new Pen(color, thick);

@@ -371,13 +371,13 @@ namespace ActionEnumeration
 			var t = MyView;
 			// The 12.5 added before the column lookup is half the 25-unit grid step used in
 			// PositionCausalDragPort.
-			return t.GetColumnPosition ( t.GetColumnAt ( x + 12.5f ) );
+			return t.FindIthXPositionGivenIndex ( t.FindXIndexForGridding ( x + 12.5f ) );
 		}
 
 		private float TransposeOrthoPosY ( float y )
 		{
 			var t = MyView;
-			return t.GetRowPosition ( t.GetRowAt ( y + 12.5f ) );
+			return t.FindIthYPositionGivenIndex ( t.FindYIndexForGridding ( y + 12.5f ) );
 		}
 
 		/// <summary>
