@@ -36,7 +36,7 @@ namespace ActionEnumeration
             base.InitializeShape();
             // The 3x3 corner diameter is shared by all three failure-chain shapes, so they keep
             // the same rounded outline.
-            BodyFrame.BorderDiameter = new SizeF(3, 3);
+            BodyFrame.CornerSize = new SizeF(3, 3);
         }
 
         /// <summary>
@@ -73,9 +73,9 @@ namespace ActionEnumeration
 
         protected override void UpdateAdornmentVisibility()
         {
-            // The badge shows only when UsingRiskPyramid allows it. This is set before the base
+            // The badge shows only when the pointer is near it. This is set before the base
             // visibility pass runs.
-            ConditionMarker.Visible = UsingRiskPyramid(ConditionMarker);
+            ConditionMarker.Visible = IsNearProbePoint(ConditionMarker);
             base.UpdateAdornmentVisibility();
         }
 
@@ -88,7 +88,7 @@ namespace ActionEnumeration
 
         public override string GetTooltipText(PointF viewPt)
         {
-            return Strings.GetString("PreconditionIdentifierDefinition");
+            return ResourceText.GetString("PreconditionIdentifierDefinition");
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace ActionEnumeration
                 Size = Size,
                 Text = Caption,
                 Color = BodyFrame.FillColor,
-                GradientColor = BodyFrame.GradientColor,
+                GradientColor = BodyFrame.HatchColor,
                 Font = (BowTieFont)TextFont,
                 TextColor = TextColor,
                 TextLabelSize = new SizeF(Size.Width, TextBlock.Size.Height),
@@ -143,7 +143,7 @@ namespace ActionEnumeration
         protected override void InitializeShape()
         {
             base.InitializeShape();
-            BodyFrame.BorderDiameter = new SizeF(3, 3);
+            BodyFrame.CornerSize = new SizeF(3, 3);
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace ActionEnumeration
 
         public override string GetTooltipText(PointF viewPt)
         {
-            return Strings.GetString("PreconditionIdentifierDefinition");
+            return ResourceText.GetString("PreconditionIdentifierDefinition");
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace ActionEnumeration
                 Size = Size,
                 Text = Caption,
                 Color = BodyFrame.FillColor,
-                GradientColor = BodyFrame.GradientColor,
+                GradientColor = BodyFrame.HatchColor,
                 Font = (BowTieFont)TextFont,
                 TextColor = TextColor,
                 TextLabelSize = new SizeF(Size.Width, TextBlock.Size.Height),
@@ -212,7 +212,7 @@ namespace ActionEnumeration
         protected override void InitializeShape()
         {
             base.InitializeShape();
-            BodyFrame.BorderDiameter = new SizeF(3, 3);
+            BodyFrame.CornerSize = new SizeF(3, 3);
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace ActionEnumeration
 
         protected override void UpdateAdornmentVisibility()
         {
-            ConditionMarker.Visible = UsingRiskPyramid(ConditionMarker);
+            ConditionMarker.Visible = IsNearProbePoint(ConditionMarker);
             base.UpdateAdornmentVisibility();
         }
 
@@ -261,7 +261,7 @@ namespace ActionEnumeration
 
         public override string GetTooltipText(PointF viewPt)
         {
-            return Strings.GetString("PreconditionIdentifierDefinition");
+            return ResourceText.GetString("PreconditionIdentifierDefinition");
         }
 
         /// <summary>
@@ -275,7 +275,7 @@ namespace ActionEnumeration
                 Size = Size,
                 Text = Caption,
                 Color = BodyFrame.FillColor,
-                GradientColor = BodyFrame.GradientColor,
+                GradientColor = BodyFrame.HatchColor,
                 Font = (BowTieFont)TextFont,
                 TextColor = TextColor,
                 TextLabelSize = new SizeF(Size.Width, TextBlock.Size.Height),

@@ -209,6 +209,13 @@ namespace ActionEnumeration
             View.Invalidate();
         }
 
+        /// <summary>The icon of the entity's kind for menu items, or null when there is none.</summary>
+        internal Image c94ff743ff93b9d2ceef1d0e2fcde8297(Entity entity)
+        {
+            int index = (int)entity.TreeViewImageIndex;
+            return index >= 0 && index < menuIconImages.Images.Count ? menuIconImages.Images[index] : null;
+        }
+
         private void SetExpandLevel(int level)
         {
             Presenter.ModelLevel = level;
@@ -355,10 +362,13 @@ namespace ActionEnumeration
             SelectEntity(newEvent);
         }
 
-        /// <summary>True while a file of an older version is being converted on opening.</summary>
+        /// <summary>
+        /// True while the view is not shown: hazard changes then only mark the menu, which is
+        /// filled again when it opens.
+        /// </summary>
         private bool IsLoadingMigratedFile
         {
-            get { return CaseFile != null && CaseFile.IsLoading; }
+            get { return !IsOpen; }
         }
 
         #endregion
@@ -465,10 +475,10 @@ namespace ActionEnumeration
         {
             foreach (GoObject obj in new List<GoObject>(View.Selection))
             {
-                GoLayer layer = obj.Layer;
-                if (layer == null) continue;
-                layer.Remove(obj);
-                layer.Insert(0, obj);
+                GoLayer back = obj.Document == null ? null : obj.Document.Layers.Find(LayerNames.IncidentLinks);
+                if (back == null || obj.Layer == back) continue;
+                obj.Layer.Remove(obj);
+                back.Add(obj);
             }
             View.Invalidate();
         }

@@ -279,7 +279,7 @@ namespace ActionEnumeration
 			Incident MyIncident = currentIncident.Incident;
 			bool NewIncidentHasCutEntities = false;
 			// The loop stops at the first cut graphable entity that belongs to this incident.
-			foreach (Tordaza.BowTieXP.Data.UI.SelectedEntity ClippedEntity in EntityClipboard.Inst.CutEntities)
+			foreach (Tordaza.BowTieXP.Data.SelectedEntity ClippedEntity in EntityClipboard.Inst.CutEntities)
 			{
 				if (ClippedEntity.Entity is GraphableEntity && ClippedEntity.Entity.GetNearestParent<Incident>() == MyIncident)
 				{

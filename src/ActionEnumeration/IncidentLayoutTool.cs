@@ -108,15 +108,15 @@ namespace ActionEnumeration
 			if (g.c90912d249acecda5f8c873687d71ef3f != null && g.c20dcfcfb90c4bd2c2390587a6238323d != null)
 			{
 				Entity e2 = EntityEditor2.Instance.AddIncomingBbmEvent(g.c90912d249acecda5f8c873687d71ef3f, g.c20dcfcfb90c4bd2c2390587a6238323d, g.ca507640508c89b134dbb00312f4c3496);
-				IncidentDiagramEvents.Instance.c76363782619dc649c0773e24c8c001d3(e2);
+				IncidentDiagramEvents.Instance.SelectEntity(e2);
 			}
 			else
 			{
 				Entity ge = EntityEditor2.Instance.AddPrecedingEvent(g.c90912d249acecda5f8c873687d71ef3f, Config.Inst.UseInPlaceEditing);
-				IncidentDiagramEvents.Instance.c76363782619dc649c0773e24c8c001d3(ge);
-				IncidentDiagramEvents.Instance.c92379a62b18c891d7f1ec782c712a876(1);
+				IncidentDiagramEvents.Instance.SelectEntity(ge);
+				IncidentDiagramEvents.Instance.UpdateView(1);
 				if (Config.Inst.UseInPlaceEditing)
-					IncidentDiagramEvents.Instance.c5fa68e8fee1da53bce03472237903b87((GraphableEntity)ge, true);
+					IncidentDiagramEvents.Instance.BeginInPlaceEdit((GraphableEntity)ge, true);
 			}
 		}
 
@@ -128,15 +128,15 @@ namespace ActionEnumeration
 			if (g.c90912d249acecda5f8c873687d71ef3f is BbmEvent && g.c20dcfcfb90c4bd2c2390587a6238323d != null)
 			{
 				Entity e2 = EntityEditor2.Instance.AddOutgoingBbmEvent((BbmEvent)g.c90912d249acecda5f8c873687d71ef3f, g.c20dcfcfb90c4bd2c2390587a6238323d, g.ca507640508c89b134dbb00312f4c3496);
-				IncidentDiagramEvents.Instance.c76363782619dc649c0773e24c8c001d3(e2);
+				IncidentDiagramEvents.Instance.SelectEntity(e2);
 			}
 			else
 			{
 				Entity ge = EntityEditor2.Instance.AddFollowingEvent(g.c90912d249acecda5f8c873687d71ef3f, Config.Inst.UseInPlaceEditing);
-				IncidentDiagramEvents.Instance.c76363782619dc649c0773e24c8c001d3(ge);
-				IncidentDiagramEvents.Instance.c92379a62b18c891d7f1ec782c712a876(1);
+				IncidentDiagramEvents.Instance.SelectEntity(ge);
+				IncidentDiagramEvents.Instance.UpdateView(1);
 				if (Config.Inst.UseInPlaceEditing)
-					IncidentDiagramEvents.Instance.c5fa68e8fee1da53bce03472237903b87((GraphableEntity)ge, true);
+					IncidentDiagramEvents.Instance.BeginInPlaceEdit((GraphableEntity)ge, true);
 			}
 		}
 		override public void MoveEntities(List<DiagramItem> items, PointF offset)

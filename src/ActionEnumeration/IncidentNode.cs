@@ -220,14 +220,14 @@ namespace ActionEnumeration
 
             // Add and Remove are shown only if they can be moved together with their control
             // handle.
-            AddButton.Visible           = isRca && CollapseHandleVisible &&             _canMoveItems(new EntityShape[] { AddButton, AddControlButton });
-            RemoveButton.Visible        = isRca && CollapseHandleVisible &&             _canMoveItems(new EntityShape[] { RemoveButton, RemoveControlButton });
-            DeleteButton.Visible        = isRca && isTopSet && CollapseHandleVisible && _canMoveItems(DeleteButton);
-            ReorderButton.Visible       = isRca && isTopSet && CollapseHandleVisible && _canMoveItems(ReorderButton);
+            AddButton.Visible           = isRca && CollapseHandleVisible &&             IsNearProbePoint(new EntityShape[] { AddButton, AddControlButton });
+            RemoveButton.Visible        = isRca && CollapseHandleVisible &&             IsNearProbePoint(new EntityShape[] { RemoveButton, RemoveControlButton });
+            DeleteButton.Visible        = isRca && isTopSet && CollapseHandleVisible && IsNearProbePoint(DeleteButton);
+            ReorderButton.Visible       = isRca && isTopSet && CollapseHandleVisible && IsNearProbePoint(ReorderButton);
             // The parent and sibling checks cast Entity, so they must stay after isRca in the &&
             // chain, which rules out non-incident entities.
-            AddControlButton.Visible    = isRca && CollapseHandleVisible &&             _canMoveItems(AddButton) && _canExpandParentLevel();
-            RemoveControlButton.Visible = isRca && CollapseHandleVisible &&             _canMoveItems(RemoveButton) && _canExpandSiblingLevel();
+            AddControlButton.Visible    = isRca && CollapseHandleVisible &&             IsNearProbePoint(AddButton) && _canExpandParentLevel();
+            RemoveControlButton.Visible = isRca && CollapseHandleVisible &&             IsNearProbePoint(RemoveButton) && _canExpandSiblingLevel();
         }
 
 
@@ -365,7 +365,7 @@ namespace ActionEnumeration
                     IncidentShape.FillColor = Color.Yellow;
                     IncidentShape.HatchColor = Color.Black;
                     // A new Pen is created on every call.
-                    IncidentShape.Pen = new Pen(_getBlackOrChosenColorDrawingPen(Color.Black));
+                    IncidentShape.Pen = new Pen(FixColor(Color.Black));
                     IncidentShape.Hatch = HazardHatch;
                     IncidentShape.Visible = true;
                 }
@@ -373,7 +373,7 @@ namespace ActionEnumeration
                 {
                     IncidentShape.FillColor = Color.Green;
                     IncidentShape.HatchColor = Color.White;
-                    IncidentShape.Pen = new Pen(_getBlackOrChosenColorDrawingPen(Color.Black));
+                    IncidentShape.Pen = new Pen(FixColor(Color.Black));
                     IncidentShape.Hatch = NoHatch;
                     IncidentShape.Visible = true;
                 }

@@ -68,7 +68,7 @@ namespace ActionEnumeration
             // Without an IncidentControl, the adjusted empty colours are used instead of the base
             // colours.
             if (Incident == null)
-                return AdjustColor(Data.ColorsAndPattern.Empty);
+                return EffectiveColorModifiedForEmphasis(EffectiveColorModifiedForWashOut(Data.ColorsAndPattern.Empty));
             var displayColor =
                 Incident.OwningBowTieCaseFile.DisplayOptions.GetColorToDisplay(
                     typeof(Data.Incidents.IncidentControl));
@@ -216,25 +216,25 @@ namespace ActionEnumeration
             var hasPrevious = posInList > 0;
             var hasNext = posInList < lastIndex;
 
-            // Visibility of each pair is decided together through ShouldShowHandles. The base
+            // Visibility of each pair is decided together through IsNearProbePoint. The base
             // update runs after these flags are set.
-            LeftBbmHandle.Visible = ShouldShowHandles(
+            LeftBbmHandle.Visible = IsNearProbePoint(
                     LeftBbmHandle,
                 LeftIncidentHandle);
-            LeftIncidentHandle.Visible = ShouldShowHandles(
+            LeftIncidentHandle.Visible = IsNearProbePoint(
                 LeftBbmHandle, LeftIncidentHandle);
 
             // Left handles may show on every element. Right handles show only on the last element
             // of the list.
-            RightBbmHandle.Visible = !hasNext && ShouldShowHandles(
+            RightBbmHandle.Visible = !hasNext && IsNearProbePoint(
                     RightBbmHandle,
                 RightIncidentHandle);
-            RightIncidentHandle.Visible = !hasNext && ShouldShowHandles(
+            RightIncidentHandle.Visible = !hasNext && IsNearProbePoint(
                 RightBbmHandle, RightIncidentHandle);
 
             // Only allow adding a causation when none has been added yet.
             CausationHandle.Visible =
-                ShouldShowHandles(CausationHandle) &&
+                IsNearProbePoint(CausationHandle) &&
                 ((Data.Incidents.IncidentControl)Entity).BscatCausations.Count == 0 &&
                 ((Data.Incidents.IncidentControl)Entity).BfaCausations.Count == 0;
 
@@ -429,20 +429,20 @@ namespace ActionEnumeration
             // read the colours from TopPlaceholder even when it is hidden.
             TopPlaceholder.FillColor = displayColor.Color;
             TopPlaceholder.HatchColor = displayColor.PatternColor;
-            TopPlaceholder.Pen = new Pen(AdjustColor(Color.Black));
+            TopPlaceholder.Pen = new Pen(FixColor(Color.Black));
             TopPlaceholder.Hatch = displayColor.Pattern;
 
             MiddlePlaceholder.FillColor = displayColor.Color;
             MiddlePlaceholder.HatchColor = displayColor.PatternColor;
-            MiddlePlaceholder.Pen = new Pen(AdjustColor(Color.Black));
+            MiddlePlaceholder.Pen = new Pen(FixColor(Color.Black));
             MiddlePlaceholder.Hatch = displayColor.Pattern;
 
             BottomPlaceholder.FillColor = displayColor.Color;
             BottomPlaceholder.HatchColor = displayColor.PatternColor;
-            BottomPlaceholder.Pen = new Pen(AdjustColor(Color.Black));
+            BottomPlaceholder.Pen = new Pen(FixColor(Color.Black));
             BottomPlaceholder.Hatch = displayColor.Pattern;
 
-            var pen = new Pen(AdjustColor(Color.Black), 1)
+            var pen = new Pen(FixColor(Color.Black), 1)
             {
                 DashStyle = DashStyle.Dot
             };
@@ -633,16 +633,16 @@ namespace ActionEnumeration
                 {
                     var extraInfoItem = ExtraInfoItems[i];
                     // Items are stacked downward from the bottom of the caption frame. Each one
-                    // starts below the previous item's ItemHeight, and the heights add up to
+                    // starts below the previous item's RowHeight, and the heights add up to
                     // extraInfoHeight.
                     if (i > 0)
                         extraInfoPosition = new PointF(extraInfoPosition.X,
-                            extraInfoPosition.Y + ExtraInfoItems[i - 1].ItemHeight);
+                            extraInfoPosition.Y + ExtraInfoItems[i - 1].RowHeight);
                     extraInfoItem.Layout(
                         MeasureGraphics,
                         Width,
                         extraInfoPosition);
-                    extraInfoHeight += extraInfoItem.ItemHeight;
+                    extraInfoHeight += extraInfoItem.RowHeight;
                 }
             }
             else
@@ -650,7 +650,7 @@ namespace ActionEnumeration
                 // Items from an earlier layout are hidden explicitly, so collapsing the list
                 // leaves nothing drawn below the caption.
                 for (var i = 0; i < ExtraInfoItems.Count; i++)
-                    ExtraInfoItems[i].Hide();
+                    ExtraInfoItems[i].Empty();
             }
 
             // Size.

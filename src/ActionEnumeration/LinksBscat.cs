@@ -52,9 +52,9 @@ namespace ActionEnumeration
         {
             DiagramDisplayOptions displayOptions = Entity.OwningBowTieCaseFile.DisplayOptions;
 
-            // Every mode except None adds one free-text row per level, either above or below the
+            // Every mode except Off adds one free-text row per level, either above or below the
             // causes. This gives 3 rows in Above, Below and HideCategories.
-            bool showInExtraInfo = displayOptions.BscatCausationDescriptionDisplayMode != DiagramDisplayOptions.BscatCausationDescriptionDisplayModeEnum.None;
+            bool showInExtraInfo = displayOptions.BscatCausationDescriptionDisplayMode != DiagramDisplayOptions.BscatCausationDescriptionDisplayModeEnum.Off;
             // Keep both flags in step with RefreshAll, which fills ExtraInfoItems by index up to
             // this count.
             bool showAsBscatCause = displayOptions.BscatCausationDescriptionDisplayMode != DiagramDisplayOptions.BscatCausationDescriptionDisplayModeEnum.HideCategories;
@@ -189,8 +189,8 @@ namespace ActionEnumeration
                 // Free texts are italic versions of the extra-info font. The colours per level are
                 // level 1 dark green, level 2 brown and level 3 blue.
                 ExtraInfoItems[i].Font = new Font(plainFont, plainFont.Style | FontStyle.Italic);
-                ExtraInfoItems[i].TextColor = Color.DarkGreen;
-                ExtraInfoItems[i++].PaintExtraInfoItem(BscatCausation, BscatCausation.FreeLevel1Text, WashOutColors, Emphasized, 2);
+                ExtraInfoItems[i].Color = Color.DarkGreen;
+                ExtraInfoItems[i++].Attach(BscatCausation, BscatCausation.FreeLevel1Text, WashOutColors, Emphasized, 2);
             }
 
             if (showAsBscatCause)
@@ -199,26 +199,26 @@ namespace ActionEnumeration
                 {
                     BscatLevel1Cause item = bc;
                     ExtraInfoItems[i].Font = plainFont;
-                    ExtraInfoItems[i].TextColor= Color.DarkGreen;
+                    ExtraInfoItems[i].Color = Color.DarkGreen;
                     // Each cause takes one row in its level's colour, in the order of its
                     // collection.
-                    ExtraInfoItems[i++].PaintExtraInfoItem(this, Entity, item, true, WashOutColors, Emphasized);
+                    ExtraInfoItems[i++].PopulateExtraInfoSmartTextLookUp(this, Entity, item, true, WashOutColors, Emphasized, null);
                 }
             }
 
             if (showInExtraInfoAfter)
             {
                 ExtraInfoItems[i].Font = new Font(plainFont, plainFont.Style | FontStyle.Italic);
-                ExtraInfoItems[i].TextColor = Color.DarkGreen;
-                ExtraInfoItems[i++].PaintExtraInfoItem(BscatCausation, BscatCausation.FreeLevel1Text, WashOutColors, Emphasized, 2);
+                ExtraInfoItems[i].Color = Color.DarkGreen;
+                ExtraInfoItems[i++].Attach(BscatCausation, BscatCausation.FreeLevel1Text, WashOutColors, Emphasized, 2);
             }
 
             // Free text level 2
             if (showInExtraInfo)
             {
                 ExtraInfoItems[i].Font = new Font(plainFont, plainFont.Style | FontStyle.Italic);
-                ExtraInfoItems[i].TextColor = Color.Brown;
-                ExtraInfoItems[i++].PaintExtraInfoItem(BscatCausation, BscatCausation.FreeLevel2Text, WashOutColors, Emphasized, 2);
+                ExtraInfoItems[i].Color = Color.Brown;
+                ExtraInfoItems[i++].Attach(BscatCausation, BscatCausation.FreeLevel2Text, WashOutColors, Emphasized, 2);
             }
 
             if (showAsBscatCause)
@@ -227,24 +227,24 @@ namespace ActionEnumeration
                 {
                     BscatLevel2Cause item = bc;
                     ExtraInfoItems[i].Font = plainFont;
-                    ExtraInfoItems[i].TextColor = Color.Brown;
-                    ExtraInfoItems[i++].PaintExtraInfoItem(this, Entity, item, true, WashOutColors, Emphasized);
+                    ExtraInfoItems[i].Color = Color.Brown;
+                    ExtraInfoItems[i++].PopulateExtraInfoSmartTextLookUp(this, Entity, item, true, WashOutColors, Emphasized, null);
                 }
             }
 
             if (showInExtraInfoAfter)
             {
                 ExtraInfoItems[i].Font = new Font(plainFont, plainFont.Style | FontStyle.Italic);
-                ExtraInfoItems[i].TextColor = Color.Brown;
-                ExtraInfoItems[i++].PaintExtraInfoItem(BscatCausation, BscatCausation.FreeLevel2Text, WashOutColors, Emphasized, 2);
+                ExtraInfoItems[i].Color = Color.Brown;
+                ExtraInfoItems[i++].Attach(BscatCausation, BscatCausation.FreeLevel2Text, WashOutColors, Emphasized, 2);
             }
 
             // Free text level 3
             if (showInExtraInfo)
             {
                 ExtraInfoItems[i].Font = new Font(plainFont, plainFont.Style | FontStyle.Italic);
-                ExtraInfoItems[i].TextColor = Color.Blue;
-                ExtraInfoItems[i++].PaintExtraInfoItem(BscatCausation, BscatCausation.FreeLevel3Text, WashOutColors, Emphasized, 2);
+                ExtraInfoItems[i].Color = Color.Blue;
+                ExtraInfoItems[i++].Attach(BscatCausation, BscatCausation.FreeLevel3Text, WashOutColors, Emphasized, 2);
             }
 
             if (showAsBscatCause)
@@ -253,16 +253,16 @@ namespace ActionEnumeration
                 {
                     BscatLevel3Cause item = bc;
                     ExtraInfoItems[i].Font = plainFont;
-                    ExtraInfoItems[i].TextColor = Color.Blue;
-                    ExtraInfoItems[i++].PaintExtraInfoItem(this, Entity, item, true, WashOutColors, Emphasized);
+                    ExtraInfoItems[i].Color = Color.Blue;
+                    ExtraInfoItems[i++].PopulateExtraInfoSmartTextLookUp(this, Entity, item, true, WashOutColors, Emphasized, null);
                 }
             }
 
             if (showInExtraInfoAfter)
             {
                 ExtraInfoItems[i].Font = new Font(plainFont, plainFont.Style | FontStyle.Italic);
-                ExtraInfoItems[i].TextColor = Color.Blue;
-                ExtraInfoItems[i++].PaintExtraInfoItem(BscatCausation, BscatCausation.FreeLevel3Text, WashOutColors, Emphasized, 2);
+                ExtraInfoItems[i].Color = Color.Blue;
+                ExtraInfoItems[i++].Attach(BscatCausation, BscatCausation.FreeLevel3Text, WashOutColors, Emphasized, 2);
             }
 
             // i is now the number of rows filled.
