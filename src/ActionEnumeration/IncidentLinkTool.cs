@@ -73,6 +73,27 @@ namespace ActionEnumeration
             set { flipOrientation = value; }
         }
         
+        /// <summary>The end a drag handle starts the link from (its SourceEntity).</summary>
+        public Tordaza.BowTieXP.Data.Entity FromEntity
+        {
+            get { return SourceEntity; }
+            set { SourceEntity = value; }
+        }
+
+        /// <summary>The end a drag handle starts the link to (its TargetEntity).</summary>
+        public Tordaza.BowTieXP.Data.Entity ToEntity
+        {
+            get { return TargetEntity; }
+            set { TargetEntity = value; }
+        }
+
+        /// <summary>A pinned handle (top or bottom of an RCA event) draws the link the other way round.</summary>
+        public bool IsPinned
+        {
+            get { return FlipOrientation; }
+            set { FlipOrientation = value; }
+        }
+
         /// <summary>
         /// Gets a value indicating whether this <see cref="IncidentLinkTool" /> is active.
         /// </summary>

@@ -7,9 +7,34 @@ namespace ActionEnumeration
     /// <summary>
     /// The timeline's user settings, its status message over the view and the display profiles.
     /// </summary>
-    public sealed partial class TimelineDiagramControl
+    public sealed partial class TimelineDiagramControl : Tordaza.BowTieXP.Data.UI.IDragDropControl
     {
         private Label _statusMessageLabel;
+
+        /// <summary>Raised when shapes are dragged out of the view.</summary>
+        public event ItemDragEventHandler ItemDrag;
+
+        Control Tordaza.BowTieXP.Data.UI.IDragDropControl.Control
+        {
+            get { return this; }
+        }
+
+        /// <summary>Drops are taken while an editable timeline is shown.</summary>
+        public bool AcceptScrapBookDrop
+        {
+            get { return HasContent && !Diagram.IsReadOnly; }
+        }
+
+        public DragDropEffects DefaultEffects
+        {
+            get { return DragDropEffects.Move; }
+        }
+
+        /// <summary>The view mode of the main window changed: the shapes show other things.</summary>
+        public void UpdateViewMode()
+        {
+            UpdateDiagram();
+        }
 
         /// <summary>The smoothing the view draws with.</summary>
         internal SmoothingMode RenderQuality { get; set; }
