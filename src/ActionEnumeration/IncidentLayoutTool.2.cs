@@ -267,7 +267,7 @@ namespace ActionEnumeration
                     foreach (BscatCausation causation in control.BscatCausations)
                         if (!Filter.IsHidden(causation)) Add(new BscatCausationShape(causation, this));
                     if (control.BfaCausations.Count > 0)
-                        Add(new CausationListShape(control, edge.IncidentControls, this), control.BfaCausations);
+                        AddUnregistered(new CausationListShape(control, edge.IncidentControls, this));
                 }
             }
             else
@@ -308,14 +308,20 @@ namespace ActionEnumeration
 
         private void Add(DiagramItem item)
         {
-            Add(item, null);
-        }
-
-        /// <summary>A shape for a list (the causations of a control) is found under the list's owner.</summary>
-        private void Add(DiagramItem item, IBowTieList list)
-        {
             displayItems[item.Entity] = item;
             item.AttachToDocument(document);
+        }
+
+        /// <summary>
+        /// A shape that stands for a list of its entity (the BFA causations of a control), below
+        /// the entity's place: drawn, but the entity's own shape stays the one HitTest finds.
+        /// </summary>
+        private void AddUnregistered(DiagramItem item)
+        {
+            links.Add(item);
+            item.AttachToDocument(document);
+            PointF owner = PlaceOf(item.Entity);
+            item.Location = new PointF(owner.X, owner.Y + CellHeight / 2);
         }
 
         private void AddLink(GoLink link, DiagramItem from, DiagramItem to)
@@ -327,10 +333,14 @@ namespace ActionEnumeration
             layer.Add(link);
         }
 
+        /// <summary>The grid holds the diagram's events and connected edges at their cells.</summary>
         private void RebuildGrid()
         {
             incident2.Reset();
-            GridPlacer.RebuildGrid(incident2);
+            foreach (BaseIncidentEvent incidentEvent in diagram.BaseIncidentEvents)
+                GridPlacer.AddEvent(incident2, incidentEvent);
+            foreach (BaseIncidentEdge edge in diagram.BaseIncidentEdges)
+                if (edge.IsFullyConnected) GridPlacer.AddEdge(incident2, edge);
         }
 
         #endregion
