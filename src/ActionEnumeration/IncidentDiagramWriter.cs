@@ -132,10 +132,10 @@ namespace ActionEnumeration
       // Only the first tree cut-up diagram is taken, or null if there is none. Timelines collect
       // every match, giving an empty list rather than null.
       this.IncidentDiagram = incident.IncidentDiagrams
-        .Where(d => d.IncidentDiagramType == IncidentDiagramTypeEnum.TreeCutUp)
+        .Where(d => d.MethodologyType != IncidentDiagram.MethodologyTypes.Timeline)
         .FirstOrDefault();
 
-      this.TimelineDiagrams = incident.IncidentDiagrams.Where(x => x.IncidentDiagramType == IncidentDiagramTypeEnum.Timeline).ToList();
+      this.TimelineDiagrams = incident.IncidentDiagrams.Where(x => x.MethodologyType == IncidentDiagram.MethodologyTypes.Timeline).ToList();
       UpdateReportName();
     }
 
@@ -193,9 +193,9 @@ namespace ActionEnumeration
       }
       if(diagramContext.TimelineDiagrams != null)
       { var timlineActions = diagramContext.TimelineDiagrams.SelectMany(d => d.GetAllContainedOfType<Action>());
-        // Sorting by Title happens only when a timeline list exists. Otherwise actions keep
+        // Sorting by Name happens only when a timeline list exists. Otherwise actions keep
         // incident order followed by diagram order.
-        ret = ret.Union(timlineActions).OrderBy(a => a.Title);
+        ret = ret.Union(timlineActions).OrderBy(a => a.Name);
       }
       return ret.ToList();
     }

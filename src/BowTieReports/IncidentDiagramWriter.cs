@@ -152,7 +152,7 @@ public sealed partial class IncidentDiagramWriter : ReportTemplateBase, Tordaza.
 		var outgoingEvents = new List<Tordaza.BowTieXP.Data.Incidents.RcaEvent> { incidentEvent };
 		// The event itself stays first in the table, followed by its edge targets. Cast throws
 		// InvalidCastException if a target is not an RcaEvent.
-		outgoingEvents.AddRange(incidentEvent.OutgoingEdges.Select(edge => edge.OutgoingEvent).Cast<Tordaza.BowTieXP.Data.Incidents.RcaEvent>());
+		outgoingEvents.AddRange(incidentEvent.OutgoingEdges.Select(edge => edge.ToIncidentEvent).Cast<Tordaza.BowTieXP.Data.Incidents.RcaEvent>());
 		WriteRcaEventTable(docxHelper, containerControl, outgoingEvents);
 
 		var actions = new List<Tordaza.BowTieXP.Data.Action>();

@@ -7,7 +7,7 @@ using Tordaza.BowTieXP.Notifications;
 namespace Tordaza.BowTieXP.Data
 {
     [TypeDescription("Attachment", "Attachments", "Att.")]
-    public class Attachment : Entity, IHasDescription
+    public partial class Attachment : Entity, IHasDescription
     {
         private String description = "";
 
