@@ -79,7 +79,16 @@ namespace ActionEnumeration
         public override void ApplyLayout()
         {
             foreach (KeyValuePair<Entity, DiagramItem> pair in displayItems)
+            {
                 pair.Value.Location = PlaceOf(pair.Key);
+                // An edge node spans the room between its two events.
+                BaseIncidentEdge edge = pair.Key as BaseIncidentEdge;
+                if (pair.Value is BowTieEdgeNode && edge != null && edge.ToIncidentEvent != null)
+                {
+                    float width = PlaceOf(edge.ToIncidentEvent).X - pair.Value.Location.X;
+                    if (width > 0) pair.Value.SetSize(new SizeF(width, pair.Value.Height));
+                }
+            }
             foreach (GoObject link in links)
                 if (link is GoLink) ((GoLink)link).CalculateStroke();
         }
@@ -358,7 +367,13 @@ namespace ActionEnumeration
             GraphableEntity graphable = entity as GraphableEntity;
             if (graphable == null) return PointF.Empty;
             if (diagram == null || !diagram.UseTopologicalLayout)
+            {
+                // An edge node starts right of its source event, on the event's row.
+                BbmEdge bbmEdge = entity as BbmEdge;
+                if (bbmEdge != null && bbmEdge.FromIncidentEvent != null)
+                    return new PointF(bbmEdge.FromIncidentEvent.PositionX + ShapeWidth, bbmEdge.FromIncidentEvent.PositionY);
                 return new PointF(graphable.PositionX, graphable.PositionY);
+            }
 
             IncidentControl control = entity as IncidentControl;
             if (control != null)
