@@ -735,7 +735,7 @@ namespace ActionEnumeration
                     {
                         // Same parameter key as ReadReportMetadata writes at 1214. Keep the two in
                         // step, because the stored diagram Guid is found later through this entry.
-                        entry.Parms["cfa39661aa7cbce00154eed205d4ce866"] = diagram.Guid.ToString();
+                        entry.Parms[DiagramSelectionPanel.DiagramGuid] = diagram.Guid.ToString();
                     }
                     SaveReportPath(entry);
                     // The new path is saved and the list rebuilt before the report is generated,
@@ -1174,7 +1174,7 @@ namespace ActionEnumeration
                 }
                 if (diagramGuid != Guid.Empty)
                 {
-                    entry.Parms["cfa39661aa7cbce00154eed205d4ce866"] = diagramGuid.ToString();
+                    entry.Parms[DiagramSelectionPanel.DiagramGuid] = diagramGuid.ToString();
                     if (loadArgs.RestoreDiagramCutUps)
                     {
                         entry.Parms[Attachment.pfd.RestoreCutups] = true.ToString();
