@@ -348,7 +348,7 @@ namespace ActionEnumeration
 			base.OnEntityDeleted(sender, args);
 		}
 
-		protected override List<Entity> GetSelectedEntities()
+		protected override List<Entity> GetEntitiesForActions()
 		{
 			List<Entity> selectedEntities = new List<Entity>();
 			this.SelectedItems(this.ListView.Items, selectedEntities);

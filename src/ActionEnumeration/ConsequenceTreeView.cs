@@ -781,7 +781,7 @@ namespace ActionEnumeration
         /// high-level group container node is selected, it comes first and ends the loop. Merged
         /// rows contribute their occurrences only when the option is on.
         /// </summary>
-        protected override List<Entity> GetActionTargets()
+        protected override List<Entity> GetEntitiesForActions()
         {
             List<Entity> list = new List<Entity>();
             if (this.ListView.SelectedItems.Count == 0)

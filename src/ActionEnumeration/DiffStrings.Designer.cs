@@ -6,7 +6,7 @@ namespace ActionEnumeration {
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    internal sealed class DiffStrings {
+    internal sealed partial class DiffStrings {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

@@ -90,6 +90,10 @@ namespace ActionEnumeration
 			m_clvEntities.SmallImageList = Icons.Inst.GetEntityTreeSmallImageList(this);
 		}
 
+		/// <summary>The window style bits CreateParams adds.</summary>
+		private enum WS { WS_SIZEBOX = 0x40000 }
+		private enum WS_EX { WS_EX_DLGMODALFRAME = 0x1 }
+
 		protected override CreateParams CreateParams
 		{
 			get

@@ -50,7 +50,7 @@ namespace ActionEnumeration
 
 		public System.Xml.XmlDocument ToXml()
 		{
-			return CreateXmlDocument();
+			return CreateSvgDocument();
 		}
 	}
 }

@@ -44,7 +44,7 @@ namespace ActionEnumeration
 
 		public System.Xml.XmlDocument ToXml()
 		{
-			return CreateXmlDocument();
+			return CreateSvgDocument();
 		}
 	}
 }
