@@ -18,7 +18,7 @@ namespace ActionEnumeration
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
 
-			m_licensedEntityTypes = GetLicensedEntityTypes();
+			EntityTypes = GetLicensedEntityTypes();
 		}
 
 

@@ -32,7 +32,7 @@ namespace ActionEnumeration
 		{
 			InitializeComponent();
 
-			Types = new Type[]
+			EntityTypes = new Type[]
 			{
 				typeof(Audit),
 				typeof(Question),
@@ -147,7 +147,7 @@ namespace ActionEnumeration
 		private void LoadAudit(Audit author_ThisAudit)
 		{
 			// Audits are top-level rows, with no parent item.
-			Tordaza.Windows.Forms.ClvItem cliThis = AddClvItem(null, author_ThisAudit, true);
+			Tordaza.Windows.Forms.ClvItem cliThis = AddEntityItem(null, author_ThisAudit, true);
 			cliThis.Font = new Font(Font, Font.Style | System.Drawing.FontStyle.Bold);
 
 			cliThis.SetItemRowColors(System.Drawing.Color.Black, System.Drawing.Color.LightYellow);
@@ -167,7 +167,7 @@ namespace ActionEnumeration
 
 		private bool LoadQuestion(ClvItem author_ThisClvItem, Question author_ThisQuestion)
 		{
-			Tordaza.Windows.Forms.ClvItem cliThis = AddClvItem(author_ThisClvItem, author_ThisQuestion, false);
+			Tordaza.Windows.Forms.ClvItem cliThis = AddEntityItem(author_ThisClvItem, author_ThisQuestion, false);
 			cliThis.Font = new Font(Font, Font.Style);
 
 			//find controls/activities/questionnaires that REFER / LINK to this question
@@ -345,7 +345,7 @@ namespace ActionEnumeration
 			}
 
 			//because apparently we can't remove nodes from a clv tree while enumerating them...
-			RemoveClvItems(listToRemove.ToArray());
+			RemoveItemsFromTree(listToRemove.ToArray());
 		}
 
 		/// <summary>
@@ -392,7 +392,7 @@ namespace ActionEnumeration
 					listToRemove.Add(contChild);
 				}
 
-				RemoveClvItems(listToRemove.ToArray());
+				RemoveItemsFromTree(listToRemove.ToArray());
 
 				bool _result = author_ThisClvItem.Items.Remove(cliGrabto);
 
@@ -413,25 +413,25 @@ namespace ActionEnumeration
 
 		private void LoadControl(ClvItem author_ThisClvItem, BowTieControl author_ThisControl, List<Activity> author_SecondaryActivities)
 		{
-			Tordaza.Windows.Forms.ClvItem cliThis = AddClvItem(author_ThisClvItem, author_ThisControl, false);
+			Tordaza.Windows.Forms.ClvItem cliThis = AddEntityItem(author_ThisClvItem, author_ThisControl, false);
 
 			if (author_SecondaryActivities != null)
 			{
 				foreach (Activity actThis in author_SecondaryActivities)
 				{
-					Tordaza.Windows.Forms.ClvItem cliActivity = AddClvItem(cliThis, actThis, false);
+					Tordaza.Windows.Forms.ClvItem cliActivity = AddEntityItem(cliThis, actThis, false);
 				}
 			}
 		}
 
 		private void LoadActivity(ClvItem author_ThisClvItem, Activity author_ThisActivity)
 		{
-			Tordaza.Windows.Forms.ClvItem cliThis = AddClvItem(author_ThisClvItem, author_ThisActivity, false);
+			Tordaza.Windows.Forms.ClvItem cliThis = AddEntityItem(author_ThisClvItem, author_ThisActivity, false);
 		}
 
 		private void LoadQuestionnaire(ClvItem author_ThisClvItem, Questionnaire author_ThisActivity)
 		{
-			Tordaza.Windows.Forms.ClvItem cliThis = AddClvItem(author_ThisClvItem, author_ThisActivity, false);
+			Tordaza.Windows.Forms.ClvItem cliThis = AddEntityItem(author_ThisClvItem, author_ThisActivity, false);
 		}
 
 		#endregion

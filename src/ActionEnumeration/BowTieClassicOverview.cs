@@ -24,7 +24,7 @@ namespace ActionEnumeration
             base.CanApplyOrgUnitFilter = true;
             //----------
             //--This is the order you want the items exported to spreadsheet
-            this.InheritanceSortOrder = new System.Type[4] {
+            this.EntityTypes = new System.Type[4] {
                 typeof(BowTieGroup)
                 , typeof(Hazard)
                 , typeof(Consequence)
@@ -161,7 +161,7 @@ namespace ActionEnumeration
             foreach (BowTieGroup bowTieGroup in CaseFile.BowTieGroupContainer.BowTieGroups)
                 LoadBowTieGroup(bowTieGroup);
             //--now order the bloody thing
-            ClvSort(ListView.Items);
+            SortItems(ListView.Items);
             // This runs after the sort, so it works on the final node order.
             LocalFormatSortedNodes();
         } //--eom: populate items
@@ -206,7 +206,7 @@ namespace ActionEnumeration
             else
             {
                 //--this is a wierdo, but meh, you know how it goes
-                ClvItem tn = AddClvItem((ClvItem)null, b, true);
+                ClvItem tn = AddEntityItem((ClvItem)null, b, true);
                 //--set a special fonturalism
                 tn.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Bold);
                 //--color it
@@ -223,7 +223,7 @@ namespace ActionEnumeration
                 foreach (Hazard h in b.Hazards) LoadHazardCom(tn, h);
                 // Hazards are sorted within their group, and the groups themselves are sorted
                 // afterwards in PopulateItems.
-                ClvSort(tn.Items);
+                SortItems(tn.Items);
             }
         } //--eom: load bowtie group
         //----------
@@ -232,7 +232,7 @@ namespace ActionEnumeration
         private void LoadHazardCom(ClvItem itemParent, Hazard itm)
         {
             if (itm == null) return;
-            ClvItem tn = AddClvItem(itemParent, itm, true);
+            ClvItem tn = AddEntityItem(itemParent, itm, true);
             //--set a special fonturalism
             tn.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Bold);
             //--color it
@@ -267,7 +267,7 @@ namespace ActionEnumeration
             //--------- CONSEQUENCES------------//
             foreach (Consequence itmConsequence in itm.Consequences) LoadConsequenceCom(tn, itmConsequence);
             // Threats and consequences are sorted together as one child list under the hazard.
-            ClvSort(tn.Items);
+            SortItems(tn.Items);
         } //--eom: load hazard
         //----------
         //----------
@@ -279,7 +279,7 @@ namespace ActionEnumeration
             if (itmThreat == null) return;
             // Threats get no PopulateRowItem call, so their matrix cells stay however AddClvItem
             // left them.
-            ClvItem tn = AddClvItem(itemParent, itmThreat, false);
+            ClvItem tn = AddEntityItem(itemParent, itmThreat, false);
             //--set a special fonturalism
             tn.Font = StandardFont;
             //--color it
@@ -313,7 +313,7 @@ namespace ActionEnumeration
         private void LoadConsequenceCom(ClvItem itemParent, Consequence itmConsequence)
         {
             if (itmConsequence == null) return;
-            ClvItem tn = AddClvItem(itemParent, itmConsequence, true);
+            ClvItem tn = AddEntityItem(itemParent, itmConsequence, true);
             //--set a special fonturalism
             tn.Font = StandardFont;
             //--color it

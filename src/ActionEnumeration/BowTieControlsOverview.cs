@@ -19,7 +19,7 @@ namespace ActionEnumeration
 		{
 			InitializeComponent();
             CanApplyOrgUnitFilter = true;
-			TvwHighlightableEntityTypes = new[] { typeof(BowTieControl), typeof(EscalationFactor), typeof(Consequence), typeof(Threat), typeof(Hazard), typeof(BowTieGroup), typeof(Part) };
+			EntityTypes = new[] { typeof(BowTieControl), typeof(EscalationFactor), typeof(Consequence), typeof(Threat), typeof(Hazard), typeof(BowTieGroup), typeof(Part) };
         }
 
 		public override int DisplayOrder
@@ -540,12 +540,12 @@ namespace ActionEnumeration
 				}
 				else
 				{
-					ClearColCell(row.SubItems[2]);
+					SetNullValueSubItem(row.SubItems[2]);
 				}
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[2]);
+				ClearSubItem(row.SubItems[2]);
 			}
 
 			if (effectiveness != null)
@@ -558,12 +558,12 @@ namespace ActionEnumeration
 				}
 				else
 				{
-					ClearColCell(row.SubItems[3]);
+					SetNullValueSubItem(row.SubItems[3]);
 				}
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[3]);
+				ClearSubItem(row.SubItems[3]);
 			}
 
 			if (criticality != null)
@@ -576,12 +576,12 @@ namespace ActionEnumeration
 				}
 				else
 				{
-					ClearColCell(row.SubItems[4]);
+					SetNullValueSubItem(row.SubItems[4]);
 				}
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[4]);
+				ClearSubItem(row.SubItems[4]);
 			}
 
 			if (accountable != null)
@@ -592,12 +592,12 @@ namespace ActionEnumeration
 				}
 				else
 				{
-					ClearColCell(row.SubItems[5]);
+					SetNullValueSubItem(row.SubItems[5]);
 				}
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[5]);
+				ClearSubItem(row.SubItems[5]);
 			}
 
 			if (owner != null)
@@ -606,7 +606,7 @@ namespace ActionEnumeration
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[6]);
+				ClearSubItem(row.SubItems[6]);
 			}
 
 			if (brf != null)
@@ -619,12 +619,12 @@ namespace ActionEnumeration
 				}
 				else
 				{
-					ClearColCell(row.SubItems[7]);
+					SetNullValueSubItem(row.SubItems[7]);
 				}
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[7]);
+				ClearSubItem(row.SubItems[7]);
 			}
 
 			if (category != null)
@@ -637,12 +637,12 @@ namespace ActionEnumeration
 				}
 				else
 				{
-					ClearColCell(row.SubItems[8]);
+					SetNullValueSubItem(row.SubItems[8]);
 				}
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[8]);
+				ClearSubItem(row.SubItems[8]);
 			}
 
 			if (family != null)
@@ -651,7 +651,7 @@ namespace ActionEnumeration
             }
             else
             {
-                ClearDataCell(row.SubItems[9]);
+                ClearSubItem(row.SubItems[9]);
             }
 
             if (acceptanceCriteriaMet != null)
@@ -660,7 +660,7 @@ namespace ActionEnumeration
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[10]);
+				ClearSubItem(row.SubItems[10]);
 			}
 
 			if (description != null)
@@ -670,7 +670,7 @@ namespace ActionEnumeration
 			}
 			else
 			{
-                ClearDataCell(row.SubItems[11]);
+                ClearSubItem(row.SubItems[11]);
 			}
 		}
 

@@ -25,7 +25,7 @@ namespace ActionEnumeration
         {
             InitializeComponent();
             CanApplyOrgUnitFilter = true;
-            SelectableTypes = new Type[] { typeof(BowTieGroup), typeof(Hazard), typeof(BowTieControl), typeof(Threat), typeof(Consequence), typeof(EscalationFactor), typeof(IncidentDiagram), typeof(Incident), typeof(BbmEvent), typeof(BbmEdge), typeof(IncidentControl) };
+            EntityTypes = new Type[] { typeof(BowTieGroup), typeof(Hazard), typeof(BowTieControl), typeof(Threat), typeof(Consequence), typeof(EscalationFactor), typeof(IncidentDiagram), typeof(Incident), typeof(BbmEvent), typeof(BbmEdge), typeof(IncidentControl) };
         }
         #endregion
 
@@ -213,7 +213,7 @@ namespace ActionEnumeration
                             continue;
                         }
 
-                        var diagramItem = GetTreeViewNodeFromTag(cl1Node, iDiagram);
+                        var diagramItem = FindItem(cl1Node, iDiagram);
 
                         if (diagramItem != null)
                             incidentDiagrams.Add(diagramItem);
@@ -254,7 +254,7 @@ namespace ActionEnumeration
                 {
                     foreach (var level2Cause in level3CauseRegister[level1Cause])
                     {
-                        var lvl2RootEntity = FillEntityNode(cl2Node, level2Cause, false);
+                        var lvl2RootEntity = AddEntityItem(cl2Node, level2Cause, false);
 
                         var level3Causes = GetCompletedBackLinkParents(level2Cause);
                         var level3causesAPDictionary = GetAncestorDiagramDictionaryForEntityCollection(level3Causes);
@@ -358,7 +358,7 @@ namespace ActionEnumeration
                             continue;
                         }
 
-                        var diagramItem = GetTreeViewNodeFromTag(c3Node, iDiagram);
+                        var diagramItem = FindItem(c3Node, iDiagram);
 
                         if (diagramItem != null)
                             incidentDiagrams.Add(diagramItem);
@@ -411,7 +411,7 @@ namespace ActionEnumeration
         /// </summary>
         private void AddDiagramChildNode(ClvItem parentNode, IncidentDiagram entity, List<Entity> children)
         {
-            var thisDiagram = FillEntityNode(parentNode, entity, true);
+            var thisDiagram = AddEntityItem(parentNode, entity, true);
             thisDiagram.SetItemRowColors(Color.Gray, Color.White);
 
             var toRemove = new List<ClvItem>();
@@ -431,7 +431,7 @@ namespace ActionEnumeration
 
             foreach (var myNode in children)
             {
-                FillEntityNode(thisDiagram, myNode, false);
+                AddEntityItem(thisDiagram, myNode, false);
             }
 
             FixNodeImages(thisDiagram.Items);
@@ -691,7 +691,7 @@ namespace ActionEnumeration
             }
 
             //Get Node...
-            var retNode = GetTreeViewNodeFromTag(parentNode, elemKey);
+            var retNode = FindItem(parentNode, elemKey);
             ClvItemCollection retVal = null;
 
             if (parentNode == null)
@@ -819,7 +819,7 @@ namespace ActionEnumeration
             if (entity == null)
                 return;
 
-            var thisDiag = FillEntityNode(parentNode, entity, false);
+            var thisDiag = AddEntityItem(parentNode, entity, false);
             FixDiagramNodeImage(thisDiag, entity);
 
             var toAdd = new List<ClvItem>();
@@ -832,7 +832,7 @@ namespace ActionEnumeration
                     AddBbmEventToClvItem(thisDiag, ev);
                 else
                 {
-                    var newNode = GetTreeViewNodeFromTag(thisDiag, ev);
+                    var newNode = FindItem(thisDiag, ev);
 
                     if (newNode != null)
                         toAdd.Add(newNode);
@@ -846,7 +846,7 @@ namespace ActionEnumeration
 
         private ClvItem AddBbmEventToClvItem(ClvItem parentNode, BbmEvent entity)
         {
-            var newNode = FillEntityNode(parentNode, entity, true);
+            var newNode = AddEntityItem(parentNode, entity, true);
             FixDiagramNodeImage(newNode, entity);
 
             return newNode;
@@ -870,7 +870,7 @@ namespace ActionEnumeration
             if (entity == null)
                 return;
 
-            var thisDiag = FillEntityNode(parentNode, entity, false);
+            var thisDiag = AddEntityItem(parentNode, entity, false);
             FixNodeImages(thisDiag, entity);
 
             var toAdd = new List<ClvItem>();
@@ -883,7 +883,7 @@ namespace ActionEnumeration
                     AddIncidentControlToClvItem(thisDiag, myEdge);
                 else
                 {
-                    var newNode = GetTreeViewNodeFromTag(thisDiag, myEdge);
+                    var newNode = FindItem(thisDiag, myEdge);
 
                     if (newNode != null)
                         toAdd.Add(newNode);
@@ -912,7 +912,7 @@ namespace ActionEnumeration
                     AddIncidentControlToClvItem(parentNode, myNode);
                 else
                 {
-                    var newNode = GetTreeViewNodeFromTag(parentNode, myNode);
+                    var newNode = FindItem(parentNode, myNode);
 
                     if (newNode != null)
                         toAdd.Add(newNode);
@@ -939,7 +939,7 @@ namespace ActionEnumeration
         /// </summary>
         private ClvItem FillIncidentControlNode(ClvItem parentNode, IncidentControl entity, bool visible)
         {
-            var thisDiagram = FillEntityNode(parentNode, entity, visible);
+            var thisDiagram = AddEntityItem(parentNode, entity, visible);
             thisDiagram.SetItemRowColors(Color.Black, Color.White);
 
             var appearance = entity.Appearance;
@@ -977,7 +977,7 @@ namespace ActionEnumeration
         {
             // Every numeric column is cleared first, because a reused node may still carry values
             // from an earlier refresh.
-            var equivDiagram = FillEntityNode(node, ctrl, false);
+            var equivDiagram = AddEntityItem(node, ctrl, false);
 
             equivDiagram.SubItems[1].Text = "";
             equivDiagram.SubItems[2].Text = "";
@@ -1112,7 +1112,7 @@ namespace ActionEnumeration
         /// </summary>
         private void AddEntityChildNode(ClvItem parentNode, IncidentDiagram entity, List<Entity> children)
         {
-            var thisDiagram = FillEntityNode(parentNode, entity, true);
+            var thisDiagram = AddEntityItem(parentNode, entity, true);
             thisDiagram.SetItemRowColors(Color.Gray, Color.White);
 
             var toRemove = new List<ClvItem>();
@@ -1135,7 +1135,7 @@ namespace ActionEnumeration
                 if (myNode is IncidentControl)
                     FillIncidentControlNode(thisDiagram, (IncidentControl)myNode, false);
                 else
-                    FillEntityNode(thisDiagram, myNode, false);
+                    AddEntityItem(thisDiagram, myNode, false);
             }
 
             FixNodeImages(thisDiagram.Items);

@@ -34,7 +34,7 @@ namespace ActionEnumeration
             // AllowedTypes.
             List<Type> lAllowedTypes = new List<Type> { typeof(Tordaza.BowTieXP.Data.Priority), typeof(Tordaza.BowTieXP.Data.JobTitle), typeof(Tordaza.BowTieXP.Data.Action) };
             lAllowedTypes.AddRange(this.cRequiredTypes);
-            this.AllowedTypes = lAllowedTypes.ToArray();
+            this.EntityTypes = lAllowedTypes.ToArray();
         }
 
         public override int DisplayOrder { get { return 0; } }
@@ -189,7 +189,7 @@ namespace ActionEnumeration
             // Each root is looked up by its tag, so repeated calls reuse the existing row and
             // never add a second one. The two tag strings must stay different for this lookup to
             // work.
-            this.miOpenRoot = GetClvItemByTag(null, global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completed);
+            this.miOpenRoot = FindItem(null, global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completed);
             if (miOpenRoot == null)
             {
                 this.miOpenRoot = new Tordaza.Windows.Forms.ClvItem("");
@@ -205,7 +205,7 @@ namespace ActionEnumeration
             this.miOpenRoot.Font = new System.Drawing.Font(this.StandardFont, this.StandardFont.Style | System.Drawing.FontStyle.Bold);
             this.miOpenRoot.SetItemRowColors(System.Drawing.Color.Maroon, System.Drawing.SystemColors.Info);
 
-            this.miCompletedRoot = GetClvItemByTag(null, global::Tordaza.BowTieXP.Resources.Strings.OpenAction);
+            this.miCompletedRoot = FindItem(null, global::Tordaza.BowTieXP.Resources.Strings.OpenAction);
             if (miCompletedRoot == null)
             {
                 this.miCompletedRoot = new Tordaza.Windows.Forms.ClvItem("");
@@ -282,8 +282,8 @@ namespace ActionEnumeration
             foreach (var lAction in allActions)
             {
                 Tordaza.BowTieXP.Data.Action iAction = lAction;
-                Tordaza.Windows.Forms.ClvItem actionRowCompleted = FindChildItemByTag(closedItem, iAction);
-                Tordaza.Windows.Forms.ClvItem actionRowOpen = FindChildItemByTag(openItem, iAction);
+                Tordaza.Windows.Forms.ClvItem actionRowCompleted = FindItem(closedItem, iAction);
+                Tordaza.Windows.Forms.ClvItem actionRowOpen = FindItem(openItem, iAction);
 
                 bool lDoDisplay = true;
 
@@ -298,18 +298,18 @@ namespace ActionEnumeration
                 // The action may have changed its completed state since the last pass. Its row is
                 // then taken out of the other group before it is added again below.
                 if (iAction.Completed && actionRowOpen != null)
-                    this.DeleteItems(new Tordaza.Windows.Forms.ClvItem[] { actionRowOpen });
+                    this.RemoveItemsFromTree(new Tordaza.Windows.Forms.ClvItem[] { actionRowOpen });
                 if (!iAction.Completed && actionRowCompleted != null)
-                    this.DeleteItems(new Tordaza.Windows.Forms.ClvItem[] { actionRowCompleted });
+                    this.RemoveItemsFromTree(new Tordaza.Windows.Forms.ClvItem[] { actionRowCompleted });
 
                 // A hidden action loses its rows in both groups, so nothing left over from an
                 // earlier pass stays on screen.
                 if (!lDoDisplay)
                 {
                     if (actionRowOpen != null)
-                        this.DeleteItems(new Tordaza.Windows.Forms.ClvItem[] { actionRowOpen });
+                        this.RemoveItemsFromTree(new Tordaza.Windows.Forms.ClvItem[] { actionRowOpen });
                     if (actionRowCompleted != null)
-                        this.DeleteItems(new Tordaza.Windows.Forms.ClvItem[] { actionRowCompleted });
+                        this.RemoveItemsFromTree(new Tordaza.Windows.Forms.ClvItem[] { actionRowCompleted });
                     continue;
                 }
 
@@ -333,7 +333,7 @@ namespace ActionEnumeration
             if (p == null)
                 return;
 
-            Tordaza.Windows.Forms.ClvItem lActionRow = GetOrCreateClvItemFromEntity(completedOrOpenRoot, p, false);
+            Tordaza.Windows.Forms.ClvItem lActionRow = AddEntityItem(completedOrOpenRoot, p, false);
             lActionRow.Font = this.StandardFont;
             lActionRow.SetItemRowColors(Color.Black, Color.White);
 
@@ -419,7 +419,7 @@ namespace ActionEnumeration
             {
                 if (lNode is Tordaza.BowTieXP.Data.BowTieGroup)
                     continue;
-                lParent = GetOrCreateClvItemFromEntity(lParent, lNode, true);
+                lParent = AddEntityItem(lParent, lNode, true);
                 lParent.SetItemRowColors(Color.Black, Color.White);
                 lParent.Font = this.StandardFont;
             }

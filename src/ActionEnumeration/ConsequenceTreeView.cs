@@ -38,7 +38,7 @@ namespace ActionEnumeration
         {
             this.InitializeComponent();
             base.CanApplyOrgUnitFilter = true;
-            this.SupportedRegisterLinkTypes = new Type[]
+            this.EntityTypes = new Type[]
             {
                 typeof(Consequence),
                 typeof(Hazard),
@@ -212,7 +212,7 @@ namespace ActionEnumeration
                     int i = arrayList.Add(clvItem);
                 }
             }
-            base.RemoveItemsFromListControl((ClvItem[])arrayList.ToArray(typeof(ClvItem)));
+            base.RemoveItemsFromTree((ClvItem[])arrayList.ToArray(typeof(ClvItem)));
             list.Sort();
             foreach (string text in list)
             {
@@ -252,7 +252,7 @@ namespace ActionEnumeration
                     this.CreateNode(parentForClasses, pathTo, 0);
                 }
             }
-            this.SortColumn(this.ListView.Items);
+            this.SortItems(this.ListView.Items);
             this.PerformListControlSearch();
         }
 
@@ -411,7 +411,7 @@ namespace ActionEnumeration
                         if (entity != null)
                         {
                             bool flag = true;
-                            ClvItem clvItem = this.CreateChildClvItem(parent, entity, flag);
+                            ClvItem clvItem = this.AddEntityItem(parent, entity, flag);
                             if (index < path.Length - 1)
                             {
                                 clvItem.Font = new Font(this.StandardFont, this.StandardFont.Style);
@@ -426,7 +426,7 @@ namespace ActionEnumeration
                             {
                                 this.CreateNode(clvItem, path, index + 1);
                             }
-                            this.SortColumn(clvItem.Items);
+                            this.SortItems(clvItem.Items);
                             return;
                         }
                     }
@@ -440,7 +440,7 @@ namespace ActionEnumeration
             {
                 return;
             }
-            ClvItem clvItem = this.CreateChildClvItem(cat, c, true);
+            ClvItem clvItem = this.AddEntityItem(cat, c, true);
             this.PopulateEntityRiskAssessmentColumns(clvItem, new List<Consequence>
             {
                 c

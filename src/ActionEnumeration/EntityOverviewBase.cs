@@ -13,7 +13,7 @@ namespace ActionEnumeration
     /// columns, their terms, the rows and the column widths; the case file's changes rebuild the
     /// rows. A clicked entity becomes the main selection.
     /// </summary>
-    public abstract class EntityOverviewBase : UserControl, IHasTreeViewFilterTopLevelCriteria
+    public abstract partial class EntityOverviewBase : UserControl, IHasTreeViewFilterTopLevelCriteria
     {
         private readonly ClvListView listView;
         private BowTieCaseFile caseFile;
@@ -108,7 +108,7 @@ namespace ActionEnumeration
 
         protected virtual void OnEntityChanged(object entity, EventArgs args)
         {
-            PopulateTree();
+            if (IsListedType(entity)) PopulateTree();
         }
 
         protected virtual void OnEntityAdded(object sender, EntityAddedEventArgs args)

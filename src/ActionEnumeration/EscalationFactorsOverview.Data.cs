@@ -24,7 +24,7 @@ namespace ActionEnumeration
 
             CanApplyOrgUnitFilter = true;
 
-            EntityTypesUsed = new Type[] { typeof(ts.BowTieControl), typeof(ts.EscalationFactor), typeof(ts.Consequence), typeof(ts.Threat), typeof(ts.Hazard), typeof(ts.BowTieGroup) };
+            EntityTypes = new Type[] { typeof(ts.BowTieControl), typeof(ts.EscalationFactor), typeof(ts.Consequence), typeof(ts.Threat), typeof(ts.Hazard), typeof(ts.BowTieGroup) };
 
         }
 
@@ -157,7 +157,7 @@ namespace ActionEnumeration
             ListView.Columns[4].Text = CaseFile.ToTerm(StringTable.GetResourceString(187554));
             ListView.Columns[5].Text = CaseFile.ToTerm(StringTable.GetResourceString(187639));
 
-            BeginLoad();
+            BeginUpdate();
 
             List<string> escalationFactorsUsed = new List<string>();
             _escalationFactorsUsed.Clear();
@@ -183,7 +183,7 @@ namespace ActionEnumeration
                 }
             }
 
-            RemoveItems(removeNodes.ToArray());
+            RemoveItemsFromTree(removeNodes.ToArray());
 
             escalationFactorsUsed.Sort();
             foreach (String s in escalationFactorsUsed)
@@ -219,7 +219,7 @@ namespace ActionEnumeration
             }
 
             SortItems(ListView.Items);
-            EndLoad();
+            EndUpdate();
         }
 
         /// <summary>
@@ -381,7 +381,7 @@ namespace ActionEnumeration
 
             bool mustSubChildsExist = true;
 
-            ClvItem item = GetOrCreateChildItem(itmParent, entity, mustSubChildsExist);
+            ClvItem item = AddEntityItem(itmParent, entity, mustSubChildsExist);
             if (i < e.Length - 1)
             {
                 item.Font = new Font(StandardFont, StandardFont.Style);
@@ -469,9 +469,9 @@ namespace ActionEnumeration
                     item.SubItems[2].ForeColor = category.TextColor;
                     item.SubItems[2].BackColor = category.Color;
                 }
-                else ShowNullValue(item.SubItems[2]);
+                else SetNullValueSubItem(item.SubItems[2]);
             }
-            else ShowMixedValues(item.SubItems[2]);
+            else ClearSubItem(item.SubItems[2]);
 
             if (type != null)
             {
@@ -481,21 +481,21 @@ namespace ActionEnumeration
                     item.SubItems[3].ForeColor = type.TextColor;
                     item.SubItems[3].BackColor = type.Color;
                 }
-                else ShowNullValue(item.SubItems[3]);
+                else SetNullValueSubItem(item.SubItems[3]);
             }
-            else ShowMixedValues(item.SubItems[3]);
+            else ClearSubItem(item.SubItems[3]);
 
             if (strAcceptedCriteriaProperty != null)
             {
                 item.SubItems[4].Text = strAcceptedCriteriaProperty;
             }
-            else ShowMixedValues(item.SubItems[4]);
+            else ClearSubItem(item.SubItems[4]);
             item.SubItems[5].Font = StandardFont;
             if (strDescriptionProperty != null)
             {
                 item.SubItems[5].Text = strDescriptionProperty;
             }
-            else ShowMixedValues(item.SubItems[5]);
+            else ClearSubItem(item.SubItems[5]);
 
         }
 

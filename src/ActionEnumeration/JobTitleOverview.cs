@@ -30,7 +30,7 @@ namespace ActionEnumeration {
 		#region Construction
 		public JobTitleOverview() : base() {
 			InitializeComponent();
-			cauMandatoryTypes = new Type[] {
+			EntityTypes = new Type[] {
 					typeof(JobTitle),
 					typeof(Hazard),
 					typeof(BowTieControl),
@@ -110,7 +110,7 @@ namespace ActionEnumeration {
 			}
 
 			// Still here
-			SuspendDisplay();
+			BeginUpdate();
 
 			// Reset column headers
 			ListView.Columns[0].Text = CaseFile.GetTypeDescription(typeof(JobTitle));
@@ -125,7 +125,7 @@ namespace ActionEnumeration {
 			}
 
 			SortItems(ListView.Items);
-			ResumeDisplay();
+			EndUpdate();
 		}
 		/// <summary>
 		/// CollapseAll.
@@ -182,7 +182,7 @@ namespace ActionEnumeration {
 			}
 
 			// Create top item
-			ClvItem clvItem = AddEntityIRItemNormal(clvParent, jobTitle, false);
+			ClvItem clvItem = AddEntityItem(clvParent, jobTitle, false);
 			clvItem.Font	= new Font(StandardFont, StandardFont.Style | FontStyle.Bold);
 
 			// Initialize lists that will be used to keep track of unique activities and systems
@@ -377,10 +377,10 @@ namespace ActionEnumeration {
 				// Dictionary key order is not defined, so each link's owner rows are sorted below.
 				// The links themselves are sorted by the caller.
 				foreach(DocumentLink documentLink in dictionaryDocumentLinks.Keys) {
-					ClvItem clvItemDocumentLink = AddEntityIRItemNormal(clvItemFolder, (Entity)documentLink, false);
+					ClvItem clvItemDocumentLink = AddEntityItem(clvItemFolder, (Entity)documentLink, false);
 
 					foreach(Entity entity in dictionaryDocumentLinks[documentLink]) {
-						ClvItem clvItemEntity		= AddEntityIRItemNormal(clvItemDocumentLink, (Entity)entity, false);
+						ClvItem clvItemEntity		= AddEntityItem(clvItemDocumentLink, (Entity)entity, false);
 					}
 
 					SortItems(clvItemDocumentLink.Items);
@@ -425,7 +425,7 @@ namespace ActionEnumeration {
 					int iDummy = alItems.Add(clvItem);
 				}
 			}
-			_RemoveItems((ClvItem[])alItems.ToArray(typeof(ClvItem)));
+			RemoveItemsFromTree((ClvItem[])alItems.ToArray(typeof(ClvItem)));
 
 			// Add items
 			foreach(string sTag in alTags) {
@@ -488,7 +488,7 @@ namespace ActionEnumeration {
 				else if(eaPath[iIndex].GetType() == typeof(BowTieControl)) clvItem	= AddIRItemControl(clvParent, jobTitle, (BowTieControl)eaPath[iIndex], false);
 				else {
 					// Create item
-					clvItem	= AddEntityIRItemNormal(clvParent, eaPath[iIndex], bOrientationIndex);
+					clvItem	= AddEntityItem(clvParent, eaPath[iIndex], bOrientationIndex);
 
 					// Set font
 					clvItem.Font	= new Font(StandardFont, StandardFont.Style);
@@ -607,7 +607,7 @@ namespace ActionEnumeration {
 			if(hazard == null) return null;
 
 			// Create item
-			ClvItem clvItem			= AddEntityIRItemNormal(clvParent, hazard, true);
+			ClvItem clvItem			= AddEntityItem(clvParent, hazard, true);
 			string sR;
 			string sI;
 			UpdateIRTextResponsibleInformational(jobResponsible, hazard, out sR, out sI);
@@ -626,7 +626,7 @@ namespace ActionEnumeration {
 			if(operation == null) return null;
 
 			// Create item
-			ClvItem clvItem			= AddEntityIRItemNormal(clvParent, operation, true);
+			ClvItem clvItem			= AddEntityItem(clvParent, operation, true);
 			string sTextResponsible	= "";
 			string sTextInformation	= "";
 			string sResponsibility	= operation.GetPropertyDescription(BowTieResources.Activity_Responsible);
@@ -713,7 +713,7 @@ namespace ActionEnumeration {
 			}
 			// The shape is "<owner abbreviation> - <control abbreviation>: <control text>".
 			sType					= sLabel + BowTieResources.General_Space + BowTieResources.General_Hyphen + BowTieResources.General_Space + control.GetAbbreviatedTypeDescription() + ": " + control.Text;
-			ClvItem clvItem			= AddEntityIRItemNormal(clvParent, control, true, sType);
+			ClvItem clvItem			= AddEntityItem(clvParent, control, true, sType);
 			string sR;
 			string sI;
 			UpdateIRTextResponsibleInformational(jobResponsible, control, out sR, out sI);
@@ -741,7 +741,7 @@ namespace ActionEnumeration {
 				sLabel		= control.ParentCollection.Owner.GetAbbreviatedTypeDescription();
 			}
 			string sType			= sLabel + BowTieResources.General_Space + BowTieResources.General_Hyphen + BowTieResources.General_Space + control.GetAbbreviatedTypeDescription() + ": " + control.Text;
-			ClvItem clvItem			= AddEntityIRItemNormal(clvParent, control, false, sType);
+			ClvItem clvItem			= AddEntityItem(clvParent, control, false, sType);
 			string sTextResponsible= "";
 			string sTextInformation= "";
 			if(!control.Accountable.IsNullValue && control.Accountable == jobTitle) {
@@ -765,7 +765,7 @@ namespace ActionEnumeration {
 			// With no threat or consequence, neither that row nor the hazard row is added.
 			Entity entConsequenceOrThreat	= control.ConsequenceOrThreat;
 			if(! (entConsequenceOrThreat == null)) {
-				ClvItem clvItem					= AddEntityIRItemNormal(clvParent, entConsequenceOrThreat, false);
+				ClvItem clvItem					= AddEntityItem(clvParent, entConsequenceOrThreat, false);
 				clvItem.Font					= new Font(StandardFont, StandardFont.Style | FontStyle.Italic);
 				clvItem.SetItemRowColors(Color.DarkGray, Color.White);
 				AddIRHazardItem(clvItem, jobTitle, control.Hazard, false);
@@ -779,7 +779,7 @@ namespace ActionEnumeration {
 			if(activity == null) return;
 
 			// Create item
-			ClvItem clvItem			= AddEntityIRItemNormal(clvParent, activity, false);
+			ClvItem clvItem			= AddEntityItem(clvParent, activity, false);
 			string sTextResponsible	= "";
 			if(activity.Responsible == jobTitle) {
 				if(sTextResponsible.Trim().Length > 0) sTextResponsible += BowTieResources.General_Comma;
@@ -825,7 +825,7 @@ namespace ActionEnumeration {
 			if(activity == null) return;
 
 			// Create item
-			ClvItem clvItem			= AddEntityIRItemNormal(clvParent, activity, false);
+			ClvItem clvItem			= AddEntityItem(clvParent, activity, false);
 			string sTextResponsible	= "";
 			if(activity.Responsible == jobTitle) {
 				if(sTextResponsible.Trim().Length > 0) sTextResponsible += BowTieResources.General_Comma;
@@ -885,7 +885,7 @@ namespace ActionEnumeration {
 			if(bpdoAction == null) return;
 
 			// Create item
-			ClvItem clvItem			= AddEntityIRItemNormal(clvParent, bpdoAction, false);
+			ClvItem clvItem			= AddEntityItem(clvParent, bpdoAction, false);
 			string sTextResponsible	= "";
 			if(bpdoAction.ActionParty == jobTitle) {
 				sTextResponsible	= bpdoAction.GetPropertyDescription(BowTieResources.Action_ActionParty);
@@ -935,7 +935,7 @@ namespace ActionEnumeration {
             // Create item
             foreach(Competency competency in competencies) {
                 // Competency rows carry nothing in the roles or remarks columns.
-                ClvItem clvItem           = AddEntityIRItemNormal(clvParent, (Entity)competency, false);
+                ClvItem clvItem           = AddEntityItem(clvParent, (Entity)competency, false);
                 clvItem.Font              = StandardFont;
                 clvItem.SubItems[1].Text  = "";
                 clvItem.SubItems[2].Text  = "";
@@ -958,7 +958,7 @@ namespace ActionEnumeration {
             }
 
             // Create item
-            ClvItem clvItem				= AddEntityIRItemNormal(clvParent, (Entity)system, false);
+            ClvItem clvItem				= AddEntityItem(clvParent, (Entity)system, false);
             string sTextResponsible		= "";
             if(system.Responsible == jobTitle) {
                 sTextResponsible = system.GetPropertyDescription(BowTieResources.System_Responsible);
@@ -1002,7 +1002,7 @@ namespace ActionEnumeration {
 
 			// Create item
 			string sResponsibility	= system.GetPropertyDescription(BowTieResources.System_Responsible);
-			ClvItem clvItem			= AddEntityIRItemNormal(clvParent, (Entity)system, false);
+			ClvItem clvItem			= AddEntityItem(clvParent, (Entity)system, false);
 			string sTextResponsible	= "";
 			if(system.Responsible == jobTitle) {
 				sTextResponsible	= sResponsibility;

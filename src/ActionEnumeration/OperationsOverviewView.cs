@@ -156,7 +156,7 @@ namespace ActionEnumeration {
 					AddHazard(item, operation, h, System.Drawing.Color.DarkGray);
 
 					// Add threats and consequences for this hazard
-					ClvItem itemHazard = GetEntityItem(item, h);
+					ClvItem itemHazard = FindItem(item, h);
 					foreach (Threat t in looseThreats) {
 						if (t.Parent == h) {
 							AddThreat(itemHazard, t, false);

@@ -138,7 +138,7 @@ namespace ActionEnumeration
 			{
 				return ;
 			}
-			this.BeginPopulate();
+			this.BeginUpdate();
 			this.PreparePopulate();
 			
 			// Captions are set here rather than in ResetView because ToTerm needs the case file's
@@ -166,7 +166,7 @@ namespace ActionEnumeration
 			
 				this.SortItems(this.ListView.Items);
 			
-			this.EndPopulate();
+			this.EndUpdate();
 		}
 		
 		private ClvItem GetGroupItem(System.Type entityType)

@@ -32,7 +32,7 @@ namespace ActionEnumeration
             InitializeComponent();
             CanApplyOrgUnitFilter = true;
 
-            _ContainerTypes = new Type[] {
+            EntityTypes = new Type[] {
                                            typeof(Threat),
                                            typeof(Hazard),
                                            typeof(BowTieGroup)
@@ -202,7 +202,7 @@ namespace ActionEnumeration
                     ToRemove.Add(item);
                 }
             }
-            RemoveClvItems((ClvItem[])ToRemove.ToArray(typeof(ClvItem)));
+            RemoveItemsFromTree((ClvItem[])ToRemove.ToArray(typeof(ClvItem)));
 
             // Gives a stable order for creating new rows; SortClvItems sets the final display
             // order.
@@ -239,7 +239,7 @@ namespace ActionEnumeration
                 }
             }
             
-            SortClvItems(ListView.Items);
+            SortItems(ListView.Items);
             UpdateCounters();
         }
 
@@ -425,7 +425,7 @@ namespace ActionEnumeration
                 // entities gives nodes at depths 1 to 3, and only the third is bold and labelled.
                 AddLineBowTieActivity(cLvItem, activities, indexActivity + 1);
             }
-            SortClvItems(cLvItem.Items);
+            SortItems(cLvItem.Items);
         }
 
         private void SetLineBowTieLabels(ClvItem itemByTypeAndText, List<Threat> lstThreats)

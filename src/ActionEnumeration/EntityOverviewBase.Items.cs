@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using Tordaza.BowTieXP.Data;
+using Tordaza.Windows.Forms;
+
+namespace ActionEnumeration
+{
+    /// <summary>
+    /// The row helpers the overviews share: entity rows found or made under a parent row, sorted by the order of
+    /// EntityTypes and then by text, removed in bulk; cells without a single value or with the null value; the
+    /// org-unit filter and the org-unit nodes to highlight.
+    /// </summary>
+    public abstract partial class EntityOverviewBase
+    {
+        private int updateDepth;
+
+        /// <summary>The entity types the overview lists, in their sort order. Changes to entities of other
+        /// types leave the rows as they are; null lists every type.</summary>
+        protected Type[] EntityTypes { get; set; }
+
+        /// <summary>Whether the overview follows the org-unit filter (OrgUnitFilter).</summary>
+        public bool CanApplyOrgUnitFilter { get; protected set; }
+
+        /// <summary>The org units the rows are limited to; null shows all.</summary>
+        public IEnumerable<OrgUnit> OrgUnitFilter { get; set; }
+
+        /// <summary>The guids of the org units whose nodes the org-unit tree highlights for this overview.</summary>
+        public IEnumerable<Guid> HighLightOrgUnitNodes { get; protected set; }
+
+        /// <summary>Stops the list drawing while rows change; calls nest.</summary>
+        protected void BeginUpdate()
+        {
+            if (updateDepth++ == 0) ListView.BeginUpdate();
+        }
+
+        protected void EndUpdate()
+        {
+            if (updateDepth > 0 && --updateDepth == 0) ListView.EndUpdate();
+        }
+
+        /// <summary>The row tagged with tag under parent (the top rows when parent is null), or null.</summary>
+        protected ClvItem FindItem(ClvItem parent, object tag)
+        {
+            ClvItemCollection items = parent == null ? ListView.Items : parent.Items;
+            foreach (ClvItem item in items)
+                if (Equals(item.Tag, tag)) return item;
+            return null;
+        }
+
+        /// <summary>The row of the entity under parent (the top rows when parent is null); a new row with the
+        /// entity's text and tree image is added when there is none. A new row starts expanded as asked.</summary>
+        protected ClvItem AddEntityItem(ClvItem parent, Entity entity, bool expanded)
+        {
+            return AddEntityItem(parent, entity, expanded, null);
+        }
+
+        /// <summary>As AddEntityItem, with text shown instead of the entity's own text when it is not null.</summary>
+        protected ClvItem AddEntityItem(ClvItem parent, Entity entity, bool expanded, string text)
+        {
+            ClvItem item = FindItem(parent, entity);
+            if (item == null)
+            {
+                item = new ClvItem(text ?? entity.ToString(), (int)entity.TreeViewImageIndex);
+                item.Tag = entity;
+                item.Font = StandardFont;
+                (parent == null ? ListView.Items : parent.Items).Add(item);
+                item.Expanded = expanded;
+            }
+            else
+            {
+                item.Text = text ?? entity.ToString();
+                item.ImageIndex = (int)entity.TreeViewImageIndex;
+            }
+            return item;
+        }
+
+        /// <summary>Removes the rows from the rows that hold them.</summary>
+        protected void RemoveItemsFromTree(ClvItem[] items)
+        {
+            foreach (ClvItem item in items)
+            {
+                if (item.ParentItem != null) item.ParentItem.Items.Remove(item);
+                else ListView.Items.Remove(item);
+            }
+        }
+
+        /// <summary>Sorts the rows by the place of their entity's type in EntityTypes (rows of other tags
+        /// first), then by text.</summary>
+        protected void SortItems(ClvItemCollection items)
+        {
+            items.Sort(Comparer<ClvItem>.Create(CompareItems), false);
+        }
+
+        private int CompareItems(ClvItem x, ClvItem y)
+        {
+            int result = TypeRank(x).CompareTo(TypeRank(y));
+            return result != 0 ? result : string.Compare(x.Text, y.Text, StringComparison.CurrentCultureIgnoreCase);
+        }
+
+        private int TypeRank(ClvItem item)
+        {
+            if (!(item.Tag is Entity) || EntityTypes == null) return -1;
+            for (int i = 0; i < EntityTypes.Length; i++)
+                if (EntityTypes[i].IsInstanceOfType(item.Tag)) return i;
+            return EntityTypes.Length;
+        }
+
+        /// <summary>Expands the rows, so a rebuilt tree opens at its first level.</summary>
+        protected void InitializeClvItemCollectionExpanded(ClvItemCollection items)
+        {
+            foreach (ClvItem item in items) item.Expanded = true;
+        }
+
+        /// <summary>Empties a cell that has no single value to show.</summary>
+        protected void ClearSubItem(ClvSubItem subItem)
+        {
+            subItem.Text = "";
+            subItem.ForeColor = Color.Empty;
+            subItem.BackColor = Color.Empty;
+        }
+
+        /// <summary>Shows the null value (nothing assigned) in a cell: empty, greyed.</summary>
+        protected void SetNullValueSubItem(ClvSubItem subItem)
+        {
+            subItem.Text = "";
+            subItem.ForeColor = SystemColors.GrayText;
+            subItem.BackColor = Color.Empty;
+        }
+
+        /// <summary>Whether a change to the entity concerns the overview (its type is one of EntityTypes).</summary>
+        protected bool IsListedType(object entity)
+        {
+            return EntityTypes == null || EntityTypes.Any(t => t.IsInstanceOfType(entity));
+        }
+
+        /// <summary>Whether the org-unit filter lets the bow tie through: no filter, or one of its org units
+        /// is in the filter (a bow tie without org units stands for the null org unit).</summary>
+        protected bool PassesOrgUnitFilter(BowTieGroup bowTieGroup)
+        {
+            if (!CanApplyOrgUnitFilter || OrgUnitFilter == null || CaseFile == null) return true;
+            if (!bowTieGroup.OrgUnits.Any()) return OrgUnitFilter.Contains(CaseFile.OrgUnitNullValue);
+            return bowTieGroup.OrgUnits.Any(o => OrgUnitFilter.Contains(o));
+        }
+    }
+}
