@@ -268,7 +268,7 @@ namespace ActionEnumeration
                     bool visible;
                     if (!BowTieGroupIsVisibleLookup.TryGetValue(bwtGroupContainer, out visible))
                     {
-                        visible = EntityOverviewBase.IsVisibleGiven(VisibleOrgUnits, bwtGroupContainer);
+                        visible = EntityOverviewBase.IsVisibleGiven(OrgUnitFilter, bwtGroupContainer);
                         BowTieGroupIsVisibleLookup[bwtGroupContainer] = visible;
                     }
                     if (!visible)

@@ -289,9 +289,9 @@ namespace ActionEnumeration
 
                 // A null HightlightUserOrgUnits means no org unit filter, and every action is
                 // shown.
-                if (this.HightlightUserOrgUnits != null)
+                if (this.OrgUnitFilter != null)
                 {
-                    lDoDisplay = this.HightlightUserOrgUnits.Any(z => z== iAction.OrgUnit);
+                    lDoDisplay = this.OrgUnitFilter.Any(z => z== iAction.OrgUnit);
                     
                 }
 

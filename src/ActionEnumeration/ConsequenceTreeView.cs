@@ -191,7 +191,7 @@ namespace ActionEnumeration
             this.ListView.Columns[this._rae.ColumnEndIndex + 1].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189461));
             this.ListView.Columns[this._rae.ColumnEndIndex + 2].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189502));
             this.ListView.Columns[this._rae.ColumnEndIndex + 3].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189577));
-            this.UpdateColumnWidths();
+            this.ResizeColumns();
             List<string> list = new List<string>();
             this._consIdToConsArray.Clear();
             Consequence.GetConsequenceRegister(this.CaseFile, list, this._consIdToConsArray);
@@ -276,7 +276,7 @@ namespace ActionEnumeration
                     // are looked up once per refresh.
                     if (!dictionary.TryGetValue(bowTieGroup, out orgUnitSelected))
                     {
-                        orgUnitSelected = EntityOverviewBase.GetOrgUnitSelected(this.orgUnitSelection, bowTieGroup);
+                        orgUnitSelected = EntityOverviewBase.IsVisibleGiven(this.OrgUnitFilter, bowTieGroup);
                         dictionary[bowTieGroup] = orgUnitSelected;
                     }
                     if (!orgUnitSelected)
@@ -351,14 +351,14 @@ namespace ActionEnumeration
                         {
                             foreach (Consequence consequence in consequences)
                             {
-                                this.AddEntityIfMissing(consequence, entities);
+                                this.AddToSelectedItems(consequence, entities);
                             }
                         }
                     }
                     else if (clvItem.Tag is Entity)
                     {
                         Entity entity = (Entity)clvItem.Tag;
-                        this.AddEntityIfMissing(entity, entities);
+                        this.AddToSelectedItems(entity, entities);
                     }
                 }
                 if (searchChildren)
@@ -788,7 +788,7 @@ namespace ActionEnumeration
             {
                 return list;
             }
-            Entity highLevelGroupContainerNodeSelected = this.GetHighLevelGroupContainerNodeSelected();
+            Entity highLevelGroupContainerNodeSelected = this.GetCurrentEntity();
             if (highLevelGroupContainerNodeSelected != null)
             {
                 list.Add(highLevelGroupContainerNodeSelected);

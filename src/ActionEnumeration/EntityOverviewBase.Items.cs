@@ -135,13 +135,25 @@ namespace ActionEnumeration
             return EntityTypes == null || EntityTypes.Any(t => t.IsInstanceOfType(entity));
         }
 
-        /// <summary>Whether the org-unit filter lets the bow tie through: no filter, or one of its org units
-        /// is in the filter (a bow tie without org units stands for the null org unit).</summary>
-        protected bool PassesOrgUnitFilter(BowTieGroup bowTieGroup)
+        /// <summary>Whether the org units let the bow tie through: no org units given, or one of the bow tie's
+        /// org units is among them (a bow tie without org units stands for the null org unit).</summary>
+        protected static bool IsVisibleGiven(IEnumerable<OrgUnit> orgUnits, BowTieGroup bowTieGroup)
         {
-            if (!CanApplyOrgUnitFilter || OrgUnitFilter == null || CaseFile == null) return true;
-            if (!bowTieGroup.OrgUnits.Any()) return OrgUnitFilter.Contains(CaseFile.OrgUnitNullValue);
-            return bowTieGroup.OrgUnits.Any(o => OrgUnitFilter.Contains(o));
+            if (orgUnits == null || bowTieGroup == null) return true;
+            if (!bowTieGroup.OrgUnits.Any()) return orgUnits.Contains(bowTieGroup.OwningBowTieCaseFile.OrgUnitNullValue);
+            return bowTieGroup.OrgUnits.Any(o => orgUnits.Contains(o));
+        }
+
+        /// <summary>Adds the entity to the list unless it is in it already.</summary>
+        protected void AddToSelectedItems(Entity entity, List<Entity> entities)
+        {
+            if (entity != null && !entities.Contains(entity)) entities.Add(entity);
+        }
+
+        /// <summary>The entity last clicked in the overview, or null.</summary>
+        protected Entity GetCurrentEntity()
+        {
+            return clickedEntity;
         }
     }
 }

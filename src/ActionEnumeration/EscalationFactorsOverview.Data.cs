@@ -325,13 +325,13 @@ namespace ActionEnumeration
                         {
                             foreach (EscalationFactor ef in lEf)
                             {
-                                AddEntity(ef, entities);
+                                AddToSelectedItems(ef, entities);
                             }
                         }
                     }
                     else if (n.Tag is ts.Entity entity)
                     {
-                        AddEntity(entity, entities);
+                        AddToSelectedItems(entity, entities);
                     }
                 }
                 if (processChildNodes) CollectSelectedEntities(n.Items, entities);
@@ -509,7 +509,7 @@ namespace ActionEnumeration
             List<ts.Entity> entities = new List<Entity>();
             if (ListView.SelectedItems.Count == 0) return entities;
 
-            Entity entity = GetSelectedTreeEntity();
+            Entity entity = GetCurrentEntity();
             if (entity != null) entities.Add(entity);
 
             foreach (ClvItem item in ListView.SelectedItems)

@@ -66,7 +66,7 @@ namespace ActionEnumeration {
 			ListView.Columns.Add("", 10, System.Drawing.ContentAlignment.MiddleCenter);
 			ClvColumnHeader col4 = ListView.Columns.Add("", 10, System.Drawing.ContentAlignment.MiddleCenter);
 
-			SetupColumns();
+			ApplyColumnTerms();
 			ResizeColumns();
 		}
 

@@ -173,7 +173,7 @@ namespace ActionEnumeration
             ListView.Columns[5].Text = CaseFile.ToTerm(OverviewStrings.ThreatAcceptanceCriteriaMet);
             ListView.Columns[6].Text = CaseFile.ToTerm(OverviewStrings.ThreatDescription);
 
-            InitCleanColumnWidthsAndVisibility();
+            ResizeColumns();
 
             List<string> lstItemsByTypeAndText = new List<string>();
 
@@ -261,7 +261,7 @@ namespace ActionEnumeration
                     // against ApplicableOrgUnitGuids only once per refresh.
                     if (!isOrgUnitIdApplicableCache.TryGetValue(bowtieGroup, out isOrgUnitIdApplicable))
                     {
-                        isOrgUnitIdApplicable = IsOrgUnitIdApplicable(ApplicableOrgUnitGuids, bowtieGroup);
+                        isOrgUnitIdApplicable = IsVisibleGiven(OrgUnitFilter, bowtieGroup);
                         isOrgUnitIdApplicableCache[bowtieGroup] = isOrgUnitIdApplicable;
                     }
                     // This list collects the threats whose group is not applicable; they are
@@ -342,14 +342,14 @@ namespace ActionEnumeration
                                 {
                                     foreach (var threat in threats)
                                     { 
-                                        AddEntityWithItsParentsThatAreNotInTheList(threat, selectedentities);
+                                        AddToSelectedItems(threat, selectedentities);
                                     }
                                 }
                                 break;
                             }
                         case Entity entity:
                             {
-                                AddEntityWithItsParentsThatAreNotInTheList(entity, selectedentities);
+                                AddToSelectedItems(entity, selectedentities);
                                 break;
                             }
                         default:
@@ -536,7 +536,7 @@ namespace ActionEnumeration
             List<Entity> selectedEntities = new List<Entity>();
             if (ListView.SelectedItems.Count == 0) return selectedEntities;
 
-            Entity entity = GetEntityFromClipBoard();
+            Entity entity = GetCurrentEntity();
             if (entity != null)
                 selectedEntities.Add(entity);
 
