@@ -78,7 +78,7 @@ namespace ActionEnumeration
 
 		protected override void InitializeColumns()
 		{
-			if (_clipboard != null) _clipboard.Clear();
+			if (ItemCache != null) ItemCache.Clear();
 
 			ListView.Items.Clear();
 			ListView.Columns.Clear();
@@ -89,15 +89,15 @@ namespace ActionEnumeration
 			// Column order matters. PopulateTree sets the header text and LoadQuestion fills
 			// SubItems[1] to [5] by these indices.
 			ClvColumnHeader chNameHeader = ListView.Columns.Add("", 500);
-			ClvColumnHeader chControlsHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chControlsHeader = ListView.Columns.Add("", 125, System.Drawing.ContentAlignment.MiddleCenter);
 			chControlsHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chMeasurementsHeader = ListView.Columns.Add("", 150, HorizontalAlignment.Center);
+			ClvColumnHeader chMeasurementsHeader = ListView.Columns.Add("", 150, System.Drawing.ContentAlignment.MiddleCenter);
 			chMeasurementsHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chActivityHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chActivityHeader = ListView.Columns.Add("", 125, System.Drawing.ContentAlignment.MiddleCenter);
 			chActivityHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chQuestionnairesHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chQuestionnairesHeader = ListView.Columns.Add("", 125, System.Drawing.ContentAlignment.MiddleCenter);
 			chQuestionnairesHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chResultHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chResultHeader = ListView.Columns.Add("", 125, System.Drawing.ContentAlignment.MiddleCenter);
 		}
 
 		protected override void PopulateTree()
@@ -106,7 +106,7 @@ namespace ActionEnumeration
 			if (CaseFile == null) return;
 
 			BeginUpdate();
-			TurnOffLiveUpdate();
+			PreparePopulate();
 
 			ListView.Columns[0].Text = CaseFile.ToTerm(StringTable.GetResourceString(33620));
 			ListView.Columns[1].Text = CaseFile.ToTerm(StringTable.GetResourceString(185950));
@@ -374,7 +374,7 @@ namespace ActionEnumeration
 				throw new ApplicationException(StringTable.GetResourceString(186226));
 			}
 
-			ClvItem cliGrabto = GetClvItem(author_ThisClvItem, author_CounterpartText);
+			ClvItem cliGrabto = FindItem(author_ThisClvItem, author_CounterpartText);
 
 			if (author_DownwardsCreate && cliGrabto == null)
 			{

@@ -405,7 +405,7 @@ namespace ActionEnumeration
 			}
 			row.Font = this.StandardFont;
 			row.SetItemRowColors(Color.DarkBlue, Color.White);
-			this.PopulateGreyText(row);
+			this.InitializeItem(row);
             return row;
 		}
 

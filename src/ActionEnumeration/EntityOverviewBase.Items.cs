@@ -15,6 +15,11 @@ namespace ActionEnumeration
     public abstract partial class EntityOverviewBase
     {
         private int updateDepth;
+        private HashSet<ClvItem> staleItems;
+        private HashSet<object> expandedTags;
+
+        /// <summary>The rows last found or added, by tag; a quicker way to a row than searching its parent.</summary>
+        protected Dictionary<object, ClvItem> ItemCache { get; } = new Dictionary<object, ClvItem>();
 
         /// <summary>The entity types the overview lists, in their sort order. Changes to entities of other
         /// types leave the rows as they are; null lists every type.</summary>
@@ -35,17 +40,102 @@ namespace ActionEnumeration
             if (updateDepth++ == 0) ListView.BeginUpdate();
         }
 
+        /// <summary>Ends an update; the outermost one removes the rows that a prepared populate did not refresh.</summary>
         protected void EndUpdate()
         {
-            if (updateDepth > 0 && --updateDepth == 0) ListView.EndUpdate();
+            if (updateDepth > 0 && --updateDepth == 0)
+            {
+                if (staleItems != null)
+                {
+                    RemoveItemsFromTree(staleItems.ToArray());
+                    staleItems = null;
+                }
+                ListView.EndUpdate();
+            }
+        }
+
+        /// <summary>Before the rows are filled again: every row counts as stale until it is found, added or
+        /// refreshed, and the outermost EndUpdate removes the stale ones.</summary>
+        protected void PreparePopulate()
+        {
+            staleItems = new HashSet<ClvItem>();
+            MarkStale(ListView.Items);
+        }
+
+        private void MarkStale(ClvItemCollection items)
+        {
+            foreach (ClvItem item in items)
+            {
+                staleItems.Add(item);
+                MarkStale(item.Items);
+            }
+        }
+
+        /// <summary>Keeps the row (and the rows above it) through a prepared populate.</summary>
+        protected void RefreshItem(ClvItem item)
+        {
+            if (staleItems == null) return;
+            for (ClvItem row = item; row != null; row = row.ParentItem) staleItems.Remove(row);
+        }
+
+        /// <summary>Empties the list, remembering which rows were expanded (see RestoreTreeState).</summary>
+        protected void ClearItems()
+        {
+            expandedTags = new HashSet<object>();
+            RememberExpanded(ListView.Items);
+            ItemCache.Clear();
+            ListView.Items.Clear();
+        }
+
+        private void RememberExpanded(ClvItemCollection items)
+        {
+            foreach (ClvItem item in items)
+            {
+                if (item.Expanded && item.Tag != null) expandedTags.Add(item.Tag);
+                RememberExpanded(item.Items);
+            }
+        }
+
+        /// <summary>Expands again the rows whose tags were expanded when ClearItems emptied the list.</summary>
+        protected void RestoreTreeState()
+        {
+            if (expandedTags == null) return;
+            RestoreExpanded(ListView.Items);
+            expandedTags = null;
+        }
+
+        private void RestoreExpanded(ClvItemCollection items)
+        {
+            foreach (ClvItem item in items)
+            {
+                if (item.Tag != null && expandedTags.Contains(item.Tag)) item.Expanded = true;
+                RestoreExpanded(item.Items);
+            }
+        }
+
+        /// <summary>Gives the row a cell for each column, so every column's cell can be set.</summary>
+        protected void InitializeItem(ClvItem item)
+        {
+            while (item.SubItems.Count < ListView.Columns.Count) item.SubItems.Add("");
         }
 
         /// <summary>The row tagged with tag under parent (the top rows when parent is null), or null.</summary>
         protected ClvItem FindItem(ClvItem parent, object tag)
         {
+            ClvItem cached;
+            if (tag != null && ItemCache.TryGetValue(tag, out cached) && cached.ParentItem == parent && cached.ListView == ListView)
+            {
+                RefreshItem(cached);
+                return cached;
+            }
             ClvItemCollection items = parent == null ? ListView.Items : parent.Items;
             foreach (ClvItem item in items)
-                if (Equals(item.Tag, tag)) return item;
+                if (Equals(item.Tag, tag))
+                {
+                    if (tag != null) ItemCache[tag] = item;
+                    RefreshItem(item);
+                    return item;
+                }
             return null;
         }
 
@@ -67,12 +157,14 @@ namespace ActionEnumeration
                 item.Font = StandardFont;
                 (parent == null ? ListView.Items : parent.Items).Add(item);
                 item.Expanded = expanded;
+                ItemCache[entity] = item;
             }
             else
             {
                 item.Text = text ?? entity.ToString();
                 item.ImageIndex = (int)entity.TreeViewImageIndex;
             }
+            InitializeItem(item);
             return item;
         }
 

@@ -382,7 +382,7 @@ namespace ActionEnumeration
             }
             cLvItem.Font = StandardFont;
             cLvItem.SetItemRowColors(Color.DarkBlue, Color.White);
-            SetClvItemsProperties(cLvItem);
+            InitializeItem(cLvItem);
             return cLvItem;
         }
 
@@ -397,7 +397,7 @@ namespace ActionEnumeration
             Entity activity = activities[indexActivity];
             if (activity == null) return;
             bool fixedNode = true;
-            ClvItem cLvItem = GetClvItem(item, activity, fixedNode);
+            ClvItem cLvItem = AddEntityItem(item, activity, fixedNode);
 
             // Set the title ie the conditional entity
             if (indexActivity < activities.Length - 1)
