@@ -317,7 +317,7 @@ namespace ActionEnumeration
                 // opens the register. The base handler runs for every non-null sender either way.
                 if (entity.GetType() == typeof(Consequence))
                 {
-                    this.ShowEntityInRegister(sender);
+                    this.HighlightItemsByEntity(sender);
                 }
                 base.OnEntityClicked(sender, e);
             }

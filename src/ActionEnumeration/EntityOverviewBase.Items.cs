@@ -247,5 +247,42 @@ namespace ActionEnumeration
         {
             return clickedEntity;
         }
+
+        /// <summary>The system's active online rules in words, e.g. "at least 2 online and no more than 10% offline";
+        /// empty without active rules.</summary>
+        protected static string GetOnlineCriteriaText(IHasOnlineCriteria criteria)
+        {
+            var rules = new List<string>();
+            if (criteria.AtLeastOnlineRuleActive)
+                rules.Add("at least " + criteria.AtLeastOnline.ToString("0.##") + (criteria.AtLeastOnlineIsPercentage ? "%" : "") + " online");
+            if (criteria.NoMoreThanOfflineRuleActive)
+                rules.Add("no more than " + criteria.NoMoreThanOffline.ToString("0.##") + (criteria.NoMoreThanOfflineIsPercentage ? "%" : "") + " offline");
+            string joiner = criteria.OnlineCriteriaCombiningRule == OnlineCriteriaCombiningRuleEnum.And ? " and " : " or ";
+            return string.Join(joiner, rules);
+        }
+
+        /// <summary>Whether the bow tie is one of the case file's top-level bow ties.</summary>
+        protected static bool ContainsTopLevel(BowTieCaseFile caseFile, BowTieGroup bowTieGroup)
+        {
+            return caseFile != null && caseFile.BowTieGroupContainer.BowTieGroups.Contains(bowTieGroup);
+        }
+
+        /// <summary>Selects the rows of the entity (and only those), their parent rows expanded so they show.</summary>
+        protected void HighlightItemsByEntity(object entity)
+        {
+            HighlightItems(ListView.Items, entity);
+        }
+
+        private void HighlightItems(ClvItemCollection items, object entity)
+        {
+            foreach (ClvItem item in items)
+            {
+                bool match = item.Tag != null && Equals(item.Tag, entity);
+                item.Selected = match;
+                if (match)
+                    for (ClvItem row = item.ParentItem; row != null; row = row.ParentItem) row.Expanded = true;
+                HighlightItems(item.Items, entity);
+            }
+        }
     }
 }

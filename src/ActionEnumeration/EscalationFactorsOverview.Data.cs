@@ -292,7 +292,7 @@ namespace ActionEnumeration
                 // activation, and this happens before the base handling.
                 if (entity.GetType() == typeof(ts.BowTieControl))
                 {
-                    ActivateBarrier(entityObj);
+                    HighlightItemsByEntity(entityObj);
                 }
 
                 base.OnEntityClicked(entityObj, e);

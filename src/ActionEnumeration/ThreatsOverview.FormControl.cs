@@ -240,7 +240,7 @@ namespace ActionEnumeration
             }
             
             SortItems(ListView.Items);
-            UpdateCounters();
+            RestoreTreeState();
         }
 
         private void CheckAndRemoveItemsWithoutApplicableBowTieGroup(List<string> lstItemsByTypeAndText, Dictionary<string, List<Threat>> threatsByType)
@@ -307,7 +307,7 @@ namespace ActionEnumeration
                 // RemoveChildItemsOnTreeView.
                 if (entity.GetType() == typeof(Threat))
                 {
-                    RemoveChildItemsOnTreeView(sender);
+                    HighlightItemsByEntity(sender);
                 }
 
                 base.OnEntityClicked(sender, e);
