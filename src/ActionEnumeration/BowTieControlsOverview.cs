@@ -168,7 +168,7 @@ namespace ActionEnumeration
 			this.ListView.Columns[9].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185473));
 			this.ListView.Columns[10].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185522));
 			this.ListView.Columns[11].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185601));
-			PrepareItems();
+			PreparePopulate();
 
 			// The register refills both list and _names; the dictionary is cleared first so keys
 			// from an earlier run cannot linger.
@@ -196,7 +196,7 @@ namespace ActionEnumeration
                     remove.Add(item);
                 }
             }
-            DeleteItemsString(remove.ToArray());
+            RemoveItemsFromTree(remove.ToArray());
             // Sorting affects only where new rows are appended; rows reused through GetInstance
             // keep their place in the list.
             list.Sort();
@@ -243,7 +243,7 @@ namespace ActionEnumeration
 				}
 			}
 			PopulateImageList(this.ListView.Items);
-			this.cba_YesNoMaybe();
+			this.RestoreTreeState();
 		}
 
         /// <summary>
@@ -419,7 +419,7 @@ namespace ActionEnumeration
             if (entity == null)
                 return;
             bool highLightText = true;
-            ClvItem dataRow = this.GetRow(parent, entity, highLightText);
+            ClvItem dataRow = this.AddEntityItem(parent, entity, highLightText);
 			// Intermediate path nodes are black and regular; the last node, the occurrence itself,
 			// is dark blue and bold.
 			if (index < path.Length-1)

@@ -157,7 +157,7 @@ namespace ActionEnumeration
             //Columns Headers...
             InitializeTreeViewColumnsPre();
 
-            PrepareTree();
+            PreparePopulate();
 
             Dictionary<string, List<Entity>> level3CauseRegister = new Dictionary<string, List<Entity>>();
             Dictionary<string, List<BowTieControl>> uncatControlsRegister = new Dictionary<string, List<BowTieControl>>();
@@ -310,7 +310,7 @@ namespace ActionEnumeration
 
                 FixNodeImages(cl2Node.Items);
 
-                UpdateHighlights();
+                RestoreTreeState();
             }
 
             //3. Unrelated Incident Controls
@@ -855,6 +855,25 @@ namespace ActionEnumeration
         /// <summary>
         /// Diagram and edge rows get a gray foreground and keep their current background.
         /// </summary>
+        /// <summary>Gives the rows and their child rows their entity's image; diagram and edge rows are grey.</summary>
+        private void FixNodeImages(ClvItemCollection nodes)
+        {
+            foreach (ClvItem node in nodes) FixNodeImages(node);
+        }
+
+        private void FixNodeImages(ClvItem node)
+        {
+            PopulateImageList(node.Items);
+            Entity entity = node.Tag as Entity;
+            if (entity != null)
+            {
+                node.ImageIndex = (int)entity.TreeViewImageIndex;
+                FixNodeImages(node, entity);
+            }
+            foreach (ClvItem child in node.Items)
+                if (child.Tag is Entity) FixNodeImages(child, (Entity)child.Tag);
+        }
+
         private void FixNodeImages(ClvItem node, Entity myNode)
         {
             if (myNode is IncidentDiagram || myNode is BbmEdge)

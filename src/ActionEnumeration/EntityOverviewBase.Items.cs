@@ -55,9 +55,10 @@ namespace ActionEnumeration
         }
 
         /// <summary>Before the rows are filled again: every row counts as stale until it is found, added or
-        /// refreshed, and the outermost EndUpdate removes the stale ones.</summary>
+        /// refreshed, and the outermost EndUpdate removes the stale ones (outside an update nothing is marked).</summary>
         protected void PreparePopulate()
         {
+            if (updateDepth == 0) return;
             staleItems = new HashSet<ClvItem>();
             MarkStale(ListView.Items);
         }
@@ -282,6 +283,17 @@ namespace ActionEnumeration
                 if (match)
                     for (ClvItem row = item.ParentItem; row != null; row = row.ParentItem) row.Expanded = true;
                 HighlightItems(item.Items, entity);
+            }
+        }
+
+        /// <summary>Gives the rows tagged with an entity, and their child rows, the entity's tree image.</summary>
+        protected void PopulateImageList(ClvItemCollection items)
+        {
+            foreach (ClvItem item in items)
+            {
+                Entity entity = item.Tag as Entity;
+                if (entity != null) item.ImageIndex = (int)entity.TreeViewImageIndex;
+                PopulateImageList(item.Items);
             }
         }
     }
