@@ -13,7 +13,7 @@ using Tordaza.BowTieXP.Data;
 using Data = Tordaza.BowTieXP.Data;
 
 namespace ActionEnumeration {
-	internal sealed class JobTitleOverview : EntityOverviewBase {
+	internal sealed partial class JobTitleOverview : EntityOverviewBase {
 		#region Constants
 		private const string KeyActivities    = "01_Activities";
 		private const string KeySystems       = "02_Systems";
@@ -161,7 +161,7 @@ namespace ActionEnumeration {
 				Entity ent = (Entity)sender;
 				// An exact type test, so subclasses of BowTieControl do not take this path.
 				if(ent.GetType() == typeof(BowTieControl)) {
-					_OnEntity_ControlInvalidated(sender);
+					HighlightItemsByEntity(sender);
 				}
 				// Still here
 				base.OnEntityChanged(sender, e);
@@ -315,7 +315,7 @@ namespace ActionEnumeration {
 			if(clvItemDocumentLink != null) SortItems(clvItemDocumentLink.Items);
 
 			// Sort tree items
-			SortItems(clvItem.Items, true, true);
+			SortItems(clvItem.Items);
 
 			// Then process subordinate job titles
 			foreach(JobTitle tjobTitle in jobTitle.JobTitles) {
@@ -446,7 +446,7 @@ namespace ActionEnumeration {
 
 				// Set font and color
 				clvItem.Font	= StandardFont;
-				SetItemColorControl(clvItem);
+				InitializeItem(clvItem);
 				clvItem.SetItemRowColors(Color.DarkBlue, Color.White);
 
 				// Set item text
