@@ -199,7 +199,7 @@ namespace ActionEnumeration
                 // user's expand or collapse choice survives a refresh.
                 this.miOpenRoot.Expanded = true;
             }
-            SetBowtieXPViewStyle(this.miOpenRoot);
+            InitializeItem(this.miOpenRoot);
             // The group root uses the bold form of StandardFont, and action rows use the
             // plain form.
             this.miOpenRoot.Font = new System.Drawing.Font(this.StandardFont, this.StandardFont.Style | System.Drawing.FontStyle.Bold);
@@ -213,7 +213,7 @@ namespace ActionEnumeration
                 this.miCompletedRoot.Tag = global::Tordaza.BowTieXP.Resources.Strings.OpenAction;
                 this.miCompletedRoot.Expanded = false;
             }
-            SetBowtieXPViewStyle(this.miCompletedRoot);
+            InitializeItem(this.miCompletedRoot);
             this.miCompletedRoot.Font = new System.Drawing.Font(this.StandardFont, this.StandardFont.Style | System.Drawing.FontStyle.Bold);
             this.miCompletedRoot.SetItemRowColors(System.Drawing.Color.Maroon, System.Drawing.SystemColors.Info);
 
@@ -241,9 +241,9 @@ namespace ActionEnumeration
                 // nested under each action. The next two sorts are not recursive and reorder only
                 // by due date (newest first) and then by party. Calling the handler after them
                 // puts the open root back on top.
-                this.ListView.Sort(3, SortOrder.Ascending, true);
-                this.ListView.Sort(1, SortOrder.Descending, false);
-                this.ListView.Sort(2, SortOrder.Ascending, false);
+                this.ListView.Sort(3, System.Windows.Forms.SortOrder.Ascending, true);
+                this.ListView.Sort(1, System.Windows.Forms.SortOrder.Descending, false);
+                this.ListView.Sort(2, System.Windows.Forms.SortOrder.Ascending, false);
                 listView1_AfterColumnClick(null, null);
             }
 

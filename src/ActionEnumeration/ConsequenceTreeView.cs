@@ -253,7 +253,7 @@ namespace ActionEnumeration
                 }
             }
             this.SortItems(this.ListView.Items);
-            this.PerformListControlSearch();
+            this.RestoreTreeState();
         }
 
         private void RemoveConsequencesInNotSelectedBowTieGroups(List<string> listOfIds, Dictionary<string, List<Consequence>> listOfCons)
@@ -390,7 +390,7 @@ namespace ActionEnumeration
             }
             clvItem.Font = this.StandardFont;
             clvItem.SetItemRowColors(Color.DarkBlue, Color.White);
-            this.SetNodeRiskAssessmentToDefaultBackColor(clvItem);
+            this.InitializeItem(clvItem);
             return clvItem;
         }
 
@@ -615,12 +615,12 @@ namespace ActionEnumeration
                 }
                 else
                 {
-                    this.SetNodeRiskAssessmentBackColor(nodeConsequence.SubItems[this._rae.ColumnEndIndex]);
+                    this.SetNullValueSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex]);
                 }
             }
             else
             {
-                this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[this._rae.ColumnEndIndex]);
+                this.ClearSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex]);
             }
             if (consequenceType != null)
             {
@@ -633,12 +633,12 @@ namespace ActionEnumeration
                 }
                 else
                 {
-                    this.SetNodeRiskAssessmentBackColor(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1]);
+                    this.SetNullValueSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1]);
                 }
             }
             else
             {
-                this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1]);
+                this.ClearSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1]);
             }
             // Acceptance and description stay null when the occurrences differ, which leaves their
             // cells with the default back color and no text.
@@ -649,7 +649,7 @@ namespace ActionEnumeration
             }
             else
             {
-                this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 2]);
+                this.ClearSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 2]);
             }
             if (text != null)
             {
@@ -657,7 +657,7 @@ namespace ActionEnumeration
                 nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3].Text = text;
                 return;
             }
-            this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3]);
+            this.ClearSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3]);
         }
 
         /// <summary>
@@ -675,12 +675,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment1MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment1MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(2))
@@ -688,12 +688,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment2MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment2MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(3))
@@ -701,12 +701,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment3MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment3MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(4))
@@ -714,12 +714,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment4MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment4MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(5))
@@ -727,12 +727,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment5MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment5MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(6))
@@ -740,12 +740,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment6MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment6MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(7))
@@ -753,12 +753,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment7MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment7MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(8))
@@ -766,12 +766,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment8MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment8MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
         }
