@@ -8,7 +8,7 @@ using Tordaza.BowTieXP.Data;
 
 namespace ActionEnumeration
 {
-	internal sealed class WikiPageTreeControl : EntityOverviewBase
+	internal sealed partial class WikiPageTreeControl : EntityOverviewBase
 	{
 		string s_AttachmentsHeading = StringTable.GetResourceString(185882);
 		private System.ComponentModel.IContainer components = null;
@@ -98,57 +98,57 @@ namespace ActionEnumeration
 
 		protected override void InitializeColumns()
 		{
-			m_lvDetail.Items.Clear();
-			m_lvDetail.Columns.Clear();
+			ListView.Items.Clear();
+			ListView.Columns.Clear();
 
-			m_lvDetail.ShowTreeLines = true;
-			m_lvDetail.ShowRootTreeLines = true;
+			ListView.ShowTreeLines = true;
+			ListView.ShowRootTreeLines = true;
 
 			// Columns
-			Tordaza.Windows.Forms.ClvColumnHeader hdr = m_lvDetail.Columns.Add("", 500);
+			Tordaza.Windows.Forms.ClvColumnHeader hdr = ListView.Columns.Add("", 500);
 			hdr.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
 
-			hdr = m_lvDetail.Columns.Add("", 300, System.Drawing.ContentAlignment.MiddleLeft);
+			hdr = ListView.Columns.Add("", 300, System.Drawing.ContentAlignment.MiddleLeft);
 			hdr.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
 
-			SetupCompleted();
+			ResizeColumns();
 
-			m_lvDetail.AutoSizeLastColumn = true;
+			ListView.AutoSizeLastColumn = true;
 		}
 
 
 		protected override void PopulateTree()
 		{
 			// Nothing is built until a file controller is set.
-			if (m_fileCtrl == null)
+			if (CaseFile == null)
 				return;
 
 			// set column names
-			m_lvDetail.Columns[0].Text = m_fileCtrl.GetTypeDescription(typeof(WikiGroup)) + StringTable.GetResourceString(157720)
-				+ m_fileCtrl.GetTypeDescription(typeof(WikiPage));
-			m_lvDetail.Columns[1].Text = m_fileCtrl.ToTerm(StringTable.GetResourceString(185804));
+			ListView.Columns[0].Text = CaseFile.GetTypeDescription(typeof(WikiGroup)) + StringTable.GetResourceString(157720)
+				+ CaseFile.GetTypeDescription(typeof(WikiPage));
+			ListView.Columns[1].Text = CaseFile.ToTerm(StringTable.GetResourceString(185804));
 			
 			// show overall counts
 			SummarizeOverallStructures();
 
-			foreach (WikiGroup group in m_fileCtrl.WikiGroupContainer.WikiGroups)
+			foreach (WikiGroup group in CaseFile.WikiGroupContainer.WikiGroups)
 			{
 				AddWikiGroup(group);
 				// Runs after each group, so empty items are pruned from the whole top level every
 				// time.
-				RemoveEmptyGroups(m_lvDetail.Items);
+				RemoveEmptyGroups(ListView.Items);
 			}
 
-			LogicalSortTree();
+			SortItems(ListView.Items);
 		}
 
 
 		public void AddWikiGroup(WikiGroup doclinkGroup)
 		{
-			Tordaza.Windows.Forms.ClvItem clvDocLink = AddEntityToListView(null, doclinkGroup, true);
+			Tordaza.Windows.Forms.ClvItem clvDocLink = AddEntityItem(null, doclinkGroup, true);
 			clvDocLink.SetItemRowColors(Color.DarkBlue, Color.LightYellow);
 
-			Tordaza.Windows.Forms.ClvItem clvAtts = GetTagNode(clvDocLink, s_AttachmentsHeading);
+			Tordaza.Windows.Forms.ClvItem clvAtts = FindItem(clvDocLink, s_AttachmentsHeading);
 
 			// GetTagNode finds an existing heading by its tag. The attachments heading is removed
 			// when the group has no attachments and is created only when it has some, so
@@ -172,13 +172,13 @@ namespace ActionEnumeration
 			{
 				// fill attachments
 				clvAtts.Font = new Font(this.Font, this.Font.Style | FontStyle.Italic);
-				clvAtts.Text = m_fileCtrl.ToTerm(StringTable.GetResourceString(185853));
+				clvAtts.Text = CaseFile.ToTerm(StringTable.GetResourceString(185853));
 				clvAtts.SetItemRowColors(Color.DarkBlue, Color.White);
-				SummarizeEntityXmlInCell(clvAtts);
+				InitializeItem(clvAtts);
 
 				foreach (Attachment atch in doclinkGroup.Attachments)
 				{
-					AddEntityToListView(clvAtts, atch, false);
+					AddEntityItem(clvAtts, atch, false);
 				}
 				RemoveEmptyGroups(clvAtts.Items);
 			}
@@ -191,12 +191,12 @@ namespace ActionEnumeration
 			}
 
 			// Remove empty category headings
-			RemoveEmptyGroups(clvDocLink.Items, true, false);
+			RemoveEmptyGroups(clvDocLink.Items);
 		}
 
         public override void CollapseAll()
 	    {
-	        foreach (Tordaza.Windows.Forms.ClvItem item in m_lvDetail.Items)
+	        foreach (Tordaza.Windows.Forms.ClvItem item in ListView.Items)
 	        {
 	            CollapseAll(item);
 	        }
@@ -229,7 +229,7 @@ namespace ActionEnumeration
                 return;
 
             // always add directly to DocLink itself
-			Tordaza.Windows.Forms.ClvItem wikiPageItem = AddEntityToListView(lvDocLink, wikiPage, false);
+			Tordaza.Windows.Forms.ClvItem wikiPageItem = AddEntityItem(lvDocLink, wikiPage, false);
             // The second column shows the page description.
             wikiPageItem.SubItems[1].Text = wikiPage.Description;
             wikiPageItem.Font = this.Font;
@@ -292,7 +292,7 @@ namespace ActionEnumeration
             else
                 wikiPageItem.SetItemRowColors(Color.FromArgb(120, 120, 120), Color.White);
 
-            RemoveEmptyGroups(wikiPageItem.Items, true, false);
+            RemoveEmptyGroups(wikiPageItem.Items);
 
         }
 
@@ -342,11 +342,11 @@ namespace ActionEnumeration
         void AddListOfEntityTypes(Tordaza.Windows.Forms.ClvItem wikiPageItem, Type category, List<BackLink> entities)
         {
             // Categories of unlicensed entity types get no heading and no children.
-            if (false == m_fileCtrl.IsLicensedType(category))
+            if (false == CaseFile.IsLicensedType(category))
                 return;
 
             // The heading is reused if the page item already has one tagged with this type.
-            Tordaza.Windows.Forms.ClvItem categoryItem = GetTagNode(wikiPageItem, category);
+            Tordaza.Windows.Forms.ClvItem categoryItem = FindItem(wikiPageItem, category);
 
             if (categoryItem == null)
             {
@@ -357,13 +357,13 @@ namespace ActionEnumeration
             }
 
             {
-                TypeDescription type = m_fileCtrl.GetTypeDescriptionObject(category);
+                TypeDescription type = CaseFile.GetTypeDescriptionObject(category);
 
                 categoryItem.Font = new Font(this.Font, this.Font.Style | FontStyle.Italic);
                 categoryItem.Text = string.Format(OverviewStrings.DocumentLinksOverview_AssociatedEntities, 
                     type.ActivePluralDescription);
                 categoryItem.SetItemRowColors(Color.DarkGreen, Color.White);
-                SummarizeEntityXmlInCell(categoryItem);
+                InitializeItem(categoryItem);
             }
 
             foreach (BackLink back in entities)
@@ -391,7 +391,7 @@ namespace ActionEnumeration
             }
 
 
-            Tordaza.Windows.Forms.ClvItem lviChild = AddEntityToListView(categoryItem, back.Parent, false, abbreviatedTypeDescription);
+            Tordaza.Windows.Forms.ClvItem lviChild = AddEntityItem(categoryItem, back.Parent, false, abbreviatedTypeDescription);
 
             // what if the Entity using the document is a BowTieControl?  If
 
@@ -424,7 +424,7 @@ namespace ActionEnumeration
                 // The parent of an escalation factor is assumed to be a BowTieControl. Any other
                 // parent type makes this cast throw.
                 BowTieControl btc = (BowTieControl)ef.Parent;
-                Tordaza.Windows.Forms.ClvItem lviBowTie = AddEntityToListView(lviControl, btc, true);
+                Tordaza.Windows.Forms.ClvItem lviBowTie = AddEntityItem(lviControl, btc, true);
                 lviBowTie.Font = this.Font;
                 lviBowTie.SetItemRowColors(Color.DarkGray, Color.White);
 
@@ -442,7 +442,7 @@ namespace ActionEnumeration
 
         void AddConsequenceNode(Tordaza.Windows.Forms.ClvItem lviBowTie, Entity entity)
 		{
-			Tordaza.Windows.Forms.ClvItem lviEntity = AddEntityToListView(lviBowTie, entity, true);
+			Tordaza.Windows.Forms.ClvItem lviEntity = AddEntityItem(lviBowTie, entity, true);
             lviEntity.Font = this.Font;
             lviEntity.SetItemRowColors(Color.DarkGray, Color.White);
 
@@ -460,7 +460,7 @@ namespace ActionEnumeration
 
             if (hazard != null)
             {
-                    Tordaza.Windows.Forms.ClvItem lviHazard = AddEntityToListView(lviEntity, hazard, true);
+                    Tordaza.Windows.Forms.ClvItem lviHazard = AddEntityItem(lviEntity, hazard, true);
                     lviHazard.Font = this.Font;
                     lviHazard.SetItemRowColors(Color.DarkGray, Color.White);
             }

@@ -296,5 +296,11 @@ namespace ActionEnumeration
                 PopulateImageList(item.Items);
             }
         }
+
+        /// <summary>Removes the heading rows (rows not tagged with an entity) that have no child rows.</summary>
+        protected void RemoveEmptyGroups(ClvItemCollection items)
+        {
+            RemoveItemsFromTree(items.Where(i => !(i.Tag is Entity) && i.Items.Count == 0).ToArray());
+        }
     }
 }
