@@ -111,7 +111,7 @@ namespace ActionEnumeration
 			hdr = ListView.Columns.Add("", 300, System.Drawing.ContentAlignment.MiddleLeft);
 			hdr.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
 
-			ResizeColumns();
+			ApplyColumnTerms();
 
 			ListView.AutoSizeLastColumn = true;
 		}

@@ -93,7 +93,7 @@ namespace ActionEnumeration
             //--position = 5, but it is resized in local resize
             this.ListView.Columns.Add("", 800, ContentAlignment.MiddleLeft);
             //------------ color them ------------------
-            SetHeaderColumnColors();
+            ApplyColumnTerms();
             // Column 0 gets the tree width minus 30 minus 95 per enabled matrix, with a floor of
             // 400. For example, a width of 1000 with 2 matrices gives 780, and a width of 500
             // gives 280, which is raised to 400.
@@ -148,7 +148,7 @@ namespace ActionEnumeration
             //--get the OrgUnitIds that are going to be hilighted on the level one bowties only
             HighLightOrgUnitNodes = OrgUnitsOnTheMatrix();
             //--Setup the matrix and highlight setting
-            ApplyOrgUnitMatrix();
+            PreparePopulate();
             //--Setup the matrix headers
             tvwFilter.SetColumnTitles();
             //--this is where the columns are set for the ClassicOverview
@@ -163,7 +163,7 @@ namespace ActionEnumeration
             //--now order the bloody thing
             SortItems(ListView.Items);
             // This runs after the sort, so it works on the final node order.
-            LocalFormatSortedNodes();
+            RestoreTreeState();
         } //--eom: populate items
         //----------
         //----------
@@ -195,13 +195,13 @@ namespace ActionEnumeration
             if (b == null) return;
             // When this returns false, the group goes through the generic loader; otherwise its
             // row and its hazards are built by hand below.
-            bool iconize = bake_a_cake(matrixOrgUnitIds, b);
+            bool iconize = IsVisibleGiven(OrgUnitFilter, b);
             if (iconize == false)
             {
                 // The generic loader can return null, and extra items are only loaded for a row
                 // that was created.
-                ClvItem t = LoadGenericCaseFileEntity(null, b);
-                if (t != null) LoadExtraClvItems(new ClvItem[] { t });
+                ClvItem t = FindItem(null, b);
+                if (t != null) RemoveItemsFromTree(new ClvItem[] { t });
             }
             else
             {

@@ -302,5 +302,23 @@ namespace ActionEnumeration
         {
             RemoveItemsFromTree(items.Where(i => !(i.Tag is Entity) && i.Items.Count == 0).ToArray());
         }
+
+        /// <summary>Removes every row of the entity.</summary>
+        protected void RemoveEntityItems(Entity entity)
+        {
+            var rows = new List<ClvItem>();
+            CollectEntityItems(ListView.Items, entity, rows);
+            RemoveItemsFromTree(rows.ToArray());
+            ItemCache.Remove(entity);
+        }
+
+        private static void CollectEntityItems(ClvItemCollection items, Entity entity, List<ClvItem> rows)
+        {
+            foreach (ClvItem item in items)
+            {
+                if (ReferenceEquals(item.Tag, entity)) rows.Add(item);
+                else CollectEntityItems(item.Items, entity, rows);
+            }
+        }
     }
 }

@@ -17,7 +17,7 @@ namespace ActionEnumeration
         {
             InitializeComponent();
             CanApplyOrgUnitFilter = true;
-            ce2062bed2b9179a005fa0e6a718a4fcb = new[]
+            EntityTypes = new[]
             {
                 typeof(BowTieGroup), typeof(Hazard), typeof(Consequence),
                 typeof(Threat), typeof(BowTieControl)
@@ -53,7 +53,7 @@ namespace ActionEnumeration
             var colfiveCategory = ListView.Columns.Add("", 200, ContentAlignment.MiddleCenter);
             var col5 = ListView.Columns.Add("", 100, ContentAlignment.MiddleRight);
 
-            c35e18ac4c9aeec46a3919bf6f7d9b24f();
+            ApplyColumnTerms();
             ResizeColumns();
         }
 
@@ -82,12 +82,12 @@ namespace ActionEnumeration
         {
             IEnumerable<Guid> guids = null;
 
-            if (cbfdf20dccf6fb1aebd10d498ac49804b != null)
+            if (CaseFile != null)
             {
-                var lGuids = cbfdf20dccf6fb1aebd10d498ac49804b.BowTieGroupContainer.BowTieGroups.SelectMany(gb => gb.OrgUnits).Distinct().Select(ou => ou.Guid).ToList(); 
+                var lGuids = CaseFile.BowTieGroupContainer.BowTieGroups.SelectMany(gb => gb.OrgUnits).Distinct().Select(ou => ou.Guid).ToList(); 
 
-                if (cbfdf20dccf6fb1aebd10d498ac49804b.BowTieGroupContainer.BowTieGroups.Any(_ => !_.OrgUnits.Any()))
-                    lGuids.Add(cbfdf20dccf6fb1aebd10d498ac49804b.OrgUnitNullValue.Guid);
+                if (CaseFile.BowTieGroupContainer.BowTieGroups.Any(_ => !_.OrgUnits.Any()))
+                    lGuids.Add(CaseFile.OrgUnitNullValue.Guid);
 
                 guids = lGuids;
             }
@@ -100,26 +100,26 @@ namespace ActionEnumeration
         /// </summary>
         protected override void PopulateTree()
         {
-            if (cbfdf20dccf6fb1aebd10d498ac49804b == null)
+            if (CaseFile == null)
                 return;
 
             HighLightOrgUnitNodes = GetOrgUnitGuids();
 
-            ListView.Columns[2].Text = cbfdf20dccf6fb1aebd10d498ac49804b.GetPropertyDescription(typeof(Consequence), "LP_ConsequenceCategoryBefore");
+            ListView.Columns[2].Text = CaseFile.GetPropertyDescription(typeof(Consequence), "LP_ConsequenceCategoryBefore");
             ListView.Columns[3].Text = OverviewStrings.LopaClassicOverview_Gap;
-            ListView.Columns[4].Text = cbfdf20dccf6fb1aebd10d498ac49804b.GetPropertyDescription(typeof(Consequence), "LP_ConsequenceCategoryAfter");
+            ListView.Columns[4].Text = CaseFile.GetPropertyDescription(typeof(Consequence), "LP_ConsequenceCategoryAfter");
             ListView.Columns[5].Text = OverviewStrings.LopaClassicOverview_Gap;
 
-            currentGapFormat = cbfdf20dccf6fb1aebd10d498ac49804b.GetFormat(typeof(Consequence), "LP_ConsequenceCategoryBefore");
-            futureGapFormat = cbfdf20dccf6fb1aebd10d498ac49804b.GetFormat(typeof(Consequence), "LP_ConsequenceCategoryAfter");
+            currentGapFormat = CaseFile.GetFormat(typeof(Consequence), "LP_ConsequenceCategoryBefore");
+            futureGapFormat = CaseFile.GetFormat(typeof(Consequence), "LP_ConsequenceCategoryAfter");
 
-            c86472156b248f0dc330314fdb2d8d807();
+            PreparePopulate();
 
-            foreach (var group in cbfdf20dccf6fb1aebd10d498ac49804b.BowTieGroupContainer.BowTieGroups)
+            foreach (var group in CaseFile.BowTieGroupContainer.BowTieGroups)
                 AddBowTieGroup(group);
 
-            c314cfde79eca9bddd6f6d64609a125e6(ListView.Items);
-            cc31e3ce5311cfb27e260f8e927558868();
+            SortItems(ListView.Items);
+            RestoreTreeState();
         }
 
         public override void CollapseAll()
@@ -149,12 +149,12 @@ namespace ActionEnumeration
 
             // Groups excluded by the filter are not expanded into hazards; only their group item,
             // if one is returned, is handed on.
-            var doShowThisGroup = EntityOverviewBase.c953b3faa9138259794f22a7be9779a7b(c6123556a0c7602cfbe93a0065c7e163b, group);
+            var doShowThisGroup = IsVisibleGiven(OrgUnitFilter, group);
             if (!doShowThisGroup)
             {
-                var groupItem = c2fc519b7e793355c4e903b4965697218(null, group);
+                var groupItem = FindItem(null, group);
                 if (groupItem != null)
-                    cdc4e998d76c219f90adcc9e85c216afb(new ClvItem[] { groupItem });
+                    RemoveItemsFromTree(new ClvItem[] { groupItem });
             }
             else
             {
@@ -163,13 +163,13 @@ namespace ActionEnumeration
                 var hazards = group.Hazards.Where(HazardHasLopaData).ToArray();
                 if (hazards.Any())
                 {
-                    var item = c0c8cc1856c27c454c0c4530f451c0c7f((ClvItem)null, group, true);
-                    item.Font = new Font(c0969193d151147cee0a56db57104bbdb, c0969193d151147cee0a56db57104bbdb.Style | FontStyle.Bold);
+                    var item = AddEntityItem((ClvItem)null, group, true);
+                    item.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Bold);
                     item.SetItemRowColors(Color.DarkBlue, Color.White);
 
                     foreach (var hazard in group.Hazards)
                         AddHazard(item, hazard);
-                    c314cfde79eca9bddd6f6d64609a125e6(item.Items);
+                    SortItems(item.Items);
                 }
             }
         }
@@ -229,7 +229,7 @@ namespace ActionEnumeration
             // hazards whose scenarios all drop out.
             if (!hasLopaData)
             {
-                c5cdd107b24f431344a6743976c30b2ec(closure.hazard);
+                RemoveEntityItems(closure.hazard);
                 return;
             }
 
@@ -238,8 +238,8 @@ namespace ActionEnumeration
             var rows = ClassicScenario.Get(closure.hazard).Where(closure.MatchesScenario).Select(closure.CreateScenarioRow).ToArray();
             if (rows.Any())
             {
-                var item = c0c8cc1856c27c454c0c4530f451c0c7f(parentItem, closure.hazard, true);
-                item.Font = new Font(c0969193d151147cee0a56db57104bbdb, c0969193d151147cee0a56db57104bbdb.Style | FontStyle.Bold);
+                var item = AddEntityItem(parentItem, closure.hazard, true);
+                item.Font = new Font(StandardFont, StandardFont.Style | FontStyle.Bold);
                 item.SetItemRowColors(Color.Black, SystemColors.Info);
                 // Clears the hazard item so its children are exactly the scenario rows added
                 // below.
@@ -249,7 +249,7 @@ namespace ActionEnumeration
                     AddScenarioItem(item, row);
             }
             else
-                c5cdd107b24f431344a6743976c30b2ec(closure.hazard);
+                RemoveEntityItems(closure.hazard);
         }
 
         private sealed class ScenarioRow
@@ -320,7 +320,7 @@ namespace ActionEnumeration
             var item = new ClvItem();
             item.Tag = row;
 
-            c4252366b2da7345d5058e1d95c0d8238(item, c2c3e6b3870f8c25ec9f2a3167da032e3);
+            InitializeItem(item);
 
             // Scenarios without a threat still get a row, labelled "N/A".
             var sThreat = "N/A";
@@ -342,7 +342,7 @@ namespace ActionEnumeration
 
             if (row.Scenario.CurrentResult.IsFalse)
             {
-                var s = LopaUtils.DblStr(row.Scenario.GapCur, currentGapFormat, cbfdf20dccf6fb1aebd10d498ac49804b.LopaConfig.StrictValidation, true, true);
+                var s = LopaUtils.DblStr(row.Scenario.GapCur, currentGapFormat, CaseFile.LopaConfig.StrictValidation, true, true);
                 item.SubItems[3].Text = s;
             }
 
@@ -352,7 +352,7 @@ namespace ActionEnumeration
             item.SubItems[5].Text = ": ";
             if (row.Scenario.FutureResult.IsFalse)
             {
-                var s = LopaUtils.DblStr(row.Scenario.GapFut, futureGapFormat, cbfdf20dccf6fb1aebd10d498ac49804b.LopaConfig.StrictValidation, true, true);
+                var s = LopaUtils.DblStr(row.Scenario.GapFut, futureGapFormat, CaseFile.LopaConfig.StrictValidation, true, true);
                 item.SubItems[5].Text = s;
             }
 
