@@ -25,6 +25,7 @@ namespace ActionEnumeration
         internal static string UnplacedItemsPadControl_NewItem { get { return "New item"; } }
         internal static string UnplacedItemsPadControl_NewItemDescription { get { return "New item description"; } }
         internal static string UnplacedItemsPadControl_Remove { get { return "Remove"; } }
+        internal static string UnplacedItemsPadControl_NoEquivalent0CanBeFoundInTheCurrentCaseFileToRepresentThisLink { get { return "No equivalent {0} can be found in the current case file to represent this link."; } }
         internal static string UnplacedItemsPadControl_RemoveSelectedItemS { get { return "Remove selected item(s)"; } }
         internal static string UnplacedItemsPadControl_SomeContentInTheReportMayHaveBeenTruncated { get { return "Some content in the report may have been truncated."; } }
         internal static string UnplacedItemsPadControl_SorryTheScratchBookDoesNotSupportChildItemsOnLinks { get { return "Sorry, the scrap book does not support child items on links."; } }

@@ -90,7 +90,7 @@ namespace ActionEnumeration
       if (incidentControlRootMethodology.HasValue)
         if (incidentControlRootMethodology != itemParentMethodology)
         {
-          itemClipData.Status = ItemStatus.Warning;
+          itemClipData.Status = ItemStatus.InvalidLevel;
           itemClipData.CustomizedToolTip = bowTieCaseFile.ToTerm(Resources2.UnplacedItemsPadControl_ItemDoesNotTheIncidentSAnalysisMethodology);
 
 
@@ -105,7 +105,7 @@ namespace ActionEnumeration
         {
           if (bfaCausation | bscatCausation)
           {
-            itemClipData.Status = ItemStatus.Warning;
+            itemClipData.Status = ItemStatus.InvalidLevel;
             itemClipData.CustomizedToolTip = bowTieCaseFile.ToTerm(Resources2.UnplacedItemsPadControl_CanTHaveMixedIncidentSAnalysisMethodologiesAtThisLevel);
             return;
           }
@@ -115,7 +115,7 @@ namespace ActionEnumeration
         {
           if (bscatCausation | actFailure)
           {
-            itemClipData.Status = ItemStatus.Warning;
+            itemClipData.Status = ItemStatus.InvalidLevel;
             itemClipData.CustomizedToolTip = bowTieCaseFile.ToTerm(Resources2.UnplacedItemsPadControl_CanTHaveMixedIncidentSAnalysisMethodologiesAtThisLevel);
             return;
           }
@@ -125,7 +125,7 @@ namespace ActionEnumeration
         {
           if (bfaCausation | actFailure)
           {
-            itemClipData.Status = ItemStatus.Warning;
+            itemClipData.Status = ItemStatus.InvalidLevel;
             itemClipData.CustomizedToolTip = bowTieCaseFile.ToTerm(Resources2.UnplacedItemsPadControl_CanTHaveMixedIncidentSAnalysisMethodologiesAtThisLevel);
             return;
           }
@@ -145,7 +145,7 @@ namespace ActionEnumeration
       {
         if (itemClipData.ClipEntity.EntityType == typeof(ActiveFailure))
         {
-          itemClipData.Status = ItemStatus.Warning;
+          itemClipData.Status = ItemStatus.InvalidLevel;
           itemClipData.CustomizedToolTip = bowTieCaseFile.ToTerm(Resources2.UnplacedItemsPadControl_CanTHaveActiveFailureMOnAIncidentControlPAppearanceMissingDescription);
         }
       }

@@ -289,6 +289,9 @@ namespace ActionEnumeration
 			InvalidDescendants = 3,
 			NoEquivalent = 4,
 			UnsupportedOnLink = 5,
+			// Read-only rows of a section or an item of their own: not dropped elsewhere.
+			SectionReadOnly = 6,
+			ItemReadOnly = 7,
 		}
 
 		#endregion

@@ -27,7 +27,7 @@ namespace ActionEnumeration
             Type entityType = rootInfo.ClipEntity.EntityType;
             if (entityType == null)
             {
-                rootInfo.Status = ItemStatus.Error;
+                rootInfo.Status = ItemStatus.InvalidLevel;
                 return true;
             }
 
@@ -36,13 +36,13 @@ namespace ActionEnumeration
 
             if (!CanClip(entityType, CaseFile))
             {
-                rootInfo.Status = ItemStatus.Error;
+                rootInfo.Status = ItemStatus.InvalidLevel;
                 return true;
             }
 
             // Items already marked are not re-checked and keep their status. Returning true still
             // makes the parent a Warning.
-            if (rootInfo.Status != ItemStatus.Normal)
+            if (rootInfo.Status != ItemStatus.Valid)
                 return true;
 
             // Both lists are null on the root call, so this check only applies to children. There
@@ -57,7 +57,7 @@ namespace ActionEnumeration
 
                 if (!allowedEntityTypes.Contains(entityType))
                 {
-                    rootInfo.Status = ItemStatus.Error;
+                    rootInfo.Status = ItemStatus.InvalidLevel;
                     return true;
                 }
             }
@@ -72,21 +72,21 @@ namespace ActionEnumeration
                     {
                         var childInfo = childClvItem.Tag as ItemTag;
                         if (childInfo != null)
-                            childInfo.Status = ItemStatus.Error;
+                            childInfo.Status = ItemStatus.InvalidLevel;
                     }
-                    if (rootInfo.Status == ItemStatus.Normal)
-                        rootInfo.Status = ItemStatus.LinkedWarning;
+                    if (rootInfo.Status == ItemStatus.Valid)
+                        rootInfo.Status = ItemStatus.UnsupportedOnLink;
                     return true;
                 }
             }
 
             // These become the allowed child types for the recursive call on each child below.
             var nonLinkedChildTypes = CaseFile.GetNonLinkedChildCollectionInfosForType(entityType)
-                .Select(x => x.ChildValueEntityType)
+                .Select(x => x.CollectionItemType)
                 .ToArray();
 
             var linkedChildTypes = CaseFile.GetLinkedChildCollectionInfosForType(entityType)
-                .Select(x => x.ChildValueEntityType)
+                .Select(x => x.CollectionItemType)
                 .ToArray();
 
             foreach (var childClvItem in clvItemRoot.Items)
@@ -98,8 +98,8 @@ namespace ActionEnumeration
                 {
                     // An Error already set on the parent is kept. Otherwise the parent only gets
                     // Warning.
-                    if (rootInfo.Status != ItemStatus.Error)
-                        rootInfo.Status = ItemStatus.Warning;
+                    if (rootInfo.Status != ItemStatus.InvalidLevel)
+                        rootInfo.Status = ItemStatus.InvalidDescendants;
                     return true;
                 }
             }
@@ -418,7 +418,7 @@ namespace ActionEnumeration
                     {
                         if (!AreMethodologiesCompatible(itemTypeMethodology, levelTypeMethodology))
                         {
-                            thisItem.Status = ItemStatus.Error;
+                            thisItem.Status = ItemStatus.InvalidLevel;
                             thisItem.CustomizedToolTip = bowTieCaseFile.ToTerm(Resources2.UnplacedItemsPadControl_ItemDoesNotTheIncidentSAnalysisMethodology);
                         }
                     }
@@ -427,7 +427,7 @@ namespace ActionEnumeration
 
                 // The loop finds the topmost ancestor whose type is known to incident analysis,
                 // not the nearest one. Unknown types in between do not stop the walk.
-                if (thisItem.Status != ItemStatus.Error) //We mark at the top item that the levels have diffrent types.
+                if (thisItem.Status != ItemStatus.InvalidLevel) //We mark at the top item that the levels have diffrent types.
                 {
                     ClvItem topParentItemToMark = pItem;
                     for (ClvItem item = pItem; item != null; item = item.ParentItem)
@@ -447,7 +447,7 @@ namespace ActionEnumeration
                         // Error when this item is neutral.
                         if (usedMethodologyTypes.Count > 1 || (usedMethodologyTypes.Count == 1 && usedMethodologyTypes[0] == MethodologyTypes.Timeline && itemTypeMethodology == null))
                         {
-                            thisItem.Status = ItemStatus.Error;
+                            thisItem.Status = ItemStatus.InvalidLevel;
                             thisItem.CustomizedToolTip = bowTieCaseFile.ToTerm(Resources2.UnplacedItemsPadControl_CanTHaveMixedIncidentSAnalysisMethodologiesAtThisLevel);
                         }
                     }

@@ -36,7 +36,7 @@ namespace Tordaza.BowTieXP.Data
     /// the entities it links to. It can be written to and read from XML, and placed into any
     /// case file, where links and lookups are found again by Guid or text.
     /// </summary>
-    public class ClipEntity
+    public partial class ClipEntity
     {
         private Type entityType;
         private readonly List<ClipProperty> properties = new List<ClipProperty>();
