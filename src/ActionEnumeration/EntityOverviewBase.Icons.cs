@@ -1,3 +1,5 @@
+using Tordaza.BowTieXP.Data.UI;
+
 namespace ActionEnumeration
 {
     public abstract partial class EntityOverviewBase
