@@ -483,7 +483,7 @@ public void DropEntities(
 		
 		if(outInvalidReferences.Count > 0)
 		{
-			if ( ShowResolveErrorsAfterExternalDropout ) ShowErrorsResolveUI();
+			if ( ShowResolveErrorsAfterExternalDropout ) ShowResolveErrors();
 		}
 	}
 
@@ -538,7 +538,7 @@ public void DropOnTimeline(
 
 		if ( outInvalidReferences.Count > 0 )
 		{
-			if ( ShowResolveErrorsAfterExternalDropout ) ShowErrorsResolveUI();
+			if ( ShowResolveErrorsAfterExternalDropout ) ShowResolveErrors();
 		}
 	}
 }

@@ -348,7 +348,7 @@ namespace ActionEnumeration
 
                 // Falls back to EmptyCaseFile so ToTerm has a file to work on when no case file is
                 // loaded, as during construction.
-                var txt = (caseFile ?? EmptyCaseFile).ToTerm(Resources2.UnplacedItemsPadControl_AutoFixMissingLinksSuchAsActivityMDocumentLinkM);
+                var txt = (caseFile ?? Config.Inst.EmptyCaseFile).ToTerm(Resources2.UnplacedItemsPadControl_AutoFixMissingLinksSuchAsActivityMDocumentLinkM);
                 if (this.autoFixLinksButton.Checked)
                     this.autoFixLinksButton.ToolTipText = txt + " " + EditInstructions.cReturn + Resources2.UnplacedItemsPadControl_SwitchedOn;
                 else
