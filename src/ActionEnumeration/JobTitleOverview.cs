@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using Tordaza;
 using Tordaza.Windows.Forms;
-using Tordaza.BowTieXP.Presentation.Properties;
 using Tordaza.BowTieXP.Data;
 
 using Data = Tordaza.BowTieXP.Data;

@@ -3,90 +3,97 @@ using System.Collections.Generic;
 namespace BowTieServer.Web.Shared.Wiki
 {
 	/// <summary>
-	/// A node of a parsed wiki page (built by WikiTreeBuilder): a container with its child nodes in order.
+	/// The node types of the tree WikiTreeBuilder builds; nested, so their names (Text, Run, Table ...) do not clash
+	/// with the document writers' types in files that import this namespace too.
 	/// </summary>
-	abstract class Node
+	partial class WikiTreeBuilder
 	{
-		private readonly List<Node> children = new List<Node>();
-
-		/// <summary>The node holding this one; null for the document.</summary>
-		public Node Parent { get; private set; }
-
-		public IList<Node> Children { get { return children.AsReadOnly(); } }
-
-		/// <summary>Appends the child and returns it, so a builder can descend into it.</summary>
-		public Node AddChild(Node child)
+		/// <summary>
+		/// A node of a parsed wiki page (built by WikiTreeBuilder): a container with its child nodes in order.
+		/// </summary>
+		internal abstract class Node
 		{
-			child.Parent = this;
-			children.Add(child);
-			return child;
+			private readonly List<Node> children = new List<Node>();
+
+			/// <summary>The node holding this one; null for the document.</summary>
+			public Node Parent { get; private set; }
+
+			public IList<Node> Children { get { return children.AsReadOnly(); } }
+
+			/// <summary>Appends the child and returns it, so a builder can descend into it.</summary>
+			public Node AddChild(Node child)
+			{
+				child.Parent = this;
+				children.Add(child);
+				return child;
+			}
 		}
-	}
 
-	/// <summary>The whole page.</summary>
-	class Document : Node { }
+		/// <summary>The whole page.</summary>
+		internal class Document : Node { }
 
-	class Paragraph : Node { }
+		internal class Paragraph : Node { }
 
-	class Header : Node
-	{
-		public Header(int level) { Level = level; }
+		internal class Header : Node
+		{
+			public Header(int level) { Level = level; }
 
-		public int Level { get; private set; }
-	}
+			public int Level { get; private set; }
+		}
 
-	class BulletList : Node { }
+		internal class BulletList : Node { }
 
-	class BulletListItem : Node { }
+		internal class BulletListItem : Node { }
 
-	class NumberList : Node
-	{
-		public NumberList(int start) { Start = start; }
+		internal class NumberList : Node
+		{
+			public NumberList(int start) { Start = start; }
 
-		/// <summary>The number of the first item.</summary>
-		public int Start { get; private set; }
-	}
+			/// <summary>The number of the first item.</summary>
+			public int Start { get; private set; }
+		}
 
-	class NumberListItem : Node { }
+		internal class NumberListItem : Node { }
 
-	class Table : Node { }
+		internal class Table : Node { }
 
-	class TableRow : Node { }
+		internal class TableRow : Node { }
 
-	class TableCell : Node
-	{
-		public TableCell(bool isHeader) { IsHeader = isHeader; }
+		internal class TableCell : Node
+		{
+			public TableCell(bool isHeader) { IsHeader = isHeader; }
 
-		public bool IsHeader { get; private set; }
-	}
+			public bool IsHeader { get; private set; }
+		}
 
-	/// <summary>Text in one format (bold, italic or underlined).</summary>
-	class Run : Node
-	{
-		public enum TextFormat { Bold, Italic, Underline }
+		/// <summary>Text in one format (bold, italic or underlined).</summary>
+		internal class Run : Node
+		{
+			public enum TextFormat { Bold, Italic, Underline }
 
-		public Run(TextFormat format) { Format = format; }
+			public Run(TextFormat format) { Format = format; }
 
-		public TextFormat Format { get; private set; }
-	}
+			public TextFormat Format { get; private set; }
+		}
 
-	class BlockQuote : Node { }
+		internal class BlockQuote : Node { }
 
-	class HorizontalRule : Node { }
+		internal class HorizontalRule : Node { }
 
-	/// <summary>Plain text; a line break is the text "\n".</summary>
-	class Text : Node
-	{
-		public Text(string value) { Value = value; }
+		/// <summary>Plain text; a line break is the text "\n".</summary>
+		internal class Text : Node
+		{
+			public Text(string value) { Value = value; }
 
-		public string Value { get; private set; }
-	}
+			public string Value { get; private set; }
+		}
 
-	/// <summary>A link; its label is its child text.</summary>
-	class Hyperlink : Node
-	{
-		public Hyperlink(string link) { Link = link; }
+		/// <summary>A link; its label is its child text.</summary>
+		internal class Hyperlink : Node
+		{
+			public Hyperlink(string link) { Link = link; }
 
-		public string Link { get; private set; }
+			public string Link { get; private set; }
+		}
 	}
 }

@@ -5,7 +5,7 @@ namespace BowTieServer.Web.Shared.Wiki
 	/// Keeps the current container. Each Begin adds a child and descends into it, and each End
 	/// returns to the parent, so the tree is right only if the calls are balanced.
 	/// </summary>
-	class WikiTreeBuilder : IWikiWriter
+	partial class WikiTreeBuilder : IWikiWriter
 	{
 		private Node root;
 		private Node node;
