@@ -294,7 +294,7 @@ namespace ActionEnumeration
       groupItems.Add(item);
 
       // Resorting may move the group away from the index it was inserted at.
-      ResortItemListView();
+      ReLayoutItems();
       AutoSizeFirstColumn();
 
       return item;

@@ -459,7 +459,7 @@ public void DropEntities(
 		List<ClipEntity> entities = new List<ClipEntity>();
 		foreach ( ClvItem iItem in childItems )
 		{
-			entities.Add(GetBowTieClipboardEntityFromOutlookClvItem(iItem, deleteFromScrapBook));
+			entities.Add(GetSelectedClipEntity(iItem, deleteFromScrapBook));
 		}
 
 		List<string> outInvalidReferences = new List<string>();
@@ -513,7 +513,7 @@ public void DropOnTimeline(
 		List<ClipEntity> entities = new List<ClipEntity>();
 		foreach ( ClvItem iItem in childItems )
 		{
-			entities.Add(GetBowTieClipboardEntityFromOutlookClvItem(iItem, deleteFromScrapBook));
+			entities.Add(GetSelectedClipEntity(iItem, deleteFromScrapBook));
 		}
 
 		OrderedDictionary<ClipEntity, IBowTieList> clipTargets = new OrderedDictionary<ClipEntity, IBowTieList>();

@@ -48,7 +48,7 @@ namespace ActionEnumeration
                     if (!(clvItem.Tag is ItemTag))
                         groupItems.Add(clvItem);
                 }
-                RefreshItems();
+                ReLayoutItems();
                 AutoSizeFirstColumn();
             }
         }
@@ -118,14 +118,14 @@ namespace ActionEnumeration
         {
             FileDialogEventArgs fd = new FileDialogEventArgs(FileDialogMode.Open2, GetInitialFolder());
 
-            ManageLocation(this, fd);
+            ItemStateRequested?.Invoke(this, fd);
 
             // A null or empty path means the dialog was cancelled.
             if (fd.FilePath != null && fd.FilePath != "")
             {
                 Cursor cursor = Cursor.Current;
                 Cursor.Current = Cursors.WaitCursor;
-                AddFile(fd.FilePath);
+                OpenImportFile(fd.FilePath, Path.GetExtension(fd.FilePath).ToLower());
                 Cursor.Current = cursor;
             }
         }
@@ -136,7 +136,7 @@ namespace ActionEnumeration
             FileDialogEventArgs fd = new FileDialogEventArgs(FileDialogMode.OpenMultiple, "");
             fd.MultipleFiles = true;
 
-            ManageLocation(this, fd);
+            ItemStateRequested?.Invoke(this, fd);
 
             if (fd.FileNames != null && fd.FileNames.Length > 0)
             {
