@@ -32,7 +32,7 @@ namespace ActionEnumeration
 		{
 			InitializeComponent();
 
-			Types = new Type[]
+			EntityTypes = new Type[]
 			{
 				typeof(Audit),
 				typeof(Question),
@@ -78,7 +78,7 @@ namespace ActionEnumeration
 
 		protected override void InitializeColumns()
 		{
-			if (_clipboard != null) _clipboard.Clear();
+			if (ItemCache != null) ItemCache.Clear();
 
 			ListView.Items.Clear();
 			ListView.Columns.Clear();
@@ -89,15 +89,15 @@ namespace ActionEnumeration
 			// Column order matters. PopulateTree sets the header text and LoadQuestion fills
 			// SubItems[1] to [5] by these indices.
 			ClvColumnHeader chNameHeader = ListView.Columns.Add("", 500);
-			ClvColumnHeader chControlsHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chControlsHeader = ListView.Columns.Add("", 125, System.Drawing.ContentAlignment.MiddleCenter);
 			chControlsHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chMeasurementsHeader = ListView.Columns.Add("", 150, HorizontalAlignment.Center);
+			ClvColumnHeader chMeasurementsHeader = ListView.Columns.Add("", 150, System.Drawing.ContentAlignment.MiddleCenter);
 			chMeasurementsHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chActivityHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chActivityHeader = ListView.Columns.Add("", 125, System.Drawing.ContentAlignment.MiddleCenter);
 			chActivityHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chQuestionnairesHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chQuestionnairesHeader = ListView.Columns.Add("", 125, System.Drawing.ContentAlignment.MiddleCenter);
 			chQuestionnairesHeader.SortDataType = SortDataType.Integer;
-			ClvColumnHeader chResultHeader = ListView.Columns.Add("", 125, HorizontalAlignment.Center);
+			ClvColumnHeader chResultHeader = ListView.Columns.Add("", 125, System.Drawing.ContentAlignment.MiddleCenter);
 		}
 
 		protected override void PopulateTree()
@@ -106,7 +106,7 @@ namespace ActionEnumeration
 			if (CaseFile == null) return;
 
 			BeginUpdate();
-			TurnOffLiveUpdate();
+			PreparePopulate();
 
 			ListView.Columns[0].Text = CaseFile.ToTerm(StringTable.GetResourceString(33620));
 			ListView.Columns[1].Text = CaseFile.ToTerm(StringTable.GetResourceString(185950));
@@ -147,7 +147,7 @@ namespace ActionEnumeration
 		private void LoadAudit(Audit author_ThisAudit)
 		{
 			// Audits are top-level rows, with no parent item.
-			Tordaza.Windows.Forms.ClvItem cliThis = AddClvItem(null, author_ThisAudit, true);
+			Tordaza.Windows.Forms.ClvItem cliThis = AddEntityItem(null, author_ThisAudit, true);
 			cliThis.Font = new Font(Font, Font.Style | System.Drawing.FontStyle.Bold);
 
 			cliThis.SetItemRowColors(System.Drawing.Color.Black, System.Drawing.Color.LightYellow);
@@ -167,7 +167,7 @@ namespace ActionEnumeration
 
 		private bool LoadQuestion(ClvItem author_ThisClvItem, Question author_ThisQuestion)
 		{
-			Tordaza.Windows.Forms.ClvItem cliThis = AddClvItem(author_ThisClvItem, author_ThisQuestion, false);
+			Tordaza.Windows.Forms.ClvItem cliThis = AddEntityItem(author_ThisClvItem, author_ThisQuestion, false);
 			cliThis.Font = new Font(Font, Font.Style);
 
 			//find controls/activities/questionnaires that REFER / LINK to this question
@@ -345,7 +345,7 @@ namespace ActionEnumeration
 			}
 
 			//because apparently we can't remove nodes from a clv tree while enumerating them...
-			RemoveClvItems(listToRemove.ToArray());
+			RemoveItemsFromTree(listToRemove.ToArray());
 		}
 
 		/// <summary>
@@ -374,7 +374,7 @@ namespace ActionEnumeration
 				throw new ApplicationException(StringTable.GetResourceString(186226));
 			}
 
-			ClvItem cliGrabto = GetClvItem(author_ThisClvItem, author_CounterpartText);
+			ClvItem cliGrabto = FindItem(author_ThisClvItem, author_CounterpartText);
 
 			if (author_DownwardsCreate && cliGrabto == null)
 			{
@@ -392,7 +392,7 @@ namespace ActionEnumeration
 					listToRemove.Add(contChild);
 				}
 
-				RemoveClvItems(listToRemove.ToArray());
+				RemoveItemsFromTree(listToRemove.ToArray());
 
 				bool _result = author_ThisClvItem.Items.Remove(cliGrabto);
 
@@ -413,25 +413,25 @@ namespace ActionEnumeration
 
 		private void LoadControl(ClvItem author_ThisClvItem, BowTieControl author_ThisControl, List<Activity> author_SecondaryActivities)
 		{
-			Tordaza.Windows.Forms.ClvItem cliThis = AddClvItem(author_ThisClvItem, author_ThisControl, false);
+			Tordaza.Windows.Forms.ClvItem cliThis = AddEntityItem(author_ThisClvItem, author_ThisControl, false);
 
 			if (author_SecondaryActivities != null)
 			{
 				foreach (Activity actThis in author_SecondaryActivities)
 				{
-					Tordaza.Windows.Forms.ClvItem cliActivity = AddClvItem(cliThis, actThis, false);
+					Tordaza.Windows.Forms.ClvItem cliActivity = AddEntityItem(cliThis, actThis, false);
 				}
 			}
 		}
 
 		private void LoadActivity(ClvItem author_ThisClvItem, Activity author_ThisActivity)
 		{
-			Tordaza.Windows.Forms.ClvItem cliThis = AddClvItem(author_ThisClvItem, author_ThisActivity, false);
+			Tordaza.Windows.Forms.ClvItem cliThis = AddEntityItem(author_ThisClvItem, author_ThisActivity, false);
 		}
 
 		private void LoadQuestionnaire(ClvItem author_ThisClvItem, Questionnaire author_ThisActivity)
 		{
-			Tordaza.Windows.Forms.ClvItem cliThis = AddClvItem(author_ThisClvItem, author_ThisActivity, false);
+			Tordaza.Windows.Forms.ClvItem cliThis = AddEntityItem(author_ThisClvItem, author_ThisActivity, false);
 		}
 
 		#endregion

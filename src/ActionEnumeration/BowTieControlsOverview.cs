@@ -19,7 +19,7 @@ namespace ActionEnumeration
 		{
 			InitializeComponent();
             CanApplyOrgUnitFilter = true;
-			TvwHighlightableEntityTypes = new[] { typeof(BowTieControl), typeof(EscalationFactor), typeof(Consequence), typeof(Threat), typeof(Hazard), typeof(BowTieGroup), typeof(Part) };
+			EntityTypes = new[] { typeof(BowTieControl), typeof(EscalationFactor), typeof(Consequence), typeof(Threat), typeof(Hazard), typeof(BowTieGroup), typeof(Part) };
         }
 
 		public override int DisplayOrder
@@ -168,7 +168,7 @@ namespace ActionEnumeration
 			this.ListView.Columns[9].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185473));
 			this.ListView.Columns[10].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185522));
 			this.ListView.Columns[11].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(185601));
-			PrepareItems();
+			PreparePopulate();
 
 			// The register refills both list and _names; the dictionary is cleared first so keys
 			// from an earlier run cannot linger.
@@ -196,7 +196,7 @@ namespace ActionEnumeration
                     remove.Add(item);
                 }
             }
-            DeleteItemsString(remove.ToArray());
+            RemoveItemsFromTree(remove.ToArray());
             // Sorting affects only where new rows are appended; rows reused through GetInstance
             // keep their place in the list.
             list.Sort();
@@ -243,7 +243,7 @@ namespace ActionEnumeration
 				}
 			}
 			PopulateImageList(this.ListView.Items);
-			this.cba_YesNoMaybe();
+			this.RestoreTreeState();
 		}
 
         /// <summary>
@@ -268,7 +268,7 @@ namespace ActionEnumeration
                     bool visible;
                     if (!BowTieGroupIsVisibleLookup.TryGetValue(bwtGroupContainer, out visible))
                     {
-                        visible = EntityOverviewBase.IsVisibleGiven(VisibleOrgUnits, bwtGroupContainer);
+                        visible = EntityOverviewBase.IsVisibleGiven(OrgUnitFilter, bwtGroupContainer);
                         BowTieGroupIsVisibleLookup[bwtGroupContainer] = visible;
                     }
                     if (!visible)
@@ -348,7 +348,7 @@ namespace ActionEnumeration
 			base.OnEntityDeleted(sender, args);
 		}
 
-		protected override List<Entity> GetSelectedEntities()
+		protected override List<Entity> GetEntitiesForActions()
 		{
 			List<Entity> selectedEntities = new List<Entity>();
 			this.SelectedItems(this.ListView.Items, selectedEntities);
@@ -405,7 +405,7 @@ namespace ActionEnumeration
 			}
 			row.Font = this.StandardFont;
 			row.SetItemRowColors(Color.DarkBlue, Color.White);
-			this.PopulateGreyText(row);
+			this.InitializeItem(row);
             return row;
 		}
 
@@ -419,7 +419,7 @@ namespace ActionEnumeration
             if (entity == null)
                 return;
             bool highLightText = true;
-            ClvItem dataRow = this.GetRow(parent, entity, highLightText);
+            ClvItem dataRow = this.AddEntityItem(parent, entity, highLightText);
 			// Intermediate path nodes are black and regular; the last node, the occurrence itself,
 			// is dark blue and bold.
 			if (index < path.Length-1)
@@ -540,12 +540,12 @@ namespace ActionEnumeration
 				}
 				else
 				{
-					ClearColCell(row.SubItems[2]);
+					SetNullValueSubItem(row.SubItems[2]);
 				}
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[2]);
+				ClearSubItem(row.SubItems[2]);
 			}
 
 			if (effectiveness != null)
@@ -558,12 +558,12 @@ namespace ActionEnumeration
 				}
 				else
 				{
-					ClearColCell(row.SubItems[3]);
+					SetNullValueSubItem(row.SubItems[3]);
 				}
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[3]);
+				ClearSubItem(row.SubItems[3]);
 			}
 
 			if (criticality != null)
@@ -576,12 +576,12 @@ namespace ActionEnumeration
 				}
 				else
 				{
-					ClearColCell(row.SubItems[4]);
+					SetNullValueSubItem(row.SubItems[4]);
 				}
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[4]);
+				ClearSubItem(row.SubItems[4]);
 			}
 
 			if (accountable != null)
@@ -592,12 +592,12 @@ namespace ActionEnumeration
 				}
 				else
 				{
-					ClearColCell(row.SubItems[5]);
+					SetNullValueSubItem(row.SubItems[5]);
 				}
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[5]);
+				ClearSubItem(row.SubItems[5]);
 			}
 
 			if (owner != null)
@@ -606,7 +606,7 @@ namespace ActionEnumeration
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[6]);
+				ClearSubItem(row.SubItems[6]);
 			}
 
 			if (brf != null)
@@ -619,12 +619,12 @@ namespace ActionEnumeration
 				}
 				else
 				{
-					ClearColCell(row.SubItems[7]);
+					SetNullValueSubItem(row.SubItems[7]);
 				}
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[7]);
+				ClearSubItem(row.SubItems[7]);
 			}
 
 			if (category != null)
@@ -637,12 +637,12 @@ namespace ActionEnumeration
 				}
 				else
 				{
-					ClearColCell(row.SubItems[8]);
+					SetNullValueSubItem(row.SubItems[8]);
 				}
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[8]);
+				ClearSubItem(row.SubItems[8]);
 			}
 
 			if (family != null)
@@ -651,7 +651,7 @@ namespace ActionEnumeration
             }
             else
             {
-                ClearDataCell(row.SubItems[9]);
+                ClearSubItem(row.SubItems[9]);
             }
 
             if (acceptanceCriteriaMet != null)
@@ -660,7 +660,7 @@ namespace ActionEnumeration
 			}
 			else
 			{
-				ClearDataCell(row.SubItems[10]);
+				ClearSubItem(row.SubItems[10]);
 			}
 
 			if (description != null)
@@ -670,7 +670,7 @@ namespace ActionEnumeration
 			}
 			else
 			{
-                ClearDataCell(row.SubItems[11]);
+                ClearSubItem(row.SubItems[11]);
 			}
 		}
 

@@ -34,7 +34,7 @@ namespace ActionEnumeration
             // AllowedTypes.
             List<Type> lAllowedTypes = new List<Type> { typeof(Tordaza.BowTieXP.Data.Priority), typeof(Tordaza.BowTieXP.Data.JobTitle), typeof(Tordaza.BowTieXP.Data.Action) };
             lAllowedTypes.AddRange(this.cRequiredTypes);
-            this.AllowedTypes = lAllowedTypes.ToArray();
+            this.EntityTypes = lAllowedTypes.ToArray();
         }
 
         public override int DisplayOrder { get { return 0; } }
@@ -189,7 +189,7 @@ namespace ActionEnumeration
             // Each root is looked up by its tag, so repeated calls reuse the existing row and
             // never add a second one. The two tag strings must stay different for this lookup to
             // work.
-            this.miOpenRoot = GetClvItemByTag(null, global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completed);
+            this.miOpenRoot = FindItem(null, global::Tordaza.BowTieXP.Resources.Strings.CollectionView_Completed);
             if (miOpenRoot == null)
             {
                 this.miOpenRoot = new Tordaza.Windows.Forms.ClvItem("");
@@ -199,13 +199,13 @@ namespace ActionEnumeration
                 // user's expand or collapse choice survives a refresh.
                 this.miOpenRoot.Expanded = true;
             }
-            SetBowtieXPViewStyle(this.miOpenRoot);
+            InitializeItem(this.miOpenRoot);
             // The group root uses the bold form of StandardFont, and action rows use the
             // plain form.
             this.miOpenRoot.Font = new System.Drawing.Font(this.StandardFont, this.StandardFont.Style | System.Drawing.FontStyle.Bold);
             this.miOpenRoot.SetItemRowColors(System.Drawing.Color.Maroon, System.Drawing.SystemColors.Info);
 
-            this.miCompletedRoot = GetClvItemByTag(null, global::Tordaza.BowTieXP.Resources.Strings.OpenAction);
+            this.miCompletedRoot = FindItem(null, global::Tordaza.BowTieXP.Resources.Strings.OpenAction);
             if (miCompletedRoot == null)
             {
                 this.miCompletedRoot = new Tordaza.Windows.Forms.ClvItem("");
@@ -213,7 +213,7 @@ namespace ActionEnumeration
                 this.miCompletedRoot.Tag = global::Tordaza.BowTieXP.Resources.Strings.OpenAction;
                 this.miCompletedRoot.Expanded = false;
             }
-            SetBowtieXPViewStyle(this.miCompletedRoot);
+            InitializeItem(this.miCompletedRoot);
             this.miCompletedRoot.Font = new System.Drawing.Font(this.StandardFont, this.StandardFont.Style | System.Drawing.FontStyle.Bold);
             this.miCompletedRoot.SetItemRowColors(System.Drawing.Color.Maroon, System.Drawing.SystemColors.Info);
 
@@ -241,9 +241,9 @@ namespace ActionEnumeration
                 // nested under each action. The next two sorts are not recursive and reorder only
                 // by due date (newest first) and then by party. Calling the handler after them
                 // puts the open root back on top.
-                this.ListView.Sort(3, SortOrder.Ascending, true);
-                this.ListView.Sort(1, SortOrder.Descending, false);
-                this.ListView.Sort(2, SortOrder.Ascending, false);
+                this.ListView.Sort(3, System.Windows.Forms.SortOrder.Ascending, true);
+                this.ListView.Sort(1, System.Windows.Forms.SortOrder.Descending, false);
+                this.ListView.Sort(2, System.Windows.Forms.SortOrder.Ascending, false);
                 listView1_AfterColumnClick(null, null);
             }
 
@@ -282,34 +282,34 @@ namespace ActionEnumeration
             foreach (var lAction in allActions)
             {
                 Tordaza.BowTieXP.Data.Action iAction = lAction;
-                Tordaza.Windows.Forms.ClvItem actionRowCompleted = FindChildItemByTag(closedItem, iAction);
-                Tordaza.Windows.Forms.ClvItem actionRowOpen = FindChildItemByTag(openItem, iAction);
+                Tordaza.Windows.Forms.ClvItem actionRowCompleted = FindItem(closedItem, iAction);
+                Tordaza.Windows.Forms.ClvItem actionRowOpen = FindItem(openItem, iAction);
 
                 bool lDoDisplay = true;
 
                 // A null HightlightUserOrgUnits means no org unit filter, and every action is
                 // shown.
-                if (this.HightlightUserOrgUnits != null)
+                if (this.OrgUnitFilter != null)
                 {
-                    lDoDisplay = this.HightlightUserOrgUnits.Any(z => z== iAction.OrgUnit);
+                    lDoDisplay = this.OrgUnitFilter.Any(z => z== iAction.OrgUnit);
                     
                 }
 
                 // The action may have changed its completed state since the last pass. Its row is
                 // then taken out of the other group before it is added again below.
                 if (iAction.Completed && actionRowOpen != null)
-                    this.DeleteItems(new Tordaza.Windows.Forms.ClvItem[] { actionRowOpen });
+                    this.RemoveItemsFromTree(new Tordaza.Windows.Forms.ClvItem[] { actionRowOpen });
                 if (!iAction.Completed && actionRowCompleted != null)
-                    this.DeleteItems(new Tordaza.Windows.Forms.ClvItem[] { actionRowCompleted });
+                    this.RemoveItemsFromTree(new Tordaza.Windows.Forms.ClvItem[] { actionRowCompleted });
 
                 // A hidden action loses its rows in both groups, so nothing left over from an
                 // earlier pass stays on screen.
                 if (!lDoDisplay)
                 {
                     if (actionRowOpen != null)
-                        this.DeleteItems(new Tordaza.Windows.Forms.ClvItem[] { actionRowOpen });
+                        this.RemoveItemsFromTree(new Tordaza.Windows.Forms.ClvItem[] { actionRowOpen });
                     if (actionRowCompleted != null)
-                        this.DeleteItems(new Tordaza.Windows.Forms.ClvItem[] { actionRowCompleted });
+                        this.RemoveItemsFromTree(new Tordaza.Windows.Forms.ClvItem[] { actionRowCompleted });
                     continue;
                 }
 
@@ -333,7 +333,7 @@ namespace ActionEnumeration
             if (p == null)
                 return;
 
-            Tordaza.Windows.Forms.ClvItem lActionRow = GetOrCreateClvItemFromEntity(completedOrOpenRoot, p, false);
+            Tordaza.Windows.Forms.ClvItem lActionRow = AddEntityItem(completedOrOpenRoot, p, false);
             lActionRow.Font = this.StandardFont;
             lActionRow.SetItemRowColors(Color.Black, Color.White);
 
@@ -419,7 +419,7 @@ namespace ActionEnumeration
             {
                 if (lNode is Tordaza.BowTieXP.Data.BowTieGroup)
                     continue;
-                lParent = GetOrCreateClvItemFromEntity(lParent, lNode, true);
+                lParent = AddEntityItem(lParent, lNode, true);
                 lParent.SetItemRowColors(Color.Black, Color.White);
                 lParent.Font = this.StandardFont;
             }

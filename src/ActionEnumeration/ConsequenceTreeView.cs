@@ -38,7 +38,7 @@ namespace ActionEnumeration
         {
             this.InitializeComponent();
             base.CanApplyOrgUnitFilter = true;
-            this.SupportedRegisterLinkTypes = new Type[]
+            this.EntityTypes = new Type[]
             {
                 typeof(Consequence),
                 typeof(Hazard),
@@ -191,7 +191,7 @@ namespace ActionEnumeration
             this.ListView.Columns[this._rae.ColumnEndIndex + 1].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189461));
             this.ListView.Columns[this._rae.ColumnEndIndex + 2].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189502));
             this.ListView.Columns[this._rae.ColumnEndIndex + 3].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189577));
-            this.UpdateColumnWidths();
+            this.ResizeColumns();
             List<string> list = new List<string>();
             this._consIdToConsArray.Clear();
             Consequence.GetConsequenceRegister(this.CaseFile, list, this._consIdToConsArray);
@@ -212,7 +212,7 @@ namespace ActionEnumeration
                     int i = arrayList.Add(clvItem);
                 }
             }
-            base.RemoveItemsFromListControl((ClvItem[])arrayList.ToArray(typeof(ClvItem)));
+            base.RemoveItemsFromTree((ClvItem[])arrayList.ToArray(typeof(ClvItem)));
             list.Sort();
             foreach (string text in list)
             {
@@ -252,8 +252,8 @@ namespace ActionEnumeration
                     this.CreateNode(parentForClasses, pathTo, 0);
                 }
             }
-            this.SortColumn(this.ListView.Items);
-            this.PerformListControlSearch();
+            this.SortItems(this.ListView.Items);
+            this.RestoreTreeState();
         }
 
         private void RemoveConsequencesInNotSelectedBowTieGroups(List<string> listOfIds, Dictionary<string, List<Consequence>> listOfCons)
@@ -276,7 +276,7 @@ namespace ActionEnumeration
                     // are looked up once per refresh.
                     if (!dictionary.TryGetValue(bowTieGroup, out orgUnitSelected))
                     {
-                        orgUnitSelected = EntityOverviewBase.GetOrgUnitSelected(this.orgUnitSelection, bowTieGroup);
+                        orgUnitSelected = EntityOverviewBase.IsVisibleGiven(this.OrgUnitFilter, bowTieGroup);
                         dictionary[bowTieGroup] = orgUnitSelected;
                     }
                     if (!orgUnitSelected)
@@ -317,7 +317,7 @@ namespace ActionEnumeration
                 // opens the register. The base handler runs for every non-null sender either way.
                 if (entity.GetType() == typeof(Consequence))
                 {
-                    this.ShowEntityInRegister(sender);
+                    this.HighlightItemsByEntity(sender);
                 }
                 base.OnEntityClicked(sender, e);
             }
@@ -351,14 +351,14 @@ namespace ActionEnumeration
                         {
                             foreach (Consequence consequence in consequences)
                             {
-                                this.AddEntityIfMissing(consequence, entities);
+                                this.AddToSelectedItems(consequence, entities);
                             }
                         }
                     }
                     else if (clvItem.Tag is Entity)
                     {
                         Entity entity = (Entity)clvItem.Tag;
-                        this.AddEntityIfMissing(entity, entities);
+                        this.AddToSelectedItems(entity, entities);
                     }
                 }
                 if (searchChildren)
@@ -390,7 +390,7 @@ namespace ActionEnumeration
             }
             clvItem.Font = this.StandardFont;
             clvItem.SetItemRowColors(Color.DarkBlue, Color.White);
-            this.SetNodeRiskAssessmentToDefaultBackColor(clvItem);
+            this.InitializeItem(clvItem);
             return clvItem;
         }
 
@@ -411,7 +411,7 @@ namespace ActionEnumeration
                         if (entity != null)
                         {
                             bool flag = true;
-                            ClvItem clvItem = this.CreateChildClvItem(parent, entity, flag);
+                            ClvItem clvItem = this.AddEntityItem(parent, entity, flag);
                             if (index < path.Length - 1)
                             {
                                 clvItem.Font = new Font(this.StandardFont, this.StandardFont.Style);
@@ -426,7 +426,7 @@ namespace ActionEnumeration
                             {
                                 this.CreateNode(clvItem, path, index + 1);
                             }
-                            this.SortColumn(clvItem.Items);
+                            this.SortItems(clvItem.Items);
                             return;
                         }
                     }
@@ -440,7 +440,7 @@ namespace ActionEnumeration
             {
                 return;
             }
-            ClvItem clvItem = this.CreateChildClvItem(cat, c, true);
+            ClvItem clvItem = this.AddEntityItem(cat, c, true);
             this.PopulateEntityRiskAssessmentColumns(clvItem, new List<Consequence>
             {
                 c
@@ -615,12 +615,12 @@ namespace ActionEnumeration
                 }
                 else
                 {
-                    this.SetNodeRiskAssessmentBackColor(nodeConsequence.SubItems[this._rae.ColumnEndIndex]);
+                    this.SetNullValueSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex]);
                 }
             }
             else
             {
-                this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[this._rae.ColumnEndIndex]);
+                this.ClearSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex]);
             }
             if (consequenceType != null)
             {
@@ -633,12 +633,12 @@ namespace ActionEnumeration
                 }
                 else
                 {
-                    this.SetNodeRiskAssessmentBackColor(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1]);
+                    this.SetNullValueSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1]);
                 }
             }
             else
             {
-                this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1]);
+                this.ClearSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1]);
             }
             // Acceptance and description stay null when the occurrences differ, which leaves their
             // cells with the default back color and no text.
@@ -649,7 +649,7 @@ namespace ActionEnumeration
             }
             else
             {
-                this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 2]);
+                this.ClearSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 2]);
             }
             if (text != null)
             {
@@ -657,7 +657,7 @@ namespace ActionEnumeration
                 nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3].Text = text;
                 return;
             }
-            this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3]);
+            this.ClearSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3]);
         }
 
         /// <summary>
@@ -675,12 +675,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment1MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment1MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(2))
@@ -688,12 +688,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment2MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment2MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(3))
@@ -701,12 +701,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment3MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment3MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(4))
@@ -714,12 +714,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment4MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment4MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(5))
@@ -727,12 +727,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment5MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment5MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(6))
@@ -740,12 +740,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment6MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment6MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(7))
@@ -753,12 +753,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment7MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment7MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
             if (this._rae.IsMatrixEnabled(8))
@@ -766,12 +766,12 @@ namespace ActionEnumeration
                 num++;
                 if (ce.RiskAssessment8MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
                 num++;
                 if (ce.ResidualRiskAssessment8MultipleValues)
                 {
-                    this.SetNodeRiskAssessmentToDefaultBackColor(nodeConsequence.SubItems[num]);
+                    this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
         }
@@ -781,14 +781,14 @@ namespace ActionEnumeration
         /// high-level group container node is selected, it comes first and ends the loop. Merged
         /// rows contribute their occurrences only when the option is on.
         /// </summary>
-        protected override List<Entity> GetActionTargets()
+        protected override List<Entity> GetEntitiesForActions()
         {
             List<Entity> list = new List<Entity>();
             if (this.ListView.SelectedItems.Count == 0)
             {
                 return list;
             }
-            Entity highLevelGroupContainerNodeSelected = this.GetHighLevelGroupContainerNodeSelected();
+            Entity highLevelGroupContainerNodeSelected = this.GetCurrentEntity();
             if (highLevelGroupContainerNodeSelected != null)
             {
                 list.Add(highLevelGroupContainerNodeSelected);

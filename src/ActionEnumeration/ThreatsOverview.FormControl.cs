@@ -32,7 +32,7 @@ namespace ActionEnumeration
             InitializeComponent();
             CanApplyOrgUnitFilter = true;
 
-            _ContainerTypes = new Type[] {
+            EntityTypes = new Type[] {
                                            typeof(Threat),
                                            typeof(Hazard),
                                            typeof(BowTieGroup)
@@ -173,7 +173,7 @@ namespace ActionEnumeration
             ListView.Columns[5].Text = CaseFile.ToTerm(OverviewStrings.ThreatAcceptanceCriteriaMet);
             ListView.Columns[6].Text = CaseFile.ToTerm(OverviewStrings.ThreatDescription);
 
-            InitCleanColumnWidthsAndVisibility();
+            ResizeColumns();
 
             List<string> lstItemsByTypeAndText = new List<string>();
 
@@ -202,7 +202,7 @@ namespace ActionEnumeration
                     ToRemove.Add(item);
                 }
             }
-            RemoveClvItems((ClvItem[])ToRemove.ToArray(typeof(ClvItem)));
+            RemoveItemsFromTree((ClvItem[])ToRemove.ToArray(typeof(ClvItem)));
 
             // Gives a stable order for creating new rows; SortClvItems sets the final display
             // order.
@@ -239,8 +239,8 @@ namespace ActionEnumeration
                 }
             }
             
-            SortClvItems(ListView.Items);
-            UpdateCounters();
+            SortItems(ListView.Items);
+            RestoreTreeState();
         }
 
         private void CheckAndRemoveItemsWithoutApplicableBowTieGroup(List<string> lstItemsByTypeAndText, Dictionary<string, List<Threat>> threatsByType)
@@ -261,7 +261,7 @@ namespace ActionEnumeration
                     // against ApplicableOrgUnitGuids only once per refresh.
                     if (!isOrgUnitIdApplicableCache.TryGetValue(bowtieGroup, out isOrgUnitIdApplicable))
                     {
-                        isOrgUnitIdApplicable = IsOrgUnitIdApplicable(ApplicableOrgUnitGuids, bowtieGroup);
+                        isOrgUnitIdApplicable = IsVisibleGiven(OrgUnitFilter, bowtieGroup);
                         isOrgUnitIdApplicableCache[bowtieGroup] = isOrgUnitIdApplicable;
                     }
                     // This list collects the threats whose group is not applicable; they are
@@ -307,7 +307,7 @@ namespace ActionEnumeration
                 // RemoveChildItemsOnTreeView.
                 if (entity.GetType() == typeof(Threat))
                 {
-                    RemoveChildItemsOnTreeView(sender);
+                    HighlightItemsByEntity(sender);
                 }
 
                 base.OnEntityClicked(sender, e);
@@ -342,14 +342,14 @@ namespace ActionEnumeration
                                 {
                                     foreach (var threat in threats)
                                     { 
-                                        AddEntityWithItsParentsThatAreNotInTheList(threat, selectedentities);
+                                        AddToSelectedItems(threat, selectedentities);
                                     }
                                 }
                                 break;
                             }
                         case Entity entity:
                             {
-                                AddEntityWithItsParentsThatAreNotInTheList(entity, selectedentities);
+                                AddToSelectedItems(entity, selectedentities);
                                 break;
                             }
                         default:
@@ -382,7 +382,7 @@ namespace ActionEnumeration
             }
             cLvItem.Font = StandardFont;
             cLvItem.SetItemRowColors(Color.DarkBlue, Color.White);
-            SetClvItemsProperties(cLvItem);
+            InitializeItem(cLvItem);
             return cLvItem;
         }
 
@@ -397,7 +397,7 @@ namespace ActionEnumeration
             Entity activity = activities[indexActivity];
             if (activity == null) return;
             bool fixedNode = true;
-            ClvItem cLvItem = GetClvItem(item, activity, fixedNode);
+            ClvItem cLvItem = AddEntityItem(item, activity, fixedNode);
 
             // Set the title ie the conditional entity
             if (indexActivity < activities.Length - 1)
@@ -425,7 +425,7 @@ namespace ActionEnumeration
                 // entities gives nodes at depths 1 to 3, and only the third is bold and labelled.
                 AddLineBowTieActivity(cLvItem, activities, indexActivity + 1);
             }
-            SortClvItems(cLvItem.Items);
+            SortItems(cLvItem.Items);
         }
 
         private void SetLineBowTieLabels(ClvItem itemByTypeAndText, List<Threat> lstThreats)
@@ -536,7 +536,7 @@ namespace ActionEnumeration
             List<Entity> selectedEntities = new List<Entity>();
             if (ListView.SelectedItems.Count == 0) return selectedEntities;
 
-            Entity entity = GetEntityFromClipBoard();
+            Entity entity = GetCurrentEntity();
             if (entity != null)
                 selectedEntities.Add(entity);
 
