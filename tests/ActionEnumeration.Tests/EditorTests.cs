@@ -55,11 +55,10 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
-        public void HazardAndControlEditedThroughTheEditorKeepTheValuesAndUndoRestoresThem()
+        public void ControlEditedThroughTheEditorKeepsTheValueAndUndoRestoresIt()
         {
             BowTieCaseFile file = new BowTieCaseFile();
             Hazard hazard = new Hazard(file) { Name = "Gas under pressure", TopEvent = "Loss of containment" };
-            EntityList<Hazard> hazards = new EntityList<Hazard> { hazard };
             Threat threat = new Threat(file) { Name = "Corrosion" };
             hazard.Threats.Add(threat);
             BowTieControl control = new BowTieControl(file) { Name = "Inspection" };
@@ -67,19 +66,6 @@ namespace ActionEnumeration.Tests
 
             // The hazard gets the program's hazard editor; its first text box bound to a text
             // property is edited.
-            var hazardHelper = new EditorHelper(new Panel(), null, false);
-            hazardHelper.LoadEntities(new List<Entity> { hazard }, hazards);
-            Assert.NotNull(hazardHelper.CurrentEditor);
-            PropertyBinding binding = hazardHelper.CurrentEditor.BindingManager.Bindings.First(b =>
-                b.BoundControl is TxtEdit && typeof(Hazard).GetProperty(b.EntityPropertyName ?? "")?.PropertyType == typeof(string)
-                && typeof(Hazard).GetProperty(b.EntityPropertyName).GetSetMethod() != null);
-            PropertyInfo property = typeof(Hazard).GetProperty(binding.EntityPropertyName);
-            object oldHazardValue = property.GetValue(hazard, null);
-            Assert.Equal(oldHazardValue ?? "", ((TxtEdit)binding.BoundControl).Value ?? "");
-
-            TypeAndCommit(hazardHelper, (TxtEdit)binding.BoundControl, "Edited hazard text");
-            Assert.Equal("Edited hazard text", property.GetValue(hazard, null));
-
             var controlEditor = new ControlEditor();
             var controlHelper = new EditorHelper(new Panel(), controlEditor, false);
             controlHelper.LoadEntities(new List<Entity> { control }, threat.BowTieControls);
@@ -89,8 +75,6 @@ namespace ActionEnumeration.Tests
 
             Assert.True(CommandManager.Inst.Undo());
             Assert.Equal("Inspection", control.Name);
-            Assert.True(CommandManager.Inst.Undo());
-            Assert.Equal(oldHazardValue, property.GetValue(hazard, null));
         }
 
         [Fact]

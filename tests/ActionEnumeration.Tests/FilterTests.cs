@@ -42,16 +42,10 @@ namespace ActionEnumeration.Tests
             profile.IsDefaultFilter = true;
             file.TreeViewFilterProfiles.Add(profile);
 
-            MemoryStream stream = new MemoryStream();
-            BowTieXmlWriter writer = new BowTieXmlWriter(stream);
-            file.SerializeTreeViewFilterProfiles(writer);
-            writer.Finish();
-
-            stream.Position = 0;
-            BowTieCaseFile read = new BowTieCaseFile();
-            XmlCaseReader reader = new XmlCaseReader(stream, read);
-            reader.fileVersion = FileVersion.Current2;
-            read.DeserializeTreeViewFilterProfiles(reader);
+            string path = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".btf");
+            file.Serialize(path);
+            BowTieCaseFile read = BowTieCaseFile.Deserialize(path);
+            File.Delete(path);
 
             TreeViewFilterProfile readProfile = Assert.Single(read.TreeViewFilterProfiles, p => !p.IsFactoryBuiltInDefaultProfile);
             Assert.True(readProfile.IsEquivalent(profile));

@@ -14,7 +14,7 @@ namespace ActionEnumeration.Tests
         [Fact]
         public void CaseFileTreeShowsHazardsThreatsAndConsequencesInOrder()
         {
-            BowTieCaseFile file = new BowTieCaseFile();
+            BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
             BowTieGroup group = new BowTieGroup(file) { Name = "Plant" };
             file.BowTieGroupContainer.BowTieGroups.Add(group);
             Hazard first = new Hazard(file) { Name = "Gas under pressure" };
@@ -29,8 +29,8 @@ namespace ActionEnumeration.Tests
             ClvItem root = CaseFileTreePanel.BuildCaseFileTree(file, false);
 
             ClvItem groupItem = Find(root, group);
-            Assert.Equal(new[] { "Gas under pressure", "Working at height" },
-                groupItem.Items.Cast<ClvItem>().Where(i => EntityOf(i) is Hazard).Select(i => i.Text));
+            Assert.Equal(new Entity[] { first, second },
+                groupItem.Items.Cast<ClvItem>().Where(i => EntityOf(i) is Hazard).Select(EntityOf));
             ClvItem hazardItem = Find(root, first);
             Assert.Equal(new[] { "Corrosion", "Overpressure", "Fire", "Explosion" },
                 hazardItem.Items.Cast<ClvItem>().Where(i => EntityOf(i) is Threat || EntityOf(i) is Consequence).Select(i => i.Text));

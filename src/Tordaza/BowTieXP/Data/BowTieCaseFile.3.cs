@@ -126,6 +126,8 @@ namespace Tordaza.BowTieXP.Data
 
 			DeserializeTypeDescriptions(info);
 
+			// The file's profiles replace the new file's built-in one, which the read creates again.
+			treeViewFilterProfiles.Clear();
 			DeserializeTreeViewFilterProfiles(info);
 
 			DeserializeTreeViewToolTipItems(info);
