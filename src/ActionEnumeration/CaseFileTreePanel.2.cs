@@ -45,13 +45,13 @@ namespace ActionEnumeration {
         }
 
         /// <summary>True when the current case file's tree filter hides the child collection.</summary>
-        private static bool ca9502e09c2700dcb26a33e3faa4cb6ca(EntityChildCollectionInfo info) {
+        internal static bool IsHiddenFromUser(EntityChildCollectionInfo info) {
             TreeViewFilter filter = CurrentTreeViewFilter;
             return filter != null && IsHidden(filter, info);
         }
 
         /// <summary>True when the current case file's tree filter hides the list.</summary>
-        private static bool ca9502e09c2700dcb26a33e3faa4cb6ca(IBowTieList list) {
+        private static bool IsHiddenFromUser(IBowTieList list) {
             TreeViewFilter filter = CurrentTreeViewFilter;
             if (filter == null || list == null || list.Owner == null) return false;
             return Entity.GetChildCollectionInfosForType(list.Owner.GetType())

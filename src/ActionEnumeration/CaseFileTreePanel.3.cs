@@ -274,7 +274,7 @@ namespace ActionEnumeration {
             entityTag.DefinitionItem = item;
             foreach (EntityChildCollectionInfo info in entity.GetChildCollectionInfos()) {
                 IBowTieList list = info.Collection;
-                if (!caseFile.IsLicensedType(info.CollectionItemType) || ca9502e09c2700dcb26a33e3faa4cb6ca(list) || c65ce694dbdf243bf4cb5c96c4b22642d(list))
+                if (!caseFile.IsLicensedType(info.CollectionItemType) || IsHiddenFromUser(list) || c65ce694dbdf243bf4cb5c96c4b22642d(list))
                     continue;
                 list.TreeViewTag = new EntityTreeTag(item);
                 foreach (Entity child in list)

@@ -147,7 +147,7 @@ namespace ActionEnumeration {
             foreach (var childCollInfo in entity.GetChildCollectionInfos())
                 if (childCollInfo.CollectionItemType == entity.GetType())
                     if (caseFile.IsLicensedType(childCollInfo.CollectionItemType)
-                     && !ca9502e09c2700dcb26a33e3faa4cb6ca(childCollInfo))
+                     && !IsHiddenFromUser(childCollInfo))
                         foreach (Entity childEntity in childCollInfo.Collection)
                             item.Items.Add(BuildItem(caseFile, childEntity, createItem));
             return item;
@@ -298,13 +298,13 @@ namespace ActionEnumeration {
 
         /// <summary>
         /// Unlicensed entities or owners, and collections for which
-        /// ca9502e09c2700dcb26a33e3faa4cb6ca is true, are ignored. A collection without a tree item
+        /// IsHiddenFromUser is true, are ignored. A collection without a tree item
         /// inserts nothing, but c3ddbc94ead13a21b51b92f311a2c3f06 still runs.
         /// </summary>
         private void OnEntityInserted(object sender, EntityInsertedEventArgs e) {
             if (!e.InsertedEntity.IsLicensedType || !e.Collection.Owner.IsLicensedType) return;
 
-            if (ca9502e09c2700dcb26a33e3faa4cb6ca(e.Collection)) return;
+            if (IsHiddenFromUser(e.Collection)) return;
 
             ClvItem parentItem = null;
             if (e.Collection.TreeViewTag != null) parentItem = ((EntityTreeTag)e.Collection
@@ -336,7 +336,7 @@ namespace ActionEnumeration {
         private void OnEntityDeleted(object sender, EntityDeletedEventArgs e) {
             if (!e.DeletedEntity.IsLicensedType || !e.Collection.Owner.IsLicensedType) return;
 
-            if (ca9502e09c2700dcb26a33e3faa4cb6ca(e.Collection)) return;
+            if (IsHiddenFromUser(e.Collection)) return;
 
             // Without tags on both the collection and the entity there is no tree item to remove.
             if (e.Collection.TreeViewTag == null ||
