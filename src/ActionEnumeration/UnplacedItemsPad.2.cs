@@ -369,7 +369,7 @@ namespace ActionEnumeration
       if (clipEntity.EntityType != null)
         if (this.CanClip(clipEntity.EntityType) == false)
         {
-          clipEntity.EntityType = null;
+          clipEntity.SetEntityType(null);
         }
 
       clipEntity.IsUsingScrapBookProps = true;

@@ -91,7 +91,7 @@ namespace ActionEnumeration
                 // A type that cannot be clipped is cleared rather than rejected, so the item still
                 // appears, without a type. A null type is left as it is.
                 if (itemTag.ClipEntity.EntityType != null && !CanClip(itemTag.ClipEntity.EntityType))
-                    itemTag.ClipEntity.EntityType = null;
+                    itemTag.ClipEntity.SetEntityType(null);
 
                 string code = itemTag.ClipEntity.ScrapBookCode;
                 string name = itemTag.ClipEntity.ScrapBookName;
