@@ -215,7 +215,7 @@ namespace ActionEnumeration
             ReLayoutItems();
         }
 
-        /// <summary>Validates the rows again with the pending fixes applied.</summary>
+        /// <summary>Clears the pending fixes and validates the rows again.</summary>
         private void OnApplyFixClick(object sender, EventArgs e)
         {
             pendingFixes.Clear();
