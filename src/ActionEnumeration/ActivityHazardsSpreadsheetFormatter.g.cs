@@ -69,7 +69,7 @@ namespace ActionEnumeration
         /// <returns>An XmlDocument representing the entity's children.</returns>
         public XmlDocument ToXml()
         {
-            return CreateXmlDocument();
+            return CreateSvgDocument();
         }
     }
 }

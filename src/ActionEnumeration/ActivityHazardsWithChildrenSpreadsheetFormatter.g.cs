@@ -77,7 +77,7 @@ namespace ActionEnumeration
         /// <returns>An XmlDocument representing the entity's children.</returns>
         public XmlDocument ToXml()
         {
-            return CreateXmlDocument();
+            return CreateSvgDocument();
         }
     }
 }

@@ -141,9 +141,9 @@ namespace ActionEnumeration {
                     Tordaza.BowTieXP.Data.BowTieGroup location = group;
                     locations.Add(location);
                 }
-                using(LocationSelectionDialog dialog = new LocationSelectionDialog(caseFile.ToTerm(ReportListViewIds.FormReportListview_SelectALocation),
+                using(EntitySelectionDialog dialog = new EntitySelectionDialog(caseFile, caseFile.ToTerm(ReportListViewIds.FormReportListview_SelectALocation),
                         caseFile.ToTerm(ReportListViewIds.FormReportListview_ChooseTheLocationForThisReport),
-                        locations)) {
+                        typeof(Tordaza.BowTieXP.Data.BowTieGroup), locations, false, false)) {
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     // OK with no location selected stops generation.
                     proceed = result == System.Windows.Forms.DialogResult.OK && dialog.SelectedEntity != null;
@@ -196,6 +196,10 @@ namespace ActionEnumeration {
                     if(proceed)
                         ((CutOutDiagramReport)report).Hazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
                 }
+#if UNDECLARED_REPORTS
+            // The report types of the branches under UNDECLARED_REPORTS (HazardOverviewReport, DiagramTemplateReport,
+            // BscatReport, BscatOverviewReport, FillOutReport) are declared nowhere in this program, and
+            // pendingReportType only holds reports found in the assembly: those branches are not built.
             } else if(pendingReportType == typeof(HazardOverviewReport)) {
                 using(ChooseGroupedEntitiesForm dialog = new ChooseGroupedEntitiesForm()) {
                     ChooseGroupedEntitiesForm form = dialog;
@@ -207,6 +211,7 @@ namespace ActionEnumeration {
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((HazardOverviewReport)report).SelectedHazards = dialog.GetEntities<Tordaza.BowTieXP.Data.Hazard>();
                 }
+#endif
             } else if(pendingReportType == typeof(HazardWorksheetReport)) {
                 using(ChooseGroupedEntitiesForm dialog = new ChooseGroupedEntitiesForm()) {
                     ChooseGroupedEntitiesForm form = dialog;
@@ -593,6 +598,7 @@ namespace ActionEnumeration {
                     ((RcaReport)report).RcaDiagrams =
                         dialog.GetEntities<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram>();
                 }
+#if UNDECLARED_REPORTS
             } else if(pendingReportType == typeof(DiagramTemplateReport)) {
                 // The template dialog is a shared instance. It is prepared for this report type
                 // before anything is shown, and it is not created or disposed here.
@@ -627,6 +633,7 @@ namespace ActionEnumeration {
                     if(!templateReport.UseBuiltinTemplate)
                         templateReport.TemplatePath = TemplateOptionsDialog.Instance.TemplatePath;
                 }
+#endif
             } else if(pendingReportType == typeof(IncidentTimelineReport)) {
                 System.Collections.Generic.List<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram> diagrams =
                     GetIncidentDiagrams(caseFile.Incidents.Incidents, report.RequiredLicenses);
@@ -699,6 +706,7 @@ namespace ActionEnumeration {
                     ((TimelineReport)report).Incident =
                         dialog.SelectedEntity as Tordaza.BowTieXP.Data.Incidents.IncidentDiagram;
                 }
+#if UNDECLARED_REPORTS
             } else if(pendingReportType == typeof(BscatReport) ||
                     pendingReportType == typeof(BscatOverviewReport)) {
                 // BscatReport and BscatOverviewReport share this branch. The report is therefore
@@ -720,6 +728,7 @@ namespace ActionEnumeration {
                     ((IReportLinkage)report).SelectedIncidentDiagrams =
                         dialog.GetEntities<Tordaza.BowTieXP.Data.Incidents.IncidentDiagram>();
                 }
+#endif
             } else if(pendingReportType == typeof(ControlSheetReport)) {
                 using(ChooseEntitiesForm dialog = new ChooseEntitiesForm()) {
                     dialog.SetCaseFile(caseFile);
@@ -797,23 +806,23 @@ namespace ActionEnumeration {
                     }
                 }
             } else if(pendingReportType == typeof(DocxCaseFileReport)) {
-                using(ObjectiveSelectionDialog dialog = new ObjectiveSelectionDialog()) {
                     string prompt = caseFile.ToTerm(ReportListViewIds.FormReportListview_SelectOneOrMoreObjectiveMForThisReport);
                     // The candidates are every Objective found in the file's compliance
                     // frameworks, at any depth that GetAllContainedOfType covers.
                     System.Collections.Generic.IEnumerable<Tordaza.BowTieXP.Data.Objective> objectives =
                         caseFile.ComplianceFrameworks.GetAllContainedOfType<Tordaza.BowTieXP.Data.Objective>();
-                    dialog.SetItems<Tordaza.BowTieXP.Data.Objective>(objectives,
+                using(EntitySelectionDialog dialog = new EntitySelectionDialog(caseFile, prompt, prompt,
                         typeof(Tordaza.BowTieXP.Data.Objective),
-                        true,
-                        prompt);
+                        ToEntityList(objectives),
+                        false,
+                        true)) {
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
                     // At least one objective must be selected. Pressing OK with an empty list does
                     // not generate.
                     proceed = result == System.Windows.Forms.DialogResult.OK &&
-                              System.Linq.Enumerable.Any(dialog.SelectedItems);
+                              System.Linq.Enumerable.Any(dialog.Entities);
                     ((DocxCaseFileReport)report).SelectedObjectives =
-                        System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<Tordaza.BowTieXP.Data.Objective>(dialog.SelectedItems));
+                        dialog.GetEntities<Tordaza.BowTieXP.Data.Objective>();
                 }
             } else if(pendingReportType == typeof(CaseFileReport)) {
                 using(ChooseGroupedEntitiesForm dialog = new ChooseGroupedEntitiesForm()) {
@@ -908,6 +917,7 @@ namespace ActionEnumeration {
                         workbookReport.SelectedFillOuts = dialog.GetEntities<Tordaza.BowTieXP.Data.FillOut>();
                     }
                 }
+#if UNDECLARED_REPORTS
             } else if(pendingReportType == typeof(FillOutReport)) {
                 using(ChooseGroupedEntitiesForm dialog = new ChooseGroupedEntitiesForm()) {
                     ChooseGroupedEntitiesForm form = dialog;
@@ -921,6 +931,7 @@ namespace ActionEnumeration {
                     proceed = result == System.Windows.Forms.DialogResult.OK;
                     ((FillOutReport)report).FillOuts = dialog.GetEntities<Tordaza.BowTieXP.Data.FillOut>();
                 }
+#endif
             } else if(pendingReportType == typeof(QuestionnaireFollowUpReport)) {
                 using(ChooseGroupedEntitiesForm dialog = new ChooseGroupedEntitiesForm()) {
                     ChooseGroupedEntitiesForm form = dialog;

@@ -77,7 +77,7 @@ namespace ActionEnumeration
                 foreach (EntityPropertyInfo info in Entity.GetEditableEntityPropertyInfosForType(target.GetType()))
                     Choices.Items.Add(new Choice(file == null ? info.PropertyName : file.GetPropertyDescription(target.GetType(), info.PropertyName), info));
                 foreach (EntityChildCollectionInfo info in target.GetChildCollectionInfos())
-                    Choices.Items.Add(new Choice(file == null ? info.PropertyInfo.Name : file.GetPropertyDescription(info), info));
+                    Choices.Items.Add(new Choice(file == null ? info.PropertyInfo.Name : file.GetPropertyDescription(info.Collection), info));
                 Choices.Items.Add(new Choice("User data", UserDataChoice));
             }
         }

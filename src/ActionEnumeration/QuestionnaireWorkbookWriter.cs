@@ -251,6 +251,16 @@ namespace ActionEnumeration
 			}
 		}
 
+		/// <summary>
+		/// Widens the sheet's columns, just fitted to the texts of the range's row, by the given number of
+		/// characters, so the texts keep a margin.
+		/// </summary>
+		private void formatColumn( IRange range, int extraWidth )
+		{
+			for( int i = 0 ; i < _columns.Count ; i++ )
+				range[ 0, i ].ColumnWidth += extraWidth;
+		}
+
 		private void addLinkingTables(Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, XLHelper helper, Questionnaire questionnaire, string sheetName, FillOut fillOut)
 		{
 			// Must run before the sign-off row is built. An empty result means there are no org

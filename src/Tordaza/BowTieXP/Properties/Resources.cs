@@ -43,7 +43,7 @@ namespace ActionEnumeration.Properties
     /// <summary>
     /// The same resource texts, under the name the ActionEnumeration files use (Properties.Resources).
     /// </summary>
-    internal sealed class Resources : Tordaza.BowTieXP.Properties.Resources
+    internal sealed partial class Resources : Tordaza.BowTieXP.Properties.Resources
     {
     }
 }
@@ -53,7 +53,7 @@ namespace ActionEnumeration
     /// <summary>
     /// The same resource texts, for the ActionEnumeration files that name the class without its namespace.
     /// </summary>
-    internal sealed class Resources : Tordaza.BowTieXP.Properties.Resources
+    internal sealed partial class Resources : Tordaza.BowTieXP.Properties.Resources
     {
     }
 }
