@@ -450,7 +450,7 @@ namespace ActionEnumeration
     {
         XmlDocument ToXml();
     }
-    interface ICollapsibleDiagramView
+    partial interface ICollapsibleDiagramView
     {
         bool IgnoreEntityCollapsedState { get; set; }
         bool DontDrawCollapseHandles { get; set; }

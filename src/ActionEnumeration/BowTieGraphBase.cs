@@ -12,7 +12,7 @@ namespace ActionEnumeration
     /// and hands them to the subclass, which makes the shapes. Holds the display flags and the
     /// filter the diagram is drawn with.
     /// </summary>
-    internal abstract class BowTieGraphBase
+    internal abstract partial class BowTieGraphBase
     {
         private Hazard modelHazard;
         private FilterStack diagramFilter = FilterStack.EmptyStack;

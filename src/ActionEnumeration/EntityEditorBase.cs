@@ -14,7 +14,7 @@ namespace ActionEnumeration
     /// Subclasses supply hit testing, layout, moving and selection, while this base holds the
     /// display flags and the filter.
     /// </summary>
-    internal abstract class EntityEditorBase : ICollapsibleDiagramView
+    internal abstract partial class EntityEditorBase : ICollapsibleDiagramView
     {
         public abstract DiagramItem HitTest(Entity entity);
         public abstract DiagramItem HitTest(Entity entity, IBowTieList list);

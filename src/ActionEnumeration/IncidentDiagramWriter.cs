@@ -231,9 +231,9 @@ namespace ActionEnumeration
     }
 
     protected override void FillContentControl(DocxHelper docx, SdtElement control, string tag, string[] options)
-    { if (TryFillCommonControl(control, tag, options))
+    { if (TryFillCommonControl(docx, control, tag, options))
         return;
-      FillHandledControl(control, tag, options);
+      FillHandledControl(docx, control, tag, options);
     }
 
     protected override void PostProcess()

@@ -115,6 +115,22 @@ namespace ActionEnumeration
             if (view != null) view.Selection.Clear();
         }
 
+        /// <summary>
+        /// Ends a drag: the shapes the drag moved (marked ShadowSuppressed by MoveEntities) write
+        /// where they stand back into their entities, unless the topological layout places them,
+        /// and every shape goes where its entity now says.
+        /// </summary>
+        public override void FinishMove()
+        {
+            foreach (DiagramItem item in displayItems.Values)
+            {
+                if (!item.ShadowSuppressed) continue;
+                if (diagram != null && !diagram.UseTopologicalLayout) item.UpdateNodeEntityPositions(document);
+                item.ShadowSuppressed = false;
+            }
+            ApplyLayout();
+        }
+
         #endregion
 
         #region The diagram
@@ -813,8 +829,9 @@ namespace ActionEnumeration
             {
                 GoLink link = obj as GoLink;
                 if (link == null) continue;
-                if ((link.FromPort != null && link.FromPort.GoObject != null && link.FromPort.GoObject.Parent == n)
-                    || (link.ToPort != null && link.ToPort.GoObject != null && link.ToPort.GoObject.Parent == n))
+                EntityPort from = link.FromPort as EntityPort;
+                EntityPort to = link.ToPort as EntityPort;
+                if ((from != null && from.OwningItem == n) || (to != null && to.OwningItem == n))
                     link.CalculateStroke();
             }
         }

@@ -16,7 +16,7 @@ namespace ActionEnumeration
     /// report handles are collected, the report gathers its data, fills each control, and the
     /// document is saved and opened.
     /// </summary>
-    public abstract class ReportTemplateBase : BowTieReportSectionBase
+    public abstract partial class ReportTemplateBase : BowTieReportSectionBase
     {
         protected ReportTemplateBase(BowTieCaseFile caseFile)
             : base(caseFile)

@@ -188,7 +188,7 @@ namespace ActionEnumeration {
                 // IndexOf gives -1 for a sort column not in the list. That index is stored as is
                 // and skipped when restoring.
                 array[i] = listView.Columns.IndexOf(listView.SortColumns[i]);
-                array2[i] = listView.SortColumns[i].SortOrder == SortOrder.Ascending;
+                array2[i] = listView.SortColumns[i].SortOrder == System.Windows.Forms.SortOrder.Ascending;
             }
             SortEntry entry = GetOrCreateSortEntry(viewName, listName, array, array2);
             // A stored empty sort clears any sort the list has, rather than leaving it as it is.
@@ -201,7 +201,7 @@ namespace ActionEnumeration {
                 // Indexes outside the current columns are skipped, so a list with fewer columns
                 // than when the sort was saved does not throw.
                 if (listView.Columns.Count <= num || num < 0) continue;
-                listView.Sort(entry.SortColumnIndexes[j], entry.SortAscending[j] ? SortOrder.Ascending : SortOrder.Descending, j == 0);
+                listView.Sort(entry.SortColumnIndexes[j], entry.SortAscending[j] ? System.Windows.Forms.SortOrder.Ascending : System.Windows.Forms.SortOrder.Descending, j == 0);
             }
         }
         /// <summary>
@@ -213,7 +213,7 @@ namespace ActionEnumeration {
             bool[] array2 = new bool[listView.SortColumns.Length];
             for (int i = 0; i < listView.SortColumns.Length; i++) {
                 array[i] = listView.Columns.IndexOf(listView.SortColumns[i]);
-                array2[i] = listView.SortColumns[i].SortOrder == SortOrder.Ascending;
+                array2[i] = listView.SortColumns[i].SortOrder == System.Windows.Forms.SortOrder.Ascending;
             }
             SortEntry entry = GetOrCreateSortEntry(viewName, listName, array, array2);
             entry.SortColumnIndexes = array;

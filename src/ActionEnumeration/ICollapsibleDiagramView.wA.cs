@@ -1,0 +1,8 @@
+namespace ActionEnumeration
+{
+    partial interface ICollapsibleDiagramView
+    {
+        /// <summary>Ends a drag of shapes begun with MoveEntities, when the mouse button is released.</summary>
+        void FinishMove();
+    }
+}
