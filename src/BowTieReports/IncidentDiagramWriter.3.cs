@@ -7,7 +7,6 @@ using System.Linq;
 using Northwoods.Go;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
-using Tordaza.BowTieXP.Data.Incidents.Tripod;
 using DocumentFormat.OpenXml.Wordprocessing;
 using Ralnono.OpenXml.Docx;
 
