@@ -29,6 +29,8 @@ namespace ActionEnumeration
             Application.ThreadException += (sender, e) => ErrorReporter2.Instance.ReportException(e.Exception);
             AppDomain.CurrentDomain.UnhandledException += (sender, e) => ErrorReporter2.Instance.WriteLog(e.ExceptionObject as Exception);
 
+            // The running program is the context in which the case-file API (saving, opening) may be used.
+            Tordaza.BowTieXP.Notifications.CaseFileFlagSetter.EnableFlag();
             Config.Inst.Load(Path.Combine(Config.AppDataFolder, SettingsFileName));
             Thread.CurrentThread.CurrentUICulture = Config.Inst.UICulture;
             // Creating the loader gives DpiTools its image callbacks, which every form's icons

@@ -9,6 +9,11 @@ namespace ActionEnumeration.Tests
 {
     public class FilterTests
     {
+        static FilterTests()
+        {
+            CaseFileFlagSetter.EnableFlag();
+        }
+
         [Fact]
         public void TreeViewFilterProfileHidesTheTopLevelCollectionsItNames()
         {
