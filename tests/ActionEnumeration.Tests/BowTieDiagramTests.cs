@@ -55,6 +55,8 @@ namespace ActionEnumeration.Tests
             Consequence consequence = hazard.Consequences[0];
             GoDocument document = ImageGenerator.CreateDocument();
             ActionCollector collector = new ActionCollector(document, false);
+            // Without animation the nodes are put in place at once, as when an image is made.
+            TertiaryAnimationManager.Instance.Enabled = false;
 
             collector.UpdateModelHazard(hazard, FilterStack.EmptyStack);
 
