@@ -64,6 +64,11 @@ namespace Tordaza.BowTieXP
         }
 
         /// <summary>
+        /// The settings a new user starts with, beside the program's own file.
+        /// </summary>
+        public const string DefaultSettingsFileName = "DefaultSettings.xml";
+
+        /// <summary>
         /// Folder beside the program's own file.
         /// </summary>
         public static string ExeFolder
@@ -138,6 +143,8 @@ namespace Tordaza.BowTieXP
         {
             this.fileName = fileName;
             XmlFragmentDictionary.Clear();
+            // A new user starts from the settings shipped beside the program.
+            if (!File.Exists(fileName)) fileName = Path.Combine(ExeFolder, DefaultSettingsFileName);
             if (!File.Exists(fileName)) return;
             var document = new XmlDocument();
             try
