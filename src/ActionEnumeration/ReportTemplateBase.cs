@@ -88,23 +88,7 @@ namespace ActionEnumeration
                 docx.OpenDocument(null, settings.CustomTemplatePath);
             else
                 docx.OpenDocument(false);
-            ReportDocument = docx.WordprocessingDocument;
-
-            ContentControls.Clear();
-            foreach (SdtElement control in ReportDocument.MainDocumentPart.Document.Body.Descendants<SdtElement>().ToList())
-            {
-                ParseTag(control, out string tag, out string[] options, out string value);
-                if (ContentControlTags.Contains(tag)) ContentControls.Add(control);
-            }
-
-            PrepareReportData();
-            foreach (SdtElement control in ContentControls.ToList())
-            {
-                ParseTag(control, out string tag, out string[] options, out string value);
-                FillContentControl(docx, control, tag, options);
-            }
-            PostProcess();
-            docx.SetWritingContextBody();
+            FillDocument(docx);
             docx.SaveDocument(fileName);
             FinishReport(fileName);
         }

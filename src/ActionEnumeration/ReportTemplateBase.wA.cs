@@ -74,8 +74,8 @@ namespace ActionEnumeration
         }
 
         /// <summary>
-        /// Fills the report into a document the caller opened, as Execute does on its own: the
-        /// tagged content controls are collected, the data gathered and each control filled.
+        /// Fills the report into an opened document: the tagged content controls are collected, the
+        /// data gathered and each control filled.
         /// </summary>
         protected void FillDocument(DocxHelper docx)
         {
