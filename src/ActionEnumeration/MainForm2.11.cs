@@ -115,7 +115,14 @@ namespace ActionEnumeration
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(36737), StringTable.GetResourceString(36768));
 
-			Entity entity = EntityEditor2.Instance.AddNewEntity(e.Collection, e.Defaults);
+			// A new incident starts with the BSCAT analysis wizard, unless the user chose to skip it; its
+			// "no diagram" answer falls through to the plain editor.
+			DialogResult wizardAnswer = DialogResult.No;
+			BscatIncidentWizardForm wizard = null;
+			if (e.Collection.ItemType == typeof(Incident) && !(DefaultAnswers.Instance.TryGetAnswer(BscatIncidentWizardForm.SuppressionKey, out DialogResult skip) && skip == DialogResult.No))
+				using (wizard = new BscatIncidentWizardForm(Config.Inst.CurrentFile)) wizardAnswer = wizard.ShowDialog(this);
+			if (wizardAnswer == DialogResult.Cancel) return;
+			Entity entity = wizardAnswer == DialogResult.Yes ? wizard.Incident : EntityEditor2.Instance.AddNewEntity(e.Collection, e.Defaults);
 			if (entity != null)
 			{
 				e.Added = entity;
