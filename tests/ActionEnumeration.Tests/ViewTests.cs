@@ -78,6 +78,57 @@ namespace ActionEnumeration.Tests
             }
         }
 
+        [Fact]
+        public void APlotPlanLocationPickedAtAPixelMapsToThePositionAndBack()
+        {
+            BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
+            PlotPlan plan = new PlotPlan(file);
+            file.PlotPlans.PlotPlans.Add(plan);
+            using (Bitmap image = new Bitmap(400, 200))
+            using (System.IO.MemoryStream png = new System.IO.MemoryStream())
+            {
+                image.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                plan.ImageBytes = png.ToArray();
+            }
+            OrgUnit unit = new OrgUnit(file) { PlotPlan = plan };
+
+            using (PlotPlanLocationDialog dialog = new PlotPlanLocationDialog(unit, plan))
+            {
+                dialog.Show();
+                MapLocationPickerControl picker = dialog.Controls.OfType<MapLocationPickerControl>().Single();
+                // The whole plan is fitted into the picker and centred, so a click 40 px right of and
+                // 20 px below the picker's centre lands 40 / scale and 20 / scale from the plan's centre.
+                float scale = System.Math.Min(picker.Width / 400f, picker.Height / 200f);
+                MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, picker.Width / 2 + 40, picker.Height / 2 + 20, 0);
+                Raise(picker, "OnMouseDown", click);
+                Raise(picker, "OnMouseUp", click);
+                dialog.AcceptButton.PerformClick();
+
+                Assert.Equal(200 + (click.X - picker.Width / 2f) / scale, dialog.PickedX, 1);
+                Assert.Equal(100 + (click.Y - picker.Height / 2f) / scale, dialog.PickedY, 1);
+                unit.PPL_X = dialog.PickedX;
+                unit.PPL_Y = dialog.PickedY;
+                unit.PPL_S = dialog.PickedScale;
+                dialog.Close();
+            }
+
+            // Shown again, the plan zooms around the stored location: it sits at the panel's centre.
+            using (ImageLocationPanel panel = new ImageLocationPanel { Size = new Size(300, 200) })
+            {
+                panel.ShowPlotPlan(unit);
+                MapLocationPickerControl shown = panel.Controls.OfType<MapLocationPickerControl>().Single();
+                Assert.Equal(shown.Width / 2f, unit.PPL_X * shown.CurrentScale() + shown.CurrentTX(), 0);
+                Assert.Equal(shown.Height / 2f, unit.PPL_Y * shown.CurrentScale() + shown.CurrentTY(), 0);
+                Assert.NotNull(shown.GetCurrentImage());
+            }
+        }
+
+        private static void Raise(object control, string method, System.EventArgs e)
+        {
+            control.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic
+                | System.Reflection.BindingFlags.Public, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
+        }
+
         private static Entity EntityOf(ClvItem item)
         {
             return item.Tag is CaseFileTreePanel.TreeNodeTag tag ? tag.Entity : null;

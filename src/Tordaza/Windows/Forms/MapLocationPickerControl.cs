@@ -642,7 +642,8 @@ namespace Tordaza.Windows.Forms
             set
             {
                 showsImage = true;
-                image = value;
+                // A copy: the callers dispose the image they pass in right after setting it.
+                image = value == null ? null : new Bitmap(value);
                 nativeSize = value == null ? SizeF.Empty : new SizeF(value.Width, value.Height);
                 Center();
                 Invalidate();
