@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -69,6 +70,116 @@ namespace ActionEnumeration.Tests
 
             Hazard read = Assert.Single(BowTieCaseFile.Deserialize(path).BowTieGroupContainer.BowTieGroups.Single().Hazards);
             Assert.Equal("Gas under pressure", read.Name);
+            File.Delete(path);
+        }
+
+        private static ToolStripMenuItem FileCommand(Keys keys)
+        {
+            return Field<ToolStripMenuItem>("fileMenu").DropDownItems.OfType<ToolStripMenuItem>().Single(item => item.ShortcutKeys == keys);
+        }
+
+        private static void Handle(string handler, object sender, EventArgs e)
+        {
+            typeof(MainForm2).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), new object[] { sender, e });
+        }
+
+        [Fact]
+        public void NewFileWithAHazardSavedAndOpenedAgainGivesTheSameFile()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".btf");
+            // Edits left by other tests would bring up the save-or-discard prompt.
+            CommandManager.Inst.Clean = true;
+            // New makes the file current (see MakeCurrent for what fails after).
+            Record.Exception(() => FileCommand(Keys.Control | Keys.N).PerformClick());
+            BowTieCaseFile file = Config.Inst.CurrentFile;
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            BowTieGroup group = new BowTieGroup(file) { Name = "Plant" };
+            file.BowTieGroupContainer.BowTieGroups.Add(group);
+            Hazard hazard = new Hazard(file) { Name = "Gas under pressure" };
+            group.Hazards.Add(hazard);
+            // Save as without its dialog: the save command writes under the name the file is given.
+            Config.Inst.CurrentFileName = path;
+            FileCommand(Keys.Control | Keys.S).PerformClick();
+
+            // Opened as the open command opens the path its dialog gives.
+            Record.Exception(() => Handle("OnRecentFileClick", new ToolStripMenuItem { Tag = path }, EventArgs.Empty));
+            Assert.NotSame(file, Config.Inst.CurrentFile);
+            BowTieGroup readGroup = Config.Inst.CurrentFile.BowTieGroupContainer.BowTieGroups.Single();
+            Hazard read = readGroup.Hazards.Single();
+            Assert.Equal(new object[] { group.Guid, "Plant", hazard.Guid, "Gas under pressure" }, new object[] { readGroup.Guid, readGroup.Name, read.Guid, read.Name });
+            File.Delete(path);
+        }
+
+        private static Hazard OpenFileWithAHazard()
+        {
+            BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
+            BowTieGroup group = new BowTieGroup(file) { Name = "Plant" };
+            file.BowTieGroupContainer.BowTieGroups.Add(group);
+            Hazard hazard = new Hazard(file) { Name = "Gas under pressure" };
+            group.Hazards.Add(hazard);
+            MakeCurrent(file);
+            return hazard;
+        }
+
+        [Fact]
+        public void UndoAfterAnEditRestoresTheValue()
+        {
+            Hazard hazard = OpenFileWithAHazard();
+            // An edit as the editors make one.
+            hazard.BeginEdit();
+            hazard.Name = "Steam under pressure";
+            hazard.EndEdit();
+
+            // The undo command's handler: its menu item is enabled once the shown window wires the events.
+            Handle("OnUndoClick", Field<ToolStripMenuItem>("Undo"), EventArgs.Empty);
+
+            Assert.Equal("Gas under pressure", hazard.Name);
+        }
+
+        [Fact]
+        public void DeleteRemovesTheEntityAndItsLinks()
+        {
+            Hazard hazard = OpenFileWithAHazard();
+            BowTieCaseFile file = hazard.OwningBowTieCaseFile;
+            DocumentLinkGroup documents = new DocumentLinkGroup(file) { Name = "Procedures" };
+            file.DocumentLinkGroupContainer.DocumentLinkGroups.Add(documents);
+            DocumentLink procedure = new DocumentLink(file) { Name = "Inspection procedure" };
+            documents.DocumentLinks.Add(procedure);
+            Threat threat = new Threat(file) { Name = "Corrosion" };
+            hazard.Threats.Add(threat);
+            threat.DocumentLinks.Add(procedure);
+
+            var request = new RequestEditEntitiesEventArgs(new List<Entity> { threat });
+            Handle("HandleDeleteEntities", null, request);
+
+            Assert.False(request.Cancel);
+            Assert.Empty(hazard.Threats);
+            Assert.Empty(procedure.BackLinks.Where(link => !link.IsOnClipboard));
+        }
+
+        [Fact]
+        public void CompareFindsTheOneChangedEntityBetweenTwoFiles()
+        {
+            // Neither file is made current, so both keep the licence they are given.
+            BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
+            BowTieGroup group = new BowTieGroup(file) { Name = "Plant" };
+            file.BowTieGroupContainer.BowTieGroups.Add(group);
+            Hazard hazard = new Hazard(file) { Name = "Gas under pressure" };
+            group.Hazards.Add(hazard);
+            group.Hazards.Add(new Hazard(file) { Name = "Working at height" });
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".btf");
+            file.Serialize(path);
+            BowTieCaseFile other = BowTieCaseFile.Deserialize(path);
+            other.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            other.BowTieGroupContainer.BowTieGroups.Single().Hazards.First().Owner = "Operations";
+
+            // The compare window's own worker: the window reaches it only through file dialogs.
+            var differ = new CaseFileDiffer(file);
+            differ.CompareEntities(file, other);
+
+            PageCache change = Assert.Single(differ.Changes);
+            Assert.Same(hazard, change.X);
+            Assert.Equal(PageCache.ModTypeEnum.UpdateProperties, change.ModType);
             File.Delete(path);
         }
     }

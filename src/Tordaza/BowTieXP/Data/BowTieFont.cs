@@ -8,7 +8,7 @@ namespace Tordaza.BowTieXP.Data
     /// A font as the case file stores it: family, size in points, bold and italic, written as its
     /// FontString "family;size;bold;italic". Converts to and from System.Drawing.Font.
     /// </summary>
-    public class BowTieFont
+    public partial class BowTieFont
     {
         private readonly string family;
         private readonly float size;
