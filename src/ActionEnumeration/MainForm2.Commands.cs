@@ -557,7 +557,7 @@ namespace ActionEnumeration
                 Command("&Null values...", Keys.None, ShowSettingsDialog2),
                 Command("&Colours...", Keys.None, ShowDialogAndRefresh),
                 Command("Tool-&tips...", Keys.None, ShowToolTipsDialog),
-                Command("&Report settings...", Keys.None, ShowReportSettings),
+                Command("Tree-view &filter profiles...", Keys.None, ShowReportSettings),
                 new ToolStripSeparator(),
                 Command("&Options...", Keys.None, ShowSettingsDialog),
             });
