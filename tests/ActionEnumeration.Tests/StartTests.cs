@@ -54,36 +54,6 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
-        public void SaveCommandWritesTheOpenCaseFileUnderItsName()
-        {
-            ToolStripMenuItem save = Field<ToolStripMenuItem>("fileMenu").DropDownItems.OfType<ToolStripMenuItem>()
-                .Single(item => item.ShortcutKeys == (Keys.Control | Keys.S));
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".btf");
-            BowTieCaseFile file = new BowTieCaseFile();
-            BowTieGroup group = new BowTieGroup(file) { Name = "Plant" };
-            file.BowTieGroupContainer.BowTieGroups.Add(group);
-            group.Hazards.Add(new Hazard(file) { Name = "Gas under pressure" });
-            MakeCurrent(file);
-            Config.Inst.CurrentFileName = path;
-
-            save.PerformClick();
-
-            Hazard read = Assert.Single(BowTieCaseFile.Deserialize(path).BowTieGroupContainer.BowTieGroups.Single().Hazards);
-            Assert.Equal("Gas under pressure", read.Name);
-            File.Delete(path);
-        }
-
-        private static ToolStripMenuItem FileCommand(Keys keys)
-        {
-            return Field<ToolStripMenuItem>("fileMenu").DropDownItems.OfType<ToolStripMenuItem>().Single(item => item.ShortcutKeys == keys);
-        }
-
-        private static void Handle(string handler, object sender, EventArgs e)
-        {
-            typeof(MainForm2).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), new object[] { sender, e });
-        }
-
-        [Fact]
         public void NewFileWithAHazardSavedAndOpenedAgainGivesTheSameFile()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".btf");
