@@ -53,6 +53,16 @@ namespace ActionEnumeration.Tests
             Assert.Same(file, CaseFileTreePanel.Instance.CaseFile);
         }
 
+        private static ToolStripMenuItem FileCommand(Keys keys)
+        {
+            return Field<ToolStripMenuItem>("fileMenu").DropDownItems.OfType<ToolStripMenuItem>().Single(item => item.ShortcutKeys == keys);
+        }
+
+        private static void Handle(string handler, object sender, EventArgs e)
+        {
+            typeof(MainForm2).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), new object[] { sender, e });
+        }
+
         [Fact]
         public void NewFileWithAHazardSavedAndOpenedAgainGivesTheSameFile()
         {
