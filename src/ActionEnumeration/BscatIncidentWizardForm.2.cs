@@ -117,7 +117,7 @@ namespace ActionEnumeration
             this.dateIndication_DateAndTime.Format = "";
             resources.ApplyResources(this.dateIndication_DateAndTime, "dateIndication_DateAndTime");
             this.dateIndication_DateAndTime.TimeZoneId = "";
-            this.dateIndication_DateAndTime.Value = new System.DateTimeOffset(new System.DateTime(1, 1, 1, 0, 0, 0, 0), new System.TimeSpan(-1, 0, 0));
+            this.dateIndication_DateAndTime.Value = System.DateTimeOffset.MinValue;
             this.dateIndication_DateAndTime.Name = "dateIndication_DateAndTime";
             // 
             // textBox_Description

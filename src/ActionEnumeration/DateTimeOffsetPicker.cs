@@ -19,7 +19,7 @@ namespace ActionEnumeration {
 
 		public DateTimeOffsetPicker() {
 			InitializeComponent();
-			RescaleConstantsForDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
+			RescaleConstantsForDpi2(this.GetDeviceDpi(), this.GetDeviceDpi());
 		}
 
 		public DateTimeOffset Value {

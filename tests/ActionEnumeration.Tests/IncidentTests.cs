@@ -1,8 +1,13 @@
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using ActionEnumeration;
 using Northwoods.Go;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
+using Tordaza.BowTieXP.Data.Incidents.Bscat;
 using Tordaza.BowTieXP.Diagram;
+using Tordaza.Windows.Forms.Wizard;
 using Xunit;
 
 namespace ActionEnumeration.Tests
@@ -68,6 +73,48 @@ namespace ActionEnumeration.Tests
             Assert.NotNull(shape);
             Assert.Equal(new System.Drawing.Point(1, 1), grid.GetCellAt(shape.Center));
             Assert.True(grid.IsCellOccupied(System.Drawing.Point.Round(shape.Center)));
+        }
+
+        [Fact]
+        public void WizardClassifiesTheFailedBarriersCausesIntoTheNewIncidentsDiagram()
+        {
+            BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
+            using (BscatIncidentWizardForm form = new BscatIncidentWizardForm(file))
+            {
+                form.Show();
+                Wizard steps = Member<Wizard>(form, "wizardControl_BscatWizard");
+                Member<TextBox>(form, "textBox_Description").Text = "Leak at flange";
+                steps.btnNext.PerformClick();
+                Member<TextBox>(form, "textBox_Event").Text = "Gas release";
+                Member<TextBox>(form, "textBox_Consequence").Text = "Fire";
+                Member<TextBox>(form, "textBox_Control").Text = "Inspection";
+                steps.btnNext.PerformClick();
+                Member<TextBox>(form, "textBox_ControlFailure").Text = "Corrosion not found";
+                Member<TextBox>(form, "textBox_ControlFailureReason").Text = "Interval too long";
+                steps.btnNext.PerformClick();
+
+                Assert.Equal(DialogResult.Yes, form.DialogResult);
+                Incident incident = Assert.Single(file.Incidents.Incidents);
+                Assert.Same(form.Incident, incident);
+                Assert.Equal("Leak at flange", incident.Description);
+                IncidentDiagram diagram = Assert.Single(incident.IncidentDiagrams);
+                Assert.Equal(IncidentDiagram.MethodologyTypes.Bscat, diagram.MethodologyType);
+                BbmEdge edge = Assert.Single(diagram.BbmEdges);
+                Assert.Equal(new[] { "Fire", "Gas release" }, new[] { edge.FromIncidentEvent.Name, edge.ToIncidentEvent.Name });
+                Assert.Equal(new BaseIncidentEvent[] { edge.FromIncidentEvent, edge.ToIncidentEvent }, diagram.BbmEvents.Cast<BaseIncidentEvent>());
+                IncidentControl failed = Assert.Single(edge.IncidentControls);
+                Assert.Equal(IncidentControl.Appearances.Failed, failed.Appearance);
+                // What failed is the first level of the causation, why it failed the second.
+                BscatCausation causation = Assert.Single(failed.BscatCausations);
+                Assert.Equal("Corrosion not found", causation.Level1Description);
+                Assert.Equal("Interval too long", causation.Level2Description);
+                Assert.Same(diagram, causation.Incident);
+            }
+        }
+
+        private static T Member<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
     }
 }
