@@ -200,6 +200,7 @@ namespace ActionEnumeration
         private void Add(GoDocument doc, DiagramItem item)
         {
             items[item.Entity] = item;
+            item.RefreshAll();
             item.AttachToDocument(doc);
         }
 
@@ -347,13 +348,13 @@ namespace ActionEnumeration
                 DiagramItem header = HitTest(columns[c]);
                 if (header == null) continue;
                 header.Width = GetColumnWidth(c) - CellPadding;
-                header.Position = new PointF(RowHeaderWidth + GetColumnLeft(c) + 0.5f * CellPadding, -ColumnHeaderHeight + 0.5f * CellPadding);
+                header.Location = new PointF(RowHeaderWidth + GetColumnLeft(c) + 0.5f * CellPadding, -ColumnHeaderHeight + 0.5f * CellPadding);
             }
             for (int r = 0; r < actors.Count; r++)
             {
                 DiagramItem header = HitTest(actors[r]);
                 if (header == null) continue;
-                header.Position = new PointF(0.5f * CellPadding, GetRowTop(r));
+                header.Location = new PointF(0.5f * CellPadding, GetRowTop(r));
             }
             for (int c = 0; c < columns.Count; c++)
                 for (int r = 0; r < actors.Count; r++)
@@ -362,7 +363,7 @@ namespace ActionEnumeration
                     foreach (TimelineEvent timelineEvent in GetCellEvents(c, r))
                     {
                         DiagramItem item = items[timelineEvent];
-                        item.Position = new PointF(RowHeaderWidth + GetColumnLeft(c) + 0.5f * (GetColumnWidth(c) - item.Width), top);
+                        item.Location = new PointF(RowHeaderWidth + GetColumnLeft(c) + 0.5f * (GetColumnWidth(c) - item.Width), top);
                         top += item.Height + CellPadding;
                     }
                 }
@@ -503,7 +504,7 @@ namespace ActionEnumeration
             foreach (TimelineColumn column in columns)
             {
                 DiagramItem header = HitTest(column);
-                if (header != null && header.Document == doc) header.Position = new PointF(header.Position.X, y);
+                if (header != null && header.Document == doc) header.Location = new PointF(header.Position.X, y);
             }
         }
 
@@ -514,7 +515,7 @@ namespace ActionEnumeration
             foreach (TimelineActor actor in actors)
             {
                 DiagramItem header = HitTest(actor);
-                if (header != null && header.Document == doc) header.Position = new PointF(x, header.Position.Y);
+                if (header != null && header.Document == doc) header.Location = new PointF(x, header.Position.Y);
             }
         }
 

@@ -334,6 +334,7 @@ namespace ActionEnumeration
         private void Add(DiagramItem item)
         {
             displayItems[item.Entity] = item;
+            item.RefreshAll();
             item.AttachToDocument(document);
         }
 

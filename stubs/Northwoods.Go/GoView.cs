@@ -498,26 +498,27 @@ namespace Northwoods.Go
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            base.OnMouseDown(e);
             Focus();
             LastInput = MakeInput(e);
             FirstInput = LastInput.Copy();
+            // The view's own handlers read LastInput for this press, so it is set before they run.
+            base.OnMouseDown(e);
             tool.DoMouseDown();
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
         {
-            base.OnMouseMove(e);
             LastInput = MakeInput(e);
             if (FirstInput == null || e.Button == MouseButtons.None) FirstInput = LastInput.Copy();
+            base.OnMouseMove(e);
             tool.DoMouseMove();
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            base.OnMouseUp(e);
             LastInput = MakeInput(e);
             if (FirstInput == null) FirstInput = LastInput.Copy();
+            base.OnMouseUp(e);
             tool.DoMouseUp();
         }
 

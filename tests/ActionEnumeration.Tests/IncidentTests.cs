@@ -39,6 +39,8 @@ namespace ActionEnumeration.Tests
             DiagramItem leakNode = layout.HitTest(leak, diagram.BbmEvents);
             DiagramItem barrier = layout.HitTest(inspection, edge.IncidentControls);
             Assert.All(new[] { causeNode, leakNode, barrier }, Assert.NotNull);
+            // Each shape's caption is laid out in it, the one left at the origin too.
+            Assert.All(new[] { causeNode, leakNode, barrier }, node => Assert.NotNull(node.GetTextAt(node.Center)));
             // The barrier stands between the two events, and a link runs from the cause on.
             Assert.True(causeNode.Location.X < barrier.Location.X && barrier.Location.X < leakNode.Location.X);
             GoObject[] objects = document.Layers.SelectMany(layer => layer).ToArray();
@@ -72,6 +74,7 @@ namespace ActionEnumeration.Tests
             DiagramItem shape = grid.HitTest(sounded);
             Assert.NotNull(shape);
             Assert.Equal(new System.Drawing.Point(1, 1), grid.GetCellAt(shape.Center));
+            Assert.NotNull(shape.GetTextAt(shape.Center));
             Assert.True(grid.IsCellOccupied(System.Drawing.Point.Round(shape.Center)));
         }
 
