@@ -93,9 +93,7 @@ namespace ActionEnumeration {
 			ValueChanged?.Invoke(this, EventArgs.Empty);
 		}
 		protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew) {
-#if !MONO
 			base.RescaleConstantsForDpi(deviceDpiOld, deviceDpiNew);
-#endif
 			RescaleConstantsForDpi2(deviceDpiOld, deviceDpiNew);
 		}
 		void RescaleConstantsForDpi2(int deviceDpiOld, int deviceDpiNew) {
