@@ -569,6 +569,11 @@ namespace ActionEnumeration
                 Command("Show diagram", Keys.None, ShowActiveDiagram),
             });
             helpMenu.DropDownItems.Add(Command("&About...", Keys.None, OnAboutClick));
+            // Back and forward go through the window's history of shown entities (AppCore).
+            backMenuItem.Click += (sender, e) => AppCore.Instance.GoBack();
+            backButton.ButtonClick += (sender, e) => AppCore.Instance.GoBack();
+            forwardMenuItem.Click += (sender, e) => AppCore.Instance.GoForward();
+            forwardButton.ButtonClick += (sender, e) => AppCore.Instance.GoForward();
             reportsMenuItem.DropDownItems.Add(Command("Report on the selection", Keys.None, GenerateSelectedReport));
             // The exit command asks and saves itself before it ends the program.
             FormClosing += (sender, e) => { if (e.CloseReason != CloseReason.ApplicationExitCall) HandleFormClosing(sender, e); };

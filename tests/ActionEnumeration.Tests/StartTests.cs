@@ -162,5 +162,22 @@ namespace ActionEnumeration.Tests
             Assert.Equal(PageCache.ModTypeEnum.UpdateProperties, change.ModType);
             File.Delete(path);
         }
+
+        [Fact]
+        public void BackAndForwardWalkTheShownEntities()
+        {
+            BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
+            Hazard first = new Hazard(file) { Name = "Gas under pressure" };
+            Hazard second = new Hazard(file) { Name = "Working at height" };
+            Window();
+            AppCore.Instance.ShowEntity(first);
+            AppCore.Instance.ShowEntity(second);
+
+            Field<ToolStripMenuItem>("backMenuItem").PerformClick();
+            Assert.Empty(AppCore.Instance.BackList);
+            Assert.Equal(new[] { second.ToString() }, AppCore.Instance.ForwardList);
+            Field<ToolStripMenuItem>("forwardMenuItem").PerformClick();
+            Assert.Equal(new[] { first.ToString() }, AppCore.Instance.BackList);
+        }
     }
 }
