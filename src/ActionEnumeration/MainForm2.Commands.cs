@@ -300,10 +300,23 @@ namespace ActionEnumeration
         /// <summary>The entities selected in the view that has the focus.</summary>
         private List<Entity> GetSelectedEntities()
         {
+            return CurrentSelection().SelectedEntities.Select(s => s.Entity).ToList();
+        }
+
+        private EntitySelectionContext CurrentSelection()
+        {
             SelectionKind kind;
             EntitySelectionContext context;
             GetSelectionState(out kind, out context);
-            return context.SelectedEntities.Select(s => s.Entity).ToList();
+            return context;
+        }
+
+        /// <summary>Change order: the selected entity's collection is reordered in the reorder dialog.</summary>
+        private void OnChangeOrderClick(object sender, EventArgs e)
+        {
+            IBowTieList list = CurrentSelection().SelectedEntity.EntityCollection;
+            using (var dialog = new ReorderDialog(list))
+                if (dialog.ShowDialog(this) == DialogResult.OK) Entity.Reorder(list, dialog.NewEntitySequence);
         }
 
         /// <summary>The members of the selected entity's group, for "edit all in group".</summary>
@@ -575,6 +588,18 @@ namespace ActionEnumeration
             forwardMenuItem.Click += (sender, e) => AppCore.Instance.GoForward();
             forwardButton.ButtonClick += (sender, e) => AppCore.Instance.GoForward();
             reportsMenuItem.DropDownItems.Add(Command("Report on the selection", Keys.None, GenerateSelectedReport));
+            // The edit commands act on the selection of the view that has the focus, as UpdateMenuState enables them.
+            deleteItem.Click += (sender, e) => EntityEditor2.Instance.DeleteSelectedEntities(CurrentSelection());
+            changeOrderItem.Click += OnChangeOrderClick;
+            lockItem.Click += (sender, e) => { foreach (ICanSetReadOnly entity in GetSelectedEntities().OfType<ICanSetReadOnly>()) entity.SetReadOnly(true); };
+            unlockItem.Click += (sender, e) => { foreach (ICanSetReadOnly entity in GetSelectedEntities().OfType<ICanSetReadOnly>()) entity.SetReadOnly(null); };
+            moveUpItem.Click += (sender, e) => GetSelectedEntities().ForEach(entity => entity.MoveUp());
+            moveDownItem.Click += (sender, e) => GetSelectedEntities().ForEach(entity => entity.MoveDown());
+            propertiesItem.Click += OnEditSelectedEntity;
+            m_CmdDeleteHazard.Click += (sender, e) => HandleDeleteEntities(sender, new RequestEditEntitiesEventArgs(new List<Entity> { BowTieDiagramView.Instance.CurrentHazard }));
+            m_CmdDeleteDiagramItem.Click += (sender, e) => HandleDeleteEntities(sender, new RequestEditEntitiesEventArgs(new List<Entity> { IncidentDiagramEvents.Instance.HasDiagram ? IncidentDiagramEvents.Instance.Diagram : TimelineDiagramControl.Instance.Diagram }));
+            toolCopy.Click += (sender, e) => EntityClipboard.Inst.Copy(CurrentSelection().GetAllUniqueEntities());
+            toolPaste.Click += (sender, e) => EntityClipboard.Inst.Paste(CurrentSelection().SelectedEntity.Entity, null);
             // The exit command asks and saves itself before it ends the program.
             FormClosing += (sender, e) => { if (e.CloseReason != CloseReason.ApplicationExitCall) HandleFormClosing(sender, e); };
             Resize += HandleResize;

@@ -179,5 +179,26 @@ namespace ActionEnumeration.Tests
             Field<ToolStripMenuItem>("forwardMenuItem").PerformClick();
             Assert.Equal(new[] { first.ToString() }, AppCore.Instance.BackList);
         }
+
+        [Fact]
+        public void DeleteMenuItemRemovesTheEntitySelectedInTheCaseFileTree()
+        {
+            Hazard hazard = OpenFileWithAHazard();
+            BowTieCaseFile file = hazard.OwningBowTieCaseFile;
+            Threat threat = new Threat(file) { Name = "Corrosion" };
+            hazard.Threats.Add(threat);
+            // Licensed again (see the first test), the tree is built anew to show the threat.
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            CaseFileTreePanel.Instance.CaseFile = null;
+            CaseFileTreePanel.Instance.CaseFile = file;
+            // The tree gets the focus and its selection, as a click in it gives them.
+            typeof(MainForm2).GetMethod("SetActiveDockable", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), new object[] { CaseFileTreePanel.Instance });
+            CaseFileTreePanel.Instance.SelectEntity(threat);
+            typeof(MainForm2).GetMethod("UpdateMenuState", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), null);
+
+            Field<ToolStripMenuItem>("deleteItem").PerformClick();
+
+            Assert.Empty(hazard.Threats);
+        }
     }
 }

@@ -57,12 +57,12 @@ namespace Tordaza.BowTieXP.Data.UI
 
         public bool AreOfSameType
         {
-            get { return Entities.Select(e => e.GetType()).Distinct().Count() <= 1; }
+            get { return Entities.Select(e => e.GetType()).Distinct().Count() == 1; }
         }
 
         public bool AreAllFromSameCollection
         {
-            get { return selected.Select(s => s.EntityCollection).Distinct().Count() <= 1; }
+            get { return selected.Select(s => s.EntityCollection).Distinct().Count() == 1; }
         }
 
         public bool AreAllLinks
