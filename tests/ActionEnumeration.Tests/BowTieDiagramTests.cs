@@ -9,6 +9,7 @@ using Xunit;
 
 namespace ActionEnumeration.Tests
 {
+    [Collection("Windows")]
     public class BowTieDiagramTests
     {
         /// <summary>

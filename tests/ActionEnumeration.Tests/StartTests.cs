@@ -10,12 +10,18 @@ using Xunit;
 
 namespace ActionEnumeration.Tests
 {
+    [Collection("Windows")]
     public class StartTests
     {
         private static MainForm2 window;
 
+        internal static void DisposeWindow()
+        {
+            if (window != null) window.Dispose();
+        }
+
         /// <summary>The main window, made once as the start makes it, for a new user without a licence.</summary>
-        private static MainForm2 Window()
+        internal static MainForm2 Window()
         {
             if (window != null) return window;
             Tordaza.BowTieXP.Notifications.CaseFileFlagSetter.EnableFlag();
