@@ -582,6 +582,9 @@ namespace ActionEnumeration
                 Command("Show diagram", Keys.None, ShowActiveDiagram),
             });
             helpMenu.DropDownItems.Add(Command("&About...", Keys.None, OnAboutClick));
+            // The case file's display options, edited as the diagram views edit them.
+            displayOptionsItem.Click += OnDisplayOptionsClick;
+            displayOptionsButton.Click += OnDisplayOptionsClick;
             // Back and forward go through the window's history of shown entities (AppCore).
             backMenuItem.Click += (sender, e) => AppCore.Instance.GoBack();
             backButton.ButtonClick += (sender, e) => AppCore.Instance.GoBack();
@@ -610,6 +613,13 @@ namespace ActionEnumeration
             var item = new ToolStripMenuItem(text) { ShortcutKeys = keys };
             item.Click += handler;
             return item;
+        }
+
+        private void OnDisplayOptionsClick(object sender, EventArgs e)
+        {
+            if (Config.Inst.CurrentFile == null) return;
+            using (DisplayOptionsForm form = new DisplayOptionsForm(Config.Inst.CurrentFile))
+                form.ShowDialog(this);
         }
 
         /// <summary>A new, empty case file becomes the open one, once the open one is saved or discarded.</summary>
