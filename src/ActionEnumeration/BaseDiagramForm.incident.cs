@@ -37,7 +37,8 @@ namespace ActionEnumeration
         /// <summary>Starts in-place editing of the entity's shape, wherever it is drawn.</summary>
         internal void BeginInPlaceEditing(Entity entity, bool selectAll)
         {
-            DiagramItem item = DiagramView == null ? null : DiagramView.HitTest(entity);
+            // The bow-tie diagram finds a shape only together with the list it is drawn from.
+            DiagramItem item = DiagramView == null ? null : DiagramView.HitTest(entity, entity.ParentCollection);
             if (item == null) return;
             DisplayPopupEditorAtDocPosition(item, item.Center, (GraphableEntity)entity, selectAll);
         }

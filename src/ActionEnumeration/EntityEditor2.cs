@@ -114,6 +114,12 @@ namespace ActionEnumeration
             return action.IsItemAdded ? entity : null;
         }
 
+        /// <summary>A new entity in the parent's children (a threat's barriers, a barrier's escalation factors ...).</summary>
+        public Entity AddChild(GraphableEntity parent, bool inPlaceEditing)
+        {
+            return AddEntity(parent.Children, -1, inPlaceEditing);
+        }
+
         public Entity AddThreat(Hazard hazard, bool inPlaceEditing)
         {
             return AddEntity(hazard.Threats, -1, inPlaceEditing);

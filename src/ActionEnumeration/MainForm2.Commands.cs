@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.Incidents;
 using Tordaza.BowTieXP.Data.Plugins;
 using Tordaza.BowTieXP.Data.UI;
 using WeifenLuo.WinFormsUI.Docking;
@@ -326,11 +327,25 @@ namespace ActionEnumeration
             return Entity.GetGroupMembers(context.SelectedEntity.Entity).ToList();
         }
 
-        /// <summary>Every context command starts disabled; UpdateMenuState enables the ones that apply.</summary>
+        /// <summary>
+        /// Every context command, in the sub-menus too, starts disabled and hidden; UpdateMenuState
+        /// shows the ones that apply. The clipboard and visibility commands, of which it sets only
+        /// whether they are enabled, stay shown.
+        /// </summary>
         private void ResetMenuItems()
         {
-            foreach (ToolStripItem item in entityContextMenu.Items)
-                if (item is ToolStripMenuItem) item.Enabled = false;
+            ResetMenuItems(entityContextMenu.Items);
+        }
+
+        private void ResetMenuItems(ToolStripItemCollection items)
+        {
+            ToolStripItem[] alwaysShown = { cmdFormDiagEditCut, cmdFormDiagEditCopy, cmdFormDiagPaste, cmdFormDiagToggleVisibility };
+            foreach (ToolStripMenuItem item in items.OfType<ToolStripMenuItem>())
+            {
+                item.Enabled = false;
+                item.Visible = alwaysShown.Contains(item);
+                ResetMenuItems(item.DropDownItems);
+            }
         }
 
         /// <summary>The plug-in items for the selected entity are built anew each time.</summary>
@@ -606,6 +621,114 @@ namespace ActionEnumeration
             // The exit command asks and saves itself before it ends the program.
             FormClosing += (sender, e) => { if (e.CloseReason != CloseReason.ApplicationExitCall) HandleFormClosing(sender, e); };
             Resize += HandleResize;
+            JoinDiagramCommands();
+        }
+
+        /// <summary>
+        /// The diagram context commands UpdateMenuState enables, each on the focused view's
+        /// selection through the worker the diagrams' own handles use.
+        /// </summary>
+        private void JoinDiagramCommands()
+        {
+            cmdFormDiagAddChild.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddChild((GraphableEntity)SelectedEntity(), Config.Inst.UseInPlaceEditing));
+            cmdFormDiagAddThreat.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddThreat((Hazard)SelectedEntity(), Config.Inst.UseInPlaceEditing));
+            cmdFormDiagAddConsequence.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddConsequence((Hazard)SelectedEntity(), Config.Inst.UseInPlaceEditing));
+            cmdFormDiagAddLeft.Click += (sender, e) => AddBarrierBeside(false);
+            cmdFormDiagAddRight.Click += (sender, e) => AddBarrierBeside(true);
+            cmdFormDiagAddEscalationFactor.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddNewEntity(((BowTieControl)SelectedEntity()).EscalationFactors, null));
+            IncidentDiagramEvents incidentView = IncidentDiagramEvents.Instance;
+            cmdFormDiagAddEvent.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddIncidentEvent(incidentView.Diagram, incidentView.LastMouseDocPoint.X, incidentView.LastMouseDocPoint.Y, Config.Inst.UseInPlaceEditing));
+            cmdFormDiagAddEventBefore.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddPrecedingEvent(SelectedEntity(), Config.Inst.UseInPlaceEditing));
+            cmdFormDiagAddEventAfter.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddFollowingEvent(SelectedEntity(), Config.Inst.UseInPlaceEditing));
+            cmdFormDiagAddBarrier.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.IncidentControls, null));
+            cmdFormDiagAddBarrierBefore.Click += (sender, e) => incidentView.Presenter.AddIncidentControlBefore((IncidentControl)SelectedEntity());
+            cmdFormDiagAddBarrierAfter.Click += (sender, e) => incidentView.Presenter.AddIncidentControlAfter((IncidentControl)SelectedEntity());
+            cmdFormDiagInsertOnEdge.Click += (sender, e) => incidentView.Presenter.AddConsequenceEventWithoutControls((BbmEdge)SelectedEntity());
+            // A failed barrier gets its Tripod items beside it; the diagram or a Tripod item adds to the diagram's lists.
+            cmdFormDiagAddActiveFailure.Click += (sender, e) =>
+            {
+                if (SelectedEntity() is IncidentControl) incidentView.Presenter.AddActiveFailure((IncidentControl)SelectedEntity());
+                else ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.ActiveFailures, null));
+            };
+            cmdFormDiagAddPrecondition.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.Preconditions, null));
+            cmdFormDiagAddUnderlyingCause.Click += (sender, e) =>
+            {
+                if (SelectedEntity() is IncidentControl) incidentView.Presenter.AddLatentFailure((IncidentControl)SelectedEntity());
+                else ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.LatentFailures, null));
+            };
+            cmdFormDiagAddBscatAnalysis.Click += (sender, e) => incidentView.Presenter.AddBscatCausation((IncidentControl)SelectedEntity());
+            cmdFormDiagAddBfaAnalysis.Click += (sender, e) => incidentView.Presenter.AddBfaCausation((IncidentControl)SelectedEntity());
+            cmdFormDiagAddTimelineItem.Click += (sender, e) => TimelineDiagramControl.Instance.AddTimelineEventAtHoverCell();
+            cmdFormDiagNormal_Expand.Click += (sender, e) => SelectedGraphables().ForEach(entity => entity.Expand());
+            cmdFormDiagNormal_ExpandNextLevel.Click += (sender, e) => SelectedGraphables().ForEach(ExpandNextLevel);
+            cmdFormDiagNormal_Collapse.Click += (sender, e) => SelectedGraphables().ForEach(entity => entity.Collapsed = true);
+            cmdFormDiagNormal_ExpandAll.Click += (sender, e) => SelectedGraphables().ForEach(entity => entity.ExpandRecursive());
+            cmdFormDiagToggleVisibility.Click += OnToggleVisibilityClick;
+            toolToggleVisibility.Click += OnToggleVisibilityClick;
+            cmdFormDiagResetVisibility.Click += (sender, e) => BowTieDiagramView.Instance.ResetVisibility();
+            cmdFormDiagFind.Click += (sender, e) => OnRequestGoToDefinition(sender, new RequestGoToDefinitionEventArgs(SelectedEntity()));
+            cmdFormDiagEditCut.Click += (sender, e) => EntityClipboard.Inst.Cut(CurrentSelection());
+            cmdFormDiagEditCopy.Click += (sender, e) => EntityClipboard.Inst.Copy(CurrentSelection().GetAllUniqueEntities());
+            cmdFormDiagPaste.Click += (sender, e) => EntityClipboard.Inst.Paste(SelectedEntity(), null);
+            cmdFormDiagPasteSpecial.Click += (sender, e) => EntityClipboard.Inst.PasteSpecial(GetSelectedEntities());
+            cmdFormDiagPasteSpecialRepeat.Click += (sender, e) => EntityClipboard.Inst.PasteSpecialRepeat(GetSelectedEntities());
+            cmdFormDiagMarkForCompare.Click += (sender, e) => CaseDiffDialog.Instance.SelectedEntity = SelectedEntity();
+            ceMenuNetCompare.Click += (sender, e) =>
+            {
+                Entity marked = CaseDiffDialog.Instance.SelectedEntity, selected = SelectedEntity();
+                CaseDiffDialog.Instance.CompareEntities(marked, marked.Text, selected, selected.Text);
+                CaseDiffDialog.Instance.Show(this);
+            };
+        }
+
+        private Entity SelectedEntity()
+        {
+            return CurrentSelection().SelectedEntity.Entity;
+        }
+
+        private List<GraphableEntity> SelectedGraphables()
+        {
+            return GetSelectedEntities().OfType<GraphableEntity>().ToList();
+        }
+
+        /// <summary>
+        /// A barrier to the left or right of the selection: beside a selected barrier in its
+        /// path, or as a new barrier of a threat, consequence or escalation factor.
+        /// </summary>
+        private void AddBarrierBeside(bool right)
+        {
+            Entity selected = SelectedEntity();
+            BowTieControl control = selected as BowTieControl;
+            if (control == null)
+                ShowAdded(EntityEditor2.Instance.AddChild((GraphableEntity)selected, Config.Inst.UseInPlaceEditing));
+            else if (right == control.LeftToRight)
+                ShowAdded(EntityEditor2.Instance.InsertBowTieControlAfter(control, Config.Inst.UseInPlaceEditing));
+            else
+                ShowAdded(EntityEditor2.Instance.InsertBowTieControlBefore(control, Config.Inst.UseInPlaceEditing));
+        }
+
+        /// <summary>An added entity is shown and selected in the diagram that has the focus, and edited in place when that is on.</summary>
+        private void ShowAdded(Entity added)
+        {
+            GraphableEntity entity = added as GraphableEntity;
+            BaseDiagramForm diagram = dockedControl as BaseDiagramForm;
+            if (entity == null || diagram == null) return;
+            entity.ExpandParents();
+            diagram.SelectEntity(entity);
+            if (Config.Inst.UseInPlaceEditing) diagram.BeginInPlaceEditing(entity, true);
+        }
+
+        /// <summary>Opens the first still-collapsed level below the entity.</summary>
+        private static void ExpandNextLevel(GraphableEntity entity)
+        {
+            if (entity.Collapsed) entity.Expand();
+            else foreach (GraphableEntity child in entity.Children.Cast<Entity>().OfType<GraphableEntity>()) ExpandNextLevel(child);
+        }
+
+        private void OnToggleVisibilityClick(object sender, EventArgs e)
+        {
+            foreach (GraphableEntity entity in SelectedGraphables()) entity.SelectiveVisibility = !entity.SelectiveVisibility;
+            BowTieDiagramView.Instance.RefreshLayout();
         }
 
         private static ToolStripMenuItem Command(string text, Keys keys, EventHandler handler)

@@ -1738,7 +1738,7 @@ namespace ActionEnumeration
         /// Uses the cell last stored by the mouse-move handler. A read-only diagram does nothing,
         /// and a null result from the editor leaves the selection unchanged.
         /// </summary>
-        private void AddTimelineEventAtHoverCell()
+        internal void AddTimelineEventAtHoverCell()
         {
             if (_incidentDiagram == null) return;
             if (_incidentDiagram.IsReadOnly) return;

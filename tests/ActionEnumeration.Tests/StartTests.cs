@@ -66,7 +66,21 @@ namespace ActionEnumeration.Tests
 
         private static void Handle(string handler, object sender, EventArgs e)
         {
-            typeof(MainForm2).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), new object[] { sender, e });
+            Call(handler, sender, e);
+        }
+
+        /// <summary>The view gets the focus and its selection, as a click in it gives them; then the menu item is clicked.</summary>
+        private static void ClickWithSelection(object view, System.Action select, string menuItem)
+        {
+            Call("SetActiveDockable", view);
+            select();
+            Call("UpdateMenuState");
+            Field<ToolStripMenuItem>(menuItem).PerformClick();
+        }
+
+        private static void Call(string method, params object[] arguments)
+        {
+            typeof(MainForm2).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), arguments);
         }
 
         [Fact]
@@ -197,14 +211,30 @@ namespace ActionEnumeration.Tests
             file.License = BowTieCaseFile.LicenseEnum.BowTieXP;
             CaseFileTreePanel.Instance.CaseFile = null;
             CaseFileTreePanel.Instance.CaseFile = file;
-            // The tree gets the focus and its selection, as a click in it gives them.
-            typeof(MainForm2).GetMethod("SetActiveDockable", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), new object[] { CaseFileTreePanel.Instance });
-            CaseFileTreePanel.Instance.SelectEntity(threat);
-            typeof(MainForm2).GetMethod("UpdateMenuState", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), null);
-
-            Field<ToolStripMenuItem>("deleteItem").PerformClick();
+            ClickWithSelection(CaseFileTreePanel.Instance, () => CaseFileTreePanel.Instance.SelectEntity(threat), "deleteItem");
 
             Assert.Empty(hazard.Threats);
+        }
+
+        [Fact]
+        public void AddThreatInTheDiagramsContextMenuAddsAThreatToTheHazardShown()
+        {
+            Hazard hazard = OpenFileWithAHazard();
+            hazard.OwningBowTieCaseFile.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            bool inPlace = Config.Inst.UseInPlaceEditing;
+            // With in-place editing the threat is added at once, without the editor dialog.
+            Config.Inst.UseInPlaceEditing = true;
+            try
+            {
+                BowTieDiagramView.Instance.CurrentHazard = hazard;
+                ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(hazard), "cmdFormDiagAddThreat");
+
+                Assert.Single(hazard.Threats);
+            }
+            finally
+            {
+                Config.Inst.UseInPlaceEditing = inPlace;
+            }
         }
     }
 }
