@@ -236,5 +236,38 @@ namespace ActionEnumeration.Tests
                 Config.Inst.UseInPlaceEditing = inPlace;
             }
         }
+
+        [Fact]
+        public void AFileThatIsNotACaseFileIsRefusedWithTheProgramsMessage()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".btf");
+            File.WriteAllText(path, "not a case file");
+            CommandManager.Inst.Clean = true;
+            BowTieCaseFile current = Config.Inst.CurrentFile;
+            // The program's message box is read and closed as soon as it shows (the file's text is not read: Mono draws it).
+            string shown = null;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name.Contains("MessageBox"));
+                if (box == null) return;
+                shown = box.Text;
+                box.Close();
+            };
+            timer.Start();
+            try
+            {
+                Handle("OnRecentFileClick", new ToolStripMenuItem { Tag = path }, EventArgs.Empty);
+            }
+            finally
+            {
+                timer.Dispose();
+                File.Delete(path);
+            }
+
+            Assert.Same(current, Config.Inst.CurrentFile);
+            Assert.Equal(ReportListViewIds.FormMain_ErrorLoadingFile, shown);
+            Assert.Equal(ReportListViewIds.FormMain_LoadFailed, Field<ToolStripStatusLabel>("statusLabel1").Text);
+        }
     }
 }
