@@ -622,6 +622,18 @@ namespace ActionEnumeration
             FormClosing += (sender, e) => { if (e.CloseReason != CloseReason.ApplicationExitCall) HandleFormClosing(sender, e); };
             Resize += HandleResize;
             JoinDiagramCommands();
+            // The Diagram and View menu items the menu texts name that have a worker of their own.
+            addHazardInAllBowTieControlsToolStripMenuItem.Click += OnAddLocalHazardClick;
+            toolStripMenuItem_Actions_NewAction.Click += OnAddAction;
+            toolStripMenuItem_ColorLegend.Click += (sender, e) => colorLegendPanel.ShowPanel(true);
+            menuItem_unwantedIncidentDiagram.Click += (sender, e) => diagramView.ShowPanel(true);
+            // The items named after a panel show it.
+            relationshipModelItem.Click += (sender, e) => relationshipModelPanel.ShowPanel(true);
+            relationshipModelButton.Click += (sender, e) => relationshipModelPanel.ShowPanel(true);
+            scrapBookMenuItem.Click += (sender, e) => scrapBookPanel.ShowPanel(true);
+            spreadsheetMenuItem.Click += (sender, e) => spreadSheetPanel.ShowPanel(true);
+            qualityChecksMenuItem.Click += (sender, e) => qualityChecksPanel.ShowPanel(true);
+            qualityChecksButton.Click += (sender, e) => qualityChecksPanel.ShowPanel(true);
         }
 
         /// <summary>

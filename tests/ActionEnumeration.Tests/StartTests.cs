@@ -230,6 +230,9 @@ namespace ActionEnumeration.Tests
                 ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(hazard), "cmdFormDiagAddThreat");
 
                 Assert.Single(hazard.Threats);
+                // Only the commands that apply to a hazard in the bow-tie are offered.
+                Assert.True(Field<ToolStripMenuItem>("cmdFormDiagAddThreat").Available);
+                Assert.False(Field<ToolStripMenuItem>("cmdFormDiagAddEvent").Available);
             }
             finally
             {
