@@ -34,6 +34,16 @@ namespace ActionEnumeration
             return item.Entity is GraphableEntity && !item.Entity.IsReadOnly && NamePropertyOf(item.Entity) != null;
         }
 
+        /// <summary>Selects an added entity, its parents expanded, and, with in-place editing on, opens its editor.</summary>
+        internal void ShowNewEntity(Entity added)
+        {
+            GraphableEntity entity = added as GraphableEntity;
+            if (entity == null) return;
+            entity.ExpandParents();
+            SelectEntity(entity);
+            if (Tordaza.BowTieXP.Config.Inst.UseInPlaceEditing) BeginInPlaceEditing(entity, true);
+        }
+
         /// <summary>Starts in-place editing of the entity's shape, wherever it is drawn.</summary>
         internal void BeginInPlaceEditing(Entity entity, bool selectAll)
         {

@@ -374,16 +374,6 @@ namespace ActionEnumeration
             ShowNewEntity(EntityEditor2.Instance.AddNewEntity(control.EscalationFactors, null));
         }
 
-        /// <summary>Selects an added entity and, with in-place editing on, opens its editor.</summary>
-        private void ShowNewEntity(Entity added)
-        {
-            GraphableEntity entity = added as GraphableEntity;
-            if (entity == null) return;
-            entity.ExpandParents();
-            SelectEntity(entity);
-            if (Config.Inst.UseInPlaceEditing) BeginInPlaceEditing(entity, true);
-        }
-
         private void EditSelectedItem()
         {
             EditOrShowEntities(GetCurrentSelectionContext().GetAllUniqueEntities());

@@ -334,17 +334,16 @@ namespace ActionEnumeration
         /// </summary>
         private void ResetMenuItems()
         {
-            ResetMenuItems(entityContextMenu.Items);
+            ResetMenuItems(entityContextMenu.Items, new ToolStripItem[] { cmdFormDiagEditCut, cmdFormDiagEditCopy, cmdFormDiagPaste, cmdFormDiagToggleVisibility });
         }
 
-        private void ResetMenuItems(ToolStripItemCollection items)
+        private static void ResetMenuItems(ToolStripItemCollection items, ToolStripItem[] alwaysShown)
         {
-            ToolStripItem[] alwaysShown = { cmdFormDiagEditCut, cmdFormDiagEditCopy, cmdFormDiagPaste, cmdFormDiagToggleVisibility };
             foreach (ToolStripMenuItem item in items.OfType<ToolStripMenuItem>())
             {
                 item.Enabled = false;
                 item.Visible = alwaysShown.Contains(item);
-                ResetMenuItems(item.DropDownItems);
+                ResetMenuItems(item.DropDownItems, alwaysShown);
             }
         }
 
@@ -616,8 +615,8 @@ namespace ActionEnumeration
             propertiesItem.Click += OnEditSelectedEntity;
             m_CmdDeleteHazard.Click += (sender, e) => HandleDeleteEntities(sender, new RequestEditEntitiesEventArgs(new List<Entity> { BowTieDiagramView.Instance.CurrentHazard }));
             m_CmdDeleteDiagramItem.Click += (sender, e) => HandleDeleteEntities(sender, new RequestEditEntitiesEventArgs(new List<Entity> { IncidentDiagramEvents.Instance.HasDiagram ? IncidentDiagramEvents.Instance.Diagram : TimelineDiagramControl.Instance.Diagram }));
-            toolCopy.Click += (sender, e) => EntityClipboard.Inst.Copy(CurrentSelection().GetAllUniqueEntities());
-            toolPaste.Click += (sender, e) => EntityClipboard.Inst.Paste(CurrentSelection().SelectedEntity.Entity, null);
+            toolCopy.Click += OnCopyClick;
+            toolPaste.Click += OnPasteClick;
             // The exit command asks and saves itself before it ends the program.
             FormClosing += (sender, e) => { if (e.CloseReason != CloseReason.ApplicationExitCall) HandleFormClosing(sender, e); };
             Resize += HandleResize;
@@ -680,8 +679,8 @@ namespace ActionEnumeration
             cmdFormDiagResetVisibility.Click += (sender, e) => BowTieDiagramView.Instance.ResetVisibility();
             cmdFormDiagFind.Click += (sender, e) => OnRequestGoToDefinition(sender, new RequestGoToDefinitionEventArgs(SelectedEntity()));
             cmdFormDiagEditCut.Click += (sender, e) => EntityClipboard.Inst.Cut(CurrentSelection());
-            cmdFormDiagEditCopy.Click += (sender, e) => EntityClipboard.Inst.Copy(CurrentSelection().GetAllUniqueEntities());
-            cmdFormDiagPaste.Click += (sender, e) => EntityClipboard.Inst.Paste(SelectedEntity(), null);
+            cmdFormDiagEditCopy.Click += OnCopyClick;
+            cmdFormDiagPaste.Click += OnPasteClick;
             cmdFormDiagPasteSpecial.Click += (sender, e) => EntityClipboard.Inst.PasteSpecial(GetSelectedEntities());
             cmdFormDiagPasteSpecialRepeat.Click += (sender, e) => EntityClipboard.Inst.PasteSpecialRepeat(GetSelectedEntities());
             cmdFormDiagMarkForCompare.Click += (sender, e) => CaseDiffDialog.Instance.SelectedEntity = SelectedEntity();
@@ -691,6 +690,16 @@ namespace ActionEnumeration
                 CaseDiffDialog.Instance.CompareEntities(marked, marked.Text, selected, selected.Text);
                 CaseDiffDialog.Instance.Show(this);
             };
+        }
+
+        private void OnCopyClick(object sender, EventArgs e)
+        {
+            EntityClipboard.Inst.Copy(CurrentSelection().GetAllUniqueEntities());
+        }
+
+        private void OnPasteClick(object sender, EventArgs e)
+        {
+            EntityClipboard.Inst.Paste(SelectedEntity(), null);
         }
 
         private Entity SelectedEntity()
@@ -719,22 +728,17 @@ namespace ActionEnumeration
                 ShowAdded(EntityEditor2.Instance.InsertBowTieControlBefore(control, Config.Inst.UseInPlaceEditing));
         }
 
-        /// <summary>An added entity is shown and selected in the diagram that has the focus, and edited in place when that is on.</summary>
+        /// <summary>An added entity is shown in the diagram that has the focus, as the diagram shows what it adds itself.</summary>
         private void ShowAdded(Entity added)
         {
-            GraphableEntity entity = added as GraphableEntity;
-            BaseDiagramForm diagram = dockedControl as BaseDiagramForm;
-            if (entity == null || diagram == null) return;
-            entity.ExpandParents();
-            diagram.SelectEntity(entity);
-            if (Config.Inst.UseInPlaceEditing) diagram.BeginInPlaceEditing(entity, true);
+            (dockedControl as BaseDiagramForm)?.ShowNewEntity(added);
         }
 
         /// <summary>Opens the first still-collapsed level below the entity.</summary>
         private static void ExpandNextLevel(GraphableEntity entity)
         {
             if (entity.Collapsed) entity.Expand();
-            else foreach (GraphableEntity child in entity.Children.Cast<Entity>().OfType<GraphableEntity>()) ExpandNextLevel(child);
+            else foreach (GraphableEntity child in entity.Children.OfType<GraphableEntity>()) ExpandNextLevel(child);
         }
 
         private void OnToggleVisibilityClick(object sender, EventArgs e)
