@@ -289,8 +289,17 @@ namespace ActionEnumeration
 					if (type.IsSubclassOf(typeof(BowTieReportSectionBase)) && type.IsAbstract == false)
 					{
 						// Each section needs a public constructor that takes the current case
-						// file. Nothing here catches an exception from it.
-						BowTieReportSectionBase reportInterface = (BowTieReportSectionBase)Activator.CreateInstance(type, new object[] { Config.Inst.CurrentFile });
+						// file. One that fails to construct is logged and left out, as a plugin is.
+						BowTieReportSectionBase reportInterface;
+						try
+						{
+							reportInterface = (BowTieReportSectionBase)Activator.CreateInstance(type, new object[] { Config.Inst.CurrentFile });
+						}
+						catch (Exception ex)
+						{
+							ErrorReporter2.Instance.WriteLog(ex, type.FullName);
+							continue;
+						}
 						if (reportTitles.ContainsKey(type) == false)
 						{
 							reportTitles.Add(type, new ReportEntry(reportInterface.Category, reportInterface.Title, reportInterface.Description, reportInterface.InList, IsLicensed(Config.Inst.CurrentFile, reportInterface), reportInterface.IsDeprecated, type, IsVisibleInTree(Config.Inst.CurrentFile, reportInterface), reportInterface.Icon));

@@ -32,16 +32,16 @@ namespace ActionEnumeration.Tests
             return window;
         }
 
-        private static T Field<T>(string name)
+        internal static T Field<T>(string name)
         {
             return (T)typeof(MainForm2).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Window());
         }
 
         /// <summary>
-        /// The report chooser that refreshes last when a file becomes current asks for property descriptions
+        /// The window's menu texts, set last when a file becomes current, ask for property descriptions
         /// under hidden names, which the string-table stand-in can't give; what the window does before it counts.
         /// </summary>
-        private static void MakeCurrent(BowTieCaseFile file)
+        internal static void MakeCurrent(BowTieCaseFile file)
         {
             Record.Exception(() => Config.Inst.CurrentFile = file);
         }
@@ -59,18 +59,18 @@ namespace ActionEnumeration.Tests
             Assert.Same(file, CaseFileTreePanel.Instance.CaseFile);
         }
 
-        private static ToolStripMenuItem FileCommand(Keys keys)
+        internal static ToolStripMenuItem FileCommand(Keys keys)
         {
             return Field<ToolStripMenuItem>("fileMenu").DropDownItems.OfType<ToolStripMenuItem>().Single(item => item.ShortcutKeys == keys);
         }
 
-        private static void Handle(string handler, object sender, EventArgs e)
+        internal static void Handle(string handler, object sender, EventArgs e)
         {
             Call(handler, sender, e);
         }
 
         /// <summary>The view gets the focus and its selection, as a click in it gives them; then the menu item is clicked.</summary>
-        private static void ClickWithSelection(object view, System.Action select, string menuItem)
+        internal static void ClickWithSelection(object view, System.Action select, string menuItem)
         {
             Call("SetActiveDockable", view);
             select();
@@ -78,7 +78,7 @@ namespace ActionEnumeration.Tests
             Field<ToolStripMenuItem>(menuItem).PerformClick();
         }
 
-        private static void Call(string method, params object[] arguments)
+        internal static void Call(string method, params object[] arguments)
         {
             typeof(MainForm2).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), arguments);
         }
@@ -110,7 +110,7 @@ namespace ActionEnumeration.Tests
             File.Delete(path);
         }
 
-        private static Hazard OpenFileWithAHazard()
+        internal static Hazard OpenFileWithAHazard()
         {
             BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
             BowTieGroup group = new BowTieGroup(file) { Name = "Plant" };

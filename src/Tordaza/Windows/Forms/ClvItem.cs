@@ -329,7 +329,9 @@ namespace Tordaza.Windows.Forms
 
         public ClvItem Item { get; internal set; }
         public object Tag { get; set; }
-        public Font Font { get; set; }
+        private Font font;
+        /// <summary>The cell's font; its row's font unless set.</summary>
+        public Font Font { get { return font ?? Item?.Font; } set { font = value; } }
         public Color BackColor { get; set; } = Color.Empty;
         public Color ForeColor { get; set; } = Color.Empty;
         public bool Multiline { get; set; }
