@@ -143,7 +143,7 @@ namespace ActionEnumeration
 		}
 		public override EntitySelectionContext GetCurrentSelectionContext()
 		{
-			EntitySelectionContext result = SelectionContextFromView();
+			EntitySelectionContext result = new EntitySelectionContext();
 			using (GoCollectionEnumerator enumer = View.Selection.GetEnumerator())
 			{
 				while (enumer.MoveNext())
