@@ -359,12 +359,22 @@ namespace ActionEnumeration
             layer.Add(link);
         }
 
-        /// <summary>The grid holds the diagram's events and connected edges at their cells.</summary>
+        /// <summary>
+        /// The grid holds the diagram's events and connected edges at their cells. Events that
+        /// share a cell (made with no place, as the wizard makes them) get the automatic layout.
+        /// </summary>
         private void RebuildGrid()
         {
             incident2.Reset();
             foreach (BaseIncidentEvent incidentEvent in diagram.BaseIncidentEvents)
+            {
+                if (!GridPlacer.IsEventSlotFree(incident2, incidentEvent))
+                {
+                    TopologicalLayout.ApplyLayout(diagram, incident2, false);
+                    return;
+                }
                 GridPlacer.AddEvent(incident2, incidentEvent);
+            }
             foreach (BaseIncidentEdge edge in diagram.BaseIncidentEdges)
                 if (edge.IsFullyConnected) GridPlacer.AddEdge(incident2, edge);
         }
@@ -514,7 +524,6 @@ namespace ActionEnumeration
             if (edge == null || edge.IsReadOnly) return;
             IncidentControl newControl = new IncidentControl(edge.OwningBowTieCaseFile);
             newControl.PositionX = control.PositionX + (offset == 0 ? -ShapeWidth : ShapeWidth);
-            newControl.PositionY = control.PositionY;
             CommandManager.Inst.BeginTransaction(LocalizedStrings.Commands_Add + " " + newControl.GetTypeDescription());
             try
             {
@@ -533,7 +542,6 @@ namespace ActionEnumeration
             if (edge == null || edge.IsReadOnly) return;
             IncidentControl newControl = new IncidentControl(edge.OwningBowTieCaseFile);
             newControl.PositionX = (edge.FromIncidentEvent.PositionX + edge.ToIncidentEvent.PositionX) / 2;
-            newControl.PositionY = edge.FromIncidentEvent.PositionY;
             CommandManager.Inst.BeginTransaction(LocalizedStrings.Commands_Add + " " + newControl.GetTypeDescription());
             try
             {
