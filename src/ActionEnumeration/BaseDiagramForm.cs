@@ -355,8 +355,14 @@ namespace ActionEnumeration
 
         #region Selection
 
+        /// <summary>Selects the shape of the entity alone and scrolls it into view.</summary>
         public virtual void SelectEntity(Entity element)
         {
+            DiagramItem item = element == null || DiagramView == null ? null : DiagramView.HitTest(element, element.ParentCollection);
+            View.Selection.Clear();
+            if (item == null) return;
+            View.Selection.Add(item);
+            ScrollIntoView(item);
         }
 
         public virtual void SelectEntity(EntitySelectionContext context)

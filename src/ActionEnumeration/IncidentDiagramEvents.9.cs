@@ -228,6 +228,8 @@ namespace ActionEnumeration
 
         public override void SelectEntity(Entity element)
         {
+            // A change still waiting for the idle pass is drawn first, so an entity just added has its shape.
+            if (isDirty) { isDirty = false; RebuildDiagram(); }
             isUpdatingSelection = true;
             try
             {
