@@ -885,6 +885,8 @@ namespace ActionEnumeration
                     {
                         RegisterForIncidentDiagramEvents(_incidentDiagram);
                         UpdateDiagram();
+                        // The view opens at the document's top left, where the column headers stand.
+                        View.DocPosition = View.Document.TopLeft;
                     }
                     else
                     {
