@@ -84,17 +84,7 @@ namespace ActionEnumeration.Tests
             BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
             using (BscatIncidentWizardForm form = new BscatIncidentWizardForm(file))
             {
-                form.Show();
-                Wizard steps = Member<Wizard>(form, "wizardControl_BscatWizard");
-                Member<TextBox>(form, "textBox_Description").Text = "Leak at flange";
-                steps.btnNext.PerformClick();
-                Member<TextBox>(form, "textBox_Event").Text = "Gas release";
-                Member<TextBox>(form, "textBox_Consequence").Text = "Fire";
-                Member<TextBox>(form, "textBox_Control").Text = "Inspection";
-                steps.btnNext.PerformClick();
-                Member<TextBox>(form, "textBox_ControlFailure").Text = "Corrosion not found";
-                Member<TextBox>(form, "textBox_ControlFailureReason").Text = "Interval too long";
-                steps.btnNext.PerformClick();
+                GoThroughWizard(form);
 
                 Assert.Equal(DialogResult.Yes, form.DialogResult);
                 Incident incident = Assert.Single(file.Incidents.Incidents);
@@ -113,6 +103,22 @@ namespace ActionEnumeration.Tests
                 Assert.Equal("Interval too long", causation.Level2Description);
                 Assert.Same(diagram, causation.Incident);
             }
+        }
+
+        /// <summary>The wizard's steps for a gas release after a fire, the inspection between them failed.</summary>
+        internal static void GoThroughWizard(BscatIncidentWizardForm form)
+        {
+            form.Show();
+            Wizard steps = Member<Wizard>(form, "wizardControl_BscatWizard");
+            Member<TextBox>(form, "textBox_Description").Text = "Leak at flange";
+            steps.btnNext.PerformClick();
+            Member<TextBox>(form, "textBox_Event").Text = "Gas release";
+            Member<TextBox>(form, "textBox_Consequence").Text = "Fire";
+            Member<TextBox>(form, "textBox_Control").Text = "Inspection";
+            steps.btnNext.PerformClick();
+            Member<TextBox>(form, "textBox_ControlFailure").Text = "Corrosion not found";
+            Member<TextBox>(form, "textBox_ControlFailureReason").Text = "Interval too long";
+            steps.btnNext.PerformClick();
         }
 
         private static T Member<T>(object owner, string name)
