@@ -90,7 +90,7 @@ namespace ActionEnumeration {
         {
             if (!string.IsNullOrEmpty (value)) {
                 value = value.Trim ();
-                return value.Replace ( "<", "%3C").Replace ( ">", "%3E").Replace ( "&", "%26").Replace ( "%", "%25").Replace ( "/", "%2F").Replace ( " ", "%20").Replace (StringTable.GetResourceString (1623), StringTable.GetResourceString (94752)).Replace ( "\"", "%22");
+                return value.Replace ( "%", "%25").Replace ( "<", "%3C").Replace ( ">", "%3E").Replace ( "&", "%26").Replace ( "/", "%2F").Replace ( " ", "%20").Replace (StringTable.GetResourceString (1623), StringTable.GetResourceString (94752)).Replace ( "\"", "%22");
             } else return value;
         }
 

@@ -52,6 +52,14 @@ namespace ActionEnumeration
         }
 
         /// <summary>
+        /// Drops the plug-ins' checks (their plug-ins were unloaded); the panel shows the change once checks are added again.
+        /// </summary>
+        public void ClearPluginChecks()
+        {
+            pluginChecks.Clear();
+        }
+
+        /// <summary>
         /// Selects the check (PluginManager's RequestShowQualityCheck), so its entities are listed.
         /// </summary>
         public void ShowQualityCheck(IQualityCheck check)

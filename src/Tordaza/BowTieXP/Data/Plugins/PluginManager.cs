@@ -9,8 +9,9 @@ namespace Tordaza.BowTieXP.Data.Plugins
     /// <summary>
     /// Loads the plug-ins for the open case file (the ones PluginCatalog finds in the plug-in folders the
     /// settings name) each time the current file changes: each PluginBase class of a plug-in assembly is
-    /// created, initialized and enabled for the file, and its editor pages, reports and quality checks are
-    /// offered to the program. A plug-in that fails to load is recorded in PluginLoadingErrors.
+    /// created, initialized and enabled for the file, and its editor pages, reports, quality checks and Tools
+    /// menu entries are offered to the program. A plug-in that fails to load is recorded in PluginLoadingErrors.
+    /// Nothing is loaded when the settings say not to load plug-ins at start-up.
     /// </summary>
     public sealed class PluginManager
     {
@@ -38,6 +39,8 @@ namespace Tordaza.BowTieXP.Data.Plugins
 
         private PluginManager()
         {
+            // The setting is read once, as the program starts: without it no plug-in is loaded.
+            if (!Config.Inst.LoadPluginsOnStartup) return;
             Config.Inst.CurrentFileChanged += delegate { Reload(Config.Inst.CurrentFile); };
             Reload(Config.Inst.CurrentFile);
         }
@@ -52,6 +55,11 @@ namespace Tordaza.BowTieXP.Data.Plugins
         public IEnumerable<Type> Reports
         {
             get { return plugins.SelectMany(p => p.GetReports() ?? new Type[0]); }
+        }
+
+        public IEnumerable<ToolsMenuEntry> ToolsMenuEntries
+        {
+            get { return plugins.SelectMany(p => p.GetToolsMenuEntries() ?? new ToolsMenuEntry[0]); }
         }
 
         public IQualityCheck[] GetQualityChecks()

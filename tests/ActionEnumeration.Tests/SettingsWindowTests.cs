@@ -1,0 +1,179 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Tordaza.BowTieXP;
+using Tordaza.BowTieXP.BowTieServer;
+using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.Plugins;
+using Tordaza.Windows.Forms;
+using Xunit;
+
+namespace ActionEnumeration.Tests
+{
+    [Collection("Windows")]
+    public class SettingsWindowTests
+    {
+        /// <summary>
+        /// Clicks the window's item; each form that shows (a dialog is modal) is handed to the handler, which
+        /// closes it. The names of the forms shown are returned.
+        /// </summary>
+        private static List<string> ClickAndHandle(string menuItem, Action<Form> handle)
+        {
+            var shown = new List<string>();
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != StartTests.Window() && f.Visible && !shown.Contains(f.GetType().Name));
+                if (form == null) return;
+                shown.Add(form.GetType().Name);
+                handle(form);
+            };
+            timer.Start();
+            try
+            {
+                StartTests.Field<ToolStripItem>(menuItem).PerformClick();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+            return shown;
+        }
+
+        private static T FormField<T>(Form form, string name)
+        {
+            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        [Fact]
+        public void ServerConnectTestsTheAddressGivenAndTheServerSaysItIsNotConnected()
+        {
+            StartTests.Window();
+            string url = BowTieServerCaseFileExchange.Inst.ServerUrl;
+            string caption = null;
+            try
+            {
+                List<string> shown = ClickAndHandle("serverConnectItem", form =>
+                {
+                    if (form is ServerConnectForm)
+                    {
+                        FormField<ComboBox>(form, "m_serverUrlCombo").Text = "https://server.example";
+                        ((Button)form.AcceptButton).PerformClick();
+                    }
+                    else
+                    {
+                        caption = form.Text;
+                        form.Close();
+                    }
+                });
+
+                Assert.Equal(new[] { "ServerConnectForm", "MessageBoxForm" }, shown);
+                Assert.Equal(StringResources3.BowTieServerExplorerForm_BowTieServerMessage, caption);
+                Assert.Equal("https://server.example", BowTieServerCaseFileExchange.Inst.ServerUrl);
+            }
+            finally
+            {
+                BowTieServerCaseFileExchange.Inst.LogonProfile.ServerUrl = url;
+            }
+        }
+
+        [Fact]
+        public void ApplyingTheFilesChosenDisplayProfileWidensTheThreatInTheBowTie()
+        {
+            Hazard hazard = StartTests.OpenFileWithAHazard();
+            BowTieCaseFile file = hazard.OwningBowTieCaseFile;
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            Threat threat = new Threat(file) { Name = "Corrosion" };
+            hazard.Threats.Add(threat);
+            BowTieDiagramView.Instance.CurrentHazard = hazard;
+            DiagramDisplayOptionsProfile profile = file.DisplayOptionsProfiles[1];
+            profile.DisplayOptions.BowTieEventWidth = 2 * file.DisplayOptions.BowTieEventWidth;
+            profile.LoadAsFileDefault = true;
+
+            StartTests.Field<ToolStripItem>("applyDisplayOptionsItem").PerformClick();
+
+            DiagramItem shown = BowTieDiagramView.Instance.View.Document.Layers.SelectMany(layer => layer).OfType<DiagramItem>().Single(item => item.Entity == threat);
+            Assert.Equal(profile.DisplayOptions.BowTieEventWidth, shown.Width);
+        }
+
+        [Fact]
+        public void ExcelImportOpensTheImportForm()
+        {
+            StartTests.OpenFileWithAHazard();
+
+            List<string> shown = ClickAndHandle("excelImportItem", form => form.Close());
+
+            Assert.Equal(new[] { "ExternalDataImportForm" }, shown);
+        }
+
+        [Fact]
+        public void EmailHandsTheMailProgramAMailtoAddressForTheCaseFile()
+        {
+            const string MailKey = @"Software\Microsoft\Windows NT\CurrentVersion\Windows Mail";
+            Hazard hazard = StartTests.OpenFileWithAHazard();
+            hazard.OwningBowTieCaseFile.AuthorEmail = "author@example.com";
+            string fileName = Config.Inst.CurrentFileName;
+            // The mail program's command, as the registry names it; one that does not exist, so nothing runs.
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(MailKey)) key.SetValue("", "no-such-mail-program %1");
+            Config.Inst.CurrentFileName = "/cases/Plant & pipes.btf";
+            try
+            {
+                Exception start = Record.Exception(() => StartTests.Field<ToolStripItem>("sendLinkItem").PerformClick());
+
+                // Mono names the program it could not start, the command with the address.
+                Assert.IsType<Win32Exception>(start);
+                Assert.Contains("no-such-mail-program mailto:author@example.com?subject=Plant%20%26%20pipes.btf&body=%2Fcases%2FPlant%20%26%20pipes.btf'", start.Message);
+            }
+            finally
+            {
+                Config.Inst.CurrentFileName = fileName;
+                Registry.CurrentUser.DeleteSubKeyTree(MailKey);
+            }
+        }
+
+        [Fact]
+        public void APluginsQualityCheckIsListedAndItsToolsEntryRunsOnTheCaseFile()
+        {
+            BowTieCaseFile file = StartTests.OpenFileWithAHazard().OwningBowTieCaseFile;
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            const string source = @"
+using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.Plugins;
+public class CompanyPlugin : PluginBase
+{
+    public override void Initialize() { }
+    public override bool Enable(BowTieCaseFile file) { return true; }
+    public override void Disable() { }
+    public override IQualityCheck[] GetQualityChecks() { return new IQualityCheck[] { new NoCompanyCheck() }; }
+    public override ToolsMenuEntry[] GetToolsMenuEntries() { return new[] { new ToolsMenuEntry { Name = ""Set company"", Callback = file => file.Company = ""Plant operator"" } }; }
+}
+public class NoCompanyCheck : IQualityCheck
+{
+    public string GetCheckDescription(BowTieCaseFile file) { return ""Case file without a company""; }
+    public System.Type EntityType { get { return typeof(Entity); } }
+    public EntityList<Entity> GetEntities(BowTieCaseFile file) { return new EntityList<Entity>(); }
+    public BowTieCaseFile.LicenseEnum License { get { return BowTieCaseFile.LicenseEnum.BowTieXP; } }
+    public bool IsValidationQualityCheck { get { return false; } }
+}";
+            var parameters = new CompilerParameters(new[] { "System.dll", typeof(PluginBase).Assembly.Location }) { OutputAssembly = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dll") };
+            CompilerResults compiled = CodeDomProvider.CreateProvider("CSharp").CompileAssemblyFromSource(parameters, source);
+            Assert.Empty(compiled.Errors);
+            // The plug-in manager loads the assembly for the open file, as it loads those its catalog finds, then tells the window.
+            var package = new PluginManager.DllAndPdb(File.ReadAllBytes(parameters.OutputAssembly), null, parameters.OutputAssembly, "Company plug-in", Guid.NewGuid(), "1.0");
+            typeof(PluginManager).GetMethod("Load", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(PluginManager.Inst, new object[] { package, file });
+            StartTests.Handle("OnPluginsLoaded", PluginManager.Inst, EventArgs.Empty);
+
+            var checks = (ClvListView)typeof(QualityChecksControl).GetField("checkList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(StartTests.Field<QualityChecksControl>("qualityChecksControl"));
+            Assert.Single(checks.Items.Cast<ClvItem>(), item => item.Text == "Case file without a company");
+            StartTests.Field<ToolStripMenuItem>("toolsMenu").DropDownItems.OfType<ToolStripMenuItem>().Single(item => item.Text == "Set company").PerformClick();
+            Assert.Equal("Plant operator", file.Company);
+            File.Delete(parameters.OutputAssembly);
+        }
+    }
+}
