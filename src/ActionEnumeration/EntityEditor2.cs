@@ -130,6 +130,11 @@ namespace ActionEnumeration
             return AddEntity(hazard.Consequences, -1, inPlaceEditing);
         }
 
+        public Entity AddHazard(BowTieGroup group, bool inPlaceEditing)
+        {
+            return AddEntity(group.Hazards, -1, inPlaceEditing);
+        }
+
         public Entity AddBowTieControl(Threat threat, bool inPlaceEditing)
         {
             return AddEntity(threat.BowTieControls, -1, inPlaceEditing);

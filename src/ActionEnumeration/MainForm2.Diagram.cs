@@ -1,0 +1,47 @@
+using System.Linq;
+using Tordaza.BowTieXP;
+using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.UI;
+
+namespace ActionEnumeration
+{
+    /// <summary>
+    /// The Diagram menu's add and delete items and Edit > Add hazard, joined to the workers the
+    /// diagram's context commands and editors use.
+    /// </summary>
+    public sealed partial class MainForm2
+    {
+        /// <summary>
+        /// The items that add beside the selection do what the context command of the same job
+        /// does, when UpdateMenuState offers it for the selection; the threat and consequence
+        /// items add to the hazard the bow tie shows.
+        /// </summary>
+        private void JoinDiagramMenuCommands()
+        {
+            foreach (var item in new[] { addBowTieControlToolStripMenuItem, termMenuItemLeft1, termMenuItemLeft2 })
+                item.Click += (sender, e) => cmdFormDiagAddLeft.PerformClick();
+            foreach (var item in new[] { toolStripMenuItem_AddBowTieControlToControlsOnTheRight, termMenuItemRight1, termMenuItemRight2 })
+                item.Click += (sender, e) => cmdFormDiagAddRight.PerformClick();
+            toolStripMenuItem_Consequences_AddThreat.Click += (sender, e) => BowTieDiagramView.Instance.ShowNewEntity(EntityEditor2.Instance.AddThreat(BowTieDiagramView.Instance.CurrentHazard, Config.Inst.UseInPlaceEditing));
+            toolStripMenuItem_Consequences_AddConsequence.Click += (sender, e) => BowTieDiagramView.Instance.ShowNewEntity(EntityEditor2.Instance.AddConsequence(BowTieDiagramView.Instance.CurrentHazard, Config.Inst.UseInPlaceEditing));
+            toolStripMenuItem_Consequences_AddEscalationFactor.Click += (sender, e) => cmdFormDiagAddEscalationFactor.PerformClick();
+            toolStripMenuItem_UnwantedIncident_AddPrecondition.Click += (sender, e) => cmdFormDiagAddPrecondition.PerformClick();
+            toolStripMenuItem_UnwantedIncident_AddActiveFailure.Click += (sender, e) => cmdFormDiagAddActiveFailure.PerformClick();
+            toolStripMenuItem_UnwantedIncident_AddLatentFailure.Click += (sender, e) => cmdFormDiagAddUnderlyingCause.PerformClick();
+            deleteSelectedActionsToolStripMenuItem.Click += (sender, e) =>
+            {
+                var actions = new EntitySelectionContext();
+                foreach (SelectedEntity selected in CurrentSelection().SelectedEntities.Where(s => s.Entity is Action)) actions.Add(selected.Entity, selected.EntityCollection);
+                EntityEditor2.Instance.DeleteSelectedEntities(actions);
+            };
+            // A hazard goes into the selected group, or into the group of the selected entity.
+            m_CmdAddHazard.Click += (sender, e) =>
+            {
+                Entity selected = SelectedEntity();
+                BowTieGroup group = selected as BowTieGroup ?? selected.GetNearestParent<BowTieGroup>();
+                Entity hazard = EntityEditor2.Instance.AddHazard(group, Config.Inst.UseInPlaceEditing);
+                if (hazard != null) AppCore.Instance.BringEntityToViewAndSelect(hazard);
+            };
+        }
+    }
+}
