@@ -60,7 +60,7 @@ namespace ActionEnumeration
 			if (UpdateModeButtons(sender)) {
 				Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247004));
 				FilterRegistry.Instance.SelectiveVisibilityFilter.Mode = SelectiveVisibilityFilter.SelectiveVisibilityMode.Off;
-				RefreshDiagram();
+				HoldSelectiveVisibilityFilter();
 			}
 		}
 
@@ -69,7 +69,7 @@ namespace ActionEnumeration
 			if (UpdateModeButtons(sender)) {
 				Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247049));
 				FilterRegistry.Instance.SelectiveVisibilityFilter.Mode = SelectiveVisibilityFilter.SelectiveVisibilityMode.Standard;
-				RefreshDiagram();
+				HoldSelectiveVisibilityFilter();
 			}
 		}
 
@@ -78,7 +78,7 @@ namespace ActionEnumeration
 			if (UpdateModeButtons(sender)) {
 				Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247104));
 				FilterRegistry.Instance.SelectiveVisibilityFilter.Mode = SelectiveVisibilityFilter.SelectiveVisibilityMode.SelectiveOnly;
-				RefreshDiagram();
+				HoldSelectiveVisibilityFilter();
 			}
 		}
 

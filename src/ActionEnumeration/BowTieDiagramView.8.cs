@@ -236,6 +236,19 @@ namespace ActionEnumeration
             FilterRegistry.Instance.CurrentFilter.Set(filters);
         }
 
+        /// <summary>
+        /// The current filters hold the selective visibility filter while its mode is on; setting
+        /// them draws the bow tie again.
+        /// </summary>
+        private void HoldSelectiveVisibilityFilter()
+        {
+            SelectiveVisibilityFilter filter = FilterRegistry.Instance.SelectiveVisibilityFilter;
+            List<IBowTieFilter> filters = new List<IBowTieFilter>(FilterRegistry.Instance.CurrentFilter.ActiveFilters);
+            filters.Remove(filter);
+            if (filter.Mode != SelectiveVisibilityFilter.SelectiveVisibilityMode.Off) filters.Add(filter);
+            SetFilters(filters);
+        }
+
         private void ApplyFilters()
         {
             RefreshDiagram();

@@ -402,8 +402,9 @@ namespace ActionEnumeration
 
     private void InitializeDiagram()
     {
-      // Starts with an empty filter list before any presenter or handler exists.
-      SetFilters(new List<IBowTieFilter>());
+      // Starts with the selective visibility filter alone (its mode starts on) before any
+      // presenter or handler exists.
+      HoldSelectiveVisibilityFilter();
       View.BringToFront();
 
       // The presenter has to exist before the state handler is attached and before UpdateMenuState
