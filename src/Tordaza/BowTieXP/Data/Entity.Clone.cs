@@ -47,19 +47,20 @@ namespace Tordaza.BowTieXP.Data
         }
 
         /// <summary>
+        /// A deep copy of this entity (properties, user data and owned children, in order), to
+        /// be added under the given parent; links between the copied entities point at the copies.
+        /// </summary>
+        public Entity CreateNewItemOfSameType(Entity parent)
+        {
+            return CloneEntities(new List<Entity> { this }, null)[0];
+        }
+
+        /// <summary>
         /// A copy of this entity of cloneTarget's type, or of the list's item type when
         /// cloneTarget does not fit the list. Of the same type, the copy is deep: properties,
         /// user data and owned children. Of another type, the name, code and description, the
         /// properties both types have and the user data are copied.
         /// </summary>
-        /// <summary>
-        /// A new entity of this entity's type in the case file of the given parent.
-        /// </summary>
-        public Entity CreateNewItemOfSameType(Entity parent)
-        {
-            return (Entity)Activator.CreateInstance(GetType(), new object[] { parent.OwningBowTieCaseFile });
-        }
-
         public Entity CreateCoercedClone(Entity cloneTarget, IBowTieList targetCollection)
         {
             Type type = cloneTarget.GetType();
