@@ -268,7 +268,7 @@ namespace ActionEnumeration
         /// <param name="sFileName">The file name from which to derive the new image format.</param>
         /// <param name="imageformat">The resultant ImageFormat from the derivation.</param>
         /// <returns><c>False</c> if the image format cannot be determined, otherwise <c>True</c>.</returns>
-        private static bool ImageFormatFromFileName(string sFileName, out ImageFormat imageformat)
+        internal static bool ImageFormatFromFileName(string sFileName, out ImageFormat imageformat)
         {
             string s = Path.GetExtension(sFileName);
             string s1 = s.ToLower();
@@ -296,6 +296,7 @@ namespace ActionEnumeration
                     imageformat = ImageFormat.Tiff;
                     return true;
 
+                case ".emf":
                 case ".wmf":
                     imageformat = ImageFormat.Emf;
                     return true;

@@ -533,12 +533,32 @@ namespace ActionEnumeration
             printDocument.DocumentName = HeaderText;
         }
 
+        /// <summary>The diagram, as the view's document holds it, as a picture on the clipboard.</summary>
         public virtual void CopyDiagram()
         {
+            using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
+            {
+                Tordaza.BowTieXP.Diagram.ImageGenerator.DrawPages(View.Document, new Tordaza.BowTieXP.Diagram.ImageOptions(), stream);
+                using (Image image = Image.FromStream(stream)) Clipboard.SetImage(image);
+            }
         }
 
+        /// <summary>
+        /// Saves the diagram under the name the user picks, the title proposed: an .svg file as
+        /// the presenter's SVG drawing, where it makes one, another file as the view's document
+        /// drawn in the image format its extension names.
+        /// </summary>
         public virtual void ExportDiagram(string title)
         {
+            string path = FileDialogHelper.Instance.ShowSaveDialogWithName(this, FileDialogHelper.FileDialogKind.Image, title);
+            if (path == null) return;
+            IXmlExportable svg = DiagramView as IXmlExportable;
+            System.Drawing.Imaging.ImageFormat format;
+            if (svg != null && string.Equals(System.IO.Path.GetExtension(path), ".svg", StringComparison.OrdinalIgnoreCase))
+                svg.ToXml().Save(path);
+            else if (DiagramControl.ImageFormatFromFileName(path, out format))
+                using (System.IO.FileStream stream = System.IO.File.Create(path))
+                    Tordaza.BowTieXP.Diagram.ImageGenerator.DrawPages(View.Document, new Tordaza.BowTieXP.Diagram.ImageOptions { ImageFormat = format }, stream);
         }
 
         #endregion

@@ -419,6 +419,12 @@ namespace ActionEnumeration
             return hazard != null && HasContent;
         }
 
+        /// <summary>The print preview of the bow tie, its header fields under it (see BeginPrint).</summary>
+        private void OnPrintPreviewClicked(object sender, EventArgs e)
+        {
+            View.PrintPreview();
+        }
+
         /// <summary>
         /// Puts the header fields (code, name, top event, description and date of the hazard)
         /// under the bow tie, on the print grid.

@@ -581,7 +581,7 @@ namespace ActionEnumeration
             resources.ApplyResources(this.printPreviewButton, "printPreviewButton");
             this.printPreviewButton.Name = "printPreviewButton";
             this.printPreviewButton.Tag = "v4|file_download_v1|Export to PDF";
-            this.printPreviewButton.Click += new System.EventHandler(this.OnEntityActionsClicked);
+            this.printPreviewButton.Click += new System.EventHandler(this.OnPrintPreviewClicked);
             // 
             // exportSeparator
             // 

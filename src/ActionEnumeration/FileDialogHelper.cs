@@ -641,7 +641,7 @@ namespace ActionEnumeration
                             SaveAsFileDialogTitle = ResourceStrings.FormMain_SaveImage;
                             // With FilterIndex 1 the first entry, JPeg, is preselected, which
                             // matches DefaultExt.
-                            Filter = "JPeg (*.jpg)|*.jpg|Png (*.png)|*.png|Bmp (*.bmp)|*.bmp|Emf (*.emf)|*.emf";
+                            Filter = "JPeg (*.jpg)|*.jpg|Png (*.png)|*.png|Bmp (*.bmp)|*.bmp|Emf (*.emf)|*.emf|Svg (*.svg)|*.svg";
                             DefaultExt = ".jpg";
                             break;
                         }

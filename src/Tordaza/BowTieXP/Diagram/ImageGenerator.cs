@@ -476,7 +476,7 @@ namespace Tordaza.BowTieXP.Diagram
 			EntityEditorBase.Initialize();
 		}
 
-		private static void DrawPages(GoDocument doc, ImageOptions options, Stream image)
+		internal static void DrawPages(GoDocument doc, ImageOptions options, Stream image)
 		{
 			EntityEditorBase.Initialize();
 
