@@ -788,7 +788,7 @@ namespace ActionEnumeration
             this.toolToggleVisibility.Name = "toolToggleVisibility";
             this.toolToggleVisibility.Text = "Toggle visibility";
             this.focusButton.Name = "focusButton";
-            this.focusButton.Text = "Focus";
+            this.focusButton.Text = "Save";
             this.activeCaseFilesButton.Name = "activeCaseFilesButton";
             this.activeCaseFilesButton.Text = "Active case files";
             this.relationshipModelButton.Name = "relationshipModelButton";
