@@ -1,0 +1,257 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Tordaza.BowTieXP;
+using Tordaza.BowTieXP.Data;
+using Xunit;
+
+namespace ActionEnumeration.Tests
+{
+    [Collection("Windows")]
+    public class DiagramWindowTests : IDisposable
+    {
+        private readonly bool animated = TertiaryAnimationManager.Instance.Enabled;
+
+        /// <summary>Without animation the bow tie's nodes are in place at once, as a shown view has them when its animation ends.</summary>
+        public DiagramWindowTests()
+        {
+            TertiaryAnimationManager.Instance.Enabled = false;
+        }
+
+        /// <summary>The adds show the new entity, which puts it in the window's history; other tests start from none.</summary>
+        public void Dispose()
+        {
+            TertiaryAnimationManager.Instance.Enabled = animated;
+            foreach (string list in new[] { "back", "forward" }) ((System.Collections.IList)typeof(AppCore).GetField(list, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppCore.Instance)).Clear();
+            typeof(AppCore).GetField("current", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppCore.Instance, null);
+        }
+
+        /// <summary>The open file's hazard shown in the bow tie, with a threat behind a control.</summary>
+        private static Threat ShowHazardWithAThreat()
+        {
+            // The view is there before the file opens, as the window hosts it from its start.
+            BowTieDiagramView view = BowTieDiagramView.Instance;
+            Hazard hazard = StartTests.OpenFileWithAHazard();
+            BowTieCaseFile file = hazard.OwningBowTieCaseFile;
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            Threat threat = new Threat(file) { Name = "Corrosion" };
+            hazard.Threats.Add(threat);
+            threat.BowTieControls.Add(new BowTieControl(file) { Name = "Coating" });
+            view.CurrentHazard = hazard;
+            return threat;
+        }
+
+        private static void ClickInTheBowTie(Entity selected, string menuItem)
+        {
+            StartTests.ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(selected), menuItem);
+        }
+
+        private static T ViewField<T>(string name)
+        {
+            return (T)typeof(BowTieDiagramView).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(BowTieDiagramView.Instance);
+        }
+
+        /// <summary>Runs the job while a timer answers the modal form it opens.</summary>
+        private static void WithModalAnswered(Func<Form, bool> answer, System.Action job)
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                    if (answer(form)) timer.Stop();
+            };
+            timer.Start();
+            try
+            {
+                job();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+        }
+
+        private static bool Accept(Form form, string typeName)
+        {
+            if (form.GetType().Name != typeName) return false;
+            ((Button)form.AcceptButton).PerformClick();
+            return true;
+        }
+
+        [Fact]
+        public void AddBowTieControlAndTheTermAndConsequencesItemsAddWhereTheirLabelsSay()
+        {
+            Threat threat = ShowHazardWithAThreat();
+            Hazard hazard = (Hazard)threat.Parent;
+            BowTieControl coating = threat.BowTieControls[0];
+            bool inPlace = Config.Inst.UseInPlaceEditing;
+            Config.Inst.UseInPlaceEditing = true;
+            try
+            {
+                ClickInTheBowTie(coating, "addBowTieControlToolStripMenuItem");
+                Assert.Equal(1, threat.BowTieControls.IndexOf(coating));
+                ClickInTheBowTie(coating, "termMenuItemRight2");
+                Assert.Equal(new[] { 1, 3 }, new[] { threat.BowTieControls.IndexOf(coating), threat.BowTieControls.Count });
+                ClickInTheBowTie(coating, "toolStripMenuItem_Consequences_AddThreat");
+                ClickInTheBowTie(coating, "toolStripMenuItem_Consequences_AddConsequence");
+                Assert.Equal(new[] { 2, 1 }, new[] { hazard.Threats.Count, hazard.Consequences.Count });
+            }
+            finally
+            {
+                Config.Inst.UseInPlaceEditing = inPlace;
+            }
+        }
+
+        [Fact]
+        public void DeleteSelectedActionsDeletesTheActionSelectedInTheList()
+        {
+            Threat threat = ShowHazardWithAThreat();
+            threat.Actions.Add(new Tordaza.BowTieXP.Data.Action(threat.OwningBowTieCaseFile) { Name = "Inspect the coating" });
+            EntityTreePanel list = EntityTreePanel.Instance;
+            list.LoadEntities(threat, threat.Actions);
+
+            StartTests.ClickWithSelection(list, () =>
+            {
+                ((Tordaza.Windows.Forms.ClvListView)typeof(EntityTreePanel).GetField("listView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list)).Items[0].Selected = true;
+                list.OnSelectionChanged();
+            }, "deleteSelectedActionsToolStripMenuItem");
+
+            Assert.Empty(threat.Actions);
+        }
+
+        [Fact]
+        public void AddHazardGivesTheGroupSelectedInAnEmptyFileItsFirstHazard()
+        {
+            CommandManager.Inst.Clean = true;
+            Record.Exception(() => StartTests.FileCommand(Keys.Control | Keys.N).PerformClick());
+            BowTieCaseFile file = Config.Inst.CurrentFile;
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            BowTieGroup group = new BowTieGroup(file) { Name = "Plant" };
+            file.BowTieGroupContainer.BowTieGroups.Add(group);
+            CaseFileTreePanel.Instance.CaseFile = null;
+            CaseFileTreePanel.Instance.CaseFile = file;
+
+            bool inPlace = Config.Inst.UseInPlaceEditing;
+            // With in-place editing the hazard is added at once, without the editor dialog.
+            Config.Inst.UseInPlaceEditing = true;
+            try
+            {
+                StartTests.ClickWithSelection(CaseFileTreePanel.Instance, () => CaseFileTreePanel.Instance.SelectEntity(group), "m_CmdAddHazard");
+            }
+            finally
+            {
+                Config.Inst.UseInPlaceEditing = inPlace;
+            }
+
+            Assert.Single(group.Hazards);
+        }
+
+        private static DiagramItem Shown(Entity entity)
+        {
+            return BowTieDiagramView.Instance.View.Document.OfType<DiagramItem>().FirstOrDefault(item => item.Entity == entity);
+        }
+
+        private static void ViewHandler(string handler, string button)
+        {
+            typeof(BowTieDiagramView).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(BowTieDiagramView.Instance, new object[] { ViewField<ToolStripButton>(button), EventArgs.Empty });
+        }
+
+        [Fact]
+        public void AThreatToggledHiddenLeavesTheBowTieWhileOnlyVisibleItemsShowAndResetBringsItBack()
+        {
+            Threat threat = ShowHazardWithAThreat();
+
+            ClickInTheBowTie(threat, "cmdFormDiagToggleVisibility");
+            // The window is not shown here, so its focus change suspended editing in the view (UpdateEditingState).
+            BowTieDiagramView.Instance.ResumeEditing();
+            // The view's mode and reset buttons stand in a tool strip the view never shows: their handlers are called.
+            ViewHandler("OnShowNoneModeChecked", "showNoneButton");
+            try
+            {
+                Assert.True(threat.SelectiveVisibility);
+                Assert.Null(Shown(threat));
+                ViewHandler("OnResetVisibilityClicked", "zoomOutButton");
+                Assert.NotNull(Shown(threat));
+            }
+            finally
+            {
+                ViewHandler("OnShowSelectedModeChecked", "cutButton");
+            }
+        }
+
+        [Fact]
+        public void AddHazardInAllBowTieControlsGivesTheLocalHazardTheGlobalOnesBarriers()
+        {
+            Threat threat = ShowHazardWithAThreat();
+            Hazard hazard = (Hazard)threat.Parent;
+            threat.BowTieControls.Add(new BowTieControl(threat.OwningBowTieCaseFile) { Name = "Wall thickness inspection" });
+            BowTieGroup group = (BowTieGroup)hazard.Parent;
+
+            WithModalAnswered(form => Accept(form, "CopyOptionsDialog"),
+                () => ClickInTheBowTie(hazard, "addHazardInAllBowTieControlsToolStripMenuItem"));
+
+            Hazard local = group.Hazards[1];
+            Assert.Same(hazard, local.GlobalHazard);
+            Assert.Equal(threat.BowTieControls, local.Threats.Single().BowTieControls.Select(control => control.GlobalBowTieControl));
+            Assert.Equal(new[] { "Coating", "Wall thickness inspection" }, local.Threats.Single().BowTieControls.Select(control => control.Name));
+            Assert.False(CommandManager.Inst.IsInTransaction);
+        }
+
+        [Fact]
+        public void ALocalHazardThatFailsLeavesNoCommandTransactionOpen()
+        {
+            Hazard hazard = (Hazard)ShowHazardWithAThreat().Parent;
+
+            Assert.Throws<NullReferenceException>(() => Hazard.CreateAndAddLocalImplementationHazard(hazard, null));
+
+            Assert.False(CommandManager.Inst.IsInTransaction);
+        }
+
+        /// <summary>The save dialog is answered with the path, typed into its name box, and saved.</summary>
+        private static bool SaveAs(Form form, string path)
+        {
+            if (form.GetType().Name != "DialogForm") return false;
+            Control[] controls = Descendants(form).ToArray();
+            controls.OfType<ComboBox>().First(box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            ((Button)form.AcceptButton).PerformClick();
+            return true;
+        }
+
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (Control descendant in Descendants(child)) yield return descendant;
+            }
+        }
+
+        [Fact]
+        public void ExportWritesTheBowTieAsAPictureAndAsAnSvgNamingEveryShape()
+        {
+            Threat threat = ShowHazardWithAThreat();
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            string png = Path.Combine(folder, "bowtie.png"), svg = Path.Combine(folder, "bowtie.svg");
+
+            WithModalAnswered(form => SaveAs(form, png), () => BowTieDiagramView.Instance.ExportDiagram("Gas under pressure"));
+            WithModalAnswered(form => SaveAs(form, svg), () => BowTieDiagramView.Instance.ExportDiagram("Gas under pressure"));
+
+            // The bow tie lies wide: threat, control, top event (the hazard above it).
+            using (Image image = Image.FromFile(png))
+                Assert.True(image.Width > image.Height);
+            // The drawing's texts, its lines joined as the shapes wrap them.
+            var document = new System.Xml.XmlDocument();
+            document.Load(svg);
+            string drawing = string.Join(" ", document.SelectNodes("//text()").Cast<System.Xml.XmlNode>().Select(node => node.Value.Trim()).Where(text => text.Length > 0));
+            string[] captions = BowTieDiagramView.Instance.View.Document.OfType<DiagramItem>().Where(item => item.Entity != null).Select(item => item.Caption).ToArray();
+            Assert.Contains("Coating", captions);
+            Assert.All(captions, caption => Assert.Contains(caption, drawing));
+            Directory.Delete(folder, true);
+        }
+    }
+}
