@@ -634,6 +634,7 @@ namespace ActionEnumeration
             qualityChecksMenuItem.Click += (sender, e) => qualityChecksPanel.ShowPanel(true);
             qualityChecksButton.Click += (sender, e) => qualityChecksPanel.ShowPanel(true);
             JoinSettingsCommands();
+            JoinDiagramMenuCommands();
         }
 
         /// <summary>
