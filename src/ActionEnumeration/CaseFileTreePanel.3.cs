@@ -53,6 +53,7 @@ namespace ActionEnumeration {
         private static CaseFileTreePanel instance;
         private BowTieCaseFile caseFile;
         private bool isOpen = true;
+        private bool regainedFocus;
         private readonly ClvListView cebd19b96d732a489857ae9eaa7223abe;
         private readonly ToolStripComboBox cc51db5c5cf121f87ad873b3fd1f84fd0;
         private bool c21ad638e4e118ed8bd70abc39719c7c3 = true;
@@ -102,6 +103,7 @@ namespace ActionEnumeration {
                 if (caseFile == value) return;
                 if (caseFile != null) {
                     caseFile.EntityInserted -= OnEntityInserted;
+                    caseFile.EntityAdded -= OnEntityAdded;
                     caseFile.EntityDeleted -= OnEntityDeleted;
                     caseFile.BeforeEntityDeletion -= OnBeforeEntityDeletion;
                     caseFile.FilterProfilesChanged -= OnProfilesChanged;
@@ -112,6 +114,7 @@ namespace ActionEnumeration {
                 caseFile = value;
                 if (caseFile != null) {
                     caseFile.EntityInserted += OnEntityInserted;
+                    caseFile.EntityAdded += OnEntityAdded;
                     caseFile.EntityDeleted += OnEntityDeleted;
                     caseFile.BeforeEntityDeletion += OnBeforeEntityDeletion;
                     caseFile.FilterProfilesChanged += OnProfilesChanged;
@@ -122,8 +125,17 @@ namespace ActionEnumeration {
             }
         }
 
-        /// <summary>Set by the main window when the panel gets the focus back.</summary>
-        public bool RegainedFocus { get; set; }
+        /// <summary>
+        /// Set by the main window when the panel gets the focus back: the panel raises its
+        /// selection again, which the window holds (the selection did not change).
+        /// </summary>
+        public bool RegainedFocus {
+            get { return regainedFocus; }
+            set {
+                regainedFocus = value;
+                if (value) OnSelectionChanged();
+            }
+        }
 
         /// <summary>Passed to the tool tip editor opened from the main window.</summary>
         public bool ToolTipsEnabled { get; set; }
@@ -245,8 +257,13 @@ namespace ActionEnumeration {
             if (caseFile != null) {
                 ClvItem root = c49bfa99230b848e37aacb47875f33bea(null, caseFile.CaseFileContainer);
                 foreach (Entity entity in caseFile.GetUiContentsOfCaseFileTreeNode())
-                    if (entity.IsLicensedType && !caseFile.TreeViewFilter.HideTopLevelCollection(entity.GetType()))
-                        root.Items.Add(c49bfa99230b848e37aacb47875f33bea(null, entity));
+                    if (entity.IsLicensedType && !caseFile.TreeViewFilter.HideTopLevelCollection(entity.GetType())) {
+                        ClvItem item = c49bfa99230b848e37aacb47875f33bea(null, entity);
+                        // The three headings hold the case file's lookup tables and operations.
+                        foreach (Entity content in HeadingContents(entity))
+                            if (content.IsLicensedType) item.Items.Add(c49bfa99230b848e37aacb47875f33bea(null, content));
+                        root.Items.Add(item);
+                    }
                 cebd19b96d732a489857ae9eaa7223abe.Items.Add(root);
                 root.Expanded = true;
             }
@@ -281,6 +298,14 @@ namespace ActionEnumeration {
                     if (child.IsLicensedType) item.Items.Add(c49bfa99230b848e37aacb47875f33bea(list, child));
             }
             return item;
+        }
+
+        /// <summary>The entities shown under one of the case file's three headings; none under any other entity.</summary>
+        private Entity[] HeadingContents(Entity entity) {
+            if (entity == caseFile.LookupTableContainer) return caseFile.GetUiContentsOfLookupTableTreeNode();
+            if (entity == caseFile.BscatLookupContainer) return caseFile.GetUiContentsOfIncidentLookupTreeNode();
+            if (entity == caseFile.OperationsAndRisksContainer) return caseFile.GetUiContentsOfOpsAndRisksTreeNode();
+            return new Entity[0];
         }
 
         /// <summary>True when the tree filter hides the collections of the list's owner and item types.</summary>

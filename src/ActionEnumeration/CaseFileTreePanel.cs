@@ -333,6 +333,11 @@ namespace ActionEnumeration {
             c3ddbc94ead13a21b51b92f311a2c3f06();
         }
 
+        /// <summary>An entity appended to a collection is shown as one inserted at its end.</summary>
+        private void OnEntityAdded(object sender, EntityAddedEventArgs e) {
+            OnEntityInserted(sender, new EntityInsertedEventArgs(e.Collection, e.AddedEntity, e.Collection.Count - 1));
+        }
+
         private void OnEntityDeleted(object sender, EntityDeletedEventArgs e) {
             if (!e.DeletedEntity.IsLicensedType || !e.Collection.Owner.IsLicensedType) return;
 

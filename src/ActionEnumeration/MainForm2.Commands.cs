@@ -83,7 +83,7 @@ namespace ActionEnumeration
         /// <summary>A view's selection changed: the commands and the navigation follow it.</summary>
         private void OnSelectionChanged(object sender, EventArgs e)
         {
-            // Set when the case-file tree regains the focus; its own selection is not re-raised.
+            // Set when the case-file tree regains the focus: the selection it raises again (unchanged) is held.
             if (m_bHoldEntityListSelectionChanged)
             {
                 m_bHoldEntityListSelectionChanged = false;
@@ -91,8 +91,21 @@ namespace ActionEnumeration
             }
             UpdateMenuState();
             UpdateNavigationButtons();
+            EntitySelectionContext context = sender is IEntitySelector ? ((IEntitySelector)sender).GetCurrentSelectionContext() : new EntitySelectionContext();
             // A selection made in a tree or list brings its hazard or incident diagram forward.
-            if (sender is IEntitySelector) UpdateDiagramSelection(((IEntitySelector)sender).GetCurrentSelectionContext(), false);
+            if (sender is IEntitySelector) UpdateDiagramSelection(context, false);
+            Entity single = context.IsSingleSelection ? context.SelectedEntity.Entity : null;
+            // A SOOB matrix selected is shown in the SOOB matrix panel.
+            if (single is SoobMatrix) BowTieTreeControl.Instance.Matrix = (SoobMatrix)single;
+            // An entity selected in the case-file tree is listed with its collection in the list view; a heading, with its contents.
+            if (ReferenceEquals(sender, CaseFileTreePanel.Instance) && single != null)
+            {
+                IBowTieList list = context.SelectedEntity.EntityCollection ?? (single as ContainerEntity)?.ContainedCollection;
+                EntityTreePanel.Instance.LoadEntities(list?.Owner, list);
+            }
+            // The editor panel edits the focused view's selection; the editor itself selects nothing.
+            if (ReferenceEquals(sender, dockedControl) && !ReferenceEquals(sender, EntityEditorHostControl.Instance))
+                EntityEditorHostControl.Instance.SetEntities(GetSelectedEntities(), CurrentSelection().SelectedEntity?.EntityCollection);
         }
 
         /// <summary>A SOOB value is edited in the pop-up editor.</summary>
@@ -155,6 +168,14 @@ namespace ActionEnumeration
         {
             BowTieCaseFile file = Config.Inst.CurrentFile;
             CaseFileTreePanel.Instance.CaseFile = file;
+            DiagramSelectionPanel.Instance.CaseFile = file;
+            EntityTreePanel.Instance.CaseFile = file;
+            UnplacedItemsPad.Instance.CaseFile = file;
+            SpreadsheetPanel.Instance.CaseFile = file;
+            // The SOOB matrix shown belongs to the file it was selected in.
+            if (BowTieTreeControl.Instance.Matrix != null && BowTieTreeControl.Instance.Matrix.OwningBowTieCaseFile != file) BowTieTreeControl.Instance.Matrix = null;
+            // Filled here, once the window has copied the licence onto the file.
+            GraphPanel.Instance.FillChoice();
             if (qualityChecksControl != null) qualityChecksControl.CaseFile = file;
             UpdateMenuState();
             UpdateTitle();

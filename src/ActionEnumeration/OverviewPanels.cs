@@ -43,7 +43,6 @@ namespace ActionEnumeration
                 if (shown != null && shown.SelectedEntities.Count > 0 && RequestOverviewReport != null)
                     RequestOverviewReport(this, new RequestOverviewReportEventArgs(shown.SelectedEntities));
             };
-            Config.Inst.CurrentFileChanged += (sender, e) => FillChoice();
             FillChoice();
         }
 
@@ -69,8 +68,8 @@ namespace ActionEnumeration
             if (SelectionChanged != null) SelectionChanged(this, EventArgs.Empty);
         }
 
-        /// <summary>The overviews the open case file's licence allows.</summary>
-        private void FillChoice()
+        /// <summary>The overviews the open case file's licence allows (the window fills it when the file changes).</summary>
+        public void FillChoice()
         {
             BowTieCaseFile file = Config.Inst.CurrentFile;
             overviewChoice.Items.Clear();
@@ -165,8 +164,11 @@ namespace ActionEnumeration
             DrawLegend();
         }
 
-        /// <summary>The colours were changed: the legend is drawn again.</summary>
-        public override void Refresh()
+        /// <summary>
+        /// The colours were changed: the legend is drawn again. It hides Control.Refresh, which
+        /// the framework calls on every change of the enabled state (each modal dialog): that only repaints.
+        /// </summary>
+        public new void Refresh()
         {
             DrawLegend();
             base.Refresh();
