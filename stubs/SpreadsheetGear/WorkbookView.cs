@@ -181,17 +181,17 @@ namespace SpreadsheetGear.Windows.Forms
             }
         }
 
-        /// <summary>Serializes access to the workbook set between threads. When the outermost lock is
+        /// <summary>Serializes access to the workbook set between threads (the view is the lock, so a
+        /// workbook set given while it is held is released with it). When the outermost lock is
         /// released on the view's own thread, the grid is reloaded to show what was changed under it.</summary>
-        public void GetLock() { Monitor.Enter(LockObject); lockDepth++; }
+        public void GetLock() { Monitor.Enter(this); lockDepth++; }
         public void ReleaseLock()
         {
             bool outermost = --lockDepth == 0;
-            Monitor.Exit(LockObject);
+            Monitor.Exit(this);
             if (outermost && IsHandleCreated && !InvokeRequired) RefreshGrid();
         }
         int lockDepth;
-        object LockObject { get { return (object)workbookSet ?? this; } }
 
         /// <summary>Commits the cell being edited; false when the edit could not be committed.</summary>
         public bool EndEdit()

@@ -92,6 +92,12 @@ namespace Tordaza.BowTieXP.Data
                 foreach (EntityChildCollectionInfo info in entity.GetNonLinkedChildCollectionInfos())
                     foreach (Entity child in info.Collection)
                         children.Add(new ClipEntity(child, true));
+            // The scrap book's own texts start as the entity's code, name and description.
+            string code, name, description;
+            GetInternalCodeNameAndDescriptionValues(out code, out name, out description);
+            ScrapBookCode = code;
+            ScrapBookName = name;
+            ScrapBookDescription = description;
         }
 
         #region Properties

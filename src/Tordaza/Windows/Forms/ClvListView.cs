@@ -826,7 +826,8 @@ namespace Tordaza.Windows.Forms
                 Point p = PointToClient(new Point(e.X, e.Y));
                 int i = RowIndexAt(p.Y);
                 DndTarget = i >= 0 ? rows[i] : null;
-                DndTristate = DndState.None;
+                // Below the rows (or in an empty list) the drop goes after them.
+                DndTristate = DndState.InsertBelow;
                 if (i >= 0)
                 {
                     Rectangle row = RowBounds(i);
