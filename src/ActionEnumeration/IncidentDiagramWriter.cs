@@ -151,8 +151,12 @@ namespace ActionEnumeration
     public override string Summary =>
   "GroupDescriptionIncident";
 
+    /// <summary>
+    /// The incident report template the report requests take (the incident manager's custom one
+    /// unless its default report is on); empty for the default.
+    /// </summary>
     protected override string TemplateFileName =>
-  "GroupDescriptionIncident";
+  new DiagramSelectionPanel.ReportRequestEventArgs().ReportTemplatePath;
 
     public Incident Incident {
         get => incident;
@@ -218,7 +222,9 @@ namespace ActionEnumeration
 
 
     protected override void PrepareReportData()
-    { if (Incident == null) throw new ApplicationException("IncidentXPLayout_191");
+    { // Run without a chosen incident (Execute), the report takes the file's first incident.
+      if (Incident == null) LoadIncidentSelection();
+      if (Incident == null) throw new ApplicationException("IncidentXPLayout_191");
       ProcessContentControls();
 
       foreach (SdtElement content in ContentControls)

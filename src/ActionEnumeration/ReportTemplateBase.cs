@@ -74,8 +74,9 @@ namespace ActionEnumeration
         }
 
         /// <summary>
-        /// Writes the report on the template of the report options (the built-in one unless a
-        /// custom template is set and found) and opens it.
+        /// Writes the report on its own template (TemplateFileName) when that file is found, else on
+        /// the template of the report options (the built-in one unless a custom template is set and
+        /// found), and opens it.
         /// </summary>
         public void Execute()
         {
@@ -84,7 +85,9 @@ namespace ActionEnumeration
             docx.CaseFileName = CaseFileTitle;
             docx.SubTitle = Title;
             ReportSettings settings = Config.Inst.DefaultReportSettings;
-            if (!settings.UseDefaultBuiltInTemplate && File.Exists(settings.CustomTemplatePath))
+            if (File.Exists(TemplateFileName))
+                docx.OpenDocument(null, TemplateFileName);
+            else if (!settings.UseDefaultBuiltInTemplate && File.Exists(settings.CustomTemplatePath))
                 docx.OpenDocument(null, settings.CustomTemplatePath);
             else
                 docx.OpenDocument(false);

@@ -366,13 +366,13 @@ namespace SpreadsheetGear
 
         public int ScrollRow
         {
-            get { return ws.Sheet.SheetView.TopLeftCellAddress.RowNumber - 1; }
+            get { return Math.Max(ws.Sheet.SheetView.TopLeftCellAddress.RowNumber - 1, 0); }
             set { ws.Sheet.SheetView.TopLeftCellAddress = ws.Sheet.Cell(value + 1, ScrollColumn + 1).Address; }
         }
 
         public int ScrollColumn
         {
-            get { return ws.Sheet.SheetView.TopLeftCellAddress.ColumnNumber - 1; }
+            get { return Math.Max(ws.Sheet.SheetView.TopLeftCellAddress.ColumnNumber - 1, 0); }
             set { ws.Sheet.SheetView.TopLeftCellAddress = ws.Sheet.Cell(ScrollRow + 1, value + 1).Address; }
         }
 

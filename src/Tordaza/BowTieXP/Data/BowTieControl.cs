@@ -141,6 +141,14 @@ namespace Tordaza.BowTieXP.Data {
             set { EnsureWritable(); this.family_ = value; }
         }
 
+        private string detailedType_ = "";
+        [PropertyDescription("Detailed type", PropertyCategory.None)]
+        [Searchable(UseAutoComplete = true, UseInSpellCheck = false, UseInTextSearch = true)]
+        public string DetailedType {
+            get { return detailedType_; }
+            set { EnsureWritable(); this.detailedType_ = value; }
+        }
+
 
 
         [PropertyDescription("Acceptance criteria have been met", PropertyCategory.None)]
@@ -747,6 +755,7 @@ namespace Tordaza.BowTieXP.Data {
           cw.WriteValue("Description", Description);
           cw.WriteValue("Verification", Verification);
           cw.WriteValue("Family", Family);
+          cw.WriteValue("DetailedType", DetailedType);
 
           cw.WriteValue("AcceptanceCriteriaMet", AcceptanceCriteriaMet);
           cw.WriteValue("Owner", Owner);
@@ -806,6 +815,7 @@ namespace Tordaza.BowTieXP.Data {
 
           if (cr.fileVersion >= FileVersion.WorksheetBinding1) Verification = cr.ReadStringElement("Verification");
           if (cr.fileVersion >= FileVersion.PositionsAdded) Family = cr.ReadStringElement("Family");
+          if (cr.fileVersion >= FileVersion.Current2) DetailedType = cr.ReadStringElement("DetailedType");
 
           // Justification exists only in these two file versions. It is read and discarded to
           // advance the reader.

@@ -45,6 +45,8 @@ namespace Tordaza.BowTieXP.Data
         private double _LP_FutConsequenceConditionalModifier = 0;
         private double _LP_ConsequenceAcceptanceCriteria = 0;
         private string _LP_ConsequenceComments = "";
+        private double _LP_ConsequenceCategoryBefore = 0;
+        private double _LP_ConsequenceCategoryAfter = 0;
         // Results of the last LOPA calculation (LopaUtils.RecalculateHazard); not saved.
         internal double lopaCurFrequency = 0;
         internal double lopaFutFrequency = 0;
@@ -383,6 +385,26 @@ namespace Tordaza.BowTieXP.Data
                     _LP_ConsequenceComments = value; }
         }
 
+        [Searchable(LicenseInfo = new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.Lopa }, UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
+        [PropertyDescription("Consequence category before", PropertyCategory.Lopa)]
+        [NumberFormat("0.####E+0")]
+        public double LP_ConsequenceCategoryBefore
+        {
+            get { return _LP_ConsequenceCategoryBefore; }
+            set { EnsureWritable();
+                    _LP_ConsequenceCategoryBefore = value; }
+        }
+
+        [Searchable(LicenseInfo = new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.Lopa }, UseAutoComplete = false, UseInSpellCheck = false, UseInTextSearch = false)]
+        [PropertyDescription("Consequence category after", PropertyCategory.Lopa)]
+        [NumberFormat("0.####E+0")]
+        public double LP_ConsequenceCategoryAfter
+        {
+            get { return _LP_ConsequenceCategoryAfter; }
+            set { EnsureWritable();
+                    _LP_ConsequenceCategoryAfter = value; }
+        }
+
         [NumberFormat("0.####E+0")]
         [PropertyInfo(ExcludeFromExtraInfo = false, LicenseInfo = new BowTieCaseFile.LicenseEnum[] { BowTieCaseFile.LicenseEnum.Lopa })]
         [PropertyDescription("Current consequence frequency", PropertyCategory.Lopa)]
@@ -594,6 +616,8 @@ namespace Tordaza.BowTieXP.Data
             p_params.WriteValue("LP_FutConsequenceConditionalModifier", LP_FutConsequenceConditionalModifier);
             p_params.WriteValue("LP_ConsequenceAcceptanceCriteria", LP_ConsequenceAcceptanceCriteria);
             p_params.WriteValue("LP_ConsequenceComments", LP_ConsequenceComments);
+            p_params.WriteValue("LP_ConsequenceCategoryBefore", LP_ConsequenceCategoryBefore);
+            p_params.WriteValue("LP_ConsequenceCategoryAfter", LP_ConsequenceCategoryAfter);
             p_params.EndElement();
         }
 
@@ -633,6 +657,8 @@ namespace Tordaza.BowTieXP.Data
             this.LP_FutConsequenceConditionalModifier = v.ReadDoubleElement("LP_FutConsequenceConditionalModifier");
             this.LP_ConsequenceAcceptanceCriteria = v.ReadDoubleElement("LP_ConsequenceAcceptanceCriteria");
             this.LP_ConsequenceComments = v.ReadStringElement("LP_ConsequenceComments");
+            this.LP_ConsequenceCategoryBefore = v.ReadDoubleElement("LP_ConsequenceCategoryBefore");
+            this.LP_ConsequenceCategoryAfter = v.ReadDoubleElement("LP_ConsequenceCategoryAfter");
 
             v.EndElement();
 

@@ -54,6 +54,15 @@ namespace Tordaza.BowTieXP.Data
       set {EnsureWritable(); _Location = value ?? ""; }
     }
 
+    private string _WikiCode = "";
+    [Searchable(UseAutoComplete = true, UseInSpellCheck = false, UseInTextSearch = true)]
+    [PropertyDescription("Wiki code", PropertyCategory.None)]
+    public string WikiCode
+    {
+      get {return _WikiCode;}
+      set {EnsureWritable(); _WikiCode = value; }
+    }
+
     /// <summary>
     /// The ID the link had in a file from before document links (reference documents, products);
     /// links of such files still refer to it.
@@ -193,6 +202,7 @@ namespace Tordaza.BowTieXP.Data
       writer.WriteValue("Name", Name);
       writer.WriteValue("Description", Description);
       writer.WriteValue("Location", Location);
+      writer.WriteValue("WikiCode", WikiCode);
       writer.WriteValue("LegacyUniqueId", LegacyUniqueId);
       writer.WriteEntityList(DocumentLinks, "DocumentLinks");
       writer.EndElement();
@@ -206,6 +216,7 @@ namespace Tordaza.BowTieXP.Data
       Name = reader.ReadStringElement("Name");
       Description = reader.ReadStringElement("Description");
       Location = reader.ReadStringElement("Location");
+      if (reader.fileVersion >= FileVersion.Current2) WikiCode = reader.ReadStringElement("WikiCode");
       LegacyUniqueId = reader.ReadIntElement("LegacyUniqueId");
       // The nested list was called ReferenceDocuments before DocumentLinksRenamed.
       if (reader.fileVersion < FileVersion.DocumentLinksRenamed)
