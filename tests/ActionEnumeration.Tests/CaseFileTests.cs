@@ -38,7 +38,7 @@ namespace ActionEnumeration.Tests
             }
         }
 
-        private static BowTieCaseFile BuildCaseFile()
+        internal static BowTieCaseFile BuildCaseFile()
         {
             BowTieCaseFile file = new BowTieCaseFile();
             DefineMatrix(file);

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml.Packaging;
@@ -40,6 +41,78 @@ namespace ActionEnumeration.Tests
                 Assert.Contains("Working at height", text);
             }
             File.Delete(written);
+        }
+
+        [Fact]
+        public void RegisterReportsWriteSpreadsheetsNamingTheSample()
+        {
+            BowTieCaseFile file = CaseFileTests.BuildCaseFile();
+            JobTitle operatorTitle = new JobTitle(file) { Description = "Operator" };
+            file.JobTitles.JobTitles.Add(operatorTitle);
+            file.BowTieGroupContainer.BowTieGroups[0].Hazards[0].Threats[0].BowTieControls[0].Accountable = operatorTitle;
+            Audit audit = new Audit(file) { Name = "Site audit" };
+            file.Audits.Audits.Add(audit);
+            Question question = new Question(file) { Description = "Is the flange inspected" };
+            audit.Questions.Add(question);
+            Questionnaire questionnaire = new Questionnaire(file) { Description = "Monthly round" };
+            audit.Questionnaires.Add(questionnaire);
+            questionnaire.Questions.Add(question);
+            questionnaire.FillOuts.Add(new FillOut(file) { Description = "March" });
+
+            // Each sets the sheet's scroll position, which had no top-left cell yet.
+            Assert.Contains("Wall thickness inspection", ReportWindowTests.ReadReport(new FlatControlRegisterReport(file).GenerateReport));
+            Assert.Contains("Gas under pressure", ReportWindowTests.ReadReport(new FlatHazardRegisterReport(file).GenerateReport));
+            Assert.Contains("Operator", ReportWindowTests.ReadReport(new HazardJobTitleReport(file).GenerateReport));
+            Assert.Contains("Wall thickness inspection", ReportWindowTests.ReadReport(new HazardRegisterReport(file).GenerateReport));
+            Assert.Contains("Is the flange inspected", ReportWindowTests.ReadReport(new QuestionnaireFollowUpReport(file).GenerateReport));
+            Assert.Contains("Inspection", ReportWindowTests.ReadReport(new RcaCategoryCountReport(file).GenerateReport));
+        }
+
+        [Fact]
+        public void RiskMatrixReportListsTheConsequencesAssessedOnANamedMatrix()
+        {
+            BowTieCaseFile file = CaseFileTests.BuildCaseFile();
+            file.BowTieGroupContainer.BowTieGroups[0].Hazards[0].Consequences.Add(new Consequence(file) { Name = "Noise" });
+
+            string text = ReportWindowTests.ReadReport(new RiskMatrixReport(file).GenerateReport);
+
+            Assert.Contains("Safety", text);
+            Assert.Contains("Fire", text);
+            Assert.DoesNotContain("Noise", text);
+        }
+
+        [Fact]
+        public void HazardReportWritesTheChosenHazardWithItsOwnTexts()
+        {
+            BowTieCaseFile file = CaseFileTests.BuildCaseFile();
+
+            string text = ReportWindowTests.ReadReport(new HazardReport(file) { SelectedHazard = file.BowTieGroupContainer.BowTieGroups[0].Hazards[0] }.GenerateReport);
+
+            Assert.Contains("Gas under pressure", text);
+            Assert.Contains("Corrosion", text);
+        }
+
+        [Fact]
+        public void ControlRegisterAndTheAddedPropertiesAreSavedAndReadBack()
+        {
+            BowTieCaseFile file = CaseFileTests.BuildCaseFile();
+            Hazard hazard = file.BowTieGroupContainer.BowTieGroups[0].Hazards[0];
+            hazard.Threats[0].BowTieControls[0].DetailedType = "Mechanical integrity";
+            hazard.Consequences[0].LP_ConsequenceCategoryBefore = 0.001;
+            hazard.Consequences[0].LP_ConsequenceCategoryAfter = 0.0001;
+            file.DocumentLinkGroupContainer.DocumentLinkGroups[0].DocumentLinks[0].WikiCode = "IP-1";
+            // The register heads a column with the detailed type's description.
+            Assert.Contains("Wall thickness inspection", ReportWindowTests.ReadReport(new ControlRegisterReport(file).GenerateReport));
+
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".btf");
+            file.Serialize(path);
+            BowTieCaseFile read = BowTieCaseFile.Deserialize(path);
+            File.Delete(path);
+
+            Hazard readHazard = read.BowTieGroupContainer.BowTieGroups[0].Hazards[0];
+            Assert.Equal("Mechanical integrity", readHazard.Threats[0].BowTieControls[0].DetailedType);
+            Assert.Equal(new[] { 0.001, 0.0001 }, new[] { readHazard.Consequences[0].LP_ConsequenceCategoryBefore, readHazard.Consequences[0].LP_ConsequenceCategoryAfter });
+            Assert.Equal("IP-1", read.DocumentLinkGroupContainer.DocumentLinkGroups[0].DocumentLinks[0].WikiCode);
         }
     }
 }

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using ClosedXML.Excel;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
+using Tordaza.BowTieXP;
+using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.Incidents;
+using Tordaza.Windows.Forms;
+using BowTieReports;
+using Xunit;
+
+namespace ActionEnumeration.Tests
+{
+    [Collection("Windows")]
+    public class ReportWindowTests
+    {
+        /// <summary>The sample case file made current and licensed again (see StartTests.MakeCurrent).</summary>
+        private static BowTieCaseFile OpenSample()
+        {
+            StartTests.Window();
+            BowTieCaseFile file = CaseFileTests.BuildCaseFile();
+            StartTests.MakeCurrent(file);
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            return file;
+        }
+
+        /// <summary>Runs the report and gives the text of the file it writes (left in place, not opened).</summary>
+        internal static string ReadReport(System.Action run)
+        {
+            string written = null;
+            EventHandler<BowTieReportSectionBase.StatusMessageEventArgs> onStatus = (sender, e) => written = e.Message;
+            BowTieReportSectionBase.RunningTest = true;
+            BowTieReportSectionBase.LoggingEnabled = true;
+            BowTieReportSectionBase.StatusMessage += onStatus;
+            // A message box the run shows (a report's error) is closed, so a failing run ends without its file.
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().Where(form => form.GetType().Name.Contains("MessageBox")).ToList()) box.Close(); };
+            timer.Start();
+            try
+            {
+                run();
+            }
+            finally
+            {
+                timer.Dispose();
+                BowTieReportSectionBase.StatusMessage -= onStatus;
+            }
+            Assert.True(File.Exists(written));
+            string text;
+            if (written.EndsWith(".xlsx"))
+                using (XLWorkbook book = new XLWorkbook(written)) text = string.Join("|", book.Worksheets.SelectMany(sheet => sheet.CellsUsed()).Select(cell => cell.GetString()));
+            else
+                using (WordprocessingDocument document = WordprocessingDocument.Open(written, false)) text = document.MainDocumentPart.Document.Body.InnerText;
+            File.Delete(written);
+            return text;
+        }
+
+        private static IEnumerable<ClvItem> AllItems(IEnumerable<ClvItem> items)
+        {
+            return items.SelectMany(item => new[] { item }.Concat(AllItems(item.Items)));
+        }
+
+        [Fact]
+        public void ReportWizardShowsTheChooserOverTheWindowListingTheReportTypesItCanBuild()
+        {
+            OpenSample();
+            // Built anew for the licence set after the file became current.
+            IncidentForm.Instance.RefreshView();
+
+            StartTests.Field<ToolStripMenuItem>("reportWizardItem").PerformClick();
+
+            IncidentForm chooser = Application.OpenForms.OfType<IncidentForm>().Single();
+            try
+            {
+                Assert.True(chooser.Visible);
+                Assert.Same(StartTests.Window(), chooser.Owner);
+                var list = (ClvListView)typeof(IncidentForm).GetField("allReportsListView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(chooser);
+                Type[] listed = AllItems(list.Items).Select(item => item.Tag).OfType<Type>().ToArray();
+                Assert.Contains(typeof(HazardsShortListReport), listed);
+                Assert.Contains(typeof(RiskMatrixReport), listed);
+                // A report type that can't be built (it asks for a hidden property name) is left out.
+                Assert.DoesNotContain(typeof(IncidentDiagramReport), listed);
+            }
+            finally
+            {
+                chooser.Close();
+            }
+            Assert.False(chooser.Visible);
+        }
+
+        [Fact]
+        public void ActionsExportWritesAWordFileNamingTheActions()
+        {
+            BowTieCaseFile file = OpenSample();
+            file.BowTieGroupContainer.BowTieGroups[0].Hazards[0].Threats[0].BowTieControls[0].Actions.Add(new Tordaza.BowTieXP.Data.Action(file) { Name = "Replace flange" });
+
+            string text = ReadReport(StartTests.Field<ToolStripMenuItem>("actionsExportItem").PerformClick);
+
+            Assert.Contains("Replace flange", text);
+        }
+
+        [Fact]
+        public void DocumentsExportWritesASpreadsheetNamingTheDocumentLinks()
+        {
+            OpenSample();
+
+            string text = ReadReport(StartTests.Field<ToolStripMenuItem>("documentsExportItem").PerformClick);
+
+            Assert.Contains("Inspection procedure", text);
+        }
+
+        [Fact]
+        public void ReportTemplatesFillsTheIncidentReportTemplateWithTheFilesIncident()
+        {
+            BowTieCaseFile file = OpenSample();
+            Incident incident = file.Incidents.Incidents[0];
+            IncidentDiagram timeline = new IncidentDiagram(file) { Name = "Timeline", MethodologyType = IncidentDiagram.MethodologyTypes.Timeline };
+            incident.IncidentDiagrams.Add(timeline);
+            timeline.TimelineActors.Add(new TimelineActor(file) { Code = "Operator", Description = "Control room operator" });
+            // The incident manager's own template, with the section for the people involved.
+            string template = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
+            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
+            docx.OpenDocument(false);
+            docx.WordprocessingDocument.MainDocumentPart.Document.Body.PrependChild(new SdtBlock(
+                new SdtProperties(new Tag { Val = "IncidentXPPeopleInvolved" }),
+                new SdtContentBlock(new Paragraph(new Run(new Text("People involved"))))));
+            docx.SaveDocument(template);
+            Config.Inst.SetValue(Config.Settings.CFG_DO_DISPLAY_INC_PRED_EMPTY_ROW_IN_ICM, "NO");
+            Config.Inst.SetValue(Config.Settings.CFG_INCIDENT_REPORT_IM_DEFAULT_TIME_ZONE_CODE, template);
+            try
+            {
+                string text = ReadReport(StartTests.Field<ToolStripMenuItem>("reportTemplatesItem").PerformClick);
+
+                Assert.Contains("Control room operator", text);
+            }
+            finally
+            {
+                Config.Inst.SetValue(Config.Settings.CFG_DO_DISPLAY_INC_PRED_EMPTY_ROW_IN_ICM, "YES");
+                Config.Inst.SetValue(Config.Settings.CFG_INCIDENT_REPORT_IM_DEFAULT_TIME_ZONE_CODE, "");
+                File.Delete(template);
+            }
+        }
+    }
+}
