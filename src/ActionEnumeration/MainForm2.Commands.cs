@@ -656,6 +656,7 @@ namespace ActionEnumeration
             qualityChecksButton.Click += (sender, e) => qualityChecksPanel.ShowPanel(true);
             JoinSettingsCommands();
             JoinDiagramMenuCommands();
+            JoinReportsCommands();
         }
 
         /// <summary>
