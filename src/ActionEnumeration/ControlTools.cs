@@ -165,6 +165,20 @@ namespace ActionEnumeration
         /// </summary>
         /// <param name="textBox">目標 TextBox</param>
         /// <param name="argvCueString">提示文字</param>
+        /// <summary>
+        /// A tooltip also shows when its control takes the keyboard focus; a control that can take
+        /// the focus but is no tab stop (an image viewer, say) is made one, so that the keyboard
+        /// reaches its tooltip too.
+        /// </summary>
+        public static void MakeNonTabbableControlsSupportTooltips(this Control parent)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                if (!control.TabStop && control.CanSelect) control.TabStop = true;
+                control.MakeNonTabbableControlsSupportTooltips();
+            }
+        }
+
         public static void SetCueBanner(TextBox textBox, string argvCueString)
         {
             // 確保控制代碼已建立，否則加入待應用隊列

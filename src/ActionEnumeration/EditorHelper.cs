@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Tordaza.BowTieXP.Controls;
 using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.Incidents;
 
 namespace ActionEnumeration
 {
@@ -164,23 +165,17 @@ namespace ActionEnumeration
         }
 
         /// <summary>
-        /// The editor for the type: one already built for it, else the editor class named after
-        /// the type or one of its base types (HazardEditor, ThreatEditorControl ...).
+        /// The editor for the type: one already built for it, else a new one of FindEditorType.
         /// </summary>
         private IEntityEditor GetEditor(Type entityType)
         {
             IEntityEditor editor;
             if (editors.TryGetValue(entityType, out editor)) return editor;
-            for (Type t = entityType; t != null && t != typeof(Entity); t = t.BaseType)
-            {
-                Type editorType = FindEditorType(t.Name);
-                if (editorType == null) continue;
-                editor = EditorRegistry.GetFreeEditor(editorType) as IEntityEditor
-                         ?? (IEntityEditor)Activator.CreateInstance(editorType, true);
-                editors[entityType] = editor;
-                return editor;
-            }
-            return null;
+            Type editorType = FindEditorType(entityType);
+            editor = EditorRegistry.GetFreeEditor(editorType) as IEntityEditor
+                     ?? (IEntityEditor)Activator.CreateInstance(editorType, true);
+            editors[entityType] = editor;
+            return editor;
         }
 
         /// <summary>
@@ -188,19 +183,39 @@ namespace ActionEnumeration
         /// </summary>
         public static bool HasEditor(Type entityType)
         {
-            for (Type t = entityType; t != null && t != typeof(Entity); t = t.BaseType)
-                if (FindEditorType(t.Name) != null) return true;
-            return false;
+            return FindEditorType(entityType) != null;
         }
 
-        private static Type FindEditorType(string entityTypeName)
+        /// <summary>
+        /// Editors whose names do not name the type they edit: the type their LoadEntities takes.
+        /// </summary>
+        private static readonly Dictionary<Type, Type> editorsByEditedType = new Dictionary<Type, Type>
         {
-            foreach (string suffix in new[] { "Editor", "EditorControl" })
+            { typeof(SirQuestionAnswer), typeof(IncidentEditor) },
+            { typeof(Incident), typeof(PlotPlanEditor) },
+            { typeof(PlotPlan), typeof(PlotPlanEditorControl) },
+            { typeof(OrgUnit), typeof(PlotPlanEditor2) },
+            { typeof(BbmEvent), typeof(AppearanceEditor) },
+        };
+
+        /// <summary>
+        /// The editor of the type or of its nearest base type: the one that edits it, else the one
+        /// named after it (HazardEditor, ThreatEditorControl ...); for a type with none of its own
+        /// the generic editor of code, name and description.
+        /// </summary>
+        private static Type FindEditorType(Type entityType)
+        {
+            for (Type t = entityType; t != null && t != typeof(Entity); t = t.BaseType)
             {
-                Type t = typeof(EditorHelper).Assembly.GetType(typeof(EditorHelper).Namespace + "." + entityTypeName + suffix, false);
-                if (t != null && typeof(IEntityEditor).IsAssignableFrom(t) && typeof(Control).IsAssignableFrom(t)) return t;
+                Type editorType;
+                if (editorsByEditedType.TryGetValue(t, out editorType)) return editorType;
+                foreach (string suffix in new[] { "Editor", "EditorControl" })
+                {
+                    editorType = typeof(EditorHelper).Assembly.GetType(typeof(EditorHelper).Namespace + "." + t.Name + suffix, false);
+                    if (editorType != null && typeof(IEntityEditor).IsAssignableFrom(editorType) && typeof(Control).IsAssignableFrom(editorType)) return editorType;
+                }
             }
-            return null;
+            return typeof(SummaryEntityEditor);
         }
 
         private PropertyInfo GetProperty(PropertyBinding binding)
