@@ -371,7 +371,7 @@ namespace ActionEnumeration
         {
             BowTieControl control = SelectedEntity as BowTieControl;
             if (!CanEdit || control == null) return;
-            ShowNewEntity(EntityEditor2.Instance.AddNewEntity(control.EscalationFactors, null));
+            ShowNewEntity(EntityEditor2.Instance.AddNewEntity(control.EscalationFactors, null, Config.Inst.UseInPlaceEditing));
         }
 
         private void EditSelectedItem()

@@ -100,18 +100,17 @@ namespace ActionEnumeration
         }
 
         /// <summary>
-        /// Adds a new entity to the collection, with the given property values, and edits it.
+        /// Adds a new entity to the collection, with the given property values: at once for
+        /// in-place editing, else when the user confirms it in the editor.
         /// </summary>
-        public Entity AddNewEntity(IBowTieList collection, Dictionary<string, object> defaults)
+        public Entity AddNewEntity(IBowTieList collection, Dictionary<string, object> defaults, bool inPlaceEditing = false)
         {
-            if (collection == null || collection.Owner == null || collection.Owner.IsReadOnly) return null;
-            Entity entity = CreateEntity(collection);
-            if (defaults != null)
-                foreach (KeyValuePair<string, object> d in defaults)
-                    entity.SetPropertyWithoutUndo(d.Key, d.Value);
-            var action = new EntityEditorForm.PendingAction(new EntityEditorForm.ItemActionHandler(InsertIntoList), entity, collection, -1, false);
-            EntityEditorForm.ShowEditorWithCallback(OwnerForm, entity, collection, action, false);
-            return action.IsItemAdded ? entity : null;
+            return AddEntity(collection, -1, inPlaceEditing, entity =>
+            {
+                if (defaults != null)
+                    foreach (KeyValuePair<string, object> d in defaults)
+                        entity.SetPropertyWithoutUndo(d.Key, d.Value);
+            });
         }
 
         /// <summary>A new entity in the parent's children (a threat's barriers, a barrier's escalation factors ...).</summary>

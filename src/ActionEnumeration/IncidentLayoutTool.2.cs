@@ -580,12 +580,12 @@ namespace ActionEnumeration
 
         public void AddBscatCausation(IncidentControl control)
         {
-            Show(EntityEditor2.Instance.AddNewEntity(control.BscatCausations, null));
+            Show(EntityEditor2.Instance.AddNewEntity(control.BscatCausations, null, Config.Inst.UseInPlaceEditing));
         }
 
         public void AddBfaCausation(IncidentControl control)
         {
-            Show(EntityEditor2.Instance.AddNewEntity(control.BfaCausations, null));
+            Show(EntityEditor2.Instance.AddNewEntity(control.BfaCausations, null, Config.Inst.UseInPlaceEditing));
         }
 
         /// <summary>A new Tripod active failure for a failed barrier, linked to it.</summary>
@@ -602,7 +602,7 @@ namespace ActionEnumeration
 
         private void AddTripodItem(IBowTieList list, IncidentControl control)
         {
-            GraphableEntity item = (GraphableEntity)EntityEditor2.Instance.AddNewEntity(list, null);
+            GraphableEntity item = (GraphableEntity)EntityEditor2.Instance.AddNewEntity(list, null, Config.Inst.UseInPlaceEditing);
             if (item == null) return;
             item.PositionX = control.PositionX;
             item.PositionY = control.PositionY + CellHeight;
