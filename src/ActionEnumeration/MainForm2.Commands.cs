@@ -633,6 +633,7 @@ namespace ActionEnumeration
             spreadsheetMenuItem.Click += (sender, e) => spreadSheetPanel.ShowPanel(true);
             qualityChecksMenuItem.Click += (sender, e) => qualityChecksPanel.ShowPanel(true);
             qualityChecksButton.Click += (sender, e) => qualityChecksPanel.ShowPanel(true);
+            JoinEditorsCommands();
         }
 
         /// <summary>
@@ -646,12 +647,12 @@ namespace ActionEnumeration
             cmdFormDiagAddConsequence.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddConsequence((Hazard)SelectedEntity(), Config.Inst.UseInPlaceEditing));
             cmdFormDiagAddLeft.Click += (sender, e) => AddBarrierBeside(false);
             cmdFormDiagAddRight.Click += (sender, e) => AddBarrierBeside(true);
-            cmdFormDiagAddEscalationFactor.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddNewEntity(((BowTieControl)SelectedEntity()).EscalationFactors, null));
+            cmdFormDiagAddEscalationFactor.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddNewEntity(((BowTieControl)SelectedEntity()).EscalationFactors, null, Config.Inst.UseInPlaceEditing));
             IncidentDiagramEvents incidentView = IncidentDiagramEvents.Instance;
             cmdFormDiagAddEvent.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddIncidentEvent(incidentView.Diagram, incidentView.LastMouseDocPoint.X, incidentView.LastMouseDocPoint.Y, Config.Inst.UseInPlaceEditing));
             cmdFormDiagAddEventBefore.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddPrecedingEvent(SelectedEntity(), Config.Inst.UseInPlaceEditing));
             cmdFormDiagAddEventAfter.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddFollowingEvent(SelectedEntity(), Config.Inst.UseInPlaceEditing));
-            cmdFormDiagAddBarrier.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.IncidentControls, null));
+            cmdFormDiagAddBarrier.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.IncidentControls, null, Config.Inst.UseInPlaceEditing));
             cmdFormDiagAddBarrierBefore.Click += (sender, e) => incidentView.Presenter.AddIncidentControlBefore((IncidentControl)SelectedEntity());
             cmdFormDiagAddBarrierAfter.Click += (sender, e) => incidentView.Presenter.AddIncidentControlAfter((IncidentControl)SelectedEntity());
             cmdFormDiagInsertOnEdge.Click += (sender, e) => incidentView.Presenter.AddConsequenceEventWithoutControls((BbmEdge)SelectedEntity());
@@ -659,13 +660,13 @@ namespace ActionEnumeration
             cmdFormDiagAddActiveFailure.Click += (sender, e) =>
             {
                 if (SelectedEntity() is IncidentControl) incidentView.Presenter.AddActiveFailure((IncidentControl)SelectedEntity());
-                else ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.ActiveFailures, null));
+                else ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.ActiveFailures, null, Config.Inst.UseInPlaceEditing));
             };
-            cmdFormDiagAddPrecondition.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.Preconditions, null));
+            cmdFormDiagAddPrecondition.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.Preconditions, null, Config.Inst.UseInPlaceEditing));
             cmdFormDiagAddUnderlyingCause.Click += (sender, e) =>
             {
                 if (SelectedEntity() is IncidentControl) incidentView.Presenter.AddLatentFailure((IncidentControl)SelectedEntity());
-                else ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.LatentFailures, null));
+                else ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.LatentFailures, null, Config.Inst.UseInPlaceEditing));
             };
             cmdFormDiagAddBscatAnalysis.Click += (sender, e) => incidentView.Presenter.AddBscatCausation((IncidentControl)SelectedEntity());
             cmdFormDiagAddBfaAnalysis.Click += (sender, e) => incidentView.Presenter.AddBfaCausation((IncidentControl)SelectedEntity());
