@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Tordaza.BowTieXP;
+using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.Incidents;
+using Xunit;
+
+namespace ActionEnumeration.Tests
+{
+    [Collection("Windows")]
+    public class EditorWindowTests
+    {
+        /// <summary>A hazard with a threat and its barrier, in a file made current and shown in the bow-tie view and the tree.</summary>
+        private static BowTieControl OpenFileWithABarrier()
+        {
+            Hazard hazard = StartTests.OpenFileWithAHazard();
+            BowTieCaseFile file = hazard.OwningBowTieCaseFile;
+            Threat threat = new Threat(file) { Name = "Corrosion" };
+            hazard.Threats.Add(threat);
+            BowTieControl barrier = new BowTieControl(file) { Name = "Inspection" };
+            threat.BowTieControls.Add(barrier);
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            CaseFileTreePanel.Instance.CaseFile = null;
+            CaseFileTreePanel.Instance.CaseFile = file;
+            BowTieDiagramView.Instance.CurrentHazard = hazard;
+            return barrier;
+        }
+
+        /// <summary>The dialog the next command opens is handed to act as soon as it shows (and closed, should act leave it open).</summary>
+        private static void WhenShown(Action<Form> act)
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Modal);
+                if (dialog == null) return;
+                timer.Dispose();
+                act(dialog);
+                if (dialog.Visible) dialog.Close();
+            };
+            timer.Start();
+        }
+
+        private static T Find<T>(Control parent) where T : Control
+        {
+            return parent.Controls.OfType<T>().FirstOrDefault() ?? parent.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(found => found != null);
+        }
+
+        [Fact]
+        public void PropertiesOnABarrierSelectedInTheTreeOpensTheEditorOnIt()
+        {
+            BowTieControl barrier = OpenFileWithABarrier();
+            string shown = null;
+            List<Entity> edited = null;
+            WhenShown(dialog =>
+            {
+                shown = dialog.Text;
+                edited = Find<SummaryEntityEditor>(dialog).EntityEditorHelper.CurrentSelectedEntities;
+            });
+
+            StartTests.ClickWithSelection(CaseFileTreePanel.Instance, () => CaseFileTreePanel.Instance.SelectEntity(barrier), "propertiesItem");
+
+            // A barrier has no editor of its own: it gets the generic one, on the barrier.
+            Assert.EndsWith("Inspection", shown);
+            Assert.Equal(new Entity[] { barrier }, edited);
+        }
+
+        [Fact]
+        public void AddEscalationFactorAndAddActionAddToTheBarrierAndTheThreatShown()
+        {
+            BowTieControl barrier = OpenFileWithABarrier();
+            Threat threat = (Threat)barrier.Parent;
+            // The program's start makes the window the instance the Diagram menu's add action asks for its selection.
+            typeof(MainForm2).GetProperty("Instance").SetValue(null, StartTests.Window());
+            bool inPlace = Config.Inst.UseInPlaceEditing;
+            // With in-place editing the new items are added at once, to be named in the diagram.
+            Config.Inst.UseInPlaceEditing = true;
+            try
+            {
+                StartTests.ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(barrier), "cmdFormDiagAddEscalationFactor");
+                StartTests.ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(threat), "toolStripMenuItem_Actions_NewAction");
+            }
+            finally
+            {
+                Config.Inst.UseInPlaceEditing = inPlace;
+            }
+
+            Assert.Single(barrier.EscalationFactors);
+            Assert.Single(threat.Actions);
+        }
+
+        [Fact]
+        public void GlobalsThreatsSetsWhichThreatsMeetTheirAcceptanceCriteria()
+        {
+            BowTieControl barrier = OpenFileWithABarrier();
+            Threat corrosion = (Threat)barrier.Parent;
+            Threat overpressure = new Threat(corrosion.OwningBowTieCaseFile) { Name = "Overpressure" };
+            corrosion.Parent.Children.Add(overpressure);
+            WhenShown(dialog =>
+            {
+                CheckedListBox threats = Find<CheckedListBox>(dialog);
+                threats.SetItemChecked(threats.Items.IndexOf(overpressure), true);
+                dialog.AcceptButton.PerformClick();
+            });
+
+            StartTests.Field<ToolStripMenuItem>("menuItemGlobalOptions_Threats").PerformClick();
+
+            Assert.Equal(new[] { false, true }, new[] { corrosion.AcceptanceCriteriaMet, overpressure.AcceptanceCriteriaMet });
+            Assert.True(CommandManager.Inst.Undo());
+            Assert.False(overpressure.AcceptanceCriteriaMet);
+        }
+
+        [Fact]
+        public void EachTypeGetsTheEditorThatEditsItNotTheOneItsNameCrosses()
+        {
+            BowTieCaseFile file = new BowTieCaseFile();
+            PlotPlan plan = new PlotPlan(file);
+            file.PlotPlans.PlotPlans.Add(plan);
+            SirQuestionAnswer answer = new SirQuestionAnswer(file);
+            var helper = new EditorHelper(new Panel(), null, false);
+
+            helper.LoadEntities(new List<Entity> { plan }, file.PlotPlans.PlotPlans);
+            Assert.IsType<PlotPlanEditorControl>(helper.CurrentEditor);
+            helper.LoadEntities(new List<Entity> { answer }, null);
+            Assert.IsType<IncidentEditor>(helper.CurrentEditor);
+        }
+    }
+}
