@@ -34,6 +34,7 @@ namespace ActionEnumeration.Tests
         private static Threat ShowHazardWithAThreat()
         {
             // The view is there before the file opens, as the window hosts it from its start.
+            StartTests.Window();
             BowTieDiagramView view = BowTieDiagramView.Instance;
             Hazard hazard = StartTests.OpenFileWithAHazard();
             BowTieCaseFile file = hazard.OwningBowTieCaseFile;
@@ -237,6 +238,8 @@ namespace ActionEnumeration.Tests
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(folder);
             string png = Path.Combine(folder, "bowtie.png"), svg = Path.Combine(folder, "bowtie.svg");
+            // The dialog opens on the desktop folder, which Mono's dialog refuses when it is missing.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
 
             WithModalAnswered(form => SaveAs(form, png), () => BowTieDiagramView.Instance.ExportDiagram("Gas under pressure"));
             WithModalAnswered(form => SaveAs(form, svg), () => BowTieDiagramView.Instance.ExportDiagram("Gas under pressure"));
