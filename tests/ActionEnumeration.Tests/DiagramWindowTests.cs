@@ -16,9 +16,13 @@ namespace ActionEnumeration.Tests
     {
         private readonly bool animated = TertiaryAnimationManager.Instance.Enabled;
 
-        /// <summary>Without animation the bow tie's nodes are in place at once, as a shown view has them when its animation ends.</summary>
+        /// <summary>
+        /// Without animation the bow tie's nodes are in place at once, as a shown view has them when its animation ends.
+        /// The window and its bow-tie view come first: the view, when made, turns the animation on from the settings.
+        /// </summary>
         public DiagramWindowTests()
         {
+            StartTests.Window();
             TertiaryAnimationManager.Instance.Enabled = false;
         }
 
@@ -34,7 +38,6 @@ namespace ActionEnumeration.Tests
         private static Threat ShowHazardWithAThreat()
         {
             // The view is there before the file opens, as the window hosts it from its start.
-            StartTests.Window();
             BowTieDiagramView view = BowTieDiagramView.Instance;
             Hazard hazard = StartTests.OpenFileWithAHazard();
             BowTieCaseFile file = hazard.OwningBowTieCaseFile;
