@@ -66,6 +66,8 @@ namespace ActionEnumeration
             ImportEntitiesForm dlog = new ImportEntitiesForm();
             try
             {
+                // The file read for the import is allowed what the licence allows the open file.
+                newFile.License = Config.Inst.CurrentFile.License;
                 dlog.CaseFile = newFile;
                 DialogResult result = dlog.ShowDialog(this);
             }

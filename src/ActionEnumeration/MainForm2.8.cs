@@ -111,7 +111,7 @@ namespace ActionEnumeration
             }
             else
             {
-                MessageBox.Show(String.Format(ReportListViewIds.FormMain_TheFile0CouldNotBeLoadedBecause, CommandLineArgs[0]));
+                MessageBox.Show(String.Format(ReportListViewIds.FormMain_TheFile0CouldNotBeLoadedBecause, p_FileName));
             }
         }
 

@@ -86,7 +86,18 @@ namespace ActionEnumeration
             isLoaded = true;
             _fieldvisited = true;
             if (CommandLineArgs != null && CommandLineArgs.Length > 0)
-                OpenFile(CommandLineArgs[0]);
+            {
+                // Opened as File > Open opens a path (a name that is no local file goes on to OpenFile). Under Mono,
+                // Shown comes before the message loop, so what fails here is reported as the loop would report it.
+                try
+                {
+                    OnRecentFileClick(new ToolStripMenuItem { Tag = CommandLineArgs[0] }, e);
+                }
+                catch (Exception ex)
+                {
+                    ErrorReporter2.Instance.ReportException(ex);
+                }
+            }
         }
 
         /// <summary>Files dragged onto the window can be opened.</summary>
@@ -182,13 +193,18 @@ namespace ActionEnumeration
             }
         }
 
-        /// <summary>Loads a case file from disk and makes it the open one; false when it can't be read.</summary>
+        /// <summary>
+        /// Loads a case file from disk and makes it the open one, named first so that a view failing to
+        /// follow the new file leaves it with its own name; false when it can't be read. A name that is
+        /// no file on disk is left to the other ways of opening (tryOtherFileLoadMechanisms), which say so.
+        /// </summary>
         private bool LoadFromPath(string path)
         {
+            if (!File.Exists(path)) return false;
             BowTieCaseFile caseFile = LoadCaseFile(path);
             if (caseFile == null) return false;
-            Config.Inst.CurrentFile = caseFile;
             Config.Inst.CurrentFileName = path;
+            Config.Inst.CurrentFile = caseFile;
             return true;
         }
     }

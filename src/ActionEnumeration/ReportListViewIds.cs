@@ -164,10 +164,10 @@ namespace ActionEnumeration
         internal static string FormMain_WouldYouLikeToDownloadAndInstallItTheDownloadHappens { get { return "Would you like to download and install it the download happens"; } }
         internal static string FormMain_XmiEditNew_New0 { get { return "Xmi edit new new {0}"; } }
         internal static string FormMain_YourSelectionCanNotBeEditedInThePopupEditorBecauseThe { get { return "Your selection can not be edited in the popup editor because the"; } }
-        internal static string FormMain_buttonSelectionB_BackAlt1 { get { return "Button selection b back alt {1}"; } }
-        internal static string FormMain_buttonSelectionB_BackTo0Alt1 { get { return "Button selection b back to {0} alt {1}"; } }
-        internal static string FormMain_buttonTreeSelectionF_ForwardAlt2 { get { return "Button tree selection f forward alt {2}"; } }
-        internal static string FormMain_buttonTreeSelectionF_ForwardTo0Alt2 { get { return "Button tree selection f forward to {0} alt {2}"; } }
+        internal static string FormMain_buttonSelectionB_BackAlt1 { get { return "Button selection b back alt 1"; } }
+        internal static string FormMain_buttonSelectionB_BackTo0Alt1 { get { return "Button selection b back to {0} alt 1"; } }
+        internal static string FormMain_buttonTreeSelectionF_ForwardAlt2 { get { return "Button tree selection f forward alt 2"; } }
+        internal static string FormMain_buttonTreeSelectionF_ForwardTo0Alt2 { get { return "Button tree selection f forward to {0} alt 2"; } }
         internal static string FormMain_xmiEditChangeOrder_DefaultText { get { return "Xmi edit change order default text"; } }
         internal static string FormMain_xmiEditChangeOrder_TypedText { get { return "Xmi edit change order typed text"; } }
         internal static string FormMain_xmiEditDelete_Delete0 { get { return "Xmi edit delete delete {0}"; } }

@@ -74,6 +74,13 @@ namespace Tordaza.BowTieXP.Data
                     continue;
                 }
 
+                // An entity given together with one of its ancestors comes along with that ancestor's children.
+                if (entity.GetParentsUntilTrue(parent => false, false).Any(entities.Contains))
+                {
+                    results.Add(new ImportedEntityTag(entity, true, ImportStatus.Imported, null));
+                    continue;
+                }
+
                 IBowTieList list = GetTargetList(target, entity);
                 if (list == null)
                 {

@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Tordaza.BowTieXP;
+using Tordaza.BowTieXP.Data;
+using Tordaza.Windows.Forms;
+using Xunit;
+using static ActionEnumeration.Tests.StartTests;
+
+namespace ActionEnumeration.Tests
+{
+    [Collection("Windows")]
+    public class NavigationWindowTests
+    {
+        /// <summary>
+        /// Runs the action while each modal dialog that shows is answered by the given function, as a user answers it:
+        /// the topmost first, after the timer's tick (so that a dialog the answer opens is answered too), and again while
+        /// it stays open. A dialog whose answer fails is closed.
+        /// </summary>
+        private static void Answering(System.Action action, Action<Form> answer)
+        {
+            var answering = new HashSet<Form>();
+            Exception failed = null;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Modal);
+                if (dialog == null || !answering.Add(dialog)) return;
+                dialog.BeginInvoke((MethodInvoker)(() =>
+                {
+                    try
+                    {
+                        answer(dialog);
+                    }
+                    catch (Exception ex)
+                    {
+                        failed = ex;
+                        dialog.Close();
+                    }
+                    answering.Remove(dialog);
+                }));
+            };
+            timer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+            if (failed != null) throw failed;
+        }
+
+        /// <summary>A file dialog gets the path typed into its file name box, then its Open or Save button.</summary>
+        private static void Choose(Form fileDialog, string path)
+        {
+            List<Control> controls = fileDialog.Controls.Cast<Control>().ToList();
+            controls.OfType<ComboBox>().Single(box => box.GetType() == typeof(ComboBox) && !box.Text.Contains("*.")).Text = path;
+            controls.OfType<Button>().Single(button => button.Text == "Open" || button.Text == "Save").PerformClick();
+        }
+
+        /// <summary>
+        /// The open dialogs start in the folder the case files were last opened from; here the temporary folder (the
+        /// desktop they start in otherwise is missing here, and Mono's dialog would first say so).
+        /// </summary>
+        private static void OpenedLastFromTheTemporaryFolder()
+        {
+            typeof(FileDialogHelper).GetField("lastDirectory", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(FileDialogHelper.Instance, Path.GetTempPath());
+        }
+
+        private static T Get<T>(object owner, string field)
+        {
+            return (T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        private static ToolStripMenuItem FileItem(string text)
+        {
+            return Field<ToolStripMenuItem>("fileMenu").DropDownItems.OfType<ToolStripMenuItem>().Single(item => item.Text == text);
+        }
+
+        private static string SavedFileWithAHazard(string hazardName)
+        {
+            Window();
+            BowTieCaseFile file = new BowTieCaseFile();
+            BowTieGroup group = new BowTieGroup(file) { Name = "Machines" };
+            file.BowTieGroupContainer.BowTieGroups.Add(group);
+            group.Hazards.Add(new Hazard(file) { Name = hazardName });
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".bow");
+            file.Serialize(path);
+            return path;
+        }
+
+        [Fact]
+        public void OpenAndSaveAsAskForACaseFileAndTheFileKeepsItsOwnNameAndTitle()
+        {
+            string path = SavedFileWithAHazard("Rotating machinery");
+            string copy = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".bow");
+            CommandManager.Inst.Clean = true;
+            string openTitle = null, saveTitle = null;
+            OpenedLastFromTheTemporaryFolder();
+            try
+            {
+                // Making the file current fails at its end (see MakeCurrent); the name comes first all the same.
+                Record.Exception(() => Answering(() => FileCommand(Keys.Control | Keys.O).PerformClick(), dialog => { openTitle = dialog.Text; Choose(dialog, path); }));
+                Assert.Equal(path, Config.Inst.CurrentFileName);
+                Assert.Equal("Rotating machinery", Config.Inst.CurrentFile.BowTieGroupContainer.BowTieGroups.Single().Hazards.Single().Name);
+                Assert.StartsWith(Path.GetFileName(path) + " - ", Window().Text);
+
+                Answering(() => FileItem("Save &as...").PerformClick(), dialog => { saveTitle = dialog.Text; Choose(dialog, copy); });
+                Assert.Equal(copy, Config.Inst.CurrentFileName);
+                Assert.Equal("Rotating machinery", BowTieCaseFile.Deserialize(copy).BowTieGroupContainer.BowTieGroups.Single().Hazards.Single().Name);
+                Assert.StartsWith(Path.GetFileName(copy) + " - ", Window().Text);
+                Assert.Equal(new[] { ResourceStrings.OpenFileDialog_LoadCase_Title, ResourceStrings.SaveFileDialog_SaveCaseAs_Title }, new[] { openTitle, saveTitle });
+            }
+            finally
+            {
+                File.Delete(path);
+                File.Delete(copy);
+            }
+        }
+
+        [Fact]
+        public void ImportOfAGroupWithItsHazardBringsTheHazardOnce()
+        {
+            Hazard current = OpenFileWithAHazard();
+            BowTieCaseFile file = current.OwningBowTieCaseFile;
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            string path = SavedFileWithAHazard("Rotating machinery");
+            string title = null;
+            OpenedLastFromTheTemporaryFolder();
+            try
+            {
+                Answering(() => FileItem("&Import from case file...").PerformClick(), dialog =>
+                {
+                    var import = dialog as ImportEntitiesForm;
+                    if (import == null)
+                    {
+                        title = dialog.Text;
+                        Choose(dialog, path);
+                        return;
+                    }
+                    // The group is checked with its hazard from its context menu, then imported and the dialog closed.
+                    var list = Get<ClvListView>(import, "entityListView");
+                    ClvItem item = Flatten(list.Items).Single(i => i.Text.Contains("Machines"));
+                    item.Selected = true;
+                    Get<ToolStripMenuItem>(import, "menuCheckItemAndChildren").PerformClick();
+                    Get<Button>(import, "buttonImport").PerformClick();
+                    Get<Button>(import, "buttonImport").PerformClick();
+                });
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+
+            Assert.Equal(ResourceStrings.OpenFileDialog_ImportEntities_Title, title);
+            List<Hazard> hazards = file.BowTieGroupContainer.BowTieGroups.SelectMany(group => group.Hazards).ToList();
+            Assert.Equal(new[] { "Gas under pressure", "Rotating machinery" }, hazards.Select(hazard => hazard.Name).OrderBy(name => name));
+        }
+
+        [Fact]
+        public void OpeningAMissingRecentFileGivesOneMessageNamingItAndTheLoadFails()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".bow");
+            CommandManager.Inst.Clean = true;
+            Call("AddToRecentFiles", path);
+            ToolStripItem recent = Field<ToolStripMenuItem>("fileMenu").DropDownItems.Cast<ToolStripItem>().Single(item => path.Equals(item.Tag));
+            var shown = new List<string>();
+            Answering(() => recent.PerformClick(), dialog =>
+            {
+                FieldInfo text = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                shown.Add(dialog.GetType().Name + ": " + (text == null ? dialog.Text : text.GetValue(dialog)));
+                dialog.Close();
+            });
+
+            Assert.Equal(new[] { "MessageBoxForm: " + string.Format(ReportListViewIds.FormMain_TheFile0CouldNotBeLoadedBecause, path) }, shown);
+            Assert.Equal(ReportListViewIds.FormMain_LoadFailed, Field<ToolStripStatusLabel>("statusLabel1").Text);
+        }
+
+        [Fact]
+        public void BackAndForwardWithTheMouseButtonsNameTheNextEntityInTheirToolTips()
+        {
+            BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
+            Hazard[] shown = { new Hazard(file) { Name = "Gas under pressure" }, new Hazard(file) { Name = "Working at height" }, new Hazard(file) { Name = "Rotating machinery" } };
+            MainForm2 window = Window();
+            foreach (Hazard hazard in shown) AppCore.Instance.ShowEntity(hazard);
+            try
+            {
+                // The mouse's back button (1) twice, then its forward button (2): each updates the buttons' tool tips.
+                const int xButtonUp = 0x20C;
+                window.HandleXButtonMessage(xButtonUp, (IntPtr)(1 << 16), IntPtr.Zero);
+                window.HandleXButtonMessage(xButtonUp, (IntPtr)(1 << 16), IntPtr.Zero);
+                Assert.Equal(string.Format(ReportListViewIds.FormMain_buttonTreeSelectionF_ForwardTo0Alt2, shown[1]), Field<ToolStripSplitButton>("forwardButton").ToolTipText);
+                window.HandleXButtonMessage(xButtonUp, (IntPtr)(2 << 16), IntPtr.Zero);
+                Assert.Equal(string.Format(ReportListViewIds.FormMain_buttonSelectionB_BackTo0Alt1, shown[0]), Field<ToolStripSplitButton>("backButton").ToolTipText);
+            }
+            finally
+            {
+                // The navigation lists last as long as the program; the other tests start with them as the program does.
+                foreach (string list in new[] { "back", "forward" }) Get<List<Entity>>(AppCore.Instance, list).Clear();
+                typeof(AppCore).GetField("current", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppCore.Instance, null);
+            }
+        }
+
+        private static IEnumerable<ClvItem> Flatten(ClvItemCollection items)
+        {
+            foreach (ClvItem item in items)
+            {
+                yield return item;
+                foreach (ClvItem child in Flatten(item.Items)) yield return child;
+            }
+        }
+    }
+}
