@@ -311,11 +311,14 @@ namespace ActionEnumeration
         private void OnShowEntityList(object sender, EventArgs e)
         {
             Analytics.Instance.TrackEvent("UI", "FormMain.menuItemShowEntityList_Click");
-            List<Entity> entities = GetSelectedEntities();
-            // The popup editor opens only for more than one entity. An empty or single selection
-            // does nothing.
+            EntitySelectionContext context;
+            SelectionKind currentApp;
+            GetSelectionState(out currentApp, out context);
+            List<Entity> entities = GetEditAllList(currentApp, context);
+            // The members of the selected entity's group, which the item's label counts, are edited
+            // together, as a multiple selection is; a group of one opens nothing.
             if (entities.Count > 1)
-                EditInPopupEditor(entities);
+                EntityEditorForm.ShowEditor(this, entities, null);
         }
 
         private void OnShowEntityDiagram(object sender, EventArgs e)

@@ -633,6 +633,7 @@ namespace ActionEnumeration
             spreadsheetMenuItem.Click += (sender, e) => spreadSheetPanel.ShowPanel(true);
             qualityChecksMenuItem.Click += (sender, e) => qualityChecksPanel.ShowPanel(true);
             qualityChecksButton.Click += (sender, e) => qualityChecksPanel.ShowPanel(true);
+            JoinNavigationCommands();
         }
 
         /// <summary>

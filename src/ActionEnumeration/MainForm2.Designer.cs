@@ -592,6 +592,7 @@ namespace ActionEnumeration
             this.m_CmdDeleteHazard.Text = "Delete hazard";
             this.m_CmdDeleteDiagramItem.Name = "m_CmdDeleteDiagramItem";
             this.m_CmdDeleteDiagramItem.Text = "Delete diagram";
+            this.m_CmdDeleteDiagramItem.Enabled = false;
             this.editMenu.DropDownItems.AddRange(new ToolStripItem[] { this.Undo, this.Redo, this.editSeparator, this.newItem, this.deleteItem, this.changeOrderItem, this.editInPopUpItem, this.editInPlaceItem, this.editAllInGroupItem, this.goToRelatedItem, this.lockItem, this.unlockItem, this.moveUpItem, this.moveDownItem, this.duplicateItem, this.renameItem, this.propertiesItem, this.m_CmdAddHazard, this.m_CmdDeleteHazard, this.m_CmdDeleteDiagramItem });
             this.viewMenu.Name = "viewMenu";
             this.viewMenu.Text = "View";

@@ -114,10 +114,14 @@ namespace ActionEnumeration
                 OpenFile(files[0]);
         }
 
-        /// <summary>The edit menu and the entity context menu follow the selection when they open.</summary>
+        /// <summary>
+        /// The edit menu and the entity context menu follow the selection, and delete hazard the shown
+        /// hazard's lock, when they open.
+        /// </summary>
         private void OnMenuOpening(object sender, EventArgs e)
         {
             UpdateMenuState();
+            m_CmdDeleteHazard.Enabled = BowTieDiagramView.Instance.CanEdit && !BowTieDiagramView.Instance.CurrentHazard.IsReadOnly;
             RefreshEditMenuSeparators();
         }
 

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.Incidents;
 using Tordaza.Windows.Forms;
 using Xunit;
 using static ActionEnumeration.Tests.StartTests;
@@ -204,6 +205,99 @@ namespace ActionEnumeration.Tests
                 foreach (string list in new[] { "back", "forward" }) Get<List<Entity>>(AppCore.Instance, list).Clear();
                 typeof(AppCore).GetField("current", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppCore.Instance, null);
             }
+        }
+
+        [Fact]
+        public void DeleteDiagramDeletesTheIncidentDiagramShownAndIsOffWithoutOne()
+        {
+            BowTieCaseFile file = OpenFileWithAHazard().OwningBowTieCaseFile;
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Bscat;
+            Incident incident = new Incident(file) { Description = "Leak at flange" };
+            file.Incidents.Incidents.Add(incident);
+            IncidentDiagram diagram = new IncidentDiagram(file) { Name = "Analysis", MethodologyType = IncidentDiagram.MethodologyTypes.Bscat };
+            incident.IncidentDiagrams.Add(diagram);
+            var deleteDiagram = Field<ToolStripMenuItem>("m_CmdDeleteDiagramItem");
+            // No diagram has been shown yet.
+            Assert.False(deleteDiagram.Enabled);
+            try
+            {
+                // The view shows the diagram and tells the window, as its DiagramChanged event does.
+                IncidentDiagramEvents.Instance.Diagram = diagram;
+                Handle("UpdateBscatMenuState", IncidentDiagramEvents.Instance, new IncidentDiagramEvents.IncidentDiagramEventArgs(diagram));
+                deleteDiagram.PerformClick();
+
+                Assert.Empty(incident.IncidentDiagrams);
+                IncidentDiagramEvents.Instance.Diagram = null;
+                Handle("UpdateBscatMenuState", IncidentDiagramEvents.Instance, new IncidentDiagramEvents.IncidentDiagramEventArgs(null));
+                Assert.False(deleteDiagram.Enabled);
+            }
+            finally
+            {
+                IncidentDiagramEvents.Instance.Diagram = null;
+            }
+        }
+
+        [Fact]
+        public void DeleteHazardDeletesTheShownHazardOnceItIsUnlockedAgain()
+        {
+            Hazard hazard = OpenFileWithAHazard();
+            hazard.OwningBowTieCaseFile.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            BowTieGroup group = (BowTieGroup)hazard.Parent;
+            var deleteHazard = Field<ToolStripMenuItem>("m_CmdDeleteHazard");
+            BowTieDiagramView.Instance.CurrentHazard = hazard;
+            ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(hazard), "lockItem");
+            // The window is not shown here, so the view's editing is resumed as the window resumes it for a shown diagram.
+            BowTieDiagramView.Instance.ResumeEditing();
+            Handle("OnMenuOpening", Field<ToolStripMenuItem>("editMenu"), EventArgs.Empty);
+            Assert.False(deleteHazard.Enabled);
+
+            ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(hazard), "unlockItem");
+            BowTieDiagramView.Instance.ResumeEditing();
+            Handle("OnMenuOpening", Field<ToolStripMenuItem>("editMenu"), EventArgs.Empty);
+            deleteHazard.PerformClick();
+
+            Assert.Empty(group.Hazards);
+        }
+
+        [Fact]
+        public void DuplicateCopiesTheSelectedThreatIntoItsHazardAndRenameEditsItsCaptionInTheDiagram()
+        {
+            Hazard hazard = OpenFileWithAHazard();
+            hazard.OwningBowTieCaseFile.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            Threat threat = new Threat(hazard.OwningBowTieCaseFile) { Name = "Corrosion" };
+            hazard.Threats.Add(threat);
+            // The tree is built anew to show the threat (see DeleteMenuItemRemovesTheEntitySelectedInTheCaseFileTree).
+            CaseFileTreePanel.Instance.CaseFile = null;
+            CaseFileTreePanel.Instance.CaseFile = hazard.OwningBowTieCaseFile;
+            ClickWithSelection(CaseFileTreePanel.Instance, () => CaseFileTreePanel.Instance.SelectEntity(threat), "duplicateItem");
+            Assert.Equal(new[] { "Corrosion", "Corrosion" }, hazard.Threats.Select(t => t.Name));
+            Assert.NotSame(threat, hazard.Threats[1]);
+
+            BowTieDiagramView.Instance.CurrentHazard = hazard;
+            ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(threat), "renameItem");
+            TextBox editor = BowTieDiagramView.Instance.View.Controls.OfType<TextBox>().Single();
+            Assert.Equal("Corrosion", editor.Text);
+            editor.Text = "Pitting corrosion";
+            // Enter ends the edit.
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { new KeyEventArgs(Keys.Enter) });
+            Assert.Equal("Pitting corrosion", threat.Name);
+        }
+
+        [Fact]
+        public void ReportBugAsksForTheDetailsAndDownloadUpdateSaysItFailed()
+        {
+            string asked = null;
+            Answering(() => Field<ToolStripMenuItem>("reportBugItem").PerformClick(), dialog =>
+            {
+                asked = dialog.GetType().Name;
+                dialog.Close();
+            });
+            Assert.Equal(nameof(ReportDetailsDialog), asked);
+
+            Field<ToolStripMenuItem>("downloadUpdateItem").PerformClick();
+            var status = Field<ToolStripStatusLabel>("updateStatusLabel");
+            Assert.Equal(ReportListViewIds.UpgradeFailed, status.Text);
+            Assert.Equal(ReportListViewIds.FormMain_UpdateDownloadFailed, ((UpdateEvents.UpdateErrorEventArgs)status.Tag).Error.Message);
         }
 
         private static IEnumerable<ClvItem> Flatten(ClvItemCollection items)
