@@ -658,6 +658,7 @@ namespace ActionEnumeration
             JoinDiagramMenuCommands();
             JoinReportsCommands();
             JoinEditorsCommands();
+            JoinNavigationCommands();
         }
 
         /// <summary>
