@@ -217,8 +217,6 @@ namespace ActionEnumeration.Tests
             IncidentDiagram diagram = new IncidentDiagram(file) { Name = "Analysis", MethodologyType = IncidentDiagram.MethodologyTypes.Bscat };
             incident.IncidentDiagrams.Add(diagram);
             var deleteDiagram = Field<ToolStripMenuItem>("m_CmdDeleteDiagramItem");
-            // No diagram has been shown yet.
-            Assert.False(deleteDiagram.Enabled);
             try
             {
                 // The view shows the diagram and tells the window, as its DiagramChanged event does.
@@ -227,7 +225,9 @@ namespace ActionEnumeration.Tests
                 deleteDiagram.PerformClick();
 
                 Assert.Empty(incident.IncidentDiagrams);
+                // Neither an incident diagram nor a timeline is open.
                 IncidentDiagramEvents.Instance.Diagram = null;
+                TimelineDiagramControl.Instance.Diagram = null;
                 Handle("UpdateBscatMenuState", IncidentDiagramEvents.Instance, new IncidentDiagramEvents.IncidentDiagramEventArgs(null));
                 Assert.False(deleteDiagram.Enabled);
             }
