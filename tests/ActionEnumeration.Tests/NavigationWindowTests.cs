@@ -284,6 +284,28 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void EditAllInGroupOpensTheEditorOnEveryBarrierOfTheSelectedOnesGroup()
+        {
+            Hazard hazard = OpenFileWithAHazard();
+            BowTieCaseFile file = hazard.OwningBowTieCaseFile;
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            Threat threat = new Threat(file) { Name = "Corrosion" };
+            hazard.Threats.Add(threat);
+            // A group: the barriers registered under one key (their text, trimmed and lower-cased).
+            BowTieControl[] barriers = { new BowTieControl(file) { Name = "Inspection" }, new BowTieControl(file) { Name = "Coating" }, new BowTieControl(file) { Name = "inspection " } };
+            foreach (BowTieControl barrier in barriers) threat.BowTieControls.Add(barrier);
+            CaseFileTreePanel.Instance.CaseFile = null;
+            CaseFileTreePanel.Instance.CaseFile = file;
+            List<Entity> edited = null;
+            Answering(() => ClickWithSelection(CaseFileTreePanel.Instance, () => CaseFileTreePanel.Instance.SelectEntity(barriers[0]), "editAllInGroupItem"), dialog =>
+            {
+                edited = Get<List<Entity>>(dialog, "entities");
+                dialog.Close();
+            });
+            Assert.Equal(new Entity[] { barriers[0], barriers[2] }, edited);
+        }
+
+        [Fact]
         public void ReportBugAsksForTheDetailsAndDownloadUpdateSaysItFailed()
         {
             string asked = null;
