@@ -815,7 +815,7 @@ namespace Tordaza.BowTieXP.Data {
 
           if (cr.fileVersion >= FileVersion.WorksheetBinding1) Verification = cr.ReadStringElement("Verification");
           if (cr.fileVersion >= FileVersion.PositionsAdded) Family = cr.ReadStringElement("Family");
-          if (cr.fileVersion >= FileVersion.Current2) DetailedType = cr.ReadStringElement("DetailedType");
+          if (cr.fileVersion >= FileVersion.ReportFieldsAdded) DetailedType = cr.ReadStringElement("DetailedType");
 
           // Justification exists only in these two file versions. It is read and discarded to
           // advance the reader.

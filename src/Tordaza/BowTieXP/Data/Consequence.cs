@@ -657,8 +657,11 @@ namespace Tordaza.BowTieXP.Data
             this.LP_FutConsequenceConditionalModifier = v.ReadDoubleElement("LP_FutConsequenceConditionalModifier");
             this.LP_ConsequenceAcceptanceCriteria = v.ReadDoubleElement("LP_ConsequenceAcceptanceCriteria");
             this.LP_ConsequenceComments = v.ReadStringElement("LP_ConsequenceComments");
-            this.LP_ConsequenceCategoryBefore = v.ReadDoubleElement("LP_ConsequenceCategoryBefore");
-            this.LP_ConsequenceCategoryAfter = v.ReadDoubleElement("LP_ConsequenceCategoryAfter");
+            if (v.fileVersion >= FileVersion.ReportFieldsAdded)
+            {
+                this.LP_ConsequenceCategoryBefore = v.ReadDoubleElement("LP_ConsequenceCategoryBefore");
+                this.LP_ConsequenceCategoryAfter = v.ReadDoubleElement("LP_ConsequenceCategoryAfter");
+            }
 
             v.EndElement();
 

@@ -216,7 +216,7 @@ namespace Tordaza.BowTieXP.Data
       Name = reader.ReadStringElement("Name");
       Description = reader.ReadStringElement("Description");
       Location = reader.ReadStringElement("Location");
-      if (reader.fileVersion >= FileVersion.Current2) WikiCode = reader.ReadStringElement("WikiCode");
+      if (reader.fileVersion >= FileVersion.ReportFieldsAdded) WikiCode = reader.ReadStringElement("WikiCode");
       LegacyUniqueId = reader.ReadIntElement("LegacyUniqueId");
       // The nested list was called ReferenceDocuments before DocumentLinksRenamed.
       if (reader.fileVersion < FileVersion.DocumentLinksRenamed)

@@ -193,6 +193,7 @@ namespace Tordaza.BowTieXP.Data
         public static readonly Version v10_0_5 = new Version(1, 0, 0, 182);
         public static readonly Version v12_2_0 = new Version(1, 0, 0, 183);
         public static readonly Version v13_2_0 = new Version(1, 0, 0, 184);
-        public static readonly Version Current2 = new Version(2, 0, 0, 0);
+        public static readonly Version ReportFieldsAdded = new Version(2, 0, 0, 1);
+        public static readonly Version Current2 = new Version(2, 0, 0, 1);
     }
 }
