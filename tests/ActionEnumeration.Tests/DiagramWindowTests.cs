@@ -59,31 +59,9 @@ namespace ActionEnumeration.Tests
             return (T)typeof(BowTieDiagramView).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(BowTieDiagramView.Instance);
         }
 
-        /// <summary>Runs the job while a timer answers the modal form it opens.</summary>
-        private static void WithModalAnswered(Func<Form, bool> answer, System.Action job)
+        private static void Accept(Form form, string typeName)
         {
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (sender, e) =>
-            {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                    if (answer(form)) timer.Stop();
-            };
-            timer.Start();
-            try
-            {
-                job();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
-        }
-
-        private static bool Accept(Form form, string typeName)
-        {
-            if (form.GetType().Name != typeName) return false;
-            ((Button)form.AcceptButton).PerformClick();
-            return true;
+            if (form.GetType().Name == typeName) ((Button)form.AcceptButton).PerformClick();
         }
 
         [Fact]
@@ -195,8 +173,7 @@ namespace ActionEnumeration.Tests
             threat.BowTieControls.Add(new BowTieControl(threat.OwningBowTieCaseFile) { Name = "Wall thickness inspection" });
             BowTieGroup group = (BowTieGroup)hazard.Parent;
 
-            WithModalAnswered(form => Accept(form, "CopyOptionsDialog"),
-                () => ClickInTheBowTie(hazard, "addHazardInAllBowTieControlsToolStripMenuItem"));
+            StartTests.Answering(() => ClickInTheBowTie(hazard, "addHazardInAllBowTieControlsToolStripMenuItem"), form => Accept(form, "CopyOptionsDialog"));
 
             Hazard local = group.Hazards[1];
             Assert.Same(hazard, local.GlobalHazard);
@@ -216,13 +193,12 @@ namespace ActionEnumeration.Tests
         }
 
         /// <summary>The save dialog is answered with the path, typed into its name box, and saved.</summary>
-        private static bool SaveAs(Form form, string path)
+        private static void SaveAs(Form form, string path)
         {
-            if (form.GetType().Name != "DialogForm") return false;
+            if (form.GetType().Name != "DialogForm") return;
             Control[] controls = Descendants(form).ToArray();
             controls.OfType<ComboBox>().First(box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
             ((Button)form.AcceptButton).PerformClick();
-            return true;
         }
 
         private static IEnumerable<Control> Descendants(Control control)
@@ -244,8 +220,8 @@ namespace ActionEnumeration.Tests
             // The dialog opens on the desktop folder, which Mono's dialog refuses when it is missing.
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
 
-            WithModalAnswered(form => SaveAs(form, png), () => BowTieDiagramView.Instance.ExportDiagram("Gas under pressure"));
-            WithModalAnswered(form => SaveAs(form, svg), () => BowTieDiagramView.Instance.ExportDiagram("Gas under pressure"));
+            StartTests.Answering(() => BowTieDiagramView.Instance.ExportDiagram("Gas under pressure"), form => SaveAs(form, png));
+            StartTests.Answering(() => BowTieDiagramView.Instance.ExportDiagram("Gas under pressure"), form => SaveAs(form, svg));
 
             // The bow tie lies wide: threat, control, top event (the hazard above it).
             using (Image image = Image.FromFile(png))

@@ -28,21 +28,6 @@ namespace ActionEnumeration.Tests
             return barrier;
         }
 
-        /// <summary>The dialog the next command opens is handed to act as soon as it shows (and closed, should act leave it open).</summary>
-        private static void WhenShown(Action<Form> act)
-        {
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (sender, e) =>
-            {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Modal);
-                if (dialog == null) return;
-                timer.Dispose();
-                act(dialog);
-                if (dialog.Visible) dialog.Close();
-            };
-            timer.Start();
-        }
-
         private static T Find<T>(Control parent) where T : Control
         {
             return parent.Controls.OfType<T>().FirstOrDefault() ?? parent.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(found => found != null);
@@ -54,13 +39,12 @@ namespace ActionEnumeration.Tests
             BowTieControl barrier = OpenFileWithABarrier();
             string shown = null;
             List<Entity> edited = null;
-            WhenShown(dialog =>
+            StartTests.Answering(() => StartTests.ClickWithSelection(CaseFileTreePanel.Instance, () => CaseFileTreePanel.Instance.SelectEntity(barrier), "propertiesItem"), dialog =>
             {
                 shown = dialog.Text;
                 edited = Find<SummaryEntityEditor>(dialog).EntityEditorHelper.CurrentSelectedEntities;
+                dialog.Close();
             });
-
-            StartTests.ClickWithSelection(CaseFileTreePanel.Instance, () => CaseFileTreePanel.Instance.SelectEntity(barrier), "propertiesItem");
 
             // A barrier has no editor of its own: it gets the generic one, on the barrier.
             Assert.EndsWith("Inspection", shown);
@@ -98,14 +82,12 @@ namespace ActionEnumeration.Tests
             Threat corrosion = (Threat)barrier.Parent;
             Threat overpressure = new Threat(corrosion.OwningBowTieCaseFile) { Name = "Overpressure" };
             corrosion.Parent.Children.Add(overpressure);
-            WhenShown(dialog =>
+            StartTests.Answering(StartTests.Field<ToolStripMenuItem>("menuItemGlobalOptions_Threats").PerformClick, dialog =>
             {
                 CheckedListBox threats = Find<CheckedListBox>(dialog);
                 threats.SetItemChecked(threats.Items.IndexOf(overpressure), true);
                 dialog.AcceptButton.PerformClick();
             });
-
-            StartTests.Field<ToolStripMenuItem>("menuItemGlobalOptions_Threats").PerformClick();
 
             Assert.Equal(new[] { false, true }, new[] { corrosion.AcceptanceCriteriaMet, overpressure.AcceptanceCriteriaMet });
             Assert.True(CommandManager.Inst.Undo());

@@ -16,46 +16,6 @@ namespace ActionEnumeration.Tests
     [Collection("Windows")]
     public class NavigationWindowTests
     {
-        /// <summary>
-        /// Runs the action while each modal dialog that shows is answered by the given function, as a user answers it:
-        /// the topmost first, after the timer's tick (so that a dialog the answer opens is answered too), and again while
-        /// it stays open. A dialog whose answer fails is closed.
-        /// </summary>
-        private static void Answering(System.Action action, Action<Form> answer)
-        {
-            var answering = new HashSet<Form>();
-            Exception failed = null;
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (sender, e) =>
-            {
-                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Modal);
-                if (dialog == null || !answering.Add(dialog)) return;
-                dialog.BeginInvoke((MethodInvoker)(() =>
-                {
-                    try
-                    {
-                        answer(dialog);
-                    }
-                    catch (Exception ex)
-                    {
-                        failed = ex;
-                        dialog.Close();
-                    }
-                    answering.Remove(dialog);
-                }));
-            };
-            timer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
-            if (failed != null) throw failed;
-        }
-
         /// <summary>A file dialog gets the path typed into its file name box, then its Open or Save button.</summary>
         private static void Choose(Form fileDialog, string path)
         {

@@ -37,16 +37,12 @@ namespace ActionEnumeration.Tests
             BowTieReportSectionBase.LoggingEnabled = true;
             BowTieReportSectionBase.StatusMessage += onStatus;
             // A message box the run shows (a report's error) is closed, so a failing run ends without its file.
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (sender, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().Where(form => form.GetType().Name.Contains("MessageBox")).ToList()) box.Close(); };
-            timer.Start();
             try
             {
-                run();
+                StartTests.Answering(run, form => { if (form.GetType().Name.Contains("MessageBox")) form.Close(); });
             }
             finally
             {
-                timer.Dispose();
                 BowTieReportSectionBase.StatusMessage -= onStatus;
             }
             Assert.True(File.Exists(written));

@@ -19,33 +19,6 @@ namespace ActionEnumeration.Tests
     [Collection("Windows")]
     public class SettingsWindowTests
     {
-        /// <summary>
-        /// Clicks the window's item; each form that shows (a dialog is modal) is handed to the handler, which
-        /// closes it. The names of the forms shown are returned.
-        /// </summary>
-        private static List<string> ClickAndHandle(string menuItem, Action<Form> handle)
-        {
-            var shown = new List<string>();
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (sender, e) =>
-            {
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != StartTests.Window() && f.Visible && !shown.Contains(f.GetType().Name));
-                if (form == null) return;
-                shown.Add(form.GetType().Name);
-                handle(form);
-            };
-            timer.Start();
-            try
-            {
-                StartTests.Field<ToolStripItem>(menuItem).PerformClick();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
-            return shown;
-        }
-
         private static T FormField<T>(Form form, string name)
         {
             return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
@@ -59,8 +32,10 @@ namespace ActionEnumeration.Tests
             string caption = null;
             try
             {
-                List<string> shown = ClickAndHandle("serverConnectItem", form =>
+                var shown = new List<string>();
+                StartTests.Answering(StartTests.Field<ToolStripItem>("serverConnectItem").PerformClick, form =>
                 {
+                    shown.Add(form.GetType().Name);
                     if (form is ServerConnectForm)
                     {
                         FormField<ComboBox>(form, "m_serverUrlCombo").Text = "https://server.example";
@@ -107,7 +82,8 @@ namespace ActionEnumeration.Tests
         {
             StartTests.OpenFileWithAHazard();
 
-            List<string> shown = ClickAndHandle("excelImportItem", form => form.Close());
+            var shown = new List<string>();
+            StartTests.Answering(StartTests.Field<ToolStripItem>("excelImportItem").PerformClick, form => { shown.Add(form.GetType().Name); form.Close(); });
 
             Assert.Equal(new[] { "ExternalDataImportForm" }, shown);
         }

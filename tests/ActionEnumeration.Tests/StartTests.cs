@@ -83,6 +83,46 @@ namespace ActionEnumeration.Tests
             typeof(MainForm2).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), arguments);
         }
 
+        /// <summary>
+        /// Runs the action while each modal dialog that shows is answered by the given function, as a user answers it:
+        /// the topmost first, after the timer's tick (so that a dialog the answer opens is answered too), and again while
+        /// it stays open. A dialog whose answer fails is closed.
+        /// </summary>
+        internal static void Answering(System.Action action, Action<Form> answer)
+        {
+            var answering = new HashSet<Form>();
+            Exception failed = null;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Modal);
+                if (dialog == null || !answering.Add(dialog)) return;
+                dialog.BeginInvoke((MethodInvoker)(() =>
+                {
+                    try
+                    {
+                        answer(dialog);
+                    }
+                    catch (Exception ex)
+                    {
+                        failed = ex;
+                        dialog.Close();
+                    }
+                    answering.Remove(dialog);
+                }));
+            };
+            timer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+            if (failed != null) throw failed;
+        }
+
         [Fact]
         public void NewFileWithAHazardSavedAndOpenedAgainGivesTheSameFile()
         {
@@ -249,22 +289,12 @@ namespace ActionEnumeration.Tests
             BowTieCaseFile current = Config.Inst.CurrentFile;
             // The program's message box is read and closed as soon as it shows (the file's text is not read: Mono draws it).
             string shown = null;
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (sender, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name.Contains("MessageBox"));
-                if (box == null) return;
-                shown = box.Text;
-                box.Close();
-            };
-            timer.Start();
             try
             {
-                Handle("OnRecentFileClick", new ToolStripMenuItem { Tag = path }, EventArgs.Empty);
+                Answering(() => Handle("OnRecentFileClick", new ToolStripMenuItem { Tag = path }, EventArgs.Empty), box => { shown = box.Text; box.Close(); });
             }
             finally
             {
-                timer.Dispose();
                 File.Delete(path);
             }
 
