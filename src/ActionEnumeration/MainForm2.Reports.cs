@@ -37,7 +37,7 @@ namespace ActionEnumeration
                 { registerExportItem, typeof(HazardRegisterReport) },
             };
             foreach (ToolStripItem item in reports.Keys) item.Click += (sender, e) => IncidentForm.Instance.SetReportType(reports[(ToolStripItem)sender]);
-            reportSettingsItem.Click += (sender, e) => { using (var dialog = new GlobalSettingsDialog()) dialog.ShowDialog(this); };
+            reportSettingsItem.Click += OnReportSettingsClick;
             // The incidents' actions, reported as the incident panel's actions report reports one incident's.
             toolStripMenuItem_IncidentSAndActionsReport.Click += (sender, e) => HandleReportActions(sender, new DiagramSelectionPanel.ActionsReportEventArgs { ActionsForReport = Config.Inst.CurrentFile.Incidents.Incidents.SelectMany(incident => incident.Actions).ToList() });
         }

@@ -30,8 +30,7 @@ namespace ActionEnumeration.Tests
         public void Dispose()
         {
             TertiaryAnimationManager.Instance.Enabled = animated;
-            foreach (string list in new[] { "back", "forward" }) ((System.Collections.IList)typeof(AppCore).GetField(list, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppCore.Instance)).Clear();
-            typeof(AppCore).GetField("current", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppCore.Instance, null);
+            StartTests.ClearHistory();
         }
 
         /// <summary>The open file's hazard shown in the bow tie, with a threat behind a control.</summary>

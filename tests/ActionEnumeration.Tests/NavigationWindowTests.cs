@@ -161,9 +161,7 @@ namespace ActionEnumeration.Tests
             }
             finally
             {
-                // The navigation lists last as long as the program; the other tests start with them as the program does.
-                foreach (string list in new[] { "back", "forward" }) Get<List<Entity>>(AppCore.Instance, list).Clear();
-                typeof(AppCore).GetField("current", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppCore.Instance, null);
+                ClearHistory();
             }
         }
 

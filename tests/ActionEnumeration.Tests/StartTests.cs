@@ -83,6 +83,13 @@ namespace ActionEnumeration.Tests
             typeof(MainForm2).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), arguments);
         }
 
+        /// <summary>The window's history of shown entities lasts as long as the program; a test that fills it empties it, as the program starts.</summary>
+        internal static void ClearHistory()
+        {
+            foreach (string list in new[] { "back", "forward" }) ((System.Collections.IList)typeof(AppCore).GetField(list, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppCore.Instance)).Clear();
+            typeof(AppCore).GetField("current", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppCore.Instance, null);
+        }
+
         /// <summary>
         /// Runs the action while each modal dialog that shows is answered by the given function, as a user answers it:
         /// the topmost first, after the timer's tick (so that a dialog the answer opens is answered too), and again while
