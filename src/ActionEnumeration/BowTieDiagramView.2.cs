@@ -30,6 +30,7 @@ namespace ActionEnumeration
             entity.Deleted += new EntityDeletedEventHandler(OnEntityDeleted2);
             entity.CollectionReordered += new CollectionReorderedEventHandler(OnCollectionReordered);
             entity.FontChanged += new EventHandler(OnFontChanged);
+            entity.CollapsedChanged += new EventHandler(OnCollapsedChanged);
 
             foreach (GraphableEntity child in entity.Children)
                 SubscribeEntity(child);
@@ -54,6 +55,7 @@ namespace ActionEnumeration
             removedHazard.Deleted -= new EntityDeletedEventHandler(OnEntityDeleted2);
             removedHazard.CollectionReordered -= new CollectionReorderedEventHandler(OnCollectionReordered);
             removedHazard.FontChanged -= new EventHandler(OnFontChanged);
+            removedHazard.CollapsedChanged -= new EventHandler(OnCollapsedChanged);
 
             // The parent may not be a BowTieGroup, in which case null is passed.
             UnsubscribeBowTieGroup(removedHazard.Parent as BowTieGroup);
@@ -92,6 +94,7 @@ namespace ActionEnumeration
             entity.Deleted -= new EntityDeletedEventHandler(OnEntityDeleted2);
             entity.CollectionReordered -= new CollectionReorderedEventHandler(OnCollectionReordered);
             entity.FontChanged -= new EventHandler(OnFontChanged);
+            entity.CollapsedChanged -= new EventHandler(OnCollapsedChanged);
 
             foreach (GraphableEntity child in entity.Children)
                 UnsubscribeEntity(child);
@@ -251,6 +254,11 @@ namespace ActionEnumeration
         }
 
         void OnFontChanged(object sender, EventArgs e)
+        {
+            RefreshDiagram();
+        }
+
+        void OnCollapsedChanged(object sender, EventArgs e)
         {
             RefreshDiagram();
         }

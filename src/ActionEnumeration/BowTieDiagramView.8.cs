@@ -114,6 +114,7 @@ namespace ActionEnumeration
             addedHazard.Deleted += new EntityDeletedEventHandler(OnEntityDeleted2);
             addedHazard.CollectionReordered += new CollectionReorderedEventHandler(OnCollectionReordered);
             addedHazard.FontChanged += new EventHandler(OnFontChanged);
+            addedHazard.CollapsedChanged += new EventHandler(OnCollapsedChanged);
 
             SubscribeBowTieGroup(addedHazard.Parent as BowTieGroup);
 

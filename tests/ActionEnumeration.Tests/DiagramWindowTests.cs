@@ -234,5 +234,19 @@ namespace ActionEnumeration.Tests
             Assert.All(captions, caption => Assert.Contains(caption, drawing));
             Directory.Delete(folder, true);
         }
+
+        [Fact]
+        public void CollapseTakesAThreatsBarriersOutOfTheDrawnBowTieAndExpandBringsThemBack()
+        {
+            Threat threat = ShowHazardWithAThreat();
+            BowTieControl coating = threat.BowTieControls[0];
+            Assert.NotNull(Shown(coating));
+
+            ClickInTheBowTie(threat, "cmdFormDiagNormal_Collapse");
+            Assert.Null(Shown(coating));
+            ClickInTheBowTie(threat, "cmdFormDiagNormal_Expand");
+            Assert.NotNull(Shown(coating));
+        }
+
     }
 }
