@@ -248,5 +248,18 @@ namespace ActionEnumeration.Tests
             Assert.NotNull(Shown(coating));
         }
 
+        [Fact]
+        public void ClearHazardFontAndFontsReturnTheHazardsEntitiesToTheDefaultFontUndoably()
+        {
+            Threat threat = ShowHazardWithAThreat();
+            foreach (string item in new[] { "toolStripMenuItem_Consequences_ClearHazardFont", "toolStripMenuItem_Consequences_ClearHazardFonts" })
+            {
+                threat.Font = new BowTieFont("Arial", 12f, false, true);
+                ClickInTheBowTie(threat, item);
+                Assert.True(threat.IsDefaultFont);
+                StartTests.Handle("OnUndoClick", StartTests.Field<ToolStripMenuItem>("Undo"), EventArgs.Empty);
+                Assert.Equal(new BowTieFont("Arial", 12f, false, true), threat.Font);
+            }
+        }
     }
 }
