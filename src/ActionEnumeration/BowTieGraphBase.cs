@@ -106,11 +106,21 @@ namespace ActionEnumeration
             if (View != null) View.Selection.Clear();
         }
 
+        private DiagramItem movedItem;
+        private PointF movedFrom;
+
         /// <summary>
-        /// The bow tie is laid out from the model, so its nodes keep their places.
+        /// The dragged shape (the first item) follows the pointer; where it is dropped gives its
+        /// entity's place in its list when the drag ends (FinishMove).
         /// </summary>
         public void MoveEntities(List<DiagramItem> items, PointF offset)
         {
+            if (movedItem != items[0])
+            {
+                movedItem = items[0];
+                movedFrom = movedItem.Center;
+            }
+            movedItem.Position = new PointF(movedItem.Position.X + offset.X, movedItem.Position.Y + offset.Y);
         }
 
         /// <summary>

@@ -110,5 +110,48 @@ namespace ActionEnumeration.Tests
             Assert.Contains("Corrosion", xml);
             Assert.Contains("Deluge system", xml);
         }
+
+        /// <summary>A mouse event of the left button at a document point, given to the view as the mouse gives it.</summary>
+        private static void Mouse(GoView view, string handler, PointF docPoint)
+        {
+            Point p = view.ConvertDocToView(docPoint);
+            typeof(GoView).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(view, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, p.X, p.Y, 0) });
+        }
+
+        [Fact]
+        public void DraggingTheFirstBarrierPastTheSecondPutsItSecondInTheFileAndUndoPutsItBack()
+        {
+            StartTests.Window();
+            bool animated = TertiaryAnimationManager.Instance.Enabled;
+            TertiaryAnimationManager.Instance.Enabled = false;
+            BowTieCaseFile file = new BowTieCaseFile();
+            Hazard hazard = BuildHazard(file);
+            file.BowTieGroupContainer.BowTieGroups.Add((BowTieGroup)hazard.Parent);
+            StartTests.MakeCurrent(file);
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP;
+            var barriers = hazard.Threats[0].BowTieControls;
+            try
+            {
+                BowTieDiagramView.Instance.CurrentHazard = hazard;
+                // The window is not shown here, so its focus change suspended editing in the view.
+                BowTieDiagramView.Instance.ResumeEditing();
+                GoView view = BowTieDiagramView.Instance.View;
+                DiagramItem[] shapes = barriers.Select(barrier => view.Document.OfType<DiagramItem>().Single(item => item.Entity == barrier)).ToArray();
+                PointF drop = new PointF(shapes[1].Center.X + 20, shapes[1].Center.Y);
+
+                Mouse(view, "OnMouseDown", shapes[0].Center);
+                Mouse(view, "OnMouseMove", drop);
+                Mouse(view, "OnMouseUp", drop);
+
+                Assert.Equal(new[] { "Wall thickness inspection", "Coating" }, barriers.Select(barrier => barrier.Name));
+                Assert.True(Tordaza.BowTieXP.CommandManager.Inst.Undo());
+                Assert.Equal(new[] { "Coating", "Wall thickness inspection" }, barriers.Select(barrier => barrier.Name));
+            }
+            finally
+            {
+                TertiaryAnimationManager.Instance.Enabled = animated;
+            }
+        }
     }
 }
