@@ -369,7 +369,7 @@ namespace ActionEnumeration
             if (graphable == null)
                 return;
 
-            Entity newAction = EntityEditor2.Instance.AddNewEntity(graphable.Actions, null, Config.Inst.UseInPlaceEditing);
+            Entity newAction = EntityEditor2.Instance.AddNewEntity(graphable.Actions, null);
             // The new action is selected only when it was created and auto-scroll is on. Only the
             // Third and Fourteenth diagram kinds select it.
             if (newAction != null && Config.Inst.AutoScrollDiagramToShowNewItems)

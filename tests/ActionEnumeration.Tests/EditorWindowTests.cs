@@ -52,19 +52,25 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
-        public void AddEscalationFactorAndAddActionAddToTheBarrierAndTheThreatShown()
+        public void AddEscalationFactorAddsToTheBarrierAndAddActionOpensTheEditorOnANewAction()
         {
             BowTieControl barrier = OpenFileWithABarrier();
             Threat threat = (Threat)barrier.Parent;
             // The program's start makes the window the instance the Diagram menu's add action asks for its selection.
             typeof(MainForm2).GetProperty("Instance").SetValue(null, StartTests.Window());
             bool inPlace = Config.Inst.UseInPlaceEditing;
-            // With in-place editing the new items are added at once, to be named in the diagram.
+            // With in-place editing the new escalation factor is added at once, to be named in the diagram.
             Config.Inst.UseInPlaceEditing = true;
+            string shown = null;
             try
             {
                 StartTests.ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(barrier), "cmdFormDiagAddEscalationFactor");
-                StartTests.ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(threat), "toolStripMenuItem_Actions_NewAction");
+                // An action is no shape of the bow tie to name in place: Add action opens the editor on a new action (closed here).
+                StartTests.Answering(() => StartTests.ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(threat), "toolStripMenuItem_Actions_NewAction"), dialog =>
+                {
+                    shown = dialog.GetType().Name;
+                    dialog.Close();
+                });
             }
             finally
             {
@@ -72,7 +78,8 @@ namespace ActionEnumeration.Tests
             }
 
             Assert.Single(barrier.EscalationFactors);
-            Assert.Single(threat.Actions);
+            Assert.Equal("EntityEditorForm", shown);
+            Assert.Empty(threat.Actions);
         }
 
         [Fact]
