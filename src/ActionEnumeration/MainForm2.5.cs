@@ -136,31 +136,27 @@ namespace ActionEnumeration
                         // The copies are created in one transaction so they form a single command
                         // labelled with the singular or plural text.
                         CommandManager.Inst.BeginTransaction(currentFile.ToTerm(actionStandard));
-                        try
-                        {
-                            //  Create all new Hazards first
-                            foreach (var parentHazard in hazards)
-                            {
-                                var hazardParent = parentHazard.Parent as BowTieGroup;
-                                // Hazards under a read-only group are skipped. If every group is
-                                // read-only, nothing is created and firstNewHazard stays null.
-                                if (!hazardParent.IsReadOnly)
-                                {
-                                    var newHazard = Hazard.CreateAndAddLocalImplementationHazard(parentHazard, hazardParent, mitigationLogTypes, isIncludeControlsAndUserData, isIncludeActionsAndControlSeverityRestraints);
-                                    newHazard.BeginEdit();
-                                    // For example, parent code "H1" becomes "<LOCAL>: H1". If the
-                                    // parent code is empty, Trim drops the trailing space.
-                                    newHazard.Code = $"{ReportListViewIds.FormMainMenuHandlers_LOCAL}: {parentHazard.Code}".Trim();
-                                    newHazard.EndEdit();
 
-                                    if (firstNewHazard == null) firstNewHazard = newHazard;
-                                }
+                        //  Create all new Hazards first
+                        foreach (var parentHazard in hazards)
+                        {
+                            var hazardParent = parentHazard.Parent as BowTieGroup;
+                            // Hazards under a read-only group are skipped. If every group is
+                            // read-only, nothing is created and firstNewHazard stays null.
+                            if (!hazardParent.IsReadOnly)
+                            {
+                                var newHazard = Hazard.CreateAndAddLocalImplementationHazard(parentHazard, hazardParent, mitigationLogTypes, isIncludeControlsAndUserData, isIncludeActionsAndControlSeverityRestraints);
+                                newHazard.BeginEdit();
+                                // For example, parent code "H1" becomes "<LOCAL>: H1". If the
+                                // parent code is empty, Trim drops the trailing space.
+                                newHazard.Code = $"{ReportListViewIds.FormMainMenuHandlers_LOCAL}: {parentHazard.Code}".Trim();
+                                newHazard.EndEdit();
+
+                                if (firstNewHazard == null) firstNewHazard = newHazard;
                             }
                         }
-                        finally
-                        {
-                            CommandManager.Inst.EndTransaction();
-                        }
+
+                        CommandManager.Inst.EndTransaction();
 
                         // The new hazard is revealed only for a single selection. With several
                         // copies, the current view is left as it is.

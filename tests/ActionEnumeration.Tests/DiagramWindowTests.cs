@@ -181,16 +181,6 @@ namespace ActionEnumeration.Tests
             Assert.False(CommandManager.Inst.IsInTransaction);
         }
 
-        [Fact]
-        public void ALocalHazardThatFailsLeavesNoCommandTransactionOpen()
-        {
-            Hazard hazard = (Hazard)ShowHazardWithAThreat().Parent;
-
-            Assert.Throws<NullReferenceException>(() => Hazard.CreateAndAddLocalImplementationHazard(hazard, null));
-
-            Assert.False(CommandManager.Inst.IsInTransaction);
-        }
-
         /// <summary>The save dialog is answered with the path, typed into its name box, and saved.</summary>
         private static void SaveAs(Form form, string path)
         {

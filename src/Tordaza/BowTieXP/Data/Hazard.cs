@@ -2413,95 +2413,91 @@ namespace Tordaza.BowTieXP.Data
 		{
 			// Everything up to EndTransaction falls under one command manager transaction.
 			CommandManager.Inst.BeginTransaction(globalHaz.OwningBowTieCaseFile.ToTerm(LocalizedStrings.Hazard_CreateLocalHazardS));
-			try
+
+			// Create the hazard
+			Hazard localHaz = (Hazard)globalHaz.CreateNewItemOfSameType(rootDest);
+
+			// Add the hazard to the group
+			rootDest.BeginEdit();
+			// The new hazard joins the group before GlobalHazard and the control links are set on
+			// it.
+			rootDest.Hazards.Add(localHaz);
+			rootDest.EndEdit();
+
+			// Only if our parent is a "global" hazard
+			if (globalHaz.GlobalHazard.IsNullValue)
 			{
-				// Create the hazard
-				Hazard localHaz = (Hazard)globalHaz.CreateNewItemOfSameType(rootDest);
+				// Acquire the "global" controls
+				BowTieControl[] globalHazGobalBtcArr = globalHaz.GetAllContainedOfType<BowTieControl>().ToArray();
 
-				// Add the hazard to the group
-				rootDest.BeginEdit();
-				// The new hazard joins the group before GlobalHazard and the control links are set on
-				// it.
-				rootDest.Hazards.Add(localHaz);
-				rootDest.EndEdit();
+				// Acquire the newly created local controls
+				BowTieControl[] localHazLocalBtcArr = localHaz.GetAllContainedOfType<BowTieControl>().ToArray();
 
-				// Only if our parent is a "global" hazard
-				if (globalHaz.GlobalHazard.IsNullValue)
+				// Prior to copying the entire hazard, we need to wire up this hazard to the parent
+				localHaz.BeginEdit();
+				// GlobalHazard is set and committed before any control link. Its EndEdit runs
+				// ClearGlobalBowTieControlLinks, and while GlobalHazard was still the null value
+				// that pass would drop links to globalHaz's controls.
+				localHaz.GlobalHazard = globalHaz;
+				localHaz.EndEdit();
+
+				// Link each local control to its global counterpart
+				for (Int32 i = 0; i < globalHazGobalBtcArr.Length; i++)
 				{
-					// Acquire the "global" controls
-					BowTieControl[] globalHazGobalBtcArr = globalHaz.GetAllContainedOfType<BowTieControl>().ToArray();
+					// Controls are paired by position. The new hazard must hold the same
+					// BowTieControls, in the same GetAllContainedOfType order, as globalHaz. If it
+					// held fewer, indexing localHazLocalBtcArr would throw.
+					BowTieControl globalHazGlobalBtc = globalHazGobalBtcArr[i];
+					BowTieControl localHazLocalBtc = localHazLocalBtcArr[i];
 
-					// Acquire the newly created local controls
-					BowTieControl[] localHazLocalBtcArr = localHaz.GetAllContainedOfType<BowTieControl>().ToArray();
+					localHazLocalBtc.BeginEdit();
+					localHazLocalBtc.GlobalBowTieControl = globalHazGlobalBtc;
 
-					// Prior to copying the entire hazard, we need to wire up this hazard to the parent
-					localHaz.BeginEdit();
-					// GlobalHazard is set and committed before any control link. Its EndEdit runs
-					// ClearGlobalBowTieControlLinks, and while GlobalHazard was still the null value
-					// that pass would drop links to globalHaz's controls.
-					localHaz.GlobalHazard = globalHaz;
-					localHaz.EndEdit();
-
-					// Link each local control to its global counterpart
-					for (Int32 i = 0; i < globalHazGobalBtcArr.Length; i++)
+					if (!userData)
 					{
-						// Controls are paired by position. The new hazard must hold the same
-						// BowTieControls, in the same GetAllContainedOfType order, as globalHaz. If it
-						// held fewer, indexing localHazLocalBtcArr would throw.
-						BowTieControl globalHazGlobalBtc = globalHazGobalBtcArr[i];
-						BowTieControl localHazLocalBtc = localHazLocalBtcArr[i];
-
-						localHazLocalBtc.BeginEdit();
-						localHazLocalBtc.GlobalBowTieControl = globalHazGlobalBtc;
-
-						if (!userData)
-						{
-							// Copy the keys first so the collection is not modified while enumerating it
-							String[] keys = localHazLocalBtc.UserData.UsedKeys.ToArray();
-							foreach (String key in keys)
-								localHazLocalBtc.UserData[key] = "";
-						}
-
-						// Remove all the other data managed by the localHazLocalBtc
-						if (linkedCollectionTypes != null)
-						{
-							// With linkedCollectionTypes null, every linked collection is kept.
-							// Otherwise every collection whose ItemType is not listed is cleared, so
-							// an empty array clears them all.
-							foreach (IBowTieList coll in localHazLocalBtc.GetLinkedChildCollections())
-							{
-								if (!linkedCollectionTypes.Contains(coll.ItemType))
-									coll.Clear();
-							}
-						}
-
-						localHazLocalBtc.EndEdit();
+						// Copy the keys first so the collection is not modified while enumerating it
+						String[] keys = localHazLocalBtc.UserData.UsedKeys.ToArray();
+						foreach (String key in keys)
+							localHazLocalBtc.UserData[key] = "";
 					}
-				}
 
-				// Sweep down and nuke any actions
-				if (!copyActions)
-				{
-					// Actions are gathered into an array first, because each removal changes the tree
-					// being walked. This runs whether or not globalHaz is itself global.
-					Action[] allActions = localHaz.GetAllContainedOfType<Action>().ToArray();
-					foreach (Action action in allActions)
+					// Remove all the other data managed by the localHazLocalBtc
+					if (linkedCollectionTypes != null)
 					{
-						Entity actionParent = action.Parent;
-						actionParent.BeginEdit();
-						action.ParentCollection.Remove(action);
-						actionParent.EndEdit();
+						// With linkedCollectionTypes null, every linked collection is kept.
+						// Otherwise every collection whose ItemType is not listed is cleared, so
+						// an empty array clears them all.
+						foreach (IBowTieList coll in localHazLocalBtc.GetLinkedChildCollections())
+						{
+							if (!linkedCollectionTypes.Contains(coll.ItemType))
+								coll.Clear();
+						}
 					}
-				}
 
-				// The last two branches are optional: links are made only when globalHaz is global,
-				// and actions are kept only when copyActions is true.
-				return localHaz;
+					localHazLocalBtc.EndEdit();
+				}
 			}
-			finally
+
+			// Sweep down and nuke any actions
+			if (!copyActions)
 			{
-				CommandManager.Inst.EndTransaction();
+				// Actions are gathered into an array first, because each removal changes the tree
+				// being walked. This runs whether or not globalHaz is itself global.
+				Action[] allActions = localHaz.GetAllContainedOfType<Action>().ToArray();
+				foreach (Action action in allActions)
+				{
+					Entity actionParent = action.Parent;
+					actionParent.BeginEdit();
+					action.ParentCollection.Remove(action);
+					actionParent.EndEdit();
+				}
 			}
+
+			// The last two branches are optional: links are made only when globalHaz is global,
+			// and actions are kept only when copyActions is true.
+			CommandManager.Inst.EndTransaction();
+
+			return localHaz;
 		}
 
 		/// <summary>
