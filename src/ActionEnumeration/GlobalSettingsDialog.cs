@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Tordaza.BowTieXP;
 
@@ -41,7 +42,9 @@ namespace ActionEnumeration
             CancelButton = cancelButton;
 
             templateSettings.LoadSettings(edited);
-            templateSettings.TemplateChanged += (s, e) => okButton.Enabled = templateSettings.IsTemplateValid();
+            // Checked again on each change of the template choice and of its path.
+            foreach (RadioButton templateChoice in templateSettings.Controls.OfType<RadioButton>()) templateChoice.CheckedChanged += (s, e) => okButton.Enabled = templateSettings.IsTemplateValid();
+            templateSettings.Controls.OfType<TextBox>().Single().TextChanged += (s, e) => okButton.Enabled = templateSettings.IsTemplateValid();
             okButton.Enabled = templateSettings.IsTemplateValid();
             okButton.Click += OnOkClick;
         }

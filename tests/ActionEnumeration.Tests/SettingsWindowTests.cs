@@ -151,5 +151,40 @@ public class NoCompanyCheck : IQualityCheck
             Assert.Equal("Plant operator", file.Company);
             File.Delete(parameters.OutputAssembly);
         }
+
+        private static T TemplateField<T>(Form dialog, string name)
+        {
+            return (T)typeof(TemplateSettingsControl).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(FormField<TemplateSettingsControl>(dialog, "templateSettings"));
+        }
+
+        [Fact]
+        public void ReportSettingsWithAMissingCustomTemplateCloseOnOkOnceTheBuiltInOneIsChosen()
+        {
+            StartTests.Window();
+            ReportSettings settings = Config.Inst.DefaultReportSettings;
+            settings.CustomTemplatePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
+            DialogResult result = DialogResult.None;
+            try
+            {
+                StartTests.Answering(StartTests.Field<ToolStripItem>("wordTemplatesItem").PerformClick, dialog =>
+                {
+                    Button ok = FormField<Button>(dialog, "okButton");
+                    TemplateField<RadioButton>(dialog, "customTemplateRadioButton").PerformClick();
+                    Assert.False(ok.Enabled);
+                    TemplateField<RadioButton>(dialog, "defaultTemplateRadioButton").PerformClick();
+                    Assert.True(ok.Enabled);
+                    ok.PerformClick();
+                    result = dialog.DialogResult;
+                });
+
+                Assert.Equal(DialogResult.OK, result);
+                Assert.True(settings.UseDefaultBuiltInTemplate);
+            }
+            finally
+            {
+                settings.CustomTemplatePath = "";
+                settings.UseDefaultBuiltInTemplate = true;
+            }
+        }
     }
 }
