@@ -158,6 +158,40 @@ public class NoCompanyCheck : IQualityCheck
         }
 
         [Fact]
+        public void ReportSettingsChangedInTheirWindowAreFoundAtTheNextStart()
+        {
+            StartTests.Window();
+            ReportSettings settings = Config.Inst.DefaultReportSettings;
+            string template = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
+            File.WriteAllText(template, "");
+            settings.CustomTemplatePath = template;
+            try
+            {
+                StartTests.Answering(StartTests.Field<ToolStripItem>("reportSettingsItem").PerformClick, dialog =>
+                {
+                    TemplateField<ComboBox>(dialog, "paperSizeComboBox").SelectedItem = PaperSizeValue.Letter;
+                    TemplateField<CheckBox>(dialog, "insertAsEmfCheckBox").Checked = true;
+                    TemplateField<RadioButton>(dialog, "customTemplateRadioButton").PerformClick();
+                    FormField<Button>(dialog, "okButton").PerformClick();
+                });
+                // The next start: the settings are saved, then read from their file by new settings.
+                Config.Inst.Save();
+                var restarted = new Config();
+                restarted.Load((string)typeof(Config).GetField("fileName", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Config.Inst));
+                ReportSettings kept = restarted.DefaultReportSettings;
+                Assert.Equal(new object[] { PaperSizeValue.Letter, true, template, false }, new object[] { kept.PaperSize, kept.InsertDiagramsAsEmf, kept.CustomTemplatePath, kept.UseDefaultBuiltInTemplate });
+            }
+            finally
+            {
+                settings.PaperSize = PaperSizeValue.A4;
+                settings.InsertDiagramsAsEmf = false;
+                settings.CustomTemplatePath = "";
+                settings.UseDefaultBuiltInTemplate = true;
+                File.Delete(template);
+            }
+        }
+
+        [Fact]
         public void ReportSettingsWithAMissingCustomTemplateCloseOnOkOnceTheBuiltInOneIsChosen()
         {
             StartTests.Window();

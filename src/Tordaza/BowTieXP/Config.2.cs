@@ -82,7 +82,36 @@ namespace Tordaza.BowTieXP
             }
         }
 
-        public ReportSettings DefaultReportSettings { get; } = new ReportSettings();
+        /// <summary>
+        /// The report settings (paper size, diagrams as EMF, the custom template and the built-in
+        /// switch), kept in the settings.
+        /// </summary>
+        public ReportSettings DefaultReportSettings
+        {
+            get
+            {
+                if (defaultReportSettings == null)
+                {
+                    PaperSizeValue paperSize;
+                    defaultReportSettings = new ReportSettings
+                    {
+                        PaperSize = Enum.TryParse(GetValue("ReportPaperSize", null), out paperSize) ? paperSize : PaperSizeValue.A4,
+                        InsertDiagramsAsEmf = GetBool("ReportInsertDiagramsAsEmf", false),
+                        CustomTemplatePath = GetValue("ReportCustomTemplatePath"),
+                        UseDefaultBuiltInTemplate = GetBool("ReportUseDefaultBuiltInTemplate", true),
+                    };
+                    BeforeSerialize += (sender, e) =>
+                    {
+                        SetValue("ReportPaperSize", defaultReportSettings.PaperSize.ToString());
+                        SetBool("ReportInsertDiagramsAsEmf", defaultReportSettings.InsertDiagramsAsEmf);
+                        SetValue("ReportCustomTemplatePath", defaultReportSettings.CustomTemplatePath ?? "");
+                        SetBool("ReportUseDefaultBuiltInTemplate", defaultReportSettings.UseDefaultBuiltInTemplate);
+                    };
+                }
+                return defaultReportSettings;
+            }
+        }
+        ReportSettings defaultReportSettings;
 
         public DpiTools.DpiScalingLevel DpiScalingLevel
         {
