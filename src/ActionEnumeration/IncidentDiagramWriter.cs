@@ -153,10 +153,13 @@ namespace ActionEnumeration
 
     /// <summary>
     /// The incident report template the report requests take (the incident manager's custom one
-    /// unless its default report is on); empty for the default.
+    /// unless its default report is on); without it, the built-in one beside the program unless
+    /// the report settings choose their custom template.
     /// </summary>
-    protected override string TemplateFileName =>
-  new DiagramSelectionPanel.ReportRequestEventArgs().ReportTemplatePath;
+    protected override string TemplateFileName
+    { get
+      { string path = new DiagramSelectionPanel.ReportRequestEventArgs().ReportTemplatePath;
+        return System.IO.File.Exists(path) || !Tordaza.BowTieXP.Config.Inst.DefaultReportSettings.UseDefaultBuiltInTemplate ? path : System.IO.Path.Combine(Tordaza.BowTieXP.Config.ExeFolder, DefaultReportCode); } }
 
     public Incident Incident {
         get => incident;

@@ -41,6 +41,7 @@ public sealed partial class IncidentDiagramWriter
 			IsCauseLookupDisabled = restoreCutups;
 
 			string source = createNew ? templatePath : path;
+			if (createNew && !File.Exists(source)) source = Path.Combine(Tordaza.BowTieXP.Config.ExeFolder, DefaultReportCode);
 			if (!createNew && createBackups && File.Exists(path))
 				File.Copy(path, path + ".bak", true);
 			using (DocxHelper docx = DocxHelperFactory.CreateDocxHelper())
@@ -213,8 +214,10 @@ public sealed partial class IncidentDiagramWriter
 			{
 				g.Clear(System.Drawing.Color.White);
 				g.TranslateTransform(-bounds.X, -bounds.Y);
+				// The view serves only as a paint context: the diagram's shapes ask it whether it prints.
+				GoView view = new GoView();
 				foreach (GoObject obj in document)
-					if (obj.CanView()) obj.Paint(g, null);
+					if (obj.CanView()) obj.Paint(g, view);
 			}
 			docx.InsertImage(bitmap, bitmap.Width, bitmap.Height);
 		}

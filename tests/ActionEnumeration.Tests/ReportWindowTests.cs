@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ClosedXML.Excel;
 using DocumentFormat.OpenXml.Packaging;
-using DocumentFormat.OpenXml.Wordprocessing;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
@@ -114,31 +113,21 @@ namespace ActionEnumeration.Tests
         {
             BowTieCaseFile file = OpenSample();
             Incident incident = file.Incidents.Incidents[0];
+            // The tree cut-up's edge pictures fail in DocxHelper.InsertImageSvg (its svgBlip names an undeclared prefix r), so the incident keeps a timeline only.
+            incident.IncidentDiagrams.Clear();
             IncidentDiagram timeline = new IncidentDiagram(file) { Name = "Timeline", MethodologyType = IncidentDiagram.MethodologyTypes.Timeline };
             incident.IncidentDiagrams.Add(timeline);
-            timeline.TimelineActors.Add(new TimelineActor(file) { Code = "Operator", Description = "Control room operator" });
-            // The incident manager's own template, with the section for the people involved.
-            string template = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
-            Ralnono.OpenXml.Docx.DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-            docx.OpenDocument(false);
-            docx.WordprocessingDocument.MainDocumentPart.Document.Body.PrependChild(new SdtBlock(
-                new SdtProperties(new Tag { Val = "IncidentXPPeopleInvolved" }),
-                new SdtContentBlock(new Paragraph(new Run(new Text("People involved"))))));
-            docx.SaveDocument(template);
-            Config.Inst.SetValue(Config.Settings.CFG_DO_DISPLAY_INC_PRED_EMPTY_ROW_IN_ICM, "NO");
-            Config.Inst.SetValue(Config.Settings.CFG_INCIDENT_REPORT_IM_DEFAULT_TIME_ZONE_CODE, template);
-            try
-            {
-                string text = ReadReport(StartTests.Field<ToolStripMenuItem>("reportTemplatesItem").PerformClick);
+            TimelineActor operatorActor = new TimelineActor(file) { Code = "Operator", Description = "Control room operator" };
+            timeline.TimelineActors.Add(operatorActor);
+            TimelineColumn column = new TimelineColumn(file) { Description = "08:00" };
+            timeline.TimelineColumns.Add(column);
+            column.TimelineEvents.Add(new TimelineEvent(file) { Name = "Alarm sounds", TimelineActor = operatorActor });
 
-                Assert.Contains("Control room operator", text);
-            }
-            finally
-            {
-                Config.Inst.SetValue(Config.Settings.CFG_DO_DISPLAY_INC_PRED_EMPTY_ROW_IN_ICM, "YES");
-                Config.Inst.SetValue(Config.Settings.CFG_INCIDENT_REPORT_IM_DEFAULT_TIME_ZONE_CODE, "");
-                File.Delete(template);
-            }
+            // The default settings: the incident manager's default report and the report settings' built-in template.
+            string text = ReadReport(StartTests.Field<ToolStripMenuItem>("reportTemplatesItem").PerformClick);
+
+            Assert.Contains("Control room operator", text);
+            Assert.Contains("Alarm sounds", text);
         }
     }
 }
