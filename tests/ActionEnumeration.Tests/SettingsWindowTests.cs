@@ -151,5 +151,74 @@ public class NoCompanyCheck : IQualityCheck
             Assert.Equal("Plant operator", file.Company);
             File.Delete(parameters.OutputAssembly);
         }
+
+        private static T TemplateField<T>(Form dialog, string name)
+        {
+            return (T)typeof(TemplateSettingsControl).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(FormField<TemplateSettingsControl>(dialog, "templateSettings"));
+        }
+
+        [Fact]
+        public void ReportSettingsChangedInTheirWindowAreFoundAtTheNextStart()
+        {
+            StartTests.Window();
+            ReportSettings settings = Config.Inst.DefaultReportSettings;
+            string template = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
+            File.WriteAllText(template, "");
+            settings.CustomTemplatePath = template;
+            try
+            {
+                StartTests.Answering(StartTests.Field<ToolStripItem>("reportSettingsItem").PerformClick, dialog =>
+                {
+                    TemplateField<ComboBox>(dialog, "paperSizeComboBox").SelectedItem = PaperSizeValue.Letter;
+                    TemplateField<CheckBox>(dialog, "insertAsEmfCheckBox").Checked = true;
+                    TemplateField<RadioButton>(dialog, "customTemplateRadioButton").PerformClick();
+                    FormField<Button>(dialog, "okButton").PerformClick();
+                });
+                // The next start: the settings are saved, then read from their file by new settings.
+                Config.Inst.Save();
+                var restarted = new Config();
+                restarted.Load((string)typeof(Config).GetField("fileName", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Config.Inst));
+                ReportSettings kept = restarted.DefaultReportSettings;
+                Assert.Equal(new object[] { PaperSizeValue.Letter, true, template, false }, new object[] { kept.PaperSize, kept.InsertDiagramsAsEmf, kept.CustomTemplatePath, kept.UseDefaultBuiltInTemplate });
+            }
+            finally
+            {
+                settings.PaperSize = PaperSizeValue.A4;
+                settings.InsertDiagramsAsEmf = false;
+                settings.CustomTemplatePath = "";
+                settings.UseDefaultBuiltInTemplate = true;
+                File.Delete(template);
+            }
+        }
+
+        [Fact]
+        public void ReportSettingsWithAMissingCustomTemplateCloseOnOkOnceTheBuiltInOneIsChosen()
+        {
+            StartTests.Window();
+            ReportSettings settings = Config.Inst.DefaultReportSettings;
+            settings.CustomTemplatePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
+            DialogResult result = DialogResult.None;
+            try
+            {
+                StartTests.Answering(StartTests.Field<ToolStripItem>("wordTemplatesItem").PerformClick, dialog =>
+                {
+                    Button ok = FormField<Button>(dialog, "okButton");
+                    TemplateField<RadioButton>(dialog, "customTemplateRadioButton").PerformClick();
+                    Assert.False(ok.Enabled);
+                    TemplateField<RadioButton>(dialog, "defaultTemplateRadioButton").PerformClick();
+                    Assert.True(ok.Enabled);
+                    ok.PerformClick();
+                    result = dialog.DialogResult;
+                });
+
+                Assert.Equal(DialogResult.OK, result);
+                Assert.True(settings.UseDefaultBuiltInTemplate);
+            }
+            finally
+            {
+                settings.CustomTemplatePath = "";
+                settings.UseDefaultBuiltInTemplate = true;
+            }
+        }
     }
 }
