@@ -156,10 +156,11 @@ namespace ActionEnumeration
     /// unless its default report is on); without it, the built-in one beside the program unless
     /// the report settings choose their custom template.
     /// </summary>
-    protected override string TemplateFileName
-    { get
-      { string path = new DiagramSelectionPanel.ReportRequestEventArgs().ReportTemplatePath;
-        return System.IO.File.Exists(path) || !Tordaza.BowTieXP.Config.Inst.DefaultReportSettings.UseDefaultBuiltInTemplate ? path : System.IO.Path.Combine(Tordaza.BowTieXP.Config.ExeFolder, DefaultReportCode); } }
+    protected override string TemplateFileName =>
+  System.IO.File.Exists(RequestedTemplate) || !Tordaza.BowTieXP.Config.Inst.DefaultReportSettings.UseDefaultBuiltInTemplate
+      ? RequestedTemplate : System.IO.Path.Combine(Tordaza.BowTieXP.Config.ExeFolder, DefaultReportCode);
+
+    private static string RequestedTemplate => new DiagramSelectionPanel.ReportRequestEventArgs().ReportTemplatePath;
 
     public Incident Incident {
         get => incident;

@@ -113,8 +113,6 @@ namespace ActionEnumeration.Tests
         {
             BowTieCaseFile file = OpenSample();
             Incident incident = file.Incidents.Incidents[0];
-            // The tree cut-up's edge pictures fail in DocxHelper.InsertImageSvg (its svgBlip names an undeclared prefix r), so the incident keeps a timeline only.
-            incident.IncidentDiagrams.Clear();
             IncidentDiagram timeline = new IncidentDiagram(file) { Name = "Timeline", MethodologyType = IncidentDiagram.MethodologyTypes.Timeline };
             incident.IncidentDiagrams.Add(timeline);
             TimelineActor operatorActor = new TimelineActor(file) { Code = "Operator", Description = "Control room operator" };

@@ -368,7 +368,7 @@ namespace Ralnono.OpenXml.Docx
                     { Uri = "{96DAC541-7B7A-43D3-8B79-37D633B846F1}" }; 
             // The svgBlip points at the part through its relationship id; the Blip below has an
             // empty Embed, so this extension is the only reference to the image part.
-            blipExt.InnerXml = @"<asvg:svgBlip xmlns:asvg=""http://schemas.microsoft.com/office/drawing/2016/SVG/main"" r:embed=""" + rId + @"""/>";
+            blipExt.InnerXml = @"<asvg:svgBlip xmlns:asvg=""http://schemas.microsoft.com/office/drawing/2016/SVG/main"" xmlns:r=""http://schemas.openxmlformats.org/officeDocument/2006/relationships"" r:embed=""" + rId + @"""/>";
 
             Drawing drawing =
                 new Drawing(
