@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Northwoods.Go;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
@@ -133,6 +135,31 @@ namespace ActionEnumeration.Tests
 
             Assert.Same(sounded, view.GetCurrentSelectionContext().SelectedEntity.Entity);
             Assert.Single(view.GetCurrentSelectionContext().SelectedEntities);
+        }
+
+        [Fact]
+        public void ABarrierAddedOnTheDiagramLetsTheLayoutChange()
+        {
+            IncidentDiagram diagram = OpenDiagram(IncidentDiagram.MethodologyTypes.Tripod);
+            diagram.BbmEvents.Add(new BbmEvent(diagram.OwningBowTieCaseFile) { Name = "Gas release" });
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            view.Diagram = diagram;
+            bool inPlace = Config.Inst.UseInPlaceEditing;
+            Config.Inst.UseInPlaceEditing = true;
+            try
+            {
+                StartTests.ClickWithSelection(view, () => view.SelectEntity(diagram), "cmdFormDiagAddBarrier");
+            }
+            finally
+            {
+                Config.Inst.UseInPlaceEditing = inPlace;
+            }
+            Assert.Single(diagram.IncidentControls);
+
+            // The diagram menu's automatic layout: a layout change, recorded to be undone.
+            ((ToolStripItem)typeof(IncidentDiagramEvents).GetField("helpMenuItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).PerformClick();
+
+            Assert.Equal("(Update Node Positions)", CommandManager.Inst.UndoDescription);
         }
     }
 }

@@ -482,13 +482,13 @@ namespace Tordaza.BowTieXP.Data.Incidents
 
         /// <summary>
         /// A barrier sits on an edge and takes its vertical position from it. It returns 0 when
-        /// detached, and the cast throws if the parent is not a BbmEdge.
+        /// it is on no edge: detached, or a barrier of the diagram not yet placed on a connector.
         /// </summary>
         public override float PositionY
         {
             get
             {
-                return this.Parent == null ? 0.0f : ((BbmEdge)this.Parent).PositionY;
+                return this.Parent is BbmEdge ? ((BbmEdge)this.Parent).PositionY : 0.0f;
             }
             set
             {
