@@ -1,3 +1,4 @@
+using System.Linq;
 namespace ActionEnumeration {
 public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 	void LayoutEdge(Tordaza.BowTieXP.Data.Incidents.IncidentDiagram diagram, Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge edge) {
@@ -307,9 +308,10 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 		if(Diagram.UseTopologicalLayout){
 			Tordaza.BowTieXP.LayoutChangedCommand command=new Tordaza.BowTieXP.LayoutChangedCommand(Diagram,StringTable.GetResourceString(256214));
 			command.RecordStartState();
-			// Without topological layout, an active failure change only triggers a redraw.
-			var edge=(Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge)(activeFailure.Parent.Parent);
-			DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
+			// The edge is that of a barrier the active failure is linked to; linked to none, it is only
+			// redrawn.
+			var edge=activeFailure.SourceIncidentControls.Select(c=>c.Parent).OfType<Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge>().FirstOrDefault();
+			if(edge!=null) DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
 			command.RecordEndState();
 			Tordaza.BowTieXP.CommandManager.Inst.AddCommand(command);
 		}
@@ -326,8 +328,10 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 		if(Diagram.UseTopologicalLayout){
 			Tordaza.BowTieXP.LayoutChangedCommand command=new Tordaza.BowTieXP.LayoutChangedCommand(Diagram,StringTable.GetResourceString(256352));
 			command.RecordStartState();
-			var edge=(Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge)(precondition.Parent.Parent.Parent);
-			DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
+			// The edge is that of a barrier linked to the precondition's active failures or to itself;
+			// linked to none, it is only redrawn.
+			var edge=precondition.SourceActiveFailures.SelectMany(a=>a.SourceIncidentControls).Concat(precondition.SourceIncidentControls).Select(c=>c.Parent).OfType<Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge>().FirstOrDefault();
+			if(edge!=null) DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
 			command.RecordEndState();
 			Tordaza.BowTieXP.CommandManager.Inst.AddCommand(command);
 		}
@@ -344,10 +348,10 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 		if(Diagram.UseTopologicalLayout){
 			Tordaza.BowTieXP.LayoutChangedCommand command=new Tordaza.BowTieXP.LayoutChangedCommand(Diagram,StringTable.GetResourceString(256492));
 			command.RecordStartState();
-			// The latent failure sits four levels below its edge; a different hierarchy makes this
-			// cast throw.
-			var edge=(Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge)(latentFailure.Parent.Parent.Parent.Parent);
-			DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
+			// The edge is that of a barrier linked, through the latent failure's preconditions and their
+			// active failures, or directly to it; linked to none, it is only redrawn.
+			var edge=latentFailure.SourcePreconditions.SelectMany(p=>p.SourceActiveFailures).SelectMany(a=>a.SourceIncidentControls).Concat(latentFailure.SourceIncidentControls).Select(c=>c.Parent).OfType<Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge>().FirstOrDefault();
+			if(edge!=null) DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
 			command.RecordEndState();
 			Tordaza.BowTieXP.CommandManager.Inst.AddCommand(command);
 		}

@@ -599,22 +599,52 @@ namespace ActionEnumeration
         /// <summary>A new Tripod active failure for a failed barrier, linked to it.</summary>
         public void AddActiveFailure(IncidentControl control)
         {
-            AddTripodItem(control.Incident.ActiveFailures, control);
+            ActiveFailure item = (ActiveFailure)AddTripodItem(control.Incident.ActiveFailures, control);
+            if (item != null) item.SourceIncidentControls.Add(control);
+            Show(item);
         }
 
         /// <summary>A new Tripod latent failure for a missing barrier, linked to it.</summary>
         public void AddLatentFailure(IncidentControl control)
         {
-            AddTripodItem(control.Incident.LatentFailures, control);
+            LatentFailure item = (LatentFailure)AddTripodItem(control.Incident.LatentFailures, control);
+            if (item != null) item.SourceIncidentControls.Add(control);
+            Show(item);
         }
 
-        private void AddTripodItem(IBowTieList list, IncidentControl control)
+        /// <summary>A new Tripod precondition for an active failure, linked to it.</summary>
+        public void AddPrecondition(ActiveFailure activeFailure)
         {
-            GraphableEntity item = (GraphableEntity)EntityEditor2.Instance.AddNewEntity(list, null, Config.Inst.UseInPlaceEditing);
-            if (item == null) return;
-            item.PositionX = control.PositionX;
-            item.PositionY = control.PositionY + CellHeight;
+            Precondition item = (Precondition)AddTripodItem(diagram.Preconditions, activeFailure);
+            if (item != null) item.SourceActiveFailures.Add(activeFailure);
             Show(item);
+        }
+
+        /// <summary>A new Tripod latent failure (underlying cause) for a precondition, linked to it.</summary>
+        public void AddLatentFailure(Precondition precondition)
+        {
+            LatentFailure item = (LatentFailure)AddTripodItem(diagram.LatentFailures, precondition);
+            if (item != null) item.SourcePreconditions.Add(precondition);
+            Show(item);
+        }
+
+        /// <summary>A new Tripod item of the diagram, linked to nothing.</summary>
+        public void AddTripodItem(IBowTieList list)
+        {
+            Show(AddTripodItem(list, null));
+        }
+
+        /// <summary>
+        /// A new item in the list, a row below the shape of the item it is for, or with none where the
+        /// view was last clicked (as a new event); with the topological layout, in the cell there.
+        /// </summary>
+        private GraphableEntity AddTripodItem(IBowTieList list, Entity source)
+        {
+            PointF at = source == null ? Host.LastMouseDocPoint : PlaceOf(source);
+            if (source != null) at.Y += CellHeight;
+            Dictionary<string, object> place = new Dictionary<string, object> { { "PositionX", at.X }, { "PositionY", at.Y },
+                { "TopologicalX", (int)Math.Floor(at.X / CellWidth) }, { "TopologicalY", (int)Math.Floor(at.Y / CellHeight) } };
+            return (GraphableEntity)EntityEditor2.Instance.AddNewEntity(list, place, Config.Inst.UseInPlaceEditing);
         }
 
         public void ShowThreatAttributeDialog(Precondition precondition)

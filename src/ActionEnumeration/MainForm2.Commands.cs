@@ -681,17 +681,22 @@ namespace ActionEnumeration
             cmdFormDiagAddBarrierBefore.Click += (sender, e) => incidentView.Presenter.AddIncidentControlBefore((IncidentControl)SelectedEntity());
             cmdFormDiagAddBarrierAfter.Click += (sender, e) => incidentView.Presenter.AddIncidentControlAfter((IncidentControl)SelectedEntity());
             cmdFormDiagInsertOnEdge.Click += (sender, e) => incidentView.Presenter.AddConsequenceEventWithoutControls((BbmEdge)SelectedEntity());
-            // A failed barrier gets its Tripod items beside it; the diagram or a Tripod item adds to the diagram's lists.
+            // A failed barrier, an active failure or a precondition gets its Tripod item beside it, linked to it; the diagram adds an unlinked one.
             cmdFormDiagAddActiveFailure.Click += (sender, e) =>
             {
                 if (SelectedEntity() is IncidentControl) incidentView.Presenter.AddActiveFailure((IncidentControl)SelectedEntity());
-                else ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.ActiveFailures, null, Config.Inst.UseInPlaceEditing));
+                else incidentView.Presenter.AddTripodItem(incidentView.Diagram.ActiveFailures);
             };
-            cmdFormDiagAddPrecondition.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.Preconditions, null, Config.Inst.UseInPlaceEditing));
+            cmdFormDiagAddPrecondition.Click += (sender, e) =>
+            {
+                if (SelectedEntity() is Tordaza.BowTieXP.Data.Incidents.Tripod.ActiveFailure) incidentView.Presenter.AddPrecondition((Tordaza.BowTieXP.Data.Incidents.Tripod.ActiveFailure)SelectedEntity());
+                else incidentView.Presenter.AddTripodItem(incidentView.Diagram.Preconditions);
+            };
             cmdFormDiagAddUnderlyingCause.Click += (sender, e) =>
             {
                 if (SelectedEntity() is IncidentControl) incidentView.Presenter.AddLatentFailure((IncidentControl)SelectedEntity());
-                else ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.LatentFailures, null, Config.Inst.UseInPlaceEditing));
+                else if (SelectedEntity() is Tordaza.BowTieXP.Data.Incidents.Tripod.Precondition) incidentView.Presenter.AddLatentFailure((Tordaza.BowTieXP.Data.Incidents.Tripod.Precondition)SelectedEntity());
+                else incidentView.Presenter.AddTripodItem(incidentView.Diagram.LatentFailures);
             };
             cmdFormDiagAddBscatAnalysis.Click += (sender, e) => incidentView.Presenter.AddBscatCausation((IncidentControl)SelectedEntity());
             cmdFormDiagAddBfaAnalysis.Click += (sender, e) => incidentView.Presenter.AddBfaCausation((IncidentControl)SelectedEntity());

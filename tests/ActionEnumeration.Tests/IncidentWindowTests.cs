@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -5,6 +6,7 @@ using Northwoods.Go;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
+using Tordaza.BowTieXP.Data.Incidents.Tripod;
 using Tordaza.BowTieXP.Data.UI;
 using Xunit;
 
@@ -135,6 +137,65 @@ namespace ActionEnumeration.Tests
 
             Assert.Same(sounded, view.GetCurrentSelectionContext().SelectedEntity.Entity);
             Assert.Single(view.GetCurrentSelectionContext().SelectedEntities);
+        }
+
+        [Fact]
+        public void TripodItemsAreLinkedToWhatTheyAreAddedOnAndDrawnWhereAsked()
+        {
+            IncidentDiagram diagram = OpenDiagram(IncidentDiagram.MethodologyTypes.Tripod);
+            BowTieCaseFile file = diagram.OwningBowTieCaseFile;
+            BbmEvent cause = new BbmEvent(file) { Name = "Corroded flange" }, release = new BbmEvent(file) { Name = "Gas release", TopologicalX = 3 };
+            diagram.BbmEvents.Add(cause);
+            diagram.BbmEvents.Add(release);
+            BbmEdge edge = new BbmEdge(file) { FromIncidentEvent = cause, ToIncidentEvent = release };
+            diagram.BbmEdges.Add(edge);
+            IncidentControl inspection = new IncidentControl(file) { Name = "Inspection" };
+            edge.IncidentControls.Add(inspection);
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            view.Diagram = diagram;
+            bool inPlace = Config.Inst.UseInPlaceEditing;
+            Config.Inst.UseInPlaceEditing = true;
+            PointF asked = new PointF(1010, 320);
+            try
+            {
+                // An error in a handler reaches the test as the window's error box would show it.
+                StartTests.ClickWithSelection(view, () => view.SelectEntity(inspection), "cmdFormDiagAddActiveFailure");
+                StartTests.ClickWithSelection(view, () => view.SelectEntity(diagram.ActiveFailures.Single()), "cmdFormDiagAddPrecondition");
+                StartTests.ClickWithSelection(view, () => view.SelectEntity(diagram.Preconditions.Single()), "cmdFormDiagAddUnderlyingCause");
+                // With nothing selected, a right click on the empty diagram, then its add active failure.
+                StartTests.ClickWithSelection(view, () => { view.View.Selection.Clear(); RightClick(view.View, asked); }, "cmdFormDiagAddActiveFailure");
+            }
+            finally
+            {
+                Config.Inst.UseInPlaceEditing = inPlace;
+            }
+
+            ActiveFailure failure = diagram.ActiveFailures.First();
+            Precondition precondition = diagram.Preconditions.Single();
+            LatentFailure latent = diagram.LatentFailures.Single();
+            Assert.Same(inspection, failure.SourceIncidentControls.Single());
+            Assert.Same(failure, precondition.SourceActiveFailures.Single());
+            Assert.Same(precondition, latent.SourcePreconditions.Single());
+            Assert.Empty(diagram.ActiveFailures.Last().SourceIncidentControls);
+            IncidentLayoutTool layout = view.Presenter;
+            Entity[] column = { inspection, failure, precondition, latent };
+            // Each below the shape it was added on.
+            for (int i = 1; i < column.Length; i++)
+            {
+                GoObject above = layout.FindDisplayItem(column[i - 1]), shape = layout.FindDisplayItem(column[i]);
+                Assert.True(shape.Left == above.Left && shape.Top >= above.Bottom);
+            }
+            // The layout is topological: drawn in the grid's cell of the point.
+            Assert.True(layout.FindDisplayItem(diagram.ActiveFailures.Last()).Bounds.Contains(asked));
+        }
+
+        /// <summary>A press and release of the right button at the document point, as the context menu is opened.</summary>
+        private static void RightClick(GoView view, PointF at)
+        {
+            Point point = view.ConvertDocToView(at);
+            MouseEventArgs press = new MouseEventArgs(MouseButtons.Right, 1, point.X, point.Y, 0);
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+                typeof(GoView).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { press });
         }
 
         [Fact]
