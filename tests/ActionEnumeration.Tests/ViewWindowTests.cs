@@ -49,7 +49,15 @@ namespace ActionEnumeration.Tests
         public void AThreatDroppedOnTheScrapBookLandsThere()
         {
             BowTieCaseFile made = NewFile();
-            AddHazard(made, "Gas under pressure").Threats.Add(new Threat(made) { Name = "Corrosion" });
+            Threat corrosion = new Threat(made) { Name = "Corrosion" };
+            AddHazard(made, "Gas under pressure").Threats.Add(corrosion);
+            // The barrier's linked system is clipped along, with its "no pattern" HatchStyle.
+            BowTieSystemGroup group = new BowTieSystemGroup(made);
+            made.SystemGroupContainer.SystemGroups.Add(group);
+            group.Systems.Add(new BowTieSystem(made) { Description = "Cathodic protection" });
+            BowTieControl barrier = new BowTieControl(made) { Name = "Coating" };
+            corrosion.BowTieControls.Add(barrier);
+            barrier.Systems.Add(group.Systems[0]);
             Threat threat = Open(made).BowTieGroupContainer.BowTieGroups.Single().Hazards.Single().Threats.Single();
             ClvListView items = (ClvListView)Private(UnplacedItemsPad.Instance, "itemList");
             DragInfo drag = new DragInfo(typeof(Threat), CaseFileTreePanel.Instance);
@@ -60,9 +68,12 @@ namespace ActionEnumeration.Tests
             UnplacedItemsPad.Instance.DragDrop += DragDropHandler.Instance.OnDragDrop;
             try
             {
-                // Dragged over the empty list, then dropped there.
-                Raise(items, "OnDragOver", drop);
-                Raise(items, "OnDragDrop", drop);
+                // Dragged over the empty list, then dropped there; a message the drop shows is closed.
+                StartTests.Answering(() =>
+                {
+                    Raise(items, "OnDragOver", drop);
+                    Raise(items, "OnDragDrop", drop);
+                }, dialog => dialog.Close());
             }
             finally
             {

@@ -219,7 +219,8 @@ namespace Tordaza.BowTieXP.Data
 
         private static string ToInvariantString(Type type, object value)
         {
-            return TypeDescriptor.GetConverter(type).ConvertToInvariantString(value);
+            // An enum value the enum does not name (HatchStyle -1) is kept as its number, which reads back.
+            return value is Enum ? value.ToString() : TypeDescriptor.GetConverter(type).ConvertToInvariantString(value);
         }
 
         #endregion
