@@ -53,7 +53,8 @@ namespace ActionEnumeration {
         {
             string mailtoUrl =  BuildMailtoUrl(to, cc, bcc , subject, body);
             string commandLine =  string.Format ( commandFormat, mailtoUrl);
-            ProcessStartInfo startInfo = new ProcessStartInfo {UseShellExecute = false, FileName = commandLine};
+            string[] parts = commandLine.StartsWith ( "\"") ? commandLine.Substring (1).Split (new [] {'"'}, 2) : commandLine.Split (new [] {' '}, 2);
+            ProcessStartInfo startInfo = new ProcessStartInfo {UseShellExecute = false, FileName = parts[0], Arguments = parts.Length > 1 ? parts[1].Trim () : ""};
             System.Diagnostics.Process.Start(startInfo);
         }
 

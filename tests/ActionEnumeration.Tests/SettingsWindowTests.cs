@@ -95,19 +95,22 @@ namespace ActionEnumeration.Tests
             Hazard hazard = StartTests.OpenFileWithAHazard();
             hazard.OwningBowTieCaseFile.AuthorEmail = "author@example.com";
             string fileName = Config.Inst.CurrentFileName;
-            // The mail program's command, as the registry names it; one that does not exist, so nothing runs.
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(MailKey)) key.SetValue("", "no-such-mail-program %1");
+            // The mail program's command, quoted as the registry names it: a script that writes its arguments to a file.
+            string script = Path.GetTempFileName(), written = script + ".args";
+            File.WriteAllText(script, "echo \"$@\" > \"$0.args\"");
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(MailKey)) key.SetValue("", "\"/bin/sh\" " + script + " %1");
             Config.Inst.CurrentFileName = "/cases/Plant & pipes.btf";
             try
             {
-                Exception start = Record.Exception(() => StartTests.Field<ToolStripItem>("sendLinkItem").PerformClick());
+                StartTests.Field<ToolStripItem>("sendLinkItem").PerformClick();
 
-                // Mono names the program it could not start, the command with the address.
-                Assert.IsType<Win32Exception>(start);
-                Assert.Contains("no-such-mail-program mailto:author@example.com?subject=Plant%20%26%20pipes.btf&body=%2Fcases%2FPlant%20%26%20pipes.btf'", start.Message);
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(written) && File.ReadAllText(written).EndsWith("\n"), 10000));
+                Assert.Equal("mailto:author@example.com?subject=Plant%20%26%20pipes.btf&body=%2Fcases%2FPlant%20%26%20pipes.btf\n", File.ReadAllText(written));
             }
             finally
             {
+                File.Delete(script);
+                File.Delete(written);
                 Config.Inst.CurrentFileName = fileName;
                 Registry.CurrentUser.DeleteSubKeyTree(MailKey);
             }
