@@ -272,14 +272,17 @@ namespace ActionEnumeration
         }
 
         /// <summary>
-        /// An edge without controls (or with the controls not shown) gets its edge node between the
-        /// events; else its controls stand between them, each with its causations below it.
+        /// Every edge gets its edge node (the shape that selects it), spanning the room between the
+        /// events; an edge without controls (or with the controls not shown) is linked through it, else
+        /// its controls stand between the events, each with its causations below it.
         /// </summary>
         private void AddBbmEdge(BbmEdge edge)
         {
             DiagramItem from = HitTest(edge.FromIncidentEvent), to = HitTest(edge.ToIncidentEvent);
             if (from == null || to == null || Filter.IsHidden(edge)) return;
             List<DiagramItem> chain = new List<DiagramItem> { from };
+            BowTieEdgeNode node = new BowTieEdgeNode(edge, diagram.BbmEdges, this);
+            Add(node);
             if (modelLevel >= 2 && edge.IncidentControls.Count > 0)
             {
                 foreach (IncidentControl control in edge.IncidentControls)
@@ -297,8 +300,6 @@ namespace ActionEnumeration
             }
             else
             {
-                BowTieEdgeNode node = new BowTieEdgeNode(edge, diagram.BbmEdges, this);
-                Add(node);
                 chain.Add(node);
             }
             chain.Add(to);

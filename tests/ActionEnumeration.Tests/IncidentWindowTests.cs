@@ -134,5 +134,28 @@ namespace ActionEnumeration.Tests
             Assert.Same(sounded, view.GetCurrentSelectionContext().SelectedEntity.Entity);
             Assert.Single(view.GetCurrentSelectionContext().SelectedEntities);
         }
+
+        [Fact]
+        public void InsertOnEdgeSplitsASelectedLinkThatCarriesABarrier()
+        {
+            IncidentDiagram diagram = OpenDiagram(IncidentDiagram.MethodologyTypes.Bscat);
+            BowTieCaseFile file = diagram.OwningBowTieCaseFile;
+            BbmEvent cause = new BbmEvent(file) { Name = "Corroded flange" }, release = new BbmEvent(file) { Name = "Gas release", TopologicalX = 3 };
+            diagram.BbmEvents.Add(cause);
+            diagram.BbmEvents.Add(release);
+            BbmEdge edge = new BbmEdge(file) { FromIncidentEvent = cause, ToIncidentEvent = release };
+            diagram.BbmEdges.Add(edge);
+            edge.IncidentControls.Add(new IncidentControl(file) { Name = "Inspection" });
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            view.Diagram = diagram;
+
+            // Offered only while the link is selected (a click on a disabled item does nothing).
+            StartTests.ClickWithSelection(view, () => view.SelectEntity(edge), "cmdFormDiagInsertOnEdge");
+
+            BaseIncidentEvent inserted = edge.ToIncidentEvent;
+            Assert.Equal(3, diagram.BbmEvents.Count);
+            Assert.Contains(inserted, diagram.BbmEvents);
+            Assert.Single(diagram.BbmEdges, other => other.FromIncidentEvent == inserted && other.ToIncidentEvent == release);
+        }
     }
 }
