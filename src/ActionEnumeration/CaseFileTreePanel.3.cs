@@ -258,10 +258,11 @@ namespace ActionEnumeration {
                 ClvItem root = c49bfa99230b848e37aacb47875f33bea(null, caseFile.CaseFileContainer);
                 foreach (Entity entity in caseFile.GetUiContentsOfCaseFileTreeNode())
                     if (entity.IsLicensedType && !caseFile.TreeViewFilter.HideTopLevelCollection(entity.GetType())) {
-                        ClvItem item = c49bfa99230b848e37aacb47875f33bea(null, entity);
+                        // A heading item carries the collection it heads, where Edit > New adds.
+                        ClvItem item = c49bfa99230b848e37aacb47875f33bea(((ContainerEntity)entity).ContainedCollection, entity);
                         // The three headings hold the case file's lookup tables and operations.
                         foreach (Entity content in HeadingContents(entity))
-                            if (content.IsLicensedType) item.Items.Add(c49bfa99230b848e37aacb47875f33bea(null, content));
+                            if (content.IsLicensedType) item.Items.Add(c49bfa99230b848e37aacb47875f33bea(((ContainerEntity)content).ContainedCollection, content));
                         root.Items.Add(item);
                     }
                 cebd19b96d732a489857ae9eaa7223abe.Items.Add(root);

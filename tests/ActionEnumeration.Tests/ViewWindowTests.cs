@@ -184,6 +184,23 @@ namespace ActionEnumeration.Tests
             Assert.Null(shown);
         }
 
+        [Fact]
+        public void EditNewOnTheSoobMatricesHeadingOfTheTreeAddsAMatrixToTheFile()
+        {
+            BowTieCaseFile file = Open(NewFile());
+
+            // The editor of the new matrix is confirmed with a name: its name box is bound through a hidden
+            // property name (README), so the name is given to the matrix the editor shows.
+            StartTests.Answering(() => StartTests.ClickWithSelection(CaseFileTreePanel.Instance, () => CaseFileTreePanel.Instance.SelectEntity(file.SoobMatrixContainer), "newItem"), dialog =>
+            {
+                SummaryEntityEditor editor = dialog.Controls.OfType<Panel>().Single().Controls.OfType<SummaryEntityEditor>().Single();
+                ((SoobMatrix)editor.EntityEditorHelper.CurrentSelectedEntities.Single()).Name = "Drilling and lifting";
+                dialog.AcceptButton.PerformClick();
+            });
+
+            Assert.Equal("Drilling and lifting", file.SoobMatrixContainer.SoobMatrices.Single().Name);
+        }
+
         private static BowTieCaseFile NewFile()
         {
             return new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
