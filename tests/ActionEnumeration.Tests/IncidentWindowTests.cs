@@ -139,10 +139,10 @@ namespace ActionEnumeration.Tests
             Assert.Single(view.GetCurrentSelectionContext().SelectedEntities);
         }
 
-        [Fact]
-        public void TripodItemsAreLinkedToWhatTheyAreAddedOnAndDrawnWhereAsked()
+        /// <summary>An open diagram of the methodology with two events joined by a link that carries a barrier.</summary>
+        private static IncidentControl OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes methodology)
         {
-            IncidentDiagram diagram = OpenDiagram(IncidentDiagram.MethodologyTypes.Tripod);
+            IncidentDiagram diagram = OpenDiagram(methodology);
             BowTieCaseFile file = diagram.OwningBowTieCaseFile;
             BbmEvent cause = new BbmEvent(file) { Name = "Corroded flange" }, release = new BbmEvent(file) { Name = "Gas release", TopologicalX = 3 };
             diagram.BbmEvents.Add(cause);
@@ -151,8 +151,16 @@ namespace ActionEnumeration.Tests
             diagram.BbmEdges.Add(edge);
             IncidentControl inspection = new IncidentControl(file) { Name = "Inspection" };
             edge.IncidentControls.Add(inspection);
+            IncidentDiagramEvents.Instance.Diagram = diagram;
+            return inspection;
+        }
+
+        [Fact]
+        public void TripodItemsAreLinkedToWhatTheyAreAddedOnAndDrawnWhereAsked()
+        {
+            IncidentControl inspection = OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes.Tripod);
+            IncidentDiagram diagram = inspection.Incident;
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
-            view.Diagram = diagram;
             bool inPlace = Config.Inst.UseInPlaceEditing;
             Config.Inst.UseInPlaceEditing = true;
             PointF asked = new PointF(1010, 320);
@@ -221,6 +229,23 @@ namespace ActionEnumeration.Tests
             ((ToolStripItem)typeof(IncidentDiagramEvents).GetField("helpMenuItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).PerformClick();
 
             Assert.Equal("(Update Node Positions)", CommandManager.Inst.UndoDescription);
+        }
+
+        [Fact]
+        public void InsertOnEdgeSplitsASelectedLinkThatCarriesABarrier()
+        {
+            BbmEdge edge = (BbmEdge)OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes.Bscat).Parent;
+            IncidentDiagram diagram = edge.Incident;
+            BaseIncidentEvent release = edge.ToIncidentEvent;
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+
+            // Offered only while the link is selected (a click on a disabled item does nothing).
+            StartTests.ClickWithSelection(view, () => view.SelectEntity(edge), "cmdFormDiagInsertOnEdge");
+
+            BaseIncidentEvent inserted = edge.ToIncidentEvent;
+            Assert.Equal(3, diagram.BbmEvents.Count);
+            Assert.Contains(inserted, diagram.BbmEvents);
+            Assert.Single(diagram.BbmEdges, other => other.FromIncidentEvent == inserted && other.ToIncidentEvent == release);
         }
     }
 }
