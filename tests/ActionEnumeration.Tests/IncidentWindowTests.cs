@@ -29,6 +29,21 @@ namespace ActionEnumeration.Tests
             return diagram;
         }
 
+        /// <summary>Runs the clicks with in-place editing on, so that adds are made at once, without the editor dialog.</summary>
+        private static void InPlace(System.Action clicks)
+        {
+            bool inPlace = Config.Inst.UseInPlaceEditing;
+            Config.Inst.UseInPlaceEditing = true;
+            try
+            {
+                clicks();
+            }
+            finally
+            {
+                Config.Inst.UseInPlaceEditing = inPlace;
+            }
+        }
+
         [Theory]
         [InlineData(IncidentDiagram.MethodologyTypes.Bscat)]
         [InlineData(IncidentDiagram.MethodologyTypes.Tripod)]
@@ -42,17 +57,7 @@ namespace ActionEnumeration.Tests
             else diagram.RcaEvents.Add((RcaEvent)(release = new RcaEvent(file) { Name = "Gas release" }));
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
             view.Diagram = diagram;
-            bool inPlace = Config.Inst.UseInPlaceEditing;
-            // With in-place editing the event is added at once, without the editor dialog.
-            Config.Inst.UseInPlaceEditing = true;
-            try
-            {
-                StartTests.ClickWithSelection(view, () => view.SelectEntity(release), "cmdFormDiagAddEventAfter");
-            }
-            finally
-            {
-                Config.Inst.UseInPlaceEditing = inPlace;
-            }
+            InPlace(() => StartTests.ClickWithSelection(view, () => view.SelectEntity(release), "cmdFormDiagAddEventAfter"));
 
             Entity added = view.GetCurrentSelectionContext().SelectedEntity.Entity;
             Assert.Equal(2, diagram.BaseIncidentEvents.Count());
@@ -60,10 +65,10 @@ namespace ActionEnumeration.Tests
             Assert.Single(diagram.BaseIncidentEdges, edge => edge.FromIncidentEvent == release && edge.ToIncidentEvent == added);
         }
 
-        [Fact]
-        public void BarrierAfterTheSelectedBarrierStandsAfterItOnItsEdge()
+        /// <summary>An open diagram of the methodology with two events joined by a link that carries a barrier.</summary>
+        private static IncidentControl OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes methodology)
         {
-            IncidentDiagram diagram = OpenDiagram(IncidentDiagram.MethodologyTypes.Bscat);
+            IncidentDiagram diagram = OpenDiagram(methodology);
             BowTieCaseFile file = diagram.OwningBowTieCaseFile;
             BbmEvent cause = new BbmEvent(file) { Name = "Corroded flange" }, release = new BbmEvent(file) { Name = "Gas release", TopologicalX = 3 };
             diagram.BbmEvents.Add(cause);
@@ -72,8 +77,16 @@ namespace ActionEnumeration.Tests
             diagram.BbmEdges.Add(edge);
             IncidentControl inspection = new IncidentControl(file) { Name = "Inspection" };
             edge.IncidentControls.Add(inspection);
+            IncidentDiagramEvents.Instance.Diagram = diagram;
+            return inspection;
+        }
+
+        [Fact]
+        public void BarrierAfterTheSelectedBarrierStandsAfterItOnItsEdge()
+        {
+            IncidentControl inspection = OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes.Bscat);
+            BbmEdge edge = (BbmEdge)inspection.Parent;
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
-            view.Diagram = diagram;
 
             StartTests.ClickWithSelection(view, () => view.SelectEntity(inspection), "cmdFormDiagAddBarrierAfter");
 
@@ -139,32 +152,14 @@ namespace ActionEnumeration.Tests
             Assert.Single(view.GetCurrentSelectionContext().SelectedEntities);
         }
 
-        /// <summary>An open diagram of the methodology with two events joined by a link that carries a barrier.</summary>
-        private static IncidentControl OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes methodology)
-        {
-            IncidentDiagram diagram = OpenDiagram(methodology);
-            BowTieCaseFile file = diagram.OwningBowTieCaseFile;
-            BbmEvent cause = new BbmEvent(file) { Name = "Corroded flange" }, release = new BbmEvent(file) { Name = "Gas release", TopologicalX = 3 };
-            diagram.BbmEvents.Add(cause);
-            diagram.BbmEvents.Add(release);
-            BbmEdge edge = new BbmEdge(file) { FromIncidentEvent = cause, ToIncidentEvent = release };
-            diagram.BbmEdges.Add(edge);
-            IncidentControl inspection = new IncidentControl(file) { Name = "Inspection" };
-            edge.IncidentControls.Add(inspection);
-            IncidentDiagramEvents.Instance.Diagram = diagram;
-            return inspection;
-        }
-
         [Fact]
         public void TripodItemsAreLinkedToWhatTheyAreAddedOnAndDrawnWhereAsked()
         {
             IncidentControl inspection = OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes.Tripod);
             IncidentDiagram diagram = inspection.Incident;
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
-            bool inPlace = Config.Inst.UseInPlaceEditing;
-            Config.Inst.UseInPlaceEditing = true;
             PointF asked = new PointF(1010, 320);
-            try
+            InPlace(() =>
             {
                 // An error in a handler reaches the test as the window's error box would show it.
                 StartTests.ClickWithSelection(view, () => view.SelectEntity(inspection), "cmdFormDiagAddActiveFailure");
@@ -172,11 +167,7 @@ namespace ActionEnumeration.Tests
                 StartTests.ClickWithSelection(view, () => view.SelectEntity(diagram.Preconditions.Single()), "cmdFormDiagAddUnderlyingCause");
                 // With nothing selected, a right click on the empty diagram, then its add active failure.
                 StartTests.ClickWithSelection(view, () => { view.View.Selection.Clear(); RightClick(view.View, asked); }, "cmdFormDiagAddActiveFailure");
-            }
-            finally
-            {
-                Config.Inst.UseInPlaceEditing = inPlace;
-            }
+            });
 
             ActiveFailure failure = diagram.ActiveFailures.First();
             Precondition precondition = diagram.Preconditions.Single();
@@ -213,16 +204,7 @@ namespace ActionEnumeration.Tests
             diagram.BbmEvents.Add(new BbmEvent(diagram.OwningBowTieCaseFile) { Name = "Gas release" });
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
             view.Diagram = diagram;
-            bool inPlace = Config.Inst.UseInPlaceEditing;
-            Config.Inst.UseInPlaceEditing = true;
-            try
-            {
-                StartTests.ClickWithSelection(view, () => view.SelectEntity(diagram), "cmdFormDiagAddBarrier");
-            }
-            finally
-            {
-                Config.Inst.UseInPlaceEditing = inPlace;
-            }
+            InPlace(() => StartTests.ClickWithSelection(view, () => view.SelectEntity(diagram), "cmdFormDiagAddBarrier"));
             Assert.Single(diagram.IncidentControls);
 
             // The diagram menu's automatic layout: a layout change, recorded to be undone.
