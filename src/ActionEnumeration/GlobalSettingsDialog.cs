@@ -43,8 +43,9 @@ namespace ActionEnumeration
 
             templateSettings.LoadSettings(edited);
             // Checked again on each change of the template choice and of its path.
-            foreach (RadioButton templateChoice in templateSettings.Controls.OfType<RadioButton>()) templateChoice.CheckedChanged += (s, e) => okButton.Enabled = templateSettings.IsTemplateValid();
-            templateSettings.Controls.OfType<TextBox>().Single().TextChanged += (s, e) => okButton.Enabled = templateSettings.IsTemplateValid();
+            EventHandler checkTemplate = (s, e) => okButton.Enabled = templateSettings.IsTemplateValid();
+            foreach (RadioButton templateChoice in templateSettings.Controls.OfType<RadioButton>()) templateChoice.CheckedChanged += checkTemplate;
+            templateSettings.Controls.OfType<TextBox>().Single().TextChanged += checkTemplate;
             okButton.Enabled = templateSettings.IsTemplateValid();
             okButton.Click += OnOkClick;
         }

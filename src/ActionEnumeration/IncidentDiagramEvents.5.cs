@@ -297,6 +297,10 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 
 		}
 	}
+	/// <summary>The edge the first of the barriers stands on; null when none stands on one.</summary>
+	static Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge EdgeOf(System.Collections.Generic.IEnumerable<Tordaza.BowTieXP.Data.Incidents.IncidentControl> barriers) {
+		return barriers.Select(c=>c.Parent).OfType<Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge>().FirstOrDefault();
+	}
 	void OnActiveFailureChanged(Tordaza.BowTieXP.Data.Incidents.Tripod.ActiveFailure activeFailure) {
 		if( Tordaza.BowTieXP.CommandManager.Inst.IsCommandManagerUndoing){
 			Instance.RefreshDiagram();
@@ -310,7 +314,7 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 			command.RecordStartState();
 			// The edge is that of a barrier the active failure is linked to; linked to none, it is only
 			// redrawn.
-			var edge=activeFailure.SourceIncidentControls.Select(c=>c.Parent).OfType<Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge>().FirstOrDefault();
+			var edge=EdgeOf(activeFailure.SourceIncidentControls);
 			if(edge!=null) DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
 			command.RecordEndState();
 			Tordaza.BowTieXP.CommandManager.Inst.AddCommand(command);
@@ -330,7 +334,7 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 			command.RecordStartState();
 			// The edge is that of a barrier linked to the precondition's active failures or to itself;
 			// linked to none, it is only redrawn.
-			var edge=precondition.SourceActiveFailures.SelectMany(a=>a.SourceIncidentControls).Concat(precondition.SourceIncidentControls).Select(c=>c.Parent).OfType<Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge>().FirstOrDefault();
+			var edge=EdgeOf(precondition.SourceActiveFailures.SelectMany(a=>a.SourceIncidentControls).Concat(precondition.SourceIncidentControls));
 			if(edge!=null) DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
 			command.RecordEndState();
 			Tordaza.BowTieXP.CommandManager.Inst.AddCommand(command);
@@ -350,7 +354,7 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 			command.RecordStartState();
 			// The edge is that of a barrier linked, through the latent failure's preconditions and their
 			// active failures, or directly to it; linked to none, it is only redrawn.
-			var edge=latentFailure.SourcePreconditions.SelectMany(p=>p.SourceActiveFailures).SelectMany(a=>a.SourceIncidentControls).Concat(latentFailure.SourceIncidentControls).Select(c=>c.Parent).OfType<Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge>().FirstOrDefault();
+			var edge=EdgeOf(latentFailure.SourcePreconditions.SelectMany(p=>p.SourceActiveFailures).SelectMany(a=>a.SourceIncidentControls).Concat(latentFailure.SourceIncidentControls));
 			if(edge!=null) DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
 			command.RecordEndState();
 			Tordaza.BowTieXP.CommandManager.Inst.AddCommand(command);

@@ -157,10 +157,13 @@ namespace ActionEnumeration
     /// the report settings choose their custom template.
     /// </summary>
     protected override string TemplateFileName =>
-  System.IO.File.Exists(RequestedTemplate) || !Tordaza.BowTieXP.Config.Inst.DefaultReportSettings.UseDefaultBuiltInTemplate
-      ? RequestedTemplate : System.IO.Path.Combine(Tordaza.BowTieXP.Config.ExeFolder, DefaultReportCode);
+  RequestedOrBuiltInTemplate(new DiagramSelectionPanel.ReportRequestEventArgs().ReportTemplatePath);
 
-    private static string RequestedTemplate => new DiagramSelectionPanel.ReportRequestEventArgs().ReportTemplatePath;
+    private static string RequestedOrBuiltInTemplate(string requested) =>
+  System.IO.File.Exists(requested) || !Tordaza.BowTieXP.Config.Inst.DefaultReportSettings.UseDefaultBuiltInTemplate ? requested : BuiltInTemplate;
+
+    /// <summary>The built-in incident report template, beside the program.</summary>
+    private static string BuiltInTemplate => System.IO.Path.Combine(Tordaza.BowTieXP.Config.ExeFolder, DefaultReportCode);
 
     public Incident Incident {
         get => incident;

@@ -85,8 +85,9 @@ namespace ActionEnumeration
             docx.CaseFileName = CaseFileTitle;
             docx.SubTitle = Title;
             ReportSettings settings = Config.Inst.DefaultReportSettings;
-            if (File.Exists(TemplateFileName))
-                docx.OpenDocument(null, TemplateFileName);
+            string template = TemplateFileName;
+            if (File.Exists(template))
+                docx.OpenDocument(null, template);
             else if (!settings.UseDefaultBuiltInTemplate && File.Exists(settings.CustomTemplatePath))
                 docx.OpenDocument(null, settings.CustomTemplatePath);
             else

@@ -41,7 +41,7 @@ public sealed partial class IncidentDiagramWriter
 			IsCauseLookupDisabled = restoreCutups;
 
 			string source = createNew ? templatePath : path;
-			if (createNew && !File.Exists(source)) source = Path.Combine(Tordaza.BowTieXP.Config.ExeFolder, DefaultReportCode);
+			if (createNew && !File.Exists(source)) source = BuiltInTemplate;
 			if (!createNew && createBackups && File.Exists(path))
 				File.Copy(path, path + ".bak", true);
 			using (DocxHelper docx = DocxHelperFactory.CreateDocxHelper())
