@@ -111,14 +111,6 @@ namespace ActionEnumeration.Tests
             Assert.Contains("Deluge system", xml);
         }
 
-        /// <summary>A mouse event of the left button at a document point, given to the view as the mouse gives it.</summary>
-        private static void Mouse(GoView view, string handler, PointF docPoint)
-        {
-            Point p = view.ConvertDocToView(docPoint);
-            typeof(GoView).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(view, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, p.X, p.Y, 0) });
-        }
-
         [Fact]
         public void DraggingTheFirstBarrierPastTheSecondPutsItSecondInTheFileAndUndoPutsItBack()
         {
@@ -140,9 +132,9 @@ namespace ActionEnumeration.Tests
                 DiagramItem[] shapes = barriers.Select(barrier => view.Document.OfType<DiagramItem>().Single(item => item.Entity == barrier)).ToArray();
                 PointF drop = new PointF(shapes[1].Center.X + 20, shapes[1].Center.Y);
 
-                Mouse(view, "OnMouseDown", shapes[0].Center);
-                Mouse(view, "OnMouseMove", drop);
-                Mouse(view, "OnMouseUp", drop);
+                StartTests.Mouse(view, "OnMouseDown", System.Windows.Forms.MouseButtons.Left, shapes[0].Center);
+                StartTests.Mouse(view, "OnMouseMove", System.Windows.Forms.MouseButtons.Left, drop);
+                StartTests.Mouse(view, "OnMouseUp", System.Windows.Forms.MouseButtons.Left, drop);
 
                 Assert.Equal(new[] { "Wall thickness inspection", "Coating" }, barriers.Select(barrier => barrier.Name));
                 Assert.True(Tordaza.BowTieXP.CommandManager.Inst.Undo());

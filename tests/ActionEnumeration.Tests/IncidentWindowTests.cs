@@ -166,7 +166,12 @@ namespace ActionEnumeration.Tests
                 StartTests.ClickWithSelection(view, () => view.SelectEntity(diagram.ActiveFailures.Single()), "cmdFormDiagAddPrecondition");
                 StartTests.ClickWithSelection(view, () => view.SelectEntity(diagram.Preconditions.Single()), "cmdFormDiagAddUnderlyingCause");
                 // With nothing selected, a right click on the empty diagram, then its add active failure.
-                StartTests.ClickWithSelection(view, () => { view.View.Selection.Clear(); RightClick(view.View, asked); }, "cmdFormDiagAddActiveFailure");
+                StartTests.ClickWithSelection(view, () =>
+                {
+                    view.View.Selection.Clear();
+                    StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Right, asked);
+                    StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Right, asked);
+                }, "cmdFormDiagAddActiveFailure");
             });
 
             ActiveFailure failure = diagram.ActiveFailures.First();
@@ -186,15 +191,6 @@ namespace ActionEnumeration.Tests
             }
             // The layout is topological: drawn in the grid's cell of the point.
             Assert.True(layout.FindDisplayItem(diagram.ActiveFailures.Last()).Bounds.Contains(asked));
-        }
-
-        /// <summary>A press and release of the right button at the document point, as the context menu is opened.</summary>
-        private static void RightClick(GoView view, PointF at)
-        {
-            Point point = view.ConvertDocToView(at);
-            MouseEventArgs press = new MouseEventArgs(MouseButtons.Right, 1, point.X, point.Y, 0);
-            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
-                typeof(GoView).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { press });
         }
 
         [Fact]

@@ -78,6 +78,13 @@ namespace ActionEnumeration.Tests
             Field<ToolStripMenuItem>(menuItem).PerformClick();
         }
 
+        /// <summary>A mouse event of the button at a document point, given to the diagram view as the mouse gives it.</summary>
+        internal static void Mouse(Northwoods.Go.GoView view, string handler, MouseButtons button, System.Drawing.PointF docPoint)
+        {
+            System.Drawing.Point point = view.ConvertDocToView(docPoint);
+            typeof(Northwoods.Go.GoView).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { new MouseEventArgs(button, 1, point.X, point.Y, 0) });
+        }
+
         internal static void Call(string method, params object[] arguments)
         {
             typeof(MainForm2).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), arguments);
