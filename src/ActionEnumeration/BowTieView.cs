@@ -67,11 +67,11 @@ namespace ActionEnumeration
         }
 
         /// <summary>
-        /// All listed entities of type T, checked or not.
+        /// The entities of type T that the listed entities (checked or not) are grouped under, each once.
         /// </summary>
         public List<T> Layer<T>() where T : Entity
         {
-            return checkList.Items.OfType<T>().ToList();
+            return checkList.Items.OfType<Entity>().Select(entity => entity.GetNearestParent<T>()).Where(group => group != null).Distinct().ToList();
         }
 
         private void BeginInvokeIfCreated(System.Action action)

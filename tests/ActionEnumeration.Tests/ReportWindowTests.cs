@@ -127,5 +127,55 @@ namespace ActionEnumeration.Tests
             Assert.Contains("Control room operator", text);
             Assert.Contains("Alarm sounds", text);
         }
+
+        [Fact]
+        public void QuestionnaireResultsAndFollowUpRunThroughTheirPickerWriteTheQuestionsOfTheCheckedFillOuts()
+        {
+            BowTieCaseFile file = OpenSample();
+            // The licence the questionnaire reports ask for.
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Audit;
+            Audit audit = new Audit(file) { Name = "Site audit" };
+            file.Audits.Audits.Add(audit);
+            // Two questionnaires, each with a yes/no question and a fill-out that answers it.
+            foreach (string text in new[] { "Is the flange inspected", "Is the deluge tested" })
+            {
+                Question question = new Question(file) { Description = text, OrdinalAnswerValuesList = "Yes\nNo" };
+                audit.Questions.Add(question);
+                Questionnaire questionnaire = new Questionnaire(file) { Description = "Round" };
+                audit.Questionnaires.Add(questionnaire);
+                questionnaire.Questions.Add(question);
+                FillOut fillOut = new FillOut(file) { Description = "March" };
+                questionnaire.FillOuts.Add(fillOut);
+                fillOut.Answers.Add(new QuestionAnswer(file) { Question = question, AnswerValue = "Yes" });
+            }
+            // Built anew for the licence set after the file became current.
+            IncidentForm.Instance.RefreshView();
+
+            foreach (Type report in new[] { typeof(QuestionnaireResultsReport), typeof(QuestionnaireFollowUpReport) })
+            {
+                // The report's row in the chooser, then OK; in its picker both fill-outs are checked, then OK once the checks enable it.
+                StartTests.Field<ToolStripMenuItem>("reportWizardItem").PerformClick();
+                IncidentForm chooser = Application.OpenForms.OfType<IncidentForm>().Single();
+                string written;
+                try
+                {
+                    var list = (ClvListView)typeof(IncidentForm).GetField("allReportsListView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(chooser);
+                    AllItems(list.Items).Single(item => Equals(item.Tag, report)).Selected = true;
+                    var ok = (Button)typeof(IncidentForm).GetField("okButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(chooser);
+                    written = ReadReport(() => StartTests.Answering(ok.PerformClick, picker =>
+                    {
+                        CheckedListBox fillOuts = picker.Controls.OfType<BowTieView>().Single().Controls.OfType<CheckedListBox>().Single();
+                        for (int i = 0; i < fillOuts.Items.Count; i++) fillOuts.SetItemChecked(i, true);
+                        picker.BeginInvoke((MethodInvoker)((Button)picker.AcceptButton).PerformClick);
+                    }));
+                }
+                finally
+                {
+                    chooser.Close();
+                }
+                Assert.Contains("Is the flange inspected", written);
+                Assert.Contains("Is the deluge tested", written);
+            }
+        }
     }
 }
