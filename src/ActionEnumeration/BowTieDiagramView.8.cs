@@ -237,16 +237,19 @@ namespace ActionEnumeration
             FilterRegistry.Instance.CurrentFilter.Set(filters);
         }
 
-        /// <summary>
-        /// The current filters hold the selective visibility filter while its mode is on; setting
-        /// them draws the bow tie again.
-        /// </summary>
+        /// <summary>The current filters hold the selective visibility filter while its mode is on.</summary>
         private void HoldSelectiveVisibilityFilter()
         {
             SelectiveVisibilityFilter filter = FilterRegistry.Instance.SelectiveVisibilityFilter;
+            HoldFilter(filter, filter.Mode != SelectiveVisibilityFilter.SelectiveVisibilityMode.Off);
+        }
+
+        /// <summary>The current filters hold the filter while held is true; setting them draws the bow tie again.</summary>
+        private void HoldFilter(IBowTieFilter filter, bool held)
+        {
             List<IBowTieFilter> filters = new List<IBowTieFilter>(FilterRegistry.Instance.CurrentFilter.ActiveFilters);
             filters.Remove(filter);
-            if (filter.Mode != SelectiveVisibilityFilter.SelectiveVisibilityMode.Off) filters.Add(filter);
+            if (held) filters.Add(filter);
             SetFilters(filters);
         }
 

@@ -172,8 +172,10 @@ namespace ActionEnumeration
             RefreshFromCurrentFilter();
         }
 
+        /// <summary>The survey filter is among the current filters while fill-outs are checked, and gets the checked ones.</summary>
         private void OnFillOutSelectionChanged(object sender, EventArgs e)
         {
+            HoldFilter(FilterRegistry.Instance.AuditFilter, fillOutTree.GetCheckedNodesOfType<FillOut>().Any());
             RefreshFromCurrentFilter();
         }
 

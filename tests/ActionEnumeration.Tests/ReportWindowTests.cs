@@ -27,7 +27,7 @@ namespace ActionEnumeration.Tests
             return file;
         }
 
-        /// <summary>Runs the report and gives the text of the file it writes (left in place, not opened).</summary>
+        /// <summary>Runs the report and gives the text of the file it writes (left in place, not opened), a Word file's pictures as their content types after it.</summary>
         internal static string ReadReport(System.Action run)
         {
             string written = null;
@@ -49,7 +49,7 @@ namespace ActionEnumeration.Tests
             if (written.EndsWith(".xlsx"))
                 using (XLWorkbook book = new XLWorkbook(written)) text = string.Join("|", book.Worksheets.SelectMany(sheet => sheet.CellsUsed()).Select(cell => cell.GetString()));
             else
-                using (WordprocessingDocument document = WordprocessingDocument.Open(written, false)) text = document.MainDocumentPart.Document.Body.InnerText;
+                using (WordprocessingDocument document = WordprocessingDocument.Open(written, false)) text = document.MainDocumentPart.Document.Body.InnerText + string.Concat(document.MainDocumentPart.ImageParts.Select(part => "|" + part.ContentType));
             File.Delete(written);
             return text;
         }
@@ -126,6 +126,57 @@ namespace ActionEnumeration.Tests
 
             Assert.Contains("Control room operator", text);
             Assert.Contains("Alarm sounds", text);
+        }
+
+        [Fact]
+        public void BowTieDiagramReportWithSurveyResultsDrawsTheHazardWhileFillOutsAreCheckedInTheBowTieView()
+        {
+            BowTieCaseFile file = OpenSample();
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXPAndIncidentXP | BowTieCaseFile.LicenseEnum.Audit;
+            Hazard hazard = file.BowTieGroupContainer.BowTieGroups[0].Hazards[0];
+            Audit audit = new Audit(file) { Name = "Site audit" };
+            file.Audits.Audits.Add(audit);
+            Question question = new Question(file) { Description = "Is the flange inspected" };
+            audit.Questions.Add(question);
+            Questionnaire questionnaire = new Questionnaire(file) { Description = "Monthly round" };
+            audit.Questionnaires.Add(questionnaire);
+            questionnaire.Questions.Add(question);
+            hazard.Threats[0].BowTieControls[0].Questions.Add(question);
+            FillOut[] fillOuts = { new FillOut(file) { Description = "March" }, new FillOut(file) { Description = "April" } };
+            foreach (FillOut fillOut in fillOuts) questionnaire.FillOuts.Add(fillOut);
+            BowTieDiagramView view = BowTieDiagramView.Instance;
+            view.CurrentHazard = hazard;
+            System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            // The view's reset-layout button loads its fill-out list; the two fill-outs are checked there.
+            typeof(BowTieDiagramView).GetMethod("ResetLayout", hidden).Invoke(view, new object[] { typeof(BowTieDiagramView).GetField("lockButton", hidden).GetValue(view), EventArgs.Empty });
+            var list = (TreeSelectorControl)typeof(BowTieDiagramView).GetField("fillOutTree", hidden).GetValue(view);
+            list.SetCheckedIds(fillOuts.Select(fillOut => fillOut.Guid).ToArray(), true);
+
+            // The chooser is built anew for the licence set after the file became current.
+            IncidentForm.Instance.RefreshView();
+            StartTests.Field<ToolStripMenuItem>("reportWizardItem").PerformClick();
+            IncidentForm chooser = IncidentForm.Instance;
+            string text;
+            try
+            {
+                var reports = (ClvListView)typeof(IncidentForm).GetField("allReportsListView", hidden).GetValue(chooser);
+                AllItems(reports.Items).Single(item => item.Tag as Type == typeof(BowTieDiagramReport)).Selected = true;
+                // The hazard picker is answered with the hazard checked, then OK.
+                text = ReadReport(() => StartTests.Answering(((Button)chooser.AcceptButton).PerformClick, form =>
+                {
+                    form.Controls.OfType<BowTieView>().Single().SelectEntities(new[] { hazard });
+                    ((Button)form.AcceptButton).PerformClick();
+                }));
+            }
+            finally
+            {
+                chooser.Close();
+            }
+
+            Assert.Contains("Gas under pressure", text);
+            Assert.Contains("|image/", text);
+            list.SetCheckedIds(new Guid[0], true);
+            Assert.DoesNotContain(FilterRegistry.Instance.AuditFilter, FilterRegistry.Instance.CurrentFilter.ActiveFilters);
         }
     }
 }
