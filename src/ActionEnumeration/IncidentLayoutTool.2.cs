@@ -262,6 +262,10 @@ namespace ActionEnumeration
                     AddLink(link, from, to);
                 }
 
+                // The diagram's barriers on no link stand on their own, where they were added.
+                if (modelLevel >= 2 && onlyEdge == null)
+                    foreach (IncidentControl control in diagram.IncidentControls)
+                        if (!Filter.IsHidden(control)) Add(new IncidentShape(control, diagram.IncidentControls, this));
                 if (modelLevel >= 3 && onlyEdge == null) AddTripodItems();
                 ApplyLayout();
             }
@@ -324,6 +328,12 @@ namespace ActionEnumeration
             foreach (Precondition precondition in diagram.Preconditions)
                 foreach (LatentFailure failure in precondition.GetLinkedLatentFailures())
                     JoinIfShown(precondition, failure);
+            foreach (ActiveFailure failure in diagram.ActiveFailures)
+                foreach (IncidentControl control in failure.SourceIncidentControls)
+                    JoinIfShown(control, failure);
+            foreach (LatentFailure failure in diagram.LatentFailures)
+                foreach (IncidentControl control in failure.SourceIncidentControls)
+                    JoinIfShown(control, failure);
         }
 
         private void JoinIfShown(Entity a, Entity b)
@@ -404,7 +414,7 @@ namespace ActionEnumeration
             }
 
             IncidentControl control = entity as IncidentControl;
-            if (control != null)
+            if (control != null && control.Parent is BbmEdge)
             {
                 BaseIncidentEdge edge = (BaseIncidentEdge)control.Parent;
                 int index = ((BbmEdge)edge).IncidentControls.IndexOf(control);
@@ -629,7 +639,7 @@ namespace ActionEnumeration
             Show(item);
         }
 
-        /// <summary>A new Tripod item of the diagram, linked to nothing.</summary>
+        /// <summary>A new Tripod item (or barrier) of the diagram, linked to nothing.</summary>
         public void AddTripodItem(IBowTieList list)
         {
             Show(AddTripodItem(list, null));
@@ -645,6 +655,8 @@ namespace ActionEnumeration
             if (source != null) at.Y += CellHeight;
             Dictionary<string, object> place = new Dictionary<string, object> { { "PositionX", at.X }, { "PositionY", at.Y },
                 { "TopologicalX", (int)Math.Floor(at.X / CellWidth) }, { "TopologicalY", (int)Math.Floor(at.Y / CellHeight) } };
+            // A barrier's y is its link's (it has none to set): off a link it keeps its cell and x.
+            if (list == diagram.IncidentControls) place.Remove("PositionY");
             return (GraphableEntity)EntityEditor2.Instance.AddNewEntity(list, place, Config.Inst.UseInPlaceEditing);
         }
 

@@ -677,7 +677,7 @@ namespace ActionEnumeration
             cmdFormDiagAddEvent.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddIncidentEvent(incidentView.Diagram, incidentView.LastMouseDocPoint.X, incidentView.LastMouseDocPoint.Y, Config.Inst.UseInPlaceEditing));
             cmdFormDiagAddEventBefore.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddPrecedingEvent(SelectedEntity(), Config.Inst.UseInPlaceEditing));
             cmdFormDiagAddEventAfter.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddFollowingEvent(SelectedEntity(), Config.Inst.UseInPlaceEditing));
-            cmdFormDiagAddBarrier.Click += (sender, e) => ShowAdded(EntityEditor2.Instance.AddNewEntity(incidentView.Diagram.IncidentControls, null, Config.Inst.UseInPlaceEditing));
+            cmdFormDiagAddBarrier.Click += (sender, e) => incidentView.Presenter.AddTripodItem(incidentView.Diagram.IncidentControls);
             cmdFormDiagAddBarrierBefore.Click += (sender, e) => incidentView.Presenter.AddIncidentControlBefore((IncidentControl)SelectedEntity());
             cmdFormDiagAddBarrierAfter.Click += (sender, e) => incidentView.Presenter.AddIncidentControlAfter((IncidentControl)SelectedEntity());
             cmdFormDiagInsertOnEdge.Click += (sender, e) => incidentView.Presenter.AddConsequenceEventWithoutControls((BbmEdge)SelectedEntity());

@@ -225,5 +225,77 @@ namespace ActionEnumeration.Tests
             Assert.Contains(inserted, diagram.BbmEvents);
             Assert.Single(diagram.BbmEdges, other => other.FromIncidentEvent == inserted && other.ToIncidentEvent == release);
         }
+
+        /// <summary>True when the view draws a link from the shape of one entity to the shape of the other.</summary>
+        private static bool Linked(Entity from, Entity to)
+        {
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            DiagramItem a = view.Presenter.FindDisplayItem(from), b = view.Presenter.FindDisplayItem(to);
+            return view.View.Document.OfType<GoLink>().Any(link => (link.FromPort as EntityPort)?.OwningItem == a && (link.ToPort as EntityPort)?.OwningItem == b);
+        }
+
+        [Fact]
+        public void ActiveFailureAndUnderlyingCauseAddedOnABarrierAreDrawnLinkedToIt()
+        {
+            IncidentControl inspection = OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes.Tripod);
+            IncidentDiagram diagram = inspection.Incident;
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            // An underlying cause is offered on a missing barrier.
+            inspection.Appearance = IncidentControl.Appearances.Missing;
+
+            InPlace(() =>
+            {
+                StartTests.ClickWithSelection(view, () => view.SelectEntity(inspection), "cmdFormDiagAddActiveFailure");
+                StartTests.ClickWithSelection(view, () => view.SelectEntity(inspection), "cmdFormDiagAddUnderlyingCause");
+            });
+
+            Assert.True(Linked(inspection, diagram.ActiveFailures.Single()));
+            Assert.True(Linked(inspection, diagram.LatentFailures.Single()));
+        }
+
+        [Fact]
+        public void ALinkMadeWithTheLinkToolFromABarrierToAnActiveFailureIsDrawn()
+        {
+            IncidentControl inspection = OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes.Tripod);
+            IncidentDiagram diagram = inspection.Incident;
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            ActiveFailure failure = new ActiveFailure(diagram.OwningBowTieCaseFile) { Name = "Inspection skipped", TopologicalX = 1, TopologicalY = 2 };
+            diagram.ActiveFailures.Add(failure);
+
+            // The button goes down on the barrier, the drag hands the link tool over from it (ObjectDragTool), and goes up on the failure.
+            StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, view.Presenter.FindDisplayItem(inspection).Center);
+            view.AddEdgeTool.SourceEntity = inspection;
+            view.View.Tool = view.AddEdgeTool;
+            StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Left, view.Presenter.FindDisplayItem(failure).Center);
+            // The view's next idle pass draws what changed.
+            typeof(IncidentDiagramEvents).GetMethod("OnIdle", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { null, System.EventArgs.Empty });
+
+            Assert.Same(inspection, failure.SourceIncidentControls.Single());
+            Assert.True(Linked(inspection, failure));
+        }
+
+        [Fact]
+        public void ABarrierAddedOnTheDiagramIsDrawnWhereAskedAndItsShapeSelectsIt()
+        {
+            IncidentDiagram diagram = OpenDiagram(IncidentDiagram.MethodologyTypes.Tripod);
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            view.Diagram = diagram;
+            PointF asked = new PointF(760, 470);
+            // A right click on the empty diagram, then its add barrier.
+            InPlace(() => StartTests.ClickWithSelection(view, () =>
+            {
+                StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Right, asked);
+                StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Right, asked);
+            }, "cmdFormDiagAddBarrier"));
+
+            IncidentControl barrier = diagram.IncidentControls.Single();
+            GoObject shape = view.Presenter.FindDisplayItem(barrier);
+            // The layout is topological: drawn in the grid's cell of the point.
+            Assert.True(shape.Bounds.Contains(asked));
+            view.View.Selection.Clear();
+            StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, shape.Center);
+            StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Left, shape.Center);
+            Assert.Same(barrier, view.GetCurrentSelectionContext().SelectedEntity.Entity);
+        }
     }
 }
