@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml.Packaging;
 using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.Incidents;
+using Tordaza.BowTieXP.Data.Incidents.Tripod;
 using BowTieReports;
 using Xunit;
 
@@ -113,6 +115,49 @@ namespace ActionEnumeration.Tests
             Assert.Equal("Mechanical integrity", readHazard.Threats[0].BowTieControls[0].DetailedType);
             Assert.Equal(new[] { 0.001, 0.0001 }, new[] { readHazard.Consequences[0].LP_ConsequenceCategoryBefore, readHazard.Consequences[0].LP_ConsequenceCategoryAfter });
             Assert.Equal("IP-1", read.DocumentLinkGroupContainer.DocumentLinkGroups[0].DocumentLinks[0].WikiCode);
+        }
+
+        [Fact]
+        public void RcaAndTripodIncidentReportsWriteTheirChartsAsPictures()
+        {
+            BowTieCaseFile file = CaseFileTests.BuildCaseFile();
+            Incident incident = file.Incidents.Incidents[0];
+            IncidentDiagram rca = new IncidentDiagram(file) { Name = "Root causes", MethodologyType = IncidentDiagram.MethodologyTypes.Rca, DiagramStatus = IncidentDiagram.DiagramStatuses.Completed };
+            incident.IncidentDiagrams.Add(rca);
+            RcaEventCategory equipment = new RcaEventCategory(file) { Code = "EQ" };
+            file.RcaEventCategoryContainer.RcaEventCategories.Add(equipment);
+            rca.RcaEvents.Add(new RcaEvent(file) { Name = "Flange corroded", RcaEventCategory = equipment });
+            IncidentDiagram tripod = new IncidentDiagram(file) { Name = "Latent failures", MethodologyType = IncidentDiagram.MethodologyTypes.Tripod };
+            incident.IncidentDiagrams.Add(tripod);
+            BrfCode maintenance = new BrfCode(file) { Code = "MM" };
+            file.BrfCodes.BrfCodes.Add(maintenance);
+            tripod.LatentFailures.Add(new LatentFailure(file) { Name = "No inspection plan", BrfCode = maintenance });
+
+            // Each charts the codes of its own diagrams; under Mono the chart is drawn by ChartToImage.
+            foreach (BowTieReportSectionBase report in new BowTieReportSectionBase[] { new RcaReport(file), new TripodIncidentReport(file) })
+            {
+                string written = null;
+                System.EventHandler<BowTieReportSectionBase.StatusMessageEventArgs> onStatus = (s, e) => written = e.Message;
+                BowTieReportSectionBase.RunningTest = true;
+                BowTieReportSectionBase.LoggingEnabled = true;
+                BowTieReportSectionBase.StatusMessage += onStatus;
+                try
+                {
+                    report.GenerateReport();
+                }
+                finally
+                {
+                    BowTieReportSectionBase.StatusMessage -= onStatus;
+                }
+
+                using (WordprocessingDocument document = WordprocessingDocument.Open(written, false))
+                {
+                    Assert.Single(document.MainDocumentPart.Document.Body.Descendants<DocumentFormat.OpenXml.Wordprocessing.Drawing>());
+                    Assert.Single(document.MainDocumentPart.ImageParts);
+                    Assert.Contains(report is RcaReport ? "Root causes" : "Latent failures", document.MainDocumentPart.Document.Body.InnerText);
+                }
+                File.Delete(written);
+            }
         }
     }
 }
