@@ -591,72 +591,23 @@ namespace BowTieReports
             Chart chart = new Chart();
             chart.Size = size;
             chart.BackColor = Color.White;
+            chart.ChartAreas.Add(new ChartArea());
+            if (!string.IsNullOrEmpty(title)) chart.Titles.Add(new Title(title));
             Series series = new Series();
             series.ChartType = seriesType ?? SeriesChartType.Column;
             foreach (DataPoint point in points) series.Points.Add(point);
-#if MONO
-            // Mono's chart holds no chart areas, series or titles (their Add throws
-            // NotImplementedException), so the title and series ride along to ChartToImage.
-            chart.Text = title;
-            chart.Tag = series;
-#else
-            chart.ChartAreas.Add(new ChartArea());
-            if (!string.IsNullOrEmpty(title)) chart.Titles.Add(new Title(title));
             chart.Series.Add(series);
-#endif
             return chart;
         }
 
         public static Image ChartToImage(Chart chart, ChartImageFormat format)
         {
-#if MONO
-            // Mono's chart neither paints nor saves an image: the title and the series' columns
-            // (or pie slices) in their points' colours are drawn here, each labelled.
-            Series series = (Series)chart.Tag;
-            double[] values = series.Points.Select(point => point.YValues[0]).ToArray();
-            Bitmap bitmap = new Bitmap(chart.Width, chart.Height);
-            using (Graphics graphics = Graphics.FromImage(bitmap))
-            using (Font font = new Font(FontFamily.GenericSansSerif, 10f))
-            using (StringFormat centred = new StringFormat { Alignment = StringAlignment.Center })
-            {
-                graphics.Clear(chart.BackColor);
-                graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-                graphics.DrawString(chart.Text, font, Brushes.Black, new RectangleF(0, 8, chart.Width, 24), centred);
-                RectangleF area = new RectangleF(chart.Width * 0.08f, 40, chart.Width * 0.84f, chart.Height - 80);
-                float start = -90f, width = area.Width / Math.Max(1, values.Length), side = Math.Min(area.Width, area.Height);
-                for (int i = 0; i < values.Length; i++)
-                {
-                    DataPoint point = series.Points[i];
-                    using (Brush brush = new SolidBrush(point.Color.IsEmpty ? Color.SteelBlue : point.Color))
-                    {
-                        if (series.ChartType == SeriesChartType.Pie)
-                        {
-                            float sweep = (float)(360 * values[i] / values.Sum());
-                            RectangleF pie = new RectangleF(area.X + (area.Width - side) / 2, area.Y, side, side);
-                            graphics.FillPie(brush, pie.X, pie.Y, pie.Width, pie.Height, start, sweep);
-                            double middle = (start + sweep / 2) * Math.PI / 180;
-                            graphics.DrawString(point.Label, font, Brushes.Black, pie.X + side / 2 + (float)Math.Cos(middle) * side / 3, pie.Y + side / 2 + (float)Math.Sin(middle) * side / 3, centred);
-                            start += sweep;
-                            continue;
-                        }
-                        float height = (float)(area.Height * values[i] / Math.Max(1, values.Max()));
-                        graphics.FillRectangle(brush, area.X + i * width + width * 0.15f, area.Bottom - height, width * 0.7f, height);
-                        graphics.DrawRectangle(Pens.Gray, area.X + i * width + width * 0.15f, area.Bottom - height, width * 0.7f, height);
-                        graphics.DrawString(point.AxisLabel, font, Brushes.Black, new RectangleF(area.X + i * width, area.Bottom + 4, width, 24), centred);
-                        graphics.DrawString(values[i].ToString(), font, Brushes.Black, new RectangleF(area.X + i * width, area.Bottom - height - 20, width, 20), centred);
-                    }
-                }
-                if (series.ChartType != SeriesChartType.Pie) graphics.DrawLines(Pens.Black, new[] { new PointF(area.X, area.Y), new PointF(area.X, area.Bottom), new PointF(area.Right, area.Bottom) });
-            }
-            return bitmap;
-#else
             using (MemoryStream stream = new MemoryStream())
             {
                 chart.SaveImage(stream, format);
                 stream.Position = 0;
                 return new Bitmap(Image.FromStream(stream));
             }
-#endif
         }
 
         #endregion

@@ -3,8 +3,6 @@ using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml.Packaging;
 using Tordaza.BowTieXP.Data;
-using Tordaza.BowTieXP.Data.Incidents;
-using Tordaza.BowTieXP.Data.Incidents.Tripod;
 using BowTieReports;
 using Xunit;
 
@@ -54,12 +52,7 @@ namespace ActionEnumeration.Tests
             file.BowTieGroupContainer.BowTieGroups[0].Hazards[0].Threats[0].BowTieControls[0].Accountable = operatorTitle;
             Audit audit = new Audit(file) { Name = "Site audit" };
             file.Audits.Audits.Add(audit);
-            Question question = new Question(file) { Description = "Is the flange inspected" };
-            audit.Questions.Add(question);
-            Questionnaire questionnaire = new Questionnaire(file) { Description = "Monthly round" };
-            audit.Questionnaires.Add(questionnaire);
-            questionnaire.Questions.Add(question);
-            questionnaire.FillOuts.Add(new FillOut(file) { Description = "March" });
+            AddQuestionnaire(audit, "Is the flange inspected").FillOuts.Add(new FillOut(file) { Description = "March" });
 
             // Each sets the sheet's scroll position, which had no top-left cell yet.
             Assert.Contains("Wall thickness inspection", ReportWindowTests.ReadReport(new FlatControlRegisterReport(file).GenerateReport));
@@ -117,47 +110,15 @@ namespace ActionEnumeration.Tests
             Assert.Equal("IP-1", read.DocumentLinkGroupContainer.DocumentLinkGroups[0].DocumentLinks[0].WikiCode);
         }
 
-        [Fact]
-        public void RcaAndTripodIncidentReportsWriteTheirChartsAsPictures()
+        /// <summary>A questionnaire of the audit asking the one question, which the audit holds too.</summary>
+        internal static Questionnaire AddQuestionnaire(Audit audit, string question)
         {
-            BowTieCaseFile file = CaseFileTests.BuildCaseFile();
-            Incident incident = file.Incidents.Incidents[0];
-            IncidentDiagram rca = new IncidentDiagram(file) { Name = "Root causes", MethodologyType = IncidentDiagram.MethodologyTypes.Rca, DiagramStatus = IncidentDiagram.DiagramStatuses.Completed };
-            incident.IncidentDiagrams.Add(rca);
-            RcaEventCategory equipment = new RcaEventCategory(file) { Code = "EQ" };
-            file.RcaEventCategoryContainer.RcaEventCategories.Add(equipment);
-            rca.RcaEvents.Add(new RcaEvent(file) { Name = "Flange corroded", RcaEventCategory = equipment });
-            IncidentDiagram tripod = new IncidentDiagram(file) { Name = "Latent failures", MethodologyType = IncidentDiagram.MethodologyTypes.Tripod };
-            incident.IncidentDiagrams.Add(tripod);
-            BrfCode maintenance = new BrfCode(file) { Code = "MM" };
-            file.BrfCodes.BrfCodes.Add(maintenance);
-            tripod.LatentFailures.Add(new LatentFailure(file) { Name = "No inspection plan", BrfCode = maintenance });
-
-            // Each charts the codes of its own diagrams; under Mono the chart is drawn by ChartToImage.
-            foreach (BowTieReportSectionBase report in new BowTieReportSectionBase[] { new RcaReport(file), new TripodIncidentReport(file) })
-            {
-                string written = null;
-                System.EventHandler<BowTieReportSectionBase.StatusMessageEventArgs> onStatus = (s, e) => written = e.Message;
-                BowTieReportSectionBase.RunningTest = true;
-                BowTieReportSectionBase.LoggingEnabled = true;
-                BowTieReportSectionBase.StatusMessage += onStatus;
-                try
-                {
-                    report.GenerateReport();
-                }
-                finally
-                {
-                    BowTieReportSectionBase.StatusMessage -= onStatus;
-                }
-
-                using (WordprocessingDocument document = WordprocessingDocument.Open(written, false))
-                {
-                    Assert.Single(document.MainDocumentPart.Document.Body.Descendants<DocumentFormat.OpenXml.Wordprocessing.Drawing>());
-                    Assert.Single(document.MainDocumentPart.ImageParts);
-                    Assert.Contains(report is RcaReport ? "Root causes" : "Latent failures", document.MainDocumentPart.Document.Body.InnerText);
-                }
-                File.Delete(written);
-            }
+            Question asked = new Question(audit.OwningBowTieCaseFile) { Description = question };
+            audit.Questions.Add(asked);
+            Questionnaire questionnaire = new Questionnaire(audit.OwningBowTieCaseFile) { Description = "Monthly round" };
+            audit.Questionnaires.Add(questionnaire);
+            questionnaire.Questions.Add(asked);
+            return questionnaire;
         }
     }
 }

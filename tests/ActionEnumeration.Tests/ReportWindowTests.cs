@@ -128,6 +128,25 @@ namespace ActionEnumeration.Tests
             Assert.Contains("Alarm sounds", text);
         }
 
+        /// <summary>Runs the report from the chooser (its row, then OK), the picker it shows answered, and gives the text of its file.</summary>
+        private static string RunFromChooser(Type report, Action<Form> answerPicker)
+        {
+            // Built anew for the licence set after the file became current.
+            IncidentForm.Instance.RefreshView();
+            StartTests.Field<ToolStripMenuItem>("reportWizardItem").PerformClick();
+            IncidentForm chooser = IncidentForm.Instance;
+            try
+            {
+                var list = (ClvListView)typeof(IncidentForm).GetField("allReportsListView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(chooser);
+                AllItems(list.Items).Single(item => Equals(item.Tag, report)).Selected = true;
+                return ReadReport(() => StartTests.Answering(((Button)chooser.AcceptButton).PerformClick, answerPicker));
+            }
+            finally
+            {
+                chooser.Close();
+            }
+        }
+
         [Fact]
         public void QuestionnaireResultsAndFollowUpRunThroughTheirPickerWriteTheQuestionsOfTheCheckedFillOuts()
         {
@@ -139,40 +158,22 @@ namespace ActionEnumeration.Tests
             // Two questionnaires, each with a yes/no question and a fill-out that answers it.
             foreach (string text in new[] { "Is the flange inspected", "Is the deluge tested" })
             {
-                Question question = new Question(file) { Description = text, OrdinalAnswerValuesList = "Yes\nNo" };
-                audit.Questions.Add(question);
-                Questionnaire questionnaire = new Questionnaire(file) { Description = "Round" };
-                audit.Questionnaires.Add(questionnaire);
-                questionnaire.Questions.Add(question);
+                Questionnaire questionnaire = ReportTests.AddQuestionnaire(audit, text);
+                questionnaire.Questions[0].OrdinalAnswerValuesList = "Yes\nNo";
                 FillOut fillOut = new FillOut(file) { Description = "March" };
                 questionnaire.FillOuts.Add(fillOut);
-                fillOut.Answers.Add(new QuestionAnswer(file) { Question = question, AnswerValue = "Yes" });
+                fillOut.Answers.Add(new QuestionAnswer(file) { Question = questionnaire.Questions[0], AnswerValue = "Yes" });
             }
-            // Built anew for the licence set after the file became current.
-            IncidentForm.Instance.RefreshView();
 
             foreach (Type report in new[] { typeof(QuestionnaireResultsReport), typeof(QuestionnaireFollowUpReport) })
             {
-                // The report's row in the chooser, then OK; in its picker both fill-outs are checked, then OK once the checks enable it.
-                StartTests.Field<ToolStripMenuItem>("reportWizardItem").PerformClick();
-                IncidentForm chooser = Application.OpenForms.OfType<IncidentForm>().Single();
-                string written;
-                try
+                // In its picker both fill-outs are checked, then OK once the checks enable it.
+                string written = RunFromChooser(report, picker =>
                 {
-                    var list = (ClvListView)typeof(IncidentForm).GetField("allReportsListView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(chooser);
-                    AllItems(list.Items).Single(item => Equals(item.Tag, report)).Selected = true;
-                    var ok = (Button)typeof(IncidentForm).GetField("okButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(chooser);
-                    written = ReadReport(() => StartTests.Answering(ok.PerformClick, picker =>
-                    {
-                        CheckedListBox fillOuts = picker.Controls.OfType<BowTieView>().Single().Controls.OfType<CheckedListBox>().Single();
-                        for (int i = 0; i < fillOuts.Items.Count; i++) fillOuts.SetItemChecked(i, true);
-                        picker.BeginInvoke((MethodInvoker)((Button)picker.AcceptButton).PerformClick);
-                    }));
-                }
-                finally
-                {
-                    chooser.Close();
-                }
+                    CheckedListBox fillOuts = picker.Controls.OfType<BowTieView>().Single().Controls.OfType<CheckedListBox>().Single();
+                    for (int i = 0; i < fillOuts.Items.Count; i++) fillOuts.SetItemChecked(i, true);
+                    picker.BeginInvoke((MethodInvoker)((Button)picker.AcceptButton).PerformClick);
+                });
                 Assert.Contains("Is the flange inspected", written);
                 Assert.Contains("Is the deluge tested", written);
             }
@@ -186,12 +187,8 @@ namespace ActionEnumeration.Tests
             Hazard hazard = file.BowTieGroupContainer.BowTieGroups[0].Hazards[0];
             Audit audit = new Audit(file) { Name = "Site audit" };
             file.Audits.Audits.Add(audit);
-            Question question = new Question(file) { Description = "Is the flange inspected" };
-            audit.Questions.Add(question);
-            Questionnaire questionnaire = new Questionnaire(file) { Description = "Monthly round" };
-            audit.Questionnaires.Add(questionnaire);
-            questionnaire.Questions.Add(question);
-            hazard.Threats[0].BowTieControls[0].Questions.Add(question);
+            Questionnaire questionnaire = ReportTests.AddQuestionnaire(audit, "Is the flange inspected");
+            hazard.Threats[0].BowTieControls[0].Questions.Add(questionnaire.Questions[0]);
             FillOut[] fillOuts = { new FillOut(file) { Description = "March" }, new FillOut(file) { Description = "April" } };
             foreach (FillOut fillOut in fillOuts) questionnaire.FillOuts.Add(fillOut);
             BowTieDiagramView view = BowTieDiagramView.Instance;
@@ -202,26 +199,12 @@ namespace ActionEnumeration.Tests
             var list = (TreeSelectorControl)typeof(BowTieDiagramView).GetField("fillOutTree", hidden).GetValue(view);
             list.SetCheckedIds(fillOuts.Select(fillOut => fillOut.Guid).ToArray(), true);
 
-            // The chooser is built anew for the licence set after the file became current.
-            IncidentForm.Instance.RefreshView();
-            StartTests.Field<ToolStripMenuItem>("reportWizardItem").PerformClick();
-            IncidentForm chooser = IncidentForm.Instance;
-            string text;
-            try
+            // The hazard picker is answered with the hazard checked, then OK.
+            string text = RunFromChooser(typeof(BowTieDiagramReport), form =>
             {
-                var reports = (ClvListView)typeof(IncidentForm).GetField("allReportsListView", hidden).GetValue(chooser);
-                AllItems(reports.Items).Single(item => item.Tag as Type == typeof(BowTieDiagramReport)).Selected = true;
-                // The hazard picker is answered with the hazard checked, then OK.
-                text = ReadReport(() => StartTests.Answering(((Button)chooser.AcceptButton).PerformClick, form =>
-                {
-                    form.Controls.OfType<BowTieView>().Single().SelectEntities(new[] { hazard });
-                    ((Button)form.AcceptButton).PerformClick();
-                }));
-            }
-            finally
-            {
-                chooser.Close();
-            }
+                form.Controls.OfType<BowTieView>().Single().SelectEntities(new[] { hazard });
+                ((Button)form.AcceptButton).PerformClick();
+            });
 
             Assert.Contains("Gas under pressure", text);
             Assert.Contains("|image/", text);
