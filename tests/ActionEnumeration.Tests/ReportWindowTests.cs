@@ -8,6 +8,7 @@ using DocumentFormat.OpenXml.Packaging;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
+using Tordaza.BowTieXP.Data.Incidents.Tripod;
 using Tordaza.Windows.Forms;
 using BowTieReports;
 using Xunit;
@@ -144,6 +145,36 @@ namespace ActionEnumeration.Tests
             finally
             {
                 chooser.Close();
+            }
+        }
+
+        [Fact]
+        public void RcaAndTripodIncidentReportsWriteTheirDiagramsChartsAsPictures()
+        {
+            BowTieCaseFile file = OpenSample();
+            file.License = BowTieCaseFile.LicenseEnum.IncidentXP | BowTieCaseFile.LicenseEnum.Rca | BowTieCaseFile.LicenseEnum.Tripod;
+            Incident incident = file.Incidents.Incidents[0];
+            IncidentDiagram rca = new IncidentDiagram(file) { Name = "Root causes", MethodologyType = IncidentDiagram.MethodologyTypes.Rca, DiagramStatus = IncidentDiagram.DiagramStatuses.Completed };
+            incident.IncidentDiagrams.Add(rca);
+            RcaEventCategory equipment = new RcaEventCategory(file) { Code = "EQ" };
+            file.RcaEventCategoryContainer.RcaEventCategories.Add(equipment);
+            rca.RcaEvents.Add(new RcaEvent(file) { Name = "Flange corroded", RcaEventCategory = equipment });
+            IncidentDiagram tripod = new IncidentDiagram(file) { Name = "Latent failures", MethodologyType = IncidentDiagram.MethodologyTypes.Tripod };
+            incident.IncidentDiagrams.Add(tripod);
+            BrfCode maintenance = new BrfCode(file) { Code = "MM" };
+            file.BrfCodes.BrfCodes.Add(maintenance);
+            tripod.LatentFailures.Add(new LatentFailure(file) { Name = "No inspection plan", BrfCode = maintenance });
+
+            // In each report's picker its diagram is selected, then OK; the report charts the diagram's codes.
+            foreach (IncidentDiagram diagram in new[] { rca, tripod })
+            {
+                string text = RunFromChooser(diagram == rca ? typeof(RcaReport) : typeof(TripodIncidentReport), form =>
+                {
+                    form.Controls.OfType<BowTieView>().Single().SelectEntities(new[] { diagram });
+                    ((Button)form.AcceptButton).PerformClick();
+                });
+                Assert.Contains("Leak at flange - " + diagram.Name, text);
+                Assert.EndsWith("|image/png", text);
             }
         }
 
