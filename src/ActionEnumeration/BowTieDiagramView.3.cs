@@ -382,6 +382,31 @@ namespace ActionEnumeration
             base.OnDocumentClosing(aDocument);
         }
 
+        protected override void SubscribeToCaseFile(BowTieCaseFile newCaseFile)
+        {
+            base.SubscribeToCaseFile(newCaseFile);
+            newCaseFile.EntityRegisterRebuilt += OnEntityRegisterRebuilt;
+            newCaseFile.EntityInserted += OnEntityInserted;
+            newCaseFile.EntityDeleted += OnEntityDeleted;
+            newCaseFile.EntityPropertiesChanged += OnEntityChanged;
+        }
+
+        protected override void UnsubscribeFromCaseFile(BowTieCaseFile oldCaseFile)
+        {
+            base.UnsubscribeFromCaseFile(oldCaseFile);
+            oldCaseFile.EntityRegisterRebuilt -= OnEntityRegisterRebuilt;
+            oldCaseFile.EntityInserted -= OnEntityInserted;
+            oldCaseFile.EntityDeleted -= OnEntityDeleted;
+            oldCaseFile.EntityPropertiesChanged -= OnEntityChanged;
+        }
+
+        /// <summary>The org-unit and fill-out lists are loaded from the opened case file.</summary>
+        protected override void OnFileOpened()
+        {
+            base.OnFileOpened();
+            SetContext();
+        }
+
         /// <summary>
         /// The info box is laid out again after every document change.
         /// </summary>

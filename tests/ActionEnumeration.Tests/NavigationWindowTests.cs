@@ -85,6 +85,42 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void OpeningAFileFillsTheBowTieViewsFillOutListAndAChangedAnswerRefreshesTheSurveyResults()
+        {
+            Window();
+            BowTieCaseFile saved = new BowTieCaseFile();
+            Audit audit = new Audit(saved) { Name = "Site audit" };
+            saved.Audits.Audits.Add(audit);
+            Questionnaire questionnaire = ReportTests.AddQuestionnaire(audit, "Is the flange inspected");
+            questionnaire.Questions[0].OrdinalAnswerValuesList = "Yes\nNo";
+            foreach (string month in new[] { "March", "April" }) questionnaire.FillOuts.Add(new FillOut(saved) { Description = month });
+            questionnaire.FillOuts[0].Answers.Add(new QuestionAnswer(saved) { Question = questionnaire.Questions[0], AnswerValue = "Yes" });
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".bow");
+            saved.Serialize(path);
+            OpenedLastFromTheTemporaryFolder();
+            try
+            {
+                Record.Exception(() => Answering(() => FileCommand(Keys.Control | Keys.O).PerformClick(), dialog => Choose(dialog, path)));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+
+            // Both fill-outs are listed, and checked, so the survey filter holds them.
+            var list = Get<TreeSelectorControl>(BowTieDiagramView.Instance, "fillOutTree");
+            Assert.Equal(new[] { "April", "March" }, list.GetCheckedNodesOfType<FillOut>().Select(fillOut => fillOut.Description).OrderBy(name => name));
+            // An answer edited as the editors edit: the case file's change event refreshes the survey results.
+            int refreshed = 0;
+            FilterRegistry.Instance.AuditFilter.Changed += (sender, e) => refreshed++;
+            QuestionAnswer answer = Config.Inst.CurrentFile.Audits.Audits[0].Questionnaires[0].FillOuts.Single(fillOut => fillOut.Answers.Count == 1).Answers[0];
+            answer.BeginEdit();
+            answer.AnswerValue = "No";
+            answer.EndEdit();
+            Assert.Equal(1, refreshed);
+        }
+
+        [Fact]
         public void ImportOfAGroupWithItsHazardBringsTheHazardOnce()
         {
             Hazard current = OpenFileWithAHazard();
