@@ -7,7 +7,8 @@ namespace ActionEnumeration
 {
     /// <summary>
     /// Small round button on a node: clicking it runs its action (add an item of AddedType,
-    /// expand a level, ...; addedType names the item added, for the caller's reading only). Its colour tells the kind of item it works on.
+    /// expand a level, ...; entity and addedType name the node's entity and the item added, for the caller's reading only). Its colour tells the kind of item it works on.
+    /// The ends of a link dragged from it (FromEntity, ToEntity) are the caller's to set.
     /// </summary>
     internal sealed class ActionHandle : EntityShape
     {
@@ -25,7 +26,6 @@ namespace ActionEnumeration
             : base(view)
         {
             this.action = action;
-            FromEntity = entity;
         }
 
         /// <summary>A handle of the view itself, bound to no entity (the timeline's add buttons).</summary>

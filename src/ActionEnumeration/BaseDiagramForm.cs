@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.Linq;
 using System.Windows.Forms;
 using Northwoods.Go;
 using Tordaza.BowTieXP;
@@ -84,6 +85,7 @@ namespace ActionEnumeration
             view.ObjectLostSelection += (sender, e) => OnGoSelectionChanging(sender, e);
             view.KeyDown += OnViewKeyDown;
             view.MouseDown += (sender, e) => OnMouseDownRecordPoint(sender, e);
+            view.MouseMove += OnViewMouseMove;
 
             Config.Inst.CurrentFileChanged += OnCurrentFileChanged;
             Application.Idle += OnApplicationIdle;
@@ -413,8 +415,8 @@ namespace ActionEnumeration
         #region Mouse
 
         /// <summary>
-        /// A click on a node's button (an entity shape) runs the button; then the subclass sees
-        /// the pick and the click.
+        /// The subclass sees the pick and the click (a click on a node's button runs the button
+        /// itself: EntityShape.OnSingleClick).
         /// </summary>
         private void OnViewObjectSingleClicked(object sender, GoObjectEventArgs e)
         {
@@ -424,8 +426,6 @@ namespace ActionEnumeration
 
         protected virtual void OnObjectPicked(object sender, GoObjectEventArgs e)
         {
-            EntityShape shape = e.GoObject as EntityShape;
-            if (shape != null && shape.Visible) shape.OnAppearanceChanged();
         }
 
         protected virtual void OnObjectClicked(object sender, GoObjectEventArgs e)
@@ -455,6 +455,24 @@ namespace ActionEnumeration
 
         protected virtual void OnMouseDownRecordPoint(object sender, MouseEventArgs e)
         {
+        }
+
+        private DiagramItem probedItem;
+
+        /// <summary>
+        /// With no button down, the item under or near the mouse (within the 16 units its hover area
+        /// reaches beyond its bounds, see DiagramItem.UpdateHoverState) gets the mouse's point and shows
+        /// its handles; the item probed before gets it too and hides them. Over a shown handle nothing
+        /// changes, so that the handle can be clicked.
+        /// </summary>
+        private void OnViewMouseMove(object sender, MouseEventArgs e)
+        {
+            PointF point = view.ConvertViewToDoc(e.Location);
+            if (e.Button != MouseButtons.None || view.PickObject(true, false, point, false) is EntityShape) return;
+            DiagramItem item = view.Document.PickObjectsInRectangle(new RectangleF(point.X - 16f, point.Y - 16f, 32f, 32f), GoPickInRectangleStyle.AnyIntersectsBounds, null, 10000).OfType<DiagramItem>().LastOrDefault();
+            if (probedItem != null && probedItem != item) probedItem.SetProbePoint(point);
+            probedItem = item;
+            if (item != null) item.SetProbePoint(point);
         }
 
         #endregion

@@ -473,5 +473,14 @@ namespace ActionEnumeration {
         }
 
         public virtual void OnAppearanceChanged() { }
+
+        /// <summary>
+        /// A click on the shape (a node's button) runs it and goes no further: the shape is not
+        /// selectable, so the view's click event never carries it.
+        /// </summary>
+        public override bool OnSingleClick(GoInputEventArgs evt, GoView view) {
+            OnAppearanceChanged();
+            return true;
+        }
     }
 }

@@ -239,6 +239,34 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void TheHazardsAddThreatHandleShowsWhileTheMouseIsNearAndItsClickAddsAThreat()
+        {
+            Hazard hazard = (Hazard)ShowHazardWithAThreat().Parent;
+            DiagramItem shape = Shown(hazard);
+            // The add-threat handle stands left of the hazard, beyond its hover area.
+            ActionHandle handle = shape.adornments.OfType<ActionHandle>().Single(h => h.Right < shape.Left);
+            Northwoods.Go.GoView view = BowTieDiagramView.Instance.View;
+            PointF near = new PointF(shape.Left - 10, shape.Center.Y);
+            StartTests.Hover(view, near);
+            Assert.True(handle.Visible);
+            StartTests.Hover(view, new PointF(shape.Center.X, shape.Bottom + 300));
+            Assert.False(handle.Visible);
+            bool inPlace = Config.Inst.UseInPlaceEditing;
+            Config.Inst.UseInPlaceEditing = true;
+            try
+            {
+                StartTests.Hover(view, near, handle.Center);
+                StartTests.Mouse(view, "OnMouseDown", MouseButtons.Left, handle.Center);
+                StartTests.Mouse(view, "OnMouseUp", MouseButtons.Left, handle.Center);
+            }
+            finally
+            {
+                Config.Inst.UseInPlaceEditing = inPlace;
+            }
+            Assert.Equal(2, hazard.Threats.Count);
+        }
+
+        [Fact]
         public void ClearHazardFontAndFontsReturnTheHazardsEntitiesToTheDefaultFontUndoably()
         {
             Threat threat = ShowHazardWithAThreat();

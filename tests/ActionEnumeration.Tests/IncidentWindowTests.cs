@@ -254,24 +254,54 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
-        public void ALinkMadeWithTheLinkToolFromABarrierToAnActiveFailureIsDrawn()
+        public void ALinkDraggedFromATripodBarriersCausationHandleToAnActiveFailureIsDrawn()
         {
             IncidentControl inspection = OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes.Tripod);
             IncidentDiagram diagram = inspection.Incident;
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
             ActiveFailure failure = new ActiveFailure(diagram.OwningBowTieCaseFile) { Name = "Inspection skipped", TopologicalX = 1, TopologicalY = 2 };
             diagram.ActiveFailures.Add(failure);
+            DiagramItem shape = view.Presenter.FindDisplayItem(inspection);
+            // The causation handle stands on the barrier's bottom edge and shows while the mouse is near.
+            ActionHandle causation = shape.adornments.OfType<ActionHandle>().Single(handle => handle.Bottom > shape.Bottom);
+            StartTests.Hover(view.View, new PointF(shape.Center.X, shape.Bottom - 5), causation.Center);
 
-            // The button goes down on the barrier, the drag hands the link tool over from it (ObjectDragTool), and goes up on the failure.
-            StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, view.Presenter.FindDisplayItem(inspection).Center);
-            view.AddEdgeTool.SourceEntity = inspection;
-            view.View.Tool = view.AddEdgeTool;
+            // The drag hands the link tool over from the handle (ObjectDragTool), and goes up on the failure.
+            StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, causation.Center);
+            StartTests.Mouse(view.View, "OnMouseMove", MouseButtons.Left, view.Presenter.FindDisplayItem(failure).Center);
             StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Left, view.Presenter.FindDisplayItem(failure).Center);
             // The view's next idle pass draws what changed.
             typeof(IncidentDiagramEvents).GetMethod("OnIdle", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { null, System.EventArgs.Empty });
 
             Assert.Same(inspection, failure.SourceIncidentControls.Single());
             Assert.True(Linked(inspection, failure));
+        }
+
+        [Fact]
+        public void AnRcaEventsAddButtonShowsWhileTheMouseIsNearAndItsClickAddsAnEventBeforeIt()
+        {
+            IncidentDiagram diagram = OpenDiagram(IncidentDiagram.MethodologyTypes.Rca);
+            RcaEvent release = new RcaEvent(diagram.OwningBowTieCaseFile) { Name = "Gas release" };
+            diagram.RcaEvents.Add(release);
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            view.Diagram = diagram;
+            DiagramItem node = view.Presenter.FindDisplayItem(release);
+            // The add button stands on the node's left edge.
+            ActionHandle add = node.adornments.OfType<ActionHandle>().Single(handle => handle.Left < node.Left);
+            PointF near = new PointF(node.Left + 10, add.Center.Y);
+            StartTests.Hover(view.View, near);
+            Assert.True(add.Visible);
+            StartTests.Hover(view.View, new PointF(node.Center.X, node.Bottom + 300));
+            Assert.False(add.Visible);
+            InPlace(() =>
+            {
+                StartTests.Hover(view.View, near, add.Center);
+                StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, add.Center);
+                StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Left, add.Center);
+            });
+
+            Assert.Equal(2, diagram.RcaEvents.Count);
+            Assert.Single(diagram.BaseIncidentEdges, edge => edge.ToIncidentEvent == release);
         }
 
         [Fact]

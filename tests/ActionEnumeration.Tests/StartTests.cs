@@ -85,6 +85,19 @@ namespace ActionEnumeration.Tests
             typeof(Northwoods.Go.GoView).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { new MouseEventArgs(button, 1, point.X, point.Y, 0) });
         }
 
+        /// <summary>
+        /// The mouse moved with no button down through the document points, as the view gets it, once an animation an
+        /// earlier view left running has ended (its timer does not tick here, and handles stay hidden while it runs).
+        /// </summary>
+        internal static void Hover(Northwoods.Go.GoView view, params System.Drawing.PointF[] docPoints)
+        {
+            bool animated = TertiaryAnimationManager.Instance.Enabled;
+            // Turned off, the animation runs its steps to the end at once.
+            TertiaryAnimationManager.Instance.Enabled = false;
+            TertiaryAnimationManager.Instance.Enabled = animated;
+            foreach (System.Drawing.PointF point in docPoints) Mouse(view, "OnMouseMove", MouseButtons.None, point);
+        }
+
         internal static void Call(string method, params object[] arguments)
         {
             typeof(MainForm2).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window(), arguments);
