@@ -1,5 +1,6 @@
 using Northwoods.Go;
 using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.Incidents;
 
 namespace ActionEnumeration
 {
@@ -14,7 +15,8 @@ namespace ActionEnumeration
             GraphableEntity graphable = Entity as GraphableEntity;
             if (graphable == null || graphable.IsReadOnly || Document != document) return;
             graphable.PositionX = Location.X;
-            graphable.PositionY = Location.Y;
+            // A barrier's y is its edge's.
+            if (!(graphable is IncidentControl)) graphable.PositionY = Location.Y;
         }
     }
 }

@@ -817,13 +817,15 @@ namespace ActionEnumeration
             BbmEdge bbmEdge = edge as BbmEdge;
             if (bbmEdge == null) return;
             foreach (IncidentControl control in bbmEdge.IncidentControls)
+            {
+                AddShown(nodes, control);
                 cd48def22b3fc14caefdef51026d50618(nodes, null, null, control);
+            }
         }
 
-        /// <summary>The shapes of a control and its causations.</summary>
+        /// <summary>The shapes of a control's causations (a dragged control's own shape is moved as the dragged item).</summary>
         private void cd48def22b3fc14caefdef51026d50618(List<DiagramItem> nodes, List<DiagramItem> dummies, List<DiagramItem> items, IncidentControl control)
         {
-            AddShown(nodes, control);
             foreach (BscatCausation causation in control.BscatCausations) AddShown(nodes, causation);
             foreach (BfaCausation causation in control.BfaCausations) AddShown(nodes, causation);
         }
@@ -869,7 +871,8 @@ namespace ActionEnumeration
             if (graphable != null && !graphable.IsReadOnly)
             {
                 graphable.PositionX = n.Location.X + moved.X;
-                graphable.PositionY = n.Location.Y + moved.Y;
+                // A barrier's y is its edge's.
+                if (!(graphable is IncidentControl)) graphable.PositionY = n.Location.Y + moved.Y;
             }
             return moved;
         }

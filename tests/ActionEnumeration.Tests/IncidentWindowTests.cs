@@ -297,5 +297,25 @@ namespace ActionEnumeration.Tests
             StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Left, shape.Center);
             Assert.Same(barrier, view.GetCurrentSelectionContext().SelectedEntity.Entity);
         }
+
+        [Fact]
+        public void ABarrierDraggedInTheManualLayoutKeepsItsX()
+        {
+            IncidentControl inspection = OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes.Bscat);
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            // Apart from the events, which the manual layout draws at the origin.
+            inspection.PositionX = 300;
+            // The diagram menu's manual layout.
+            ((ToolStripItem)typeof(IncidentDiagramEvents).GetField("manualLayoutMenuItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).PerformClick();
+            PointF center = view.Presenter.FindDisplayItem(inspection).Center, drop = new PointF(center.X + 75, center.Y);
+
+            StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, center);
+            StartTests.Mouse(view.View, "OnMouseMove", MouseButtons.Left, drop);
+            StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Left, drop);
+
+            // Dropped on the grid's step, and drawn there again by the redraw the drop makes.
+            Assert.Equal(375, inspection.PositionX);
+            Assert.Equal(375, view.Presenter.FindDisplayItem(inspection).Left);
+        }
     }
 }
