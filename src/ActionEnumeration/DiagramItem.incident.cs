@@ -1,3 +1,4 @@
+using System.Drawing;
 using Northwoods.Go;
 using Tordaza.BowTieXP.Data;
 using Tordaza.BowTieXP.Data.Incidents;
@@ -14,9 +15,14 @@ namespace ActionEnumeration
         {
             GraphableEntity graphable = Entity as GraphableEntity;
             if (graphable == null || graphable.IsReadOnly || Document != document) return;
-            graphable.PositionX = Location.X;
-            // A barrier's y is its edge's.
-            if (!(graphable is IncidentControl)) graphable.PositionY = Location.Y;
+            WritePosition(graphable, Location);
+        }
+
+        /// <summary>Writes a place into the entity: only the x for a barrier, whose y is its edge's.</summary>
+        internal static void WritePosition(GraphableEntity graphable, PointF location)
+        {
+            graphable.PositionX = location.X;
+            if (!(graphable is IncidentControl)) graphable.PositionY = location.Y;
         }
     }
 }

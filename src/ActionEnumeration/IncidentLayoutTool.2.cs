@@ -869,11 +869,7 @@ namespace ActionEnumeration
             }
             GraphableEntity graphable = entity as GraphableEntity;
             if (graphable != null && !graphable.IsReadOnly)
-            {
-                graphable.PositionX = n.Location.X + moved.X;
-                // A barrier's y is its edge's.
-                if (!(graphable is IncidentControl)) graphable.PositionY = n.Location.Y + moved.Y;
-            }
+                DiagramItem.WritePosition(graphable, new PointF(n.Location.X + moved.X, n.Location.Y + moved.Y));
             return moved;
         }
 
