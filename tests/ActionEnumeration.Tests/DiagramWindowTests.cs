@@ -69,9 +69,7 @@ namespace ActionEnumeration.Tests
             Threat threat = ShowHazardWithAThreat();
             Hazard hazard = (Hazard)threat.Parent;
             BowTieControl coating = threat.BowTieControls[0];
-            bool inPlace = Config.Inst.UseInPlaceEditing;
-            Config.Inst.UseInPlaceEditing = true;
-            try
+            StartTests.InPlace(() =>
             {
                 ClickInTheBowTie(coating, "addBowTieControlToolStripMenuItem");
                 Assert.Equal(1, threat.BowTieControls.IndexOf(coating));
@@ -80,11 +78,7 @@ namespace ActionEnumeration.Tests
                 ClickInTheBowTie(coating, "toolStripMenuItem_Consequences_AddThreat");
                 ClickInTheBowTie(coating, "toolStripMenuItem_Consequences_AddConsequence");
                 Assert.Equal(new[] { 2, 1 }, new[] { hazard.Threats.Count, hazard.Consequences.Count });
-            }
-            finally
-            {
-                Config.Inst.UseInPlaceEditing = inPlace;
-            }
+            });
         }
 
         [Fact]
@@ -116,17 +110,11 @@ namespace ActionEnumeration.Tests
             CaseFileTreePanel.Instance.CaseFile = null;
             CaseFileTreePanel.Instance.CaseFile = file;
 
-            bool inPlace = Config.Inst.UseInPlaceEditing;
             // With in-place editing the hazard is added at once, without the editor dialog.
-            Config.Inst.UseInPlaceEditing = true;
-            try
+            StartTests.InPlace(() =>
             {
                 StartTests.ClickWithSelection(CaseFileTreePanel.Instance, () => CaseFileTreePanel.Instance.SelectEntity(group), "m_CmdAddHazard");
-            }
-            finally
-            {
-                Config.Inst.UseInPlaceEditing = inPlace;
-            }
+            });
 
             Assert.Single(group.Hazards);
         }
@@ -251,18 +239,12 @@ namespace ActionEnumeration.Tests
             Assert.True(handle.Visible);
             StartTests.Hover(view, new PointF(shape.Center.X, shape.Bottom + 300));
             Assert.False(handle.Visible);
-            bool inPlace = Config.Inst.UseInPlaceEditing;
-            Config.Inst.UseInPlaceEditing = true;
-            try
+            StartTests.InPlace(() =>
             {
                 StartTests.Hover(view, near, handle.Center);
                 StartTests.Mouse(view, "OnMouseDown", MouseButtons.Left, handle.Center);
                 StartTests.Mouse(view, "OnMouseUp", MouseButtons.Left, handle.Center);
-            }
-            finally
-            {
-                Config.Inst.UseInPlaceEditing = inPlace;
-            }
+            });
             Assert.Equal(2, hazard.Threats.Count);
         }
 

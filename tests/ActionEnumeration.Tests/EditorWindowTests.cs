@@ -58,11 +58,9 @@ namespace ActionEnumeration.Tests
             Threat threat = (Threat)barrier.Parent;
             // The program's start makes the window the instance the Diagram menu's add action asks for its selection.
             typeof(MainForm2).GetProperty("Instance").SetValue(null, StartTests.Window());
-            bool inPlace = Config.Inst.UseInPlaceEditing;
             // With in-place editing the new escalation factor is added at once, to be named in the diagram.
-            Config.Inst.UseInPlaceEditing = true;
             string shown = null;
-            try
+            StartTests.InPlace(() =>
             {
                 StartTests.ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(barrier), "cmdFormDiagAddEscalationFactor");
                 // An action is no shape of the bow tie to name in place: Add action opens the editor on a new action (closed here).
@@ -71,11 +69,7 @@ namespace ActionEnumeration.Tests
                     shown = dialog.GetType().Name;
                     dialog.Close();
                 });
-            }
-            finally
-            {
-                Config.Inst.UseInPlaceEditing = inPlace;
-            }
+            });
 
             Assert.Single(barrier.EscalationFactors);
             Assert.Equal("EntityEditorForm", shown);

@@ -29,21 +29,6 @@ namespace ActionEnumeration.Tests
             return diagram;
         }
 
-        /// <summary>Runs the clicks with in-place editing on, so that adds are made at once, without the editor dialog.</summary>
-        private static void InPlace(System.Action clicks)
-        {
-            bool inPlace = Config.Inst.UseInPlaceEditing;
-            Config.Inst.UseInPlaceEditing = true;
-            try
-            {
-                clicks();
-            }
-            finally
-            {
-                Config.Inst.UseInPlaceEditing = inPlace;
-            }
-        }
-
         [Theory]
         [InlineData(IncidentDiagram.MethodologyTypes.Bscat)]
         [InlineData(IncidentDiagram.MethodologyTypes.Tripod)]
@@ -57,7 +42,7 @@ namespace ActionEnumeration.Tests
             else diagram.RcaEvents.Add((RcaEvent)(release = new RcaEvent(file) { Name = "Gas release" }));
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
             view.Diagram = diagram;
-            InPlace(() => StartTests.ClickWithSelection(view, () => view.SelectEntity(release), "cmdFormDiagAddEventAfter"));
+            StartTests.InPlace(() => StartTests.ClickWithSelection(view, () => view.SelectEntity(release), "cmdFormDiagAddEventAfter"));
 
             Entity added = view.GetCurrentSelectionContext().SelectedEntity.Entity;
             Assert.Equal(2, diagram.BaseIncidentEvents.Count());
@@ -159,7 +144,7 @@ namespace ActionEnumeration.Tests
             IncidentDiagram diagram = inspection.Incident;
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
             PointF asked = new PointF(1010, 320);
-            InPlace(() =>
+            StartTests.InPlace(() =>
             {
                 // An error in a handler reaches the test as the window's error box would show it.
                 StartTests.ClickWithSelection(view, () => view.SelectEntity(inspection), "cmdFormDiagAddActiveFailure");
@@ -200,7 +185,7 @@ namespace ActionEnumeration.Tests
             diagram.BbmEvents.Add(new BbmEvent(diagram.OwningBowTieCaseFile) { Name = "Gas release" });
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
             view.Diagram = diagram;
-            InPlace(() => StartTests.ClickWithSelection(view, () => view.SelectEntity(diagram), "cmdFormDiagAddBarrier"));
+            StartTests.InPlace(() => StartTests.ClickWithSelection(view, () => view.SelectEntity(diagram), "cmdFormDiagAddBarrier"));
             Assert.Single(diagram.IncidentControls);
 
             // The diagram menu's automatic layout: a layout change, recorded to be undone.
@@ -243,7 +228,7 @@ namespace ActionEnumeration.Tests
             // An underlying cause is offered on a missing barrier.
             inspection.Appearance = IncidentControl.Appearances.Missing;
 
-            InPlace(() =>
+            StartTests.InPlace(() =>
             {
                 StartTests.ClickWithSelection(view, () => view.SelectEntity(inspection), "cmdFormDiagAddActiveFailure");
                 StartTests.ClickWithSelection(view, () => view.SelectEntity(inspection), "cmdFormDiagAddUnderlyingCause");
@@ -293,7 +278,7 @@ namespace ActionEnumeration.Tests
             Assert.True(add.Visible);
             StartTests.Hover(view.View, new PointF(node.Center.X, node.Bottom + 300));
             Assert.False(add.Visible);
-            InPlace(() =>
+            StartTests.InPlace(() =>
             {
                 StartTests.Hover(view.View, near, add.Center);
                 StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, add.Center);
@@ -312,7 +297,7 @@ namespace ActionEnumeration.Tests
             view.Diagram = diagram;
             PointF asked = new PointF(760, 470);
             // A right click on the empty diagram, then its add barrier.
-            InPlace(() => StartTests.ClickWithSelection(view, () =>
+            StartTests.InPlace(() => StartTests.ClickWithSelection(view, () =>
             {
                 StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Right, asked);
                 StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Right, asked);

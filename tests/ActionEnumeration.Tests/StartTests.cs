@@ -85,6 +85,21 @@ namespace ActionEnumeration.Tests
             typeof(Northwoods.Go.GoView).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { new MouseEventArgs(button, 1, point.X, point.Y, 0) });
         }
 
+        /// <summary>Runs the clicks with in-place editing on, so that adds are made at once, without the editor dialog.</summary>
+        internal static void InPlace(System.Action clicks)
+        {
+            bool inPlace = Config.Inst.UseInPlaceEditing;
+            Config.Inst.UseInPlaceEditing = true;
+            try
+            {
+                clicks();
+            }
+            finally
+            {
+                Config.Inst.UseInPlaceEditing = inPlace;
+            }
+        }
+
         /// <summary>
         /// The mouse moved with no button down through the document points, as the view gets it, once an animation an
         /// earlier view left running has ended (its timer does not tick here, and handles stay hidden while it runs).
@@ -288,10 +303,8 @@ namespace ActionEnumeration.Tests
         {
             Hazard hazard = OpenFileWithAHazard();
             hazard.OwningBowTieCaseFile.License = BowTieCaseFile.LicenseEnum.BowTieXP;
-            bool inPlace = Config.Inst.UseInPlaceEditing;
             // With in-place editing the threat is added at once, without the editor dialog.
-            Config.Inst.UseInPlaceEditing = true;
-            try
+            InPlace(() =>
             {
                 BowTieDiagramView.Instance.CurrentHazard = hazard;
                 ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(hazard), "cmdFormDiagAddThreat");
@@ -300,11 +313,7 @@ namespace ActionEnumeration.Tests
                 // Only the commands that apply to a hazard in the bow-tie are offered.
                 Assert.True(Field<ToolStripMenuItem>("cmdFormDiagAddThreat").Available);
                 Assert.False(Field<ToolStripMenuItem>("cmdFormDiagAddEvent").Available);
-            }
-            finally
-            {
-                Config.Inst.UseInPlaceEditing = inPlace;
-            }
+            });
         }
 
         [Fact]

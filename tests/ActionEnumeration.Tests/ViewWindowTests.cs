@@ -132,18 +132,12 @@ namespace ActionEnumeration.Tests
             BowTieCaseFile made = NewFile();
             AddHazard(made, "Gas under pressure");
             Hazard hazard = Open(made).BowTieGroupContainer.BowTieGroups.Single().Hazards.Single();
-            bool inPlace = Config.Inst.UseInPlaceEditing;
             // With in-place editing the threat is added at once, without the editor dialog.
-            Config.Inst.UseInPlaceEditing = true;
-            try
+            StartTests.InPlace(() =>
             {
                 BowTieDiagramView.Instance.CurrentHazard = hazard;
                 StartTests.ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(hazard), "cmdFormDiagAddThreat");
-            }
-            finally
-            {
-                Config.Inst.UseInPlaceEditing = inPlace;
-            }
+            });
 
             // The tree selects an entity at its item.
             CaseFileTreePanel.Instance.SelectEntity(hazard.Threats.Single());
