@@ -462,15 +462,15 @@ namespace ActionEnumeration
         /// <summary>
         /// With no button down, the item under or near the mouse (within the 16 units its hover area
         /// reaches beyond its bounds, see DiagramItem.UpdateHoverState) gets the mouse's point and shows
-        /// its handles; the item probed before gets it too and hides them. Over a shown handle nothing
-        /// changes, so that the handle can be clicked.
+        /// its handles; the item probed before, while still in the view's document, gets it too and hides
+        /// them. Over a shown handle nothing changes, so that the handle can be clicked.
         /// </summary>
         private void OnViewMouseMove(object sender, MouseEventArgs e)
         {
             PointF point = view.ConvertViewToDoc(e.Location);
             if (e.Button != MouseButtons.None || view.PickObject(true, false, point, false) is EntityShape) return;
             DiagramItem item = view.Document.PickObjectsInRectangle(new RectangleF(point.X - 16f, point.Y - 16f, 32f, 32f), GoPickInRectangleStyle.AnyIntersectsBounds, null, 10000).OfType<DiagramItem>().LastOrDefault();
-            if (probedItem != null && probedItem != item) probedItem.SetProbePoint(point);
+            if (probedItem != null && probedItem != item && probedItem.Document == view.Document) probedItem.SetProbePoint(point);
             probedItem = item;
             if (item != null) item.SetProbePoint(point);
         }

@@ -262,14 +262,22 @@ namespace ActionEnumeration.Tests
             Assert.True(Linked(inspection, failure));
         }
 
-        [Fact]
-        public void AnRcaEventsAddButtonShowsWhileTheMouseIsNearAndItsClickAddsAnEventBeforeIt()
+        /// <summary>An open RCA diagram with one event.</summary>
+        private static RcaEvent OpenRcaDiagramWithAnEvent()
         {
             IncidentDiagram diagram = OpenDiagram(IncidentDiagram.MethodologyTypes.Rca);
             RcaEvent release = new RcaEvent(diagram.OwningBowTieCaseFile) { Name = "Gas release" };
             diagram.RcaEvents.Add(release);
+            IncidentDiagramEvents.Instance.Diagram = diagram;
+            return release;
+        }
+
+        [Fact]
+        public void AnRcaEventsAddButtonShowsWhileTheMouseIsNearAndItsClickAddsAnEventBeforeIt()
+        {
+            RcaEvent release = OpenRcaDiagramWithAnEvent();
+            IncidentDiagram diagram = release.Incident;
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
-            view.Diagram = diagram;
             DiagramItem node = view.Presenter.FindDisplayItem(release);
             // The add button stands on the node's left edge.
             ActionHandle add = node.adornments.OfType<ActionHandle>().Single(handle => handle.Left < node.Left);
@@ -287,6 +295,22 @@ namespace ActionEnumeration.Tests
 
             Assert.Equal(2, diagram.RcaEvents.Count);
             Assert.Single(diagram.BaseIncidentEdges, edge => edge.ToIncidentEvent == release);
+        }
+
+        [Fact]
+        public void AfterTheDiagramIsDrawnAnewTheMouseLeavesNoHandleOfAShapeNoLongerInIt()
+        {
+            RcaEvent release = OpenRcaDiagramWithAnEvent();
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            PointF near = view.Presenter.FindDisplayItem(release).Center;
+            StartTests.Hover(view.View, near);
+            // A change draws the diagram's shapes anew on the view's next idle pass.
+            release.Incident.RcaEvents.Add(new RcaEvent(release.OwningBowTieCaseFile) { Name = "Gas leak" });
+            typeof(IncidentDiagramEvents).GetMethod("OnIdle", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { null, System.EventArgs.Empty });
+            StartTests.Hover(view.View, near);
+
+            GoDocument document = view.View.Document;
+            Assert.All(document.OfType<EntityShape>(), handle => Assert.Contains(document.OfType<DiagramItem>(), item => item.adornments.Contains(handle)));
         }
 
         [Fact]
