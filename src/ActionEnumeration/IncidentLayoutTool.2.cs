@@ -182,6 +182,8 @@ namespace ActionEnumeration
         public void SetUseTopologicalLayout(bool value)
         {
             if (diagram == null || diagram.UseTopologicalLayout == value) return;
+            // The manual layout starts from the drawing as it stands.
+            if (!value) foreach (DiagramItem item in displayItems.Values) item.UpdateNodeEntityPositions(document);
             diagram.BeginEdit();
             diagram.UseTopologicalLayout = value;
             diagram.EndEdit();

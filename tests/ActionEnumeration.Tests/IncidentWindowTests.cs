@@ -313,15 +313,31 @@ namespace ActionEnumeration.Tests
             Assert.Same(barrier, view.GetCurrentSelectionContext().SelectedEntity.Entity);
         }
 
+        /// <summary>The diagram menu's manual layout.</summary>
+        private static void ChooseTheManualLayout(IncidentDiagramEvents view)
+        {
+            ((ToolStripItem)typeof(IncidentDiagramEvents).GetField("manualLayoutMenuItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).PerformClick();
+        }
+
+        [Fact]
+        public void TheManualLayoutKeepsEveryShapeWhereItWasDrawn()
+        {
+            IncidentControl inspection = OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes.Bscat);
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            Entity[] shown = view.Diagram.BbmEvents.Cast<Entity>().Concat(new Entity[] { inspection }).ToArray();
+            PointF[] drawn = shown.Select(entity => view.Presenter.FindDisplayItem(entity).Location).ToArray();
+
+            ChooseTheManualLayout(view);
+
+            Assert.Equal(drawn, shown.Select(entity => view.Presenter.FindDisplayItem(entity).Location));
+        }
+
         [Fact]
         public void ABarrierDraggedInTheManualLayoutKeepsItsX()
         {
             IncidentControl inspection = OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes.Bscat);
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
-            // Apart from the events, which the manual layout draws at the origin.
-            inspection.PositionX = 300;
-            // The diagram menu's manual layout.
-            ((ToolStripItem)typeof(IncidentDiagramEvents).GetField("manualLayoutMenuItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).PerformClick();
+            ChooseTheManualLayout(view);
             PointF center = view.Presenter.FindDisplayItem(inspection).Center, drop = new PointF(center.X + 75, center.Y);
 
             StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, center);
@@ -329,8 +345,8 @@ namespace ActionEnumeration.Tests
             StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Left, drop);
 
             // Dropped on the grid's step, and drawn there again by the redraw the drop makes.
-            Assert.Equal(375, inspection.PositionX);
-            Assert.Equal(375, view.Presenter.FindDisplayItem(inspection).Left);
+            Assert.Equal(325, inspection.PositionX);
+            Assert.Equal(325, view.Presenter.FindDisplayItem(inspection).Left);
         }
     }
 }
