@@ -406,9 +406,9 @@ namespace ActionEnumeration
             if (graphable == null) return PointF.Empty;
             if (diagram == null || !diagram.UseTopologicalLayout)
             {
-                // An edge node starts right of its source event, on the event's row.
+                // An edge node starts right of its source event, on the event's row, until a place of its own is written.
                 BbmEdge bbmEdge = entity as BbmEdge;
-                if (bbmEdge != null && bbmEdge.FromIncidentEvent != null)
+                if (bbmEdge != null && bbmEdge.FromIncidentEvent != null && bbmEdge.PositionX == 0 && bbmEdge.PositionY == 0)
                     return new PointF(bbmEdge.FromIncidentEvent.PositionX + ShapeWidth, bbmEdge.FromIncidentEvent.PositionY);
                 return new PointF(graphable.PositionX, graphable.PositionY);
             }
@@ -745,7 +745,10 @@ namespace ActionEnumeration
         {
             List<DiagramItem> nodes = new List<DiagramItem> { node };
             foreach (BaseIncidentEdge edge in incidentEvent.OutgoingEdges)
+            {
+                AddShown(nodes, edge);
                 cd48def22b3fc14caefdef51026d50618(nodes, edge);
+            }
             return nodes;
         }
 
@@ -758,6 +761,7 @@ namespace ActionEnumeration
             List<DiagramItem> nodes = new List<DiagramItem> { node };
             foreach (BaseIncidentEdge edge in incidentEvent.OutgoingEdges)
             {
+                AddShown(nodes, edge);
                 cd48def22b3fc14caefdef51026d50618(nodes, edge);
                 if (ccb6fb6667c1ad434d7626bbb51e37cc0 && !drawingBowTie)
                 {
@@ -810,10 +814,9 @@ namespace ActionEnumeration
                 if (items.Contains(n) && View != null) View.Selection.Remove(n);
         }
 
-        /// <summary>The shapes of an edge: its edge node and its controls with their causations.</summary>
+        /// <summary>The shapes an edge carries: its controls with their causations (a dragged edge node is moved as the dragged item).</summary>
         private void cd48def22b3fc14caefdef51026d50618(List<DiagramItem> nodes, BaseIncidentEdge edge)
         {
-            AddShown(nodes, edge);
             BbmEdge bbmEdge = edge as BbmEdge;
             if (bbmEdge == null) return;
             foreach (IncidentControl control in bbmEdge.IncidentControls)

@@ -332,5 +332,23 @@ namespace ActionEnumeration.Tests
             Assert.Equal(375, inspection.PositionX);
             Assert.Equal(375, view.Presenter.FindDisplayItem(inspection).Left);
         }
+
+        [Fact]
+        public void ALinksMiddleShapeDraggedInTheManualLayoutMovesWithItsBarrier()
+        {
+            IncidentControl inspection = OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes.Bscat);
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            ((ToolStripItem)typeof(IncidentDiagramEvents).GetField("manualLayoutMenuItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).PerformClick();
+            // The events, and so the link's middle shape and the barrier, stand on the top row.
+            PointF center = view.Presenter.FindDisplayItem(inspection.Parent).Center, drop = new PointF(center.X, center.Y + 75);
+
+            StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, center);
+            StartTests.Mouse(view.View, "OnMouseMove", MouseButtons.Left, drop);
+            StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Left, drop);
+
+            // Both stand 75 lower, also after the redraw the drop makes.
+            Assert.Equal(75, view.Presenter.FindDisplayItem(inspection.Parent).Top);
+            Assert.Equal(75, view.Presenter.FindDisplayItem(inspection).Top);
+        }
     }
 }
