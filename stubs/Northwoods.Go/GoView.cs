@@ -417,7 +417,7 @@ namespace Northwoods.Go
             if (view)
                 for (int i = layers.Count - 1; i >= 0; i--)
                 {
-                    GoObject hit = layers[i].Pick(p, selectableOnly);
+                    GoObject hit = layers[i] == backgroundLayer ? null : layers[i].Pick(p, selectableOnly);
                     if (hit != null) return hit;
                 }
             if (doc)
@@ -429,7 +429,8 @@ namespace Northwoods.Go
                     if (hit != null) return hit;
                 }
             }
-            return null;
+            // The background layer lies behind the document, so it is picked last.
+            return view ? backgroundLayer.Pick(p, selectableOnly) : null;
         }
 
         /// <summary>Adds every selectable object lying wholly inside r to the selection.</summary>

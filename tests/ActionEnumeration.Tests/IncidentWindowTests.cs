@@ -332,5 +332,24 @@ namespace ActionEnumeration.Tests
             Assert.Equal(375, inspection.PositionX);
             Assert.Equal(375, view.Presenter.FindDisplayItem(inspection).Left);
         }
+
+        [Fact]
+        public void AnEventOverTheGridInTheTopLeftCornerOfTheManualLayoutIsDragged()
+        {
+            IncidentDiagram diagram = OpenDiagram(IncidentDiagram.MethodologyTypes.Bscat);
+            // Where a saved file may place it: over the view's grid background, 100 x 100 at the origin.
+            BbmEvent release = new BbmEvent(diagram.OwningBowTieCaseFile) { Name = "Gas release", PositionX = 10, PositionY = 10 };
+            diagram.BbmEvents.Add(release);
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            view.Diagram = diagram;
+            ((ToolStripItem)typeof(IncidentDiagramEvents).GetField("manualLayoutMenuItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).PerformClick();
+            PointF grab = new PointF(20, 20), drop = new PointF(20, 220);
+
+            StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, grab);
+            StartTests.Mouse(view.View, "OnMouseMove", MouseButtons.Left, drop);
+            StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Left, drop);
+
+            Assert.True(release.PositionY > 100);
+        }
     }
 }
