@@ -378,7 +378,7 @@ namespace ActionEnumeration.Tests
         {
             IncidentControl inspection = OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes.Bscat);
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
-            ((ToolStripItem)typeof(IncidentDiagramEvents).GetField("manualLayoutMenuItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).PerformClick();
+            ChooseTheManualLayout(view);
             // The events, and so the link's middle shape and the barrier, stand on the top row.
             PointF center = view.Presenter.FindDisplayItem(inspection.Parent).Center, drop = new PointF(center.X, center.Y + 75);
 
@@ -395,12 +395,12 @@ namespace ActionEnumeration.Tests
         public void AnEventOverTheGridInTheTopLeftCornerOfTheManualLayoutIsDragged()
         {
             IncidentDiagram diagram = OpenDiagram(IncidentDiagram.MethodologyTypes.Bscat);
-            // Where a saved file may place it: over the view's grid background, 100 x 100 at the origin.
+            // Where a saved file in the manual layout may place it: over the view's grid background, 100 x 100 at the origin.
+            diagram.UseTopologicalLayout = false;
             BbmEvent release = new BbmEvent(diagram.OwningBowTieCaseFile) { Name = "Gas release", PositionX = 10, PositionY = 10 };
             diagram.BbmEvents.Add(release);
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
             view.Diagram = diagram;
-            ((ToolStripItem)typeof(IncidentDiagramEvents).GetField("manualLayoutMenuItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).PerformClick();
             PointF grab = new PointF(20, 20), drop = new PointF(20, 220);
 
             StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, grab);
