@@ -252,14 +252,17 @@ namespace ActionEnumeration.Tests
             StartTests.Hover(view.View, new PointF(shape.Center.X, shape.Bottom - 5), causation.Center);
 
             // The drag hands the link tool over from the handle (ObjectDragTool), and goes up on the failure.
-            StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, causation.Center);
-            StartTests.Mouse(view.View, "OnMouseMove", MouseButtons.Left, view.Presenter.FindDisplayItem(failure).Center);
-            StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Left, view.Presenter.FindDisplayItem(failure).Center);
-            // The view's next idle pass draws what changed.
-            typeof(IncidentDiagramEvents).GetMethod("OnIdle", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { null, System.EventArgs.Empty });
+            StartTests.Drag(view.View, causation.Center, view.Presenter.FindDisplayItem(failure).Center);
+            Redraw(view);
 
             Assert.Same(inspection, failure.SourceIncidentControls.Single());
             Assert.True(Linked(inspection, failure));
+        }
+
+        /// <summary>The view's idle pass, which draws what changed in the diagram.</summary>
+        private static void Redraw(IncidentDiagramEvents view)
+        {
+            typeof(IncidentDiagramEvents).GetMethod("OnIdle", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { null, System.EventArgs.Empty });
         }
 
         /// <summary>An open RCA diagram with one event.</summary>
@@ -306,7 +309,7 @@ namespace ActionEnumeration.Tests
             StartTests.Hover(view.View, near);
             // A change draws the diagram's shapes anew on the view's next idle pass.
             release.Incident.RcaEvents.Add(new RcaEvent(release.OwningBowTieCaseFile) { Name = "Gas leak" });
-            typeof(IncidentDiagramEvents).GetMethod("OnIdle", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { null, System.EventArgs.Empty });
+            Redraw(view);
             StartTests.Hover(view.View, near);
 
             GoDocument document = view.View.Document;
@@ -364,9 +367,7 @@ namespace ActionEnumeration.Tests
             ChooseTheManualLayout(view);
             PointF center = view.Presenter.FindDisplayItem(inspection).Center, drop = new PointF(center.X + 75, center.Y);
 
-            StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, center);
-            StartTests.Mouse(view.View, "OnMouseMove", MouseButtons.Left, drop);
-            StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Left, drop);
+            StartTests.Drag(view.View, center, drop);
 
             // Dropped on the grid's step, and drawn there again by the redraw the drop makes.
             Assert.Equal(325, inspection.PositionX);
@@ -382,9 +383,7 @@ namespace ActionEnumeration.Tests
             // The events, and so the link's middle shape and the barrier, stand on the top row.
             PointF center = view.Presenter.FindDisplayItem(inspection.Parent).Center, drop = new PointF(center.X, center.Y + 75);
 
-            StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, center);
-            StartTests.Mouse(view.View, "OnMouseMove", MouseButtons.Left, drop);
-            StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Left, drop);
+            StartTests.Drag(view.View, center, drop);
 
             // Both stand 75 lower, also after the redraw the drop makes.
             Assert.Equal(75, view.Presenter.FindDisplayItem(inspection.Parent).Top);
@@ -403,9 +402,7 @@ namespace ActionEnumeration.Tests
             view.Diagram = diagram;
             PointF grab = new PointF(20, 20), drop = new PointF(20, 220);
 
-            StartTests.Mouse(view.View, "OnMouseDown", MouseButtons.Left, grab);
-            StartTests.Mouse(view.View, "OnMouseMove", MouseButtons.Left, drop);
-            StartTests.Mouse(view.View, "OnMouseUp", MouseButtons.Left, drop);
+            StartTests.Drag(view.View, grab, drop);
 
             Assert.True(release.PositionY > 100);
         }

@@ -85,6 +85,14 @@ namespace ActionEnumeration.Tests
             typeof(Northwoods.Go.GoView).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { new MouseEventArgs(button, 1, point.X, point.Y, 0) });
         }
 
+        /// <summary>The left button goes down at from, the mouse moves to to, and the button goes up there.</summary>
+        internal static void Drag(Northwoods.Go.GoView view, System.Drawing.PointF from, System.Drawing.PointF to)
+        {
+            Mouse(view, "OnMouseDown", MouseButtons.Left, from);
+            Mouse(view, "OnMouseMove", MouseButtons.Left, to);
+            Mouse(view, "OnMouseUp", MouseButtons.Left, to);
+        }
+
         /// <summary>Runs the clicks with in-place editing on, so that adds are made at once, without the editor dialog.</summary>
         internal static void InPlace(System.Action clicks)
         {
