@@ -486,9 +486,9 @@ Data
 				// completed action is never overdue either.
 				if (Completed || !HasDateTarget)		// No Date Target given means no overdue
 					return false;
-				// Today is taken in UTC. A due date one day before UTC today is overdue, one equal
-				// to it is not. Near midnight, the UTC day can differ from the local calendar day.
-				return DateTarget.Date < DateTime.UtcNow.Date;
+				// Today is taken in local time. A due date one day before local today is overdue,
+				// one equal to it is not.
+				return DateTarget.Date < DateTime.Now.Date;
 			}
 		}
 
