@@ -132,18 +132,17 @@ namespace ActionEnumeration
 
       public void RefreshContent()
       {
-         // A disabled panel or a missing incident leaves the list as it was. Re-enabling raises
-         // EnabledChanged, which refreshes it.
+         // A disabled panel leaves the list as it was, and a missing incident empties it.
+         // Re-enabling raises EnabledChanged, which refreshes it.
          if (!Enabled) return;
-         if (incidentSource == null) return;
 
-         UpdateTooltips();
+         if (incidentSource != null) UpdateTooltips();
 
          UpdateEntryList();
 
          // Read-only incidents hide the add button. The delete button's visibility is decided in
          // UpdateEntryListButtons.
-         buttonAdd.Visible = !incidentSource.IsReadOnly;
+         buttonAdd.Visible = incidentSource != null && !incidentSource.IsReadOnly;
          UpdateEntryListButtons();
          FixEntryListWidth();
       }
