@@ -184,6 +184,8 @@ namespace ActionEnumeration
                     // An empty location is written as plain text with no hyperlink.
                     if ( link.Location != "")
                         cells2[1].HyperLinkUrl = link.Location;
+                    else
+                        cells2[1].HyperLinkUrl = "";
                     docHelper.WriteTableRow(cells2);
                 }
             }

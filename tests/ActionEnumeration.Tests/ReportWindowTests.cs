@@ -28,7 +28,7 @@ namespace ActionEnumeration.Tests
             return file;
         }
 
-        /// <summary>Runs the report and gives the text of the file it writes (left in place, not opened), a Word file's pictures as their content types after it.</summary>
+        /// <summary>Runs the report and gives the text of the file it writes (left in place, not opened), a Word file's links as "|link " and their text, then its pictures as their content types after it.</summary>
         internal static string ReadReport(System.Action run)
         {
             string written = null;
@@ -50,7 +50,7 @@ namespace ActionEnumeration.Tests
             if (written.EndsWith(".xlsx"))
                 using (XLWorkbook book = new XLWorkbook(written)) text = string.Join("|", book.Worksheets.SelectMany(sheet => sheet.CellsUsed()).Select(cell => cell.GetString()));
             else
-                using (WordprocessingDocument document = WordprocessingDocument.Open(written, false)) text = document.MainDocumentPart.Document.Body.InnerText + string.Concat(document.MainDocumentPart.ImageParts.Select(part => "|" + part.ContentType));
+                using (WordprocessingDocument document = WordprocessingDocument.Open(written, false)) text = document.MainDocumentPart.Document.Body.InnerText + string.Concat(document.MainDocumentPart.Document.Body.Descendants<DocumentFormat.OpenXml.Wordprocessing.Hyperlink>().Select(link => "|link " + link.InnerText)) + string.Concat(document.MainDocumentPart.ImageParts.Select(part => "|" + part.ContentType));
             File.Delete(written);
             return text;
         }
@@ -107,6 +107,26 @@ namespace ActionEnumeration.Tests
             string text = ReadReport(StartTests.Field<ToolStripMenuItem>("documentsExportItem").PerformClick);
 
             Assert.Contains("Inspection procedure", text);
+        }
+
+        [Fact]
+        public void ActivitiesReportLinksOnlyTheReferencesThatHaveALocation()
+        {
+            BowTieCaseFile file = OpenSample();
+            DocumentLink permit = new DocumentLink(file) { Name = "Permit to work", Location = "https://intranet/permit.pdf" }, map = new DocumentLink(file) { Name = "Site map" };
+            file.DocumentLinkGroupContainer.DocumentLinkGroups[0].DocumentLinks.AddRange(new[] { permit, map });
+            ManagementSystem system = new ManagementSystem(file);
+            file.ManagementSystemContainer.ManagementSystems.Add(system);
+            Activity inspect = new Activity(file) { Name = "Inspect flanges" };
+            system.Activities.Add(inspect);
+            // A reference with a location, then one without.
+            inspect.DocumentLinks.AddRange(new[] { permit, map });
+
+            string text = RunFromChooser(typeof(ActivitiesReport), picker => { });
+
+            Assert.Contains("|link Permit to work", text);
+            Assert.Contains("Site map", text);
+            Assert.DoesNotContain("|link Site map", text);
         }
 
         [Fact]
