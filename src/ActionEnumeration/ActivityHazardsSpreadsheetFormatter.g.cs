@@ -40,7 +40,8 @@ namespace ActionEnumeration
 
                     hazard = (GraphableEntity)hazard.Parent;
 
-                    hazards.Add(hazard);
+                    if (!hazards.Contains(hazard))
+                        hazards.Add(hazard);
                 }
             }
 
