@@ -45,7 +45,8 @@ namespace ActionEnumeration
                     if (hazard == null) continue;
 
                     hazard = (GraphableEntity)hazard.Parent;
-                    el.Add(hazard);
+                    if (!el.Contains(hazard))
+                        el.Add(hazard);
                 }
             }
 
