@@ -136,16 +136,16 @@ namespace ActionEnumeration
         private void GetNewDocumentTsLastWasSaved(BowTieCaseFile c, string CaseFileTitle)
         {
             // 9.7.4
-            if (SelectedHazards == null)
+            List<Hazard> hazards = SelectedHazards;
+            if (hazards == null)
             {
-                // The filled list is stored in the property, so a later Generate reuses these
-                // hazards instead of scanning the groups again.
-                SelectedHazards = new List<Hazard>();
+                // The filled list is kept local, so a later Generate scans the groups again.
+                hazards = new List<Hazard>();
                 foreach (BowTieGroup g in c.BowTieGroupContainer.BowTieGroups)
                 {
                     foreach (Hazard h in g.Hazards)
                     {
-                        SelectedHazards.Add(h);
+                        hazards.Add(h);
                     }
                 }
             }
@@ -155,7 +155,7 @@ namespace ActionEnumeration
 
             // Threat controls and consequence controls go into the same list and map, so an
             // activity linked on both sides of a hazard is listed once.
-            foreach (Hazard h in SelectedHazards)
+            foreach (Hazard h in hazards)
             {
                 foreach (Threat obj in h.Threats)
                 {
