@@ -93,6 +93,7 @@ namespace ActionEnumeration
                 // Unsubscribing means the settings object no longer holds a reference to this
                 // control.
                 ReleaseSettingsEvents();
+                ReleaseEvents();
                 if (components != null)
                     components.Dispose();
             }
@@ -118,7 +119,7 @@ namespace ActionEnumeration
                     ReleaseCriteriaControls();
 
                     // change case file
-                    m_caseFile = Config.Inst.CurrentFile;
+                    m_caseFile = value;
 
                     HookEvents();
                 }
@@ -247,7 +248,7 @@ namespace ActionEnumeration
             // At most one editor per criterion. A repeated add is ignored.
             if (this.m_criterium2Control.ContainsKey(crit))
                 return;
-            CriteriumEditor ctrl = new CriteriumEditor(crit, Config.Inst.CurrentFile, IsReadOnly);
+            CriteriumEditor ctrl = new CriteriumEditor(crit, m_caseFile, IsReadOnly);
             ctrl.Dock = DockStyle.Fill;
             ctrl.FilterChanged += new EventHandler(this.m_control_UpdateChanged);
             m_criterium2Control[crit] = ctrl;
@@ -302,7 +303,7 @@ namespace ActionEnumeration
         {
             get
             {
-                return FeatureFlags.Options.SaveAdvFilteringSettings;
+                return !FeatureFlags.Options.SaveAdvFilteringSettings;
             }
         }
         #endregion
