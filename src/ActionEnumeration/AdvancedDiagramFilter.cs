@@ -371,7 +371,7 @@ namespace ActionEnumeration
 					{
 						foreach (Tordaza.BowTieXP.Data.AdvFilterCriterium criterium in this.settings.Criteria)
 						{
-							if (criterium.Target == target)
+							if (criterium.Target == target && criterium.IsValid)
 							{
 								if (!MatchesCriterium(entity, criterium))
 									return false;

@@ -84,5 +84,22 @@ namespace ActionEnumeration.Tests
             Assert.True(stack.IsHidden(corrosion));
             Assert.False(stack.IsHidden(impact));
         }
+
+        [Fact]
+        public void AdvancedDiagramFilterInAndModeLeavesOutACriteriumNotYetFilledIn()
+        {
+            BowTieCaseFile file = new BowTieCaseFile();
+            Hazard hazard = new Hazard(file) { Name = "Gas under pressure" };
+            Threat corrosion = new Threat(file) { Name = "Corrosion" };
+            hazard.Threats.Add(corrosion);
+            AdvancedDiagramFilter filter = new AdvancedDiagramFilter { CombineMode = AdvFilterSettings.CriteriumCombineMode.And };
+            filter.AddCriterium(new AdvFilterCriterium { EntityType = typeof(Threat), Property = "", Operator = AdvFilterCriterium.OperatorType.Like, Value = "corr" });
+            FilterStack stack = new FilterStack(DiagramFilterMode.HideNonSelected, filter);
+
+            // The editor's add button adds an empty criterium, to be filled in.
+            filter.AddCriterium(new AdvFilterCriterium());
+
+            Assert.False(stack.IsHidden(corrosion));
+        }
     }
 }
