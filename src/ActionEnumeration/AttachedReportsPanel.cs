@@ -867,7 +867,10 @@ namespace ActionEnumeration
                 report.Status = ReportItemData.ReportStatus.Current;
 
                 Exception error = null;
-                UpdateReport(report, false, out error);
+                // UpdateReport throws for a read-only attachment, so it is skipped and counts as
+                // failed.
+                if (isServerFile && (report.Attachment?.IsReadOnly ?? false)) allSucceeded = false;
+                else UpdateReport(report, false, out error);
                 if (error != null) allSucceeded = false;
             }
             CommandManager.Inst.EndTransaction();
@@ -1159,13 +1162,13 @@ namespace ActionEnumeration
             IEnumerable<Guid> diagramGuids = Incident.IncidentDiagrams.Where(
                 diagram => diagram.MethodologyType != IncidentDiagram.MethodologyTypes.Timeline
                 ).Select(diagram => diagram.Guid);
-            IEnumerable<Guid> nonTimelineGuids = Incident.IncidentDiagrams.Where(
-                diagram => diagram.MethodologyType != IncidentDiagram.MethodologyTypes.Timeline
+            IEnumerable<Guid> timelineDiagramGuids = Incident.IncidentDiagrams.Where(
+                diagram => diagram.MethodologyType == IncidentDiagram.MethodologyTypes.Timeline
                 ).Select(diagram => diagram.Guid);
 
             if (loadArgs.HasMetaData)
             {
-                List<Guid> timelineGuids = loadArgs.TimeLineGuids.Intersect(nonTimelineGuids).ToList();
+                List<Guid> timelineGuids = loadArgs.TimeLineGuids.Intersect(timelineDiagramGuids).ToList();
                 Guid diagramGuid = diagramGuids.FirstOrDefault(guid => guid == loadArgs.DiagramGuid);
 
                 if (timelineGuids.Any())
