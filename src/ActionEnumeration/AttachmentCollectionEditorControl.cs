@@ -85,6 +85,8 @@ namespace ActionEnumeration
                 CommandManager.Inst.TransactionBegun -= CommandManager_TransactionBegun;
                 CommandManager.Inst.TransactionEnded -= CommandManager_TransactionEnded;
 
+                UnsubscribeAttachments();
+                DetachListEvents();
                 DetachCaseFileEvents();
 
                 if (components != null)
@@ -786,6 +788,7 @@ namespace ActionEnumeration
             }
 
             contextAttachment = null;
+            selectedEntities = null;
 
             if (CaseFile == null || attachments == null)
             {
@@ -901,6 +904,7 @@ namespace ActionEnumeration
             string[] wFilesArray = ShellDragDropHelper.GetFileNamesFromDrop(e);
 
             IBowTieList collection = attachments;
+            if (collection == null) return;
 
             if (wFilesArray.Length == 1)
             {

@@ -96,6 +96,32 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void TheAttachmentsMenuOffersDeleteOnlyWhileAnAttachmentIsSelected()
+        {
+            StartTests.Window();
+            BowTieCaseFile file = CaseFileTests.BuildCaseFile();
+            Incident incident = file.Incidents.Incidents[0];
+            incident.Attachments.Add(new Attachment(file) { Description = "Photo of the flange" });
+            using (AttachmentCollectionEditorControl editor = new AttachmentCollectionEditorControl())
+            {
+                editor.BindEntities(new List<Entity> { incident }, incident.Attachments);
+                System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                var list = (Tordaza.Windows.Forms.ClvListView)typeof(AttachmentCollectionEditorControl).GetField("ListViewAttachments", hidden).GetValue(editor);
+                var delete = (ToolStripItem)typeof(AttachmentCollectionEditorControl).GetField("DeleteAttachmentMI", hidden).GetValue(editor);
+                // The list's menu opens, as a right click opens it.
+                System.Action open = () => typeof(AttachmentCollectionEditorControl).GetMethod("ContextMenuAttachments_Opening", hidden).Invoke(editor, new object[] { list, new System.ComponentModel.CancelEventArgs() });
+                list.Items[0].Selected = true;
+                open();
+                Assert.True(delete.Enabled);
+
+                list.SelectedItems.Clear();
+                open();
+
+                Assert.False(delete.Enabled);
+            }
+        }
+
+        [Fact]
         public void EachTypeGetsTheEditorThatEditsItNotTheOneItsNameCrosses()
         {
             BowTieCaseFile file = new BowTieCaseFile();
