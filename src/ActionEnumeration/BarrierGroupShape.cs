@@ -543,7 +543,7 @@ namespace ActionEnumeration
         /// <summary>
         /// The shape is washed out if the base says so, if every grouped entity is cut, if the
         /// filter stack greys every entity, or if a selective visibility filter in Standard mode is
-        /// active and every control has SelectiveVisibility off. With an empty Entities list the
+        /// active and every control has SelectiveVisibility set. With an empty Entities list the
         /// cut check passes, so an empty group is always washed out.
         /// </summary>
         protected override bool ComputeWashOut()
@@ -702,7 +702,7 @@ namespace ActionEnumeration
             if (Entities == null || !Entities.Any()) return 0;
 
             BowTieGroup bowTieGroup = this.Entities[0].GetNearestParent<BowTieGroup>();
-            PerformanceFilter performanceFilter = this.ActiveFilters.Get<PerformanceFilter>();
+            PerformanceFilter performanceFilter = this.ActiveFilters == null ? null : this.ActiveFilters.Get<PerformanceFilter>();
             // Without a PerformanceFilter every org unit of the group counts.
             if (performanceFilter == null) return bowTieGroup.OrgUnits.Count;
 
@@ -736,7 +736,7 @@ namespace ActionEnumeration
                 return;
             }
 
-            AuditFilter auditFilter = this.ActiveFilters.Get<AuditFilter>();
+            AuditFilter auditFilter = this.ActiveFilters == null ? null : this.ActiveFilters.Get<AuditFilter>();
             if (auditFilter == null)
             {
                 this.profileBar = null;
@@ -1025,7 +1025,7 @@ namespace ActionEnumeration
 
             BowTieGroup bowTieGroup = this.Entities[0].GetNearestParent<BowTieGroup>();
 
-            PerformanceFilter performanceFilter = this.ActiveFilters.Get<PerformanceFilter>();
+            PerformanceFilter performanceFilter = this.ActiveFilters == null ? null : this.ActiveFilters.Get<PerformanceFilter>();
             IEnumerable<OrgUnit> orgUnits;
             if (performanceFilter == null)
             {
