@@ -407,6 +407,9 @@ namespace ActionEnumeration {
     }
 
     protected override void Dispose(bool disposing) {
+      if (disposing) {
+        DetachCaseFileEvents();
+      }
       if (disposing && (components != null)) {
         components.Dispose();
       }
