@@ -391,7 +391,12 @@ public sealed class BowTieChart
 
 	public Image RenderImage(int width)
 	{
-		Bitmap bitmap = new Bitmap(width, BarBoxHeight2, PixelFormat.Format32bppArgb);
+		using (Bitmap measureBitmap = new Bitmap(1, 1, PixelFormat.Format32bppArgb))
+		using (Graphics measureGraphics = Graphics.FromImage(measureBitmap))
+		{
+			LayoutRows(measureGraphics, width);
+		}
+		Bitmap bitmap = new Bitmap(width, Size.Height, PixelFormat.Format32bppArgb);
 		using (Graphics graphics = Graphics.FromImage(bitmap))
 		{
 			graphics.Clear(BackgroundColor);
