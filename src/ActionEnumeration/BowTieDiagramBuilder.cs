@@ -87,7 +87,7 @@ namespace ActionEnumeration
         private BowTieServer.Shared.JsonFont GetJsonFont(Font fontToUse, Color colorToUse)
         {
             BowTieServer.Shared.JsonFont f = new BowTieServer.Shared.JsonFont { Family = fontToUse.FontFamily.Name };
-            f.Size = fontToUse.SizeInPoints.ToString() + "pt";
+            f.Size = fontToUse.SizeInPoints.ToString(System.Globalization.CultureInfo.InvariantCulture) + "pt";
             f.Weight = fontToUse.Bold ? "bold" : "normal";
             f.Style = fontToUse.Italic ? "italic" : "normal";
             // if color is empty, we assume a null, meaning there is no specified color
