@@ -85,12 +85,12 @@ namespace ActionEnumeration
 
         private void UnsubscribeEntity(GraphableEntity entity)
         {
-            // PropertyBacklinksChanged is not removed here, only in UnsubscribeHazard. Removal
-            // with a new delegate works because delegates compare by target and method.
+            // Removal with a new delegate works because delegates compare by target and method.
             entity.ChildAdded -= new ChildAddedEventHandler(OnChildAdded);
             entity.ChildDeleted -= new ChildDeletedEventHandler(OnChildDeleted);
             entity.PropertiesChanged -= new EventHandler(OnPropertiesChanged);
             entity.LinkedChildPropertiesChanged -= new LinkedChildPropertiesChangedEventHandler(OnLinkedChildPropertiesChanged);
+            entity.PropertyBacklinksChanged -= new PropertyBacklinksChangedEventHandler(OnPropertyBacklinksChanged);
             entity.Deleted -= new EntityDeletedEventHandler(OnEntityDeleted2);
             entity.CollectionReordered -= new CollectionReorderedEventHandler(OnCollectionReordered);
             entity.FontChanged -= new EventHandler(OnFontChanged);
