@@ -204,7 +204,7 @@ namespace ActionEnumeration
             svg.Points = this.Stroke.CopyPointsArray();
             svg.Color = Color.DarkBlue;
             if (this.Entity != null)
-                svg.Id = svg.Id;
+                svg.Id = this.Entity.Guid.ToString();
             svg.StrokeWidth = this.Stroke.PenWidth;
 
             return svg;
