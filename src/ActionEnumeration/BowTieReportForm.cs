@@ -673,6 +673,12 @@ namespace ActionEnumeration
                     cells[orgStartRow + i].ForegroundColor = eff.TextColor;
 
                 }
+                else
+                {
+                    cells[orgStartRow + i].Value = "";
+                    cells[orgStartRow + i].BackgroundColor = Color.White;
+                    cells[orgStartRow + i].ForegroundColor = Color.Black;
+                }
 
             }
 

@@ -169,6 +169,32 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void BowTieReportLeavesASitesCellBlankForAnEscalationControlThatHasNoPerformanceThere()
+        {
+            BowTieCaseFile file = OpenSample();
+            BowTieGroup group = file.BowTieGroupContainer.BowTieGroups[0];
+            OrgUnit site = new OrgUnit(file) { Description = "North site" };
+            file.OrgUnits.OrgUnits.Add(site);
+            group.OrgUnits.Add(site);
+            Effectiveness rating = new Effectiveness(file) { Description = "Fully effective" };
+            file.Effectiveness.Effectivenesses.Add(rating);
+            EscalationFactor factor = group.Hazards[0].Threats[0].BowTieControls[0].EscalationFactors[0];
+            factor.BowTieControls[0].Performances.Add(new Performance(file) { OrgUnit = site, Effectiveness = rating });
+            // A second control against the escalation factor, rated nowhere.
+            factor.BowTieControls.Add(new BowTieControl(file) { Name = "Overtime approval" });
+
+            // In the picker the hazard is selected, then OK.
+            string text = RunFromChooser(typeof(BowTieReportForm), form =>
+            {
+                form.Controls.OfType<BowTieView>().Single().SelectEntities(new[] { group.Hazards[0] });
+                ((Button)form.AcceptButton).PerformClick();
+            });
+
+            Assert.Contains("Overtime approval", text);
+            Assert.Single(text.Split('|'), cell => cell == "Fully effective");
+        }
+
+        [Fact]
         public void RcaAndTripodIncidentReportsWriteTheirDiagramsChartsAsPictures()
         {
             BowTieCaseFile file = OpenSample();
