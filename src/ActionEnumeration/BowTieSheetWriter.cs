@@ -1632,6 +1632,8 @@ namespace ActionEnumeration
 
 													previous = bowTieControl2;
 												}
+												if (FindPreviousInEscalationFactors(bowTieControl2, entity, ref previous))
+													return previous;
 											}
 										}
 									}
@@ -1683,6 +1685,8 @@ namespace ActionEnumeration
 
 													previous = bowTieControl2;
 												}
+												if (FindPreviousInEscalationFactors(bowTieControl2, entity, ref previous))
+													return previous;
 											}
 										}
 									}
@@ -1693,6 +1697,36 @@ namespace ActionEnumeration
 				}
 
 				return null;
+			}
+
+			private static bool FindPreviousInEscalationFactors(BowTieControl control, Entity entity, ref Entity previous)
+			{
+				foreach (EscalationFactor factor in control.EscalationFactors)
+				{
+					if (entity is EscalationFactor)
+					{
+						if (factor == entity)
+							return true;
+
+						previous = factor;
+					}
+
+					foreach (BowTieControl child in factor.BowTieControls)
+					{
+						if (entity is BowTieControl)
+						{
+							if (child == entity)
+								return true;
+
+							previous = child;
+						}
+
+						if (FindPreviousInEscalationFactors(child, entity, ref previous))
+							return true;
+					}
+				}
+
+				return false;
 			}
 		}
 
