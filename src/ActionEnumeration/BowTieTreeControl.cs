@@ -214,8 +214,8 @@ namespace ActionEnumeration
 
         private void OnTreeContextMenuOpening(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            // Hide and disable all category menu items
-            foreach (ToolStripItem item in categoryMenu.Items)
+            // Hide and disable all list menu items
+            foreach (ToolStripItem item in listContextMenu.Items)
             {
                 item.Enabled = false;
                 item.Visible = false;
@@ -227,8 +227,8 @@ namespace ActionEnumeration
                 // types pass.
                 if (rightClickedItem.Tag != null && rightClickedItem.Tag.GetType().IsSubclassOf(typeof(Entity)))
                 {
-                    goToDefinitionItem.Visible = false;
-                    goToDefinitionItem.Enabled = false;
+                    goToDefinitionItem.Visible = true;
+                    goToDefinitionItem.Enabled = true;
 
                     if (FeatureFlags.Options.IsDrawRelationshipModelPluginAvailable)
                     {
