@@ -267,6 +267,7 @@ namespace ActionEnumeration
 			using (Graphics graphics = Graphics.FromImage(bitmap))
 			{
 				graphics.Clear(AnswerProfileBar.BackgroundColor);
+				graphics.TranslateTransform(-bounds.X, -bounds.Y);
 				this.Draw(graphics, bounds);
 			}
 			return bitmap;

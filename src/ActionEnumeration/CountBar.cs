@@ -409,9 +409,9 @@ namespace ActionEnumeration
         public Image RenderToImage(RectangleF rect)
         {
             // Size is rounded up to whole pixels; a zero or negative width or height makes the
-            // Bitmap constructor throw. Paint draws at rect.Location, so a rect away from the
-            // origin shifts the drawing inside the image. The caller owns the returned image and
-            // must dispose it.
+            // Bitmap constructor throw. The drawing is moved back by rect.Location, so a rect away
+            // from the origin still fills the image. The caller owns the returned image and must
+            // dispose it.
             var TheImage = new System.Drawing.Bitmap((int)Math.Ceiling(rect.Width), (int)Math.Ceiling(rect.Height),
                 System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 
@@ -420,6 +420,7 @@ namespace ActionEnumeration
                 // A new 32bppArgb bitmap starts transparent; clearing to BackgroundColor gives the
                 // text an opaque ground.
                 DC.Clear(BackgroundColor);
+                DC.TranslateTransform(-rect.X, -rect.Y);
                 Paint(DC, rect);
             }
 
