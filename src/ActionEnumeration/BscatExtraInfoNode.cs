@@ -78,15 +78,19 @@ namespace ActionEnumeration
                                         BscatLevel2_Description,
                                         BscatLevel3_Description);
 
-            // RefreshAll writes one ExtraInfoItems slot per counted cause and per description. Its
+            // RefreshAll writes one ExtraInfoItems slot per counted cause and, unless description
+            // display is off, per description. Its
             // two description flags never both hold, so each description takes at most one slot.
             // This total is therefore the number of slots it can index.
             int counter =
                 BscatLevel1Cause_Count.Keys.Count + BscatLevel2Cause_Count.Keys.Count + BscatLevel3Cause_Count.Keys.Count +
-                BscatLevel1_Description.Count + BscatLevel2_Description.Count + BscatLevel3_Description.Count;
+                (DescriptionsOff ? 0 : BscatLevel1_Description.Count + BscatLevel2_Description.Count + BscatLevel3_Description.Count);
 
             return counter;
         }
+
+        private bool DescriptionsOff =>
+            Entity != null && Entity.OwningBowTieCaseFile.DisplayOptions.BscatCausationDescriptionDisplayMode == DiagramDisplayOptions.BscatCausationDescriptionDisplayModeEnum.Off;
 
         protected override void LayoutText()
         {
@@ -143,8 +147,7 @@ namespace ActionEnumeration
             string countFormatNoDescription = StringTable.GetResourceString(290931);
 
             bool showAboveAndBelow = Entity.OwningBowTieCaseFile.DisplayOptions.BscatCausationDescriptionDisplayMode == DiagramDisplayOptions.BscatCausationDescriptionDisplayModeEnum.Below;
-            bool showAbove = Entity.OwningBowTieCaseFile.DisplayOptions.BscatCausationDescriptionDisplayMode == DiagramDisplayOptions.BscatCausationDescriptionDisplayModeEnum.Above ||
-                             Entity.OwningBowTieCaseFile.DisplayOptions.BscatCausationDescriptionDisplayMode == DiagramDisplayOptions.BscatCausationDescriptionDisplayModeEnum.Off;
+            bool showAbove = Entity.OwningBowTieCaseFile.DisplayOptions.BscatCausationDescriptionDisplayMode == DiagramDisplayOptions.BscatCausationDescriptionDisplayModeEnum.Above;
 
             Font italicFont = new Font(defaultFont, defaultFont.Style | FontStyle.Italic);
 
