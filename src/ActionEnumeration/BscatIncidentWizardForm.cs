@@ -313,7 +313,7 @@ namespace ActionEnumeration
             BbmEvent indicationEvent = new BbmEvent(Bt);
             // The event text becomes the To end of the edge.
             indicationEvent.Name = textBox_Event.Text;
-            indicationEvent.Appearance = BbmEvent.Appearances.Consequence;
+            indicationEvent.Appearance = BbmEvent.Appearances.BscatEvent;
 
             IncidentControl inc_ctrl = new IncidentControl(Bt);
             inc_ctrl.Name = textBox_Control.Text;

@@ -105,6 +105,19 @@ namespace ActionEnumeration.Tests
             }
         }
 
+        [Fact]
+        public void WizardsEventIsTheDiagramsEventBesideItsConsequence()
+        {
+            BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
+            using (BscatIncidentWizardForm form = new BscatIncidentWizardForm(file))
+            {
+                GoThroughWizard(form);
+
+                BbmEdge edge = form.Incident.IncidentDiagrams[0].BbmEdges[0];
+                Assert.Equal(new[] { BbmEvent.Appearances.Consequence, BbmEvent.Appearances.BscatEvent }, new[] { ((BbmEvent)edge.FromIncidentEvent).Appearance, ((BbmEvent)edge.ToIncidentEvent).Appearance });
+            }
+        }
+
         /// <summary>The wizard's steps for a gas release after a fire, the inspection between them failed.</summary>
         internal static void GoThroughWizard(BscatIncidentWizardForm form)
         {
