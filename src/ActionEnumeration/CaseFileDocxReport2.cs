@@ -291,14 +291,17 @@ namespace ActionEnumeration {
                 Question question = entity as Question;
                 if (question != null) {
                     // Questions in this list get an answer row. Any other Question in the tree
-                    // gets a shaded label row. Non-question entities get no row of their own, but
-                    // their children are still walked.
+                    // gets a shaded label row. Non-question entities get a shaded label row too,
+                    // and their children are still walked.
                     if (questions.Contains(question)) {
                         WriteQuestionRow(docx, caseFile, questionnaire, fillOut, question, null, widths);
                     }
                     else {
                         WriteEntityRow(docx, caseFile, question);
                     }
+                }
+                else {
+                    WriteEntityRow(docx, caseFile, entity);
                 }
 
                 // Depth-first pre-order, so child rows always follow their parent's row.
