@@ -240,11 +240,11 @@ namespace ActionEnumeration
                 foreach (Question ControlQuestion in Control.Questions)
                 {
                     AccumulateQuestion(BarrierQuestions, Control, null, ControlQuestion);
-                    foreach (Activity Act in Control.Activities)
-                    {
-                        foreach (Question ActivityQuestion in Act.Questions)
-                            AccumulateQuestion(BarrierQuestions, Control, Act, ControlQuestion);
-                    }
+                }
+                foreach (Activity Act in Control.Activities)
+                {
+                    foreach (Question ActivityQuestion in Act.Questions)
+                        AccumulateQuestion(BarrierQuestions, Control, Act, ActivityQuestion);
                 }
             }
             return BarrierQuestions;

@@ -110,6 +110,26 @@ namespace ActionEnumeration.Tests
             Assert.Equal("IP-1", read.DocumentLinkGroupContainer.DocumentLinkGroups[0].DocumentLinks[0].WikiCode);
         }
 
+        [Fact]
+        public void QuestionsLinkedToHazardsReportListsTheQuestionOfABarriersActivity()
+        {
+            BowTieCaseFile file = CaseFileTests.BuildCaseFile();
+            Audit audit = new Audit(file) { Name = "Site audit" };
+            file.Audits.Audits.Add(audit);
+            Question asked = new Question(file) { Description = "Are readings logged" };
+            audit.Questions.Add(asked);
+            ManagementSystem system = new ManagementSystem(file);
+            file.ManagementSystemContainer.ManagementSystems.Add(system);
+            Activity logging = new Activity(file) { Name = "Log readings" };
+            system.Activities.Add(logging);
+            logging.Questions.Add(asked);
+            file.BowTieGroupContainer.BowTieGroups[0].Hazards[0].Threats[0].BowTieControls[0].Activities.Add(logging);
+
+            string text = ReportWindowTests.ReadReport(new CaseFileReport(file).GenerateReport);
+
+            Assert.Contains("Are readings logged", text);
+        }
+
         /// <summary>A questionnaire of the audit asking the one question, which the audit holds too.</summary>
         internal static Questionnaire AddQuestionnaire(Audit audit, string question)
         {
