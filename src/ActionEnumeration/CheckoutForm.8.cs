@@ -166,7 +166,8 @@ namespace ActionEnumeration
          lvItemIds.AddRange(CollectRelatedItemIds(lvTag.Item.ItemId, lvTag.Item.CheckoutItemType, true));
          ApplyActionToItems(itemListView.Items, lvItemIds, caAction);
          //
-         if(lvIncluded | lvBlocking | lvPending)
+         if((lvIncluded | lvBlocking | lvPending) && caAction != SelectionAction.Descending
+            && !lockedItemIds.Contains(lvTag.Item.ItemId))
          {
             lvTag.IsExpandedByDefault = lvIncluded;
             lvTag.IsBlocking = lvBlocking;
