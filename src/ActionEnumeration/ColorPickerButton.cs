@@ -142,15 +142,15 @@ namespace ActionEnumeration
 			else pressed = true;
 			if (pressed)
 			{
-				System.Windows.Forms.ControlPaint.DrawButton(e.Graphics, e.ClipRectangle, System.Windows.Forms.ButtonState.Pushed);
+				System.Windows.Forms.ControlPaint.DrawButton(e.Graphics, ClientRectangle, System.Windows.Forms.ButtonState.Pushed);
 				// Pushed content shifts by one scaled pixel, like a standard pressed button.
 				offset = this.From96Dpi(1);
 			}
 
-			int x = e.ClipRectangle.Left + this.From96Dpi(5) + offset;
-			int y = e.ClipRectangle.Top + this.From96Dpi(5) + offset;
-			int width = e.ClipRectangle.Width - this.From96Dpi(24);
-			System.Drawing.Rectangle colorRect = new Rectangle(x, y, width, e.ClipRectangle.Height - this.From96Dpi(11));
+			int x = ClientRectangle.Left + this.From96Dpi(5) + offset;
+			int y = ClientRectangle.Top + this.From96Dpi(5) + offset;
+			int width = ClientRectangle.Width - this.From96Dpi(24);
+			System.Drawing.Rectangle colorRect = new Rectangle(x, y, width, ClientRectangle.Height - this.From96Dpi(11));
 			System.Drawing.Pen darkPen = new Pen(SystemColors.ControlDark);
 			// When disabled the swatch is left out; only the separator and a grey arrow are drawn.
 			if (Enabled)
@@ -160,7 +160,7 @@ namespace ActionEnumeration
 			}
 			e.Graphics.DrawLine(darkPen, colorRect.Right + this.From96Dpi(4), colorRect.Top, colorRect.Right + this.From96Dpi(4), colorRect.Bottom);
 			e.Graphics.DrawLine(new Pen(SystemColors.ControlLightLight), colorRect.Right + this.From96Dpi(5), colorRect.Top, colorRect.Right + this.From96Dpi(5), colorRect.Bottom);
-			System.Drawing.Point arrowOrigin = new Point(colorRect.Right, (e.ClipRectangle.Height + offset) / 2);
+			System.Drawing.Point arrowOrigin = new Point(colorRect.Right, (ClientRectangle.Height + offset) / 2);
 			System.Drawing.Point[] arrow = new System.Drawing.Point[] {
 				new System.Drawing.Point(arrowOrigin.X + this.From96Dpi(9), arrowOrigin.Y - this.From96Dpi(1)),
 				new System.Drawing.Point(arrowOrigin.X + this.From96Dpi(13), arrowOrigin.Y - this.From96Dpi(1)),
