@@ -108,7 +108,9 @@ namespace ActionEnumeration
                     if (c != null)
                     {
                         var x = RowsByEntity[c];
-                        i = x.RowIndex;
+                        SheetRowLink title;
+                        if (SheetRowsByType.TryGetValue(d.GetType(), out title))
+                            i = x.RowIndex - title.RowIndex;
                     }
                     InsertEntityRow(d, i);
                 }
