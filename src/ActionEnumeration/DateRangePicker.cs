@@ -191,6 +191,8 @@ namespace ActionEnumeration {
 				this.rbAll.Checked = true;
 			}
 			else {
+				customStart.MaxDate = Entity.StripTime(DateTimePicker.MaximumDateTime);
+				customEnd.MinDate = Entity.StripTime(DateTimePicker.MinimumDateTime);
 				if (startDate != DateTime.MinValue) {
 					// Clamping is needed because setting a DateTimePicker Value outside its
 					// supported range throws.
@@ -314,6 +316,8 @@ namespace ActionEnumeration {
 				return RangePreset.PreviousYear;
 			if (rbTaskRange.Checked)
 				return RangePreset.Custom;
+			if (rbLastYear.Checked)
+				return RangePreset.MostRecent;
 
 			return RangePreset.Unspecified;
 		}
@@ -357,6 +361,8 @@ namespace ActionEnumeration {
 
 
 		private void DateRangeSelected_ValueChanged(object sender, EventArgs e) {
+			if (invoking)
+				return;
 			startDate = DateTime.MinValue;
 			if (customStart.Checked) {
 				startDate = Entity.StripTime(customStart.Value);

@@ -206,6 +206,22 @@ namespace ActionEnumeration.Tests
             Assert.Equal("Drilling and lifting", file.SoobMatrixContainer.SoobMatrices.Single().Name);
         }
 
+        [Fact]
+        public void TheSurveyResultsMostRecentDateChoiceStaysForTheNextBarrierShown()
+        {
+            using (QuestionnaireResultsViewControl results = new QuestionnaireResultsViewControl())
+            {
+                DateRangePicker dates = (DateRangePicker)Private(results, "dateRangePicker");
+                ((RadioButton)Private(dates, "rbLastYear")).PerformClick();
+
+                results.SetSelection(new BowTieControl[0]);
+
+                Assert.True(dates.ShowMostRecentOnly);
+                // Back to all dates, which the other tests' views start from.
+                ((RadioButton)Private(dates, "rbAll")).PerformClick();
+            }
+        }
+
         private static BowTieCaseFile NewFile()
         {
             return new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
