@@ -72,6 +72,8 @@ namespace ActionEnumeration {
 			set {
 				if (_readOnly != value) {
 					_readOnly = value;
+					UpdateUI();
+					UpdateFormat();
 				}
 			}
 		}
