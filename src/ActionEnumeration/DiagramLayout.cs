@@ -434,7 +434,7 @@ namespace ActionEnumeration
                 {
                     // Back links on the clipboard never count as relationships here or in the
                     // Linked/HasBackLink checks.
-                    if (backLink.IsOnClipboard)
+                    if (backLink.IsOnClipboard || !LinkOperations)
                         continue;
 
                     if (backLink.Parent is Hazard && OperationsUnderHazards)
@@ -474,7 +474,7 @@ namespace ActionEnumeration
                     if (backLink.IsOnClipboard)
                         continue;
 
-                    if (backLink.Parent is BowTieControl && ActivityControls)
+                    if (backLink.Parent is BowTieControl && ActivityControls && LinkActivities && LinkHazards)
                     {
                         float edgeLength = activityBackLinkEdgeLength;
 

@@ -48,6 +48,27 @@ namespace ActionEnumeration.Tests
             return threat;
         }
 
+        [Fact]
+        public void TheOperationsAndHazardsModelDrawsOnlyTheOperationsLineWhenABarrierHasAnActivity()
+        {
+            Hazard hazard = StartTests.OpenFileWithAHazard();
+            BowTieCaseFile file = hazard.OwningBowTieCaseFile;
+            Operation drilling = new Operation(file) { Description = "Drilling" };
+            file.OperationContainer.Operations.Add(drilling);
+            hazard.Operations.Add(drilling);
+            ManagementSystem system = new ManagementSystem(file);
+            file.ManagementSystemContainer.ManagementSystems.Add(system);
+            system.Activities.Add(new Activity(file) { Name = "Inspect coating" });
+            Threat threat = new Threat(file) { Name = "Corrosion" };
+            hazard.Threats.Add(threat);
+            threat.BowTieControls.Add(new BowTieControl(file) { Name = "Coating" });
+            threat.BowTieControls[0].Activities.Add(system.Activities[0]);
+
+            DiagramHost.Instance.BuildOperationsAndHazardsReducedDiagram();
+
+            Assert.Single(DiagramHost.Instance.DiagramView.Document.Layers.SelectMany(layer => layer).OfType<StyledLink>());
+        }
+
         private static void ClickInTheBowTie(Entity selected, string menuItem)
         {
             StartTests.ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(selected), menuItem);
