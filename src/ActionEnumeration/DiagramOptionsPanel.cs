@@ -277,7 +277,7 @@ namespace ActionEnumeration
 		{
 			ClvSubItem clvSubItem = (ClvSubItem)sender;
 			
-			PropertyItemTag dp = (PropertyItemTag)clvSubItem.Item.Tag;
+			PropertyItemTag dp = clvSubItem.Item.Tag as PropertyItemTag;
 			
 			if (dp != null)
 			{
