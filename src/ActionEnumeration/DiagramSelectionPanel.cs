@@ -694,9 +694,9 @@ namespace ActionEnumeration
             if (tb != null)
             {
                 String text = value == null ? "" : value.ToString();
-                // Only multiline text boxes get UiText.Label_Crlf replaced by tabs. Labels get the
+                // Only single-line text boxes get UiText.Label_Crlf replaced by tabs. Labels get the
                 // text unchanged.
-                if (tb.Multiline) text = text.Replace(UiText.Label_Crlf, "\t");
+                if (!tb.Multiline) text = text.Replace(UiText.Label_Crlf, "\t");
                 tb.Text = text;
             }
             else
