@@ -92,8 +92,9 @@ namespace ActionEnumeration
 
 					if (mOpenFile != null)
 					{
-						this.diagramDisplayOptionsControl1.DisplayOptions = mOpenFile.DisplayOptions;
 						mModel = new DiagramDisplayOptions(mOpenFile);
+						mModel.CopyValuesFrom(mOpenFile.DisplayOptions);
+						this.diagramDisplayOptionsControl1.DisplayOptions = mModel;
 						RegisterWithOpenFile();
 					}
 										UpdateApplyButtonState();
@@ -108,6 +109,7 @@ namespace ActionEnumeration
 		private void RegisterWithOpenFile()
 		{
 			mOpenFile.DisplayOptions.Changed += new EventHandler(Model_Changed);
+			mModel.Changed += new EventHandler(Model_Changed);
 			mOpenFile.DisplayOptionsProfilesChanged += new EventHandler(mOpenFile_DisplayOptionsProfilesChanged);
 			mOpenFile.EntityPropertiesChanged += new EventHandler(mOpenFile_EntityPropertiesChanged);
 		}
@@ -125,6 +127,7 @@ namespace ActionEnumeration
 		private void DeRegisterWithOpenFile()
 		{
 			mOpenFile.DisplayOptions.Changed -= new EventHandler(Model_Changed);
+			if (mModel != null) mModel.Changed -= new EventHandler(Model_Changed);
 			mOpenFile.DisplayOptionsProfilesChanged -= new EventHandler(mOpenFile_DisplayOptionsProfilesChanged);
 			mOpenFile.EntityPropertiesChanged -= new EventHandler(mOpenFile_EntityPropertiesChanged);
 		}
@@ -200,6 +203,7 @@ namespace ActionEnumeration
 				ProfileItem ph = this.comboBoxProfile.SelectedItem as ProfileItem;
 				// Overwrites the file's live options, which raises Changed and so updates the
 				// Apply button.
+				mModel.CopyValuesFrom(ph.Profile.DisplayOptions);
 				mOpenFile.DisplayOptions.CopyValuesFrom(ph.Profile.DisplayOptions);
 			}
 		}
