@@ -77,15 +77,16 @@ namespace ActionEnumeration
 			try
 			{
 				const int success = 0;
-				// This result means the name has no such record, so an empty array is returned
-				// instead of throwing.
+				// These results mean the name does not exist or has no such record, so an empty
+				// array is returned instead of throwing.
 				const int recordNotFound = 9003;
+				const int noRecords = 9501;
 				// BypassCache forces a fresh lookup on each call, and 0 selects the system's
 				// configured servers.
 				var res = DnsQuery (ref dnsName, DnsRecordType.Txt, DnsQueryOptions.BypassCache, 0, ref ptr, 0);
 				if(res != success)
 				{
-					if(res == recordNotFound)
+					if(res == recordNotFound || res == noRecords)
 						return new string[0];
 					throw new Win32Exception(res);
 				}
