@@ -61,6 +61,7 @@ namespace ActionEnumeration
             doc.NewLine();
             doc.SetFont(doc.FontHeader3);
             doc.Write(documentLinkGroup.Text);
+            doc.SetFont(doc.FontNormal);
 
             GenerateTableHeader(doc, file, documentLinkGroup);
 
