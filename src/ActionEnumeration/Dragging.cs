@@ -122,7 +122,7 @@ namespace ActionEnumeration
 					edgeSourceShape = shape;
 				RcaEdgeLink link = picked as RcaEdgeLink;
 				bool onSegment = link != null && link.Orthogonal
-					&& (link.IsOnVerticalSegment(LastInput.DocPoint) || link.IsOnHorizontalSegment(LastInput.DocPoint));
+					&& (link.IsOnVerticalSegment(docPoint) || link.IsOnHorizontalSegment(docPoint));
 				if (onSegment)
 					draggedLink = link;
 				base.DoMouseDown();
