@@ -59,7 +59,7 @@ namespace ActionEnumeration
 				return;
 			if (layout == null)
 				return;
-			if (layout.GridSize.Width <= 1)
+			if (layout.GridSize.Width < 1)
 				return;
 			foreach (GoObject selected in diagram.View.Selection)
 			{
