@@ -834,6 +834,8 @@ namespace ActionEnumeration
 					}
                 }
                 CommandManager.Inst.EndTransaction();
+                foreach (OrgUnitRow row in changed) row.Changed = false;
+                done = false;
             }
         }
 
