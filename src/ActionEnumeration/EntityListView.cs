@@ -455,11 +455,11 @@ namespace ActionEnumeration
 					int deltaIndex = targetIndex - currentIndex;
 					int index = 0;
 					if (deltaIndex > 0) {
-						while (index++ < deltaIndex)
+						while (index++ < deltaIndex && MoveDownAllowed)
 							MoveSelectedItemsDown();
 					}
 					else {
-						while (index++ < -deltaIndex)
+						while (index++ < -deltaIndex && MoveUpAllowed)
 							MoveSelectedItemsUp();
 					}
 					OnListChanged();
