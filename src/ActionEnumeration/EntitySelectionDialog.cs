@@ -256,6 +256,7 @@ namespace ActionEnumeration
 
       resources.ApplyResources(this.okButton, StringTable.GetResourceString(3945));
       this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+      this.okButton.Click += new System.EventHandler(this.AcceptSelection);
       this.okButton.Name = StringTable.GetResourceString(3945);
 
       resources.ApplyResources(this.entitySelector, StringTable.GetResourceString(480002));
