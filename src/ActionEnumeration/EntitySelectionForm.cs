@@ -572,9 +572,10 @@ namespace ActionEnumeration
                 {
                     // Recurses only below rows that pass, expanding each such row's parent on the
                     // way.
-                    if (item.IsFiltered && item.ParentItem != null)
+                    if (item.IsFiltered)
                     {
-                        item.ParentItem.Expanded = true;
+                        if (item.ParentItem != null)
+                            item.ParentItem.Expanded = true;
                         ExpandMatchingParents(item.Items);
                     }
                 }

@@ -74,10 +74,11 @@ namespace ActionEnumeration
                 }
                 foreach (ClvItem item in cc)
                 {
-                    // Recursion continues only beneath items that are filtered and have a parent.
-                    if (item.IsFiltered && item.ParentItem != null)
+                    // Recursion continues only beneath items that are filtered.
+                    if (item.IsFiltered)
                     {
-                        item.ParentItem.Expanded = true;
+                        if (item.ParentItem != null)
+                            item.ParentItem.Expanded = true;
                         ExpandFilteredParents(item.Items);
                     }
                 }

@@ -813,9 +813,10 @@ namespace ActionEnumeration
                 // rows that passed the filter.
                 foreach (ClvItem item in items)
                 {
-                    if (item.IsFiltered && item.ParentItem != null)
+                    if (item.IsFiltered)
                     {
-                        item.ParentItem.Expanded = true;
+                        if (item.ParentItem != null)
+                            item.ParentItem.Expanded = true;
                         ExpandMatches(item.Items);
                     }
                 }
