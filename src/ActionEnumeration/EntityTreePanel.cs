@@ -1020,6 +1020,9 @@ namespace ActionEnumeration
             // trying to remove a clvitem while using this drives a .net system bug.
             // create a list of the items and clear after scanning
             List<ClvItem> clvItemlist = new List<ClvItem>();
+            // In flattened mode the rows come from nested collections, so they are looked up in
+            // the flattened contents.
+            System.Collections.IList shownList = this.isFlattenedHierarchy ? FlattenContents((ContainerEntity)this.ownerEntity) : this.entityList;
 
             foreach (ClvItem item in this.listView.Items)
             {
@@ -1037,7 +1040,7 @@ namespace ActionEnumeration
                 }
                 else if (this.entityList != null)	// Otherwise we have to exclude it if it's no longer in a list
                 {
-                    if (!this.entityList.Contains(entity))
+                    if (!shownList.Contains(entity))
                     {
                         clvItemlist.Add(item);
                         deletedEntity = true;

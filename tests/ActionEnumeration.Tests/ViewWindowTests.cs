@@ -46,6 +46,23 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void AUnitDeletedWhileTheUnitsHeadingIsListedLeavesTheNestedUnitsListed()
+        {
+            BowTieCaseFile made = NewFile();
+            OrgUnit site = new OrgUnit(made) { Description = "Site" };
+            made.OrgUnits.OrgUnits.Add(site);
+            site.OrgUnits.Add(new OrgUnit(made) { Description = "Unit 7" });
+            made.OrgUnits.OrgUnits.Add(new OrgUnit(made) { Description = "Unit 9" });
+            OrgUnitContainer units = Open(made).OrgUnits;
+            SelectInTree(units);
+
+            units.OrgUnits.RemoveAt(1);
+
+            ClvListView list = (ClvListView)Private(EntityTreePanel.Instance, "listView");
+            Assert.Equal(new[] { "Site", "Unit 7" }, list.Items.Cast<ClvItem>().Select(item => ((OrgUnit)item.Tag).Text));
+        }
+
+        [Fact]
         public void AThreatDroppedOnTheScrapBookLandsThere()
         {
             BowTieCaseFile made = NewFile();
