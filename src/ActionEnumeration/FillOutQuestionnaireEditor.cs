@@ -131,6 +131,7 @@ namespace ActionEnumeration
                 // disposed control and from keeping it referenced through their handler lists.
                 UnInstrumentEditSession();
                 UnInstrumentBowTieCaseFile();
+                UnInstrumentFillOut();
 
                 if (components != null)
                     components.Dispose();
@@ -451,6 +452,7 @@ namespace ActionEnumeration
 
         private void _question_PropertiesChanged(object sender, EventArgs e)
         {
+            CommitAnswers();
             _InitTreeView();
         }
         #endregion
