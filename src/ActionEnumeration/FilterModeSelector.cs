@@ -17,6 +17,8 @@ namespace ActionEnumeration
             // range is 0..5.
             this.maxValue = Enum.GetValues(typeof(DiagramFilterMode)).Length - 1;
             this.trackBar1.SetRange(0, this.maxValue);
+            this.minus.Enabled = this.trackBar1.Value > 0;
+            this.plus.Enabled = this.trackBar1.Value < this.maxValue;
 
             this.UpdateImages(this.GetDeviceDpi(), this.GetDeviceDpi());
         }
