@@ -207,7 +207,7 @@ namespace ActionEnumeration
 					// diagram filter.
 					if (SelectedHazards.Contains(c.Hazard) && 
 						(!ApplyCurrentDiagramFilter 
-						 || (ApplyCurrentDiagramFilter && FilterRegistry.Instance.HasActiveFilters && !FilterRegistry.Instance.CurrentFilter.IsHidden(c)))) controls.Add(c);
+						 || (ApplyCurrentDiagramFilter && (!FilterRegistry.Instance.HasActiveFilters || !FilterRegistry.Instance.CurrentFilter.IsHidden(c))))) controls.Add(c);
 				}
 				// Keys with no surviving controls are left out. exportCellRow relies on this
 				// absence to skip them.

@@ -64,6 +64,16 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void ControlRegisterThatAppliesTheDiagramFilterListsTheControlsWhileNoFilterIsActive()
+        {
+            BowTieCaseFile file = CaseFileTests.BuildCaseFile();
+
+            string text = ReportWindowTests.ReadReport(new FlatControlRegisterReport(file) { ApplyCurrentDiagramFilter = true }.GenerateReport);
+
+            Assert.Contains("Wall thickness inspection", text);
+        }
+
+        [Fact]
         public void RiskMatrixReportListsTheConsequencesAssessedOnANamedMatrix()
         {
             BowTieCaseFile file = CaseFileTests.BuildCaseFile();
