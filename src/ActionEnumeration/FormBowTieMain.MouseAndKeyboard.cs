@@ -92,11 +92,14 @@ using Tordaza.BowTieXP.Data.Incidents;
                 var goBase = obj as DiagramItem;
 
                 // emphasize a selected actor that is not emphasized yet
-                if (goBase is TimelineActorShape && goBase != null && goBase.Emphasized == false)
+                if (goBase is TimelineActorShape && goBase != null)
                 {
                     // This also emphasizes the selected actor as a side effect.
-                    goBase.Emphasized = true;
-                    goBase.RefreshAll();
+                    if (goBase.Emphasized == false)
+                    {
+                        goBase.Emphasized = true;
+                        goBase.RefreshAll();
+                    }
                     GivenWidth = goBase.Width;
                     GivenX = goBase.Position.X;
                 }
