@@ -428,7 +428,7 @@ namespace ActionEnumeration
                 float latFloat = 0;
                 // InvariantCulture makes '.' the decimal separator whatever the user's regional
                 // settings are, so "51.5" parses the same on every machine.
-                if (!float.TryParse(latitude, NumberStyles.Any, CultureInfo.InvariantCulture, out latFloat))
+                if (!float.TryParse(latitude, NumberStyles.Float, CultureInfo.InvariantCulture, out latFloat))
                 {
                     _errorProvider.SetError(_latitudeTextBox, invalidLat);
                     isValid = false;
@@ -441,7 +441,7 @@ namespace ActionEnumeration
                 }
 
                 float lonFloat = 0;
-                if (!float.TryParse(longitude, NumberStyles.Any, CultureInfo.InvariantCulture, out lonFloat))
+                if (!float.TryParse(longitude, NumberStyles.Float, CultureInfo.InvariantCulture, out lonFloat))
                 {
                     _errorProvider.SetError(_longitudeTextBox, invalidLong);
                     isValid = false;
