@@ -113,6 +113,7 @@ namespace ActionEnumeration
         private void BuildRows()
         {
             rows = new List<ChartRow>();
+            maxGroupCount = 0;
             foreach (object key in Groups.Keys)
             {
                 Entity[] entities = Groups[key].ToArray();
