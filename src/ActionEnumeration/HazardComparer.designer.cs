@@ -18,6 +18,7 @@ namespace ActionEnumeration {
             int result = 0;
             if (firstGroup == null && secondGroup != null) result = -1;
             else if (firstGroup != null && secondGroup == null) result = 1;
+            else if (firstGroup != null && !ReferenceEquals(firstGroup, secondGroup)) result = firstGroup.Text.CompareTo(secondGroup.Text);
             return result != 0 ? result : first.Text.CompareTo(second.Text);
         }
     }
