@@ -60,6 +60,7 @@ return criteria;}}
 public void BuildHazardReport(BowTieCaseFile 
 caseFile,string caseFileTitle){
 List<JobTitle> jobTitles=new List<JobTitle>();
+bool reportAll=hazards==null;
 if (hazards==null)
 {
 hazards=new List<Hazard>();
@@ -117,6 +118,7 @@ HazardList.Count>0){
 WriteHazardMatrix(caseFile,helper,
 jobTitles,HazardList);
 }
+if(reportAll){hazards=null;}
 
 helper.SaveDocument(fileName);
 BowTieReportSectionBase.FinishReport(fileName);
