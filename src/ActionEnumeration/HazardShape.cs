@@ -65,7 +65,7 @@ namespace ActionEnumeration
             // and the text area is 42x42.
             SizeF ellipseSize = new SizeF(this.Height, this.Height);
             PointF ellipsePosition = this.Position;
-            if (!ConnectsToRight) ellipsePosition = new PointF(this.Right - ellipse.Width, this.Top);
+            if (!ConnectsToRight) ellipsePosition = new PointF(this.Right - ellipseSize.Width, this.Top);
             // The gradient brush depends on the ellipse height, so colours are rebuilt only when
             // the size or position actually changes.
             if (ellipse.Size != ellipseSize || ellipse.Position != ellipsePosition)
