@@ -405,10 +405,9 @@ namespace ActionEnumeration
 						case ImportEntitiesForm.ImportCategory.Entity :
 							if(tag.isChecked)
 							{
-								// Hashtable.Add throws on a duplicate key. The state-change guard
-								// above keeps one tree item from adding twice, but an entity shown
-								// by two items would still collide.
-								this.entityItems.Add(tag.Entity, item);
+								// The state-change guard above keeps one tree item from adding
+								// twice. An entity shown by two items maps to the last one checked.
+								this.entityItems[tag.Entity] = item;
 								this.entitiesToImport.Add(tag.Entity);
 							}
 							else
@@ -583,7 +582,7 @@ namespace ActionEnumeration
 							// there.
 							Tordaza.BowTieXP.Data.Entity i = result.Source;
 							while(this.entityItems[i] == null && i  != null && i.Parent != null) i = i.Parent;
-							if(result.Errors != null)
+							if(result.Errors != null && this.entityItems[i] != null)
 							{
 								foreach(string error in result.Errors)
 									((ClvItem)this.entityItems[i]).Items.Add(new ClvItem(error, 2));
