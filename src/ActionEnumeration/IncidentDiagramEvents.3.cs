@@ -68,7 +68,7 @@ namespace ActionEnumeration {
 				  foreach( Tordaza.BowTieXP.Data.Action a in incidentEvent.Actions ) {
 					    // Attach(IncidentControl) hooks the control and, through the causation
 					    // overloads, each BSCAT and BFA causation together with that causation's
-					    // actions.
+					    // actions, then the control's own actions.
 					    Detach( a ); } }  void Attach( Tordaza.BowTieXP.Data.Incidents.IncidentControl incidentControl ) {
 				
 				  incidentControl.ChildAdded += (SyncActionsAdded);
@@ -92,7 +92,9 @@ namespace ActionEnumeration {
 				  foreach( Tordaza.BowTieXP.Data.Incidents.Bscat.BscatCausation c in incidentControl.BscatCausations ) {
 					    Attach( c ); }
 				  foreach( Tordaza.BowTieXP.Data.Incidents.Bfa.BfaCausation c in incidentControl.BfaCausations ) {
-					    Attach( c ); } }  void Detach( Tordaza.BowTieXP.Data.Incidents.IncidentControl incidentControl ) {
+					    Attach( c ); }
+				  foreach( Tordaza.BowTieXP.Data.Action a in incidentControl.Actions ) {
+					    Attach( a ); } }  void Detach( Tordaza.BowTieXP.Data.Incidents.IncidentControl incidentControl ) {
 				
 				  incidentControl.ChildAdded -= (SyncActionsAdded);
 
