@@ -857,12 +857,12 @@ namespace ActionEnumeration {
                     entities = caseFile.Audits.AllRecursiveFillOuts;
                     form.Setup<Tordaza.BowTieXP.Data.Questionnaire>(file, entities);
                     System.Windows.Forms.DialogResult result = dialog.ShowDialog(this);
+                    proceed = false;
                     if(result == System.Windows.Forms.DialogResult.OK) {
                         // The same two-dialog chain as the questionnaire writer. proceed is forced
-                        // to false after the first OK and becomes true only when the options
-                        // dialog also returns OK. If the first dialog is not OK, proceed keeps its
-                        // initial true value.
-                        proceed = false;
+                        // to false after the first dialog closes and becomes true only when the
+                        // options dialog also returns OK. If the first dialog is not OK, proceed
+                        // stays false.
                         CaseFileDocxReport2 docxReport = (CaseFileDocxReport2)report;
                         docxReport.SelectedFillOuts = dialog.GetEntities<Tordaza.BowTieXP.Data.FillOut>();
                         using(QuestionnaireForm options = new QuestionnaireForm()) {
