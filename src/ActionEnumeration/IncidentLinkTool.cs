@@ -373,8 +373,9 @@ namespace ActionEnumeration
             // now tell if this will create a cycle
             bool cycle = IncidentDiagramEvents.Instance.Diagram.HasCycles(workingEdge);
 
-            // In preview mode both ends are reset to the case file's null event.
-            if (!couts)
+            // In preview mode, or when the edge closes a cycle, both ends are reset to the case
+            // file's null event.
+            if (!couts || cycle)
             {
                 // clear as if it never happened
                 workingEdge.FromIncidentEvent = id.OwningBowTieCaseFile.IncidentEventNullValue;

@@ -301,6 +301,34 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void ALinkDraggedFromAnRcaEventsAddButtonToTheEventItsChainStartsFromIsNotMade()
+        {
+            RcaEvent release = OpenRcaDiagramWithAnEvent();
+            IncidentDiagram diagram = release.Incident;
+            RcaEvent ignition = new RcaEvent(diagram.OwningBowTieCaseFile) { Name = "Ignition" }, fire = new RcaEvent(diagram.OwningBowTieCaseFile) { Name = "Fire" };
+            diagram.RcaEvents.Add(ignition);
+            diagram.RcaEvents.Add(fire);
+            // The chain release, ignition, fire.
+            foreach (RcaEvent[] ends in new[] { new[] { release, ignition }, new[] { ignition, fire } })
+            {
+                BaseIncidentEdge edge = diagram.CreateEdge();
+                edge.FromIncidentEvent = ends[0];
+                edge.ToIncidentEvent = ends[1];
+                diagram.Add(edge);
+            }
+            IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
+            Redraw(view);
+            DiagramItem node = view.Presenter.FindDisplayItem(fire);
+            ActionHandle add = node.adornments.OfType<ActionHandle>().Single(handle => handle.Left < node.Left && handle.HandleKind == ActionHandle.HandleKinds.Event);
+            StartTests.Hover(view.View, new PointF(node.Left + 10, add.Center.Y), add.Center);
+
+            // A link from fire back to the release would close a cycle.
+            StartTests.Drag(view.View, add.Center, view.Presenter.FindDisplayItem(release).Center);
+
+            Assert.Equal(2, diagram.BaseIncidentEdges.Count());
+        }
+
+        [Fact]
         public void AfterTheDiagramIsDrawnAnewTheMouseLeavesNoHandleOfAShapeNoLongerInIt()
         {
             RcaEvent release = OpenRcaDiagramWithAnEvent();
