@@ -193,6 +193,8 @@ namespace ActionEnumeration
             adornments.Add(RemoveButton);
             adornments.Add(DeleteButton);
             adornments.Add(ReorderButton);
+            adornments.Add(AddControlButton);
+            adornments.Add(RemoveControlButton);
         }
 
 

@@ -282,8 +282,8 @@ namespace ActionEnumeration.Tests
             IncidentDiagram diagram = release.Incident;
             IncidentDiagramEvents view = IncidentDiagramEvents.Instance;
             DiagramItem node = view.Presenter.FindDisplayItem(release);
-            // The add button stands on the node's left edge.
-            ActionHandle add = node.adornments.OfType<ActionHandle>().Single(handle => handle.Left < node.Left);
+            // The add button stands on the node's left edge, above the control handle.
+            ActionHandle add = node.adornments.OfType<ActionHandle>().Single(handle => handle.Left < node.Left && handle.HandleKind == ActionHandle.HandleKinds.Event);
             PointF near = new PointF(node.Left + 10, add.Center.Y);
             StartTests.Hover(view.View, near);
             Assert.True(add.Visible);
