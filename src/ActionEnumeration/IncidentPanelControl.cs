@@ -446,6 +446,7 @@ namespace ActionEnumeration
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing) DisConnectModel();
             if (disposing && (components != null))
             {
                 components.Dispose();
