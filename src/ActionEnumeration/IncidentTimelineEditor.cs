@@ -107,13 +107,13 @@ namespace ActionEnumeration {
 			OwningFile = entities.Count > 0 ? entities[ 0 ].OwningBowTieCaseFile : null;
 			IncidentDiagram = null;
 			// The diagram is resolved in this order: the given list's owner's parent (a hard cast
-			// that throws if it isn't an IncidentDiagram), then the active list owner's parent,
+			// that throws if it isn't an IncidentDiagram), then the active list's owner,
 			// then the grandparent of the first entity that has a parent.
 			if (list != null)
 				IncidentDiagram = (IncidentDiagram)list.Owner.Parent;
 			else {
 				if (OwnerDiagram != null)
-					IncidentDiagram = OwnerDiagram.Parent as IncidentDiagram;
+					IncidentDiagram = OwnerDiagram;
 				else {
 					foreach (Tordaza.BowTieXP.Data.Entity bowTieEntity in entities)
 						if (bowTieEntity.Parent != null) {
