@@ -155,7 +155,7 @@ namespace ActionEnumeration
 
 					// A null Value means "any assigned value": an empty string or a null-value
 					// entity does not count.
-					if(Value == null)
+					if(IsNull(Value))
 					{
 						if(!IsNull(v)) return true;
 					}
