@@ -186,7 +186,7 @@ public sealed partial class MainForm2 : Form
     private void UpdateEditItems(SelectionKind selectionKind, EntitySelectionContext selectionContext)
     {
         // Read-only selections get the view wording, because such items can only be viewed.
-        if (selectionContext.ContainsReadonlyItems())
+        if (!selectionContext.ContainsReadonlyItems())
         {
             editInPlaceItem.Text = ReportListViewIds.FormMain_xmiEditEditInPlace_Edit;
             editInPopUpItem.Text = ReportListViewIds.FormMain_xmiEditEditInPopUpEditor_Edit;
