@@ -133,7 +133,7 @@ namespace ActionEnumeration
             // and then exits.
             if (result == DialogResult.No)
             {
-                DisconnectFromServer();
+                return;
             }
             else
             {
