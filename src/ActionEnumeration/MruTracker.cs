@@ -79,6 +79,7 @@ namespace ActionEnumeration {
 				{
 					existing.Parms=newEntry.Parms;
 				}
+				existing.DateTime=newEntry.DateTime;
 			}
 			
 			return true;
