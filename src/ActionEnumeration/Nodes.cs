@@ -202,7 +202,7 @@ namespace ActionEnumeration {
 
         public HatchStyle Hatch {
             get { return hatch; }
-            set { hatch = value; }
+            set { hatch = value; ResetBrush(); }
         }
 
         public Color FillColor {
@@ -235,7 +235,7 @@ namespace ActionEnumeration {
                 }
                 return cachedBrush;
             }
-            // An assigned brush stays in use until a color or bounds change clears the cache.
+            // An assigned brush stays in use until a color, hatch or bounds change clears the cache.
             set { cachedBrush = value; }
         }
     
@@ -253,8 +253,8 @@ namespace ActionEnumeration {
         }
     
         protected virtual void GetGradientPoints(out PointF start, out PointF end) {
-            start = new PointF(0, 0);
-            end = new PointF(0, this.Height);
+            start = new PointF(0, this.Position.Y);
+            end = new PointF(0, this.Position.Y + this.Height);
         }
     
         protected virtual void GetGradientSigma(out float focus, out float scale) {
