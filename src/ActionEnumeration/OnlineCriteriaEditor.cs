@@ -516,6 +516,7 @@ namespace ActionEnumeration
             NoMoreThanOfflineTouched = false;
             NoMoreThanOfflineIsPercentageTouched = false;
             OnlineCriteriaCombiningRuleTouched = false;
+            NotAvailableMessageTouched = false;
             bool notifying = m_Notifying;
             m_Notifying = false;
             cbAtLeastOnlineIfRuleActive.Checked = false;
@@ -592,6 +593,7 @@ namespace ActionEnumeration
             if (!m_Notifying)
                 return;
             AtLeastOnlineTouched = true;
+            AdjustAtLeastOnline();
             NotifyChanged(sender, e);
         }
 
