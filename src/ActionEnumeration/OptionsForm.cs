@@ -375,7 +375,7 @@ namespace ActionEnumeration
             foreach (SuggestionForUpdatingDisplayOptions suggestion in DisplaySuggestions.SuggestionActions.Suggestions)
             {
                 anySuggestions = true;
-                var caseFile = Config.Inst.CurrentFile;
+                var caseFile = Config.Inst.CurrentFile ?? BowTieCaseFile.CreateNewCaseFile();
                 string propertyName = caseFile.GetPropertyDescription(suggestion.TargetEntityType, suggestion.PropertyName);
                 string entityName = caseFile.GetPluralTypeDescription(suggestion.TargetEntityType);
 
