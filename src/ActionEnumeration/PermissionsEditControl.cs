@@ -94,6 +94,8 @@ namespace ActionEnumeration
             this.lvwPermissions.Columns[2].Text = StringResources3.EditPermissionsControl_Write;
 
 
+            this._PermissionContainers.Clear();
+
             // Rows are added in server order. The list view applies its own sort later.
             if (OwnerTypes == BowTieDb.DbPermission.OwnerTypes.User)
             {
