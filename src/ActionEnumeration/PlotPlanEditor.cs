@@ -757,9 +757,9 @@ namespace ActionEnumeration
 
                 if (!_incident.InEdit)
                     _incident.BeginEdit();
-                _incident.PlotPlanScale = georist.PPL_S;
-                _incident.PlotPlanX = georist.PPL_X;
-                _incident.PlotPlanY = georist.PPL_Y;
+                _incident.PlotPlanScale = nearestS;
+                _incident.PlotPlanX = nearestX;
+                _incident.PlotPlanY = nearestY;
 
                 guiPPXYLIL.ReloadLocation();
                 break;
