@@ -288,6 +288,15 @@ namespace ActionEnumeration
                 return true;
             }
 
+            // This plan has no picture, so take the previous one out of the viewer and release it.
+            imgvwPlanDrawing.Image = null;
+            imgvwPlanDrawing.ClearSelectedLocation();
+            if (m_loadedImage != null)
+            {
+                m_loadedImage.Dispose();
+                m_loadedImage = null;
+            }
+
             return false;
         }
 

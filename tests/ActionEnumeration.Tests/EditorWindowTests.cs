@@ -122,6 +122,29 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void APlanWithoutAPictureShowsNoneOfThePlanShownBeforeIt()
+        {
+            BowTieCaseFile file = new BowTieCaseFile();
+            PlotPlan drawn = new PlotPlan(file), blank = new PlotPlan(file);
+            file.PlotPlans.PlotPlans.Add(drawn);
+            file.PlotPlans.PlotPlans.Add(blank);
+            using (var image = new System.Drawing.Bitmap(400, 200))
+            using (var png = new System.IO.MemoryStream())
+            {
+                image.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                drawn.ImageBytes = png.ToArray();
+            }
+            var helper = new EditorHelper(new Panel(), null, false);
+            helper.LoadEntities(new List<Entity> { drawn }, file.PlotPlans.PlotPlans);
+            var viewer = Find<Tordaza.Windows.Forms.MapLocationPickerControl>((Control)helper.CurrentEditor);
+            Assert.NotNull(viewer.Image);
+
+            helper.LoadEntities(new List<Entity> { blank }, file.PlotPlans.PlotPlans);
+
+            Assert.Null(viewer.Image);
+        }
+
+        [Fact]
         public void EachTypeGetsTheEditorThatEditsItNotTheOneItsNameCrosses()
         {
             BowTieCaseFile file = new BowTieCaseFile();
