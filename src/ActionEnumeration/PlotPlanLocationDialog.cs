@@ -111,7 +111,7 @@ namespace ActionEnumeration
                 var entity =
                     (object)IHasPlotPlanLocation as global::Tordaza.BowTieXP.Data.Entity;
 
-                if (e != null)
+                if (entity != null)
                 {
                     var caseFile =
                         entity.OwningBowTieCaseFile;
