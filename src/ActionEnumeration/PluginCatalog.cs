@@ -326,10 +326,10 @@ namespace ActionEnumeration
             // kept version. Packages with no package or an unsupported API version drop out, and
             // so does the Lopa activation id.
             IEnumerable<PluginPackageInfo> candidates = (casePlugins.Where<PluginPackageInfo>(IsLoadable)).Union(appDataPlugins.Where<PluginPackageInfo>(IsLoadable)).Where<PluginPackageInfo>(c => c.ActivationId != Tordaza.SoftwareActivation.BowTiePlugin.ActivationResult.PluginId.Lopa);
-            // Sorted by AssemblyGuid, then the highest AssemblyVersion (ordered by its string
-            // value), then the highest ApiVersion, so the first item of each group below is the
+            // Sorted by AssemblyGuid, then the highest AssemblyVersion (ordered as a parsed
+            // version), then the highest ApiVersion, so the first item of each group below is the
             // one kept.
-            IOrderedEnumerable<PluginPackageInfo> ordered = candidates.OrderBy<PluginPackageInfo, Guid>(c => c.Package.AssemblyGuid).ThenByDescending<PluginPackageInfo, string>(c => c.Package.AssemblyVersion).ThenByDescending<PluginPackageInfo, Version>(c => c.ApiVersion);
+            IOrderedEnumerable<PluginPackageInfo> ordered = candidates.OrderBy<PluginPackageInfo, Guid>(c => c.Package.AssemblyGuid).ThenByDescending<PluginPackageInfo, Version>(c => ParseAssemblyVersion(c.Package.AssemblyVersion)).ThenByDescending<PluginPackageInfo, Version>(c => c.ApiVersion);
             // GroupBy keeps the source order inside each group, which is why First on the next
             // lines returns the top-ranked version.
             IEnumerable<IGrouping<Guid, PluginPackageInfo>> groups = ordered.GroupBy<PluginPackageInfo, Guid>(c => c.Package.AssemblyGuid);
@@ -424,6 +424,12 @@ namespace ActionEnumeration
         }
 
         private bool IsLoadable(PluginPackageInfo info) => (info.HasPackage && IsSupportedApiVersion(info.ApiVersion));
+
+        private static Version ParseAssemblyVersion(string text)
+        {
+            Version parsed;
+            return Version.TryParse(text, out parsed) ? parsed : new Version();
+        }
 
     }
 }
