@@ -214,13 +214,14 @@ namespace ActionEnumeration
         #region WriteQuestionnaire
         private void WriteQuestionnaire(BowTieCaseFile caseFile, XLHelper writer, Questionnaire questionnaire)
         {
-            // Counts use only fill-outs that belong to this questionnaire and are also selected.
+            // Counts use only fill-outs that belong to this questionnaire and are also selected,
+            // or all of them when no fill-out selection is set.
             // With none, every count comes from an empty set.
             List<FillOut> selectedFillOuts = new List<FillOut>();
 
             foreach (FillOut f in questionnaire.FillOuts)
             {
-                if (SelectedFillOuts.Contains(f) == true)
+                if (SelectedFillOuts == null || SelectedFillOuts.Contains(f) == true)
                     selectedFillOuts.Add(f);
             }
 
