@@ -334,7 +334,7 @@ namespace ActionEnumeration
 			string rowNumberAsString = helper.RunningCell.Y.ToString();
 			// Line breaks are removed so the text can sit inside the quoted literals of the
 			// formulas below.
-			string questionnaireTextJoined = (caseFile.ToTerm( "Search" ) + questionnaire.Description).Replace( "\n", "");
+			string questionnaireTextJoined = (caseFile.ToTerm( "Search" ) + questionnaire.Description).Replace( "\n", "").Replace( "\"", "\"\"" );
 
             int cellE = cells.IndexOf( "D", true );
 			range = helper.GetRange( helper.RunningCell.Y - 1, cellE, helper.RunningCell.Y - 1, cellE);
