@@ -63,9 +63,9 @@ namespace ActionEnumeration
 
 			MyView = itsView;
 			
-			Pen = new Pen ( Color.DarkBlue , ( float ) LineThickness );
-
 			MyEntity = edge;
+
+			Pen = new Pen ( Color.DarkBlue , ( float ) LineThickness );
 
 			MyList = list;
 
@@ -408,7 +408,7 @@ namespace ActionEnumeration
 				// A computed mid position is snapped to a grid row or column so an unedited link
 				// lines up with the layout grid. A stored custom position is returned as it
 				// stands.
-				currentVal = isVertVal ? TransposeOrthoPosY ( currentVal ) : TransposeOrthoPos ( currentVal );
+				currentVal = isVertVal ? TransposeOrthoPos ( currentVal ) : TransposeOrthoPosY ( currentVal );
 
 				return currentVal;
 			}
@@ -672,7 +672,7 @@ namespace ActionEnumeration
 		{
 			base.CalculateStroke ();
 
-			if ( OrthogonalCause )
+			if ( OrthogonalCause && DragPort != null )
 			{
 				// Position the drag handle over a part of the line
 				bool mustRelocateText = false;
@@ -703,7 +703,7 @@ namespace ActionEnumeration
 		/// <param name="dropStart"></param>
 		public void UpdateHandleVisibility ( PointF dropStart )
 		{
-			if ( OrthogonalCause )
+			if ( OrthogonalCause && DragPort != null )
 			{
 				RectangleF bounds = ( Bounds );
 				// Inflate grows both sides, so a width w under 32 becomes 64-w, which is always at
@@ -726,7 +726,7 @@ namespace ActionEnumeration
 		/// </summary>
 		protected override void OnLayerChanged ( GoLayer oldlayer , GoLayer newlayer , GoObject mainObj )
 		{
-			if ( OrthogonalCause )
+			if ( OrthogonalCause && DragPort != null )
 			{
 				// The drag handle is moved to the new layer along with the link.
 				DragPort.HandleLayerChanged ( oldlayer , newlayer , mainObj );
