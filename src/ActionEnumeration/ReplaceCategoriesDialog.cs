@@ -374,6 +374,8 @@ namespace ActionEnumeration
                     m_SoobMatrix.ReplaceColumnCategories(this.SelectedOperation, this.OldCategory, this.NewCategory, copyMode);
 
                     this.Cursor = Cursors.Default;
+                    this.DialogResult = DialogResult.OK;
+                    Close();
                 }
 			}//if
 		}//OnOK_Click
