@@ -327,10 +327,14 @@ namespace ActionEnumeration
                 using (ICSharpCode.SharpZipLib.Zip.ZipInputStream vzis = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(vd))
                 {
                     ICSharpCode.SharpZipLib.Zip.ZipEntry vze = vzis.GetNextEntry();
-                    // The buffer size is taken from the current entry's length, and only the first
+                    // The current entry is copied to its end, and only the first
                     // entry is read.
-                    byte[] bytes = new byte[vzis.Length];
-                    vzis.Read(bytes, 0, bytes.Length);                    
+                    byte[] bytes = null;
+                    using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
+                    {
+                        vzis.CopyTo(ms);
+                        bytes = ms.ToArray();
+                    }
                     return bytes;
                 }
             }
