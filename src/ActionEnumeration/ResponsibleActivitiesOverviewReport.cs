@@ -43,8 +43,8 @@ namespace ActionEnumeration
 
         public override void GenerateReport()
         {
-            // Passing null for the job title means every job title in the case file is reported.
-            GenerateDocument(CaseContext, CaseFileTitle, null);
+            // When no job title is selected, every job title in the case file is reported.
+            GenerateDocument(CaseContext, CaseFileTitle, SelectedJobTitle);
         }
 
         #region [Public Properties] 
