@@ -181,7 +181,10 @@ namespace ActionEnumeration
             // Badge texts are brought up to date before the badges are added to the document
             // layer.
             this.UpdateLabelTexts();
-            this.AddLabelsToDocument();
+            if (this.allLabels != null)
+            {
+                this.AddLabelsToDocument();
+            }
         }
         
 		/// <summary>
