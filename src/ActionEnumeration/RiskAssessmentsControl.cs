@@ -1276,6 +1276,8 @@ namespace ActionEnumeration
         /// </summary>
         private void ClearAllButton_Click(object sender, System.EventArgs e)
         {
+            if (this.entities == null)
+                return;
             string message = System.String.Format(UiText.ClearAll0And1RiskAssessments,
                 this.entities[0].GetPropertyDescription(
                     Tordaza.BowTieXP.Data.VulnerableSystemDataProperties.Initial),

@@ -158,5 +158,22 @@ namespace ActionEnumeration.Tests
             helper.LoadEntities(new List<Entity> { answer }, null);
             Assert.IsType<IncidentEditor>(helper.CurrentEditor);
         }
+
+        [Fact]
+        public void ClearAllOfTheRiskAssessmentsWithNoHazardLoadedChangesNothing()
+        {
+            using (Form form = new Form())
+            {
+                RiskAssessmentsControl risks = new RiskAssessmentsControl();
+                form.Controls.Add(risks);
+                form.Show();
+                // A hazard editor's Reset leaves the control so, its clear-all button still shown.
+                risks.ClearEntities();
+
+                ((Button)risks.Controls["clearAllButton"]).PerformClick();
+
+                Assert.Equal("", risks.RiskAssessment1);
+            }
+        }
     }
 }
