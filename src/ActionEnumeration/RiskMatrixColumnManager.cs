@@ -42,6 +42,7 @@ namespace ActionEnumeration
 		public void UpdateMatrixFlags()
 		{
 			EnabledMatrixCount = 0;
+			matrix1Enabled = matrix2Enabled = matrix3Enabled = matrix4Enabled = matrix5Enabled = matrix6Enabled = matrix7Enabled = matrix8Enabled = false;
 			// Do we have a casefile?
 			if (overview.CaseFile != null)
 			{
