@@ -574,16 +574,14 @@ namespace ActionEnumeration
             selectedCategory = null;
             activeCell = null;
 
-            // Handlers come off the old controls before Controls.Clear. Clear only removes the
-            // controls and does not dispose them, so they would otherwise keep raising events into
-            // this form.
+            // Handlers come off the old controls before they are removed and disposed.
             DetachHandlers();
             FillMatrixComboBox();
 
-            cellPanel.Controls.Clear();
-            yLabelPanel.Controls.Clear();
-            xLabelPanel.Controls.Clear();
-            categoryPanel.Controls.Clear();
+            ClearAndDispose(cellPanel.Controls);
+            ClearAndDispose(yLabelPanel.Controls);
+            ClearAndDispose(xLabelPanel.Controls);
+            ClearAndDispose(categoryPanel.Controls);
 
             if (CurrentMatrix == null) return;
             if (!IsEditable)
@@ -650,6 +648,13 @@ namespace ActionEnumeration
             }
 
             UpdateLayout();
+        }
+        private static void ClearAndDispose(Control.ControlCollection controls)
+        {
+            var removed = new Control[controls.Count];
+            controls.CopyTo(removed, 0);
+            controls.Clear();
+            foreach (var control in removed) control.Dispose();
         }
         private void UpdateLayout()
         {
