@@ -70,6 +70,8 @@ namespace ActionEnumeration
             var bf = File;
 
             this.catalogList.BeginUpdate();
+            catalogList.Items.Clear();
+            catalogList.Columns.Clear();
 
             // The first, untitled column holds the painted checkbox. NonReorderableColumnsFromLeft
             // = 1 keeps it first.
