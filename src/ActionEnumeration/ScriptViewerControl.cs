@@ -314,6 +314,8 @@ namespace ActionEnumeration
 					{
 						// implicit updates of collections
 						case PageCache.ModTypeEnum.UpdateTextId:
+							DrawNormalMod(mod);
+							modsShown++;
 							// search the mods for the modification to the properties
 							// of this object.
 							foreach (PageCache tempMod in this._singleModList)
@@ -325,9 +327,9 @@ namespace ActionEnumeration
 									if (ReferenceEquals(tempMod.X, mod.X))
 									{
 										// Recording the property update here keeps the outer loop
-										// from drawing it a second time when it reaches it. Only
-										// these matching property updates are drawn in this
-										// branch; the id-text mod itself is only recorded.
+										// from drawing it a second time when it reaches it. The
+										// id-text mod is drawn first in this branch, followed by
+										// these matching property updates.
 										updatesToDisplay.Add(tempMod);
 										DrawNormalMod(tempMod);
 										modsShown++;

@@ -274,6 +274,27 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void CompareScriptShowsTheNewNameOfAThreatRenamedUnderTheComparedHazard()
+        {
+            BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
+            Hazard[] hazards = { new Hazard(file) { Name = "Gas under pressure" }, new Hazard(file) { Name = "Gas under pressure" } };
+            string[] threats = { "Corrosion", "Erosion" };
+            for (int i = 0; i < 2; i++)
+            {
+                Threat threat = new Threat(file) { Name = threats[i] };
+                hazards[i].Threats.Add(threat);
+                threat.BowTieControls.Add(new BowTieControl(file) { Name = "Coating" });
+            }
+
+            // The barrier stays under the renamed threat, so the compare reads a rename, not a delete and an add.
+            CaseDiffDialog.Instance.CompareEntities(hazards[0], "Before", hazards[1], "After");
+
+            object script = typeof(CaseDiffDialog).GetField("scriptViewerControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CaseDiffDialog.Instance);
+            RichTextBox output = (RichTextBox)script.GetType().GetField("richTextBoxOutput", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(script);
+            Assert.Contains("Erosion", output.Text);
+        }
+
+        [Fact]
         public void BackAndForwardWalkTheShownEntities()
         {
             BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXP };
