@@ -12,17 +12,26 @@ namespace ActionEnumeration
         {
             System.Drawing.RectangleF extent = view.DocExtent;
             System.Drawing.PointF location = shape.Location;
-            System.Drawing.PointF offset = ComputeScrollOffset(shape, extent);
-            // The offset is recomputed from the current extent on every tick, so each tick covers
-            // a fraction of the distance still remaining.
+            if (!started)
+            {
+                startPosition = extent.Location;
+                startOffset = ComputeScrollOffset(shape, extent);
+                started = true;
+            }
+            System.Drawing.PointF offset = startOffset;
+            // The offset is measured once from the starting extent, so each tick places the view
+            // at the eased fraction of the whole distance.
             view.DocPosition = new System.Drawing.PointF
             (
-                extent.Location.X + (offset.X * EasedProgress),
-                extent.Location.Y + (offset.Y * EasedProgress)
+                startPosition.X + (offset.X * EasedProgress),
+                startPosition.Y + (offset.Y * EasedProgress)
             );
         }
         private Northwoods.Go.GoShape shape;
         private Northwoods.Go.GoView view;
+        private bool started;
+        private System.Drawing.PointF startPosition;
+        private System.Drawing.PointF startOffset;
 
         /// <summary>
         /// Returns how far the view origin must move so the shape's edges come inside the extent,
