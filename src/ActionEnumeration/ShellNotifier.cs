@@ -44,8 +44,8 @@ namespace ActionEnumeration {
             NetworkUnshare = 0x400,
             RenameFolder = 0x20000,
             RenameItem = 1,
-            ServerDisconnect = 0x10,
-            UpdateItem = 0x4000,
+            ServerDisconnect = 0x4000,
+            UpdateItem = 0x2000,
             UpdateDir = 0x1000,
             UpdateImage = 0x8000
         }
