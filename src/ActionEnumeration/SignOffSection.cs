@@ -113,7 +113,7 @@ namespace ActionEnumeration
             // SignOff By.
             //
             cell[0].Value = hazard.GetPropertyDescription(nameof(Hazard.SignOffAuthorized));
-            cell[1].Value = "";;
+            cell[1].Value = hazard.SignOffAuthorized.IsNullValue ? "" : hazard.SignOffAuthorized.Text;
 
             helper.WriteTableRow(cell);
 
