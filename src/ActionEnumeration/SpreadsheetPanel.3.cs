@@ -457,7 +457,7 @@ namespace ActionEnumeration {
         private void OnZoomSelectionChanged(object sender, System.EventArgs e)
         {
             // A non-string item gives null, and ApplyZoomText ignores null.
-            ApplyZoomText(fontSizeComboBox.ComboBox.Items[fontSizeComboBox.ComboBox.SelectedIndex] as string);
+            ApplyZoomText(fontSizeComboBox.ComboBox.SelectedItem as string);
         }
 
         private void OnZoomKeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
