@@ -52,6 +52,7 @@ namespace ActionEnumeration {
         }
 
         private void OnFontSizeSelectionChanged(object sender, EventArgs e) {
+            if (fontSizeBox.ComboBox.SelectedIndex < 0) return;
             ApplyFontSize(fontSizeBox.ComboBox.Items[fontSizeBox.ComboBox.SelectedIndex] as string);
         }
 
