@@ -205,7 +205,7 @@ namespace ActionEnumeration
 				handle1.Y = iCoordsFromY + itoff;
 				if (iCoordsFromX > iCoordsToX) // From right To
 				{
-					handle2.X = iCoordsToX - ifoff;
+					handle2.X = iCoordsToX + ifoff;
 					handle2.Y = iCoordsToY;
 				}
 				else // From Left To
