@@ -59,6 +59,9 @@ namespace ActionEnumeration {
             Northwoods.Go.GoShape.DrawEllipse(graphics, view, borderPen, whiteBrush, p.X, p.Y, f, f);
             // A new gradient brush is created per call, so it is released here.
             gradientBrush.Dispose();
+            outlinePen.Dispose();
+            borderPen.Dispose();
+            whiteBrush.Dispose();
         }
 
         /// <summary>
