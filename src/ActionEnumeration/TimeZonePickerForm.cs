@@ -235,7 +235,8 @@ namespace ActionEnumeration
             this.minutesUpDown.ValueChanged += minutesUpDown_ValueChanged;
 
             resources.ApplyResources(this.hoursUpDown, StringTable.GetResourceString(241449));
-            this.hoursUpDown.Minimum = -100;
+            this.hoursUpDown.Maximum = 14;
+            this.hoursUpDown.Minimum = -14;
             this.hoursUpDown.Name = StringTable.GetResourceString(241449);
             this.hoursUpDown.ValueChanged += hoursUpDown_ValueChanged;
 
