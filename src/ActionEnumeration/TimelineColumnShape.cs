@@ -420,9 +420,9 @@ namespace ActionEnumeration
             var hasDescription = ob is object && ob.Description != "";
             var hasDateAndTime = ob is object && ob.DateAndTime != DateTimeOffset.MinValue;
 
-            // The ribbon text is hit only when there is a description. The main text is hit only
+            // The ribbon text is hit only when there is a description and a date. The main text is hit only
             // when there is no date.
-            if (hasDescription && _textInsideRibbon.Bounds.Contains(inPoint)) return _textInsideRibbon;
+            if (hasDescription && hasDateAndTime && _textInsideRibbon.Bounds.Contains(inPoint)) return _textInsideRibbon;
             if (TextBlock.Bounds.Contains(inPoint) && !hasDateAndTime) return TextBlock;
             else return null;
         }
