@@ -265,8 +265,8 @@ namespace ActionEnumeration
 
             List<BaseIncidentEdge> path = new List<BaseIncidentEdge>();
 
-            // The walk stops at an event with no predecessor.
-            while (lastEdge != null)
+            // The walk stops at an event with no predecessor, or when an edge would repeat.
+            while (lastEdge != null && !path.Contains(lastEdge))
             {
                 path.Insert(0, lastEdge);
                 lastEdge = lastEdge.FromIncidentEvent.predecessor;
