@@ -88,7 +88,7 @@ namespace ActionEnumeration
                 #region determine turn type
                 {
                     // Critical remains when this is the last run, or when the cell past the bend
-                    // has the same CenterY as the start cell.
+                    // has the same centre across the run's axis as the start cell.
                     turnType = Urgency.Critical;
                     int es = this.StartIndex;
                     int ee = this.EndIndex;
@@ -100,10 +100,10 @@ namespace ActionEnumeration
                     {
                         if (ee < last)
                         {
-                            int starty = trackContext.Steps[es].Cell.CenterY;
+                            int starty = trackContext.Steps[es].Cell.Left + trackContext.Steps[es].Cell.Width / 2;
                             // Since ee < last, ee+1 is a valid step. The cell one past the bend
-                            // decides whether the line then moves to a larger or a smaller Y.
-                            int endy = trackContext.Steps[ee+1].Cell.CenterY;
+                            // decides whether the line then moves to a larger or a smaller X.
+                            int endy = trackContext.Steps[ee+1].Cell.Left + trackContext.Steps[ee+1].Cell.Width / 2;
                             
                             if (endy > starty)
                             {
