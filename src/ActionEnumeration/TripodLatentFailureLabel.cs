@@ -108,7 +108,7 @@ namespace ActionEnumeration {
         /// </summary>
         protected override int GetExtraInfoCount() {
             int a = 0;
-            if (Entity == null) return a;
+            if (Entity == null) { codeCounts = new Dictionary<string, int>(); return a; }
             var c = CausationQueries.EnumerateEntities((BowTieControl)Entity, false,
                 new MethodologyTypes[] { MethodologyTypes.Tripod }).Where(entity => entity.GetType() == typeof(LatentFailure));
             codeCounts = new Dictionary<string, int>();
