@@ -426,7 +426,7 @@ namespace ActionEnumeration
           items = parentClip.Items;
 
         int itemsLimit = items.Count;
-        if (insertAtIndex < 0)
+        if (insertAtIndex < 0 || itemsLimit == 0)
           items.Add(item);
         else
         {
