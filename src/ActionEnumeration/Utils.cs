@@ -148,8 +148,13 @@ namespace ActionEnumeration {
 			set
 			{
 				CheckParent(value);
+				SceneNode replaced = items[index];
 				value.ParentNode = Parent;
 				((System.Collections.Generic.IList<SceneNode>)items)[index] = value;
+				if (!object.ReferenceEquals(replaced, value))
+				{
+					replaced.ParentNode = null;
+				}
 			}
 		}
 		/// <summary>
