@@ -240,9 +240,8 @@ namespace ActionEnumeration
 			{
 				string message = global::System.String.Format(StringTable.GetResourceString(164041), e.Uri);
 				Console.WriteLine(message);
-				// The redirect decision uses the view's current Source, not the requested URI that
-				// was only logged.
-				string url = webView.CoreWebView.Source;
+				// The redirect decision uses the requested URI, not the view's current Source.
+				string url = e.Uri.ToString();
 				redirector.HandleNavigation(new Uri(url));
 			}
 			catch (Exception ex) when (IsShutdownException(ex))
