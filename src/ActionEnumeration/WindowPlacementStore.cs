@@ -161,21 +161,22 @@ namespace ActionEnumeration
         {
             Entry data = GetWindowData( name );
 
-            bool bHasSbox = ( f.Size == f.MinimumSize ) || !IsResizable( f );
-            Size sz = f.Size;
+            Rectangle bounds = ( f.WindowState == FormWindowState.Normal ) ? f.Bounds : f.RestoreBounds;
+            bool bHasSbox = ( bounds.Size == f.MinimumSize ) || !IsResizable( f );
+            Size sz = bounds.Size;
             Size Size96Dpi = Tordaza.Windows.Forms.DpiTools.To96Dpi( f, sz );
             if( bHasSbox )
                 Size96Dpi = Size.Empty;
 
             if( data != null )
             {
-                data.Bounds = new Rectangle( f.Location, Size96Dpi );
+                data.Bounds = new Rectangle( bounds.Location, Size96Dpi );
             }
             else
             {
                 Entry newData = new Entry();
                 newData.Key = name;
-                newData.Bounds = new Rectangle( f.Location, Size96Dpi );
+                newData.Bounds = new Rectangle( bounds.Location, Size96Dpi );
                 windows.Add( newData );
             }
         }
