@@ -43,7 +43,8 @@ namespace ActionEnumeration
                     using (var stream = typeof(ZoneLabelShape).Assembly.GetManifestResourceStream(resourceName))
                     {
 
-                         miDwLogoImage = Image.FromStream(stream);
+                         using (var loaded = Image.FromStream(stream))
+                             miDwLogoImage = new Bitmap(loaded);
                     }
                 }
                 return miDwLogoImage;
