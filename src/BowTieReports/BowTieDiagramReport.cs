@@ -42,7 +42,7 @@ namespace BowTieReports
         /// </summary>
         private readonly int[] columnWidths = { 25, 25, 20, 30 };
         
-        private readonly Font noDataFont = new Font(new FontFamily("Seoge UI"), 18);
+        private readonly Font noDataFont = new Font("Segoe UI", 18);
 
         public BowTieDiagramReport(Tordaza.BowTieXP.Data.BowTieCaseFile
             caseFile) : base(caseFile)
