@@ -569,8 +569,12 @@ namespace BowTieReports {
 			// last written row of the pair.
 			if (threat.BowTieControls.Count == 0)
 			{
+				currentCells[3].Value = null;
+				currentCells[4].Value = null;
+				currentCells[5+n2].Value = null;
 				if(hasFuture)
 				{
+					futureCells[5+n2].Value = null;
 					Cell.SetBordersBottom(futureCells, true);
 					//Write the header line to differentiate between the current -vs- future
 					currentCells[5].Value = ReportStrings.RptBowTieMethodOverall_Current;
@@ -582,6 +586,12 @@ namespace BowTieReports {
 				xl.WriteTableRow(currentCells);
 				if(hasFuture)
 					xl.WriteTableRow(futureCells);
+				for (int j = 8 + n2; j <= 13 + n2; j++)
+				{
+					currentCells[j].Value = null;
+					futureCells[j].Value = null;
+					futureCells[j].BackgroundColor = System.Drawing.Color.Transparent;
+				}
 				return;
 			}
 
@@ -759,6 +769,11 @@ namespace BowTieReports {
 
 			if (consequence.BowTieControls.Count == 0)
 			{
+				currentCells[3].Value = null;
+				currentCells[4].Value = null;
+				currentCells[5+n2].Value = null;
+				if(hasFuture)
+					futureCells[5+n2].Value = null;
 				//Underline the last row
 				Cell[] arrayToUse = hasFuture? futureCells : currentCells;
 				

@@ -288,5 +288,25 @@ namespace ActionEnumeration.Tests
             list.SetCheckedIds(new Guid[0], true);
             Assert.DoesNotContain(FilterRegistry.Instance.AuditFilter, FilterRegistry.Instance.CurrentFilter.ActiveFilters);
         }
+
+        [Fact]
+        public void BowTieMethodOverallRowsWithoutBarriersShowNoValuesOfTheRowBefore()
+        {
+            BowTieCaseFile file = OpenSample();
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXP | BowTieCaseFile.LicenseEnum.Lopa;
+            Hazard hazard = file.BowTieGroupContainer.BowTieGroups[0].Hazards[0];
+            // Threats and a consequence without barriers, before and after the sample's ones with a barrier.
+            hazard.Threats.Insert(0, new Threat(file) { Name = "Overpressure" });
+            hazard.Threats.Add(new Threat(file) { Name = "Erosion" });
+            hazard.Consequences.Add(new Consequence(file) { Name = "Explosion" });
+
+            // It asks for no picker: every hazard is written.
+            string[] cells = RunFromChooser(typeof(BowTieMethodOverallReport), form => form.Close()).Split('|');
+
+            Assert.Single(cells, cell => cell == "Wall thickness inspection");
+            Assert.Single(cells, cell => cell == "Deluge system");
+            // The top event heads the threat table once and the consequence table once.
+            Assert.Equal(2, cells.Count(cell => cell == "Loss of containment"));
+        }
     }
 }
