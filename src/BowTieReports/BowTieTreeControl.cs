@@ -156,6 +156,7 @@ namespace ActionEnumeration
                 MatrixSelectionEventArgs l_args = new MatrixSelectionEventArgs();
                 l_args.Matrix = matrix;
                 l_args.ItemType = a_type;
+                entityPickerRelay(this, l_args);
             }
         }
 
