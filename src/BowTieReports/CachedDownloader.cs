@@ -315,6 +315,7 @@ namespace BowTieReports
 				if (request != null) 
 				{
 					request.Abort();
+					state = CachedDownloader.DownloadState.Authorized;
 					ReportError(
 						String.Format("Timeout"),
 						"Error"); //No need for localisation as this shouldn't happen
@@ -349,6 +350,13 @@ namespace BowTieReports
                     remoteLength = fileInfo.Length;
                 } 
 
+                bytesReceived = 0;
+                // ContentLength is -1 when the server sends no length. A length above
+                // Int32.MaxValue does not fit the int, and the cast keeps only its low 32 bits.
+                contentLength = (int)(response.ContentLength);
+                // This also runs on the cached path with 0 received, before any OnRead progress.
+                OnStatusMessage("Downloading", "progress", bytesReceived, contentLength, System.IO.Path.GetFileName(targetFile));
+
                 // The cached copy is reused only when it exists and both its write time and its
                 // length equal the remote values. An HTTP reply without Last-Modified reports the
                 // current time, and an unknown length is -1, so either one forces a new download.
@@ -371,13 +379,6 @@ namespace BowTieReports
                 // request stays set for RequestCredentials and the error text, which both read
                 // request.RequestUri.
                 request = null;
-
-                bytesReceived = 0;
-                // ContentLength is -1 when the server sends no length. A length above
-                // Int32.MaxValue does not fit the int, and the cast keeps only its low 32 bits.
-                contentLength = (int)(response.ContentLength);
-                // This also runs on the cached path with 0 received, before any OnRead progress.
-                OnStatusMessage("Downloading", "progress", bytesReceived, contentLength, System.IO.Path.GetFileName(targetFile));
             }
             catch (Exception ex)
             {
@@ -400,6 +401,9 @@ namespace BowTieReports
                         if (!string.IsNullOrWhiteSpace(sharePointHeader))
                             information = sharePointHeader;
                     }
+                    // An aborted request was already reported by OnTimeout, which also woke the loop.
+                    if (((System.Net.WebException)(ex)).Status == System.Net.WebExceptionStatus.RequestCanceled)
+                        return;
                 }
 
                 try
@@ -443,7 +447,7 @@ namespace BowTieReports
                 {
                     if (poweredBy == "")
                     {
-                        poweredBy = String.Format("Request: {0} Exception message : {1}", request.RequestUri, ex.Message);
+                        poweredBy = String.Format("Request: {0} Exception message : {1}", request != null ? request.RequestUri : sourceUri, ex.Message);
                     }
                 
                     bool retry = ReportError(ex, poweredBy, server, information);
