@@ -149,13 +149,14 @@ public sealed class DiagramDisplayControl : UserControl
     }
 
     /// <summary>
-    /// With no entity, both option panels stay visible and the list is empty.
+    /// With no entity, the risk assessment panel stays visible, the causation panel is hidden and
+    /// the list is empty.
     /// </summary>
     private void ClearDisplay()
     {
         eventsEnabled = false;
         riskAssessmentPanel.Visible = true;
-        causationPanel.Visible = true;
+        causationPanel.Visible = false;
         propertyListView.BeginUpdate();
         propertyListView.Items.Clear();
         propertyListView.EndUpdate();
@@ -380,7 +381,7 @@ public sealed class DiagramDisplayControl : UserControl
         if (property.PropertyItemType == typeof(SoobCategory))
         {
             if (CaseFile != null)
-                return CaseFile.ToTerm(Strings.Bullet + " ");
+                return CaseFile.ToTerm(property.PropertyName);
             else
                 throw new ApplicationException("Exception caught here to check a diagram about to be destroyed, is it landing here");
         }
