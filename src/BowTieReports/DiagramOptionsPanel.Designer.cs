@@ -344,9 +344,17 @@ namespace ActionEnumeration {
             using (System.Windows.Forms.FontDialog fd = ShowFontDialog((System.Drawing.Font)fac.Font, fac.Color)) {
                 DialogResult dlgRes = fd.ShowDialog(this);
                 if (dlgRes == DialogResult.OK) {
-                    fac.Font = (BowTieFont)fd.Font;
-                    fac.Color = fd.Color;
-                    this.currentDisplayOptions.DefaultExtraInfoFont = fac;
+                    try {
+                        fac.Font = (BowTieFont)fd.Font;
+                        fac.Color = fd.Color;
+                        this.currentDisplayOptions.DefaultExtraInfoFont = fac;
+                    }
+                    catch (Exception ex) {
+                        ErrorReporter2.Instance.WriteLog(ex);
+                        string strTitle = DiagramStrings.AdvFilterEditorControl_Error;
+                        string strMsg = DiagramStrings.DiagramDisplayOptionsControl_SorryCanTSelectThisFont;
+                        MessageBox.Show(this, strMsg, strTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                    }
                 }
             }
         }
