@@ -187,9 +187,10 @@ namespace BowTieReports
 
             Entity[] groupMembers = Entity.GetGroupMembers(BoundEntity);
 
-            // Cleared before the tooltip is built. When the group is too small or the diff
-            // indicators are turned off, it stays false.
-            this.IsChangeCrunch = false;
+            // Cleared here only when the group is too small or the diff indicators are turned
+            // off; otherwise the tooltip builder sets it.
+            if (groupMembers.Length < 2 || !Config.Inst.ShowOrangeMultiEditDiffIncdicators)
+                this.IsChangeCrunch = false;
             if (groupMembers.Length > 1)
             {
                 m_Active = true;
