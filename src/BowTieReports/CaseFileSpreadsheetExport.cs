@@ -211,8 +211,8 @@ namespace BowTieReports
                 {
                     FillOut current = enumerator.Current;
                     // Only fill-outs in the selection are considered, even though the
-                    // questionnaire may have more.
-                    if (SelectedFillOuts.Contains(current))
+                    // questionnaire may have more. With only questionnaires given, all are.
+                    if (SelectedFillOuts == null || SelectedFillOuts.Contains(current))
                     {
                         list.Add(current);
                     }

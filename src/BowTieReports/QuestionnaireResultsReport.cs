@@ -139,6 +139,16 @@ namespace BowTieReports
 				{
 					this.SelectedQuestionnaires = BowTieReportSectionBase.GetQuestionnairesOfFillOuts(this.SelectedFillOuts);
 				}
+				// With only questionnaires given, all fill-outs of those questionnaires are reported.
+				if (this.SelectedFillOuts == null)
+				{
+					this.SelectedFillOuts = new System.Collections.Generic.List<Tordaza.BowTieXP.Data.FillOut>();
+					foreach (var questionnaire in this.SelectedQuestionnaires)
+					{
+						foreach (var fillOut in questionnaire.FillOuts)
+							this.SelectedFillOuts.Add(fillOut);
+					}
+				}
 			}
 			// Questionnaires are written in case-file order, not in selection order, and selected
 			// questionnaires not found in the case file are ignored. Only the first one shares a
