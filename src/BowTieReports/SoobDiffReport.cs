@@ -207,6 +207,13 @@ namespace BowTieReports
                     // Otherwise, tell
                     sectionDescriptions.Add(ReportStrings.RptCaseFileDiffs_NoDifferencesFound);
                 }
+
+                docX.SetFont(docX.FontNormal);
+                foreach (string descriptionLine in sectionDescriptions)
+                {
+                    docX.Write(descriptionLine);
+                    docX.NewLine();
+                }
                
 
                 // The body loop walks the filtered list. When no section had differences, nothing
