@@ -52,7 +52,7 @@ namespace ActionEnumeration
 					if (index >= 0)
 						id.TimelineActors.Insert(index, actor);
 					else
-						id.TimelineActors.Add(actor);
+						id.TimelineActors.Add((TimelineActor)(object)entaliases.OrderedKeys[entaliases.Count - 1 - i]);
 				}
 				// Assigned even when empty, so errors from an earlier drop are cleared.
 				LastResolveErrors = path_tmp;
@@ -98,7 +98,7 @@ namespace ActionEnumeration
 					if (index >= 0)
 						id.TimelineColumns.Insert(index, column);
 					else
-						id.TimelineColumns.Add(column);
+						id.TimelineColumns.Add((TimelineColumn)(object)entaliases.OrderedKeys[entaliases.Count - 1 - i]);
 				}
 				LastResolveErrors = path_tmp;
 				if (path_tmp.Count > 0 && ShowResolveErrorsAfterExternalDropout)
