@@ -88,7 +88,7 @@ namespace BowTieServer.Shared.Cfe
 
         public bool IsEmpty()
         {
-            // True only when these seven lists are empty and all ten flags are false. A single
+            // True only when these eight lists are empty and all eleven flags are false. A single
             // true flag makes the result non-empty even when no item is listed.
             bool empty = this.BowTieGroups.Count == 0 &&
                         this.Incidents.Count == 0 &&
@@ -97,6 +97,7 @@ namespace BowTieServer.Shared.Cfe
                         this.ComplianceFrameworks.Count == 0 &&
                         this.DocumentLinkGroups.Count == 0 &&
                         this.ManagementSystems.Count == 0 &&
+                        this.BowTieSystemGroups.Count == 0 &&
                         !this.CanCheckoutFullRepoForRW&&
                         !this.CanCheckoutFullRepoForRO&&
                         !this.CanCheckoutForEditRefData &&
@@ -106,7 +107,8 @@ namespace BowTieServer.Shared.Cfe
                         !this.CanCheckoutForAddingWikiGroups &&
                         !this.CanCheckoutForAddingManagementSystems &&
                         !this.CanCheckoutForAddingDocumentLinkGroups&&
-                        !this.CanCheckoutForAddingComplianceFrameworks;
+                        !this.CanCheckoutForAddingComplianceFrameworks &&
+                        !this.CanCheckoutForAddingBowTieSystemGroups;
             return empty;
         }
 
