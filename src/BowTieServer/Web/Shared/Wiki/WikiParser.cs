@@ -208,8 +208,14 @@ namespace BowTieServer.Web.Shared.Wiki
 					else if (indent == listIndent)
 					{
 						// At the same depth, close back through the previous item so the new one
-						// becomes its sibling.
-						PopStateUntil(itemState);
+						// becomes its sibling. If that item's list is the other kind, it is closed
+						// and a list of this kind is opened.
+						PopStateUntil(State.BulletListItem, State.NumberListItem);
+						if (!HasState(listState))
+						{
+							PopState();
+							PushState(listState);
+						}
 					}
 					else
 					{
@@ -431,7 +437,7 @@ namespace BowTieServer.Web.Shared.Wiki
 				{
 					string content = line.Substring(index, pipe - index);
 					// Tested before trimming, so " =x= " is an ordinary cell.
-					if (content.StartsWith("=") && content.EndsWith("="))
+					if (content.Length >= 2 && content.StartsWith("=") && content.EndsWith("="))
 					{
 						writer.BeginTableHeadCell();
 						textParser.Parse(content.Substring(1, content.Length - 2).Trim());
