@@ -20,7 +20,7 @@ namespace Ralnono.OpenXml.Docx
         {
             // If it is fixed, we need to get things *right*
             TableProperties p = tbl.Elements<TableProperties>().Single();
-            if(p != null && p.TableLayout.Type == TableLayoutValues.Autofit)
+            if(p != null && (p.TableLayout == null || p.TableLayout.Type == TableLayoutValues.Autofit))
             {
                 return;
             }
