@@ -247,7 +247,7 @@ namespace Ralnono.OpenXml.Docx
             }
 
             DocumentFormat.OpenXml.Vml.Rectangle rectangle1 = new DocumentFormat.OpenXml.Vml.Rectangle();
-            var thicknessStr = thickness.ToString();
+            var thicknessStr = thickness.ToString(System.Globalization.CultureInfo.InvariantCulture);
             // A zero width with mso-width-percent 1000 makes the rule span the full width. The
             // height is the thickness in points, so 1.0 gives height:1pt.
             rectangle1.Style = "width:0;height:" + thicknessStr + "pt" + ";mso-width-percent:1000;mso-height-percent:0;mso-position-vertical:absolute";
@@ -686,7 +686,7 @@ namespace Ralnono.OpenXml.Docx
             if (!string.IsNullOrEmpty(sFilePath))
             {
                 string dir = System.IO.Path.GetDirectoryName(sFilePath);
-                if (!System.IO.Directory.Exists(dir))
+                if (!string.IsNullOrEmpty(dir) && !System.IO.Directory.Exists(dir))
                 {
                     System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(dir);
                 }
@@ -724,6 +724,7 @@ namespace Ralnono.OpenXml.Docx
                 {
                     using (var fst = new System.IO.FileStream(sFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
                     {
+                        _tmpStream.Position = 0;
                         _tmpStream.CopyTo(fst);
                         fst.Flush();
                     }
