@@ -284,15 +284,15 @@ namespace Ralnono.OpenXml.Docx
                         if (String.Compare(attr.LocalName, "viewBox", true) == 0)
                     viewBoxAttr = attr;
             }
-            // Both width and height attributes must be present even when a viewBox exists; without
-            // them the SVG is rejected and nothing is inserted.
-            if (widthAttr == null || heightAttr == null)
+            // Without both width and height attributes the viewBox is needed; if it is missing too,
+            // the SVG is rejected and nothing is inserted.
+            if ((widthAttr == null || heightAttr == null) && viewBoxAttr == null)
                 return false;
 
             // TryParse sets the value to 0 on failure, so a unit suffix such as "100px" or a
             // decimal gives 0 and falls through to the viewBox.
-            bool parsed = Int32.TryParse(widthAttr.Value, out width);
-            parsed = Int32.TryParse(heightAttr.Value, out height);
+            bool parsed = Int32.TryParse(widthAttr?.Value, out width);
+            parsed = Int32.TryParse(heightAttr?.Value, out height);
             if (width > 0 && height > 0)
                 return true;
 
@@ -346,7 +346,7 @@ namespace Ralnono.OpenXml.Docx
             MainDocumentPart mainPart = _document.MainDocumentPart;
 
             image.Position = 0;
-            ImagePart img = mainPart.AddImagePart(ImagePartType.Png);
+            ImagePart img = mainPart.AddImagePart(ImagePartType.Svg);
 
             // Add image part to the paragraph
             string rId = mainPart.GetIdOfPart(img);
