@@ -213,6 +213,9 @@ public partial class DocxHelper : IDisposable {
                         CopyTemplateStream(_tmpStream, ss);
                         usingCustomTemplatePath = true;
                     }
+                } else {
+                    CopyTemplateStream(_tmpStream, null);
+                    usingCustomTemplatePath = false;
                 }
 
             } catch {
