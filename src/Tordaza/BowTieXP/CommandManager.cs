@@ -557,6 +557,7 @@ namespace Tordaza.BowTieXP
                 {
                     CompositeCommand cc = (CompositeCommand)c;
                     purgeCommands(cc, t);
+                    temp.Push(cc);
                 }
                 else if (!t.IsAssignableFrom(c.GetType()))
                 {
