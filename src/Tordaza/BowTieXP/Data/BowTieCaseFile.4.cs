@@ -129,6 +129,7 @@ namespace Tordaza.BowTieXP.Data
                         reader.SkipElement("Lookups");
                         reader.SkipElement("Items");
                         reader.SkipElement("SPListItemEntities");
+                        reader.EndElement();
 
 						reader.EndElement();
 					}
