@@ -153,7 +153,7 @@ namespace Tordaza.BowTieXP.Data
         /// Code is prefixed only when it has non-whitespace text: "E1" and "Fatigue" give "E1
         /// Fatigue", while an all-space code shows just "Fatigue".
         /// </summary>
-        public override string Text => Code.Trim().Length > 0 ? Code + " " + Description : Description;
+        public override string Text => !string.IsNullOrWhiteSpace(Code) ? Code + " " + Description : Description;
         public override AbstractListViewColumn[] CreateColumnHeaders()
         {
             // Two columns to match CreateListViewItem: Code as item text, Description as its
