@@ -313,7 +313,8 @@ namespace Tordaza.BowTieXP.Data
 
             Date = readElement.ReadDateTimeElement( "Date" );
             Description = readElement.ReadStringElement( "Description" );
-            LongDescription = readElement.ReadStringElement( "LongDescription" );
+            if (readElement.fileVersion >= FileVersion.LongDescriptionAdded)
+                LongDescription = readElement.ReadStringElement( "LongDescription" );
             LastModified = readElement.ReadDateTimeElement( "LastModified" );
 
             //Only user details from previous Release
