@@ -160,7 +160,7 @@ namespace Tordaza.BowTieXP.Data.Incidents.Bfa
 					Level2Description,
 					Level2Description.Trim().Length > 0 ? ", " : "",
 					Level3Description));
-                return GetTypeDescription();
+                return s;
             }
 		}
 
