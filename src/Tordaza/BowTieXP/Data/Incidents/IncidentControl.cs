@@ -213,9 +213,10 @@ namespace Tordaza.BowTieXP.Data.Incidents
             }
             set
             {
-                // Unlike the text properties, this setter raises no change notification.
+                // Like the text properties, this setter checks that the barrier is writable before the value changes.
                 if (value == this.appearance)
                     return;
+                this.EnsureWritable();
                 this.appearance = value;
             }
         }
@@ -915,7 +916,26 @@ namespace Tordaza.BowTieXP.Data.Incidents
         {
             if (value == null || value.GetType() != typeof(Appearances) || this == null)
                 return false;
-            valueString = this.AppearanceDescription;
+            switch ((Appearances)value)
+            {
+                case IncidentControl.Appearances.Effective:
+                    valueString = this.AppearanceEffectiveDescription;
+                    break;
+                case IncidentControl.Appearances.Failed:
+                    valueString = this.AppearanceFailedDescription;
+                    break;
+                case IncidentControl.Appearances.Missing:
+                    valueString = this.AppearanceMissingDescription;
+                    break;
+                case IncidentControl.Appearances.Unreliable:
+                    valueString = this.AppearanceUnreliableDescription;
+                    break;
+                case IncidentControl.Appearances.Inadequate:
+                    valueString = this.AppearanceInadequateDescription;
+                    break;
+                default:
+                    return false;
+            }
             return true;
         }
         #endregion
