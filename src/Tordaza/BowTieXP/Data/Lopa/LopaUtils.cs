@@ -469,7 +469,8 @@ namespace Tordaza.BowTieXP.Data.Lopa {
     /// <param name="c">The consequence</param>
     /// <returns>True if any future-numbers parameters are non-zero</returns>
     public static bool HasAnyFutureNumbersFilledIn(Consequence c) {
-      // For a consequence, only the barriers' future PFDs are checked.
+      // For a consequence, the future conditional modifier and the barriers' future PFDs are checked.
+      if (c.LP_FutConsequenceConditionalModifier > 0.0) return true;
       return HasAnyFutureNumbersFilledIn(c.BowTieControls);
     } // HasAnyFutureNumbersFilledIn
 
