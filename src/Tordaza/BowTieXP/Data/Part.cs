@@ -88,8 +88,8 @@ namespace Tordaza.BowTieXP.Data
         {
             get {
                 // Month names follow the current culture. Date and time are separated by two
-                // spaces, and " UTC" is appended text, not a conversion.
-                return String.Format("{0:yyyy MMM dd  HH:mm:ss} UTC", onlineLastModified); }
+                // spaces, and the time is converted to UTC before formatting.
+                return String.Format("{0:yyyy MMM dd  HH:mm:ss} UTC", onlineLastModified.UtcDateTime); }
         }
 
         /// <summary>
