@@ -110,7 +110,7 @@ namespace Tordaza.BowTieXP.Data.Plugins
                 if (multipleValuesFound)
                     ShowMultipleValues();
                 else
-                    checkBox.Checked = localState ;
+                    checkBox.CheckState = localState ? CheckState.Checked : CheckState.Unchecked;
                 initializing = false;
             }
         }
