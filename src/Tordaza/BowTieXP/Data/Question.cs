@@ -509,6 +509,8 @@ namespace Tordaza.BowTieXP.Data
                             parentFillOut.EndEdit();
                         }
 
+                        // The originals are removed only once the last copy has received its answers.
+                        if (q == reallocTable.Keys.Last())
                         foreach (var qa in affectedAnswers)
                         {
                             var parentFillOut = (FillOut)qa.Parent;
