@@ -396,7 +396,8 @@ namespace Tordaza.BowTieXP.Data
       base.Deserialize(reader);
       Code = reader.ReadStringElement("Code");
       Description = reader.ReadStringElement("Description");
-      LongDescription = reader.ReadStringElement("LongDescription");
+      if (reader.fileVersion >= FileVersion.LongDescriptionAdded)
+        LongDescription = reader.ReadStringElement("LongDescription");
       // Older files lack these elements, so the flags keep their false defaults.
       if (reader.fileVersion >= FileVersion.SurveyAdded)
       {
