@@ -149,6 +149,7 @@ namespace Tordaza.BowTieXP.Data
                 foreach (string answ in answStat.Answers.Keys)
                 {
                     ClvItem clvI2 = new ClvItem(answ);
+                    AddSubItems(clv, clvI2);
                     int stratCount = answStat.Answers[answ].Count;
                     if (stratCount > 1)
                     {
