@@ -166,7 +166,7 @@ namespace Tordaza.BowTieXP.Data
                         continue;
                     }
                 }
-                if (indxleft < leftArray.Length && indxright == rightArray.Length)
+                if (indxleft < leftArray.Length && indxright >= rightArray.Length)
                 {
                     Entity le = (Entity)leftArray[indxleft];
                     var ci = FindOrCreateCompareInfoForEntity(cics, le, true); 
@@ -175,7 +175,7 @@ namespace Tordaza.BowTieXP.Data
                     indxright++;
                     continue;
                 }
-                if (indxleft == leftArray.Length && indxright < rightArray.Length)
+                if (indxleft >= leftArray.Length && indxright < rightArray.Length)
                 {
                     Entity re = rightArray[indxright];
                     var ci = FindOrCreateCompareInfoForEntity(cics, re, false);
