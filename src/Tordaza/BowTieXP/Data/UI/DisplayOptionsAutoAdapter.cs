@@ -142,12 +142,6 @@ namespace Tordaza.BowTieXP.Data.UI
 
 
                     AddSuggestions(newSuggestions);
-
-                    if (!transPointedOpen)
-                    {
-                        if (GetSuggestionsForUpdatingDisplay().Length != 0)
-                            RaiseSuggestionsAvailable();
-                    }
                 }
             }
 
