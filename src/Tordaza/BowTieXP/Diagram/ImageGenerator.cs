@@ -160,12 +160,12 @@ namespace Tordaza.BowTieXP.Diagram
 			{
 				XmlNode heightNode = svgDocument?.DocumentElement?.Attributes.GetNamedItem("height");
 				XmlNode widthNode = svgDocument?.DocumentElement?.Attributes.GetNamedItem("width");
-				// Both attributes must parse as whole numbers. DrawSvg writes them as floats such
-				// as 812.5, and then the caller's rendered size stays unchanged.
-				if (long.TryParse(heightNode?.Value, out long height) && long.TryParse(widthNode?.Value, out long width))
+				// Both attributes are parsed as invariant-culture floats, as DrawSvg writes them
+				// (such as 812.5), and truncated to whole pixels.
+				if (float.TryParse(heightNode?.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float height) && float.TryParse(widthNode?.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float width))
 				{
-					options.RenderedWidth = width;
-					options.RenderedHeight = height;
+					options.RenderedWidth = (long)width;
+					options.RenderedHeight = (long)height;
 				}
 			}
 		}
@@ -451,19 +451,19 @@ namespace Tordaza.BowTieXP.Diagram
 		}
 
 		/// <summary>
-		/// The resulting layer order, first to last, is Highlight, Event, Link, Background,
-		/// BackgroundBorder, BackgroundTime, BackgroundZone. DrawActualPage paints in the
+		/// The resulting layer order, first to last, is Background, BackgroundBorder,
+		/// BackgroundTime, BackgroundZone, Link, Event, Highlight. DrawActualPage paints in the
 		/// document's enumeration order.
 		/// </summary>
 		private static void InitDoc(GoDocument doc)
 		{
 			GoLayer grid = doc.DefaultLayer;
 			grid.Identifier = LayerNames.BackgroundLayer;
-			GoLayer highlight = doc.Layers.CreateNewLayerBefore(grid);
+			GoLayer highlight = doc.Layers.CreateNewLayerAfter(grid);
 			highlight.Identifier = LayerNames.LinkLayer;
-			GoLayer maps = doc.Layers.CreateNewLayerBefore(highlight);
+			GoLayer maps = doc.Layers.CreateNewLayerAfter(highlight);
 			maps.Identifier = LayerNames.EventLayer;
-			GoLayer top = doc.Layers.CreateNewLayerBefore(maps);
+			GoLayer top = doc.Layers.CreateNewLayerAfter(maps);
 			top.Identifier = LayerNames.HighlightLayer;
 
 			GoLayer after = doc.Layers.CreateNewLayerAfter(grid);
