@@ -34,7 +34,7 @@ namespace Tordaza.BowTieXP.Diagram.Svg
 
             node.AppendAttribute("markerWidth", "2");
             node.AppendAttribute("markerHeight", "1.5");
-            node.AppendAttribute("overflow", "1.5");
+            node.AppendAttribute("overflow", "visible");
             // With auto-start-reverse the marker is flipped when used at a path start, so one
             // definition serves both ends.
             node.AppendAttribute("orient", "auto-start-reverse");
