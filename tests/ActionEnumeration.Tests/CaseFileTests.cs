@@ -204,5 +204,21 @@ namespace ActionEnumeration.Tests
             Assert.All(copy.BowTieControls, c => Assert.Same(copy, c.Parent));
             Assert.Empty(copy.BowTieControls.Intersect(threat.BowTieControls));
         }
+
+        [Fact]
+        public void ACutObjectiveCannotBePastedUnderItsOwnSubObjective()
+        {
+            BowTieCaseFile file = new BowTieCaseFile();
+            ComplianceFramework framework = new ComplianceFramework(file);
+            file.ComplianceFrameworks.Frameworks.Add(framework);
+            Objective objective = new Objective(file);
+            framework.Objectives.Add(objective);
+            Objective sub = new Objective(file);
+            objective.Objectives.Add(sub);
+
+            EntityClipboard.Inst.Cut(new[] { new SelectedEntity(objective, framework.Objectives) });
+
+            Assert.False(EntityClipboard.Inst.CanPaste(sub, sub.Objectives));
+        }
     }
 }

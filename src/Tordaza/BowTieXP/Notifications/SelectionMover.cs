@@ -440,7 +440,7 @@ namespace Tordaza.BowTieXP.Notifications
         public bool CanMoveTo(Entity newParent, IBowTieList childCollection)
         {
             // A read-only parent is still a valid target if it allows adding children.
-            if (newParent.IsReadOnly && newParent.AllowAddChildren == false)
+            if ((newParent ?? childCollection?.Owner) is Entity p && p.IsReadOnly && p.AllowAddChildren == false)
                 return false;
 
             if (SelectedEntities == null)
@@ -515,6 +515,11 @@ namespace Tordaza.BowTieXP.Notifications
                 // this object is bound to a framework so it can only be moved into managent system or a framework itself
                 // this is a set membership question of which we have to unravel the reverse hierarchy collection from objective to framework, until we find a complanceframework (which must be this one!)
                 Objective o = (Objective)itemToMove.Entity;
+
+                // The objective may not be moved below itself.
+                for (Entity a = parent; a != null; a = a.Parent)
+                    if (a == itemToMove.Entity)
+                        return false;
 
                 // An objective not bound to a framework is accepted at once, so objectives never
                 // reach the ancestor walk at the end.
