@@ -1613,29 +1613,8 @@ namespace ActionEnumeration
 
 									if (SpreadsheetPanel.Instance.AddEscalationFactor)
 									{
-										foreach (EscalationFactor escalationFactor in bowTieControl.EscalationFactors)
-										{
-											if (entity is EscalationFactor)
-											{
-												if (escalationFactor == entity)
-													return previous;
-
-												previous = escalationFactor;
-											}
-
-											foreach (BowTieControl bowTieControl2 in escalationFactor.BowTieControls)
-											{
-												if (entity is BowTieControl)
-												{
-													if (bowTieControl2 == entity)
-														return previous;
-
-													previous = bowTieControl2;
-												}
-												if (FindPreviousInEscalationFactors(bowTieControl2, entity, ref previous))
-													return previous;
-											}
-										}
+										if (FindPreviousInEscalationFactors(bowTieControl, entity, ref previous))
+											return previous;
 									}
 								}
 							}
@@ -1666,29 +1645,8 @@ namespace ActionEnumeration
 
 									if (SpreadsheetPanel.Instance.AddEscalationFactor)
 									{
-										foreach (EscalationFactor escalationFactor in bowTieControl.EscalationFactors)
-										{
-											if (entity is EscalationFactor)
-											{
-												if (escalationFactor == entity)
-													return previous;
-
-												previous = escalationFactor;
-											}
-
-											foreach (BowTieControl bowTieControl2 in escalationFactor.BowTieControls)
-											{
-												if (entity is BowTieControl)
-												{
-													if (bowTieControl2 == entity)
-														return previous;
-
-													previous = bowTieControl2;
-												}
-												if (FindPreviousInEscalationFactors(bowTieControl2, entity, ref previous))
-													return previous;
-											}
-										}
+										if (FindPreviousInEscalationFactors(bowTieControl, entity, ref previous))
+											return previous;
 									}
 								}
 							}

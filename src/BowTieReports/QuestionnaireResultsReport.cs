@@ -139,16 +139,6 @@ namespace BowTieReports
 				{
 					this.SelectedQuestionnaires = BowTieReportSectionBase.GetQuestionnairesOfFillOuts(this.SelectedFillOuts);
 				}
-				// With only questionnaires given, all fill-outs of those questionnaires are reported.
-				if (this.SelectedFillOuts == null)
-				{
-					this.SelectedFillOuts = new System.Collections.Generic.List<Tordaza.BowTieXP.Data.FillOut>();
-					foreach (var questionnaire in this.SelectedQuestionnaires)
-					{
-						foreach (var fillOut in questionnaire.FillOuts)
-							this.SelectedFillOuts.Add(fillOut);
-					}
-				}
 			}
 			// Questionnaires are written in case-file order, not in selection order, and selected
 			// questionnaires not found in the case file are ignored. Only the first one shares a
@@ -175,11 +165,12 @@ namespace BowTieReports
 				docx.NewPage();
 			}
 			// Only fill-outs that are both selected and belong to this questionnaire feed the
-			// counts, kept in the questionnaire's own order.
+			// counts, kept in the questionnaire's own order. With only questionnaires given, all
+			// of this questionnaire's fill-outs do.
 			System.Collections.Generic.List<Tordaza.BowTieXP.Data.FillOut> fillOuts = new System.Collections.Generic.List<Tordaza.BowTieXP.Data.FillOut>();
 			foreach (var fillOut in questionnaire.FillOuts)
 			{
-				if (this.SelectedFillOuts.Contains(fillOut))
+				if (this.SelectedFillOuts == null || this.SelectedFillOuts.Contains(fillOut))
 				{
 					fillOuts.Add(fillOut);
 				}

@@ -279,7 +279,14 @@ namespace Tordaza.BowTieXP.Data.Incidents
         {
             get
             {
-                switch (this.Appearance)
+                return this.GetAppearanceDescription(this.Appearance);
+            }
+        }
+
+        private string GetAppearanceDescription(IncidentControl.Appearances appearance)
+        {
+            {
+                switch (appearance)
                 {
                     case IncidentControl.Appearances.Effective:
                         return this.AppearanceEffectiveDescription;
@@ -916,26 +923,9 @@ namespace Tordaza.BowTieXP.Data.Incidents
         {
             if (value == null || value.GetType() != typeof(Appearances) || this == null)
                 return false;
-            switch ((Appearances)value)
-            {
-                case IncidentControl.Appearances.Effective:
-                    valueString = this.AppearanceEffectiveDescription;
-                    break;
-                case IncidentControl.Appearances.Failed:
-                    valueString = this.AppearanceFailedDescription;
-                    break;
-                case IncidentControl.Appearances.Missing:
-                    valueString = this.AppearanceMissingDescription;
-                    break;
-                case IncidentControl.Appearances.Unreliable:
-                    valueString = this.AppearanceUnreliableDescription;
-                    break;
-                case IncidentControl.Appearances.Inadequate:
-                    valueString = this.AppearanceInadequateDescription;
-                    break;
-                default:
-                    return false;
-            }
+            if (!Enum.IsDefined(typeof(Appearances), value))
+                return false;
+            valueString = this.GetAppearanceDescription((Appearances)value);
             return true;
         }
         #endregion
