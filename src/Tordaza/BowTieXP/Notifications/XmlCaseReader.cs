@@ -303,9 +303,7 @@ namespace Tordaza.BowTieXP.Notifications
 			MoveToContentElement();
 			if (reader.Name != element)
 				throw new ApplicationException();
-			reader.ReadStartElement(element);
 			string content = reader.ReadInnerXml();
-			reader.ReadEndElement();
 			return content;
 		}
 
@@ -456,7 +454,7 @@ namespace Tordaza.BowTieXP.Notifications
 
 		public HatchStyle ReadHatchStyleElement(string element)
 		{
-			return (HatchStyle)(ReadEnumElement("Pattern", typeof(HatchStyle)));
+			return (HatchStyle)(ReadEnumElement(element, typeof(HatchStyle)));
 		}
 
 		/// <summary>Read date/time offset from element.</summary>
