@@ -275,10 +275,9 @@ namespace ActionEnumeration
 			header.AttachToDocument(			document			);
 			header.RefreshAll();
 			header.Relayout();
-			var spacing=hazardSpacing;
 			// The header sits above the given point, hazardSpacing clear of it, and is linked from
 			// the item's top port.
-			header.Location=new System.Drawing.PointF(x,y-header.Height-spacing);
+			header.Location=new System.Drawing.PointF(x,y-header.Height-hazardSpacing);
 			CreateLink(			hazardItem.TopPort,			header.BottomPort			);
 		}
 		protected override object GetVisualBarrierGrouping(Tordaza.BowTieXP.Data.BowTieControl control)

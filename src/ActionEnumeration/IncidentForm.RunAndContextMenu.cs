@@ -171,7 +171,7 @@ namespace ActionEnumeration
                 string message = String.Format(ReportListViewIds.FormReportListview_ErrorRunningPluginReport0, pluginDiag, bowtieVersion);
                 Console.WriteLine(message + @"\n" + ex.Message);
                 ErrorReporter2.Instance.WriteLog(ex, message);
-                var result = System.Windows.Forms.MessageBox.Show(this, message + @"\n" + ex.Message, title,
+                System.Windows.Forms.MessageBox.Show(this, message + @"\n" + ex.Message, title,
                     MessageBoxButtons.OK, MessageBoxIcon.Exclamation,
                     MessageBoxDefaultButton.Button1);
             }
@@ -221,7 +221,7 @@ namespace ActionEnumeration
                     using (var form = new EntitySelectionDialog(report.CaseFile, report.CaseFile.ToTerm(ReportListViewIds.FormReportListview_SelectOneHazard), report.CaseFile.ToTerm(ReportListViewIds.FormReportListview_ChooseTheHazardForThisReport),
                         typeof(Hazard), false, false))
                     {
-                        var dlg = form.ShowDialog((System.Windows.Forms.IWin32Window)this);
+                        var dlg = form.ShowDialog(this);
                         if (dlg == DialogResult.OK)
                         {
                             e.Cancel = false;

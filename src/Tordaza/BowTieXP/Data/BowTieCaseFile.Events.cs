@@ -176,20 +176,17 @@ namespace Tordaza.BowTieXP.Data
 
         public static Entity[] GetEntitiesFromGuids(BowTieCaseFile bc, List<Guid> entityGuids, List<Type> entityTypesToReturn)
         {
-            var register = bc;
-            return register.ChildIndex.GetEntities(entityGuids, entityTypesToReturn);
+            return bc.ChildIndex.GetEntities(entityGuids, entityTypesToReturn);
         }
 
         public static Entity[] GetEntitiesFromGuids(BowTieCaseFile bc, IEnumerable<Guid> entityGuids)
         {
-            var register = bc;
-            return register.ChildIndex.GetEntities(entityGuids, null);
+            return bc.ChildIndex.GetEntities(entityGuids, null);
         }
 
         public static Entity GetEntityFromGuid(BowTieCaseFile bc, Guid guid)
         {
-            var register = bc;
-            return register.ChildIndex.GetEntities(new[] { guid }, null).FirstOrDefault();
+            return bc.ChildIndex.GetEntities(new[] { guid }, null).FirstOrDefault();
         }
         public static bool IsCheckLicenseEnum(BowTieCaseFile context, LicenseEnum value)
         {
