@@ -312,10 +312,10 @@ namespace ActionEnumeration
     }
 
     /// <summary>
-    /// flag only controls whether the colour picker is shown. The dialog is returned without being
+    /// showColor only controls whether the colour picker is shown. The dialog is returned without being
     /// shown, and the caller owns it and should dispose it.
     /// </summary>
-    private FontDialog ShowFontDialog ( Font font, Color color, bool flag )
+    private FontDialog ShowFontDialog ( Font font, Color color, bool showColor )
     {
       FontDialog fd = new FontDialog ();
       fd.Font = font;
@@ -328,7 +328,7 @@ namespace ActionEnumeration
       fd.FixedPitchOnly = false;
       fd.ScriptsOnly = true;
       fd.ShowApply = false;
-      fd.ShowColor = flag;
+      fd.ShowColor = showColor;
       fd.ShowEffects = true;
       fd.ShowHelp = false;
 
