@@ -7,7 +7,7 @@ namespace ActionEnumeration
 {
     /// <summary>
     /// Records errors in the log file of the user's application data folder and shows them to
-    /// the user (ErrorReporter2.2.cs).
+    /// the user (ErrorReporter2.Dialog.cs).
     /// </summary>
     internal sealed partial class ErrorReporter2
     {
