@@ -245,9 +245,7 @@ public sealed partial class MainForm2 : Form
             // One read-only entity is enough to switch the whole group label to view.
             foreach (var entity in liEntities)
             {
-                var owningRecTriple = entity;
-
-                if (owningRecTriple.IsReadOnly)
+                if (entity.IsReadOnly)
                 {
                     readOnly = true;
                     break;

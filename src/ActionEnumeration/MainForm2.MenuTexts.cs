@@ -154,14 +154,13 @@ namespace ActionEnumeration
 		/// '&amp;'. For example "&amp;Undo" gives "Undo" and "A&amp;&amp;B" gives "A&amp;B". A null
 		/// argument throws when Length is read.
 		/// </summary>
-		private static string RemoveMnemonicAmpersands(string sUndoTextWithMnemonicChar)
+		private static string RemoveMnemonicAmpersands(string menuText)
 		{
 			StringBuilder builder = new StringBuilder();
 			bool lastCharWasMnemonic = false;
-			string strForLoop = sUndoTextWithMnemonicChar;
-			for (int index = 0; index < strForLoop.Length; index++)
+			for (int index = 0; index < menuText.Length; index++)
 			{
-				char c = strForLoop[index];
+				char c = menuText[index];
 				bool isMnemonic = c == '&';
 				if (!isMnemonic)
 					builder.Append(c);

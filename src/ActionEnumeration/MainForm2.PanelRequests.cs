@@ -173,11 +173,10 @@ namespace ActionEnumeration
 			var selectionContext = new EntitySelectionContext();
 			foreach (Entity entity in e.Selection)
 			{
-				Entity entity1 = entity;
 				// we only can delete items on the cff tree, this way we exclude associated entities
-				if (!entity1.IsPartOfCaseFileTree)
+				if (!entity.IsPartOfCaseFileTree)
 					continue;
-				selectionContext.Add(entity1);
+				selectionContext.Add(entity);
 			}
 			// An empty or non-deletable selection returns without setting e.Cancel.
 			if (selectionContext.IsEmptySelection)
