@@ -289,15 +289,15 @@ namespace ActionEnumeration
 
             foreach (IBowTieDockableControl dockContent in panelList)
             {
-                bool flag = false;
+                bool isOpen = false;
                 // A control that is not parented by a DockablePanel is recorded as closed.
                 DockablePanel ownerPanel = ((Control) dockContent).Parent as DockablePanel;
                 if (ownerPanel != null)
 				{
-					flag = ownerPanel.IsShown;
+					isOpen = ownerPanel.IsShown;
 				}
 
-                dockContent.IsOpen = flag;
+                dockContent.IsOpen = isOpen;
             }
         }
 
