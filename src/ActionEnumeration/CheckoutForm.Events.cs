@@ -356,7 +356,7 @@ namespace ActionEnumeration
 			{
 				visibleItems[visibleItems.Count - 1].Visible = false;
 				visibleItems[visibleItems.Count - 1].Enabled = false;
-				var removed = visibleItems.Remove(visibleItems[visibleItems.Count - 1]);
+				visibleItems.Remove(visibleItems[visibleItems.Count - 1]);
 			}
 
 			for (var i = 0; i < visibleItems.Count - 1; i++)

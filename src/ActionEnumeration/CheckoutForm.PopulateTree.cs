@@ -60,7 +60,7 @@ namespace ActionEnumeration
       {
         {
           ClearItemsRecursively(parentItem.Items);
-          bool removed = items.Remove(parentItem);
+          items.Remove(parentItem);
         };
       }
     }
@@ -120,7 +120,7 @@ namespace ActionEnumeration
 
       // The order of these calls fixes the order of the top-level rows. A root appears only when
       // its feature is enabled and it either has items or allows adding new ones.
-      ClvItem repositoryRow = AddRepositoryRow(items, file);
+      AddRepositoryRow(items, file);
       if (FeatureFlags.Options.CanReferenceEquipment)
         if (items.BowTieSystemGroups.Count > 0 || items.CanCheckoutForAddingBowTieSystemGroups)
           AddBowTieSystemGroups(items, file);
@@ -288,7 +288,7 @@ namespace ActionEnumeration
       itemListView.Items.Add(rootItem);
       foreach (DocumentLinkGroupItem item in items.DocumentLinkGroups)
       {
-        ClvItem documentLinkItem = AddItemRow(rootItem, null, item, items.RepositoryId);
+        AddItemRow(rootItem, null, item, items.RepositoryId);
       }
     }
     private void AddBowTieSystemGroups(SelectableItemList items, BowTieCaseFile file)
@@ -310,7 +310,7 @@ namespace ActionEnumeration
       itemListView.Items.Add(rootItem);
       foreach (BowTieSystemGroupItem item in items.BowTieSystemGroups)
       {
-        ClvItem equipmentItem = AddItemRow(rootItem, null, item, items.RepositoryId);
+        AddItemRow(rootItem, null, item, items.RepositoryId);
       }
     }
     private void AddManagementSystems(SelectableItemList items, BowTieCaseFile file)
@@ -334,7 +334,7 @@ namespace ActionEnumeration
       itemListView.Items.Add(managementSystemRootItem);
       foreach (ManagementSystemItem managementSystemItem in items.ManagementSystems)
       {
-        ClvItem clvItem = AddItemRow(managementSystemRootItem, null, managementSystemItem, items.RepositoryId);
+        AddItemRow(managementSystemRootItem, null, managementSystemItem, items.RepositoryId);
       }
     }
   }

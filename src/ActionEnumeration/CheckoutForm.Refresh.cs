@@ -103,7 +103,7 @@ namespace ActionEnumeration {
                                 return;
                         }
                     }
-                    var connectResult = form.TestConnection(this);
+                    form.TestConnection(this);
                     // The refresh runs whatever the connection test returned, so a failed test
                     // still clears the form and shows its status.
                     this.RefreshExplorer();

@@ -265,7 +265,7 @@ namespace ActionEnumeration
 
             foreach (var cmp in pSelectableItemList.WikiGroups)
             {
-                var cmpItem = AddItemRow ( itemWikiGroupsContainer, null, cmp, pSelectableItemList.RepositoryId );
+                AddItemRow ( itemWikiGroupsContainer, null, cmp, pSelectableItemList.RepositoryId );
             }
         }
 

@@ -466,7 +466,7 @@ public void DropEntities(
 				
 		Cursor saveCursor = Cursor.Current;
 		Cursor.Current = Cursors.WaitCursor;
-		List<Entity> newEntities = DragDropLogic.ExecuteClipDrop(
+		DragDropLogic.ExecuteClipDrop(
 			theOwnerWin32Window,
 			theTargetEntity,
 			theTargetlist,

@@ -262,7 +262,7 @@ namespace ActionEnumeration
         ngDlg.InputText = Resources2.UnplacedItemsPadControl_NewGroup;
         if (ngDlg.ShowDialog(this) == DialogResult.OK)
         {
-          var groupItem = InsertGroup(0, ngDlg.InputText);
+          InsertGroup(0, ngDlg.InputText);
         }
       }
     }
