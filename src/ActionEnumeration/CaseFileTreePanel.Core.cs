@@ -18,33 +18,33 @@ namespace ActionEnumeration {
 
         /// <summary>The tag of a collection shown in the tree: the item its entities sit under.</summary>
         private sealed class EntityTreeTag {
-            public readonly ClvItem c0f43f066cefe47bdb9789d6785d59bb6;
-            public EntityTreeTag(ClvItem item) { c0f43f066cefe47bdb9789d6785d59bb6 = item; }
+            public readonly ClvItem ParentItem;
+            public EntityTreeTag(ClvItem item) { ParentItem = item; }
         }
 
         /// <summary>The tag of an entity shown in the tree: its own item and the items of its links.</summary>
         private sealed class LinkTreeTag {
-            public readonly List<ClvItem> c3c42db5c20042dd68a7d5db808b4c04c = new List<ClvItem>();
+            public readonly List<ClvItem> LinkItems = new List<ClvItem>();
             public ClvItem DefinitionItem;
         }
 
         /// <summary>The tag of a tree item: the entity and the collection it is shown in.</summary>
         private sealed class LinkItemTag {
-            public readonly Entity ceb9d6c011bc84500a79d0afdea80c234;
-            public readonly IBowTieList c8a1e4b9545628a43cdea9a52b1c34c99;
+            public readonly Entity Entity;
+            public readonly IBowTieList Collection;
             public LinkItemTag(Entity entity, IBowTieList collection) {
-                ceb9d6c011bc84500a79d0afdea80c234 = entity;
-                c8a1e4b9545628a43cdea9a52b1c34c99 = collection;
+                Entity = entity;
+                Collection = collection;
             }
         }
 
         /// <summary>An entry of the profile combo; without a profile it is the no-filter entry.</summary>
         private sealed class ProfileComboItem {
-            public readonly TreeViewFilterProfile c7dd0e090b36f85204f7bc963729ed5bd;
+            public readonly TreeViewFilterProfile Profile;
             public ProfileComboItem() { }
-            public ProfileComboItem(TreeViewFilterProfile profile) { c7dd0e090b36f85204f7bc963729ed5bd = profile; }
+            public ProfileComboItem(TreeViewFilterProfile profile) { Profile = profile; }
             public override string ToString() {
-                return c7dd0e090b36f85204f7bc963729ed5bd == null ? "(No filter)" : c7dd0e090b36f85204f7bc963729ed5bd.Name;
+                return Profile == null ? "(No filter)" : Profile.Name;
             }
         }
 
@@ -54,18 +54,18 @@ namespace ActionEnumeration {
         private BowTieCaseFile caseFile;
         private bool isOpen = true;
         private bool regainedFocus;
-        private readonly ClvListView cebd19b96d732a489857ae9eaa7223abe;
-        private readonly ToolStripComboBox cc51db5c5cf121f87ad873b3fd1f84fd0;
-        private bool c21ad638e4e118ed8bd70abc39719c7c3 = true;
-        private TreeViewFilterProfile cb51f1d9a5285d4dda16934bdf68e553a;
-        private bool cfae7ca7347b78def920608b503f18aa1;
+        private readonly ClvListView treeListView;
+        private readonly ToolStripComboBox profileCombo;
+        private bool showAllProfiles = true;
+        private TreeViewFilterProfile selectedProfile;
+        private bool refreshingProfileCombo;
         /// <summary>Set while a command transaction runs; the tree is rebuilt once at its end.</summary>
-        private bool c75180410e265acecc89607447f5bab37;
-        private bool c27cedf8783edb73c80beb7f0cd2961ae;
+        private bool inTransaction;
+        private bool rebuildPending;
         /// <summary>Hazards, incidents and groups about to be deleted, whose items go together.</summary>
-        private readonly List<Hazard> c79cdb47fe61c801a3103b174cc64a3e6 = new List<Hazard>();
-        private readonly List<Incident> c091b9cb66cc667e339b04f81fd215d20 = new List<Incident>();
-        private readonly List<BowTieGroup> c8416810690b3d7d2d95cb8d7d32facf4 = new List<BowTieGroup>();
+        private readonly List<Hazard> hazardsBeingDeleted = new List<Hazard>();
+        private readonly List<Incident> incidentsBeingDeleted = new List<Incident>();
+        private readonly List<BowTieGroup> groupsBeingDeleted = new List<BowTieGroup>();
 
         public event EventHandler SelectionChanged;
         public event RequestEditEntitiesEventHandler RequestEditEntities;
@@ -73,18 +73,18 @@ namespace ActionEnumeration {
         public event ItemDragEventHandler ItemDrag;
 
         private CaseFileTreePanel() {
-            cebd19b96d732a489857ae9eaa7223abe = new ClvListView { Dock = DockStyle.Fill };
-            cebd19b96d732a489857ae9eaa7223abe.Columns.Add("", this.From96Dpi(300));
-            cebd19b96d732a489857ae9eaa7223abe.SelectedItemsChanged += (s, e) => OnSelectionChanged();
-            cebd19b96d732a489857ae9eaa7223abe.MouseDoubleClick += OnTreeDoubleClick;
-            cebd19b96d732a489857ae9eaa7223abe.ItemDrag += (s, e) => ItemDrag?.Invoke(this, e);
-            cc51db5c5cf121f87ad873b3fd1f84fd0 = new ToolStripComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
-            cc51db5c5cf121f87ad873b3fd1f84fd0.SelectedIndexChanged += OnProfileComboSelectedIndexChanged;
+            treeListView = new ClvListView { Dock = DockStyle.Fill };
+            treeListView.Columns.Add("", this.From96Dpi(300));
+            treeListView.SelectedItemsChanged += (s, e) => OnSelectionChanged();
+            treeListView.MouseDoubleClick += OnTreeDoubleClick;
+            treeListView.ItemDrag += (s, e) => ItemDrag?.Invoke(this, e);
+            profileCombo = new ToolStripComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+            profileCombo.SelectedIndexChanged += OnProfileComboSelectedIndexChanged;
             ToolStrip toolStrip = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
-            toolStrip.Items.Add(cc51db5c5cf121f87ad873b3fd1f84fd0);
-            Controls.Add(cebd19b96d732a489857ae9eaa7223abe);
+            toolStrip.Items.Add(profileCombo);
+            Controls.Add(treeListView);
             Controls.Add(toolStrip);
-            CommandManager.Inst.TransactionBegun += (s, e) => c75180410e265acecc89607447f5bab37 = true;
+            CommandManager.Inst.TransactionBegun += (s, e) => inTransaction = true;
             CommandManager.Inst.TransactionEnded += OnTransactionEnded;
         }
 
@@ -109,8 +109,8 @@ namespace ActionEnumeration {
                     caseFile.FilterProfilesChanged -= OnProfilesChanged;
                     caseFile.TreeViewFilter.Changed -= OnTreeFilterChanged;
                 }
-                DetachFilterHandler(cb51f1d9a5285d4dda16934bdf68e553a);
-                cb51f1d9a5285d4dda16934bdf68e553a = null;
+                DetachFilterHandler(selectedProfile);
+                selectedProfile = null;
                 caseFile = value;
                 if (caseFile != null) {
                     caseFile.EntityInserted += OnEntityInserted;
@@ -121,7 +121,7 @@ namespace ActionEnumeration {
                     caseFile.TreeViewFilter.Changed += OnTreeFilterChanged;
                     RefreshProfileCombo();
                 }
-                c34e337e17c85cc43b95db4683ea91579();
+                RebuildTree();
             }
         }
 
@@ -153,10 +153,10 @@ namespace ActionEnumeration {
 
         public EntitySelectionContext GetCurrentSelectionContext() {
             EntitySelectionContext context = new EntitySelectionContext();
-            foreach (ClvItem item in cebd19b96d732a489857ae9eaa7223abe.SelectedItems) {
+            foreach (ClvItem item in treeListView.SelectedItems) {
                 LinkItemTag tag = item.Tag as LinkItemTag;
                 if (tag != null)
-                    context.Add(tag.ceb9d6c011bc84500a79d0afdea80c234, tag.c8a1e4b9545628a43cdea9a52b1c34c99);
+                    context.Add(tag.Entity, tag.Collection);
             }
             return context;
         }
@@ -170,9 +170,9 @@ namespace ActionEnumeration {
         /// <summary>The entity of the item under the mouse, where the dragged entities would go.</summary>
         public EntitySelectionContext GetDropTarget(Type[] draggedTypes, DragEventArgs e) {
             EntitySelectionContext context = new EntitySelectionContext();
-            ClvSubItem subItem = cebd19b96d732a489857ae9eaa7223abe.GetItemUnderMouse();
+            ClvSubItem subItem = treeListView.GetItemUnderMouse();
             LinkItemTag tag = subItem == null ? null : subItem.Item.Tag as LinkItemTag;
-            if (tag != null) context.Add(tag.ceb9d6c011bc84500a79d0afdea80c234, tag.c8a1e4b9545628a43cdea9a52b1c34c99);
+            if (tag != null) context.Add(tag.Entity, tag.Collection);
             return context;
         }
 
@@ -194,7 +194,7 @@ namespace ActionEnumeration {
         /// <summary>Selects the items where the entities are defined and shows the first of them.</summary>
         public void GoToInDocumentFocusInEntityList(IEnumerable<Entity> entities, bool focus) {
             ClvItem first = null;
-            foreach (ClvItem item in cebd19b96d732a489857ae9eaa7223abe.SelectedItems.Cast<ClvItem>().ToList()) item.Selected = false;
+            foreach (ClvItem item in treeListView.SelectedItems.Cast<ClvItem>().ToList()) item.Selected = false;
             foreach (Entity entity in entities) {
                 LinkTreeTag tag = entity == null ? null : entity.TreeViewTag as LinkTreeTag;
                 if (tag == null || tag.DefinitionItem == null) continue;
@@ -204,8 +204,8 @@ namespace ActionEnumeration {
             }
             if (first == null) return;
             first.Focused = true;
-            cebd19b96d732a489857ae9eaa7223abe.EnsureVisible(first);
-            if (focus) cebd19b96d732a489857ae9eaa7223abe.Focus();
+            treeListView.EnsureVisible(first);
+            if (focus) treeListView.Focus();
         }
 
         /// <summary>Selects the entity with the given id.</summary>
@@ -222,7 +222,7 @@ namespace ActionEnumeration {
         }
 
         private Entity FindEntity(Guid id) {
-            Entity found = FindEntity(cebd19b96d732a489857ae9eaa7223abe.Items, id);
+            Entity found = FindEntity(treeListView.Items, id);
             if (found == null) throw new ArgumentException(id.ToString());
             return found;
         }
@@ -230,7 +230,7 @@ namespace ActionEnumeration {
         private static Entity FindEntity(ClvItemCollection items, Guid id) {
             foreach (ClvItem item in items) {
                 LinkItemTag tag = item.Tag as LinkItemTag;
-                if (tag != null && tag.ceb9d6c011bc84500a79d0afdea80c234.Guid == id) return tag.ceb9d6c011bc84500a79d0afdea80c234;
+                if (tag != null && tag.Entity.Guid == id) return tag.Entity;
                 Entity found = FindEntity(item.Items, id);
                 if (found != null) return found;
             }
@@ -247,29 +247,29 @@ namespace ActionEnumeration {
         #region Building the tree
 
         /// <summary>Rebuilds the whole tree from the case file (once at the end of a transaction).</summary>
-        private void c34e337e17c85cc43b95db4683ea91579() {
-            if (c75180410e265acecc89607447f5bab37) {
-                c27cedf8783edb73c80beb7f0cd2961ae = true;
+        private void RebuildTree() {
+            if (inTransaction) {
+                rebuildPending = true;
                 return;
             }
-            cebd19b96d732a489857ae9eaa7223abe.BeginUpdate();
-            cebd19b96d732a489857ae9eaa7223abe.Items.Clear();
+            treeListView.BeginUpdate();
+            treeListView.Items.Clear();
             if (caseFile != null) {
-                ClvItem root = c49bfa99230b848e37aacb47875f33bea(null, caseFile.CaseFileContainer);
+                ClvItem root = CreateTreeItem(null, caseFile.CaseFileContainer);
                 foreach (Entity entity in caseFile.GetUiContentsOfCaseFileTreeNode())
                     if (entity.IsLicensedType && !caseFile.TreeViewFilter.HideTopLevelCollection(entity.GetType())) {
                         // A heading item carries the collection it heads, where Edit > New adds.
-                        ClvItem item = c49bfa99230b848e37aacb47875f33bea(((ContainerEntity)entity).ContainedCollection, entity);
+                        ClvItem item = CreateTreeItem(((ContainerEntity)entity).ContainedCollection, entity);
                         // The three headings hold the case file's lookup tables and operations.
                         foreach (Entity content in HeadingContents(entity))
-                            if (content.IsLicensedType) item.Items.Add(c49bfa99230b848e37aacb47875f33bea(((ContainerEntity)content).ContainedCollection, content));
+                            if (content.IsLicensedType) item.Items.Add(CreateTreeItem(((ContainerEntity)content).ContainedCollection, content));
                         root.Items.Add(item);
                     }
-                cebd19b96d732a489857ae9eaa7223abe.Items.Add(root);
+                treeListView.Items.Add(root);
                 root.Expanded = true;
             }
-            cebd19b96d732a489857ae9eaa7223abe.EndUpdate();
-            c3ddbc94ead13a21b51b92f311a2c3f06();
+            treeListView.EndUpdate();
+            AutoSizeColumn();
         }
 
         /// <summary>
@@ -277,7 +277,7 @@ namespace ActionEnumeration {
         /// collections below it; an item in a link collection has none. The entity's and the
         /// collections' tree tags record the items.
         /// </summary>
-        private ClvItem c49bfa99230b848e37aacb47875f33bea(IBowTieList collection, Entity entity) {
+        private ClvItem CreateTreeItem(IBowTieList collection, Entity entity) {
             ClvItem item = new ClvItem(entity.Text);
             item.ImageIndex = (int)entity.TreeViewImageIndex;
             item.SelectedImageIndex = item.ImageIndex;
@@ -285,18 +285,18 @@ namespace ActionEnumeration {
             LinkTreeTag entityTag = entity.TreeViewTag as LinkTreeTag;
             if (entityTag == null) entity.TreeViewTag = entityTag = new LinkTreeTag();
             if (collection != null && Entity.IsLinkCollection(collection)) {
-                entityTag.c3c42db5c20042dd68a7d5db808b4c04c.Add(item);
+                entityTag.LinkItems.Add(item);
                 item.SubItems[0].ForeColor = System.Drawing.Color.Gray;
                 return item;
             }
             entityTag.DefinitionItem = item;
             foreach (EntityChildCollectionInfo info in entity.GetChildCollectionInfos()) {
                 IBowTieList list = info.Collection;
-                if (!caseFile.IsLicensedType(info.CollectionItemType) || IsHiddenFromUser(list) || c65ce694dbdf243bf4cb5c96c4b22642d(list))
+                if (!caseFile.IsLicensedType(info.CollectionItemType) || IsHiddenFromUser(list) || IsHiddenByType(list))
                     continue;
                 list.TreeViewTag = new EntityTreeTag(item);
                 foreach (Entity child in list)
-                    if (child.IsLicensedType) item.Items.Add(c49bfa99230b848e37aacb47875f33bea(list, child));
+                    if (child.IsLicensedType) item.Items.Add(CreateTreeItem(list, child));
             }
             return item;
         }
@@ -310,54 +310,54 @@ namespace ActionEnumeration {
         }
 
         /// <summary>True when the tree filter hides the collections of the list's owner and item types.</summary>
-        private static bool c65ce694dbdf243bf4cb5c96c4b22642d(IBowTieList list) {
-            return list.Owner != null && c5dfb51d7c25f8ee5c3c78c3779ce11c9(list.Owner.GetType(), list.ItemType);
+        private static bool IsHiddenByType(IBowTieList list) {
+            return list.Owner != null && IsHiddenByType(list.Owner.GetType(), list.ItemType);
         }
 
         /// <summary>Sizes the tree's column to its items.</summary>
-        private void c3ddbc94ead13a21b51b92f311a2c3f06() {
-            if (cebd19b96d732a489857ae9eaa7223abe.Columns.Count > 0) cebd19b96d732a489857ae9eaa7223abe.Columns[0].AutoSizeWidth(false);
+        private void AutoSizeColumn() {
+            if (treeListView.Columns.Count > 0) treeListView.Columns[0].AutoSizeWidth(false);
         }
 
         /// <summary>After a removal the selection may have changed.</summary>
-        private void c7e374d6f0e3ea13e3c61ba92d1c3c92c() {
+        private void OnItemsRemoved() {
             OnSelectionChanged();
         }
 
         private void OnTransactionEnded(object sender, EventArgs e) {
-            c75180410e265acecc89607447f5bab37 = false;
-            if (!c27cedf8783edb73c80beb7f0cd2961ae) return;
-            c27cedf8783edb73c80beb7f0cd2961ae = false;
-            c34e337e17c85cc43b95db4683ea91579();
+            inTransaction = false;
+            if (!rebuildPending) return;
+            rebuildPending = false;
+            RebuildTree();
         }
 
         /// <summary>Hazards, incidents and groups about to go are noted, so their items go together.</summary>
         private void OnBeforeEntityDeletion(object sender, EntityDeletedEventArgs e) {
             if (Entity.IsLinkCollection(e.Collection)) return;
-            if (e.DeletedEntity is Hazard) c79cdb47fe61c801a3103b174cc64a3e6.Add((Hazard)e.DeletedEntity);
-            else if (e.DeletedEntity is Incident) c091b9cb66cc667e339b04f81fd215d20.Add((Incident)e.DeletedEntity);
-            else if (e.DeletedEntity is BowTieGroup) c8416810690b3d7d2d95cb8d7d32facf4.Add((BowTieGroup)e.DeletedEntity);
+            if (e.DeletedEntity is Hazard) hazardsBeingDeleted.Add((Hazard)e.DeletedEntity);
+            else if (e.DeletedEntity is Incident) incidentsBeingDeleted.Add((Incident)e.DeletedEntity);
+            else if (e.DeletedEntity is BowTieGroup) groupsBeingDeleted.Add((BowTieGroup)e.DeletedEntity);
         }
 
-        private void cf07f781348d2332042dfaa9c0ee5c49d() {
-            RemoveDeletedItems(c79cdb47fe61c801a3103b174cc64a3e6);
+        private void RemoveDeletedHazardItems() {
+            RemoveDeletedItems(hazardsBeingDeleted);
         }
 
-        private void c30c842377597a418f87df8419885e811() {
-            RemoveDeletedItems(c091b9cb66cc667e339b04f81fd215d20);
+        private void RemoveDeletedIncidentItems() {
+            RemoveDeletedItems(incidentsBeingDeleted);
         }
 
-        private void c51319752f893100dbe6c69c99e023041() {
-            RemoveDeletedItems(c8416810690b3d7d2d95cb8d7d32facf4);
+        private void RemoveDeletedGroupItems() {
+            RemoveDeletedItems(groupsBeingDeleted);
         }
 
         /// <summary>Removes the items of the noted entities and of the links to them.</summary>
         private void RemoveDeletedItems<T>(List<T> deleted) where T : Entity {
-            cebd19b96d732a489857ae9eaa7223abe.BeginUpdate();
+            treeListView.BeginUpdate();
             foreach (T entity in deleted) {
                 LinkTreeTag tag = entity.TreeViewTag as LinkTreeTag;
                 if (tag == null) continue;
-                List<ClvItem> items = new List<ClvItem>(tag.c3c42db5c20042dd68a7d5db808b4c04c);
+                List<ClvItem> items = new List<ClvItem>(tag.LinkItems);
                 if (tag.DefinitionItem != null) items.Add(tag.DefinitionItem);
                 foreach (ClvItem item in items) {
                     if (item.ParentItem != null) item.ParentItem.Items.Remove(item);
@@ -365,9 +365,9 @@ namespace ActionEnumeration {
                 }
             }
             deleted.Clear();
-            cebd19b96d732a489857ae9eaa7223abe.EndUpdate();
-            c7e374d6f0e3ea13e3c61ba92d1c3c92c();
-            c3ddbc94ead13a21b51b92f311a2c3f06();
+            treeListView.EndUpdate();
+            OnItemsRemoved();
+            AutoSizeColumn();
         }
 
         #endregion

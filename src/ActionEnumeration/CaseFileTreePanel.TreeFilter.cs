@@ -37,7 +37,7 @@ namespace ActionEnumeration {
         /// True when the current case file's tree filter hides the child collections of the owner
         /// type that hold items of the item type.
         /// </summary>
-        private static bool c5dfb51d7c25f8ee5c3c78c3779ce11c9(Type ownerType, Type itemType) {
+        private static bool IsHiddenByType(Type ownerType, Type itemType) {
             TreeViewFilter filter = CurrentTreeViewFilter;
             if (filter == null) return false;
             return Entity.GetChildCollectionInfosForType(ownerType)

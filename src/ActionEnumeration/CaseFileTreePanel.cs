@@ -98,11 +98,11 @@ namespace ActionEnumeration {
                     new TreeNodeTag(collection, entity, false);
 
                 // A child collection is expanded only when its item type is licensed,
-                // c5dfb51d7c25f8ee5c3c78c3779ce11c9 returns false for the owner type and item
+                // IsHiddenByType returns false for the owner type and item
                 // type, and it is either not a link collection or includeLinks is true.
                 foreach (var childCollInfo in entity.GetChildCollectionInfos())
                     if (caseFile.IsLicensedType(childCollInfo.CollectionItemType))
-                        if (!c5dfb51d7c25f8ee5c3c78c3779ce11c9(childCollInfo.Collection.Owner.GetType(),
+                        if (!IsHiddenByType(childCollInfo.Collection.Owner.GetType(),
                                                           childCollInfo.Collection.ItemType)
                          && (childCollInfo.IsLinkCollection && includeLinks ||
                              !childCollInfo.IsLinkCollection)) {
@@ -155,29 +155,29 @@ namespace ActionEnumeration {
 
         /// <summary> Gets/sets whether the title corresponding to the "no filter" is displayed. </summary>
         public bool ShowAllProfiles {
-            get { return c21ad638e4e118ed8bd70abc39719c7c3; }
+            get { return showAllProfiles; }
             // The combo is rebuilt so the entry count and the no-filter entry follow the new
             // value.
             set {
-                c21ad638e4e118ed8bd70abc39719c7c3 = value;
+                showAllProfiles = value;
                 RefreshProfileCombo();
             }
         }
 
         /// <summary> Gets the filter profile whose filter is currently being used. </summary>
         public TreeViewFilterProfile SelectedProfile {
-            get { return cb51f1d9a5285d4dda16934bdf68e553a; }
+            get { return selectedProfile; }
             // This only acts on a real change. The handler comes off the old profile first, so
             // edits to a profile that is no longer selected stop reaching the case file's
             // TreeViewFilter. A null profile clears that filter.
             private set {
-                if (value != cb51f1d9a5285d4dda16934bdf68e553a) { DetachFilterHandler(cb51f1d9a5285d4dda16934bdf68e553a);
-                    cb51f1d9a5285d4dda16934bdf68e553a = value;
-                    if (cb51f1d9a5285d4dda16934bdf68e553a != null) { CaseFile.TreeViewFilter.CopyValuesFrom(cb51f1d9a5285d4dda16934bdf68e553a.Filter);
+                if (value != selectedProfile) { DetachFilterHandler(selectedProfile);
+                    selectedProfile = value;
+                    if (selectedProfile != null) { CaseFile.TreeViewFilter.CopyValuesFrom(selectedProfile.Filter);
                     } else { CaseFile.TreeViewFilter.ClearItems();
                     }
 
-                    AttachFilterHandler(cb51f1d9a5285d4dda16934bdf68e553a);
+                    AttachFilterHandler(selectedProfile);
                 }
             }
         }
@@ -214,9 +214,9 @@ namespace ActionEnumeration {
                 if (profile.IsDefaultFilter) defaultProfile = profile;
             SelectedProfile = defaultProfile;
 
-            foreach (ProfileComboItem comboItem in cc51db5c5cf121f87ad873b3fd1f84fd0.Items)
-            { if (comboItem.c7dd0e090b36f85204f7bc963729ed5bd == defaultProfile) {
-                    cc51db5c5cf121f87ad873b3fd1f84fd0.SelectedItem = comboItem;
+            foreach (ProfileComboItem comboItem in profileCombo.Items)
+            { if (comboItem.Profile == defaultProfile) {
+                    profileCombo.SelectedItem = comboItem;
                 }
             }
         }
@@ -226,50 +226,50 @@ namespace ActionEnumeration {
         }
         
         private void OnTreeFilterChanged(object sender, EventArgs e) {
-            c34e337e17c85cc43b95db4683ea91579();
+            RebuildTree();
         }
         private void RefreshProfileCombo() {
             if (CaseFile == null) return;
             // The flag stays raised for the whole rebuild, so OnProfileComboSelectedIndexChanged
             // ignores the index changes fired by Clear and by the SelectedItem and SelectedIndex
             // assignments below. SelectedProfile is set directly instead.
-            cfae7ca7347b78def920608b503f18aa1 = true;
+            refreshingProfileCombo = true;
 
             // The previous choice is kept as display text because every combo item is recreated
             // below. If two profiles share that text, the later one wins.
-            string previousSelection = cc51db5c5cf121f87ad873b3fd1f84fd0.SelectedItem == null ? 
-                null : cc51db5c5cf121f87ad873b3fd1f84fd0.SelectedItem.ToString();
+            string previousSelection = profileCombo.SelectedItem == null ? 
+                null : profileCombo.SelectedItem.ToString();
 
-            cc51db5c5cf121f87ad873b3fd1f84fd0.Items.Clear();
+            profileCombo.Items.Clear();
 
             // For example, 2 profiles with ShowAllProfiles true give 3 entries. 1 profile with
             // ShowAllProfiles false gives 1, and the combo is then hidden and disabled without
             // SelectedProfile being changed.
             int entryCount = CaseFile.TreeViewFilterProfiles.Count;
-            if (c21ad638e4e118ed8bd70abc39719c7c3) entryCount++;
+            if (showAllProfiles) entryCount++;
 
-            if (entryCount > 1) { cc51db5c5cf121f87ad873b3fd1f84fd0.Enabled = true; cc51db5c5cf121f87ad873b3fd1f84fd0.Visible = true;
-                if (c21ad638e4e118ed8bd70abc39719c7c3) {
+            if (entryCount > 1) { profileCombo.Enabled = true; profileCombo.Visible = true;
+                if (showAllProfiles) {
                     // The no-filter entry is added first so that index 0 refers to it in the
                     // fallback below.
-                    cc51db5c5cf121f87ad873b3fd1f84fd0.Items.Add(new ProfileComboItem());
+                    profileCombo.Items.Add(new ProfileComboItem());
                 }
                 
                 foreach (TreeViewFilterProfile profile in CaseFile.TreeViewFilterProfiles) {
                     ProfileComboItem comboItem = new 
                       ProfileComboItem(profile);
                     
-                    cc51db5c5cf121f87ad873b3fd1f84fd0.Items.Add(comboItem);
+                    profileCombo.Items.Add(comboItem);
 
                     // Without earlier text, the profile marked IsDefaultFilter is chosen.
                     // Otherwise the profile whose text matches is chosen.
                     if (string.IsNullOrEmpty(previousSelection)) { if (profile.IsDefaultFilter) {
-                            cc51db5c5cf121f87ad873b3fd1f84fd0.SelectedItem = comboItem;
+                            profileCombo.SelectedItem = comboItem;
                             SelectedProfile = profile;
                         }
                     } else {
                         if (comboItem.ToString() == previousSelection) {
-                            cc51db5c5cf121f87ad873b3fd1f84fd0.SelectedItem = comboItem;
+                            profileCombo.SelectedItem = comboItem;
                             SelectedProfile = profile;
                         }
                     }
@@ -278,28 +278,28 @@ namespace ActionEnumeration {
                 // No default and no text match falls back to the first entry. That is the
                 // no-filter entry when ShowAllProfiles is true, otherwise the first profile.
                 // entryCount above 1 ensures Items[0] exists.
-                if (cc51db5c5cf121f87ad873b3fd1f84fd0.SelectedItem == null) {
-                    cc51db5c5cf121f87ad873b3fd1f84fd0.SelectedIndex = 0;
+                if (profileCombo.SelectedItem == null) {
+                    profileCombo.SelectedIndex = 0;
 
                     SelectedProfile =
-                        ((ProfileComboItem)cc51db5c5cf121f87ad873b3fd1f84fd0.Items[0]).c7dd0e090b36f85204f7bc963729ed5bd;
+                        ((ProfileComboItem)profileCombo.Items[0]).Profile;
                 }
-            } else { cc51db5c5cf121f87ad873b3fd1f84fd0.Enabled = false; cc51db5c5cf121f87ad873b3fd1f84fd0.Visible = false; }
-            cfae7ca7347b78def920608b503f18aa1 = false;
+            } else { profileCombo.Enabled = false; profileCombo.Visible = false; }
+            refreshingProfileCombo = false;
         }
 
         private void OnProfileComboSelectedIndexChanged(object sender, EventArgs e) {
             // Changes raised while RefreshProfileCombo rebuilds the list are ignored here.
-            if (cfae7ca7347b78def920608b503f18aa1) return;
+            if (refreshingProfileCombo) return;
 
-            ProfileComboItem comboItem = cc51db5c5cf121f87ad873b3fd1f84fd0?.SelectedItem as ProfileComboItem;
-            TreeViewFilterProfile profile = comboItem?.c7dd0e090b36f85204f7bc963729ed5bd; SelectedProfile = profile;
+            ProfileComboItem comboItem = profileCombo?.SelectedItem as ProfileComboItem;
+            TreeViewFilterProfile profile = comboItem?.Profile; SelectedProfile = profile;
         }
 
         /// <summary>
         /// Unlicensed entities or owners, and collections for which
         /// IsHiddenFromUser is true, are ignored. A collection without a tree item
-        /// inserts nothing, but c3ddbc94ead13a21b51b92f311a2c3f06 still runs.
+        /// inserts nothing, but AutoSizeColumn still runs.
         /// </summary>
         private void OnEntityInserted(object sender, EntityInsertedEventArgs e) {
             if (!e.InsertedEntity.IsLicensedType || !e.Collection.Owner.IsLicensedType) return;
@@ -308,17 +308,17 @@ namespace ActionEnumeration {
 
             ClvItem parentItem = null;
             if (e.Collection.TreeViewTag != null) parentItem = ((EntityTreeTag)e.Collection
-                .TreeViewTag).c0f43f066cefe47bdb9789d6785d59bb6;
+                .TreeViewTag).ParentItem;
 
             if (parentItem != null) {
-                if (c65ce694dbdf243bf4cb5c96c4b22642d(e.Collection)) return;
+                if (IsHiddenByType(e.Collection)) return;
 
                 ClvItem newItem =
-                    c49bfa99230b848e37aacb47875f33bea(
+                    CreateTreeItem(
                         e.Collection, e.InsertedEntity);
 
-                if (c75180410e265acecc89607447f5bab37) {
-                    if (!c27cedf8783edb73c80beb7f0cd2961ae) { c27cedf8783edb73c80beb7f0cd2961ae = true;
+                if (inTransaction) {
+                    if (!rebuildPending) { rebuildPending = true;
                     }
                 }
 
@@ -330,7 +330,7 @@ namespace ActionEnumeration {
                     index = parentItem.Items.Count;
                 parentItem.Items.Insert(index, newItem);
             }
-            c3ddbc94ead13a21b51b92f311a2c3f06();
+            AutoSizeColumn();
         }
 
         /// <summary>An entity appended to a collection is shown as one inserted at its end.</summary>
@@ -351,27 +351,27 @@ namespace ActionEnumeration {
                 // Deleting a Hazard, Incident or BowTieGroup while the matching list is non-empty
                 // calls its own method and returns. The item removal below is skipped in that
                 // case.
-                if (e.DeletedEntity is Hazard && c79cdb47fe61c801a3103b174cc64a3e6 != null &&
-                    c79cdb47fe61c801a3103b174cc64a3e6.Any()) {
-                    cf07f781348d2332042dfaa9c0ee5c49d();
+                if (e.DeletedEntity is Hazard && hazardsBeingDeleted != null &&
+                    hazardsBeingDeleted.Any()) {
+                    RemoveDeletedHazardItems();
                     return;
                 }
 
-                if (e.DeletedEntity is Incident && c091b9cb66cc667e339b04f81fd215d20 != null &&
-                    c091b9cb66cc667e339b04f81fd215d20.Any()) {
-                    c30c842377597a418f87df8419885e811();
+                if (e.DeletedEntity is Incident && incidentsBeingDeleted != null &&
+                    incidentsBeingDeleted.Any()) {
+                    RemoveDeletedIncidentItems();
                     return;
                 }
 
-                if (e.DeletedEntity is BowTieGroup && c8416810690b3d7d2d95cb8d7d32facf4 != null &&
-                    c8416810690b3d7d2d95cb8d7d32facf4.Any()) {
-                    c51319752f893100dbe6c69c99e023041();
+                if (e.DeletedEntity is BowTieGroup && groupsBeingDeleted != null &&
+                    groupsBeingDeleted.Any()) {
+                    RemoveDeletedGroupItems();
                     return;
                 }
             }
 
-            if (c65ce694dbdf243bf4cb5c96c4b22642d(e.Collection)) return;
-            ClvItem parentItem = ((EntityTreeTag)e.Collection.TreeViewTag).c0f43f066cefe47bdb9789d6785d59bb6;
+            if (IsHiddenByType(e.Collection)) return;
+            ClvItem parentItem = ((EntityTreeTag)e.Collection.TreeViewTag).ParentItem;
 
             ClvItem removedItem = null;
             ClvItem itemToSelect = null;
@@ -380,10 +380,10 @@ namespace ActionEnumeration {
             // whose tag refers to both this entity and this collection, and only the first match
             // is taken.
             if (Entity.IsLinkCollection(e.Collection)) {
-                foreach (ClvItem childLvi in ((LinkTreeTag)e.DeletedEntity.TreeViewTag).c3c42db5c20042dd68a7d5db808b4c04c)
-                    if (((LinkItemTag)childLvi.Tag).ceb9d6c011bc84500a79d0afdea80c234 ==
+                foreach (ClvItem childLvi in ((LinkTreeTag)e.DeletedEntity.TreeViewTag).LinkItems)
+                    if (((LinkItemTag)childLvi.Tag).Entity ==
                              e.DeletedEntity &&
-                        ((LinkItemTag)childLvi.Tag).c8a1e4b9545628a43cdea9a52b1c34c99 ==
+                        ((LinkItemTag)childLvi.Tag).Collection ==
                              e.Collection) {
                         removedItem = childLvi;
                         break;
@@ -395,7 +395,7 @@ namespace ActionEnumeration {
                     if (removedItem.Selected)
                         itemToSelect = removedItem.PreviousVisibleItem;
                     ((LinkTreeTag)
-                     e.DeletedEntity.TreeViewTag).c3c42db5c20042dd68a7d5db808b4c04c.Remove(
+                     e.DeletedEntity.TreeViewTag).LinkItems.Remove(
                           removedItem);
                     parentItem.Items.Remove(removedItem);
                     // The removed subtree is walked so none of its items stay in their entities'
@@ -412,13 +412,13 @@ namespace ActionEnumeration {
                 UnregisterLinkItems(removedItem);
             }
 
-            if (itemToSelect != null && cebd19b96d732a489857ae9eaa7223abe.SelectedItems.Count == 0) {
+            if (itemToSelect != null && treeListView.SelectedItems.Count == 0) {
                 itemToSelect.Selected = true;
                 itemToSelect.Focused = true;
             }
 
-            c7e374d6f0e3ea13e3c61ba92d1c3c92c();
-            c3ddbc94ead13a21b51b92f311a2c3f06();
+            OnItemsRemoved();
+            AutoSizeColumn();
         }
 
         /// <summary>
@@ -426,9 +426,9 @@ namespace ActionEnumeration {
         /// </summary>
         private void UnregisterLinkItems(ClvItem item) {
             LinkItemTag itemTag = (LinkItemTag)item.Tag;
-            if (Entity.IsLinkCollection(itemTag.c8a1e4b9545628a43cdea9a52b1c34c99)) {
-                LinkTreeTag entityTag = (LinkTreeTag)itemTag.ceb9d6c011bc84500a79d0afdea80c234.TreeViewTag;
-                entityTag.c3c42db5c20042dd68a7d5db808b4c04c.Remove(item);
+            if (Entity.IsLinkCollection(itemTag.Collection)) {
+                LinkTreeTag entityTag = (LinkTreeTag)itemTag.Entity.TreeViewTag;
+                entityTag.LinkItems.Remove(item);
             }
 
             foreach (ClvItem childItem in item.Items) UnregisterLinkItems(childItem);
