@@ -32,7 +32,7 @@ namespace ActionEnumeration
         }
         protected override void SelectDownstreamPort(object sender, EventArgs e)
         {
-            bool result = SelectConnectedNode(NavigationDirection.Right);
+            SelectConnectedNode(NavigationDirection.Right);
         }
         protected override void SelectNodeAbove(object sender, EventArgs e)
         {
@@ -50,7 +50,7 @@ namespace ActionEnumeration
                     {
                         aBounds.Y = aBounds.Y - aBounds.Size.Height;
 
-                        bool result = SelectNodeAtCenter(aBounds);
+                        SelectNodeAtCenter(aBounds);
                     }
                 }
             }
@@ -70,7 +70,7 @@ namespace ActionEnumeration
                     {
                         aBounds.Y = aBounds.Y + aBounds.Size.Height;
 
-                        bool result = SelectNodeAtCenter(aBounds);
+                        SelectNodeAtCenter(aBounds);
                     }
                 }
             }

@@ -48,7 +48,7 @@ namespace ActionEnumeration
             foreach (var profile in ((BowTieGroup)CurrentHazard.Parent).DisplayOptionsProfiles)
             {
                 var item = new BaseDiagramForm.ProfileItem(profile);
-                var i = comboBox.Items.Add(item);
+                comboBox.Items.Add(item);
             }
         }
         #endregion

@@ -162,7 +162,7 @@ namespace ActionEnumeration
 			// escalation factor are nested to any depth.
 			foreach (EscalationFactor detailedRiskEventActor in cc.EscalationFactors)
 			{
-				ClvItem item1 = AddEscalationFactorNode(item, detailedRiskEventActor, hazard);
+				AddEscalationFactorNode(item, detailedRiskEventActor, hazard);
 			}
 			SortItems(item.Items);
 			return item;
@@ -175,7 +175,7 @@ namespace ActionEnumeration
 
 			foreach (BowTieControl cc in ea.BowTieControls)
 			{
-				ClvItem item1 = AddControlNode(item, cc, hazard);
+				AddControlNode(item, cc, hazard);
 			}
 			return item;
 

@@ -188,7 +188,7 @@ namespace ActionEnumeration
                 }
                 else
                 {
-                    DialogResult dialogResult = MessageBox.Show(this, DiagramStrings.RelationDiagram_SvgDocumentIsEmpty, DiagramStrings.Error, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                    MessageBox.Show(this, DiagramStrings.RelationDiagram_SvgDocumentIsEmpty, DiagramStrings.Error, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 }
             }
         }
