@@ -210,16 +210,16 @@ namespace ActionEnumeration
 				fillOutTree.CaptureState();
 			}
 
-			var list2 = EntityUtility.Inst.BuildExcerptTree(entitiesForUpdate.Cast<Entity>().ToList());
+			var excerptItems = EntityUtility.Inst.BuildExcerptTree(entitiesForUpdate.Cast<Entity>().ToList());
 
 			// Descends through single-child levels until the tree branches, becomes empty or
 			// reaches a fill-out. For example, one audit with one questionnaire gives a tree that
 			// starts at its fill-outs. A null tag also counts as not a fill-out.
-			while (list2.Count == 1 && list2[0].Tag?.GetType() != typeof(FillOut)) {
-				list2 = list2[0].Items;
+			while (excerptItems.Count == 1 && excerptItems[0].Tag?.GetType() != typeof(FillOut)) {
+				excerptItems = excerptItems[0].Items;
 			}
-			var list3 = TreeNode2<Entity>.BuildEntityTree(list2, Selectors.Projections.GetEntityName);
-			fillOutTree.LoadNodes(list3);
+			var fillOutNodes = TreeNode2<Entity>.BuildEntityTree(excerptItems, Selectors.Projections.GetEntityName);
+			fillOutTree.LoadNodes(fillOutNodes);
 			// Highlights only when a non-empty strict subset of the group's org units is checked.
 			// VisibleOrgUnits stays empty when all are checked.
 			if (context.VisibleOrgUnits.Any() && context.VisibleOrgUnits.Count < visibleOrgUnitsCurGroup.Count) {

@@ -182,7 +182,7 @@ namespace ActionEnumeration
 		}
 		private void RefreshOperationalRiskFactors()
 		{
-			ClvItem item1;
+			ClvItem riskFactorItem;
 			OperationalRiskFactor orf;
 			if (matrix.OwningBowTieCaseFile.OperationalRiskFactorContainer.OperationalRiskFactors.Count == 0)
 			{
@@ -229,25 +229,25 @@ namespace ActionEnumeration
 						}
 						if (!entityItems.ContainsKey(orf))
 						{
-							item1 = new ClvItem("");
-							item1.ImageIndex = (int)orf.TreeViewImageIndex;
-							item1.Tag = orf;
-							parentItem.Items.Add(item1);
-							entityItems.Add(orf, item1);
+							riskFactorItem = new ClvItem("");
+							riskFactorItem.ImageIndex = (int)orf.TreeViewImageIndex;
+							riskFactorItem.Tag = orf;
+							parentItem.Items.Add(riskFactorItem);
+							entityItems.Add(orf, riskFactorItem);
 						}
 						else
 						{
-							item1 = entityItems[orf];
+							riskFactorItem = entityItems[orf];
 						}
-						InitializeSubItems(item1);
+						InitializeSubItems(riskFactorItem);
 						// A fresh item supplies the default font and back colour. This clears
 						// styling left on a row that was shown as an intermediate node earlier.
 						ClvItem tmpItemNONE = new ClvItem();
-						item1.Font = tmpItemNONE.Font;
-						item1.SubItems[0].BackColor = tmpItemNONE.BackColor;
-						item1.Text = orf.GetAbbreviatedTypeDescription() + ": " + orf.Text;
-						item1.SubItems[0].ForeColor = SystemColors.ControlText;
-						PopulateOperationRiskRow(item1);
+						riskFactorItem.Font = tmpItemNONE.Font;
+						riskFactorItem.SubItems[0].BackColor = tmpItemNONE.BackColor;
+						riskFactorItem.Text = orf.GetAbbreviatedTypeDescription() + ": " + orf.Text;
+						riskFactorItem.SubItems[0].ForeColor = SystemColors.ControlText;
+						PopulateOperationRiskRow(riskFactorItem);
 
 					}
 				}
