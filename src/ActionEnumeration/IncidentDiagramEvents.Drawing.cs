@@ -210,7 +210,7 @@ namespace ActionEnumeration
         }
 
         /// <summary>The icon of the entity's kind for menu items, or null when there is none.</summary>
-        internal Image c94ff743ff93b9d2ceef1d0e2fcde8297(Entity entity)
+        internal Image GetMenuIcon(Entity entity)
         {
             int index = (int)entity.TreeViewImageIndex;
             return index >= 0 && index < menuIconImages.Images.Count ? menuIconImages.Images[index] : null;

@@ -40,10 +40,10 @@ namespace ActionEnumeration
         private int updateSuspendCount = 0;
 
         /// <summary>Nodes already shifted during one MoveEntities; null outside a move.</summary>
-        private List<DiagramItem> c176aff7bfd5bfe53225e50c3780d862c;
+        private List<DiagramItem> movedNodes;
 
         /// <summary>Set during a move when Shift drags the selected branches along.</summary>
-        private bool ccb6fb6667c1ad434d7626bbb51e37cc0;
+        private bool dragWholeBranches;
 
         /// <summary>Set by the diagram view that shows this presenter.</summary>
         internal void SetView(GoView goView)
@@ -736,20 +736,20 @@ namespace ActionEnumeration
         #region Moving (MoveEntities' steps)
 
         /// <summary>Before a move the shapes' handles are taken away, so they do not lag behind.</summary>
-        private void cc4d6bb55c1a47bcbc5fd5c644b6a78a7(List<DiagramItem> items)
+        private void ClearShadowSuppressed(List<DiagramItem> items)
         {
             foreach (DiagramItem item in items)
                 item.ShadowSuppressed = false;
         }
 
         /// <summary>The event's shape and the shapes it carries (its edges' controls), placed at the new location.</summary>
-        private List<DiagramItem> cb2b1f8dc55d198b23a949e5b525127fe(BaseIncidentEvent incidentEvent, DiagramItem node, PointF location)
+        private List<DiagramItem> GetTopologicalEventTree(BaseIncidentEvent incidentEvent, DiagramItem node, PointF location)
         {
             List<DiagramItem> nodes = new List<DiagramItem> { node };
             foreach (BaseIncidentEdge edge in incidentEvent.OutgoingEdges)
             {
                 AddShown(nodes, edge);
-                cd48def22b3fc14caefdef51026d50618(nodes, edge);
+                AddCarriedShapes(nodes, edge);
             }
             return nodes;
         }
@@ -758,25 +758,25 @@ namespace ActionEnumeration
         /// The event's shape and what moves with it: its outgoing edges' controls, and with
         /// Shift (when no event is dragged) the whole branch after it.
         /// </summary>
-        private List<DiagramItem> c5c0bc72ab4f04702267fdf380c690e65(BaseIncidentEvent incidentEvent, DiagramItem node, PointF offset, bool drawingBowTie)
+        private List<DiagramItem> GetEventTree(BaseIncidentEvent incidentEvent, DiagramItem node, PointF offset, bool drawingBowTie)
         {
             List<DiagramItem> nodes = new List<DiagramItem> { node };
             foreach (BaseIncidentEdge edge in incidentEvent.OutgoingEdges)
             {
                 AddShown(nodes, edge);
-                cd48def22b3fc14caefdef51026d50618(nodes, edge);
-                if (ccb6fb6667c1ad434d7626bbb51e37cc0 && !drawingBowTie)
+                AddCarriedShapes(nodes, edge);
+                if (dragWholeBranches && !drawingBowTie)
                 {
                     DiagramItem next = HitTest(edge.ToIncidentEvent);
                     if (next != null && !nodes.Contains(next))
-                        nodes.AddRange(c5c0bc72ab4f04702267fdf380c690e65(edge.ToIncidentEvent, next, offset, drawingBowTie).FindAll(n => !nodes.Contains(n)));
+                        nodes.AddRange(GetEventTree(edge.ToIncidentEvent, next, offset, drawingBowTie).FindAll(n => !nodes.Contains(n)));
                 }
             }
             return nodes;
         }
 
         /// <summary>Drops duplicates from a tree.</summary>
-        private void ca8e0c852847171e77ca509abae0b0e59(List<DiagramItem> treeNodes)
+        private void RemoveDuplicates(List<DiagramItem> treeNodes)
         {
             List<DiagramItem> distinct = new List<DiagramItem>();
             foreach (DiagramItem n in treeNodes)
@@ -786,7 +786,7 @@ namespace ActionEnumeration
         }
 
         /// <summary>The shapes of the edges that enter or leave the tree, for rerouting at the end.</summary>
-        private void c376097e323978c01e2e0ab18113b069a(DiagramItem n, List<DiagramItem> items, List<DiagramItem> treeNodes, List<DiagramItem> leftAttached, List<DiagramItem> rightAttached)
+        private void CollectAttachedEdgeNodes(DiagramItem n, List<DiagramItem> items, List<DiagramItem> treeNodes, List<DiagramItem> leftAttached, List<DiagramItem> rightAttached)
         {
             BaseIncidentEvent incidentEvent = n.Entity as BaseIncidentEvent;
             if (incidentEvent == null) return;
@@ -803,52 +803,52 @@ namespace ActionEnumeration
         }
 
         /// <summary>The tree's root comes first.</summary>
-        private void cb12257c29ed95a6de414c4c2c700ff77(List<DiagramItem> treeNodes, DiagramItem root)
+        private void MoveRootToFront(List<DiagramItem> treeNodes, DiagramItem root)
         {
             treeNodes.Remove(root);
             treeNodes.Insert(0, root);
         }
 
         /// <summary>Selected shapes that a tree carries are not moved again on their own.</summary>
-        private void c1e8552be690914b45d6c8a1bdbd9b0f5(List<DiagramItem> treeNodes, List<DiagramItem> items)
+        private void DeselectTreeNodes(List<DiagramItem> treeNodes, List<DiagramItem> items)
         {
             foreach (DiagramItem n in treeNodes)
                 if (items.Contains(n) && View != null) View.Selection.Remove(n);
         }
 
         /// <summary>The shapes an edge carries: its controls with their causations (a dragged edge node is moved as the dragged item).</summary>
-        private void cd48def22b3fc14caefdef51026d50618(List<DiagramItem> nodes, BaseIncidentEdge edge)
+        private void AddCarriedShapes(List<DiagramItem> nodes, BaseIncidentEdge edge)
         {
             BbmEdge bbmEdge = edge as BbmEdge;
             if (bbmEdge == null) return;
             foreach (IncidentControl control in bbmEdge.IncidentControls)
             {
                 AddShown(nodes, control);
-                cd48def22b3fc14caefdef51026d50618(nodes, null, null, control);
+                AddCarriedShapes(nodes, null, null, control);
             }
         }
 
         /// <summary>The shapes of a control's causations (a dragged control's own shape is moved as the dragged item).</summary>
-        private void cd48def22b3fc14caefdef51026d50618(List<DiagramItem> nodes, List<DiagramItem> dummies, List<DiagramItem> items, IncidentControl control)
+        private void AddCarriedShapes(List<DiagramItem> nodes, List<DiagramItem> dummies, List<DiagramItem> items, IncidentControl control)
         {
             foreach (BscatCausation causation in control.BscatCausations) AddShown(nodes, causation);
             foreach (BfaCausation causation in control.BfaCausations) AddShown(nodes, causation);
         }
 
         /// <summary>The preconditions linked to an active failure move with it.</summary>
-        private void c188b1b8ba0f152ac3c8761a6d3ef4027(List<DiagramItem> nodes, ActiveFailure activeFailure)
+        private void AddLinkedTripodShapes(List<DiagramItem> nodes, ActiveFailure activeFailure)
         {
             foreach (Precondition precondition in activeFailure.GetLinkedPreconditions()) AddShown(nodes, precondition);
         }
 
         /// <summary>The latent failures linked to a precondition move with it.</summary>
-        private void c188b1b8ba0f152ac3c8761a6d3ef4027(List<DiagramItem> nodes, Precondition precondition)
+        private void AddLinkedTripodShapes(List<DiagramItem> nodes, Precondition precondition)
         {
             foreach (LatentFailure failure in precondition.GetLinkedLatentFailures()) AddShown(nodes, failure);
         }
 
         /// <summary>The actions drawn with an entity move with it.</summary>
-        private void c038c71abbcc817d12e6db08732e9f7ae(List<DiagramItem> nodes, GraphableEntity entity)
+        private void AddActionShapes(List<DiagramItem> nodes, GraphableEntity entity)
         {
             foreach (Tordaza.BowTieXP.Data.Action action in entity.Actions) AddShown(nodes, action);
         }
@@ -863,7 +863,7 @@ namespace ActionEnumeration
         /// The move of one shape: snapped to the grid while the grid is shown, and written back to
         /// its entity.
         /// </summary>
-        private PointF c9d59d02c648defe4e8469018f3d48b3e(PointF offset, DiagramItem n, Entity entity)
+        private PointF SnapOffsetAndWritePosition(PointF offset, DiagramItem n, Entity entity)
         {
             PointF moved = offset;
             if (ApplicationSettings.Instance.ShowGrid)
@@ -879,7 +879,7 @@ namespace ActionEnumeration
         }
 
         /// <summary>Recomputes the links that end at the shape.</summary>
-        private void c5cf05b622aef4b92ebf8a1b8a6e96b51(DiagramItem n, List<DiagramItem> placedNodes)
+        private void RerouteLinks(DiagramItem n, List<DiagramItem> placedNodes)
         {
             foreach (GoObject obj in links)
             {

@@ -89,8 +89,8 @@ namespace ActionEnumeration
 			List<MenuEntry> ret = GetMenuEntries(bbmEvent);
 			foreach (MenuEntry g in ret)
 			{
-				Image mi = IncidentDiagramEvents.Instance.c94ff743ff93b9d2ceef1d0e2fcde8297(g.c90912d249acecda5f8c873687d71ef3f);
-				ToolStripMenuItem mii = new ToolStripMenuItem(g.cd27ce7e96435cd53ed74b32c8b5b8d0f, mi, this.OnFollowingEventClick) { Tag = g };
+				Image mi = IncidentDiagramEvents.Instance.GetMenuIcon(g.SourceEvent);
+				ToolStripMenuItem mii = new ToolStripMenuItem(g.Text, mi, this.OnFollowingEventClick) { Tag = g };
 				int index = menu.Items.Add(mii);
 			}
 		}
@@ -105,14 +105,14 @@ namespace ActionEnumeration
 		private void OnPrecedingEventClick(object sender, EventArgs e)
 		{
 			MenuEntry g = (MenuEntry)((ToolStripMenuItem)sender).Tag;
-			if (g.c90912d249acecda5f8c873687d71ef3f != null && g.c20dcfcfb90c4bd2c2390587a6238323d != null)
+			if (g.SourceEvent != null && g.TargetEntity != null)
 			{
-				Entity e2 = EntityEditor2.Instance.AddIncomingBbmEvent(g.c90912d249acecda5f8c873687d71ef3f, g.c20dcfcfb90c4bd2c2390587a6238323d, g.ca507640508c89b134dbb00312f4c3496);
+				Entity e2 = EntityEditor2.Instance.AddIncomingBbmEvent(g.SourceEvent, g.TargetEntity, g.Controls);
 				IncidentDiagramEvents.Instance.SelectEntity(e2);
 			}
 			else
 			{
-				Entity ge = EntityEditor2.Instance.AddPrecedingEvent(g.c90912d249acecda5f8c873687d71ef3f, Config.Inst.UseInPlaceEditing);
+				Entity ge = EntityEditor2.Instance.AddPrecedingEvent(g.SourceEvent, Config.Inst.UseInPlaceEditing);
 				IncidentDiagramEvents.Instance.SelectEntity(ge);
 				IncidentDiagramEvents.Instance.UpdateView(1);
 				if (Config.Inst.UseInPlaceEditing)
@@ -125,14 +125,14 @@ namespace ActionEnumeration
 			MenuEntry g = (MenuEntry)((ToolStripMenuItem)sender).Tag;
 			// A BbmEvent source with a target entity gets an outgoing event linked to that entity.
 			// Otherwise a plain following event is added and may open for in-place editing.
-			if (g.c90912d249acecda5f8c873687d71ef3f is BbmEvent && g.c20dcfcfb90c4bd2c2390587a6238323d != null)
+			if (g.SourceEvent is BbmEvent && g.TargetEntity != null)
 			{
-				Entity e2 = EntityEditor2.Instance.AddOutgoingBbmEvent((BbmEvent)g.c90912d249acecda5f8c873687d71ef3f, g.c20dcfcfb90c4bd2c2390587a6238323d, g.ca507640508c89b134dbb00312f4c3496);
+				Entity e2 = EntityEditor2.Instance.AddOutgoingBbmEvent((BbmEvent)g.SourceEvent, g.TargetEntity, g.Controls);
 				IncidentDiagramEvents.Instance.SelectEntity(e2);
 			}
 			else
 			{
-				Entity ge = EntityEditor2.Instance.AddFollowingEvent(g.c90912d249acecda5f8c873687d71ef3f, Config.Inst.UseInPlaceEditing);
+				Entity ge = EntityEditor2.Instance.AddFollowingEvent(g.SourceEvent, Config.Inst.UseInPlaceEditing);
 				IncidentDiagramEvents.Instance.SelectEntity(ge);
 				IncidentDiagramEvents.Instance.UpdateView(1);
 				if (Config.Inst.UseInPlaceEditing)
@@ -147,22 +147,22 @@ namespace ActionEnumeration
 				return;
 			IncidentDiagramEvents.Instance.EditMode = true;
 			View.BeginUpdate();
-			cc4d6bb55c1a47bcbc5fd5c644b6a78a7(items);
+			ClearShadowSuppressed(items);
 			bool useTopologicalLayout = Diagram.UseTopologicalLayout;
 			// Shift only counts when the layout is not topological. It is turned off again when
 			// the selection holds an incident event.
-			ccb6fb6667c1ad434d7626bbb51e37cc0 = false;
+			dragWholeBranches = false;
 			if (!useTopologicalLayout
 							&& (Control.ModifierKeys & Keys.Shift) == Keys.Shift
 							)
-				ccb6fb6667c1ad434d7626bbb51e37cc0 = true;
+				dragWholeBranches = true;
 			bool drawingBowTie = false;
-			if (ccb6fb6667c1ad434d7626bbb51e37cc0
+			if (dragWholeBranches
 				)
 			{
 				drawingBowTie = ContainsIncidentEvent(items);
 				if (drawingBowTie)
-					ccb6fb6667c1ad434d7626bbb51e37cc0 = false;
+					dragWholeBranches = false;
 			}
 			List<DiagramItem> placedNodes = new List<DiagramItem>();
 			List<DiagramItem> leftAttached = new List<DiagramItem>();
@@ -175,14 +175,14 @@ namespace ActionEnumeration
 					continue;
 				if (n.Entity is BaseIncidentEvent)
 				{
-					List<DiagramItem> treeNodes = useTopologicalLayout ? cb2b1f8dc55d198b23a949e5b525127fe((BaseIncidentEvent)n.Entity, n,
+					List<DiagramItem> treeNodes = useTopologicalLayout ? GetTopologicalEventTree((BaseIncidentEvent)n.Entity, n,
 							new PointF(n.Location.X + offset.X, n.Location.Y + offset.Y))
-									: c5c0bc72ab4f04702267fdf380c690e65((BaseIncidentEvent)n.Entity, n, offset, drawingBowTie);
-					ca8e0c852847171e77ca509abae0b0e59(treeNodes);
+									: GetEventTree((BaseIncidentEvent)n.Entity, n, offset, drawingBowTie);
+					RemoveDuplicates(treeNodes);
 					if (!useTopologicalLayout)
-						c376097e323978c01e2e0ab18113b069a(n, items, treeNodes, leftAttached, rightAttached);
-					cb12257c29ed95a6de414c4c2c700ff77(treeNodes, n);
-					c1e8552be690914b45d6c8a1bdbd9b0f5(treeNodes, items);
+						CollectAttachedEdgeNodes(n, items, treeNodes, leftAttached, rightAttached);
+					MoveRootToFront(treeNodes, n);
+					DeselectTreeNodes(treeNodes, items);
 					foreach (DiagramItem n2 in treeNodes)
 						if (!placedNodes.Contains(n2))
 							placedNodes.Add(n2);
@@ -200,31 +200,31 @@ namespace ActionEnumeration
 				if (n is BowTieEdgeNode)
 				{
 					List<DiagramItem> nodes = new List<DiagramItem>();
-					cd48def22b3fc14caefdef51026d50618(nodes, (BaseIncidentEdge)n.Entity);
+					AddCarriedShapes(nodes, (BaseIncidentEdge)n.Entity);
 					trees.Add(n, nodes);
 				}
 				else if (n is IncidentShape)
 				{
 					List<DiagramItem> nodes = new List<DiagramItem>();
-					cd48def22b3fc14caefdef51026d50618(nodes, dummies, items, (IncidentControl)n.Entity);
+					AddCarriedShapes(nodes, dummies, items, (IncidentControl)n.Entity);
 					trees.Add(n, nodes);
 				}
 				else if (n is TripodActiveFailureNode)
 				{
 					List<DiagramItem> nodes = new List<DiagramItem>();
-					c188b1b8ba0f152ac3c8761a6d3ef4027(nodes, (Tordaza.BowTieXP.Data.Incidents.Tripod.ActiveFailure)n.Entity);
+					AddLinkedTripodShapes(nodes, (Tordaza.BowTieXP.Data.Incidents.Tripod.ActiveFailure)n.Entity);
 					trees.Add(n, nodes);
 				}
 				else if (n is TripodPreconditionNode)
 				{
 					List<DiagramItem> nodes = new List<DiagramItem>();
-					c188b1b8ba0f152ac3c8761a6d3ef4027(nodes, (Tordaza.BowTieXP.Data.Incidents.Tripod.Precondition)n.Entity);
+					AddLinkedTripodShapes(nodes, (Tordaza.BowTieXP.Data.Incidents.Tripod.Precondition)n.Entity);
 					trees.Add(n, nodes);
 				}
 				else if (n is BscatCausationShape || n is TripodLatentFailureNode)
 				{
 					List<DiagramItem> nodes = new List<DiagramItem>();
-					c038c71abbcc817d12e6db08732e9f7ae(nodes, (GraphableEntity)n.Entity);
+					AddActionShapes(nodes, (GraphableEntity)n.Entity);
 					trees.Add(n, nodes);
 				}
 			}
@@ -274,51 +274,51 @@ namespace ActionEnumeration
 			}
 			// Records every node already shifted, so a node reached through several trees moves
 			// only once. It is cleared again once the move ends.
-			c176aff7bfd5bfe53225e50c3780d862c = new List<DiagramItem>();
+			movedNodes = new List<DiagramItem>();
 			foreach (DiagramItem n in items)
 			{
-				PointF np = c9d59d02c648defe4e8469018f3d48b3e(offset, n, n.Entity);
-				if (!c176aff7bfd5bfe53225e50c3780d862c.Contains(n))
+				PointF np = SnapOffsetAndWritePosition(offset, n, n.Entity);
+				if (!movedNodes.Contains(n))
 				{
 					n.Location = new PointF(n.Location.X + np.X, n.Location.Y + np.Y);
 					n.ShadowSuppressed = true;
-					c176aff7bfd5bfe53225e50c3780d862c.Add(n);
+					movedNodes.Add(n);
 				}
 				if (n is BowTieEdgeNode)
-					c5cf05b622aef4b92ebf8a1b8a6e96b51(n, placedNodes);
+					RerouteLinks(n, placedNodes);
 				if (trees.ContainsKey(n))
 				{
 					foreach (DiagramItem n2 in trees[n])
 					{
-						if (!c176aff7bfd5bfe53225e50c3780d862c.Contains(n2))
+						if (!movedNodes.Contains(n2))
 						{
 							n2.Location = new PointF(n2.Location.X + np.X, n2.Location.Y + np.Y);
 							n2.ShadowSuppressed = true;
-							c176aff7bfd5bfe53225e50c3780d862c.Add(n2);
+							movedNodes.Add(n2);
 						}
 					}
 				}
 			}
 			foreach (DiagramItem n in placedNodes)
 			{
-				if (!c176aff7bfd5bfe53225e50c3780d862c.Contains(n))
+				if (!movedNodes.Contains(n))
 				{
 					// Tree nodes move by the raw offset rather than the per-item offset computed
 					// above.
 					n.Location = new PointF(n.Location.X + offset.X, n.Location.Y + offset.Y);
 					n.ShadowSuppressed = true;
-					c176aff7bfd5bfe53225e50c3780d862c.Add(n);
+					movedNodes.Add(n);
 				}
 			}
 			foreach (DiagramItem n in dummies)
 			{
-				if (!c176aff7bfd5bfe53225e50c3780d862c.Contains(n))
+				if (!movedNodes.Contains(n))
 				{
 					// Dummy nodes follow only vertically. With an offset of (10, 20) a dummy moves
 					// by (0, 20).
 					n.Location = new PointF(n.Location.X, n.Location.Y + offset.Y);
 					n.ShadowSuppressed = true;
-					c176aff7bfd5bfe53225e50c3780d862c.Add(n);
+					movedNodes.Add(n);
 				}
 			}
 
@@ -327,14 +327,14 @@ namespace ActionEnumeration
 			foreach (DiagramItem n in placedNodes)
 			{
 				if (n is BowTieEdgeNode)
-					c5cf05b622aef4b92ebf8a1b8a6e96b51(n, placedNodes);
+					RerouteLinks(n, placedNodes);
 			}
 			foreach (DiagramItem n in leftAttached)
-				c5cf05b622aef4b92ebf8a1b8a6e96b51(n, placedNodes);
+				RerouteLinks(n, placedNodes);
 			foreach (DiagramItem n in rightAttached)
-				c5cf05b622aef4b92ebf8a1b8a6e96b51(n, placedNodes);
+				RerouteLinks(n, placedNodes);
 
-			c176aff7bfd5bfe53225e50c3780d862c = null;
+			movedNodes = null;
 
 			View.EndUpdate();
 		}

@@ -28,15 +28,15 @@ namespace ActionEnumeration
         }
 
         /// <summary>The event the new event follows (or precedes).</summary>
-        public BaseIncidentEvent c90912d249acecda5f8c873687d71ef3f { get { return sourceEvent; } }
+        public BaseIncidentEvent SourceEvent { get { return sourceEvent; } }
 
         /// <summary>The bow-tie entity the new event is made equivalent to.</summary>
-        public Entity c20dcfcfb90c4bd2c2390587a6238323d { get { return targetEntity; } }
+        public Entity TargetEntity { get { return targetEntity; } }
 
         /// <summary>The bow-tie barriers between the two events.</summary>
-        public IList<BowTieControl> ca507640508c89b134dbb00312f4c3496 { get { return controls; } }
+        public IList<BowTieControl> Controls { get { return controls; } }
 
         /// <summary>The menu text.</summary>
-        public string cd27ce7e96435cd53ed74b32c8b5b8d0f { get { return text; } }
+        public string Text { get { return text; } }
     }
 }
