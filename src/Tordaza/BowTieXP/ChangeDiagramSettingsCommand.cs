@@ -127,23 +127,23 @@ namespace Tordaza.BowTieXP
     /// </summary>
     public class ChangeLookUpNullValueDescription : Command
     {
-        private BowTieCaseFile donnesGenericCaseFile;
+        private BowTieCaseFile caseFile;
 
         public ChangeLookUpNullValueDescription(BowTieCaseFile caseFile)
             : base()
         {
-            this.donnesGenericCaseFile = caseFile;
+            this.caseFile = caseFile;
         }
 
         public override bool Undo()
         {
-            this.donnesGenericCaseFile.OnTypeOrPropertyDescriptionChanged();
+            this.caseFile.OnTypeOrPropertyDescriptionChanged();
             return true;
         }
 
         public override bool Redo()
         {
-            this.donnesGenericCaseFile.OnTypeOrPropertyDescriptionChanged();
+            this.caseFile.OnTypeOrPropertyDescriptionChanged();
             return true;
         }
 
