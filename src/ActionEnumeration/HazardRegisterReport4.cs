@@ -22,7 +22,7 @@ namespace ActionEnumeration
         CellColumn[] columns;
         List<EntityChildCollectionInfo> cts;
         const int FORTYFIVEPOINTS = 45;
-        CellColumn colCriss = null;
+        CellColumn criticalityColumn = null;
         int[] colWidths = new int[0];
         readonly int[] baseColWidths = new int[] { 19, 23, 9, 16, 9, 9, 9, 13, 50 };
         readonly Color headerBackColor = Color.FromArgb(220, 220, 220);
@@ -55,10 +55,10 @@ namespace ActionEnumeration
                 }
             }
 
-            // This column is told apart from the others by reference (c1 != colCriss), not by
+            // This column is told apart from the others by reference (c1 != criticalityColumn), not by
             // name. It is filled from the control's uncompleted actions.
-            colCriss = new CellColumn { ColumnName = "Criticality", Title = CaseContext.ToTerm("Criticality"), Width = 80, HorizontalAlign = HorizontalAlignment.Left };
-            cs.Add(colCriss);
+            criticalityColumn = new CellColumn { ColumnName = "Criticality", Title = CaseContext.ToTerm("Criticality"), Width = 80, HorizontalAlign = HorizontalAlignment.Left };
+            cs.Add(criticalityColumn);
 
             columns = cs.ToArray();
         }
@@ -617,7 +617,7 @@ namespace ActionEnumeration
 
                     if (ccStr == null) continue;
 
-                    if (c1 != colCriss)
+                    if (c1 != criticalityColumn)
                     {
                         write_LinkedEntityChildControlColumn(c, xl, control, fn, ccStr);
                     }
