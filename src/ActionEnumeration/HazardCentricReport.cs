@@ -228,15 +228,15 @@ namespace ActionEnumeration
 
 			// The widths add up to 100, the same total as the single-cell rows, for code,
 			// criticality, name/description and activities.
-			int[] aiSpran = new int[4] {8, 8, 45, 39};
-			this.ExportTableHeadingsOpenXml(pDocX, oBowTieCaseFile, aiSpran);
+			int[] widthsPerc = new int[4] {8, 8, 45, 39};
+			this.ExportTableHeadingsOpenXml(pDocX, oBowTieCaseFile, widthsPerc);
 
 			#endregion
 
 			BowTieControl oFirstBowTieControl = this.GetTopLevelBowTieControl(oHazard);
 			// Threat controls come before consequence controls in the table.
-			foreach (Threat oThreat in oHazard.Threats) this.ExportReportPartOpenXml(pDocX, oBowTieCaseFile, oHazard, oThreat, oFirstBowTieControl, oThreat.BowTieControls, aiSpran);
-			foreach (Consequence oConseq in oHazard.Consequences) this.ExportReportPartOpenXml(pDocX, oBowTieCaseFile, oHazard, oConseq, oFirstBowTieControl, oConseq.BowTieControls, aiSpran);
+			foreach (Threat oThreat in oHazard.Threats) this.ExportReportPartOpenXml(pDocX, oBowTieCaseFile, oHazard, oThreat, oFirstBowTieControl, oThreat.BowTieControls, widthsPerc);
+			foreach (Consequence oConseq in oHazard.Consequences) this.ExportReportPartOpenXml(pDocX, oBowTieCaseFile, oHazard, oConseq, oFirstBowTieControl, oConseq.BowTieControls, widthsPerc);
 			
 			#region Write the Threat/Consequence table footings
 
@@ -388,9 +388,9 @@ namespace ActionEnumeration
 			}
 		}
 
-		private void ExportTableHeadingsOpenXml(Ralnono.OpenXml.Docx.DocxHelper pDocX, BowTieCaseFile oBowTieCaseFile, int[] aiSpran)
+		private void ExportTableHeadingsOpenXml(Ralnono.OpenXml.Docx.DocxHelper pDocX, BowTieCaseFile oBowTieCaseFile, int[] widthsPerc)
 		{
-			Cell[] poCell = pDocX.GetNewCells(aiSpran);
+			Cell[] poCell = pDocX.GetNewCells(widthsPerc);
 			Cell.SetBorders(poCell, true);
 			Cell.SetColors(poCell, Color.DarkBlue, Color.LightGray);
 			Cell.SetFont(poCell, pDocX.FontHeader2a);
