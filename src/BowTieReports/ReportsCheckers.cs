@@ -46,11 +46,11 @@ namespace BowTieReports
                 {
                     foreach (Threat threat in hazard.Threats)
                     {
-                        ImplantThreatEntities(entities, threat);
+                        AddBarriersWithoutBrfCode(entities, threat);
                     }
                     foreach (Consequence consequence in hazard.Consequences)
                     {
-                        ImplantThreatEntities(entities, consequence);
+                        AddBarriersWithoutBrfCode(entities, consequence);
                     }
                 }
             }
@@ -63,7 +63,7 @@ namespace BowTieReports
         /// The foreach casts each child, so every child must be a barrier or an
         /// InvalidCastException is thrown.
         /// </summary>
-        private void ImplantThreatEntities(EntityList<Entity> entities, GraphableEntity graphableEntity)
+        private void AddBarriersWithoutBrfCode(EntityList<Entity> entities, GraphableEntity graphableEntity)
         {
             foreach (BowTieControl child in graphableEntity.Children)
             {
@@ -77,7 +77,7 @@ namespace BowTieReports
                 // reaches barriers nested to any depth.
                 foreach (EscalationFactor child1 in child.Children)
                 {
-                    ImplantThreatEntities(entities, child1);
+                    AddBarriersWithoutBrfCode(entities, child1);
                 }
             }
         }
