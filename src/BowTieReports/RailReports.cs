@@ -60,7 +60,7 @@ namespace BowTieReports
 			// each later group gets a page break, even when Generate runs twice.
 			_firstPagesOfSections = true;
 			DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-			string elastiFilename = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
+			string outputFileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.CaseFileName = caseFileTitle;
 			docx.SubTitle = caseFile.ToTerm(Title);
 			docx.SetFontBaseProperties(9f);
@@ -97,7 +97,7 @@ namespace BowTieReports
 			{
 				// Climbs from the action to its nearest selected hazard. Actions with no selected
 				// hazard among their ancestors are left out of the report and the count.
-				Hazard hazard = ParentHazardMatingCriteria(action);
+				Hazard hazard = NearestSelectedHazard(action);
 				if (hazard == null)
 					continue;
 				actionsByHazard[hazard].Add(action);
@@ -124,8 +124,8 @@ namespace BowTieReports
 				docx.Write(NoDataMessage);
 				docx.NewLine();
 			}
-			docx.SaveDocument(elastiFilename);
-			BowTieReportSectionBase.FinishReport(elastiFilename);
+			docx.SaveDocument(outputFileName);
+			BowTieReportSectionBase.FinishReport(outputFileName);
 		}
 		private void ProcessBowTieGroup(BowTieCaseFile caseFile, DocxHelper docx, BowTieGroup rail, Dictionary<Hazard, List<Tordaza.BowTieXP.Data.Action>> actionsByHazard)
 		{
@@ -193,7 +193,7 @@ namespace BowTieReports
 		/// Returns the entity itself if it is a selected hazard, otherwise the nearest such
 		/// ancestor. Recursion stops with null once Parent runs out.
 		/// </summary>
-		private Hazard ParentHazardMatingCriteria(Entity ent)
+		private Hazard NearestSelectedHazard(Entity ent)
 		{
 			if (ent == null)
 				return null;
@@ -202,7 +202,7 @@ namespace BowTieReports
 			Hazard te = ent as Hazard;
 			if (te != null && SelectedHazards.Contains(te))
 				return te;
-			return ParentHazardMatingCriteria(ent.Parent);
+			return NearestSelectedHazard(ent.Parent);
 		}
 		#endregion Others
 	}
@@ -251,7 +251,7 @@ namespace BowTieReports
 		private void Report(BowTieCaseFile caseFile, string caseFileTitle)
 		{
 			DocxHelper docx = DocxHelperFactory.CreateDocxHelper();
-			string elastiFilename = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
+			string outputFileName = BowTieReportSectionBase.GenerateOutputFileName() + docx.FileExtension;
 			docx.SetFontBaseProperties(8f);
 			docx.CaseFileName = caseFileTitle;
 			docx.SubTitle = caseFile.ToTerm(Title);
@@ -309,8 +309,8 @@ namespace BowTieReports
 					docx.WriteTableRow(cells);
 				}
 			}
-			docx.SaveDocument(elastiFilename);
-			BowTieReportSectionBase.FinishReport(elastiFilename);
+			docx.SaveDocument(outputFileName);
+			BowTieReportSectionBase.FinishReport(outputFileName);
 		}
 		private void InsertInformativeContents(DocxHelper docx, BowTieCaseFile caseFile, Dictionary<BrfCode, List<Entity>> counts, string tableTitle)
 		{
