@@ -177,7 +177,7 @@ public sealed class WorkInstructionListColumnDialog : Form
 
 	private GroupBox groupBox1;
 
-	private WorkInstructionInputEditor editincidentsnew1;
+	private WorkInstructionInputEditor inputEditor;
 
 	private IContainer components = null;
 
@@ -198,7 +198,7 @@ public sealed class WorkInstructionListColumnDialog : Form
 			groupBox1.Enabled   = false;
 			okbutton.Enabled    = false;
 		}
-		editincidentsnew1.LoadInput( v.Input, isCommon ); // Not disabled as we may want to widen it.
+		inputEditor.LoadInput( v.Input, isCommon ); // Not disabled as we may want to widen it.
 	}
 
 	/// <summary>
@@ -208,7 +208,7 @@ public sealed class WorkInstructionListColumnDialog : Form
 	{
 		return new WorkInstructionListColumn
 		{ Name  = descriptionBox.Text
-		, Input = editincidentsnew1.GetInput()
+		, Input = inputEditor.GetInput()
 		};
 	}
 
@@ -228,7 +228,7 @@ public sealed class WorkInstructionListColumnDialog : Form
 		okbutton          = new Button();
 		cancelbutton      = new Button();
 		groupBox1         = new GroupBox();
-		editincidentsnew1 = new WorkInstructionInputEditor();
+		inputEditor       = new WorkInstructionInputEditor();
 		groupBox1.SuspendLayout();
 		SuspendLayout();
 
@@ -252,16 +252,16 @@ public sealed class WorkInstructionListColumnDialog : Form
 		groupBox1.Name = StringTable.GetResourceString( 318782 );
 		groupBox1.TabStop = false;
 
-		editincidentsnew1.AllowListInput = false;
-		resources.ApplyResources( editincidentsnew1, StringTable.GetResourceString( 318799 ) );
-		editincidentsnew1.Name = StringTable.GetResourceString( 318799 );
+		inputEditor.AllowListInput = false;
+		resources.ApplyResources( inputEditor, StringTable.GetResourceString( 318799 ) );
+		inputEditor.Name = StringTable.GetResourceString( 318799 );
 
 		AcceptButton = okbutton;
 		resources.ApplyResources( this, StringTable.GetResourceString( 1508 ) );
 		AutoScaleMode = AutoScaleMode.Dpi;
 		CancelButton  = cancelbutton;
 		Controls.Add( groupBox1 );
-		Controls.Add( editincidentsnew1 );
+		Controls.Add( inputEditor );
 		Controls.Add( okbutton );
 		Controls.Add( cancelbutton );
 		MaximizeBox   = false;
@@ -285,7 +285,7 @@ public sealed class WorkInstructionDialog : Form
 
 	private GroupBox groupBox1;
 
-	private WorkInstructionInputEditor editincidentsnew1;
+	private WorkInstructionInputEditor inputEditor;
 
 	private Panel panel1;
 
@@ -309,7 +309,7 @@ public sealed class WorkInstructionDialog : Form
 			groupBox1.Enabled   = false;
 			okbutton.Enabled    = false;
 		}
-		editincidentsnew1.LoadInput( v.Input, isCommon ); // Not disabled as we may want to widen it.
+		inputEditor.LoadInput( v.Input, isCommon ); // Not disabled as we may want to widen it.
 	}
 
 	public WorkInstruction GetInstruction()
@@ -317,7 +317,7 @@ public sealed class WorkInstructionDialog : Form
 		// Returns a new instruction from the current control values.
 		return new WorkInstruction
 		{ Instruction = textBox1.Text
-		, Input       = editincidentsnew1.GetInput()
+		, Input       = inputEditor.GetInput()
 		};
 	}
 
@@ -337,7 +337,7 @@ public sealed class WorkInstructionDialog : Form
 		okbutton          = new Button();
 		cancelbutton      = new Button();
 		groupBox1         = new GroupBox();
-		editincidentsnew1 = new WorkInstructionInputEditor();
+		inputEditor       = new WorkInstructionInputEditor();
 		panel1            = new Panel();
 		groupBox1.SuspendLayout();
 		panel1.SuspendLayout();
@@ -364,12 +364,12 @@ public sealed class WorkInstructionDialog : Form
 		groupBox1.Name = StringTable.GetResourceString( 318906 );
 		groupBox1.TabStop = false;
 
-		editincidentsnew1.AllowListInput = true;
-		resources.ApplyResources( editincidentsnew1, StringTable.GetResourceString( 318799 ) );
-		editincidentsnew1.Name = StringTable.GetResourceString( 318799 );
+		inputEditor.AllowListInput = true;
+		resources.ApplyResources( inputEditor, StringTable.GetResourceString( 318799 ) );
+		inputEditor.Name = StringTable.GetResourceString( 318799 );
 
 		resources.ApplyResources( panel1, StringTable.GetResourceString( 1495 ) );
-		panel1.Controls.Add( editincidentsnew1 );
+		panel1.Controls.Add( inputEditor );
 		panel1.Name = StringTable.GetResourceString( 1495 );
 
 		AcceptButton = okbutton;
