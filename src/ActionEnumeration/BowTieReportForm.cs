@@ -61,7 +61,7 @@ namespace ActionEnumeration
 
         public override void GenerateReport()
         {
-            RunAnalysis15(CaseContext, CaseFileTitle);
+            GenerateReport(CaseContext, CaseFileTitle);
         }
 
         public TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit
@@ -79,7 +79,7 @@ namespace ActionEnumeration
         bool detailedLayout = true;
         public bool DetailedLayout { get { return detailedLayout; } set { detailedLayout = value; } }
 
-        private void RunAnalysis15(BowTieCaseFile caseFile, string caseFileName)
+        private void GenerateReport(BowTieCaseFile caseFile, string caseFileName)
         {
             // Without a case file, no workbook is created.
             if (caseFile == null) return;
@@ -87,7 +87,7 @@ namespace ActionEnumeration
             XLHelper xl = new XLHelper();
             // The workbook goes to a temporary path with the helper's extension. It is saved and
             // then opened with StartFile.
-            string xlApp = BowTieReportSectionBase.GenerateOutputFileName() + xl.FileExtension;
+            string outputFileName = BowTieReportSectionBase.GenerateOutputFileName() + xl.FileExtension;
             xl.SetFontBaseProperties(8f);
 
             xl.CaseFileName = caseFileName;
@@ -120,8 +120,8 @@ namespace ActionEnumeration
                 _outputXPWHazardGroup(caseFile, xl, xPWHazardGroup);
             }
 
-            xl.SaveDocument(xlApp);
-            BowTieReportSectionBase.FinishReport(xlApp);
+            xl.SaveDocument(outputFileName);
+            BowTieReportSectionBase.FinishReport(outputFileName);
         }
 
         private List<BowTieGroupNode> getXPWHazardGroups(IList<BowTieGroup> bowTieGroups)
