@@ -240,9 +240,9 @@ from: " + btftemplatepath +
             foreach (TemplateEntry tp in this.NonStaticTemplatePaths)
             {
                 // A new downloader is used for each entry and disposed after its download.
-                CachedDownloader btftemplateimporter = new CachedDownloader();
-                btftemplateimporter.Download(MainForm2.Instance, tp.Path, btftemplatepath);
-                btftemplateimporter.Dispose();
+                CachedDownloader downloader = new CachedDownloader();
+                downloader.Download(MainForm2.Instance, tp.Path, btftemplatepath);
+                downloader.Dispose();
             }
         }
 
