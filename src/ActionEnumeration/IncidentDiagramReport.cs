@@ -229,7 +229,7 @@ namespace ActionEnumeration
                     // keeps its row written even when no event points at the hazard itself.
                     var xHazard = (Hazard)xThreat.Parent;
                     
-                                        var xXXX = pHazards.Add(xHazard);                                                
+                                        pHazards.Add(xHazard);                                                
                     var xBowTieGroup = (BowTieGroup)xHazard.Parent;
                     pBowTieGroups.Add(xBowTieGroup);
                 }
@@ -251,7 +251,7 @@ namespace ActionEnumeration
                     var xHazard1 = xEscalationFactor.GetNearestParent<Hazard>();
                     pHazards.Add(xHazard1);
                     var xBowTieGroup1 = (BowTieGroup)xHazard1.Parent;
-                    var xXXXX = pBowTieGroups.Add(xBowTieGroup1);   
+                    pBowTieGroups.Add(xBowTieGroup1);   
                     
                     // A factor under a consequence marks that consequence. Only when no
                     // consequence ancestor exists is a threat ancestor tried. With neither, only
@@ -487,9 +487,7 @@ namespace ActionEnumeration
                 {
                     xIncidentDiagramsOfIncident.Add(xIncident, new List<IncidentDiagram>());
                 }
-                var xXXXX = xIncidentDiagramsOfIncident[xIncident];
-                
-                xXXXX.Add(xIncidentDiagram);
+                xIncidentDiagramsOfIncident[xIncident].Add(xIncidentDiagram);
             }
 
             // The separator goes before every incident except the first, so the table never opens
