@@ -168,7 +168,7 @@ namespace ActionEnumeration {
             }
             else {
                 list = new ArrayList();
-                var ignore1 = keys.Add(key);
+                keys.Add(key);
                 controlsByKey.Add(key, list);
             }
             list.Add(control);

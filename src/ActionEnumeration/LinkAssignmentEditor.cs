@@ -908,7 +908,7 @@ namespace ActionEnumeration
                     {
                         item.Selected = true;
 
-                        var finallyNotNeeded = selectedItems.Remove(e);
+                        selectedItems.Remove(e);
                     }
                 }
 

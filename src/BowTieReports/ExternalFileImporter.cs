@@ -205,7 +205,7 @@ namespace BowTieReports
 						longDescriptionproperty.SetValue(rootObject, StringTable.GetResourceString(93377), null);
 						rootObject.EndEdit();
 						
-						int sKnockMeOut = topLevelCollection.Add(rootObject);
+						topLevelCollection.Add(rootObject);
 					}
 
 					CurrentRecord = 1;
@@ -697,7 +697,7 @@ namespace BowTieReports
 
 					Console.WriteLine(StringTable.GetResourceString(93570), newEntity.Text, currentParent.Text);
 
-					int knockMe = GetChildCollectionForLongDescription(currentParent).Add(newEntity);
+					GetChildCollectionForLongDescription(currentParent).Add(newEntity);
 					currentParent = newEntity;
 					toBeMatched = toBeMatched + arrayDivider.ToString() + dividedDescription[i + 1];
 				}
@@ -749,7 +749,7 @@ namespace BowTieReports
 
 			if (!inserted)
 			{
-				int getOut = parentOfParent.Add(newEntity);
+				parentOfParent.Add(newEntity);
 			}
 
 			return newEntity;

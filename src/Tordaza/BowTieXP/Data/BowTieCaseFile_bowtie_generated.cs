@@ -210,7 +210,7 @@ namespace Tordaza.BowTieXP.Data
                 // enumeration.
                 foreach (var profile in TreeViewFilterProfiles.Where(p => p.IsFactoryBuiltInDefaultProfile).ToList())
                 {
-                    var dontCare = TreeViewFilterProfiles.Remove(profile);
+                    TreeViewFilterProfiles.Remove(profile);
                 }
             }
 
@@ -309,7 +309,7 @@ namespace Tordaza.BowTieXP.Data
                 foreach (var item in TreeViewToolTipItems) if (item.EntityType == null) toRemove.Add(item);
                 foreach (var item in toRemove)
                 {
-                    var dontCare = TreeViewToolTipItems.Remove(item);
+                    TreeViewToolTipItems.Remove(item);
                 }
             }
         }
