@@ -6,8 +6,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Data;
 
-using BowTieData = Ralnono.OpenXml.Docx.DocxHelper;
-
 using BowTieXPData = Tordaza.BowTieXP.Data;
 
 namespace ActionEnumeration {

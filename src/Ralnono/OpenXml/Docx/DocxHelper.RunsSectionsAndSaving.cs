@@ -6,7 +6,6 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Wordprocessing;
 using System.Drawing.Imaging;
-using SwBmp = System.Drawing.Bitmap;
 using DftBmp = System.Drawing.Bitmap;
 using System.Drawing;
 using DocumentFormat.OpenXml.Vml;
