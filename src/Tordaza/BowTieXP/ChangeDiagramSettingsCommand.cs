@@ -160,7 +160,7 @@ namespace Tordaza.BowTieXP
     /// </summary>
     public class ChangeRegisterKeyModeCommand : Command
     {
-        private BowTieCaseFile donnesGenericCaseFile;
+        private BowTieCaseFile caseFile;
         private BowTieCaseFile.RegisterKeyModeEnum oldValueForActions = BowTieCaseFile.RegisterKeyModeEnum.Text;
         private BowTieCaseFile.RegisterKeyModeEnum newValueForActions = BowTieCaseFile.RegisterKeyModeEnum.Text;
         private BowTieCaseFile.RegisterKeyModeEnum oldValueForBowTieControls = BowTieCaseFile.RegisterKeyModeEnum.Text;
@@ -174,7 +174,7 @@ namespace Tordaza.BowTieXP
             // Only the old modes are passed in; the new ones are read from the case file here. The
             // command must therefore be built after both modes have been applied, or Redo would
             // reapply the old values.
-            this.donnesGenericCaseFile = caseFile;
+            this.caseFile = caseFile;
             this.oldValueForActions = oldValueForActions;
             this.newValueForActions = caseFile.ActionRegisterKeyMode;
             this.oldValueForBowTieControls = oldValueForBowTieControls;
@@ -183,15 +183,15 @@ namespace Tordaza.BowTieXP
 
         public override bool Undo()
         {
-            this.donnesGenericCaseFile.ActionRegisterKeyMode = this.oldValueForActions;
-            this.donnesGenericCaseFile.BowTieControlRegisterKeyMode = this.oldValueForBowTieControls;
+            this.caseFile.ActionRegisterKeyMode = this.oldValueForActions;
+            this.caseFile.BowTieControlRegisterKeyMode = this.oldValueForBowTieControls;
             return true;
         }
 
         public override bool Redo()
         {
-            this.donnesGenericCaseFile.ActionRegisterKeyMode = this.newValueForActions;
-            this.donnesGenericCaseFile.BowTieControlRegisterKeyMode = this.newValueForBowTieControls;
+            this.caseFile.ActionRegisterKeyMode = this.newValueForActions;
+            this.caseFile.BowTieControlRegisterKeyMode = this.newValueForBowTieControls;
             return true;
         }
 
