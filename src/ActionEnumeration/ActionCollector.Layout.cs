@@ -182,28 +182,28 @@ namespace ActionEnumeration
 							// The mirrored side grows leftward from the origin. Items that are not
 							// stretchable or barrier groups move left by their extra width so
 							// their right edges line up.
-							x=-(float)j*(			barrierWidth2+			columnGap)-			startOffset-			halfLane-			barrierWidth2			;
+							x=-(float)j*(			barrierWidth+			columnGap)-			startOffset-			halfLane-			barrierWidth			;
 							y=rowOffsets[i]-verticalCenter;
 							if(item							is StretchableNode||item							is BarrierGroupShape)
 								;
 							else
 							{
-								x-=item.Width-barrierWidth2;
+								x-=item.Width-barrierWidth;
 								if(item								is HazardShape||item								is HazardEndShape)
 								{
 									x-=
-										barrierWidth-barrierWidth2
+										eventWidth-barrierWidth
 										;
 								}
 							}
 						}
 						else
 						{
-							x=j*(			barrierWidth2+			columnGap)+			startOffset+			halfLane;
+							x=j*(			barrierWidth+			columnGap)+			startOffset+			halfLane;
 							y=rowOffsets[i]-verticalCenter;
 							if(item							is HazardShape||item							is HazardEndShape)
 							{
-								x+=			barrierWidth-barrierWidth2			;
+								x+=			eventWidth-barrierWidth			;
 							}
 						}
 						PlaceNode(						item,						new System.Drawing.PointF(x,y)						);

@@ -10,8 +10,8 @@ namespace ActionEnumeration {
         private long layoutStartTicks;
         private DiagramGrid causesGrid;
         private DiagramGrid consequencesGrid;
-        private float barrierWidth2;
         private float barrierWidth;
+        private float eventWidth;
         private float laneHeight;
         private float hazardSpacing;
         private float startOffset;
@@ -55,8 +55,8 @@ namespace ActionEnumeration {
             if (hazard != null) {
                 var displayOptions = hazard.OwningBowTieCaseFile.DisplayOptions;
                 lineThickness = displayOptions.DiagramLineThickness;
-                this.barrierWidth2 = displayOptions.BarrierWidth;
-                this.barrierWidth = displayOptions.BowTieEventWidth;
+                this.barrierWidth = displayOptions.BarrierWidth;
+                this.eventWidth = displayOptions.BowTieEventWidth;
                 this.laneHeight = displayOptions.TopEventDiameter;
                 this.hazardSpacing = displayOptions.TopEventToHazardDistance;
                 this.startOffset = displayOptions.TopEventToShapeDistance;
