@@ -35,7 +35,7 @@ namespace ActionEnumeration
         private IDiagramFilter diagramFilter;
         private readonly Dictionary<Entity, DiagramItem> displayItems = new Dictionary<Entity, DiagramItem>();
         private readonly List<GoObject> links = new List<GoObject>();
-        private readonly CellGrid incident2 = new CellGrid();
+        private readonly CellGrid layoutGrid = new CellGrid();
         private int modelLevel = 3;
         private int updateSuspendCount = 0;
 
@@ -148,7 +148,7 @@ namespace ActionEnumeration
         /// <summary>The layout grid of the diagram's events and edges.</summary>
         public CellGrid Incident2
         {
-            get { return incident2; }
+            get { return layoutGrid; }
         }
 
         public int ModelLevel
@@ -187,7 +187,7 @@ namespace ActionEnumeration
             diagram.BeginEdit();
             diagram.UseTopologicalLayout = value;
             diagram.EndEdit();
-            if (value) TopologicalLayout.ApplyLayout(diagram, incident2);
+            if (value) TopologicalLayout.ApplyLayout(diagram, layoutGrid);
         }
 
         public DiagramItem FindDisplayItem(Entity entity)
@@ -378,18 +378,18 @@ namespace ActionEnumeration
         /// </summary>
         private void RebuildGrid()
         {
-            incident2.Reset();
+            layoutGrid.Reset();
             foreach (BaseIncidentEvent incidentEvent in diagram.BaseIncidentEvents)
             {
-                if (!GridPlacer.IsEventSlotFree(incident2, incidentEvent))
+                if (!GridPlacer.IsEventSlotFree(layoutGrid, incidentEvent))
                 {
-                    TopologicalLayout.ApplyLayout(diagram, incident2, false);
+                    TopologicalLayout.ApplyLayout(diagram, layoutGrid, false);
                     return;
                 }
-                GridPlacer.AddEvent(incident2, incidentEvent);
+                GridPlacer.AddEvent(layoutGrid, incidentEvent);
             }
             foreach (BaseIncidentEdge edge in diagram.BaseIncidentEdges)
-                if (edge.IsFullyConnected) GridPlacer.AddEdge(incident2, edge);
+                if (edge.IsFullyConnected) GridPlacer.AddEdge(layoutGrid, edge);
         }
 
         #endregion
