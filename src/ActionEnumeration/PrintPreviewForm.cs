@@ -17,7 +17,7 @@ namespace ActionEnumeration {
 		private System.Windows.Forms.ToolStripButton printButton;
 		private System.Windows.Forms.ToolStripMenuItem zoom500Item;
 		private System.Windows.Forms.ToolStripButton closeToolButton;
-		private System.Windows.Forms.ToolStrip toolStrop;
+		private System.Windows.Forms.ToolStrip toolStrip;
 		private System.Windows.Forms.ToolStripButton fourPageButton;
 		private System.Windows.Forms.ToolStripMenuItem zoom200Item;
 		private System.Windows.Forms.ToolStripMenuItem zoom10Item;
@@ -61,7 +61,7 @@ namespace ActionEnumeration {
 		/// </summary>
 		private void SyncDpi(int oldDpi, int newDpi) {
 			// Re-layout the toolstrips
-			Tordaza.Windows.Forms.DpiTools.RenderToolStripIcons(toolStrop);
+			Tordaza.Windows.Forms.DpiTools.RenderToolStripIcons(toolStrip);
 		}
 
 		protected override CreateParams CreateParams {
@@ -231,7 +231,7 @@ namespace ActionEnumeration {
 		private void InitializeComponent() {
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PrintPreviewForm));
 			PrintPreview = new System.Windows.Forms.PrintPreviewControl();
-			toolStrop = new System.Windows.Forms.ToolStrip();
+			toolStrip = new System.Windows.Forms.ToolStrip();
 			printButton = new System.Windows.Forms.ToolStripButton();
 			zoomDropDown = new System.Windows.Forms.ToolStripDropDownButton();
 			zoomAutoItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -253,7 +253,7 @@ namespace ActionEnumeration {
 			Label = new System.Windows.Forms.Label();
 			PrintPanel = new System.Windows.Forms.Panel();
 			Button = new System.Windows.Forms.Button();
-			toolStrop.SuspendLayout();
+			toolStrip.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)startPageUpDown).BeginInit();
 			PrintPanel.SuspendLayout();
 			SuspendLayout();
@@ -268,9 +268,9 @@ namespace ActionEnumeration {
 			// 
 			// toolStrop
 			// 
-			toolStrop.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
-			toolStrop.ImageScalingSize = new System.Drawing.Size(24, 24);
-			toolStrop.Items.AddRange(new System.Windows.Forms.ToolStripItem[]{
+			toolStrip.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
+			toolStrip.ImageScalingSize = new System.Drawing.Size(24, 24);
+			toolStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[]{
 				printButton,
 				zoomDropDown,
 				onePageButton,
@@ -280,8 +280,8 @@ namespace ActionEnumeration {
 				ninePageButton,
 				twelvePageButton,
 				closeToolButton});
-			resources.ApplyResources(toolStrop, "toolStrop");
-			toolStrop.Name = "toolStrop";
+			resources.ApplyResources(toolStrip, "toolStrop");
+			toolStrip.Name = "toolStrop";
 			// 
 			// printButton
 			// 
@@ -429,7 +429,7 @@ namespace ActionEnumeration {
 			// 
 			PrintPanel.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
 			PrintPanel.Controls.Add(PrintPreview);
-			PrintPanel.Controls.Add(toolStrop);
+			PrintPanel.Controls.Add(toolStrip);
 			PrintPanel.Controls.Add(Button);
 			resources.ApplyResources(PrintPanel, "PrintPanel");
 			PrintPanel.Name = "PrintPanel";
@@ -456,8 +456,8 @@ namespace ActionEnumeration {
 			Name = "BowTiePrintPreview";
 			ShowInTaskbar = false;
 			Closing += new System.ComponentModel.CancelEventHandler(BowTiePrintPreview_Closing);
-			toolStrop.ResumeLayout( false );
-			toolStrop.PerformLayout();
+			toolStrip.ResumeLayout( false );
+			toolStrip.PerformLayout();
 			( (System.ComponentModel.ISupportInitialize)(startPageUpDown) ).EndInit();
 			PrintPanel.ResumeLayout( false );
 			PrintPanel.PerformLayout();
