@@ -172,7 +172,7 @@ namespace ActionEnumeration
 
 				clvSelectList.EndUpdate();
 
-				UpdateWithImpetus();
+				EnableOkButton();
 
 			}
 		}
@@ -231,11 +231,11 @@ namespace ActionEnumeration
 				}
 
 				clvSelectList.Invalidate();
-				UpdateWithImpetus();
+				EnableOkButton();
 			}
 		}
 
-		private void UpdateWithImpetus()
+		private void EnableOkButton()
 		{
 			btnOK.Enabled = true;
 		}
@@ -266,7 +266,7 @@ namespace ActionEnumeration
 				if (tag != null)
 					tag.IsChecked = true;
 			}
-			UpdateWithImpetus();
+			EnableOkButton();
 			clvSelectList.Invalidate();
 		}
 
@@ -278,7 +278,7 @@ namespace ActionEnumeration
 				if (tag != null)
 					tag.IsChecked = false;
 			}
-			UpdateWithImpetus();
+			EnableOkButton();
 			clvSelectList.Invalidate();
 		}
 
