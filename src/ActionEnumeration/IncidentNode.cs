@@ -206,8 +206,8 @@ namespace ActionEnumeration
         {
             // This is only true for an editable BaseIncidentEvent that has an incident. It also
             // guards every dereference of Incident and every cast below.
-            bool isRca = Entity != null && !Entity.IsReadOnly && _ourIncidentDecoree != null &&
-                _ourIncidentDecoree.Incident != null;
+            bool isRca = Entity != null && !Entity.IsReadOnly && IncidentEvent != null &&
+                IncidentEvent.Incident != null;
 
             // Before CreateAdornments has run, the handle fields are null. Returning here keeps
             // the assignments below from dereferencing them, and base.UpdateAdornmentVisibility is
@@ -218,7 +218,7 @@ namespace ActionEnumeration
             base.UpdateAdornmentVisibility();
 
             // The Delete and Reorder handles appear only for the TopSetRca methodology.
-            bool isTopSet = isRca && _ourIncidentDecoree.Incident.MethodologyType == IncidentDiagram.MethodologyTypes.TopSetRca;
+            bool isTopSet = isRca && IncidentEvent.Incident.MethodologyType == IncidentDiagram.MethodologyTypes.TopSetRca;
 
             // Add and Remove are shown only if they can be moved together with their control
             // handle.
@@ -339,7 +339,7 @@ namespace ActionEnumeration
         /// <summary>
         /// Useful to have a null-safe little "cast" property like this.
         /// </summary>
-        private BaseIncidentEvent _ourIncidentDecoree
+        private BaseIncidentEvent IncidentEvent
         {
             get
             {
@@ -358,9 +358,9 @@ namespace ActionEnumeration
             // EventObject hides the coloured half again.
             IncidentShape.Visible = false;
 
-            if (_ourIncidentDecoree is BbmEvent)
+            if (IncidentEvent is BbmEvent)
             {
-                BbmEvent event1 = (BbmEvent)_ourIncidentDecoree;
+                BbmEvent event1 = (BbmEvent)IncidentEvent;
 
                 if (event1.Appearance == BbmEvent.Appearances.EventHazard)
                 {
@@ -394,23 +394,23 @@ namespace ActionEnumeration
         {
             get
             {
-                if (_ourIncidentDecoree is BbmEvent)
+                if (IncidentEvent is BbmEvent)
                 {
-                    BbmEvent b = (BbmEvent)_ourIncidentDecoree;
+                    BbmEvent b = (BbmEvent)IncidentEvent;
 
                     switch (b.Appearance)
                     {
                         case BbmEvent.Appearances.BscatEvent:
                             // With no incident, or with a methodology other than Bscat and Bfa,
                             // the case breaks out of the switch and the node falls back to pink.
-                            if (_ourIncidentDecoree.Incident == null)
+                            if (IncidentEvent.Incident == null)
                                 break;
                             else
                             {
-                                if (_ourIncidentDecoree.Incident.MethodologyType == IncidentDiagram.MethodologyTypes.Bscat)
+                                if (IncidentEvent.Incident.MethodologyType == IncidentDiagram.MethodologyTypes.Bscat)
                                     return new ColorsAndPattern(Color.Red,
                                         NoHatch, Color.White);
-                                if (_ourIncidentDecoree.Incident.MethodologyType == IncidentDiagram.MethodologyTypes.Bfa)
+                                if (IncidentEvent.Incident.MethodologyType == IncidentDiagram.MethodologyTypes.Bfa)
                                     return new ColorsAndPattern(Color.Blue,
                                         NoHatch, Color.White);
                             }
@@ -448,7 +448,7 @@ namespace ActionEnumeration
                     // The fallback for any appearance the switch does not return from.
                     return new ColorsAndPattern(Color.Pink, NoHatch, Color.White);
                 }
-                else if (_ourIncidentDecoree is RcaEvent)
+                else if (IncidentEvent is RcaEvent)
                 {
                     return new ColorsAndPattern(Color.DarkBlue, NoHatch, Color.LightBlue);
                 }
