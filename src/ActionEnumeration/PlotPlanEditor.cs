@@ -14,7 +14,7 @@ namespace ActionEnumeration
 {
     /// <summary>
     /// Edits one or more incidents. Location changes apply to every edited entity. Copying from a
-    /// georist and default diagram selection apply only when a single incident is shown.
+    /// org unit and default diagram selection apply only when a single incident is shown.
     /// </summary>
     internal sealed class PlotPlanEditor : UserControl, IEntityEditor
     {
@@ -23,7 +23,7 @@ namespace ActionEnumeration
         private Incident _incident;
         private DateTimeOffsetEdit guiBeganOnDateTime;
         private Label guiLatLongLabel;
-        private PlotPlanLocationEditor guiPPXYLIL;
+        private PlotPlanLocationEditor guiPlotPlanLocationEditor;
         private Button guiSetPlotPlanXYButton;
         private ToolTip guiToolTip;
         private Button guiSetLatLongButton;
@@ -39,8 +39,8 @@ namespace ActionEnumeration
         private Label guiPlotPlanLocationLabel;
         private Panel guiPlotPlanPanel;
         private Panel guiLatLongPanel;
-        private Panel guiGeoristPanel;
-        private DropDownTreeEdit guiGeoristDropdown;
+        private Panel guiOrgUnitPanel;
+        private DropDownTreeEdit guiOrgUnitDropdown;
         private Panel guiDiagramTypePanel;
         private Label guiDiagramTypeLabel;
         private ListEdit guiDiagramTypeDropdown;
@@ -65,7 +65,7 @@ namespace ActionEnumeration
 
             // These handlers are attached after InitializeComponent, because the controls do not
             // exist before it runs.
-            guiGeoristDropdown.ValueChanged += new EventHandler(guiGeoristDropdown_ValueChanged);
+            guiOrgUnitDropdown.ValueChanged += new EventHandler(guiOrgUnitDropdown_ValueChanged);
             guiDiagramTypeDropdown.ValueChanged += new EventHandler(IncidentEditor_DiagramTypeValueChanged);
 
             // Passing the current DPI as both old and new loads the button images once at startup.
@@ -95,7 +95,7 @@ namespace ActionEnumeration
             EditorRegistry.Register(this);
 
             guiPlotPlanDropDown.ValueChanged += new EventHandler(guiPlotPlanDropDown_ValueChanged);
-            guiPPXYLIL.PlotPlanChanged += new EventHandler(guiPPXYLIL_PlotPlanChanged);
+            guiPlotPlanLocationEditor.PlotPlanChanged += new EventHandler(guiPlotPlanLocationEditor_PlotPlanChanged);
             guiLocationEditableControl.CoordinatesChanged += new EventHandler(guiLocationEditableControl_CoordinatesChanged);
             guiPlotPlanDropDown.Button1Click += new EventHandler(guiPlotPlanDropDown_Button1Click);
             guiPlotPlanDropDown.Button2Click += new EventHandler(guiPlotPlanDropDown_Button2Click);
@@ -115,7 +115,7 @@ namespace ActionEnumeration
             controlTags.Add(guiEventType, "Event Type");
             controlTags.Add(categoryEdit, "Facilitating Condition");
             controlTags.Add(guiEnvironmentalCondition, "Environmental Condition");
-            controlTags.Add(guiGeoristDropdown, StringTable.GetResourceString(154971));
+            controlTags.Add(guiOrgUnitDropdown, StringTable.GetResourceString(154971));
             controlTags.Add(guiPlotPlanDropDown, "Observation");
         }
 
@@ -148,7 +148,7 @@ namespace ActionEnumeration
                     guiPlotPlanDropDown.Button2Enabled = false;
                 }
 
-                guiPPXYLIL.ReadOnly = editingFlag;
+                guiPlotPlanLocationEditor.ReadOnly = editingFlag;
                 guiLocationEditableControl.ReadOnly = editingFlag;
             }
 
@@ -162,7 +162,7 @@ namespace ActionEnumeration
         {
             _incident = null;
             _newIncident = null;
-            guiPPXYLIL.SetLocation(null, null);
+            guiPlotPlanLocationEditor.SetLocation(null, null);
             guiLocationEditableControl.SetLocation(null);
         }
 
@@ -198,7 +198,7 @@ namespace ActionEnumeration
             SetNominatorInformation(entities[0].OwningBowTieCaseFile);
 
             // _incident is set only when exactly one entity is shown. With several, the location
-            // editors get null and copying from the georist does nothing.
+            // editors get null and copying from the org unit does nothing.
             _incident = (entities.Count == 1 ? (
                     (Incident)entities[0]) : null);
 
@@ -226,7 +226,7 @@ namespace ActionEnumeration
             ChangeCommentsPanelDockAppearanceBasedOnDiagramEntitySelectedStatus();
 
             // A null incident clears the location editors.
-            guiPPXYLIL.SetLocation(_incident, _incident?.PlotPlan);
+            guiPlotPlanLocationEditor.SetLocation(_incident, _incident?.PlotPlan);
             guiLocationEditableControl.SetLocation(_incident);
 
             if (entities.Count > 0)
@@ -446,7 +446,7 @@ namespace ActionEnumeration
                 plotPlan = GetSelectedPlotPlan();
             }
 
-            guiPPXYLIL.SelectedPlotPlan = plotPlan;
+            guiPlotPlanLocationEditor.SelectedPlotPlan = plotPlan;
 
             UpdateSetPlotPlanXYButton();
 
@@ -470,14 +470,14 @@ namespace ActionEnumeration
                 _incident.PlotPlanY = 0;
 
                 // Refreshes the location editor so it shows the values just written.
-                guiPPXYLIL.ReloadLocation();
+                guiPlotPlanLocationEditor.ReloadLocation();
             }
         }
 
         /// <summary>
         /// Copies the plot plan location shown in the location editor to all entities being edited.
         /// </summary>
-        void guiPPXYLIL_PlotPlanChanged(object sender, EventArgs e)
+        void guiPlotPlanLocationEditor_PlotPlanChanged(object sender, EventArgs e)
         {
             // Writes the editor's scale and X/Y to every edited entity that implements
             // IHasPlotPlanLocation, not just _incident. Entities without it are skipped.
@@ -490,9 +490,9 @@ namespace ActionEnumeration
                 if (!entity.InEdit)
                     entity.BeginEdit();
 
-                plotPlanLocationObject.PPL_S = guiPPXYLIL.Scale;
-                plotPlanLocationObject.PPL_X = guiPPXYLIL.X;
-                plotPlanLocationObject.PPL_Y = guiPPXYLIL.Y;
+                plotPlanLocationObject.PPL_S = guiPlotPlanLocationEditor.Scale;
+                plotPlanLocationObject.PPL_X = guiPlotPlanLocationEditor.X;
+                plotPlanLocationObject.PPL_Y = guiPlotPlanLocationEditor.Y;
             }
 
             // Starts the helper's edit session once all entities have been updated.
@@ -526,7 +526,7 @@ namespace ActionEnumeration
         /// is ready, a single incident is shown and the initial values are not being set. The plot
         /// plan is copied before the latitude/longitude.
         /// </summary>
-        void guiGeoristDropdown_ValueChanged(object sender, EventArgs e)
+        void guiOrgUnitDropdown_ValueChanged(object sender, EventArgs e)
         {
             UpdateSetPlotPlanXYButton();
             UpdateSetLatLongButton();
@@ -538,15 +538,15 @@ namespace ActionEnumeration
             if (entityEditorHelper.IsSettingInitialControlValues)
                 return;
 
-            SetPlotPlanFromGeorist();
+            SetPlotPlanFromOrgUnit();
             UpdateSetPlotPlanXYButton();
-            SetLatLongFromGeorist();
+            SetLatLongFromOrgUnit();
             UpdateSetLatLongButton();
         }
 
         /// <summary>
         /// Enables and highlights the button when the plot plan location of the selected
-        /// georist differs from the one of the incident.
+        /// org unit differs from the one of the incident.
         /// </summary>
         private void UpdateSetPlotPlanXYButton()
         {
@@ -577,9 +577,9 @@ namespace ActionEnumeration
 
             var currentPlotPlan = GetSelectedPlotPlan();
 
-            var georist = GetSelectedGeorist();
-            // A georist without a plot plan gives nothing to copy.
-            if (georist == null || georist.IsNullValue || georist.PlotPlan.IsNullValue)
+            var orgUnit = GetSelectedOrgUnit();
+            // An org unit without a plot plan gives nothing to copy.
+            if (orgUnit == null || orgUnit.IsNullValue || orgUnit.PlotPlan.IsNullValue)
             {
                 guiSetPlotPlanXYButton.Enabled = false;
                 return;
@@ -590,11 +590,11 @@ namespace ActionEnumeration
             float nearestPlotPlanY;
             float nearestPlotPlanS;
 
-            // Gets the georist's nearest plot plan with its X, Y and scale.
-            georist.GetNearestPlotPlanLocation(out nearestPlotPlan, out nearestPlotPlanX, out nearestPlotPlanY,
+            // Gets the org unit's nearest plot plan with its X, Y and scale.
+            orgUnit.GetNearestPlotPlanLocation(out nearestPlotPlan, out nearestPlotPlanX, out nearestPlotPlanY,
                                                out nearestPlotPlanS);
 
-            // nothing to do if the incident is already as close to the georist as possible
+            // nothing to do if the incident is already as close to the org unit as possible
             if (currentPlotPlan != null
                 && currentPlotPlan == nearestPlotPlan
                 && DifferByRelativeError(nearestPlotPlanX, incident.PlotPlanX)
@@ -606,7 +606,7 @@ namespace ActionEnumeration
                 return;
             }
 
-            // Orange marks a plot plan or position that differs from the georist's nearest
+            // Orange marks a plot plan or position that differs from the org unit's nearest
             // location.
             guiSetPlotPlanXYButton.Enabled = true;
             guiSetPlotPlanXYButton.BackColor = System.Drawing.Color.Orange;
@@ -614,7 +614,7 @@ namespace ActionEnumeration
             var bowTieFile = incident.OwningBowTieCaseFile;
             string orangeTip = bowTieFile.ToTerm(string.Format(
                                          UiText.IncidentEditor_TheSelectedPlotPlanSDoesNotMatchThePlotPlanSOf,
-                                                    georist.PlotPlan.Text
+                                                    orgUnit.PlotPlan.Text
                                                     )
                                                     );
             guiToolTip.SetToolTip(guiSetPlotPlanXYButton, orangeTip);
@@ -623,7 +623,7 @@ namespace ActionEnumeration
 
         /// <summary>
         /// Enables and highlights the button when the latitude/longitude of the selected
-        /// georist differs from the one of the incident.
+        /// org unit differs from the one of the incident.
         /// </summary>
         private void UpdateSetLatLongButton()
         {
@@ -653,18 +653,18 @@ namespace ActionEnumeration
                 return;
             }
 
-            // nothing to do if there is no georist selected
-            var georist = GetSelectedGeorist();
-            if (georist == null || georist.IsNullValue)
+            // nothing to do if there is no org unit selected
+            var orgUnit = GetSelectedOrgUnit();
+            if (orgUnit == null || orgUnit.IsNullValue)
             {
                 guiSetLatLongButton.Enabled = false;
                 return;
             }
 
-            // nothing to do if the incident is already as close to the georist as possible
+            // nothing to do if the incident is already as close to the org unit as possible
             string nearestLat;
             string nearestLong;
-            georist.GetNearestGeoLocation(out nearestLat, out nearestLong);
+            orgUnit.GetNearestGeoLocation(out nearestLat, out nearestLong);
 
             // Coordinates are compared as text, ignoring case. So values that differ only in
             // formatting, such as "52.1" and "52.10", count as different and light the button.
@@ -690,7 +690,7 @@ namespace ActionEnumeration
         /// </summary>
         void SetStatusOfControlsAffectedByMethodology(bool flag)
         {
-            guiGeoristDropdown.Enabled = flag;
+            guiOrgUnitDropdown.Enabled = flag;
             guiBeganOnDateTime.Enabled = flag;
             guiTitle.Enabled = flag;
             guiSummary.Enabled = flag;
@@ -708,44 +708,44 @@ namespace ActionEnumeration
         }
 
         /// <summary>
-        /// Gets the georist object currently selected.
+        /// Gets the org unit object currently selected.
         /// </summary>
-        OrgUnit GetSelectedGeorist()
+        OrgUnit GetSelectedOrgUnit()
         {
-            var georist = guiGeoristDropdown.Value as OrgUnit;
-            return (georist);
+            var orgUnit = guiOrgUnitDropdown.Value as OrgUnit;
+            return (orgUnit);
         }
 
         private void guiSetPlotPlanXYButton_Click(object sender, EventArgs e)
         {
             if (!_editorIsReady)
                 return;
-            SetPlotPlanFromGeorist();
+            SetPlotPlanFromOrgUnit();
             UpdateSetPlotPlanXYButton();
         }
 
         /// <summary>
-        /// Updates the incident's plot plan location based on the choice of a georist.
+        /// Updates the incident's plot plan location based on the choice of an org unit.
         /// </summary>
-        void SetPlotPlanFromGeorist()
+        void SetPlotPlanFromOrgUnit()
         {
             if (_incident == null)
                 return;
 
-            var georist = GetSelectedGeorist();
-            if (georist == null)
+            var orgUnit = GetSelectedOrgUnit();
+            if (orgUnit == null)
                 return;
 
-            if (georist.IsNullValue)
+            if (orgUnit.IsNullValue)
                 return;
 
-            // update the position only if the georist's nearest plot plan is one of the listed plot plans
+            // update the position only if the org unit's nearest plot plan is one of the listed plot plans
             PlotPlan plotPlan;
             float nearestX, nearestY, nearestS;
 
-            georist.GetNearestPlotPlanLocation(out plotPlan, out nearestX, out nearestY, out nearestS);
+            orgUnit.GetNearestPlotPlanLocation(out plotPlan, out nearestX, out nearestY, out nearestS);
 
-            // Copies nothing unless the georist's nearest plot plan is one of the dropdown items.
+            // Copies nothing unless the org unit's nearest plot plan is one of the dropdown items.
             foreach (var observer in guiPlotPlanDropDown.DropDownItems)
             {
                 if (observer != plotPlan)
@@ -761,31 +761,31 @@ namespace ActionEnumeration
                 _incident.PlotPlanX = nearestX;
                 _incident.PlotPlanY = nearestY;
 
-                guiPPXYLIL.ReloadLocation();
+                guiPlotPlanLocationEditor.ReloadLocation();
                 break;
             }
         }
 
         /// <summary>
-        /// Updates the incident's Lat and Long attributes based on the choice of a georist.
+        /// Updates the incident's Lat and Long attributes based on the choice of an org unit.
         /// </summary>
-        void SetLatLongFromGeorist()
+        void SetLatLongFromOrgUnit()
         {
             if (_incident == null)
                 return;
 
-            var georist = GetSelectedGeorist();
-            if (georist == null)
+            var orgUnit = GetSelectedOrgUnit();
+            if (orgUnit == null)
                 return;
 
-            if (georist.IsNullValue)
+            if (orgUnit.IsNullValue)
                 return;
 
             if (!_incident.InEdit)
                 _incident.BeginEdit();
 
             string lat, lon;
-            georist.GetNearestGeoLocation(out lat, out lon);
+            orgUnit.GetNearestGeoLocation(out lat, out lon);
 
             if (!_incident.InEdit)
                 _incident.BeginEdit();
@@ -799,7 +799,7 @@ namespace ActionEnumeration
         {
             if (!_editorIsReady)
                 return;
-            SetLatLongFromGeorist();
+            SetLatLongFromOrgUnit();
             UpdateSetLatLongButton();
         }
 
@@ -896,8 +896,8 @@ namespace ActionEnumeration
             this.guiEventType = new DropDownEdit();
             this.categoryEdit = new DropDownEdit();
             this.guiEnvironmentalCondition = new DropDownEdit();
-            this.guiGeoristDropdown = new DropDownTreeEdit();
-            this.guiGeoristPanel = new Panel();
+            this.guiOrgUnitDropdown = new DropDownTreeEdit();
+            this.guiOrgUnitPanel = new Panel();
             this.guiLatLongPanel = new Panel();
             this.guiPlotPlanPanel = new Panel();
             this.guiPlotPlanDropDown = new DropDownEdit();
@@ -908,9 +908,9 @@ namespace ActionEnumeration
             this.guiDiagramTypePanel = new Panel();
             this.guiDiagramTypeLabel = new Label();
             this.guiDiagramTypeDropdown = new ListEdit();
-            this.guiPPXYLIL = new PlotPlanLocationEditor();
+            this.guiPlotPlanLocationEditor = new PlotPlanLocationEditor();
             this.guiLocationEditableControl = new GeoLocationEditor();
-            this.guiGeoristPanel.SuspendLayout();
+            this.guiOrgUnitPanel.SuspendLayout();
             this.guiLatLongPanel.SuspendLayout();
             this.guiPlotPlanPanel.SuspendLayout();
             this.guiPlotPlanLocationPanel.SuspendLayout();
@@ -1117,44 +1117,44 @@ namespace ActionEnumeration
             // 
             // guiGeoristDropdown
             // 
-            this.guiGeoristDropdown.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            this.guiGeoristDropdown.Button1Enabled = false;
-            this.guiGeoristDropdown.Button1ImageTag = StringTable.GetResourceString(156606);
-            this.guiGeoristDropdown.Button1ToolTip = "";
-            this.guiGeoristDropdown.Button1Visible = false;
-            this.guiGeoristDropdown.Button2Enabled = false;
-            this.guiGeoristDropdown.Button2ImageTag = StringTable.GetResourceString(44000);
-            this.guiGeoristDropdown.Button2ToolTip = "";
-            this.guiGeoristDropdown.Button2Visible = false;
-            this.guiGeoristDropdown.Caption = StringTable.GetResourceString(154971);
-            this.guiGeoristDropdown.CaptionAlign = ContentAlignment.MiddleLeft;
-            this.guiGeoristDropdown.CaptionClickEnabled = false;
-            this.guiGeoristDropdown.CaptionColor = SystemColors.ControlText;
-            this.guiGeoristDropdown.CaptionFont = new Font(StringTable.GetResourceString(7415), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-            this.guiGeoristDropdown.CaptionVisible = true;
-            this.guiGeoristDropdown.CaptionWidth = 175;
-            this.guiGeoristDropdown.CaptionWidthMode = EditControlBase.CaptionWidthModes.Absolute;
-            this.guiGeoristDropdown.DisplayOnly = false;
-            this.guiGeoristDropdown.DropDownWidth = 150;
-            this.guiGeoristDropdown.Location = new Point(0, 0);
-            this.guiGeoristDropdown.MinimumSize = new Size(0, 25);
-            this.guiGeoristDropdown.Name = StringTable.GetResourceString(336681);
-            this.guiGeoristDropdown.Padding = new Padding(2);
-            this.guiGeoristDropdown.ReadOnly = false;
-            this.guiGeoristDropdown.Size = new Size(414, 25);
-            this.guiGeoristDropdown.TabIndex = 0;
-            this.guiGeoristDropdown.Touched = false;
-            this.guiGeoristDropdown.Value = null;
+            this.guiOrgUnitDropdown.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            this.guiOrgUnitDropdown.Button1Enabled = false;
+            this.guiOrgUnitDropdown.Button1ImageTag = StringTable.GetResourceString(156606);
+            this.guiOrgUnitDropdown.Button1ToolTip = "";
+            this.guiOrgUnitDropdown.Button1Visible = false;
+            this.guiOrgUnitDropdown.Button2Enabled = false;
+            this.guiOrgUnitDropdown.Button2ImageTag = StringTable.GetResourceString(44000);
+            this.guiOrgUnitDropdown.Button2ToolTip = "";
+            this.guiOrgUnitDropdown.Button2Visible = false;
+            this.guiOrgUnitDropdown.Caption = StringTable.GetResourceString(154971);
+            this.guiOrgUnitDropdown.CaptionAlign = ContentAlignment.MiddleLeft;
+            this.guiOrgUnitDropdown.CaptionClickEnabled = false;
+            this.guiOrgUnitDropdown.CaptionColor = SystemColors.ControlText;
+            this.guiOrgUnitDropdown.CaptionFont = new Font(StringTable.GetResourceString(7415), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.guiOrgUnitDropdown.CaptionVisible = true;
+            this.guiOrgUnitDropdown.CaptionWidth = 175;
+            this.guiOrgUnitDropdown.CaptionWidthMode = EditControlBase.CaptionWidthModes.Absolute;
+            this.guiOrgUnitDropdown.DisplayOnly = false;
+            this.guiOrgUnitDropdown.DropDownWidth = 150;
+            this.guiOrgUnitDropdown.Location = new Point(0, 0);
+            this.guiOrgUnitDropdown.MinimumSize = new Size(0, 25);
+            this.guiOrgUnitDropdown.Name = StringTable.GetResourceString(336681);
+            this.guiOrgUnitDropdown.Padding = new Padding(2);
+            this.guiOrgUnitDropdown.ReadOnly = false;
+            this.guiOrgUnitDropdown.Size = new Size(414, 25);
+            this.guiOrgUnitDropdown.TabIndex = 0;
+            this.guiOrgUnitDropdown.Touched = false;
+            this.guiOrgUnitDropdown.Value = null;
             // 
             // guiGeoristPanel
             // 
-            this.guiGeoristPanel.Controls.Add(this.guiGeoristDropdown);
-            this.guiGeoristPanel.Controls.Add(this.guiSetLatLongButton);
-            this.guiGeoristPanel.Dock = DockStyle.Top;
-            this.guiGeoristPanel.Location = new Point(0, 147);
-            this.guiGeoristPanel.Name = StringTable.GetResourceString(336702);
-            this.guiGeoristPanel.Size = new Size(450, 27);
-            this.guiGeoristPanel.TabIndex = 40;
+            this.guiOrgUnitPanel.Controls.Add(this.guiOrgUnitDropdown);
+            this.guiOrgUnitPanel.Controls.Add(this.guiSetLatLongButton);
+            this.guiOrgUnitPanel.Dock = DockStyle.Top;
+            this.guiOrgUnitPanel.Location = new Point(0, 147);
+            this.guiOrgUnitPanel.Name = StringTable.GetResourceString(336702);
+            this.guiOrgUnitPanel.Size = new Size(450, 27);
+            this.guiOrgUnitPanel.TabIndex = 40;
             // 
             // guiLatLongPanel
             // 
@@ -1211,7 +1211,7 @@ namespace ActionEnumeration
             // guiPlotPlanLocationPanel
             // 
             this.guiPlotPlanLocationPanel.Controls.Add(this.guiPlotPlanLocationLabel);
-            this.guiPlotPlanLocationPanel.Controls.Add(this.guiPPXYLIL);
+            this.guiPlotPlanLocationPanel.Controls.Add(this.guiPlotPlanLocationEditor);
             this.guiPlotPlanLocationPanel.Dock = DockStyle.Top;
             this.guiPlotPlanLocationPanel.Location = new Point(0, 231);
             this.guiPlotPlanLocationPanel.Name = StringTable.GetResourceString(4068);
@@ -1313,13 +1313,13 @@ namespace ActionEnumeration
             // 
             // guiPPXYLIL
             // 
-            this.guiPPXYLIL.Location = new Point(179, 3);
-            this.guiPPXYLIL.ButtonEnabled = false;
-            this.guiPPXYLIL.Name = StringTable.GetResourceString(325692);
-            this.guiPPXYLIL.SelectedPlotPlan = null;
-            this.guiPPXYLIL.ReadOnly = false;
-            this.guiPPXYLIL.Size = new Size(261, 24);
-            this.guiPPXYLIL.TabIndex = 1;
+            this.guiPlotPlanLocationEditor.Location = new Point(179, 3);
+            this.guiPlotPlanLocationEditor.ButtonEnabled = false;
+            this.guiPlotPlanLocationEditor.Name = StringTable.GetResourceString(325692);
+            this.guiPlotPlanLocationEditor.SelectedPlotPlan = null;
+            this.guiPlotPlanLocationEditor.ReadOnly = false;
+            this.guiPlotPlanLocationEditor.Size = new Size(261, 24);
+            this.guiPlotPlanLocationEditor.TabIndex = 1;
             // 
             // guiLocationEditableControl
             // 
@@ -1340,7 +1340,7 @@ namespace ActionEnumeration
             this.Controls.Add(this.guiPlotPlanLocationPanel);
             this.Controls.Add(this.guiPlotPlanPanel);
             this.Controls.Add(this.guiLatLongPanel);
-            this.Controls.Add(this.guiGeoristPanel);
+            this.Controls.Add(this.guiOrgUnitPanel);
             this.Controls.Add(this.guiEnvironmentalCondition);
             this.Controls.Add(this.categoryEdit);
             this.Controls.Add(this.guiEventType);
@@ -1349,7 +1349,7 @@ namespace ActionEnumeration
             this.Controls.Add(this.guiTitle);
             this.Name = StringTable.GetResourceString(337013);
             this.Size = new Size(450, 561);
-            this.guiGeoristPanel.ResumeLayout(false);
+            this.guiOrgUnitPanel.ResumeLayout(false);
             this.guiLatLongPanel.ResumeLayout(false);
             this.guiPlotPlanPanel.ResumeLayout(false);
             this.guiPlotPlanLocationPanel.ResumeLayout(false);
