@@ -269,7 +269,7 @@ namespace ActionEnumeration
 			
 			threats        = new EntityList<Threat>();
 			consequences   = new EntityList<Consequence>();
-			hazards2       = new EntityList<Hazard>();
+			involvedHazards = new EntityList<Hazard>();
 			hazards        = new EntityList<Hazard>();
 			
 			// With no matrix the tree stays empty, but the entity map and entity lists are still

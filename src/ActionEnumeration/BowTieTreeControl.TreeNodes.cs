@@ -20,13 +20,13 @@ namespace ActionEnumeration
 			// earlier rebuild staying in them.
 			threats.Clear();
 			consequences.Clear();
-			hazards2.Clear();
+			involvedHazards.Clear();
 			hazards.Clear();
 			matrix.GetMatrixInvolvedBowTieElements(threats, 
 				consequences, 
 				hazards, 
-				hazards2);
-			foreach (Hazard haz in hazards2)
+				involvedHazards);
+			foreach (Hazard haz in involvedHazards)
 			{
 				// A hazard in the third list gets every threat and consequence (null filters). Any
 				// other hazard gets only those that appear in the filled threat and consequence

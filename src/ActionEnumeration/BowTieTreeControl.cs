@@ -94,7 +94,7 @@ namespace ActionEnumeration
         private SoobMatrix matrix = null;
         private EntityList<Threat> threats = new EntityList<Threat>();
         private EntityList<Consequence> consequences = new EntityList<Consequence>();
-        private EntityList<Hazard> hazards2 = new EntityList<Hazard>();
+        private EntityList<Hazard> involvedHazards = new EntityList<Hazard>();
         private EntityList<Hazard> hazards = new EntityList<Hazard>();
         private List<Operation> fillableOperations = new List<Operation>();
         private Dictionary<Operation, int> operationIndices = new Dictionary<Operation, int>();
