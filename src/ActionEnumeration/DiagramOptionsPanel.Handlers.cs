@@ -18,20 +18,20 @@ namespace ActionEnumeration
     #region template override interface
 
     /// <summary>
-    /// Backed by isInitialized. Assigning the value it already holds does nothing; only a real
+    /// Backed by raiseFontChanges. Assigning the value it already holds does nothing; only a real
     /// change calls RefreshView.
     /// </summary>
     public bool RaiseFontChanges
     {
       get
       {
-        return isInitialized;
+        return raiseFontChanges;
       }
       set
       {
-        if ( isInitialized != value )
+        if ( raiseFontChanges != value )
         {
-          isInitialized = value;
+          raiseFontChanges = value;
           RefreshView();
         }
       }

@@ -249,9 +249,9 @@ namespace ActionEnumeration
 			ListTypes.EndUpdate();
 			// Column widths are set only on the first population, so widths changed by the user
 			// survive later rebuilds. The values are given at 96 DPI.
-			if (hasPendingChanges == false)
+			if (typeListSized == false)
 			{
-				hasPendingChanges = true;
+				typeListSized = true;
 				ListTypes.Columns[0].Width = this.From96Dpi(170);
 				ListTypes.Columns[1].Width = this.From96Dpi(30);
 				ListTypes.Columns[2].Width = this.From96Dpi(30);

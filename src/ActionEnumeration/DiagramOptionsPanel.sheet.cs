@@ -158,11 +158,11 @@ namespace ActionEnumeration
 		// do not write those values back.
 		private bool isLoaded;
 		// Set once the colour tree has been filled the first time (its first column is sized then).
-		private bool isLoaded2;
+		private bool colorTreeSized;
 		// Backs RaiseFontChanges.
-		private bool isInitialized;
+		private bool raiseFontChanges;
 		// Set once the extra-info tree has been filled the first time (its columns are sized then).
-		private bool hasPendingChanges;
+		private bool typeListSized;
 		// The marker drawn in a tree cell that is on, and the one drawn in a cell that is off.
 		private Image cachedImageSmall;
 		private Image cachedImageLarge;

@@ -57,8 +57,8 @@ namespace ActionEnumeration {
             SelectItemByTag(this.ListCaseFiles.Items, lastSelected);//Reselect the same item.
             AddPaintHandlers(this.ListCaseFiles.Items, 1, 2, PaintCheckIcon);
             this.ListCaseFiles.EndUpdate();
-            if (!isLoaded2) {
-                isLoaded2 = true;
+            if (!colorTreeSized) {
+                colorTreeSized = true;
                 int treeMaxWidth = this.ListCaseFiles.Width - 75;
                 this.ListCaseFiles.Columns[0].AutoSizeWidth(true);
                 if (this.ListCaseFiles.Columns[0].Width > treeMaxWidth) { this.ListCaseFiles.Columns[0].Width = treeMaxWidth; }
@@ -180,7 +180,7 @@ namespace ActionEnumeration {
                 if (idx <= 3) {
                     foreach (StylingPropertyInfo spi in newExtra) {
                         if (IsSamePropertyInfo(spi, oldFormat)) {
-                            bool bbbb = newExtra.Remove(spi);//Old version
+                            newExtra.Remove(spi);//Old version
                             break;
                         }
                     }
