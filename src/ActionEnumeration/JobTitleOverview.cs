@@ -65,9 +65,9 @@ namespace ActionEnumeration {
 		/// </summary>
 		public override TreeViewFilterTopLevelCrit TvwFilterTopLevelCrit {
 			get {
-				TreeViewFilterTopLevelCrit tvwfltlc	= new TreeViewFilterTopLevelCrit();
-				tvwfltlc.Required					= new Type[] { typeof(JobTitleContainer) };
-				return tvwfltlc;
+				TreeViewFilterTopLevelCrit criteria	= new TreeViewFilterTopLevelCrit();
+				criteria.Required					= new Type[] { typeof(JobTitleContainer) };
+				return criteria;
 			}
 		}
 		protected override void InitializeColumns() {
@@ -421,7 +421,7 @@ namespace ActionEnumeration {
 			// kept.
 			foreach(ClvItem clvItem in clvParent.Items) {
 				if(clvItem.Tag != null && !alTags.Contains(clvItem.Tag.ToString())) {
-					int iDummy = alItems.Add(clvItem);
+					alItems.Add(clvItem);
 				}
 			}
 			RemoveItemsFromTree((ClvItem[])alItems.ToArray(typeof(ClvItem)));
@@ -582,7 +582,7 @@ namespace ActionEnumeration {
 			// Item found but not needed?
 			else if(! bEntitiesFound && (clvItemFolder != null)) {
 				// A folder left over from an earlier fill is removed once nothing belongs in it.
-				bool bDummy			= clvParent.Items.Remove(clvItemFolder);
+				clvParent.Items.Remove(clvItemFolder);
 				clvItemFolder			= null;
 			}
 

@@ -510,9 +510,9 @@ namespace ActionEnumeration
 					else if (e is Tordaza.BowTieXP.Data.Threat)
 						njtReferenced = (e as Tordaza.BowTieXP.Data.Threat).GetOperationalInvolvedJobTitles();
 
-                    foreach (Tordaza.BowTieXP.Data.JobTitle ensjt in njtReferenced)
-						if (!asJobTitles.Contains(ensjt) && !ensjt.IsNullValue)
-							asJobTitles.Add(ensjt);
+                    foreach (Tordaza.BowTieXP.Data.JobTitle jobTitle in njtReferenced)
+						if (!asJobTitles.Contains(jobTitle) && !jobTitle.IsNullValue)
+							asJobTitles.Add(jobTitle);
 				}
 				
 				jobTitlesByHazard.Add(h, asJobTitles);
