@@ -374,41 +374,41 @@ namespace ActionEnumeration
 				throw new ApplicationException(StringTable.GetResourceString(186226));
 			}
 
-			ClvItem cliGrabto = FindItem(author_ThisClvItem, author_CounterpartText);
+			ClvItem counterpartItem = FindItem(author_ThisClvItem, author_CounterpartText);
 
-			if (author_DownwardsCreate && cliGrabto == null)
+			if (author_DownwardsCreate && counterpartItem == null)
 			{
-				cliGrabto = new ClvItem("");
-				cliGrabto.Tag = author_CounterpartText;
+				counterpartItem = new ClvItem("");
+				counterpartItem.Tag = author_CounterpartText;
 				// Inserted at the top, so headings sit above the sub-question rows.
-				author_ThisClvItem.Items.Insert(0, cliGrabto);
+				author_ThisClvItem.Items.Insert(0, counterpartItem);
 			}
-			else if (!author_DownwardsCreate && cliGrabto != null)
+			else if (!author_DownwardsCreate && counterpartItem != null)
 			{
 				List<ClvItem> listToRemove = new List<ClvItem>();
 
-				foreach(ClvItem contChild in cliGrabto.Items)
+				foreach(ClvItem contChild in counterpartItem.Items)
 				{
 					listToRemove.Add(contChild);
 				}
 
 				RemoveItemsFromTree(listToRemove.ToArray());
 
-				bool _result = author_ThisClvItem.Items.Remove(cliGrabto);
+				author_ThisClvItem.Items.Remove(counterpartItem);
 
-				cliGrabto = null;
+				counterpartItem = null;
 			}
 
-			if (cliGrabto != null)
+			if (counterpartItem != null)
 			{
-				cliGrabto.Font = new Font(Font, Font.Style | System.Drawing.FontStyle.Italic);
+				counterpartItem.Font = new Font(Font, Font.Style | System.Drawing.FontStyle.Italic);
 
-				cliGrabto.SetItemRowColors(System.Drawing.Color.DarkGreen, System.Drawing.Color.White);
+				counterpartItem.SetItemRowColors(System.Drawing.Color.DarkGreen, System.Drawing.Color.White);
 				
-				cliGrabto.Text = strTypeDescription;		
+				counterpartItem.Text = strTypeDescription;		
 			}
 
-			return cliGrabto;
+			return counterpartItem;
 		}
 
 		private void LoadControl(ClvItem author_ThisClvItem, BowTieControl author_ThisControl, List<Activity> author_SecondaryActivities)

@@ -236,35 +236,35 @@ namespace ActionEnumeration
 
 			foreach (Tordaza.Windows.Forms.ClvItem typeItem in listViewTerms.Items)
 			{
-				TypeDescription tddt = (TypeDescription) typeItem.Tag;
+				TypeDescription typeDescription = (TypeDescription) typeItem.Tag;
 
 				// Type Description
 				string s = typeItem.SubItems[1].Text;
-				if (s != tddt.ActiveDescription)
+				if (s != typeDescription.ActiveDescription)
 				{
-					command.AddCommand(new EditTypeDescriptionCommand(tddt, tddt.ActiveDescription, s));
+					command.AddCommand(new EditTypeDescriptionCommand(typeDescription, typeDescription.ActiveDescription, s));
 					// An emptied cell stores null rather than an empty string. The command still
 					// records the old value and the text as typed.
-					tddt.ActiveDescription = s.Length > 0 ? s : null;
+					typeDescription.ActiveDescription = s.Length > 0 ? s : null;
 				}
 
 
 				// Type Desc Plural
 				s = typeItem.SubItems[2].Text;
-				tddt = (TypeDescription) typeItem.Tag;
-				if (s != tddt.ActivePluralDescription)
+				typeDescription = (TypeDescription) typeItem.Tag;
+				if (s != typeDescription.ActivePluralDescription)
 				{
-					command.AddCommand(new EditPluralTypeDescriptionCommand(tddt, tddt.ActivePluralDescription, s));
-					tddt.ActivePluralDescription = s.Length > 0 ? s : null;
+					command.AddCommand(new EditPluralTypeDescriptionCommand(typeDescription, typeDescription.ActivePluralDescription, s));
+					typeDescription.ActivePluralDescription = s.Length > 0 ? s : null;
 				}
 
 				//Type Desc Abbr
 				s = typeItem.SubItems[3].Text;
-				tddt = (TypeDescription) typeItem.Tag;
-				if (s != tddt.ActiveAbbreviatedDescription)
+				typeDescription = (TypeDescription) typeItem.Tag;
+				if (s != typeDescription.ActiveAbbreviatedDescription)
 				{
-					command.AddCommand(new EditAbbreviatedTypeDescriptionCommand(tddt, tddt.ActiveAbbreviatedDescription, s));
-					tddt.ActiveAbbreviatedDescription = s.Length > 0 ? s : null;
+					command.AddCommand(new EditAbbreviatedTypeDescriptionCommand(typeDescription, typeDescription.ActiveAbbreviatedDescription, s));
+					typeDescription.ActiveAbbreviatedDescription = s.Length > 0 ? s : null;
 				}
 
 				foreach (Tordaza.Windows.Forms.ClvItem propertyItem in typeItem.Items)

@@ -82,10 +82,10 @@ namespace ActionEnumeration
             // Edits go only into this list. The case file's list is replaced only in btnOk_Click,
             // so Cancel discards everything.
             itemsCopy = new List<TreeViewToolTipItem>();
-            foreach (TreeViewToolTipItem tvtti in
+            foreach (TreeViewToolTipItem item in
                 this.bowTieCaseFile.TreeViewToolTipItems)
             {
-                itemsCopy.Add((TreeViewToolTipItem) tvtti.Clone());
+                itemsCopy.Add((TreeViewToolTipItem) item.Clone());
             }
         }
 
