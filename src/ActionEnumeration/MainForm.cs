@@ -251,7 +251,7 @@ namespace ActionEnumeration
                             Links.Add(edge);
                         }
 
-                        nn.Location = new System.Drawing.PointF((float)x - nn.Width / 2, (float)y - nn.Height / 2);
+                        nn.Location = new System.Drawing.PointF(x - nn.Width / 2, y - nn.Height / 2);
                         nn.AttachToDocument(doc);
                         Shapes.Add(nn);
                         Northwoods.Go.GoLink ll2 = BowTieDiagramBase.CreateLink();
