@@ -706,7 +706,7 @@ public sealed class BowTieChart
 			int x = origin.X;
 			int num = (int)Math.Round((double)(origin.Y + offset));
 			float y = 0f;
-			int x2 = (int)Math.Round((double)x + 0.0);
+			int x2 = x;
 			int y2 = (int)Math.Round((double)num + (double)y);
 			Point value = new Point(x2, y2);
 			graphics.FillRectangle(BackgroundBrush, new Rectangle(value, RowRectangle.Size));
@@ -716,7 +716,6 @@ public sealed class BowTieChart
 				Alignment = StringAlignment.Near,
 				Trimming = StringTrimming.EllipsisCharacter
 			};
-			format.FormatFlags = format.FormatFlags;
 			StringFormat format2 = new StringFormat
 			{
 				Alignment = StringAlignment.Far,
@@ -734,13 +733,12 @@ public sealed class BowTieChart
 			location = new PointF(num2 + (float)x, y + (float)num + width2);
 			size = new Size(answerWidth, CodeAndAnswBoxHeight);
 			rect = new Rectangle(ToPoint(location), size);
-			StringFormat format3 = format2;
 			string text = FirstAnswerText;
 			if (!HasSingleAnswer)
 			{
 				text = GetAnswerSummary(this);
 			}
-			graphics.DrawString(text, AnswerFont, TextBrush, rect, format3);
+			graphics.DrawString(text, AnswerFont, TextBrush, rect, format2);
 			// The icon is drawn only when code width, answer width, a 4-pixel gap and the icon
 			// width together fit in the row: width 300, code 120, answer 140, icon 16 gives 280 <
 			// 300, so it is drawn.
