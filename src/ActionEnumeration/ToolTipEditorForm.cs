@@ -113,7 +113,7 @@ namespace ActionEnumeration
                     ClvItem item = new ClvItem(ent.Text);
                     // Both the row and its tooltip cell carry the TreeViewToolTipItem that edits
                     // write into.
-                    item.SubItems[0].Tag = (object[])new Object[1] { ent.GetType() };
+                    item.SubItems[0].Tag = new Object[1] { ent.GetType() };
                     TreeViewToolTipItem ttti = 
                         GetToolTipItem(ent.GetType(), null);
                     // Types with no stored tooltip get a blank item, so every row has something to
@@ -175,19 +175,19 @@ namespace ActionEnumeration
                             // The name cell's Tag holds {OwnerType, property name}. Entity rows
                             // above hold {Type} only.
                             item.SubItems[0].Tag = 
-                                (object[]) new Object[2]
+                                new Object[2]
                                 {
                                     childCollections[i].OwnerType,
                                     childCollections[i].PropertyInfo.Name
                                 };
                             TreeViewToolTipItem ttti = 
                                 GetToolTipItem(childCollections[i].OwnerType,
-                                (string) childCollections[i].PropertyInfo.Name );
+                                childCollections[i].PropertyInfo.Name );
                             if ( ttti == null )
                             {
                                 ttti = new TreeViewToolTipItem(
                                     childCollections[i].OwnerType,
-                                    (string) childCollections[i].PropertyInfo.Name,
+                                    childCollections[i].PropertyInfo.Name,
                                     "");
                                 this.itemsCopy.Add(ttti);
                             }
