@@ -17,8 +17,7 @@ namespace ActionEnumeration {
         private static double GetElapsedSeconds() {
             long elapsedTicks = DateTime.Now.Ticks - startTicks;
             // A DateTime tick is 100 ns, so 1e7 ticks make one second: 25,000,000 ticks give 2.5.
-            double seconds = elapsedTicks/1e7;
-            return seconds;
+            return elapsedTicks/1e7;
         }
 
         public static string FormatElapsed() {
