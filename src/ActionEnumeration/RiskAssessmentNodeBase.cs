@@ -515,7 +515,7 @@ namespace ActionEnumeration
                   if (bool_tMatnameNotEmpty8)
                      tNumMatrices++;
 
-                  var tRMRAMtxWidth = 17f;
+                  var tRMRAMtxWidth = LabelWidth;
 
                   var tMarginSpace = 1;
                   // Centres the badge row using n named matrices times 17 plus a fixed 7. Example:
@@ -540,42 +540,42 @@ namespace ActionEnumeration
                   float tRAMtxY = tRAMtxTop;
                   // Each call moves the left edge for the next badge. The initial row uses the
                   // lifted top whenever both rows are shown.
-                  tRAMtxLeft += this.PlaceLabel(this.initialLabel1, this.ShowInitialAssessments && bool_tMatnameNotEmpty1, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.initialLabel1, this.ShowInitialAssessments && bool_tMatnameNotEmpty1, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.initialLabel2, this.ShowInitialAssessments && bool_tMatnameNotEmpty2, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.initialLabel2, this.ShowInitialAssessments && bool_tMatnameNotEmpty2, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.initialLabel3, this.ShowInitialAssessments && bool_tMatnameNotEmpty3, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.initialLabel3, this.ShowInitialAssessments && bool_tMatnameNotEmpty3, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.initialLabel4, this.ShowInitialAssessments && bool_tMatnameNotEmpty4, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.initialLabel4, this.ShowInitialAssessments && bool_tMatnameNotEmpty4, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.initialLabel5, this.ShowInitialAssessments && bool_tMatnameNotEmpty5, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.initialLabel5, this.ShowInitialAssessments && bool_tMatnameNotEmpty5, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.initialLabel6, this.ShowInitialAssessments && bool_tMatnameNotEmpty6, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.initialLabel6, this.ShowInitialAssessments && bool_tMatnameNotEmpty6, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.initialLabel7, this.ShowInitialAssessments && bool_tMatnameNotEmpty7, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.initialLabel7, this.ShowInitialAssessments && bool_tMatnameNotEmpty7, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.initialLabel8, this.ShowInitialAssessments && bool_tMatnameNotEmpty8, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.initialLabel8, this.ShowInitialAssessments && bool_tMatnameNotEmpty8, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
 
                   // Both rows restart at the same left edge. They advance by the same per-matrix
                   // name condition, so initial badge k and residual badge k share one column when
                   // both kinds are shown.
                   tRAMtxLeft = this.Position.X + tLeft;
                   tRAMtxY = tRMRAMtxTop;
-                  tRAMtxLeft += this.PlaceLabel(this.residualLabel1, this.ShowResidualAssessments && bool_tMatnameNotEmpty1, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.residualLabel1, this.ShowResidualAssessments && bool_tMatnameNotEmpty1, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.residualLabel2, this.ShowResidualAssessments && bool_tMatnameNotEmpty2, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.residualLabel2, this.ShowResidualAssessments && bool_tMatnameNotEmpty2, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.residualLabel3, this.ShowResidualAssessments && bool_tMatnameNotEmpty3, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.residualLabel3, this.ShowResidualAssessments && bool_tMatnameNotEmpty3, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.residualLabel4, this.ShowResidualAssessments && bool_tMatnameNotEmpty4, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.residualLabel4, this.ShowResidualAssessments && bool_tMatnameNotEmpty4, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.residualLabel5, this.ShowResidualAssessments && bool_tMatnameNotEmpty5, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.residualLabel5, this.ShowResidualAssessments && bool_tMatnameNotEmpty5, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.residualLabel6, this.ShowResidualAssessments && bool_tMatnameNotEmpty6, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.residualLabel6, this.ShowResidualAssessments && bool_tMatnameNotEmpty6, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.residualLabel7, this.ShowResidualAssessments && bool_tMatnameNotEmpty7, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.residualLabel7, this.ShowResidualAssessments && bool_tMatnameNotEmpty7, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
                   
-                  tRAMtxLeft += this.PlaceLabel(this.residualLabel8, this.ShowResidualAssessments && bool_tMatnameNotEmpty8, tMarginSpace, 17, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
+                  tRAMtxLeft += this.PlaceLabel(this.residualLabel8, this.ShowResidualAssessments && bool_tMatnameNotEmpty8, tMarginSpace, LabelWidth, this.AlwaysShowLabels, tRMRAMtxSize, tRAMtxLeft, tRAMtxY);
 
                   // Repaints the views after the badges have moved.
                   this.InvalidateViews();
