@@ -262,7 +262,7 @@ namespace ActionEnumeration
                     this.Layer.Add(link);
                     this.Links.Add(link);
 
-                    currentY += node.Height + 10;
+                    currentY += node.Height + JobTitleSpacing;
                 }
 
                 // determine and assign the locations qand links for second group
@@ -292,7 +292,7 @@ namespace ActionEnumeration
                     this.Layer.Add(link);
                     this.Links.Add(link);
 
-                    currentY += node.Height + 10;
+                    currentY += node.Height + JobTitleSpacing;
                 }
             }
         }
