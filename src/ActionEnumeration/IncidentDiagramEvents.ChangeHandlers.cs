@@ -361,7 +361,7 @@ namespace ActionEnumeration
                 {
                     Console.WriteLine("** dnode" + incidentEvent.Text + " (" + incidentEvent.TopologicalX + ", " + incidentEvent.TopologicalY + ")");
 
-                    TopologicalLayout.PlaceEvent(Presenter.Incident2, incidentEvent);
+                    TopologicalLayout.PlaceEvent(Presenter.LayoutGrid, incidentEvent);
                 }
                 Instance.requestDiagramUpdate();
             }

@@ -10,7 +10,7 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 		if(edge.FromIncidentEvent.SubGraphColor==edge.ToIncidentEvent.SubGraphColor) {
 			System.Console.WriteLine(StringTable.GetResourceString(253625));
 			edge.TopologicalY=edge.FromIncidentEvent.TopologicalY;
-			TopologicalLayout.PlaceEdge(Presenter.Incident2,edge);
+			TopologicalLayout.PlaceEdge(Presenter.LayoutGrid,edge);
 			EnsureMinimumLength(edge);
 		}else{
 			System.Console.WriteLine(StringTable.GetResourceString(253771));
@@ -60,7 +60,7 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 			if(edge.Length>0){
 				System.Console.WriteLine(StringTable.GetResourceString(254885),edge.FromIncidentEvent.TopologicalY);
 				edge.TopologicalY = edge.FromIncidentEvent.TopologicalY;
-				TopologicalLayout.PlaceEdge(Presenter.Incident2,edge);
+				TopologicalLayout.PlaceEdge(Presenter.LayoutGrid,edge);
 			}else{
 				System.Console.WriteLine(StringTable.GetResourceString(255059));
 				LayoutHelpers.AlignZeroLengthEdge(edge);
@@ -74,8 +74,8 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 				AlignEventToEdge(grid,edge, edge.FromIncidentEvent);
 			}
 			LayoutHelpers.AlignZeroLengthEdges(Diagram);
-			LayoutHelpers.FixEdgeOffset(Presenter.Incident2, edge.FromIncidentEvent,edge);
-			DiagramLayout2.TryPlaceDiagram(Diagram,Presenter.Incident2);
+			LayoutHelpers.FixEdgeOffset(Presenter.LayoutGrid, edge.FromIncidentEvent,edge);
+			DiagramLayout2.TryPlaceDiagram(Diagram,Presenter.LayoutGrid);
 		}
 	}
 	/// <summary>
@@ -110,7 +110,7 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 			// Parent must be an edge; any other parent throws InvalidCastException.
 			Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge edge=(Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge)control.Parent;
 			EnsureMinimumLength((Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge)control.Parent);
-			DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
+			DiagramLayout5.RouteEdge(Diagram,Presenter.LayoutGrid,edge);
 			command.RecordEndState();
 			Tordaza.BowTieXP.CommandManager.Inst.AddCommand(command);
 		}else{
@@ -142,7 +142,7 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 		}
 	}
 	void ShiftEvent(Tordaza.BowTieXP.Data.Incidents.BaseIncidentEvent incidentEvent) {
-		bool shifted=DiagramLayout5.LayoutForward(Presenter.Incident2,incidentEvent);
+		bool shifted=DiagramLayout5.LayoutForward(Presenter.LayoutGrid,incidentEvent);
 		if(!shifted)	
 			return;
 		// Zero-length edges are realigned only when something actually moved.
@@ -260,7 +260,7 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 			Tordaza.BowTieXP.LayoutChangedCommand command=new Tordaza.BowTieXP.LayoutChangedCommand(Diagram,StringTable.GetResourceString(255898));
 			command.RecordStartState();
 			Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge edge=(Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge)(causation.Parent.Parent);
-			DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
+			DiagramLayout5.RouteEdge(Diagram,Presenter.LayoutGrid,edge);
 			command.RecordEndState();
 			Tordaza.BowTieXP.CommandManager.Inst.AddCommand(command);
 		}else{
@@ -284,7 +284,7 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 				Tordaza.BowTieXP.LayoutChangedCommand command=new Tordaza.BowTieXP.LayoutChangedCommand(Diagram,StringTable.GetResourceString(256054));
 				command.RecordStartState();
 				var edge=(Tordaza.BowTieXP.Data.Incidents.BaseIncidentEdge)(causation.Parent.Parent);
-				DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
+				DiagramLayout5.RouteEdge(Diagram,Presenter.LayoutGrid,edge);
 				command.RecordEndState();
 				Tordaza.BowTieXP.CommandManager.Inst.AddCommand(command);
 			}else{
@@ -315,7 +315,7 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 			// The edge is that of a barrier the active failure is linked to; linked to none, it is only
 			// redrawn.
 			var edge=EdgeOf(activeFailure.SourceIncidentControls);
-			if(edge!=null) DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
+			if(edge!=null) DiagramLayout5.RouteEdge(Diagram,Presenter.LayoutGrid,edge);
 			command.RecordEndState();
 			Tordaza.BowTieXP.CommandManager.Inst.AddCommand(command);
 		}
@@ -335,7 +335,7 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 			// The edge is that of a barrier linked to the precondition's active failures or to itself;
 			// linked to none, it is only redrawn.
 			var edge=EdgeOf(precondition.SourceActiveFailures.SelectMany(a=>a.SourceIncidentControls).Concat(precondition.SourceIncidentControls));
-			if(edge!=null) DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
+			if(edge!=null) DiagramLayout5.RouteEdge(Diagram,Presenter.LayoutGrid,edge);
 			command.RecordEndState();
 			Tordaza.BowTieXP.CommandManager.Inst.AddCommand(command);
 		}
@@ -355,7 +355,7 @@ public sealed partial class IncidentDiagramEvents : BaseDiagramForm {
 			// The edge is that of a barrier linked, through the latent failure's preconditions and their
 			// active failures, or directly to it; linked to none, it is only redrawn.
 			var edge=EdgeOf(latentFailure.SourcePreconditions.SelectMany(p=>p.SourceActiveFailures).SelectMany(a=>a.SourceIncidentControls).Concat(latentFailure.SourceIncidentControls));
-			if(edge!=null) DiagramLayout5.RouteEdge(Diagram,Presenter.Incident2,edge);
+			if(edge!=null) DiagramLayout5.RouteEdge(Diagram,Presenter.LayoutGrid,edge);
 			command.RecordEndState();
 			Tordaza.BowTieXP.CommandManager.Inst.AddCommand(command);
 		}

@@ -111,7 +111,7 @@ namespace ActionEnumeration
             // The layout's position changes are grouped into one named transaction.
             CommandManager.Inst.BeginTransaction("Update Node Positions");
             IncidentDiagram layout = this.currentIncident;
-            var allInnerEvents = this.Presenter.Incident2;
+            var allInnerEvents = this.Presenter.LayoutGrid;
             TopologicalLayout.ApplyLayout(layout, allInnerEvents);
             CommandManager.Inst.EndTransaction();
             this.RefreshDiagram();

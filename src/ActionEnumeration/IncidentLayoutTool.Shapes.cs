@@ -146,7 +146,7 @@ namespace ActionEnumeration
         }
 
         /// <summary>The layout grid of the diagram's events and edges.</summary>
-        public CellGrid Incident2
+        public CellGrid LayoutGrid
         {
             get { return layoutGrid; }
         }
