@@ -663,7 +663,7 @@ namespace ActionEnumeration
 			}
 			foreach(ClvItem item in toRemove)
 			{
-				bool removed = items.Remove(item);
+				items.Remove(item);
 			}
 			foreach(ClvItem item in items)
 			{

@@ -50,8 +50,8 @@ namespace ActionEnumeration
 			{
 				return;
 			}
-			TypeDescription activeFailureType = caseFile.GetTypeDescriptionObject(typeof(ActiveFailure));
-			TypeDescription latentFailureType = caseFile.GetTypeDescriptionObject(typeof(LatentFailure));
+			caseFile.GetTypeDescriptionObject(typeof(ActiveFailure));
+			caseFile.GetTypeDescriptionObject(typeof(LatentFailure));
 
 			// Toolbar
 			hazardsDropDown.ToolTipText = caseFile.ToTerm(DiagramStrings.BscatDiagram_AddBscatEventSFromBowtie + StringTable.GetResourceString(9720));

@@ -69,9 +69,8 @@ namespace ActionEnumeration
             // colours.
             if (Incident == null)
                 return EffectiveColorModifiedForEmphasis(EffectiveColorModifiedForWashOut(Data.ColorsAndPattern.Empty));
-            var displayColor =
-                Incident.OwningBowTieCaseFile.DisplayOptions.GetColorToDisplay(
-                    typeof(Data.Incidents.IncidentControl));
+            Incident.OwningBowTieCaseFile.DisplayOptions.GetColorToDisplay(
+                typeof(Data.Incidents.IncidentControl));
             return base.GetColors();
         }
 
@@ -363,7 +362,7 @@ namespace ActionEnumeration
 
             // BodyFrame is taken out of the group; the placeholders and dotted borders below draw
             // the barrier in its place.
-            var removed = ShapeGroup.Remove(BodyFrame);
+            ShapeGroup.Remove(BodyFrame);
 
             TextFrame.Shadowed = DropShadowed;
 

@@ -220,7 +220,7 @@ namespace ActionEnumeration {
 		/// items. Touched marks the field as changed.
 		/// </summary>
 		private bool DropDownAddChangeNew( Tordaza.BowTieXP.Data.Entity entity, IBowTieList list, int position, bool flag ) {
-			int index = list.Add( entity );
+			list.Add( entity );
 			FillActors( entity.OwningBowTieCaseFile, actorEdit );
 			actorEdit.Value = entity;
 			actorEdit.Touched = true;
@@ -235,7 +235,7 @@ namespace ActionEnumeration {
 			DialogResult result = EntityEditorForm.ShowEditorWithCallback( ParentForm, timelineLocation, incidentDiagram.TimelineLocations, dialogProperties, false );
 		}
 		private bool DropDownAddLocationNew( Tordaza.BowTieXP.Data.Entity entity, IBowTieList list, int position, bool flag ) {
-			int index = list.Add( entity );
+			list.Add( entity );
 			FillLocations( entity.OwningBowTieCaseFile, locationEdit );
 			locationEdit.Value = entity;
 			locationEdit.Touched = true;

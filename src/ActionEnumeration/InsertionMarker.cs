@@ -275,7 +275,7 @@ internal sealed class InsertionMarker : Northwoods.Go.GoShape,IDropIndicator
                 // It leaves its current layer before joining the marker layer, which falls back to
                 // the default layer.
                 if(this.Layer != null && this.Layer != markerLayer){
-                  bool removed = this.Layer.Remove(this);
+                  this.Layer.Remove(this);
                 }
         		markerLayer.Add(this);
       		}

@@ -66,7 +66,7 @@ namespace ActionEnumeration
         {
 			XLHelper xlDoc = new XLHelper();
 			string filePath = BowTieReportSectionBase.GenerateOutputFileName() + xlDoc.FileExtension;
-			SpreadsheetGear.IWorkbook xlWorkbook = xlDoc.OpenDocument();
+			xlDoc.OpenDocument();
 			ProcessReport(f, fileBaseName, xlDoc);
 			xlDoc.SaveDocument(filePath);
 			BowTieReportSectionBase.FinishReport(filePath);

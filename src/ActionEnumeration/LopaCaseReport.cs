@@ -124,7 +124,7 @@ namespace ActionEnumeration
             xLHelper.SubTitle = Title;
             xLHelper.MarginLeft = 500;
             xLHelper.MarginRight = 500;
-            IWorkbook workbook = xLHelper.OpenDocument(true);
+            xLHelper.OpenDocument(true);
             xLHelper.UseCellTextWrapping = true;
 
 
@@ -287,7 +287,7 @@ namespace ActionEnumeration
             {
                 if (action.Completed) continue;
 
-                StringBuilder stringBuilder = sb.AppendFormat("{0} by {1}, {2} - \n", action.Text, threat.GetAbbreviatedTypeDescription(), threat.Name);
+                sb.AppendFormat("{0} by {1}, {2} - \n", action.Text, threat.GetAbbreviatedTypeDescription(), threat.Name);
             }
 
             foreach (BowTieControl bowTieControl in threat.BowTieControls)
@@ -296,7 +296,7 @@ namespace ActionEnumeration
                 {
                     if (action.Completed) continue;
 
-                    StringBuilder stringBuilder = sb.AppendFormat("{0} by {1} - \n", action.Text, bowTieControl.Name);
+                    sb.AppendFormat("{0} by {1} - \n", action.Text, bowTieControl.Name);
 
                 }
             }
@@ -307,7 +307,7 @@ namespace ActionEnumeration
                 {
                     if (item.Completed) continue;
 
-                    StringBuilder empty = sb.AppendFormat("{0} by {1} - \n", item.Text, bowTieControl.Name);
+                    sb.AppendFormat("{0} by {1} - \n", item.Text, bowTieControl.Name);
                 }
             }
 
@@ -316,7 +316,7 @@ namespace ActionEnumeration
             {
                 if (action.Completed) continue;
 
-                StringBuilder empty = sb.AppendFormat("{0} by {1}, {2} - \n", action.Text, consequence.GetAbbreviatedTypeDescription(), consequence.Name);
+                sb.AppendFormat("{0} by {1}, {2} - \n", action.Text, consequence.GetAbbreviatedTypeDescription(), consequence.Name);
 
             }
 

@@ -46,12 +46,12 @@ namespace ActionEnumeration
             ListView.ShowTreeLines = true;
             ListView.ShowRootTreeLines = true;
 
-            var col0 = ListView.Columns.Add("", 300);
-            var col1 = ListView.Columns.Add("", 300);
-            var colthrCategory = ListView.Columns.Add("", 200, ContentAlignment.MiddleCenter);
-            var col3 = ListView.Columns.Add("", 100, ContentAlignment.MiddleRight);
-            var colfiveCategory = ListView.Columns.Add("", 200, ContentAlignment.MiddleCenter);
-            var col5 = ListView.Columns.Add("", 100, ContentAlignment.MiddleRight);
+            ListView.Columns.Add("", 300);
+            ListView.Columns.Add("", 300);
+            ListView.Columns.Add("", 200, ContentAlignment.MiddleCenter);
+            ListView.Columns.Add("", 100, ContentAlignment.MiddleRight);
+            ListView.Columns.Add("", 200, ContentAlignment.MiddleCenter);
+            ListView.Columns.Add("", 100, ContentAlignment.MiddleRight);
 
             ApplyColumnTerms();
             ResizeColumns();

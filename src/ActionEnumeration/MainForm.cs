@@ -401,7 +401,7 @@ namespace ActionEnumeration
                 }
             }
             
-            int nodeCounter = DiagramLayout.Layout(DiagramHost.ReportMethods.DiagramView.Document, graph);
+            DiagramLayout.Layout(DiagramHost.ReportMethods.DiagramView.Document, graph);
         }
 
         private void CollectHazards(

@@ -359,7 +359,7 @@ namespace ActionEnumeration
             else if (o is CachedDownloader.ErrorNotificationEventArgs)
             {
                 CachedDownloader.ErrorNotificationEventArgs downloadErrorEventArgs = (CachedDownloader.ErrorNotificationEventArgs)o;
-                DialogResult result = MessageBox.Show(downloadErrorEventArgs.Text, downloadErrorEventArgs.Caption, MessageBoxButtons.OK);
+                MessageBox.Show(downloadErrorEventArgs.Text, downloadErrorEventArgs.Caption, MessageBoxButtons.OK);
             }
             else if (o is UpdateEvents.UpdateAvailableEventArgs)
             {
@@ -450,7 +450,7 @@ namespace ActionEnumeration
                 
                 string caption = ReportListViewIds.FormMain_MajorUpgradeAvailable;
                 
-                DialogResult result = MessageBox.Show(this, message, caption, MessageBoxButtons.OK);
+                MessageBox.Show(this, message, caption, MessageBoxButtons.OK);
             }
         }
 

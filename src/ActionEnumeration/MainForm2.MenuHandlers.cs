@@ -109,7 +109,7 @@ namespace ActionEnumeration
         private void OnValidateClick(object sender, EventArgs e)
         {
             Analytics.Instance.TrackEvent("UI", "FormMain.menuItemValidate_Click");
-            bool valid = ValidateCurrentFile();
+            ValidateCurrentFile();
         }
 
         void OnExitClick(object sender, EventArgs e)
@@ -246,7 +246,7 @@ namespace ActionEnumeration
                 EntityEditorHostControl.Instance.RefreshEntities();
             else
             {
-                bool ret = CommandManager.Inst.Redo();
+                CommandManager.Inst.Redo();
             }
         }
 
@@ -296,7 +296,7 @@ namespace ActionEnumeration
                         // collection. A single selection passes the entity and its collection.
                         if (context.IsMultipleSelection)
                         {
-                            DialogResult result = EntityEditorForm.ShowEditor(this, context.GetValidListForEditing(FeatureFlags.Options.EditLinkedEntities), null);
+                            EntityEditorForm.ShowEditor(this, context.GetValidListForEditing(FeatureFlags.Options.EditLinkedEntities), null);
                         }
                         else
                         {
@@ -347,7 +347,7 @@ namespace ActionEnumeration
             {
                 // For Second, the new entity goes into the selected entity's own collection and is
                 // not shown.
-                Entity newEntity = EntityEditor2.Instance.AddNewEntity(context.SelectedEntity.EntityCollection, null);
+                EntityEditor2.Instance.AddNewEntity(context.SelectedEntity.EntityCollection, null);
             }
         }
 

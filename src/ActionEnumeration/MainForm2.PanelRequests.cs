@@ -23,7 +23,7 @@ namespace ActionEnumeration
 		// from repo open
 		private void ValidateSpecAndRepo(object sender, CurrentSession.ItemSelectedEventArgs e)
 		{
-			bool success = PublicServerFileOpen(true, e.SpecId, e.RepoId);
+			PublicServerFileOpen(true, e.SpecId, e.RepoId);
 		}
 
 		///<summary>Closing the form. Save the settings.</summary>

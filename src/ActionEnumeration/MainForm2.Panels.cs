@@ -232,7 +232,7 @@ namespace ActionEnumeration
                 mb.DefaultButton = MessageBoxDefaultButton.Button1;
                 mb.Icon = MessageBoxIcon.Asterisk;
                 mb.MessageKey = "ErrorDifferentEntityTypesMsg";
-                DialogResult result = mb.Show(this);
+                mb.Show(this);
                 return;
             }
 

@@ -334,7 +334,7 @@ namespace ActionEnumeration
 
             // Cast throws if any entity lacks IHasOnlineCriteria. UpdateDataOnlineBowTieCaseFile
             // relies on every entity having it.
-            IHasOnlineCriteria[] all = targets.Cast<IHasOnlineCriteria>().ToArray();
+            targets.Cast<IHasOnlineCriteria>().ToArray();
             
             UpdateStatistics(m_Entities[0]);
             // Statistics follow the case file of the first entity. Its recalculation event keeps
@@ -746,11 +746,11 @@ namespace ActionEnumeration
                 {
                     // Editing a control ends its "multiple values" highlight. The two radio
                     // buttons act as one value, so the partner is removed as well.
-                    bool removed = m_ValueSelected.Remove(c);
+                    m_ValueSelected.Remove(c);
 
                     if (c == rbCriteriaAndRadioButton)
                     {
-                       removed = m_ValueSelected.Remove(rbCriteriaAndOnlyRadioButton);
+                       m_ValueSelected.Remove(rbCriteriaAndOnlyRadioButton);
                     }
                     if (c == rbCriteriaAndOnlyRadioButton)
                         m_ValueSelected.Remove(rbCriteriaAndRadioButton);

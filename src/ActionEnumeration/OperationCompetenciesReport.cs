@@ -127,9 +127,9 @@ namespace ActionEnumeration {
                 jobTitles.Add(activity.Responsible);
             }
 
-            TypeDescription operationDescription = caseFile.GetTypeDescriptionObject(typeof(Operation));
-            TypeDescription activityDescription = caseFile.GetTypeDescriptionObject(typeof(Activity));
-            TypeDescription competencyDescription = caseFile.GetTypeDescriptionObject(typeof(Competency));
+            caseFile.GetTypeDescriptionObject(typeof(Operation));
+            caseFile.GetTypeDescriptionObject(typeof(Activity));
+            caseFile.GetTypeDescriptionObject(typeof(Competency));
 
             string subTitle = caseFile.ToTerm(string.Format(ReportStrings.RptCompetenciesOfAnOperationByResponsible_SubTitle, operation.Text));
 

@@ -97,12 +97,12 @@ namespace ActionEnumeration
             {
                 // Hazards from the operation and loosely linked hazards share one row. A hazard in
                 // both sets would get two nodes.
-                int index = hazardList.Add(hazard);
+                hazardList.Add(hazard);
             }
             // make update to include hazards without a hazard bow tie
             foreach (Hazard hazard in this.looselyLinkedHazards.Keys)
             {
-                int index = hazardList.Add(hazard);
+                hazardList.Add(hazard);
             }
             // With no hazards, only the operation and its responsible party are drawn.
             if (hazardList.Count == 0) return;

@@ -56,7 +56,7 @@ namespace ActionEnumeration {
 
 			// Column 0 holds the entity name. The risk-matrix columns follow it, then the category
 			// column and the type/hazard column.
-			ClvColumnHeader col0 = ListView.Columns.Add("", 500);
+			ListView.Columns.Add("", 500);
 			
 			columnManager.UpdateMatrixFlags();
 			columnManager.AddColumnHeaders();
@@ -64,7 +64,7 @@ namespace ActionEnumeration {
 			// The two columns added here are addressed as ColumnEndIndex and ColumnEndIndex + 1 in
 			// every other method. They must stay directly after the matrix headers.
 			ListView.Columns.Add("", 10, System.Drawing.ContentAlignment.MiddleCenter);
-			ClvColumnHeader col4 = ListView.Columns.Add("", 10, System.Drawing.ContentAlignment.MiddleCenter);
+			ListView.Columns.Add("", 10, System.Drawing.ContentAlignment.MiddleCenter);
 
 			ApplyColumnTerms();
 			ResizeColumns();

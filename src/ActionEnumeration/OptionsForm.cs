@@ -146,7 +146,7 @@ namespace ActionEnumeration
             foreach (var culture in CultureRegistry.Instance.Cultures)
             {
                 var r = new CultureItem(culture);
-                int i = uICultureComboBox.Items.Add(r);
+                uICultureComboBox.Items.Add(r);
             }
 
             // now to select current culture
@@ -388,7 +388,7 @@ namespace ActionEnumeration
             if (selections.Length == 0 && !anySuggestions)
                 text += ReportListViewIds.FormOptions_NoneConfigured;
 
-            DialogResult dr = MessageBox.Show(this, text);
+            MessageBox.Show(this, text);
         }
 
         private void linkQuantifierColors_LinkClicked(object sender, EventArgs e)
@@ -450,7 +450,7 @@ namespace ActionEnumeration
             else
             {
                 string text = ReportListViewIds.FormOptions_IfYouHaveAlreadyConnectedToAUnverifiedSSLHostsItWill;
-                var result = MessageBox.Show(this, text, caption, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+                MessageBox.Show(this, text, caption, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
             }
         }
 

@@ -42,14 +42,14 @@ namespace ActionEnumeration
                 // The message key comes from the string table by numeric id, not from
                 // ReportListViewIds.
                 msgBox.MessageKey = StringTable.GetResourceString(36792);
-                DialogResult result = msgBox.Show(this);
+                msgBox.Show(this);
             }
             else if (lockFile.DateTime == DateTime.MinValue)
             {
                 string caption = ReportListViewIds.FormMain_CaseFileIsInUse;
                 string text = string.Format(ReportListViewIds.FormMain_TheCaseFileCannotBeOpenedForWriteAccessYouMightNotBeAbleToSaveYourChangesItIsCurrentlyBeingEditedByAnUnknownUser);
 
-                DialogResult result = MessageBox.Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+                MessageBox.Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
             }
             else
             {
@@ -79,13 +79,13 @@ namespace ActionEnumeration
             {
                 string text = string.Format(ReportListViewIds.FormMain_TheCaseFileCanNotBeSavedBecauseItIsAlreadyInUseByAnUnknownUserPleaseChooseADifferentFilenameAndOrLocation);
 
-                DialogResult result = MessageBox.Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+                MessageBox.Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
             }
             else
             {
                 string text = string.Format(ReportListViewIds.FormMain_TheCaseFileCanNotBeSavedBecauseTheTargetFileIsAlreadyInUseByUser0OnMachine1PleaseChooseADifferentFilenameAndOrLocation, lockFile.UserName, lockFile.MachineName);
 
-                DialogResult result = MessageBox.Show(this, text, caption, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                MessageBox.Show(this, text, caption, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
             }
         }
 
@@ -99,13 +99,13 @@ namespace ActionEnumeration
             if (lockFile == null)
             {
                 string text = string.Format(ReportListViewIds.FormMain_TheCaseTemplateCannotBeSavedToTheChosenLocationPleaseChooseADifferentFilename);
-                DialogResult result = MessageBox.Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+                MessageBox.Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
             }
             else if (lockFile.DateTime == DateTime.MinValue)
             {
                 string text = string.Format(ReportListViewIds.FormMain_TheCaseTemplateCanNotBeSavedBecauseItIsAlreadyInUseByAnUnknownUserPleaseChooseADifferentFilename);
 
-                DialogResult result = MessageBox.Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+                MessageBox.Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
             }
             else
             {

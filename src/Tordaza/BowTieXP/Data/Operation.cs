@@ -681,7 +681,7 @@ namespace Tordaza.BowTieXP.Data
             // the reader stays aligned with the next element.
             if (mainnode.fileVersion >= FileVersion.OperationStep && mainnode.fileVersion < FileVersion.OperationStepRemoved)
             {
-                bool operationStep = mainnode.ReadBoolElement("IsOperationStep");
+                mainnode.ReadBoolElement("IsOperationStep");
             }
 
 
@@ -714,7 +714,7 @@ namespace Tordaza.BowTieXP.Data
 						List<string> values = new List<string>();
 
 						mainnode.BeginElement("OperationProperty");
-						int key = mainnode.ReadOptionalInt("ID");
+						mainnode.ReadOptionalInt("ID");
 						if (mainnode.fileVersion >= FileVersion.PropertyUserData)
 							UserData.Deserialize(mainnode);
 						string prop_group = mainnode.ReadStringElement("Description");
@@ -730,7 +730,7 @@ namespace Tordaza.BowTieXP.Data
 								for (int i1 = 0; i1 < count1; i1++) 
 								{
 									mainnode.BeginElement("OperationPropertyValue");
-									int key1 = mainnode.ReadOptionalInt("ID");
+									mainnode.ReadOptionalInt("ID");
 									if (mainnode.fileVersion >= FileVersion.PropertyUserData)
 										UserData.Deserialize(mainnode);
 									string description = mainnode.ReadStringElement("Description");

@@ -534,7 +534,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
 			{
 				// The value is read only to move past the "Reporter" element that these versions
 				// contain; it is then dropped.
-				string reporter = reader.ReadStringElement("Reporter");
+				reader.ReadStringElement("Reporter");
 			}
 
 			IncidentType = (IncidentType) reader.ReadLinkedEntity("IncidentType", typeof(IncidentType));

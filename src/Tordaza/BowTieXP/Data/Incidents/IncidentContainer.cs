@@ -55,7 +55,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
         internal void ReadControlStates(XmlCaseReader reader)
         {
             reader.BeginElement("BscatControlStates");
-            int id = reader.ReadOptionalInt("ID");
+            reader.ReadOptionalInt("ID");
             if (reader.fileVersion >= FileVersion.UserDataVersion)
                 UserData.Deserialize(reader);
             reader.MoveToContentElement();
@@ -64,7 +64,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
                 // GetAttribute returns null when Count is absent, and XmlConvert.ToInt32 then
                 // throws.
                 var entriesCount = XmlConvert.ToInt32(reader.Reader.GetAttribute("Count"));
-                var _move = reader.Reader.MoveToElement();
+                reader.Reader.MoveToElement();
                 reader.Reader.ReadStartElement("Entries");
                 // An element written as <Entries Count="0"/> is empty, so ReadStartElement
                 // consumes all of it and there is no end tag; ReadEndElement runs only when
@@ -89,12 +89,12 @@ namespace Tordaza.BowTieXP.Data.Incidents
             var id = reader.ReadOptionalInt("ID");
             if (reader.fileVersion >= FileVersion.UserDataVersion)
                 UserData.Deserialize(reader);
-            string name = reader.ReadStringElement("Description");
-            string fillColor = reader.ReadStringElement("Color");
-            string textColor = reader.ReadStringElement("TextColor");
-            string edgColor = reader.ReadStringElement("PatternColor");
-            string pattern = reader.ReadStringElement("Pattern");
-            string description = reader.ReadStringElement("LongDescription");
+            reader.ReadStringElement("Description");
+            reader.ReadStringElement("Color");
+            reader.ReadStringElement("TextColor");
+            reader.ReadStringElement("PatternColor");
+            reader.ReadStringElement("Pattern");
+            reader.ReadStringElement("LongDescription");
             string appearance = reader.ReadStringElement("Appearance");
             // Enum.Parse is called case-sensitively and throws on a name the enum lacks, so
             // "Inadequate" is stored as Unreliable before parsing.

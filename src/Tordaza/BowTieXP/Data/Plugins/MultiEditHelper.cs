@@ -58,7 +58,7 @@ namespace Tordaza.BowTieXP.Data.Plugins
         void label_Click(object sender, EventArgs e)
         {
             // Focusing the text box raises GotFocus, which hides the label.
-            bool res = textBox.Focus();
+            textBox.Focus();
         }
 
         void textbox_LostFocus(object sender, EventArgs e)
