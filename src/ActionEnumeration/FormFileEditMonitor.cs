@@ -345,16 +345,13 @@ namespace ActionEnumeration
             // on GetType before this check.
             if (x.GetType() == typeof(JobTitle) && y.GetType() == typeof(JobTitle))
             {
-                JobTitle stringX = (JobTitle)x;
-                JobTitle stringY = (JobTitle)y;
-
                 if (sortKey == JobTitleSortKey.UseDescription)
                 {
-                    result = stringX.Description.CompareTo(stringY.Description);
+                    result = x.Description.CompareTo(y.Description);
                 }
                 else if (sortKey == JobTitleSortKey.UseCode)
                 {
-                    result = stringX.Code.CompareTo(stringY.Code);
+                    result = x.Code.CompareTo(y.Code);
                 }
 
                 // A tie is broken by the secondary key only when it is set and differs from the

@@ -226,7 +226,7 @@ namespace ActionEnumeration
                         {
                             e.Cancel = false;
                             // A single choice is still passed back as a one-item list.
-                            e.Selection = new List<Entity>() {(Entity) form.SelectedEntity};
+                            e.Selection = new List<Entity>() {form.SelectedEntity};
                         }
                     }
                 }

@@ -95,7 +95,7 @@ namespace ActionEnumeration
             // ... and add the errors to the list view
             foreach (string s in errors2)
             {
-                ClvItem item = new ClvItem(s as String);
+                ClvItem item = new ClvItem(s);
                 _lvErrors.Items.Add(item);
             }
 

@@ -96,7 +96,7 @@ private System.EventHandler selectionChanged;
         this.overview.ShowVerticalScrollBar = GoViewScrollBarVisibility.Hide;
         // Bound to the main diagram view at construction, so BowTieDiagramView.Instance must
         // already exist when the panel is first created.
-        this.overview.Observed = (GoView)BowTieDiagramView.Instance.View;
+        this.overview.Observed = BowTieDiagramView.Instance.View;
         // Rescaling on every resize keeps the whole observed diagram in view. For example,
         // shrinking the panel from 288 to 144 pixels wide redraws the diagram at roughly half the
         // scale.

@@ -581,7 +581,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
                     if (ent is IncidentDiagram)
                         return (IncidentDiagram)ent;
                 }
-                return (IncidentDiagram)null;
+                return null;
             }
         }
 
