@@ -471,10 +471,10 @@ namespace ActionEnumeration
                 foreach (var t in h.Threats)
                 {
                     // search job titles
-                    var ojreLinked = t.GetOperationalInvolvedJobTitles();
+                    var involvedJobTitles = t.GetOperationalInvolvedJobTitles();
 
                     // add to result
-                    foreach (var j in ojreLinked)
+                    foreach (var j in involvedJobTitles)
                         if (!asJobTitles.Contains(j) && !j.IsNullValue)
                             asJobTitles.Add(j);
                 }
@@ -483,10 +483,10 @@ namespace ActionEnumeration
                 foreach (var c in h.Consequences)
                 {
                     // search job titles
-                    var ojreLinked = c.GetOperationalInvolvedJobTitles();
+                    var involvedJobTitles = c.GetOperationalInvolvedJobTitles();
 
                     // add to result
-                    foreach (var j in ojreLinked)
+                    foreach (var j in involvedJobTitles)
                         if (!asJobTitles.Contains(j) && !j.IsNullValue)
                             asJobTitles.Add(j);
                 }
@@ -503,14 +503,14 @@ namespace ActionEnumeration
 				{
                     // Entries come from GroupByHazard, so each is a threat or consequence and this
                     // gets assigned before the loop below.
-                    Tordaza.BowTieXP.Data.EntityList<Tordaza.BowTieXP.Data.JobTitle> njtReferenced = null;
+                    Tordaza.BowTieXP.Data.EntityList<Tordaza.BowTieXP.Data.JobTitle> involvedJobTitles = null;
 
 					if (e is Tordaza.BowTieXP.Data.Consequence)
-                        njtReferenced = (e as Tordaza.BowTieXP.Data.Consequence).GetOperationalInvolvedJobTitles();
+                        involvedJobTitles = (e as Tordaza.BowTieXP.Data.Consequence).GetOperationalInvolvedJobTitles();
 					else if (e is Tordaza.BowTieXP.Data.Threat)
-						njtReferenced = (e as Tordaza.BowTieXP.Data.Threat).GetOperationalInvolvedJobTitles();
+						involvedJobTitles = (e as Tordaza.BowTieXP.Data.Threat).GetOperationalInvolvedJobTitles();
 
-                    foreach (Tordaza.BowTieXP.Data.JobTitle jobTitle in njtReferenced)
+                    foreach (Tordaza.BowTieXP.Data.JobTitle jobTitle in involvedJobTitles)
 						if (!asJobTitles.Contains(jobTitle) && !jobTitle.IsNullValue)
 							asJobTitles.Add(jobTitle);
 				}
