@@ -352,22 +352,22 @@ namespace ActionEnumeration
             // When the job title's owning case file has a non-empty Server, the sign-off details
             // are left out of the role text. A hazard listed for that title only through sign-off
             // then gets an empty role cell.
-            bool _OwnedByLocal = !string.IsNullOrEmpty(jobTitle.OwningBowTieCaseFile.Server);
+            bool _OwnedByServer = !string.IsNullOrEmpty(jobTitle.OwningBowTieCaseFile.Server);
             
-            foreach (Hazard chazard in _JobTitleHazardsSignOffsForJobTitle)
+            foreach (Hazard hazard in _JobTitleHazardsSignOffsForJobTitle)
             {
                 // The hazard text takes 65 of the row width and the role text takes 35.
                 int[] _cols = new int[] { 65, 35 };
                 Ralnono.Reporting.Cell[] _row = helper.GetNewCells( _cols);
-                _row[0].Value = chazard.Text;
+                _row[0].Value = hazard.Text;
                 _row[0].BorderLeft = true;
                 SetPadding(_row);
                 _row[0].BorderTop = true;
                 _row[0].BorderBottom = true;
                 string roleText = "";
-                if (chazard.Accountable == jobTitle)
+                if (hazard.Accountable == jobTitle)
                         roleText = caseFile.ToTerm(StringTable.GetResourceString(387482));
-                if (chazard.SignOffAuthorized == jobTitle && !_OwnedByLocal)
+                if (hazard.SignOffAuthorized == jobTitle && !_OwnedByServer)
                 {
                     // Resource 6152 joins the parts of the role text only when something precedes
                     // it.
@@ -379,18 +379,18 @@ namespace ActionEnumeration
                     // sign-off term.
                     roleText += StringTable.GetResourceString(9878);
                     roleText += caseFile.ToTerm(StringTable.GetResourceString(406736));
-                    if (chazard.SignOffBuildComplete)
+                    if (hazard.SignOffBuildComplete)
                         roleText += ReportStrings.Report_Yes;
                     else
                         roleText += ReportStrings.Report_No;
 
                     // DateTime.MinValue means no sign-off date, and the date part is then omitted.
                     // ToShortDateString uses the current culture.
-                    if (chazard.SignOffDate != DateTime.MinValue)
+                    if (hazard.SignOffDate != DateTime.MinValue)
                     {
                         roleText += StringTable.GetResourceString(6152);
                         roleText += caseFile.ToTerm(StringTable.GetResourceString(406803));
-                        roleText += chazard.SignOffDate.ToShortDateString();
+                        roleText += hazard.SignOffDate.ToShortDateString();
                     }
                     roleText += StringTable.GetResourceString(9883);
                 }
@@ -420,24 +420,24 @@ namespace ActionEnumeration
             else
             {
                 List<string> _ControlsOutput = new List<string>();
-                foreach (BowTieControl cconsTarget in _JobTitleControlsForJobTitle)
+                foreach (BowTieControl control in _JobTitleControlsForJobTitle)
                 {
                     // Controls reach this list once per path through threats, consequences and
                     // escalation factors, with no duplicate check. Distinct controls that share a
                     // register key are therefore printed once, under the first one's text.
-                    string _ControlKey = cconsTarget.GetRegisterKey();
+                    string _ControlKey = control.GetRegisterKey();
                     if (_ControlsOutput.Contains(_ControlKey))
                         continue;
                     _ControlsOutput.Add(_ControlKey);
                     int[] _cols = new int[] { 100 };
                     Ralnono.Reporting.Cell[] _row = helper.GetNewCells( _cols);
-                    _row[0].Value = cconsTarget.Text;
+                    _row[0].Value = control.Text;
                     _row[0].BorderLeft = true;
                     _row[0].BorderRight = true;
                     SetPadding(_row);
                     _row[0].BorderTop = true;
                     _row[0].BorderBottom = true;                                       
-                    _row[0].Value = cconsTarget.Text;
+                    _row[0].Value = control.Text;
                     helper.WriteTableRow(_row);
                 }
                 helper.NewLine();
@@ -463,7 +463,7 @@ namespace ActionEnumeration
                 // The frequency column is added only when at least one activity has a frequency.
                 // Rows without one keep an empty second cell so the table stays aligned.
                 bool _HaveFrequency = _JobTitleActivitiesForJobTitle.Any(activity => !activity.Frequency.IsNullValue);
-                foreach (Activity cconsTarget in _JobTitleActivitiesForJobTitle)
+                foreach (Activity activity in _JobTitleActivitiesForJobTitle)
                 {
                     int[] _cols = new int[] { 100 };
                     if (_HaveFrequency)
@@ -471,10 +471,10 @@ namespace ActionEnumeration
                     Ralnono.Reporting.Cell[] _row = helper.GetNewCells( _cols);
                     Ralnono.Reporting.Cell.SetBorders(_row, true);
                     SetPadding(_row);
-                    _row[0].Value = cconsTarget.Text;
-                    if (_HaveFrequency && !cconsTarget.Frequency.IsNullValue)
+                    _row[0].Value = activity.Text;
+                    if (_HaveFrequency && !activity.Frequency.IsNullValue)
                     {
-                        _row[1].Value = cconsTarget.Frequency.Description;
+                        _row[1].Value = activity.Frequency.Description;
                     }
                     helper.WriteTableRow(_row);
                 }
@@ -504,9 +504,9 @@ namespace ActionEnumeration
                 // Rows follow the order of the case file's document link container, not the order
                 // the links were collected. A job title's link that is not in that container still
                 // counts towards the location column, but it is never printed as a row.
-                foreach (DocumentLink cconsTarget in lookups.DocumentLinks)
+                foreach (DocumentLink documentLink in lookups.DocumentLinks)
                 {
-                    if (!_JobTitleDocumentLinksForJobTitle.Contains(cconsTarget))
+                    if (!_JobTitleDocumentLinksForJobTitle.Contains(documentLink))
                         continue;
                     int[] _cols = new int[] { 100 };
                     if (_HaveFrequency)
@@ -514,11 +514,11 @@ namespace ActionEnumeration
                     Ralnono.Reporting.Cell[] _row = helper.GetNewCells( _cols);
                     Ralnono.Reporting.Cell.SetBorders(_row, true);
                     SetPadding(_row);
-                    _row[0].Value = cconsTarget.Text;
+                    _row[0].Value = documentLink.Text;
                     if (_HaveFrequency)
                     {
-                        _row[1].Value = cconsTarget.Location;
-                        _row[1].HyperLinkUrl = cconsTarget.Location;
+                        _row[1].Value = documentLink.Location;
+                        _row[1].HyperLinkUrl = documentLink.Location;
                     }
                     helper.WriteTableRow(_row);
                 }
@@ -549,7 +549,7 @@ namespace ActionEnumeration
                 // DateTime.MinValue. The text column then narrows from 80 to 60 to make room, for
                 // example 60/20/20 instead of 80/20.
                 bool _HaveDateTarget = _JobTitleActionsForJobTitle.Any(action => action.DateTarget != DateTime.MinValue);
-                foreach (global::Tordaza.BowTieXP.Data.Action cconsTarget in _JobTitleActionsForJobTitle)
+                foreach (global::Tordaza.BowTieXP.Data.Action action in _JobTitleActionsForJobTitle)
                 {
                     int[] _cols = new int[] { 80, 20 };
                     if (_HaveDateTarget)
@@ -557,10 +557,10 @@ namespace ActionEnumeration
                     Ralnono.Reporting.Cell[] _row = helper.GetNewCells( _cols);
                     Ralnono.Reporting.Cell.SetBorders(_row, true);
                     SetPadding(_row);
-                    _row[0].Value = cconsTarget.Text;
-                    _row[1].Value = cconsTarget.Completed ? ReportStrings.SignOffSection_Completed : string.Empty;
-                    if (_HaveDateTarget && cconsTarget.DateTarget != DateTime.MinValue)
-                        _row[2].Value = cconsTarget.DateTarget.ToString(StringTable.GetResourceString(241153), CultureInfo.CurrentCulture);
+                    _row[0].Value = action.Text;
+                    _row[1].Value = action.Completed ? ReportStrings.SignOffSection_Completed : string.Empty;
+                    if (_HaveDateTarget && action.DateTarget != DateTime.MinValue)
+                        _row[2].Value = action.DateTarget.ToString(StringTable.GetResourceString(241153), CultureInfo.CurrentCulture);
                     helper.WriteTableRow(_row);
                 }
                 helper.NewLine();
@@ -586,14 +586,14 @@ namespace ActionEnumeration
                 // Systems are sorted by text, unlike controls and activities, which keep
                 // collection order.
                 _JobTitleBowTieSystemsForJobTitle = _JobTitleBowTieSystemsForJobTitle.OrderBy(system => system.Text).ToList();
-                foreach (BowTieSystem cconsTarget in _JobTitleBowTieSystemsForJobTitle)
+                foreach (BowTieSystem bowTieSystem in _JobTitleBowTieSystemsForJobTitle)
                 {
                     int[] _cols = new int[] { 80, 20 };
                     Ralnono.Reporting.Cell[] _row = helper.GetNewCells( _cols);
                     Ralnono.Reporting.Cell.SetBorders(_row, true);
                     SetPadding(_row);
-                    _row[0].Value = cconsTarget.Text;
-                    _row[1].Value = cconsTarget.Status;            
+                    _row[0].Value = bowTieSystem.Text;
+                    _row[1].Value = bowTieSystem.Status;            
                     helper.WriteTableRow(_row);
                 }
                 helper.NewLine();
