@@ -208,32 +208,32 @@ namespace ActionEnumeration
         /// Incident shapes start links from the bottom, active failure and precondition nodes from
         /// the left, and all other items from the centre.
         /// </summary>
-        private GoPort GetPotentialFromPort(DiagramItem iov)
+        private GoPort GetPotentialFromPort(DiagramItem item)
         {
-            if (iov is IncidentShape)
-                return iov.BottomPort;
-            if (iov is TripodActiveFailureNode)
-                return iov.LeftPort;
-            if (iov is TripodPreconditionNode)
-                return iov.LeftPort;
+            if (item is IncidentShape)
+                return item.BottomPort;
+            if (item is TripodActiveFailureNode)
+                return item.LeftPort;
+            if (item is TripodPreconditionNode)
+                return item.LeftPort;
             else
-                return iov.CenterPort;
+                return item.CenterPort;
         }
 
         /// <summary>
         /// Failure and precondition nodes take incoming links on the right, and all other items at
         /// the centre.
         /// </summary>
-        private GoPort GetPotentialToPort(DiagramItem iov)
+        private GoPort GetPotentialToPort(DiagramItem item)
         {
-            if (iov is TripodActiveFailureNode)
-                return iov.RightPort;
-            if (iov is TripodPreconditionNode)
-                return iov.RightPort;
-            if (iov is TripodLatentFailureNode)
-                return iov.RightPort;
+            if (item is TripodActiveFailureNode)
+                return item.RightPort;
+            if (item is TripodPreconditionNode)
+                return item.RightPort;
+            if (item is TripodLatentFailureNode)
+                return item.RightPort;
             else
-                return iov.CenterPort;
+                return item.CenterPort;
         }
 
         /// <summary>Connects the link at the clicked object and stops the tool.</summary>
@@ -269,9 +269,9 @@ namespace ActionEnumeration
             toPort.Position = LastInput.DocPoint;
 
             // pick the object at the document point
-            DiagramItem iob = this.View.PickObject( true, false, LastInput.DocPoint, true) as DiagramItem;
+            DiagramItem item = this.View.PickObject( true, false, LastInput.DocPoint, true) as DiagramItem;
             // Gray means there is no entity under the cursor.
-            if (iob == null || iob.Entity == null)
+            if (item == null || item.Entity == null)
             {
                 SetWorkingLinkPen(System.Drawing.Color.Gray);
                 return;
@@ -279,7 +279,7 @@ namespace ActionEnumeration
 
             // False only checks the link and changes nothing, so the checks can run on every mouse
             // move. Red means the link is not allowed.
-            if( !IsValidConnection( iob.Entity, false ))
+            if( !IsValidConnection( item.Entity, false ))
             {
                 SetWorkingLinkPen(System.Drawing.Color.Red);
                 return;
@@ -288,7 +288,7 @@ namespace ActionEnumeration
             SetWorkingLinkPen(System.Drawing.Color.Green);
             // On a valid target, the preview end snaps to the target's incoming port instead of
             // following the cursor.
-            GoPort toInitPort = GetPotentialToPort(iob);
+            GoPort toInitPort = GetPotentialToPort(item);
             if (toInitPort != null)
             {
                 toPort.Position = toInitPort.Position;
@@ -300,16 +300,16 @@ namespace ActionEnumeration
         private void ConnectLink()
         {
             // Clicking empty space or an item without an entity does nothing.
-            DiagramItem iov = this.View.PickObject(true, false, LastInput.DocPoint, true) as DiagramItem;
-            if (iov == null || iov.Entity == null)
+            DiagramItem item = this.View.PickObject(true, false, LastInput.DocPoint, true) as DiagramItem;
+            if (item == null || item.Entity == null)
                 return;
             // With no fixed end yet, the clicked entity becomes the source.
             if (SourceEntity == null && TargetEntity == null)
             {
-                SourceEntity = iov.Entity;
+                SourceEntity = item.Entity;
                 CreateLink();
             }
-            else if( IsValidConnection( iov.Entity, true ))
+            else if( IsValidConnection( item.Entity, true ))
             {
             }
             else return;
@@ -320,17 +320,17 @@ namespace ActionEnumeration
         /// between a temporary SourceEntity/TargetEntity and the actual object.
         /// </summary>
         /// <param name="iObject">The incident object.</param>
-        /// <param name="coutBaseOppositeIncidentEvents">if set to true, apply changes.</param>
+        /// <param name="applyChanges">if set to true, apply changes.</param>
         /// <returns><c>true</c> if the connection is valid; otherwise, <c>false</c>.</returns>
-        private bool IsValidConnection(Tordaza.BowTieXP.Data.Entity iObject, bool coutBaseOppositeIncidentEvents)
+        private bool IsValidConnection(Tordaza.BowTieXP.Data.Entity iObject, bool applyChanges)
         {
             // Events go through the edge and cycle check, and failures and preconditions through
             // the link lists. Anything else, an incident control included, is refused as the
             // clicked end, so a control link must start at the control.
             if( iObject is BaseIncidentEvent )
-                return IsValidConnection( (iObject as BaseIncidentEvent), coutBaseOppositeIncidentEvents);
+                return IsValidConnection( (iObject as BaseIncidentEvent), applyChanges);
             else if (iObject is ActiveFailure || iObject is Precondition || iObject is LatentFailure)
-                return IsValidOppositeConnection( iObject, coutBaseOppositeIncidentEvents );
+                return IsValidOppositeConnection( iObject, applyChanges );
             return false;
         }
 
@@ -339,9 +339,9 @@ namespace ActionEnumeration
         /// between a temporary SourceEntity/TargetEntity and the actual event.
         /// </summary>
         /// <param name="iEvent">The incident event.</param>
-        /// <param name="couts">if set to true, apply changes.</param>
+        /// <param name="applyChanges">if set to true, apply changes.</param>
         /// <returns><c>true</c> if the new edge creates no cycle; otherwise, <c>false</c>.</returns>
-        private bool IsValidConnection(BaseIncidentEvent iEvent, Boolean couts)
+        private bool IsValidConnection(BaseIncidentEvent iEvent, Boolean applyChanges)
         {
             // A fixed end that is not an event casts to null and is replaced by the clicked event.
             // If that end is a control, both ends become the same event and the link is refused.
@@ -375,7 +375,7 @@ namespace ActionEnumeration
 
             // In preview mode, or when the edge closes a cycle, both ends are reset to the case
             // file's null event.
-            if (!couts || cycle)
+            if (!applyChanges || cycle)
             {
                 // clear as if it never happened
                 workingEdge.FromIncidentEvent = id.OwningBowTieCaseFile.IncidentEventNullValue;
@@ -410,9 +410,9 @@ namespace ActionEnumeration
         /// either direction.
         /// </summary>
         /// <param name="iSourceObject">The incident object. It can be ActiveFailure, Precondition or LatentFailure.</param>
-        /// <param name="couts">if set to true, apply changes.</param>
+        /// <param name="applyChanges">if set to true, apply changes.</param>
         /// <returns><c>true</c> if its a new link; otherwise, <c>false</c>.</returns>
-        private bool IsValidOppositeConnection(Tordaza.BowTieXP.Data.Entity iSourceObject, Boolean couts)
+        private bool IsValidOppositeConnection(Tordaza.BowTieXP.Data.Entity iSourceObject, Boolean applyChanges)
         {
             Tordaza.BowTieXP.Data.Entity fromIncidentObject = SourceEntity;
             Tordaza.BowTieXP.Data.Entity toIncidentObject = TargetEntity;
@@ -430,7 +430,7 @@ namespace ActionEnumeration
             if (fromIncidentObject is IncidentControl && toIncidentObject is ActiveFailure)
                 if (!((ActiveFailure)toIncidentObject).SourceIncidentControls.Contains((IncidentControl)fromIncidentObject))
                 {
-                    PerformOppositeLink(couts, fromIncidentObject, toIncidentObject);
+                    PerformOppositeLink(applyChanges, fromIncidentObject, toIncidentObject);
                     return true;
                 }
             if (toIncidentObject is IncidentControl && fromIncidentObject is ActiveFailure)
@@ -438,43 +438,43 @@ namespace ActionEnumeration
                 {
                     // The mirrored cases swap the arguments, so PerformOppositeLink always
                     // receives the upstream object first.
-                    PerformOppositeLink(couts, toIncidentObject, fromIncidentObject);
+                    PerformOppositeLink(applyChanges, toIncidentObject, fromIncidentObject);
                     return true;
                 }
             if (fromIncidentObject is IncidentControl && toIncidentObject is LatentFailure)
                 if (!((LatentFailure)toIncidentObject).SourceIncidentControls.Contains((IncidentControl)fromIncidentObject))
                 {
-                    PerformOppositeLink(couts, fromIncidentObject, toIncidentObject);
+                    PerformOppositeLink(applyChanges, fromIncidentObject, toIncidentObject);
                     return true;
                 }
             if (toIncidentObject is IncidentControl && fromIncidentObject is LatentFailure)
                 if (!((LatentFailure)fromIncidentObject).SourceIncidentControls.Contains((IncidentControl)toIncidentObject))
                 {
-                    PerformOppositeLink(couts, toIncidentObject, fromIncidentObject);
+                    PerformOppositeLink(applyChanges, toIncidentObject, fromIncidentObject);
                     return true;
                 }
             if (fromIncidentObject is ActiveFailure && toIncidentObject is Precondition)
                 if (!((Precondition)toIncidentObject).SourceActiveFailures.Contains((ActiveFailure)fromIncidentObject))
                 {
-                    PerformOppositeLink(couts, fromIncidentObject, toIncidentObject);
+                    PerformOppositeLink(applyChanges, fromIncidentObject, toIncidentObject);
                     return true;
                 }
             if (toIncidentObject is ActiveFailure && fromIncidentObject is Precondition)
                 if (!((Precondition)fromIncidentObject).SourceActiveFailures.Contains((ActiveFailure)toIncidentObject))
                 {
-                    PerformOppositeLink(couts, toIncidentObject, fromIncidentObject);
+                    PerformOppositeLink(applyChanges, toIncidentObject, fromIncidentObject);
                     return true;
                 }
             if (fromIncidentObject is Precondition && toIncidentObject is LatentFailure)
                 if (!((LatentFailure)toIncidentObject).SourcePreconditions.Contains((Precondition)fromIncidentObject))
                 {
-                    PerformOppositeLink(couts, fromIncidentObject, toIncidentObject);
+                    PerformOppositeLink(applyChanges, fromIncidentObject, toIncidentObject);
                     return true;
                 }
             if (toIncidentObject is Precondition && fromIncidentObject is LatentFailure)
                 if (!((LatentFailure)fromIncidentObject).SourcePreconditions.Contains((Precondition)toIncidentObject))
                 {
-                    PerformOppositeLink(couts, toIncidentObject, fromIncidentObject);
+                    PerformOppositeLink(applyChanges, toIncidentObject, fromIncidentObject);
                     return true;
                 }
             // Any other pair, the same object at both ends included, is not a valid link.
@@ -485,13 +485,13 @@ namespace ActionEnumeration
         /// Performs the connection from <paramref name="fromIncidentObject"/> to
         /// <paramref name="toIncidentObject"/>.
         /// </summary>
-        /// <param name="couts">if set to true, applies the changes.</param>
+        /// <param name="applyChanges">if set to true, applies the changes.</param>
         /// <param name="fromIncidentObject">The source object.</param>
         /// <param name="toIncidentObject">The target object.</param>
-        private void PerformOppositeLink(bool couts, Tordaza.BowTieXP.Data.Entity fromIncidentObject, Tordaza.BowTieXP.Data.Entity toIncidentObject)
+        private void PerformOppositeLink(bool applyChanges, Tordaza.BowTieXP.Data.Entity fromIncidentObject, Tordaza.BowTieXP.Data.Entity toIncidentObject)
         {
             // In preview mode nothing changes.
-            if (couts)
+            if (applyChanges)
             {
                 // The link is stored in the downstream object's source list. The callers pass only
                 // these four pairs.
