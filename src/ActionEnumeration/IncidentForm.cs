@@ -410,12 +410,12 @@ namespace ActionEnumeration
             get
             {
                 {
-                    foreach (ReportEntry rcao in availableFavorites.Values)
+                    foreach (ReportEntry entry in availableFavorites.Values)
                     {
                         bool result =
-                             rcao.Visible &&
-                             rcao.InList &&
-                             rcao.IsDeprecated;
+                             entry.Visible &&
+                             entry.InList &&
+                             entry.IsDeprecated;
 
                         if (result)
                         {

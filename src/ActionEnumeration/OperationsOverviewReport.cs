@@ -283,7 +283,7 @@ namespace ActionEnumeration
 			List<Threat>
 				threats				= new List<Threat>();
 			List<Consequence>
-				conss				= new List<Consequence>();
+				consequences				= new List<Consequence>();
       // Every hazard in every bow-tie group is scanned, so a threat or consequence is found
       // wherever it links to this operation.
       foreach(BowTieGroup bowTieGroup in caseFile.BowTieGroupContainer.BowTieGroups)
@@ -296,22 +296,22 @@ namespace ActionEnumeration
           }
           foreach (Consequence c in h.Consequences)
           {
-            if (c.Operations.Contains(operation)) conss.Add(c);
+            if (c.Operations.Contains(operation)) consequences.Add(c);
           }
         }
       }
       threats.Sort();
       // The flag turns true once the heading is written. The heading therefore appears only before
       // the first threat, and not at all when there are none.
-      bool threatNotAdded = false;
+      bool threatHeadingWritten = false;
       foreach (Threat t in threats)
       {
-        if (!threatNotAdded)
+        if (!threatHeadingWritten)
         {
           wordApp.SetFont(wordApp.FontHeader3);
           wordApp.NewLine();
           wordApp.Write(caseFile.ToTerm(ReportStrings.RptOperationsOverview_ThreatsUsingOperation));
-          threatNotAdded = true;
+          threatHeadingWritten = true;
         }
         Cell[] cellsT = wordApp.GetNewCells(new int[] { 100 });
         Hazard h = (Hazard)t.Parent;
@@ -319,15 +319,15 @@ namespace ActionEnumeration
           h.Code + ", " + h.Name + ")";
         wordApp.WriteTableRow(cellsT);
       }
-      conss.Sort();
+      consequences.Sort();
       // The same rule applies to consequences: a heading is written only if at least one
       // consequence uses the operation.
-      bool consNotAdded = false;
-      foreach (Consequence c in conss)
+      bool consequenceHeadingWritten = false;
+      foreach (Consequence c in consequences)
       {
-        if (!consNotAdded)
+        if (!consequenceHeadingWritten)
         {
-          consNotAdded = true;
+          consequenceHeadingWritten = true;
           wordApp.SetFont(wordApp.FontHeader3);
           wordApp.NewLine();
           wordApp.Write(caseFile.ToTerm(ReportStrings.RptOperationsOverview_ConsequencesUsingOperation));
