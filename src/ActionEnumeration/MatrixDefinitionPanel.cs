@@ -24,12 +24,12 @@ namespace ActionEnumeration
             // InitializeComponent must run first, because the bindings add the edit controls to
             // the caption map and those fields stay null until it creates them.
             InitializeComponent();
-            InContructor();
+            InitializeEditor();
         }
 
-        void InContructor()
+        void InitializeEditor()
         {
-            msc_InitializeBindings();
+            InitializeBindings();
             // Runs only after the caption map is filled and the fill action is set.
             EditorRegistry.Register(this);
         }
@@ -75,7 +75,7 @@ namespace ActionEnumeration
         /// </summary>
         public ControlCaptionMap BindingManager { get { return controlTags; } }
 
-        void msc_InitializeBindings()
+        void InitializeBindings()
         {
             controlTags.Add(edName, StringTable.GetResourceString(93651));
             controlTags.Add(ListOwnerType, StringTable.GetResourceString(5162));
