@@ -225,7 +225,7 @@ namespace ActionEnumeration
         private ToolStripStatusLabel toolStripStatusLabel_editor;
 
         /// <summary>Set when the window is up; activations before that are ignored.</summary>
-        private bool _fieldvisited = false;
+        private bool _dockActivationEnabled = false;
         private bool _bSuspendMenuUpdate = false;
         private bool _bMenuUpdatePending = false;
         private bool m_bIgnoreFocusCall = false;

@@ -247,9 +247,9 @@ namespace ActionEnumeration
 
         private void OnDockableActivated(object sender, EventArgs e)
         {
-            // Activations that arrive while _fieldvisited is false are ignored.
+            // Activations that arrive while _dockActivationEnabled is false are ignored.
             // SyncDockableOpenStates clears it on purpose while it hides panels.
-            if (!_fieldvisited)
+            if (!_dockActivationEnabled)
             {
                 return;
             }
@@ -277,15 +277,15 @@ namespace ActionEnumeration
             // The previous value is restored rather than set to true, so a sync that runs while
             // activation is already off keeps it off. Any activation raised by HideContent returns
             // early instead of re-entering this sync.
-            bool savedFV = _fieldvisited;
-            _fieldvisited = false;
+            bool savedActivationEnabled = _dockActivationEnabled;
+            _dockActivationEnabled = false;
 
             foreach (DockablePanel dockContent in DockItems)
             {
                 // Panels whose content is gone are hidden.
                 if (dockContent.Content == null) dockContent.HideContent();
             }
-            _fieldvisited = savedFV;
+            _dockActivationEnabled = savedActivationEnabled;
 
             foreach (IBowTieDockableControl dockContent in panelList)
             {

@@ -84,7 +84,7 @@ namespace ActionEnumeration
             ApplyLicenseRestrictions();
             SetupDropDownMenu();
             isLoaded = true;
-            _fieldvisited = true;
+            _dockActivationEnabled = true;
             if (CommandLineArgs != null && CommandLineArgs.Length > 0)
             {
                 // Opened as File > Open opens a path (a name that is no local file goes on to OpenFile). Under Mono,
