@@ -352,19 +352,19 @@ namespace ActionEnumeration
         public void EvaluateThreatConsequence(Threat threat, Consequence consequence, out double tolerable, out double achieved, out bool result)
         {
 
-            List<BowTieControl> tmpBTConts = new List<BowTieControl>();
+            List<BowTieControl> controls = new List<BowTieControl>();
 
-            tmpBTConts.AddRange(threat.BowTieControls);
-            tmpBTConts.AddRange(consequence.BowTieControls);
+            controls.AddRange(threat.BowTieControls);
+            controls.AddRange(consequence.BowTieControls);
 
-            double cqcInitFreq = LopaUtils.ThreatInitialFrequency(threat);
+            double threatInitialFrequency = LopaUtils.ThreatInitialFrequency(threat);
             double threatEnablingFactor = LopaUtils.ThreatEnablingFactor(threat);
-            double controlPfdOverBarrier = LopaUtils.CalculateOverBarrierPfds(tmpBTConts);
+            double controlPfdOverBarrier = LopaUtils.CalculateOverBarrierPfds(controls);
 
             tolerable = LopaUtils.EffectiveConsequenceAcceptanceCriteria(consequence);
             // For example, an initial frequency of 0.1, an enabling factor of 0.5 and a combined
             // PFD of 0.01 give 0.1 × 0.5 × 0.01 = 0.0005.
-            achieved = cqcInitFreq * threatEnablingFactor * controlPfdOverBarrier;
+            achieved = threatInitialFrequency * threatEnablingFactor * controlPfdOverBarrier;
 
             // The result is true when the achieved frequency does not exceed the tolerable
             // frequency.
