@@ -49,7 +49,7 @@ namespace Tordaza.BowTieXP.Diagram
 			EntityEditorBase.Initialize();
 
 			// Animation is switched off while rendering and restored afterwards.
-			bool saveNoDocum = TertiaryAnimationManager.Instance.Enabled;
+			bool animationWasEnabled = TertiaryAnimationManager.Instance.Enabled;
 			TertiaryAnimationManager.Instance.Enabled = false;
 
 			// it doesn't really matter which ImageOptions settings we use,
@@ -69,7 +69,7 @@ namespace Tordaza.BowTieXP.Diagram
 			updater.ResetState();
 			doc.Clear();
 
-			TertiaryAnimationManager.Instance.Enabled = saveNoDocum;
+			TertiaryAnimationManager.Instance.Enabled = animationWasEnabled;
 
 			if (o != null)
 			{
@@ -351,7 +351,7 @@ namespace Tordaza.BowTieXP.Diagram
 
 		private static void DrawImage(IncidentDiagram id, BaseIncidentEdge edge, ImageOptions options, Stream image, IDiagramFilter diagramFilter = null)
 		{
-			bool saveNoDocum = PrimaryAnimationManager.Instance.Enabled;
+			bool animationWasEnabled = PrimaryAnimationManager.Instance.Enabled;
 			PrimaryAnimationManager.Instance.Enabled = false;
 
 			// it doesn't really matter which ImageOptions settings we use,
@@ -367,12 +367,12 @@ namespace Tordaza.BowTieXP.Diagram
 			DrawPages(doc, options, image);
 			doc.Clear();
 
-			PrimaryAnimationManager.Instance.Enabled = saveNoDocum;
+			PrimaryAnimationManager.Instance.Enabled = animationWasEnabled;
 		}
 
 		private static XmlDocument DrawSvg(IncidentDiagram id, BaseIncidentEdge edge, ImageOptions options, IDiagramFilter diagramFilter = null)
 		{
-			bool saveNoDocum = PrimaryAnimationManager.Instance.Enabled;
+			bool animationWasEnabled = PrimaryAnimationManager.Instance.Enabled;
 			PrimaryAnimationManager.Instance.Enabled = false;
 
 			// it doesn't really matter which ImageOptions settings we use,
@@ -387,7 +387,7 @@ namespace Tordaza.BowTieXP.Diagram
 			XmlDocument svgDocument = updater.ToXml();
 			doc.Clear();
 
-			PrimaryAnimationManager.Instance.Enabled = saveNoDocum;
+			PrimaryAnimationManager.Instance.Enabled = animationWasEnabled;
 
 			var svgElement = svgDocument?.DocumentElement;
 			if (svgElement != null)
@@ -426,7 +426,7 @@ namespace Tordaza.BowTieXP.Diagram
 			// restored afterwards.
 			bool saveCorrectMinimumBoundingBox = ApplicationSettings.Instance.CorrectMinimumBoundingBox;
 			ApplicationSettings.Instance.CorrectMinimumBoundingBox = false;
-			bool saveNoDocum = SecondaryAnimationManager.Instance.Enabled;
+			bool animationWasEnabled = SecondaryAnimationManager.Instance.Enabled;
 			SecondaryAnimationManager.Instance.Enabled = false;
 
 			// it doesn't really matter which ImageOptions settings we use,
@@ -439,7 +439,7 @@ namespace Tordaza.BowTieXP.Diagram
 			DrawPages(doc, options, image);
 			doc.Clear();
 
-			SecondaryAnimationManager.Instance.Enabled = saveNoDocum;
+			SecondaryAnimationManager.Instance.Enabled = animationWasEnabled;
 			ApplicationSettings.Instance.CorrectMinimumBoundingBox = saveCorrectMinimumBoundingBox;
 		}
 
