@@ -185,9 +185,9 @@ namespace ActionEnumeration {
                 ArrayList combinedCompetencies = new ArrayList();
                 foreach (Activity i in activities) {
                     var competencies = i.Competencies;
-                    foreach (Competency mgtSyComp in competencies) {
-                        if (combinedCompetencies.Contains(mgtSyComp)) continue;
-                        combinedCompetencies.Add(mgtSyComp);
+                    foreach (Competency competency in competencies) {
+                        if (combinedCompetencies.Contains(competency)) continue;
+                        combinedCompetencies.Add(competency);
                     }
                 }
 
