@@ -403,11 +403,11 @@ namespace Tordaza.BowTieXP.Data
             lat = null;
             lon = null;
 
-            string nearesttlat, nearestlon;
-            if (this.GetNearestGeoLocation(out nearesttlat, out nearestlon))
+            string nearestLat, nearestLon;
+            if (this.GetNearestGeoLocation(out nearestLat, out nearestLon))
             {
-                lat = nearesttlat;
-                lon = nearestlon;
+                lat = nearestLat;
+                lon = nearestLon;
             }
             this.GetNearestPlotPlanLocation(out plotplan, out ppx, out ppy, out pps);
         }
