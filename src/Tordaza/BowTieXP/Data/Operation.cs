@@ -590,8 +590,8 @@ namespace Tordaza.BowTieXP.Data
             {
                 // Each threat and consequence supplies its own involved job titles, which are
                 // merged here without duplicates.
-                EntityList<JobTitle> thinvolvedlist = th.GetOperationalInvolvedJobTitles();
-                foreach (JobTitle jt in thinvolvedlist)
+                EntityList<JobTitle> involvedJobTitles = th.GetOperationalInvolvedJobTitles();
+                foreach (JobTitle jt in involvedJobTitles)
                 {
                     if (!operationalInvolvedJobTitleContext.Contains(jt))
                     {
