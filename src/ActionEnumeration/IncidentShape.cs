@@ -770,13 +770,13 @@ namespace ActionEnumeration
                 TextBlock.Size.Height + labelOffset);
 
             // Data-management.
-            var iConrol = Entity as Data.Incidents.IncidentControl;
+            var incidentControl = Entity as Data.Incidents.IncidentControl;
             // Appearance and Id are set only when the entity is an IncidentControl. Id is its Guid
             // as a string.
-            if (iConrol != null)
+            if (incidentControl != null)
             {
-                shape.Appearance = iConrol.Appearance;
-                shape.Id = iConrol.Guid.ToString();
+                shape.Appearance = incidentControl.Appearance;
+                shape.Id = incidentControl.Guid.ToString();
             }
 
             // Extra Info.
