@@ -373,7 +373,7 @@ namespace ActionEnumeration
             string patchVersion = p_UpdateEventArgs.PatchVersion;
             string majorVersion = p_UpdateEventArgs.MajorVersion;
             bool allUsersInstall = p_UpdateEventArgs.AllUsersInstall;
-            bool hasAdmintration = p_UpdateEventArgs.HasAdministration;
+            bool hasAdministration = p_UpdateEventArgs.HasAdministration;
             bool hasWriteAccess = p_UpdateEventArgs.HasWriteAccess;
 
             // A patch takes precedence. The major-version notice below appears only when there is
@@ -396,7 +396,7 @@ namespace ActionEnumeration
                     else
                         MessageBox.Show(this, message + extendedMessage, caption, MessageBoxButtons.OK);
                 }
-                else if (hasAdmintration || hasWriteAccess)
+                else if (hasAdministration || hasWriteAccess)
                 {
                     string extendedMessage = ReportListViewIds.FormMain_WouldYouLikeToDownloadAndInstallItTheDownloadHappens;
 
