@@ -217,7 +217,7 @@ namespace ActionEnumeration
             Color notActiveFrameColor = Color.FromArgb(224, 244, 255);
             Color notActiveTextColor = Color.Black;
             string textString = IncidentDiagram.GetMethodologyText(incidentDiagram.MethodologyType);
-            Color bckgroundColor = activeColor;
+            Color backgroundColor = activeColor;
             Color frontColor = notActiveColor;
 
             // Reset border properties first
@@ -228,7 +228,7 @@ namespace ActionEnumeration
             // Any other status gets a pale background, black text and a 1px grey border.
             if (incidentDiagram.DiagramStatus != IncidentDiagram.DiagramStatuses.Completed)
             {
-                bckgroundColor = notActiveFrameColor;
+                backgroundColor = notActiveFrameColor;
                 frontColor = notActiveTextColor;
                 // Only apply border to non-completed diagrams to indicate they're not active
                 button.FlatAppearance.BorderColor = Color.Gray;
@@ -241,7 +241,7 @@ namespace ActionEnumeration
 
             button.Text = textString;
             button.ForeColor = frontColor;
-            button.BackColor = bckgroundColor;
+            button.BackColor = backgroundColor;
         }
 
         protected override bool IsAddBlocked
