@@ -16,7 +16,7 @@ namespace ActionEnumeration {
 		private Button _CopyButton;
 		private Button _NewButton;
 		private Button _MakeDefaultButton;
-		private ClvColumnHeader _GiantColumnHeader;
+		private ClvColumnHeader _ProfileNameColumnHeader;
 		private Button _OkButton;
 		private ClvColumnHeader _NameColumnHeader;
 		private Button _MoveDownButton;
@@ -60,7 +60,7 @@ namespace ActionEnumeration {
 			// applies them. Layout is restored after the lists are filled.
 			ReadExpandedStates();
 			InitControls();
-			ReadJigsawPrefs();
+			ReadLayoutSettings();
 
 			// This loads the button images for the starting DPI, since no DPI change event fires
 			// at construction.
@@ -85,10 +85,10 @@ namespace ActionEnumeration {
 		protected override void OnClosed(EventArgs e) {
 			base.OnClosed(e);
 			// This runs on OK and on Cancel alike, so layout is remembered either way.
-			SaveJigsawPrefs();
+			SaveLayoutSettings();
 		}
 
-		private void SaveJigsawPrefs() {
+		private void SaveLayoutSettings() {
 			//-----------------------------------------
 			// First save settings under our own keys.
 			//-----------------------------------------
@@ -115,7 +115,7 @@ namespace ActionEnumeration {
 		/// <summary>
 		/// Load our own private memories.
 		/// </summary>
-		private void ReadJigsawPrefs() {
+		private void ReadLayoutSettings() {
 			// The current position is the fallback when nothing was stored. Values are stored
 			// through To96Dpi and read back through From96Dpi.
 			string splitPosStr = XmlConvert.ToString(this.To96Dpi(_Splitter.SplitPosition));
@@ -618,7 +618,7 @@ namespace ActionEnumeration {
 			this._NoFilterLabel = new System.Windows.Forms.Label();
 			this._ProfilesLabel = new System.Windows.Forms.Label();
 			this._ProfilesListView = new Tordaza.Windows.Forms.ClvListView();
-			this._GiantColumnHeader = new Tordaza.Windows.Forms.ClvColumnHeader();
+			this._ProfileNameColumnHeader = new Tordaza.Windows.Forms.ClvColumnHeader();
 			this._NewButton = new System.Windows.Forms.Button();
 			this._DeleteButton = new System.Windows.Forms.Button();
 			this._EditButton = new System.Windows.Forms.Button();
@@ -688,7 +688,7 @@ namespace ActionEnumeration {
 			// 
 			resources.ApplyResources(this._ProfilesListView, "_ProfilesListView");
 			this._ProfilesListView.Columns.AddRange(new Tordaza.Windows.Forms.ClvColumnHeader[] {
-            this._GiantColumnHeader});
+            this._ProfileNameColumnHeader});
 			this._ProfilesListView.ColumnSortColor = System.Drawing.Color.WhiteSmoke;
 			this._ProfilesListView.HideSelection = false;
 			this._ProfilesListView.Name = "_ProfilesListView";
@@ -701,9 +701,9 @@ namespace ActionEnumeration {
 			// 
 			// _GiantColumnHeader
 			// 
-			this._GiantColumnHeader.BackColor = System.Drawing.SystemColors.Control;
-			this._GiantColumnHeader.Tag = null;
-			this._GiantColumnHeader.Width = 150;
+			this._ProfileNameColumnHeader.BackColor = System.Drawing.SystemColors.Control;
+			this._ProfileNameColumnHeader.Tag = null;
+			this._ProfileNameColumnHeader.Width = 150;
 			// 
 			// _NewButton
 			// 
