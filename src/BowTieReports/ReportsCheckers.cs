@@ -200,11 +200,11 @@ namespace BowTieReports
                 {
                     foreach (Threat threat in hazard.Threats)
                     {
-                        ImplantEscalationFactorEntities(entities, threat);
+                        AddEscalationFactorsWithoutCategory(entities, threat);
                     }
                     foreach (Consequence consequence in hazard.Consequences)
                     {
-                        ImplantEscalationFactorEntities(entities, consequence);
+                        AddEscalationFactorsWithoutCategory(entities, consequence);
                     }
                 }
             }
@@ -216,7 +216,7 @@ namespace BowTieReports
         /// The walk alternates barrier, escalation factor, barrier; an escalation factor is tested
         /// before the escalation factors nested below it.
         /// </summary>
-        private void ImplantEscalationFactorEntities(EntityList<Entity> entities, GraphableEntity graphableEntity)
+        private void AddEscalationFactorsWithoutCategory(EntityList<Entity> entities, GraphableEntity graphableEntity)
         {
             foreach (BowTieControl bowTieControl in graphableEntity.Children)
             {
@@ -232,7 +232,7 @@ namespace BowTieReports
                         }
                         // Recursion runs whether or not this factor has a category, so nested
                         // factors are still reached under a categorised one.
-                        ImplantEscalationFactorEntities(entities, escalationFactor);
+                        AddEscalationFactorsWithoutCategory(entities, escalationFactor);
                     }
                 }
             }
@@ -407,11 +407,11 @@ namespace BowTieReports
                 {
                     foreach (var threat in hazard.Threats)
                     {
-                        ImplantEscalationFactorEntities(entities, threat);
+                        AddEscalationFactorsNotMeetingCriteria(entities, threat);
                     }
                     foreach (var consequence in hazard.Consequences)
                     {
-                        ImplantEscalationFactorEntities(entities, consequence);
+                        AddEscalationFactorsNotMeetingCriteria(entities, consequence);
                     }
                 }
             }
@@ -421,7 +421,7 @@ namespace BowTieReports
         /// Same barrier and escalation factor walk as the category check, with the acceptance flag
         /// as the test.
         /// </summary>
-        private void ImplantEscalationFactorEntities(EntityList<Entity> entities, GraphableEntity graphableEntity)
+        private void AddEscalationFactorsNotMeetingCriteria(EntityList<Entity> entities, GraphableEntity graphableEntity)
         {
             foreach (BowTieControl bowTieControl in graphableEntity.Children)
             {
@@ -435,7 +435,7 @@ namespace BowTieReports
                         }
                         // Nested factors are visited even when this one passes, so a passing
                         // factor never hides a failing one below it.
-                        ImplantEscalationFactorEntities(entities, escalationFactor);
+                        AddEscalationFactorsNotMeetingCriteria(entities, escalationFactor);
                     }
                 }
             }
