@@ -24,7 +24,7 @@ namespace BowTieReports
         private Color m_HotHighlightOutlineColor = Color.LightGreen;
         private bool m_Active = false;
         private string HoverText = "";
-        private bool m_IsChangeCrunch = false;
+        private bool m_MembersDiffer = false;
 
         /// <param name="owningView"></param>
         /// <param name="ownerItem"></param>
@@ -74,12 +74,12 @@ namespace BowTieReports
                 // first. For Width 10 and Height 10, each is 7.3 by 5.3, at (X, Y) and (X+2, Y+3).
                 for (int i = 0; i < 2; i++)
                 {
-                    PaintCrunchBoxStyleDiffIndicator(g, view, new PointF(Position.X + 2 * i, Position.Y + 3 * i), 1.0f);
+                    PaintDiffIndicatorBox(g, view, new PointF(Position.X + 2 * i, Position.Y + 3 * i), 1.0f);
                 }
             }
         }
 
-        private void PaintCrunchBoxStyleDiffIndicator(Graphics g, Go.GoView view, PointF pos, float lwFactor)
+        private void PaintDiffIndicatorBox(Graphics g, Go.GoView view, PointF pos, float lwFactor)
         {
             using (Brush brushLight = new SolidBrush(Color.White))
             {
@@ -98,7 +98,7 @@ namespace BowTieReports
                                 // gives a green outline, or, when members differ, keeps the dark
                                 // outline and switches the fill to red.
                                 Brush fillBrush = brushLight; // Normal state, not hot mouse event
-                                if (IsChangeCrunch)
+                                if (MembersDiffer)
                                 {
                                     fillBrush = brushMed;
                                 }
@@ -106,7 +106,7 @@ namespace BowTieReports
                                 if (IsMouseOver)
                                 {
                                     usePen = penDark;
-                                    if (IsChangeCrunch)
+                                    if (MembersDiffer)
                                     {
                                         usePen = penLight;
                                         fillBrush = brushDark;
@@ -190,7 +190,7 @@ namespace BowTieReports
             // Cleared here only when the group is too small or the diff indicators are turned
             // off; otherwise the tooltip builder sets it.
             if (groupMembers.Length < 2 || !Config.Inst.ShowOrangeMultiEditDiffIncdicators)
-                this.IsChangeCrunch = false;
+                this.MembersDiffer = false;
             if (groupMembers.Length > 1)
             {
                 m_Active = true;
@@ -206,14 +206,14 @@ namespace BowTieReports
         /// <summary>
         /// Whether the group members differ; changing it repaints the views.
         /// </summary>
-        private bool IsChangeCrunch
+        private bool MembersDiffer
         {
-            get { return m_IsChangeCrunch; }
+            get { return m_MembersDiffer; }
             set
             {
-                if (m_IsChangeCrunch != value)
+                if (m_MembersDiffer != value)
                 {
-                    m_IsChangeCrunch = value;
+                    m_MembersDiffer = value;
                     InvalidateViews();
                 }
             }
@@ -247,10 +247,10 @@ namespace BowTieReports
             // differences are listed in the tooltip but leave the fill white.
             if (nativeDiffPropertyList.Count > 0 || linkItemTypeList.Count > 0)
             {
-                IsChangeCrunch = true;
+                MembersDiffer = true;
             }
             else
-                IsChangeCrunch = false;
+                MembersDiffer = false;
 
             // A blank line separates the count line from the diff sections, but only when at least
             // one section follows.
@@ -288,8 +288,8 @@ namespace BowTieReports
                 sb.Append("\r\n" + DiagramStrings.GoToolButtonEditGroupMembers_UserDataDiff + " ");
                 for (int i = 0; i < userDataDiffPropertyList.Count; i++)
                 {
-                    string peropDescription = userDataDiffPropertyList[i];
-                    sb.Append(peropDescription);
+                    string userDataPropertyName = userDataDiffPropertyList[i];
+                    sb.Append(userDataPropertyName);
                     if (i < userDataDiffPropertyList.Count - 1)
                         sb.Append("|");
                 }
@@ -305,14 +305,14 @@ namespace BowTieReports
             int maxCount = 50;
             for (int i = 0; i < groupMembers.Length && i < maxCount; i++)
             {
-                Entity ntityTmp = groupMembers[i];
-                if (ntityTmp.Parent != null)
+                Entity entityTmp = groupMembers[i];
+                if (entityTmp.Parent != null)
                 {
-                    Hazard hzrd = ntityTmp.GetNearestParent<Hazard>();
+                    Hazard hzrd = entityTmp.GetNearestParent<Hazard>();
                     // The hazard code gets a trailing space only when present. For a code "H1" the
                     // line reads "H1 " followed by the parent's abbreviated type and text.
                     string hzrdCodeTextTmp = (hzrd == null || string.IsNullOrEmpty(hzrd.Code)) ? "" : hzrd.Code + " ";
-                    sb.AppendFormat("{0}{1} {2}", hzrdCodeTextTmp, ntityTmp.Parent.GetAbbreviatedTypeDescription(), ntityTmp.Parent.Text);
+                    sb.AppendFormat("{0}{1} {2}", hzrdCodeTextTmp, entityTmp.Parent.GetAbbreviatedTypeDescription(), entityTmp.Parent.Text);
                     if (i < groupMembers.Length - 1)
                         sb.AppendLine();
                 }
