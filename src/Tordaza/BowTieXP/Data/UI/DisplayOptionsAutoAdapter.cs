@@ -14,12 +14,12 @@ namespace Tordaza.BowTieXP.Data.UI
             // While a transaction is open, adding suggestions does not notify listeners. They are
             // notified once when the transaction ends.
             CommandManager.Inst.TransactionBegun += delegate(object sender2, EventArgs e2)
-                { transPointedOpen = true; };
+                { transactionOpen = true; };
             CommandManager.Inst.TransactionEnded += delegate(object sender2, EventArgs e2)
             {
                 // The flag is cleared before raising, so suggestions that handlers add during the
                 // event notify listeners straight away.
-                transPointedOpen = false;
+                transactionOpen = false;
                 // Raising does not empty the list, so suggestions still pending are announced
                 // again at the end of every later transaction until ClearSuggestions runs or the
                 // adapter is disabled.
@@ -37,7 +37,7 @@ namespace Tordaza.BowTieXP.Data.UI
         /// </summary>
         private static DisplayOptionsAutoAdapter me = new DisplayOptionsAutoAdapter();
         private bool enabled = true;
-        private bool transPointedOpen = false;
+        private bool transactionOpen = false;
         public BowTieCaseFile CurrentFile { get; set; }
         public bool Enabled
         {
@@ -199,7 +199,7 @@ namespace Tordaza.BowTieXP.Data.UI
                 if (IsSuggestionApplicable(suggestion))
                     this.suggestions.Add(suggestion);
             }
-            if (!transPointedOpen && this.suggestions.Count > 0)
+            if (!transactionOpen && this.suggestions.Count > 0)
                 RaiseSuggestionsAvailable();
 
         }
