@@ -254,10 +254,10 @@ namespace ActionEnumeration
         void AddComponentEvents()
         {
             if (SelectionContext == null) return;
-            SelectionContext.SomethingChangedOutside += new EventHandler(PageSituation_SomethingChangedOutside);
+            SelectionContext.SomethingChangedOutside += new EventHandler(SelectionContext_SomethingChangedOutside);
         }
 
-        void PageSituation_SomethingChangedOutside(object sender, EventArgs e)
+        void SelectionContext_SomethingChangedOutside(object sender, EventArgs e)
         {
             RemoveSelfFromTemporaryHiddenList();
         }
@@ -265,7 +265,7 @@ namespace ActionEnumeration
         void RemoveComponentEvents()
         {
             if (SelectionContext == null) return;
-            SelectionContext.SomethingChangedOutside -= new EventHandler(PageSituation_SomethingChangedOutside);
+            SelectionContext.SomethingChangedOutside -= new EventHandler(SelectionContext_SomethingChangedOutside);
         }
 
         public bool ReadOnly { get; set; }
