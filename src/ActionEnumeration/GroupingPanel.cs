@@ -51,18 +51,18 @@ namespace ActionEnumeration
 			// get icons.
 			if (!m_isInDesigner)
 			{
-				var iconSucceed = DpiTools.ImageFromSvg(Resources.plus, scaled);
-				var iconAchieved = DpiTools.ImageFromSvg(Resources.@lock, scaled);
+				var plusIcon = DpiTools.ImageFromSvg(Resources.plus, scaled);
+				var lockIcon = DpiTools.ImageFromSvg(Resources.@lock, scaled);
 
-				var imageListSucceed = new ImageList { ImageSize = iconSize };
-				imageListSucceed.Images.Add(iconSucceed);
-				m_clvFeatures.SmallImageList = imageListSucceed;
-				m_clvFeatures.SelectedImageList = imageListSucceed;
+				var featuresImageList = new ImageList { ImageSize = iconSize };
+				featuresImageList.Images.Add(plusIcon);
+				m_clvFeatures.SmallImageList = featuresImageList;
+				m_clvFeatures.SelectedImageList = featuresImageList;
 
-				var imageListAchieved = new ImageList { ImageSize = iconSize };
-				imageListAchieved.Images.Add(iconAchieved);
-				m_clvFeaturesSelected.SmallImageList = imageListAchieved;
-				m_clvFeaturesSelected.SelectedImageList = imageListAchieved;
+				var selectedFeaturesImageList = new ImageList { ImageSize = iconSize };
+				selectedFeaturesImageList.Images.Add(lockIcon);
+				m_clvFeaturesSelected.SmallImageList = selectedFeaturesImageList;
+				m_clvFeaturesSelected.SelectedImageList = selectedFeaturesImageList;
 			}
 
 			m_btnFeaturesAddSelected.UpdateOptionalImageFromSvg(IconSize, deviceDpiNew);
