@@ -300,25 +300,25 @@ namespace Tordaza.BowTieXP.Data
             //IncidentControl can be droppped on an IncidentControl on another BbmMethodology diagram, but only to  add a new 'other' causation to an existing Bri Control.
             if (target is IncidentControl)
             {
-                var counTarget = target as IncidentControl;
-                if (counTarget.Incident != null)
+                var controlTarget = target as IncidentControl;
+                if (controlTarget.Incident != null)
                 {
                     // Each methodology keeps only its own causation collection on an
                     // IncidentControl. Bscat drops BfaCausation, Tripod drops both Bscat and Bfa
                     // causations, and Bfa drops BscatCausation.
-                    if (counTarget.Incident.MethodologyType == IncidentDiagram.MethodologyTypes.Bscat)
+                    if (controlTarget.Incident.MethodologyType == IncidentDiagram.MethodologyTypes.Bscat)
                     {
                         // New control can only be of type 'other causation'
                         DropHelper.RemoveCollectionOnTargetForNonsenseDrop(collections, typeof(Tordaza.BowTieXP.Data.Incidents.Bfa.BfaCausation));
                     }
-                    else if (counTarget.Incident.MethodologyType == IncidentDiagram.MethodologyTypes.Tripod)
+                    else if (controlTarget.Incident.MethodologyType == IncidentDiagram.MethodologyTypes.Tripod)
                     {
                         // New control can only be of type precursorcausation, i.e. hide the no-longer possible tripod causation types
                         DropHelper.RemoveCollectionOnTargetForNonsenseDrop(collections, typeof(Tordaza.BowTieXP.Data.Incidents.Bscat.BscatCausation));
                         DropHelper.RemoveCollectionOnTargetForNonsenseDrop(collections, typeof(Tordaza.BowTieXP.Data.Incidents.Bfa.BfaCausation));
 
                     }
-                    else if (counTarget.Incident.MethodologyType == IncidentDiagram.MethodologyTypes.Bfa)
+                    else if (controlTarget.Incident.MethodologyType == IncidentDiagram.MethodologyTypes.Bfa)
                     {
                         // New control can only be of type precursorcausation, i.e. hide the no-longer possible bfa casuation type
                         DropHelper.RemoveCollectionOnTargetForNonsenseDrop(collections, typeof(Tordaza.BowTieXP.Data.Incidents.Bscat.BscatCausation));
@@ -429,12 +429,10 @@ namespace Tordaza.BowTieXP.Data
                 if (!(target is Action && dropCandidate.EntityType == typeof(DocumentLink)))
                 {
                     bool found = false;
-                    IBowTieList collectionSPotted = null;
                     foreach (var collInfo in linkedCollections)
                     {
                         if (collInfo.IsLinkCollection && collInfo.CollectionItemType == dropCandidate.EntityType)
                         {
-                            collectionSPotted = collInfo.Collection;
                             found = true;
                             break;
                         }
@@ -557,13 +555,13 @@ namespace Tordaza.BowTieXP.Data
         {
             if (target == null) return false;
 
-            var openCaseTypeSrray = new List<Type>();
-            foreach (var nonl in target.GetNonLinkedChildCollectionInfos()) openCaseTypeSrray.Add(nonl.CollectionItemType);
+            var childItemTypes = new List<Type>();
+            foreach (var nonl in target.GetNonLinkedChildCollectionInfos()) childItemTypes.Add(nonl.CollectionItemType);
 
             foreach (var candidate in dropCandidates)
             {
                 if (candidate.EntityType == null) return false;
-                if (!openCaseTypeSrray.Contains(candidate.EntityType)) return false;
+                if (!childItemTypes.Contains(candidate.EntityType)) return false;
             }
             return true;
         }
@@ -575,9 +573,9 @@ namespace Tordaza.BowTieXP.Data
         /// </summary>
         static bool CheckGlobalsRemainHomeInsteadOfDragged(Entity complex, ClipEntity dropcandidate)
         {
-            var ascandiant = DropHelper.GetAscendant(complex);
-            if (ascandiant == null) return true;
-            if (!(ascandiant is IncidentDiagram idgram)) return true;
+            var ascendant = DropHelper.GetAscendant(complex);
+            if (ascendant == null) return true;
+            if (!(ascendant is IncidentDiagram idgram)) return true;
 
             var affectedTypes = new List<Type>();
 
@@ -1203,12 +1201,12 @@ namespace Tordaza.BowTieXP.Data
             {
                 // Instantiation creates the new entities and maps each one to its collection. They
                 // are added in that map's order, and the returned list follows it.
-                var impressionContext =  ClipEntity.InstantiateMultiple(allCoerced, autoFixLookups, true, autoAddNonExisting, true, true, forceOnlyInternalNames, errors, resolver);
+                var collectionsByEntity =  ClipEntity.InstantiateMultiple(allCoerced, autoFixLookups, true, autoAddNonExisting, true, true, forceOnlyInternalNames, errors, resolver);
 
                 var regularResult = new List<Entity>();
-                foreach (var ent in impressionContext.OrderedKeys)
+                foreach (var ent in collectionsByEntity.OrderedKeys)
                 {
-                    impressionContext[ent].Add(ent);
+                    collectionsByEntity[ent].Add(ent);
                     regularResult.Add(ent);
                 }
                 return regularResult;
@@ -1247,7 +1245,7 @@ namespace Tordaza.BowTieXP.Data
                     
                     IBowTieList collector = allCoerced[clipEntity];
                     var sourceType = clipEntity.EntityType;
-                    BowTieCaseFile caseFileSTartingPoint = target.OwningBowTieCaseFile;
+                    BowTieCaseFile targetCaseFile = target.OwningBowTieCaseFile;
 
                     var collTarget = new List<EntityChildCollectionInfo>();
                     foreach (var nonl in target.GetNonLinkedChildCollectionInfos()) collTarget.Add(nonl);
@@ -1279,7 +1277,7 @@ namespace Tordaza.BowTieXP.Data
                             allCoerced[clipEntity] = allTargets[0].Collection;
                         else if (allTargets.Count > 1)
                         {
-                            bool actionPreference = IsThreat(clipEntity, caseFileSTartingPoint);// in return help the data designer because BbmThreats can both be placed on a line or BbmControl.
+                            bool actionPreference = IsThreat(clipEntity, targetCaseFile);// in return help the data designer because BbmThreats can both be placed on a line or BbmControl.
                             foreach (var alt in allTargets)
                             {
                                 if (actionPreference && (alt.CollectionItemType == typeof(Threat)))
@@ -1324,7 +1322,7 @@ namespace Tordaza.BowTieXP.Data
                     var failtrace = new List<string>();
 
                     var sourceType = clipEntity.EntityType;
-                    BowTieCaseFile caseFileSTartingPoint = target.OwningBowTieCaseFile;
+                    BowTieCaseFile targetCaseFile = target.OwningBowTieCaseFile;
 
                     var collector = (IBowTieList)allCoerced[clipEntity];
                     if (Entity.IsLinkCollection(collector))
