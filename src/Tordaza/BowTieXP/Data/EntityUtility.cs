@@ -682,7 +682,7 @@ namespace Tordaza.BowTieXP.Data
             PropertyInfo pinfoCode = targetType.GetProperty(codePropertyName);
             PropertyInfo pinfoName = targetType.GetProperty(namePropertyName);
 
-            BowTieCaseFile walker = targetRootList.Owner.OwningBowTieCaseFile;
+            BowTieCaseFile caseFile = targetRootList.Owner.OwningBowTieCaseFile;
             Entity findEnt = null;
 
             foreach (CodeName codeName in codeNames)
@@ -708,7 +708,7 @@ namespace Tordaza.BowTieXP.Data
                 if (findEnt == null)
                 {
                     // not there with these codes.
-                    findEnt = (Entity)Activator.CreateInstance(targetType, new object[] { walker } );
+                    findEnt = (Entity)Activator.CreateInstance(targetType, new object[] { caseFile } );
 
                     // Code and Name are both set within one BeginEdit/EndEdit pair before the item
                     // joins the list.
