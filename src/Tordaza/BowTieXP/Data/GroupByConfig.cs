@@ -412,9 +412,9 @@ namespace Tordaza.BowTieXP.Data
                 XmlHelper.SetChildText(xml, "PropertyName", PropertyName);
                 foreach (var setting in Settings)
                 {
-                    var mits = XmlHelper.AppendChildElement(xml, "Setting");
-                    XmlHelper.SetChildText(mits, "key", setting.Key);
-                    XmlHelper.SetChildText(mits, "val", setting.Value);
+                    var settingElement = XmlHelper.AppendChildElement(xml, "Setting");
+                    XmlHelper.SetChildText(settingElement, "key", setting.Key);
+                    XmlHelper.SetChildText(settingElement, "val", setting.Value);
                 }
             }
 
@@ -424,11 +424,11 @@ namespace Tordaza.BowTieXP.Data
             public void ReadXml(XmlElement xml)
             {
                 PropertyName = XmlHelper.GetChildText(xml, "PropertyName");
-                var mitss = XmlHelper.GetChildElements(xml, "Setting").ToArray();
-                foreach (var xmlmits in mitss)
+                var settingElements = XmlHelper.GetChildElements(xml, "Setting").ToArray();
+                foreach (var settingElement in settingElements)
                 {
-                    var key = XmlHelper.GetChildText(xmlmits, "key");
-                    var val = XmlHelper.GetChildText(xmlmits, "val");
+                    var key = XmlHelper.GetChildText(settingElement, "key");
+                    var val = XmlHelper.GetChildText(settingElement, "val");
                     Settings[key] = val;
                 }
             }
