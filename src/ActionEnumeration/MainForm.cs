@@ -305,10 +305,10 @@ namespace ActionEnumeration
                     && (oy is Tordaza.BowTieXP.Data.Threat || oy is Tordaza.BowTieXP.Data.Consequence))
                 {
                     Tordaza.BowTieXP.Data.GraphableEntity ge = (Tordaza.BowTieXP.Data.GraphableEntity)ox;
-                    var otox = (Tordaza.BowTieXP.Data.Hazard)ge.Parent;
+                    var hazardX = (Tordaza.BowTieXP.Data.Hazard)ge.Parent;
                     Tordaza.BowTieXP.Data.GraphableEntity ge2 = (Tordaza.BowTieXP.Data.GraphableEntity)oy;
-                    var otoy = (Tordaza.BowTieXP.Data.Hazard)ge2.Parent;
-                    return otox.CompareTo(otoy);
+                    var hazardY = (Tordaza.BowTieXP.Data.Hazard)ge2.Parent;
+                    return hazardX.CompareTo(hazardY);
                 }
                 else
                     return 0;
