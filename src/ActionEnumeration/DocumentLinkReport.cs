@@ -101,13 +101,13 @@ namespace ActionEnumeration
 			return rval;
 		}
 
-		private void WriteTableHeader(BowTieCaseFile doc, XLHelper xdelta, int maxLevel)
+		private void WriteTableHeader(BowTieCaseFile doc, XLHelper xl, int maxLevel)
 		{
 			TypeDescription dl = doc.GetTypeDescriptionObject(typeof(DocumentLink));
 
-			Cell[] cells = xdelta.GetNewCells(maxLevel + ColumnCount + ColumnOffset);
+			Cell[] cells = xl.GetNewCells(maxLevel + ColumnCount + ColumnOffset);
 			
-			Cell.SetFont(cells, xdelta.FontTableColumnHeader);
+			Cell.SetFont(cells, xl.FontTableColumnHeader);
 
             // Borders and colour start at maxLevel, so the indentation columns stay plain.
             for (int i = maxLevel; i < maxLevel + ColumnCount + ColumnOffset; i++)
@@ -122,7 +122,7 @@ namespace ActionEnumeration
             cells[maxLevel + ColumnOffset + 2].Value = dl.GetPropertyDescription("WikiCode");
             cells[maxLevel + ColumnOffset + 3].Value = dl.GetPropertyDescription("Name");
 
-			xdelta.WriteTableRow(cells);
+			xl.WriteTableRow(cells);
 		}
 
 		/// <summary>
