@@ -345,7 +345,7 @@ namespace ActionEnumeration
 				moveActions.Add(pma);
 			}
 
-			ModifyFilePointersInMoveActions(moveActions);
+			ApplyMoveActions(moveActions);
 		}
 
 		void CopyProfiles()
@@ -368,7 +368,7 @@ namespace ActionEnumeration
 				copyActions.Insert(0, pma);
 			}
 
-			ModifyFilePointersInCopyActions(copyActions);
+			ApplyCopyActions(copyActions);
 		}
 
 		bool IsItemAProfileListItemAndNotASeparator(ClvItem item)
@@ -568,7 +568,7 @@ namespace ActionEnumeration
             return action;
         }
 
-		void ModifyFilePointersInMoveActions(List<DropMove> moveActions)
+		void ApplyMoveActions(List<DropMove> moveActions)
 		{
 			foreach (DropMove action in moveActions)
 				ApplyMoveAction(action);
@@ -696,7 +696,7 @@ namespace ActionEnumeration
 				throw new ApplicationException(BowTieResources.UnknownCase);
 		}
 
-		void ModifyFilePointersInCopyActions(List<DropCopy> copyActions)
+		void ApplyCopyActions(List<DropCopy> copyActions)
 		{
 			foreach (DropCopy action in copyActions)
 				ApplyCopyAction(action);
