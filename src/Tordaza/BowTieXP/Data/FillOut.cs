@@ -579,8 +579,8 @@ namespace Tordaza.BowTieXP.Data
         {
             // The result keeps the order of fillOutsToOrder and includes only fill outs that
             // belong to one of the given questionnaires. The set gives constant-time lookup.
-            var soorted = new HashSet<FillOut>( libraryQuestionnaires.SelectMany( lq => lq.FillOuts ) );
-            return fillOutsToOrder.Where( fo => soorted.Contains( fo ) ).ToArray();
+            var libraryFillOuts = new HashSet<FillOut>( libraryQuestionnaires.SelectMany( lq => lq.FillOuts ) );
+            return fillOutsToOrder.Where( fo => libraryFillOuts.Contains( fo ) ).ToArray();
         }
     }
 }
