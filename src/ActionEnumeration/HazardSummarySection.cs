@@ -251,7 +251,7 @@ namespace ActionEnumeration
             ImageOptions image = CreateImageOptions(showBorder);
             // The current scaling setting is saved so it can be restored after this image, leaving
             // later images unaffected.
-            bool oldUseLegacyImageScalify = doc.UseLegacyImageScalingFudgeFactor;
+            bool oldUseLegacyImageScaling = doc.UseLegacyImageScalingFudgeFactor;
             doc.UseLegacyImageScalingFudgeFactor = true;
 
             using (var ms = new MemoryStream())
@@ -261,7 +261,7 @@ namespace ActionEnumeration
                 doc.InsertImage(ms, image.ImageFormat, image.RenderedWidth, image.RenderedHeight, 96f, 96f);
             }
 
-            doc.UseLegacyImageScalingFudgeFactor = oldUseLegacyImageScalify;
+            doc.UseLegacyImageScalingFudgeFactor = oldUseLegacyImageScaling;
         }
     }
 }
