@@ -22,7 +22,7 @@ namespace ActionEnumeration
             //Create Command
             MethodCommand insertEntireRowsCommand = new MethodCommand(WorkbookView, m, this, new object[] { worksheet, row });
             //Execute Command
-            bool success = WorkbookView.ActiveCommandManager.Execute(insertEntireRowsCommand);
+            WorkbookView.ActiveCommandManager.Execute(insertEntireRowsCommand);
         }
         /// <summary>
         /// Opens a blank row at y without EntireRow.Insert. A temporary key column is put at column
@@ -60,7 +60,7 @@ namespace ActionEnumeration
             //Create Command
             MethodCommand deleteEntireRowsCommand = new MethodCommand(WorkbookView, m, this, new object[] { worksheet, row });
             //Execute Command
-            bool success = WorkbookView.ActiveCommandManager.Execute(deleteEntireRowsCommand);
+            WorkbookView.ActiveCommandManager.Execute(deleteEntireRowsCommand);
         }
         /// <summary>
         /// Mirror of InsertEntireRowInternal. Row y gets the largest key and sorts to the bottom of

@@ -174,7 +174,7 @@ namespace ActionEnumeration
             }
             // The event is popped before its destination cells are probed. From here on, re-entry
             // is blocked only by the visited list, not by the stack.
-            BaseIncidentEvent foo = stack.Pop();
+            stack.Pop();
             if (grid != null)
             {
                 // These are the cells the event passes into: X+1..X+shift going forward, or

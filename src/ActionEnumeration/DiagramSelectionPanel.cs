@@ -953,7 +953,7 @@ namespace ActionEnumeration
         {
             // Fire-and-forget: the task is not awaited and failures such as a locked or missing
             // file are swallowed, so the caller is never told.
-            Task deltask = Task.Run(() =>
+            Task.Run(() =>
             {
                 try
                 {

@@ -203,7 +203,7 @@ namespace ActionEnumeration
 				if (enableCopy) supportedDragDropEffects |= DragDropEffects.Copy;
 				// The form itself is the drag payload. DragOver and DragDrop read the current
 				// selection rather than the data object.
-				DragDropEffects effect = DoDragDrop(this, supportedDragDropEffects);
+				DoDragDrop(this, supportedDragDropEffects);
 			}
 		}
 
@@ -1055,7 +1055,7 @@ namespace ActionEnumeration
                             this.selectedParentGroup, profile,
                             this.selectedParentGroup.DisplayOptionsProfiles.IndexOf
 						 (profile));
-				    bool removed = this.selectedParentGroup.DisplayOptionsProfiles.Remove(profile);
+				    this.selectedParentGroup.DisplayOptionsProfiles.Remove(profile);
 				    selectedProfileListItemParent.Items.Remove(selectedProfileListItem);
                     CommandManager.Inst.AddCommand(command);
                 }

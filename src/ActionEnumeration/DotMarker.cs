@@ -73,8 +73,6 @@ namespace ActionEnumeration
 
         public void Draw(Graphics g, Rectangle clipRect, PointF aPosition)
         {
-            float s = _unitSize * Scale;
-
             RectangleF topRect = new RectangleF(aPosition, Size);
             using (Pen rectanglePen = new Pen(Color.Gray, 1))
             using (Brush topEventBrush = new SolidBrush(Color))

@@ -179,7 +179,7 @@ namespace ActionEnumeration
 
          // DoDragDrop blocks until the drop or cancel completes. Only Copy and Link are offered,
          // so drags from conformant controls never move items.
-         DragDropEffects res = sender.Control.DoDragDrop(di, DragDropEffects.Copy | DragDropEffects.Link);
+         sender.Control.DoDragDrop(di, DragDropEffects.Copy | DragDropEffects.Link);
       }
 
       /// <summary>
@@ -223,16 +223,15 @@ namespace ActionEnumeration
          DataObject dragData = new DataObject();
          dragData.SetData(typeof(DragInfo), di);
 
-         DragDropEffects res;
          // Group items offer only Move, so targets that accept only Copy or Link refuse them.
          if (isGroupItem)
          {
             // Move only
-            res = pad.DoDragDrop(dragData, DragDropEffects.Move);
+            pad.DoDragDrop(dragData, DragDropEffects.Move);
          }
          else
          {
-            res = pad.DoDragDrop(dragData, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link);
+            pad.DoDragDrop(dragData, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link);
          }
       }
 
@@ -1087,7 +1086,7 @@ namespace ActionEnumeration
          {
             // This add is outside the transaction below. Only the assignment to the link list
             // forms the undo step.
-            var indx = catchAllCollection.Add(owner);
+            catchAllCollection.Add(owner);
 
             if (!justCreate)
             {

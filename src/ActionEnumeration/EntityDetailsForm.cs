@@ -66,7 +66,6 @@ namespace ActionEnumeration
                 panelInfo.Visible = true;
 
 
-                var sb = new StringBuilder();
                 lblShowing.Text = e.GetTypeDescription() + ": " + e.Text;
 
 

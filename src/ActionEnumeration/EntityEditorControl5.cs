@@ -239,7 +239,7 @@ namespace ActionEnumeration {
         /// list position is not used.
         /// </summary>
         private bool AddNewItem(Entity entity, IBowTieList list, int index, bool flag) {
-            int position = list.Add(entity);
+            list.Add(entity);
             return true;
         }
         

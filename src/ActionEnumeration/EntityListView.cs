@@ -390,7 +390,7 @@ namespace ActionEnumeration
 			dragIndex = listView.Items.IndexOf((ClvItem)e.Item);
 			// The control itself is the drag payload. CanDropData accepts only this same instance,
 			// so items cannot be dropped into another EntityListView.
-			DragDropEffects returnEffect = listView.DoDragDrop(this, DragDropEffects.Move);
+			listView.DoDragDrop(this, DragDropEffects.Move);
 		}
 
 		/// <summary>

@@ -72,10 +72,10 @@ namespace ActionEnumeration
             ClvColumnHeader ch = ListView.Columns.Add("", 500);
             ch = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             ch.SortDataType = SortDataType.Integer;
-            ClvColumnHeader chRA = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            ClvColumnHeader chCategory = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            ClvColumnHeader chType = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            ClvColumnHeader chDescription = ListView.Columns.Add("", 800, ContentAlignment.MiddleLeft);
+            ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            ListView.Columns.Add("", 800, ContentAlignment.MiddleLeft);
 
             // Any column without an explicit sort type sorts as text. Only the count column was
             // set to Integer above.
@@ -177,7 +177,7 @@ namespace ActionEnumeration
                 {
                     // The row cache is kept aligned with the list; if the label comes back later,
                     // GetOrCreateRegisterItem builds a fresh row instead of reusing a removed one.
-                    bool ok = _nodesUsed.Remove(itemTag);
+                    _nodesUsed.Remove(itemTag);
 
                     removeNodes.Add(item);
                 }
@@ -229,7 +229,6 @@ namespace ActionEnumeration
         {
             Dictionary<BowTieGroup, bool> isBowTieNodeBowTieGroup = new Dictionary<BowTieGroup, bool>();
 
-            List<string> lEfRemove = new List<string>();
             // The key list is snapshotted because entries are removed from the dictionary inside
             // this loop, and removing from a Dictionary while enumerating its Keys throws.
             foreach(string strEfKey in _escalationFactorsUsed.Keys.ToArray())

@@ -118,7 +118,7 @@ namespace ActionEnumeration {
             }
             // Puts focus back on the default button after the details button took it.
             if (canContinue) {
-                bool focused = continueButton.Focus();
+                continueButton.Focus();
             } else abortButton.Focus();
         }
         /// <summary>

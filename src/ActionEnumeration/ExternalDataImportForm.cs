@@ -134,7 +134,7 @@ namespace ActionEnumeration {
 					string s = ReportListViewIds.ImportExternalFileControl_SorryCouldNotOpenThisXLFile + "\n" + ex.Message;
 
 					ErrorReporter2.Instance.WriteLog(ex);
-					DialogResult dRes = MessageBox.Show(this, s, ReportListViewIds.ImportExternalFileControl_Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					MessageBox.Show(this, s, ReportListViewIds.ImportExternalFileControl_Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					FilePath = "";
 				}
 			} else {
@@ -250,7 +250,7 @@ namespace ActionEnumeration {
 				string r = String.Format(ReportListViewIds.FormUpdateFromExternalDataFile_ErrorDuringUpdate01, ex.Message, ex.StackTrace);
 				WriteLine(r);
 				ShowFullLog();
-				DialogResult dRes = MessageBox.Show(this, r, ReportListViewIds.Error, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				MessageBox.Show(this, r, ReportListViewIds.Error, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 
 			progressBar.Value = 0;
@@ -437,7 +437,7 @@ namespace ActionEnumeration {
 				line = "";
 			if (line != "")
 				line = line.Trim();
-			var stringBuilder = logText.AppendLine(line);
+			logText.AppendLine(line);
 			string[] lines = textBoxLog.Lines;
 			textBoxLog.SuspendLayout();
 			var showText = new StringBuilder();

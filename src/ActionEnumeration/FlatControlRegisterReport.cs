@@ -176,7 +176,7 @@ namespace ActionEnumeration
 			xl.MarginLeft = 500;
 			xl.MarginRight = 500;
 
-			var wb = xl.OpenDocument(true);
+			xl.OpenDocument(true);
 
 			// When no hazards were chosen, every hazard in every group is used. The list is stored
 			// in the property, so later exports on this instance reuse it instead of rebuilding

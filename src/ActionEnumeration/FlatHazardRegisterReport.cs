@@ -101,7 +101,7 @@ namespace ActionEnumeration {
          xlh.SubTitle = Title;
          xlh.MarginLeft = 500; xlh.MarginRight = 500;
 
-         IWorkbook wb = xlh.OpenDocument(true);
+         xlh.OpenDocument(true);
 
          // If the Hazard Selection List is empty, then output all Hazards contained in the Bow-Tie Tree
          if (SelectedHazards == null || SelectedHazards.Count == 0) {

@@ -322,7 +322,7 @@ namespace ActionEnumeration
                 var message = ReportStrings.FormFileEditMonitor_YourChangesCouldNotBeSavedInBowTieXP;
                 message += "\r\n" + parms.FilePath;
                 message += "\r\n" + t.Exception.GetBaseException().Message;
-                var r = MessageBox.Show(this, message, caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(this, message, caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 // Set before Close for the same reason as the completion path, so the dialog
                 // closes once the error box is dismissed.
                 this.processsCompleted = true;

@@ -117,7 +117,7 @@ namespace ActionEnumeration
                 // null args leaves the dialog open.
                 if (e != null)
                 {
-                    DialogResult thisResult = System.Windows.Forms.MessageBox.Show(
+                    System.Windows.Forms.MessageBox.Show(
                         this, UiText.Selectgeolocationonworldmapdialog_NoWorldMapLoaded,
                         UiText.EntityEditorl_Error, MessageBoxButtons.OK, MessageBoxIcon.Exclamation,
                         MessageBoxDefaultButton.Button1);
@@ -279,7 +279,7 @@ namespace ActionEnumeration
             {
                 SetDecimalFromWorldCoord();
                 UpdateLatLongTextBoxes();
-                var isValid = ValidateLatLongChildren();
+                ValidateLatLongChildren();
             }
 
             UpdateLatLongTextBoxesEnabledStates();

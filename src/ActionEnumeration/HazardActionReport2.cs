@@ -281,7 +281,7 @@ namespace ActionEnumeration
             xl.MarginRight = 500;
             
             //start a new Excel file
-            IWorkbook workbook = xl.OpenDocument( true );
+            xl.OpenDocument( true );
 
             // These settings only affect cells created after they are set. Every row is created
             // below this point.

@@ -110,7 +110,7 @@ helper.CaseFileName=
 caseFileTitle;
 helper.SetFontBaseProperties(8);
 
-IWorkbook workbook=helper.OpenDocument(false);
+helper.OpenDocument(false);
 // With no job titles or no hazards the matrix is skipped, but an empty workbook is still saved and
 // opened.
 if(jobTitles.Count>0&&

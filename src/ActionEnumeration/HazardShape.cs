@@ -36,7 +36,7 @@ namespace ActionEnumeration
             ellipse.Selectable = false;
             // The ellipse takes the body frame's slot at index 0, so it is drawn beneath the text
             // and the stroke.
-            bool removed = ShapeGroup.Remove((GoObject)BodyFrame);
+            ShapeGroup.Remove((GoObject)BodyFrame);
             ShapeGroup.Insert(0, (GoObject)ellipse);
             connectorStroke = new GoStroke();
             ShapeGroup.Add((GoObject)connectorStroke);

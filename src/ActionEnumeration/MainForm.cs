@@ -114,7 +114,7 @@ namespace ActionEnumeration
             Tordaza.BowTieXP.Data.Hazard h = (Tordaza.BowTieXP.Data.Hazard)((Tordaza.BowTieXP.Data.GraphableEntity)e[0]).Parent;
             // The list is added before it is filled. ll holds the reference, so entries added to l
             // later still show up in ll.
-            int index = ll.Add(l);
+            ll.Add(l);
 
             foreach (Tordaza.BowTieXP.Data.GraphableEntity es in e)
             {

@@ -100,7 +100,7 @@ namespace BowTieReports {
             xlHelper.SubTitle = Title;
 
             // Open a new document 
-            IWorkbook wb = xlHelper.OpenDocument(true);
+            xlHelper.OpenDocument(true);
 
             xlHelper.UseCellWidthPercentages = true;
             xlHelper.UseCellTextWrapping = true;

@@ -59,7 +59,7 @@ namespace BowTieReports
         {
             // Colored before recursing, so cycles stop at already visited events.
             incidentEvent.SubGraphColor = iColor;
-            bool b = leftNodes.Remove(incidentEvent);
+            leftNodes.Remove(incidentEvent);
             // Links are followed both ways, skipping the given one, so a group is what stays
             // connected without that link.
             foreach (BaseIncidentEdge outEdge in incidentEvent.OutgoingEdges) {
