@@ -43,7 +43,7 @@ namespace Tordaza.BowTieXP {
         public override bool Undo() {
             while (undoStack.Count > 0) {
                 Command c = undoStack.Pop();
-                bool executed = c.Undo();
+                c.Undo();
                 redoStack.Push(c);
             }
             // One notification for the whole batch, raised after every edit is reverted, instead
@@ -59,7 +59,7 @@ namespace Tordaza.BowTieXP {
             // Stack.ToArray lists items in pop order, so the most recently added edit runs first.
             // The stacks are left untouched, so a later Undo still finds every command.
             foreach (Command c in undoStack.ToArray()) { 
-                bool executed = c.Redo();
+                c.Redo();
             }
             caseFile.OnTypeOrPropertyDescriptionChanged();
         }
@@ -71,7 +71,7 @@ namespace Tordaza.BowTieXP {
         public override bool Redo() {
             while (redoStack.Count > 0) {
                 Command c = redoStack.Pop();
-                bool executed = c.Redo();
+                c.Redo();
                 undoStack.Push(c);
             }
             // Raised once after all edits are reapplied, as in Undo.

@@ -371,7 +371,7 @@ namespace Ralnono.OpenXml.Docx
                 if (cp)
                 {
                     //Extend paragraph in order to get the alignment set before first token written:
-                    var cp2 = RunningParagraph(CreationMode.CreateIfNull);
+                    RunningParagraph(CreationMode.CreateIfNull);
                 }
             }
 
@@ -400,7 +400,7 @@ namespace Ralnono.OpenXml.Docx
                 // will be written after this property is changed.
                 if (cp)
                 {
-                    var cp2 = RunningParagraph(CreationMode.CreateIfNull);
+                    RunningParagraph(CreationMode.CreateIfNull);
                 }
             }
         }
@@ -419,7 +419,7 @@ namespace Ralnono.OpenXml.Docx
                 _runningParagraphListMode = ListMode.None;
                 // A new paragraph is always started, so text written after this is not a list
                 // item.
-                var p = RunningParagraph(CreationMode.CreateAlways);
+                RunningParagraph(CreationMode.CreateAlways);
             }
         }
 
@@ -465,7 +465,7 @@ namespace Ralnono.OpenXml.Docx
                 if (lvl != _runningParagraphListLvl || newmode)
                 {
                     _runningParagraphListLvl = lvl;
-                    var p = RunningParagraph(CreationMode.CreateAlways);
+                    RunningParagraph(CreationMode.CreateAlways);
                 }
             }
         }

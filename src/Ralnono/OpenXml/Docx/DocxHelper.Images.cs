@@ -291,8 +291,8 @@ namespace Ralnono.OpenXml.Docx
 
             // TryParse sets the value to 0 on failure, so a unit suffix such as "100px" or a
             // decimal gives 0 and falls through to the viewBox.
-            bool parsed = Int32.TryParse(widthAttr?.Value, out width);
-            parsed = Int32.TryParse(heightAttr?.Value, out height);
+            Int32.TryParse(widthAttr?.Value, out width);
+            Int32.TryParse(heightAttr?.Value, out height);
             if (width > 0 && height > 0)
                 return true;
 
@@ -304,8 +304,8 @@ namespace Ralnono.OpenXml.Docx
             string[] viewBoxStrSplit = viewBoxAttr?.Value?.Split(' ');
             if (viewBoxStrSplit?.Length == 4)
             {
-                parsed = Int32.TryParse(viewBoxStrSplit[2], out width);
-                parsed = Int32.TryParse(viewBoxStrSplit[3], out height);
+                Int32.TryParse(viewBoxStrSplit[2], out width);
+                Int32.TryParse(viewBoxStrSplit[3], out height);
             }
 
             // Both values must be positive, whichever source they came from.
@@ -490,7 +490,7 @@ namespace Ralnono.OpenXml.Docx
             byte[] buffer = new byte[customTemplateStream.Length]; ;
             // The whole template is read in one Read call from the stream's current position, and
             // the full buffer length is written regardless of how many bytes came back.
-            int numBytesRead = customTemplateStream.Read(buffer, 0, buffer.Length);
+            customTemplateStream.Read(buffer, 0, buffer.Length);
             fileStreamDoc.Write(buffer, 0, buffer.Length);
             // The copy is rewound so it can be opened as a package straight away.
             fileStreamDoc.Position = 0;

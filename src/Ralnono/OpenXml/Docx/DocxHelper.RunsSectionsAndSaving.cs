@@ -687,7 +687,7 @@ namespace Ralnono.OpenXml.Docx
                 string dir = System.IO.Path.GetDirectoryName(sFilePath);
                 if (!string.IsNullOrEmpty(dir) && !System.IO.Directory.Exists(dir))
                 {
-                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(dir);
+                    System.IO.Directory.CreateDirectory(dir);
                 }
 
                 if (System.IO.File.Exists(sFilePath))

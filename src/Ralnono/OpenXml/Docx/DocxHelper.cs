@@ -312,7 +312,7 @@ public partial class DocxHelper : IDisposable {
             throw new System.ApplicationException("Cannot Write Raw Row Content To A Running SdtContent Object");
         }
 
-        var runningParagraph = RunningParagraph(CreationMode.CreateAlways);
+        RunningParagraph(CreationMode.CreateAlways);
 
         // The header cells carry the column widths and visibility, and each data row is mapped
         // against them.

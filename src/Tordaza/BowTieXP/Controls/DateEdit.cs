@@ -35,7 +35,6 @@ namespace Tordaza.BowTieXP.Controls
 
         protected override void LayoutChildControls(System.Drawing.Rectangle area)
         {
-            Size sz = area.Size;
             FixMyHeight();
             area = ValueControlsArea;
 

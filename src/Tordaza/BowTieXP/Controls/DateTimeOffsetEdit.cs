@@ -43,7 +43,6 @@ namespace Tordaza.BowTieXP.Controls
 
         protected override void LayoutChildControls(Rectangle area)
         {
-            Size sz = area.Size;
             FixMyHeight();
             area = ValueControlsArea;
 

@@ -379,7 +379,7 @@ namespace Tordaza.BowTieXP.Data
                         case DropAction.SetAsLookUpProperty:
                         {
                             // For validation purposes. Prevent that two bound properties (#Person1#, #Person2#) in the same entity accept the 'same' droppee.
-                            bool success = storeProps.Remove(spec.Property); break;
+                            storeProps.Remove(spec.Property); break;
                         }
                 }
                 result[i] = spec;
@@ -397,7 +397,7 @@ namespace Tordaza.BowTieXP.Data
             }
             foreach (var item in remove)
             {
-                var success = collections.Remove(item);
+                collections.Remove(item);
             }
         }
 
@@ -967,7 +967,7 @@ namespace Tordaza.BowTieXP.Data
                         // drops add no duplicates.
                         if (!linkCollInfo.Collection.Contains(entity))
                         {
-                            var insertAt = linkCollInfo.Collection.Add(entity);
+                            linkCollInfo.Collection.Add(entity);
                         }
                     }
                 }
@@ -983,7 +983,7 @@ namespace Tordaza.BowTieXP.Data
                         // change the dropped entity itself.
                         var instance = entity.CreateCoercedClone(entity, linkCollInfo.Collection);
 
-                        var insertAt = linkCollInfo.Collection.Add(instance);
+                        linkCollInfo.Collection.Add(instance);
                     }
                 }
             }
@@ -1337,7 +1337,7 @@ namespace Tordaza.BowTieXP.Data
                             errors.Add(fail);
                     }
 
-                    var success = collector.Add(ent);
+                    collector.Add(ent);
                 }
             }
 
@@ -1442,7 +1442,7 @@ namespace Tordaza.BowTieXP.Data
                     {
                         // A suggestion is recorded only when a link is actually added; an existing
                         // link adds nothing.
-                        var insertAt = linkcollection.Add(resolveInCase);
+                        linkcollection.Add(resolveInCase);
 
                         //Add an 'internal link' impression to the display options auto tutor
                         DropHelper.AddDynamicDisplayOptionSuggestionsFor(target, linkcollection);

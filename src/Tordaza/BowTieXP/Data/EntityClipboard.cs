@@ -2050,7 +2050,7 @@ namespace Tordaza.BowTieXP.Data
                 // From here the clone stays on the clipboard without an original. Link pasting,
                 // coercion, and the audit, timeline, system and objective checks then find no
                 // source.
-                bool removed = this.CopyCloneEntityMap.Remove(args.DeletedEntity);
+                this.CopyCloneEntityMap.Remove(args.DeletedEntity);
             }
         }
 

@@ -341,7 +341,7 @@ namespace Tordaza.BowTieXP.Data
 
                 Entity aet = ets[i];
 
-                EntityItem ei = BuildExcerptTreeImplImpl(aetP, aet, items, pall);
+                BuildExcerptTreeImplImpl(aetP, aet, items, pall);
             }
         }
 
@@ -609,7 +609,7 @@ namespace Tordaza.BowTieXP.Data
                        (string)entity.GetType().GetProperty(namePropertyName).GetValue(wrkEnt, new object[] { });
                 }
 
-                int x = codes.Add(codeName);
+                codes.Add(codeName);
 
                 wrkEnt = wrkEnt.Parent;
             }

@@ -26,7 +26,7 @@ namespace Tordaza.BowTieXP.Data
 
             XmlDocument doc = new XmlDocument();
             var root = doc.CreateElement("xml");
-            var xxx = doc.AppendChild(root);
+            doc.AppendChild(root);
             append(root);
             return doc.OuterXml;
         }

@@ -110,7 +110,7 @@ namespace Tordaza.BowTieXP.Notifications
 			if (changedEntity is ContainerEntity)
 			{
 				// Container entities are moved without the checks below.
-				bool removed = entitiesByGuid.Remove(guid);
+				entitiesByGuid.Remove(guid);
 				entitiesByGuid[newGuid] = (ContainerEntity)changedEntity;
 				return;
 			} // if
@@ -141,7 +141,7 @@ namespace Tordaza.BowTieXP.Notifications
 		{
 			// The result reflects only the key index; unkeyed types return false even when removed
 			// by guid.
-			bool removedByGuid = entitiesByGuid.Remove(entity.Guid);
+			entitiesByGuid.Remove(entity.Guid);
 			if (!IsIndexed(entity))
 				return false;
 			Type type = entity.GetType();
