@@ -269,7 +269,7 @@ namespace ActionEnumeration
 
 				foreach (Tordaza.Windows.Forms.ClvItem propertyItem in typeItem.Items)
 				{
-					Tordaza.Windows.Forms.ClvItem item = (Tordaza.Windows.Forms.ClvItem)propertyItem;
+					Tordaza.Windows.Forms.ClvItem item = propertyItem;
 					s = item.SubItems[1].Text;
 					PropertyDescription pd = (PropertyDescription) item.Tag;
 
@@ -309,7 +309,7 @@ namespace ActionEnumeration
 
 				foreach (Tordaza.Windows.Forms.ClvItem propertyItem in typeItem.Items)
 				{
-					Tordaza.Windows.Forms.ClvItem item = (Tordaza.Windows.Forms.ClvItem)propertyItem;
+					Tordaza.Windows.Forms.ClvItem item = propertyItem;
 					item.SubItems[1].Text = "{" + item.SubItems[1].Text + "}";
 				}
 			}
@@ -517,7 +517,7 @@ namespace ActionEnumeration
 												{
 													foreach (Tordaza.Windows.Forms.ClvItem clvItem in item.Items)
 													{
-														Tordaza.Windows.Forms.ClvItem subitem = (Tordaza.Windows.Forms.ClvItem)clvItem;
+														Tordaza.Windows.Forms.ClvItem subitem = clvItem;
 														PropertyDescription pd = (PropertyDescription) subitem.Tag;
 														if (pd.PropertyName == propertyName)
 														{
@@ -551,7 +551,7 @@ namespace ActionEnumeration
 											bool found = false;
 											foreach (Tordaza.Windows.Forms.ClvItem item in listViewTerms.Items)
 											{
-												Tordaza.Windows.Forms.ClvItem i2 = (Tordaza.Windows.Forms.ClvItem)item;
+												Tordaza.Windows.Forms.ClvItem i2 = item;
 												TypeDescription td = (TypeDescription)i2.Tag;
 												if (engTerm == td.OrigDescription)
 												{
