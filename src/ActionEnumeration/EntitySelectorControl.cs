@@ -668,13 +668,13 @@ namespace ActionEnumeration
         #region events
         private void OnExpandAll(object sender, EventArgs e) {
             foreach (var itemCLV in _entitiesListView.Items) {
-                (itemCLV as ClvItem).ExpandRecursive();
+                itemCLV.ExpandRecursive();
             }
         }
 
         private void OnCollapseAll(object sender, EventArgs e) {
             foreach (var itemCLV in _entitiesListView.Items) {
-                (itemCLV as ClvItem).CollapseRecursive();
+                itemCLV.CollapseRecursive();
             }
         }
 
