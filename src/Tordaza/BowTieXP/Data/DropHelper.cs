@@ -133,7 +133,7 @@ namespace Tordaza.BowTieXP.Data
             }
 
             // Deal with the (coercible) property of the target
-            var props = (EntityPropertyInfo[])target.GetEditableEntityPropertyInfos();
+            var props = target.GetEditableEntityPropertyInfos();
             // Candidate slots for lookup assignment: editable properties of an Entity subtype for
             // which HasNullValue holds.
             foreach (var propinfo in props) if ((propinfo.PropertyType.IsSubclassOf(typeof(Entity))) &&
@@ -145,7 +145,7 @@ namespace Tordaza.BowTieXP.Data
             // Check each candidate
             for (int i = 0; i < dropCandidates.Count; i++)
              {
-                 var candidate = (Entity)dropCandidates[i];
+                 var candidate = dropCandidates[i];
 
                  var spec = DoGetDropSpec(target, specificTargetCollection, collections, storeProps, candidate);
                  // All or nothing: one candidate without a fitting action refuses the whole drop.
@@ -362,7 +362,7 @@ namespace Tordaza.BowTieXP.Data
                 DropHelper.AddBowTieEdgeChildCollections(target, writableCollections);
 
             // Determine the non-null object valued properties on the target that accept my candidates for assignment type is the same as the drop candidate.
-            var props = (EntityPropertyInfo[])target.GetEditableEntityPropertyInfos();
+            var props = target.GetEditableEntityPropertyInfos();
             foreach (var propinfo in props) if ((propinfo.PropertyType.IsSubclassOf(typeof(Entity))) &&
                         BowTieCaseFile.HasNullValue(propinfo.PropertyType))
                     storeProps.Add(propinfo);
@@ -371,7 +371,7 @@ namespace Tordaza.BowTieXP.Data
             var result = new DropSpec[dropCandidates.Count];
             for (int i = 0; i < dropCandidates.Count; i++)
             {
-                var candidate = (ClipEntity)dropCandidates[i];
+                var candidate = dropCandidates[i];
                 var spec = DoGetDropSpec(target, specificTargetCollection, candidate, writableCollections, targetCollections, storeProps, autoFixLinkIssues, autoFixLookupIssues);
                 switch (spec.Action)
                 {
@@ -906,7 +906,7 @@ namespace Tordaza.BowTieXP.Data
 
             bool ValidateDragForLinkCollection()
             {
-                var linkedCollections = (EntityChildCollectionInfo[])Target.GetLinkedChildCollectionInfos();
+                var linkedCollections = Target.GetLinkedChildCollectionInfos();
 
                 EntityChildCollectionInfo[] fits;
                 // With a specific collection the match is by identity, otherwise by exact item
@@ -930,7 +930,7 @@ namespace Tordaza.BowTieXP.Data
                 // The first entity decides the collection, and the whole chunk goes to the first
                 // coercible non-link collection found.
                 var entity = EntitiesOfSameType[0];
-                foreach (var nonlinkedCollection in (EntityChildCollectionInfo[])Target.GetChildCollectionInfos()) if(!nonlinkedCollection.IsLinkCollection && nonlinkedCollection.CollectionItemType != entity.GetType()) if (entity.IsCoercibleToCollection(nonlinkedCollection.Collection))
+                foreach (var nonlinkedCollection in Target.GetChildCollectionInfos()) if(!nonlinkedCollection.IsLinkCollection && nonlinkedCollection.CollectionItemType != entity.GetType()) if (entity.IsCoercibleToCollection(nonlinkedCollection.Collection))
                 {
                         chosenDestinations.Add(nonlinkedCollection);
                         return true;
@@ -1324,7 +1324,7 @@ namespace Tordaza.BowTieXP.Data
                     var sourceType = clipEntity.EntityType;
                     BowTieCaseFile targetCaseFile = target.OwningBowTieCaseFile;
 
-                    var collector = (IBowTieList)allCoerced[clipEntity];
+                    var collector = allCoerced[clipEntity];
                     if (Entity.IsLinkCollection(collector))
                         throw new ApplicationException("Non linked collection expected.");
 
@@ -1416,7 +1416,7 @@ namespace Tordaza.BowTieXP.Data
 
                 foreach (var linkEntity in allLinks.Keys)
                 {
-                    ClipEntity casted = (ClipEntity)linkEntity;
+                    ClipEntity casted = linkEntity;
                     var sourceType = linkEntity.EntityType;
                     var linkcollection = allLinks[linkEntity];
                     if (!Entity.IsLinkCollection(linkcollection)) throw new ApplicationException("Link collection expected.");
