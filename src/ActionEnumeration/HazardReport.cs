@@ -125,12 +125,12 @@ namespace ActionEnumeration
       lReport.SubTitle = lSubTitle;
 
       DocxHelperFactory.InitializeDocument(lReport, true);
-      Select_LoE_Sctn(pBowTieCaseFile, lReport, pHazard, pCaseFileTitle);
+      WriteHazardSections(pBowTieCaseFile, lReport, pHazard, pCaseFileTitle);
       lReport.SaveDocument(lDocumentPath);
       FinishReport(lDocumentPath);
     }
 
-    private void Select_LoE_Sctn(BowTieCaseFile pBowTieCaseFile, DocxHelper pReport, Hazard pHazard, string pCaseFileTitle)
+    private void WriteHazardSections(BowTieCaseFile pBowTieCaseFile, DocxHelper pReport, Hazard pHazard, string pCaseFileTitle)
     {
       TypeDescription pTypeDescrHazard = pBowTieCaseFile.GetTypeDescriptionObject(typeof(Hazard));
 
