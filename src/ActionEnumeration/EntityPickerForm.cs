@@ -294,16 +294,16 @@ namespace ActionEnumeration
 
             foreach (ClvItem listed_item in tvLstCollection)
             {
-                Entity hex_ett_tag = listed_item.Tag as Entity;
-                if (hex_ett_tag != null)
+                Entity taggedEntity = listed_item.Tag as Entity;
+                if (taggedEntity != null)
                 {
-                    if (items.Contains(hex_ett_tag))
+                    if (items.Contains(taggedEntity))
                     {
                         listed_item.Selected = true;
                         // Matched entities are removed from the caller's list, so each one is
                         // selected only once, and the empty check above ends the walk early once
                         // all are found.
-                        items.Remove(hex_ett_tag);
+                        items.Remove(taggedEntity);
                     }
                 }
 
