@@ -15,8 +15,8 @@ namespace ActionEnumeration {
 
 		#region Child Shapes
 		private GoStroke _gsRibbonLine;
-		private GoEllipse _gerRCAegK;
-		private GoEllipse _gerRCAaR;
+		private GoEllipse _gerRCACause;
+		private GoEllipse _gerRCANotCause;
 		private GoTriangle _gerRCAWtf;
 		private EntityMarkerShape _bxGoRCIncImage;
 		private AlignedTextBlock _glblImageText;
@@ -68,19 +68,19 @@ namespace ActionEnumeration {
 			this._gsRibbonLine.Visible = false;
 			this.ShapeGroup.Add(this._gsRibbonLine);
 
-			this._gerRCAegK = new GoEllipse();
-			this._gerRCAegK.Pen = new System.Drawing.Pen(System.Drawing.Color.Red, 5);
-			this._gerRCAegK.Brush = new SolidBrush(System.Drawing.Color.OrangeRed);
-			this._gerRCAegK.Size = new SizeF(20, 20);
-			this._gerRCAegK.Visible = false;
-			this.ShapeGroup.Add(this._gerRCAegK);
+			this._gerRCACause = new GoEllipse();
+			this._gerRCACause.Pen = new System.Drawing.Pen(System.Drawing.Color.Red, 5);
+			this._gerRCACause.Brush = new SolidBrush(System.Drawing.Color.OrangeRed);
+			this._gerRCACause.Size = new SizeF(20, 20);
+			this._gerRCACause.Visible = false;
+			this.ShapeGroup.Add(this._gerRCACause);
 
-			this._gerRCAaR = new GoEllipse();
-			this._gerRCAaR.Pen = new System.Drawing.Pen(System.Drawing.Color.DarkGreen, 5);
-			this._gerRCAaR.Brush = new SolidBrush(System.Drawing.Color.Green);
-			this._gerRCAaR.Size = new SizeF(20, 20);
-			this._gerRCAaR.Visible = false;
-			this.ShapeGroup.Add(this._gerRCAaR);
+			this._gerRCANotCause = new GoEllipse();
+			this._gerRCANotCause.Pen = new System.Drawing.Pen(System.Drawing.Color.DarkGreen, 5);
+			this._gerRCANotCause.Brush = new SolidBrush(System.Drawing.Color.Green);
+			this._gerRCANotCause.Size = new SizeF(20, 20);
+			this._gerRCANotCause.Visible = false;
+			this.ShapeGroup.Add(this._gerRCANotCause);
 
 			this._gerRCAWtf = new GoTriangle();
 			this._gerRCAWtf.Pen = new System.Drawing.Pen(System.Drawing.Color.Red, 3);
@@ -124,8 +124,8 @@ namespace ActionEnumeration {
 
 		private void UpdateImageAndText() {
 			this._gsRibbonLine.Visible = false;
-			this._gerRCAegK.Visible = false;
-			this._gerRCAaR.Visible = false;
+			this._gerRCACause.Visible = false;
+			this._gerRCANotCause.Visible = false;
 			this._gerRCAWtf.Visible = false;
 			this._glblImageText.Visible = false;
 
@@ -157,16 +157,16 @@ namespace ActionEnumeration {
 					this._glblImageText.Position = new System.Drawing.PointF(this._gerRCAWtf.Position.X + 1, this._gerRCAWtf.Position.Y + 1);
 
 				} else if (this._Incident.Appearance == RcaEvent.Appearances.NotCause) {
-					this._gerRCAaR.Visible = true;
+					this._gerRCANotCause.Visible = true;
 					// NotCause gets the green circle. Every other non-regular appearance,
 					// including unknown values, gets the orange-red circle.
-					this._gerRCAaR.Position = new System.Drawing.PointF(this.Right - LeftInset - this._gerRCAaR.Width, this.Top + LeftInset);
-					this._glblImageText.Position = new System.Drawing.PointF(this._gerRCAaR.Position.X + 1, this._gerRCAaR.Position.Y + 1);
+					this._gerRCANotCause.Position = new System.Drawing.PointF(this.Right - LeftInset - this._gerRCANotCause.Width, this.Top + LeftInset);
+					this._glblImageText.Position = new System.Drawing.PointF(this._gerRCANotCause.Position.X + 1, this._gerRCANotCause.Position.Y + 1);
 
 				} else {
-					this._gerRCAegK.Visible = true;
-					this._gerRCAegK.Position = new System.Drawing.PointF(this.Right - LeftInset - this._gerRCAegK.Width, this.Top + LeftInset);
-					this._glblImageText.Position = new System.Drawing.PointF(this._gerRCAegK.Position.X + 1, this._gerRCAegK.Position.Y + 1);
+					this._gerRCACause.Visible = true;
+					this._gerRCACause.Position = new System.Drawing.PointF(this.Right - LeftInset - this._gerRCACause.Width, this.Top + LeftInset);
+					this._glblImageText.Position = new System.Drawing.PointF(this._gerRCACause.Position.X + 1, this._gerRCACause.Position.Y + 1);
 				}
 			}
 		}
