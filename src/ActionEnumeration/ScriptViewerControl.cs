@@ -77,10 +77,10 @@ namespace ActionEnumeration
 		public bool ReverseView = false;
 
 		// fonts to use
-		Font sansSerifFontStrike = new Font(FontFamily.GenericSansSerif, 9.0f, FontStyle.Regular);
-		Font monoFontStrike = new Font(FontFamily.GenericMonospace, 9.0f, FontStyle.Regular);
-		Font sansSerifFontUnderAding = new Font(FontFamily.GenericSansSerif, 9.0f, FontStyle.Italic);
-		Font sansSerifFontShaddow = new Font(FontFamily.GenericSansSerif, 7.0f, FontStyle.Italic);
+		Font sansSerifFontRegular = new Font(FontFamily.GenericSansSerif, 9.0f, FontStyle.Regular);
+		Font monoFontRegular = new Font(FontFamily.GenericMonospace, 9.0f, FontStyle.Regular);
+		Font sansSerifFontItalic = new Font(FontFamily.GenericSansSerif, 9.0f, FontStyle.Italic);
+		Font sansSerifFontSmallItalic = new Font(FontFamily.GenericSansSerif, 7.0f, FontStyle.Italic);
 
 		// options for what to show
 		private bool _showChildDeletions = false; // if true, deletions of child items are listed too
@@ -295,7 +295,7 @@ namespace ActionEnumeration
 			{
 				// For an empty list only this message follows the header, and the loop below runs
 				// zero times.
-				AppendRichText(StringTable.GetResourceString(181408) + DiffStrings.UpdateScriptViewerControl_NoDifferencesFound + StringTable.GetResourceString(181415), this.sansSerifFontUnderAding, normalColor);
+				AppendRichText(StringTable.GetResourceString(181408) + DiffStrings.UpdateScriptViewerControl_NoDifferencesFound + StringTable.GetResourceString(181415), this.sansSerifFontItalic, normalColor);
 			}
 
 			foreach (PageCache mod in this._singleModList)
@@ -357,7 +357,7 @@ namespace ActionEnumeration
 				{
 					// Once the limit is reached, the notice is written and the remaining mods are
 					// not drawn at all.
-					AppendRichText(StringTable.GetResourceString(181420) + string.Format(DiffStrings.UpdateScriptViewerControl_ScriptContainsTooManyModificationsToShow, MaxModifications.ToString()), this.sansSerifFontStrike, CaseDiffDialog.ErrorColor);
+					AppendRichText(StringTable.GetResourceString(181420) + string.Format(DiffStrings.UpdateScriptViewerControl_ScriptContainsTooManyModificationsToShow, MaxModifications.ToString()), this.sansSerifFontRegular, CaseDiffDialog.ErrorColor);
 					break;
 				}
 			} // for each mod
@@ -441,9 +441,9 @@ namespace ActionEnumeration
 			string quoteClose = StringTable.GetResourceString(181540);
 			string pairClose = StringTable.GetResourceString(181547);
 
-			Font plainFont = this.sansSerifFontStrike;
-			Font keywordFont = this.monoFontStrike;
-			Font detailFont = this.sansSerifFontUnderAding;
+			Font plainFont = this.sansSerifFontRegular;
+			Font keywordFont = this.monoFontRegular;
+			Font detailFont = this.sansSerifFontItalic;
 			BowTieCaseFile bowtie = this._privateSubjectBowtie;
 
 			// The forward view names each item's parent. The reversed view instead writes the
@@ -726,7 +726,7 @@ namespace ActionEnumeration
 			// Thirteen stops of 5 pixels give the nested path levels a small step of indentation
 			// each.
 			SetSelectionTabs(new int[] { 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5 });
-			AppendRichText(EntityLocationString(entity), this.sansSerifFontShaddow, infoColor);
+			AppendRichText(EntityLocationString(entity), this.sansSerifFontSmallItalic, infoColor);
 		}
 
 		/// <summary>
@@ -771,8 +771,8 @@ namespace ActionEnumeration
 					}
 				}
 			}
-			AppendRichText(header, this.monoFontStrike, normalColor);
-			AppendRichText(StringTable.GetResourceString(181556), this.monoFontStrike, normalColor);
+			AppendRichText(header, this.monoFontRegular, normalColor);
+			AppendRichText(StringTable.GetResourceString(181556), this.monoFontRegular, normalColor);
 		}
 
 		private string InformationIfNoRelevantEntity(Tordaza.BowTieXP.Data.Entity entity)
