@@ -447,11 +447,11 @@ namespace Tordaza.BowTieXP.Data
 
             var backLinks = this.BackLinks;
 
-            IEnumerable<BackLink> qls = backLinks.Where(bl => !bl.IsOnClipboard && bl.Parent.IsPartOfCaseFileTree);
+            IEnumerable<BackLink> liveBackLinks = backLinks.Where(bl => !bl.IsOnClipboard && bl.Parent.IsPartOfCaseFileTree);
 
             // The questionnaires are collected into a list once, before any collection is changed,
             // so the removals below do not alter which questionnaires are visited.
-            List<Questionnaire> questionaires = qls.Where(bl => bl.Parent is Questionnaire).Select(bl => bl.Parent).Cast<Questionnaire>().ToList();
+            List<Questionnaire> questionaires = liveBackLinks.Where(bl => bl.Parent is Questionnaire).Select(bl => bl.Parent).Cast<Questionnaire>().ToList();
 
             foreach (var q in reallocTable.Keys)
             {
@@ -581,15 +581,15 @@ namespace Tordaza.BowTieXP.Data
             // The exact compare with 0 matches the N/A answer and the middle of an odd-length list
             // without N/A, which both come out as exactly 0.
             if (thisPN == 0) return notAnswerColor;
-            else if (thisPN < 0) return bespokeColors(-1, 0, thisPN, notAnswerColor, fullyNegativeColor);
-            else return bespokeColors(0, 1, thisPN, fullyPositiveColor, notAnswerColor);
+            else if (thisPN < 0) return BlendColors(-1, 0, thisPN, notAnswerColor, fullyNegativeColor);
+            else return BlendColors(0, 1, thisPN, fullyPositiveColor, notAnswerColor);
         }
 
         /// <summary>
         /// Blends from minColor at val == min to maxColor at val == max. An empty span or a value
         /// outside it returns black, and the result is always opaque.
         /// </summary>
-        private static Color bespokeColors(float min, float max, float val, Color maxColor, Color minColor)
+        private static Color BlendColors(float min, float max, float val, Color maxColor, Color minColor)
         {
             if (min >= max)
                 return Color.Black;
@@ -598,14 +598,14 @@ namespace Tordaza.BowTieXP.Data
             if (val < min)
                 return Color.Black;
 
-            float halfway = max - min;
+            float span = max - min;
             float delta = val - min;
 
             // Because val lies within min..max, factor lies within 0..1, so every channel stays
             // within 0..255. For the negative half min is -1 and max is 0, so a score of -0.5
             // gives factor 0.5. Blending red (255, 0, 0) toward grey (220, 220, 220) then gives
             // (238, 110, 110), with Math.Round taking 237.5 to the even 238.
-            float factor = (delta)  / halfway;
+            float factor = (delta)  / span;
 			
 			byte r, g, b;
 			
@@ -906,19 +906,19 @@ namespace Tordaza.BowTieXP.Data
                 btf.TypeIndex.Store(typeof(Question), questionList);
 
             }
-            if (parentAudit != null) return new ReadOnlyCollection<Entity>(questionList.Where(asa => asa.GetNearestParent<Audit>() == parentAudit).ToList());
+            if (parentAudit != null) return new ReadOnlyCollection<Entity>(questionList.Where(question => question.GetNearestParent<Audit>() == parentAudit).ToList());
 
             return questionList;
         }
 
         public static ReadOnlyCollection<Entity> GetAllQuestionsForLinking(Entity questionLinkCollectionOwner, Entity collectionOwner)
         {
-            var questionnaireExtender = (questionLinkCollectionOwner as Questionnaire);
+            var questionnaire = (questionLinkCollectionOwner as Questionnaire);
             var bowTieCaseFile = questionLinkCollectionOwner.OwningBowTieCaseFile;           
 
             // For a questionnaire, collectionOwner must be the audit. Other owners get the
             // questions from all audits.
-            if(questionnaireExtender != null)
+            if(questionnaire != null)
             {
                 var parentAudit = collectionOwner as Audit;
                 if (parentAudit == null)
@@ -1010,13 +1010,13 @@ namespace Tordaza.BowTieXP.Data
                     }
                 }
 
-                if (questionBacklink.Parent is BowTieControl tse)
+                if (questionBacklink.Parent is BowTieControl control)
                 {
-                    if (!questionControls.Contains(tse))
-                        questionControls.Add(tse);
+                    if (!questionControls.Contains(control))
+                        questionControls.Add(control);
 
                     {
-                        var bt = tse.Hazard;
+                        var bt = control.Hazard;
 
                         if (!involvedHazards.Contains(bt))
                             involvedHazards.Add(bt);
