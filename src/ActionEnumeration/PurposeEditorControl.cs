@@ -108,14 +108,14 @@ namespace ActionEnumeration
         /// Offers exactly two purposes, auditing and barrier questions, with labels passed through
         /// the case file's ToTerm.
         /// </summary>
-        private void FillBasicPurposeUsageControl(BowTieCaseFile currBowTie, ListEdit cmbSpamControl)
+        private void FillBasicPurposeUsageControl(BowTieCaseFile currBowTie, ListEdit listEdit)
         {
             List<(object value, string display)> _items = new List<(object value, string display)>();
 
             _items.Add((D.Audit.IntendedPurposes.Auditing, currBowTie.ToTerm(StringTable.GetResourceString(332842))));
             _items.Add((D.Audit.IntendedPurposes.SIRBarrierQuestions, currBowTie.ToTerm(StringTable.GetResourceString(332927))));
 
-            cmbSpamControl.Fill(_items, true);
+            listEdit.Fill(_items, true);
         }
 
         private void UpdateHazard(List<Entity> selectedItems)
