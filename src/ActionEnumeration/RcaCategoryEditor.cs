@@ -175,18 +175,18 @@ namespace ActionEnumeration
         }
 
 
-        public void LoadEntities(List<Entity> loi, IBowTieList loj)
+        public void LoadEntities(List<Entity> entities, IBowTieList list)
         {
-            // Only the first entity is read, so loi must hold at least one item or indexing
+            // Only the first entity is read, so entities must hold at least one item or indexing
             // throws. Every entity is assumed to share this case file.
-            OwningFile = loi[0].OwningBowTieCaseFile;
+            OwningFile = entities[0].OwningBowTieCaseFile;
             ActualParent = null;
             // ActualParent is cleared first so a parent left over from an earlier entity never
             // carries over. The cast throws if the parent is not an IncidentDiagram.
-            if (loi[0].Parent != null)
-                ActualParent = (IncidentDiagram)loi[0].Parent;
+            if (entities[0].Parent != null)
+                ActualParent = (IncidentDiagram)entities[0].Parent;
 
-            InitSettingsEditorControlList(loi[0].OwningBowTieCaseFile);
+            InitSettingsEditorControlList(entities[0].OwningBowTieCaseFile);
 
             // This must run after OwningFile and ActualParent are set, because the diagram list is
             // built from both.
@@ -234,9 +234,9 @@ namespace ActionEnumeration
             {
                 // This assumes the diagram's parent is an Incident; any other parent type makes
                 // the cast throw.
-                foreach (IncidentDiagram bei in ((Incident)thisIncidentDiagram.Parent).IncidentDiagrams)
+                foreach (IncidentDiagram diagram in ((Incident)thisIncidentDiagram.Parent).IncidentDiagrams)
                 {
-                    result.Add(bei);
+                    result.Add(diagram);
                 }
             }
 
