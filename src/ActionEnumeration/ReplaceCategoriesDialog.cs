@@ -134,8 +134,8 @@ namespace ActionEnumeration
                     OperationsinOps_and_OpVsORF.Sort();
 					foreach(Operation SoobOp in OperationsinOps_and_OpVsORF)
 					{
-						OperationItem ach = new OperationItem(SoobOp);
-						results.Add(ach);
+						OperationItem item = new OperationItem(SoobOp);
+						results.Add(item);
 					}
 				}
             return results;
