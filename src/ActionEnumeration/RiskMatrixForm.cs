@@ -607,8 +607,8 @@ namespace ActionEnumeration
                 {
                     // Matrix is indexed [row, column], which is [y, x]. Each CategoryIndex must be
                     // a valid index into Categories, or this lookup throws.
-                    var assm = CurrentMatrix.Matrix[j, i].CategoryIndex;
-                    var cat = CurrentMatrix.Categories[assm];
+                    var categoryIndex = CurrentMatrix.Matrix[j, i].CategoryIndex;
+                    var cat = CurrentMatrix.Categories[categoryIndex];
                     InlineEditHost cell = CreateCellControl(i, j, "", ((char)(65 + i)).ToString() + j.ToString(), cat.Color, cat.TextColor);
                     cell.AllowSelect = !IsReadOnly;
                     cellPanel.Controls.Add(cell);
@@ -1157,10 +1157,10 @@ namespace ActionEnumeration
                 {
                     for (int y = 0; y < ySize; y++)
                     {
-                        var wrd = CurrentMatrix.GetAssessmentDisplayCode(x, y);
-                        if (wrd != "")
+                        var code = CurrentMatrix.GetAssessmentDisplayCode(x, y);
+                        if (code != "")
                         {
-                            sb.Append(wrd);
+                            sb.Append(code);
                             sb.Append(", ");
                         }
                     }
