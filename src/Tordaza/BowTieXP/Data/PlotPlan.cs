@@ -80,16 +80,16 @@ namespace Tordaza.BowTieXP.Data
 			public RequestLazyLoadImageFromSeverEventArgs()
 			{
 			}
-			private Stream mature_value = null;
+			private Stream m_Stream = null;
 			public Stream Stream
 			{
 				get
 				{
-					return mature_value;
+					return m_Stream;
 				}
 				set
 				{
-					mature_value = value;
+					m_Stream = value;
 				}
 			}			
 		}
