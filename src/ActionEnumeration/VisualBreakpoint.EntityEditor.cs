@@ -199,7 +199,7 @@ namespace ActionEnumeration
             }
 
             if (parentOU != null)
-                FillExecutivePlotPlanComboValues(parentOU.OwningBowTieCaseFile);
+                SetPlotPlanButtonToolTips(parentOU.OwningBowTieCaseFile);
 
             // The add and reorder buttons are enabled only when the editor is unlocked, something
             // is selected and the plot plan collection is writable.
@@ -237,7 +237,7 @@ namespace ActionEnumeration
             }
 
         }
-        private void FillExecutivePlotPlanComboValues(BowTieCaseFile bowTieCaseFile)
+        private void SetPlotPlanButtonToolTips(BowTieCaseFile bowTieCaseFile)
         {
             // The tooltips are worded in the case file's own terms, so they are refreshed per
             // selection.
