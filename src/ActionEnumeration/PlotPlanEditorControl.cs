@@ -172,7 +172,7 @@ namespace ActionEnumeration
 
             // This runs before the image load so the button state follows the new plan even when
             // it has no picture.
-            EnableDrawingPectureControls();
+            EnableDrawingPictureControls();
 
             if (m_currentPlotPlan != null)
             {
@@ -387,7 +387,7 @@ namespace ActionEnumeration
             return false;
         }
 
-        private void EnableDrawingPectureControls()
+        private void EnableDrawingPictureControls()
         {
             // Changing the picture requires both an unlocked panel and a loaded plan.
             bool editAllowed = (!IsReadOnly && m_currentPlotPlan != null);
