@@ -69,7 +69,7 @@ namespace ActionEnumeration
             }
         }
 
-        public void Draw(Graphics aheGraphics, Rectangle clipRect, PointF aPosition)
+        public void Draw(Graphics graphics, Rectangle clipRect, PointF aPosition)
         {
             float s = _unitSize*Scale;
 
@@ -91,12 +91,12 @@ namespace ActionEnumeration
                 Rectangle l = leftPeakRect.ToRectangle();
                 Rectangle r = rightFlatRect.ToRectangle();
                 
-                aheGraphics.FillRectangle(blockBrush, l);
-                aheGraphics.DrawRectangle(rectanglePen, l);
+                graphics.FillRectangle(blockBrush, l);
+                graphics.DrawRectangle(rectanglePen, l);
 
                 // The sheet is drawn last so it covers the tab's lower edge.
-                aheGraphics.FillRectangle(whiteBrush, r);
-                aheGraphics.DrawRectangle(blackPen, r);
+                graphics.FillRectangle(whiteBrush, r);
+                graphics.DrawRectangle(blackPen, r);
             }
         }
     }
