@@ -59,8 +59,8 @@ namespace ActionEnumeration
 
 
 
-        public ResponsibleActivitiesReport(BowTieCaseFile planningDoc)
-            : base(planningDoc)
+        public ResponsibleActivitiesReport(BowTieCaseFile caseFile)
+            : base(caseFile)
         {
 
         }
