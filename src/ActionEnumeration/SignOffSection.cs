@@ -174,9 +174,9 @@ namespace ActionEnumeration
             }
         }
 
-        private void WriteSpreadSheetHazardSignOff(DocxHelper helper, BowTieCaseFile file, Hazard hazard, CompletedReview[] caseFileDatum)
+        private void WriteSpreadSheetHazardSignOff(DocxHelper helper, BowTieCaseFile file, Hazard hazard, CompletedReview[] hazardReviews)
         {
-            if (!caseFileDatum.Any())
+            if (!hazardReviews.Any())
                 return;
 
             var writer = new MarkDownWriter(helper);
@@ -207,7 +207,7 @@ namespace ActionEnumeration
             helper.SetAsHeaderRow(true);
 
             bool headingWritten = false;
-            foreach (var item in caseFileDatum)
+            foreach (var item in hazardReviews)
             {
                 headingWritten = true;
 
