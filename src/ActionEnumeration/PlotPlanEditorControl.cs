@@ -176,7 +176,7 @@ namespace ActionEnumeration
 
             if (m_currentPlotPlan != null)
             {
-                var result = LoadImageIntoViewer();
+                LoadImageIntoViewer();
             }
         }
         #endregion

@@ -376,7 +376,7 @@ namespace ActionEnumeration
             {
                 if (isPackageFile(info.FilePath))
                 {
-                    bool s = TryReadPackage(stream, out package);
+                    TryReadPackage(stream, out package);
                 }
                 else if (isArchiveFile(info.FilePath))
                 {
@@ -393,7 +393,7 @@ namespace ActionEnumeration
                             {
                                 using (Stream entryStream = zip.GetInputStream(entry))
                                 {
-                                    bool s = TryReadPackage(entryStream, out package);
+                                    TryReadPackage(entryStream, out package);
                                 }
                                 // Only the first package entry in the archive is read.
                                 break;

@@ -99,7 +99,7 @@ namespace ActionEnumeration {
 				string title = DiagramStrings.BowTieCustomGoView_PrintingError;
 				string message = DiagramStrings.BowTieCustomGoView_CannotPrintThisDocument + " " + ex.Message;
 
-				DialogResult result = MessageBox.Show(this.Parent,
+				MessageBox.Show(this.Parent,
 													  message,
 													  title,
 													  MessageBoxButtons.OK,

@@ -49,7 +49,7 @@ namespace ActionEnumeration
 			{
 				Alignment = ToolStripItemAlignment.Right
 			};
-			var index = toolStrip1.Items.Add(m_ZoomScroller);
+			toolStrip1.Items.Add(m_ZoomScroller);
 			HookUpCallback();
 
 			// Called once with the current DPI so toolbar icons render at startup, not only after

@@ -160,7 +160,7 @@ namespace ActionEnumeration
             xlHelper.UseCellTextWrapping = false;
             xlHelper.UseCellWidthPercentages = false;
 
-            IWorkbook workbook = xlHelper.OpenDocument(true);
+            xlHelper.OpenDocument(true);
 
             // If both are null, everything is selected. If only the fill-outs are set, the
             // questionnaires are derived from them. If both are set, they are used as given.

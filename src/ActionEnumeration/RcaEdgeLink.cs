@@ -118,7 +118,7 @@ namespace ActionEnumeration
 			// Existing handles are removed first so the link shows only the one bounding handle.
 			sel.RemoveHandles ( this );
 			// selection handles for the section of the link
-			IGoHandle ptH = sel.CreateBoundingHandle ( this , selectedObj );
+			sel.CreateBoundingHandle ( this , selectedObj );
 		}
 
 		public override IGoHandle CreateBoundingHandle ()

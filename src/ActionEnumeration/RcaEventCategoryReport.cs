@@ -53,8 +53,7 @@ helper=new XLHelper();string fileName=BowTieReportSectionBase.GenerateOutputFile
 helper.CaseFileName=caseFileTitle;helper.SubTitle
 =Title;helper.SetFontBaseProperties(8);helper.UseCellTextWrapping=false;
 helper.UseCellWidthPercentages=false;
-IWorkbook 
-workbook=helper.OpenDocument(true);
+helper.OpenDocument(true);
 WriteSheets(helper,caseFile);
 helper.SaveDocument(fileName);
 BowTieReportSectionBase.FinishReport(fileName);}

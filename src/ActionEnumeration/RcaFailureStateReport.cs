@@ -139,7 +139,7 @@ namespace ActionEnumeration {
             var fileName = (BowTieReportSectionBase.GenerateOutputFileName() + xl.FileExtension);
             xl.FontFamily = (StringTable.GetResourceString(387814));
             xl.SetFontBaseProperties(8);
-            var workbook = xl.OpenDocument(true);
+            xl.OpenDocument(true);
             var caseFile = (CaseContext);
             // When no diagrams were supplied, only completed diagrams with an RCA or TopSet RCA
             // methodology are used. A supplied set is taken as it is, without this filter.

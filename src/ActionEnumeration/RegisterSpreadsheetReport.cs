@@ -93,7 +93,7 @@ namespace ActionEnumeration {
             helper.MarginLeft = 500;
             helper.MarginRight = 500;
 
-            SpreadsheetGear.IWorkbook document = helper.OpenDocument(true);
+            helper.OpenDocument(true);
             List<BowTieGroup> controlsGroup;
             // With no selection, every hazard in every group is reported. The collected list is
             // stored in SelectedHazards, so a later run on the same instance uses it instead of

@@ -154,7 +154,7 @@ namespace ActionEnumeration
                 List<OperationItem> pairs = GetSoobCategoriesFromParsedMatricies();
 				foreach (OperationItem soob_pair in pairs)
 				{
-					int index = m_SourceOperation.Items.Add(soob_pair);
+					m_SourceOperation.Items.Add(soob_pair);
 				}
 
 				foreach (SoobCategory soob in m_BowTieCaseFile.SoobCategories.SoobCategories) 
@@ -163,13 +163,13 @@ namespace ActionEnumeration
 					// combos get the same entries in the same order.
 					if (soob.IsNullValue)
 					{
-						int index = m_SourceSoobCategory.Items.Add(soob.Description);
+						m_SourceSoobCategory.Items.Add(soob.Description);
 						m_ReplaceSoobCategory.Items.Add(soob.Description);
 					}
 					else
 					{
-						int index = m_SourceSoobCategory.Items.Add(soob.Text);
-						int index1 = m_ReplaceSoobCategory.Items.Add(soob.Text);
+						m_SourceSoobCategory.Items.Add(soob.Text);
+						m_ReplaceSoobCategory.Items.Add(soob.Text);
 					}
 				}
 				// Default both combos to the first category; Validate then flags them as equal

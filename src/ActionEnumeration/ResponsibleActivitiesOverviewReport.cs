@@ -77,11 +77,11 @@ namespace ActionEnumeration
             // With no case file, nothing is written, saved or opened.
             if (caseFile == null) { return; }
 
-            TypeDescription td_activity = caseFile.GetTypeDescriptionObject(typeof(Activity));
-            TypeDescription td_hazard = caseFile.GetTypeDescriptionObject(typeof(Hazard));
-            TypeDescription td_threat = caseFile.GetTypeDescriptionObject(typeof(Threat));
-            TypeDescription td_consequence = caseFile.GetTypeDescriptionObject(typeof(Consequence));
-            TypeDescription td_control = caseFile.GetTypeDescriptionObject(typeof(BowTieControl));
+            caseFile.GetTypeDescriptionObject(typeof(Activity));
+            caseFile.GetTypeDescriptionObject(typeof(Hazard));
+            caseFile.GetTypeDescriptionObject(typeof(Threat));
+            caseFile.GetTypeDescriptionObject(typeof(Consequence));
+            caseFile.GetTypeDescriptionObject(typeof(BowTieControl));
 
             List<JobTitle> jobTitlesToReport = new List<JobTitle>();
 
@@ -112,7 +112,7 @@ namespace ActionEnumeration
             
             DocxHelperFactory.InitializeDocument(docx, true);
 
-            string subTitle = caseFile.ToTerm(ReportStrings.RptActivitiesResponsibleOverview_SubTitle);
+            caseFile.ToTerm(ReportStrings.RptActivitiesResponsibleOverview_SubTitle);
 
             bool isFirstPage = true;
             foreach (JobTitle current in jobTitlesToReport)
@@ -175,7 +175,7 @@ namespace ActionEnumeration
 
         private void WriteActivitySection(BowTieCaseFile caseFile, DocxHelper docx, Activity activity)
         {
-            TypeDescription td_activity = caseFile.GetTypeDescriptionObject(typeof(Activity));
+            caseFile.GetTypeDescriptionObject(typeof(Activity));
 
             docx.NewLine();
             docx.SetFont(docx.FontHeader2);

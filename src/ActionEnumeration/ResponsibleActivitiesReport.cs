@@ -99,7 +99,7 @@ namespace ActionEnumeration
 
         private void ExportTo2(BowTieCaseFile caseFile, string caseFileName)
         {
-            var typeDescription = caseFile.GetTypeDescriptionObject(typeof(Activity));
+            caseFile.GetTypeDescriptionObject(typeof(Activity));
 
             // Scale the widths of the visible columns to a total of 100
             var currentColumnTemplate = ColumnTemplate.Where(x => x.Visible);

@@ -151,13 +151,13 @@ namespace ActionEnumeration {
                 typeof(Interfaces.BowTieGroup));
             Interfaces.TypeDescription hazardDescription = caseFile.GetTypeDescriptionObject(
                 typeof(Interfaces.Hazard));
-            Interfaces.TypeDescription threatDescription = caseFile.GetTypeDescriptionObject(
+            caseFile.GetTypeDescriptionObject(
                 typeof(Interfaces.Threat));
             Interfaces.TypeDescription consequenceDescription = caseFile.GetTypeDescriptionObject(
                 typeof(Interfaces.Consequence));
-            Interfaces.TypeDescription escalationFactorDescription = caseFile.GetTypeDescriptionObject(
+            caseFile.GetTypeDescriptionObject(
                 typeof(Interfaces.EscalationFactor));
-            Interfaces.TypeDescription controlDescription = caseFile.GetTypeDescriptionObject(
+            caseFile.GetTypeDescriptionObject(
                 typeof(Interfaces.BowTieControl));
 
             // The order matters: position i is matched with assessment slot i + 1 of each

@@ -83,8 +83,8 @@ namespace ActionEnumeration
 		{	//Add the number of needed columns:
 			for (int	col=0;col<EnabledMatrixCount;col++)
 			{
-				ClvColumnHeader riskHeader	= overview.ListView.Columns.Add("", 10, System.Drawing.ContentAlignment.MiddleCenter);
-				ClvColumnHeader residualHeader	= overview.ListView.Columns.Add("", 10, System.Drawing.ContentAlignment.MiddleCenter);
+				overview.ListView.Columns.Add("", 10, System.Drawing.ContentAlignment.MiddleCenter);
+				overview.ListView.Columns.Add("", 10, System.Drawing.ContentAlignment.MiddleCenter);
 			}
 		}
 

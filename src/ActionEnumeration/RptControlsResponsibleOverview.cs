@@ -89,9 +89,9 @@ namespace ActionEnumeration
             #region Initialize Locals
 
             #region // TypeDescriptions
-            TypeDescription tdAct = bowTieCaseFile.GetTypeDescriptionObject(typeof(Activity));
-            TypeDescription tdHaz = bowTieCaseFile.GetTypeDescriptionObject(typeof(Hazard));
-            TypeDescription tdConBowTieControl = bowTieCaseFile.GetTypeDescriptionObject(typeof(BowTieControl));
+            bowTieCaseFile.GetTypeDescriptionObject(typeof(Activity));
+            bowTieCaseFile.GetTypeDescriptionObject(typeof(Hazard));
+            bowTieCaseFile.GetTypeDescriptionObject(typeof(BowTieControl));
 
             #endregion // TypeDescriptions
 
@@ -155,8 +155,8 @@ namespace ActionEnumeration
             #endregion //Get list of controls with jobtitle as accoutable
 
             #region Load Main Header
-            TypeDescription tdCon = bowTieCaseFile.GetTypeDescriptionObject(typeof(JobTitle));
-            TypeDescription tdBowTieCtrl = bowTieCaseFile.GetTypeDescriptionObject(typeof(BowTieControl));
+            bowTieCaseFile.GetTypeDescriptionObject(typeof(JobTitle));
+            bowTieCaseFile.GetTypeDescriptionObject(typeof(BowTieControl));
             string strResponsibleCaption = jobTitle.Description;
             string strCode = jobTitle.Code;
             // The brackets are added only when a code exists, for example "OP1" becomes " [OP1]"
@@ -214,7 +214,7 @@ namespace ActionEnumeration
                 #region foreach (Consequence consequence in haz1.Consequences)
                 foreach (Consequence consequence in haz1.Consequences)
                 {
-                    int cnt = LoadThreat(bowTieCaseFile, dxHlpr, consequence.BowTieControls, jobTitle);
+                    LoadThreat(bowTieCaseFile, dxHlpr, consequence.BowTieControls, jobTitle);
                 }
                 #endregion // foreach (Consequence consequence in haz1.Consequences)
 
@@ -228,8 +228,8 @@ namespace ActionEnumeration
             #region Initialize Locals
 
             #region // TypeDescriptions
-            TypeDescription tdHaz = bowTieCaseFile.GetTypeDescriptionObject(typeof(Hazard));
-            TypeDescription tdJobTitle = bowTieCaseFile.GetTypeDescriptionObject(typeof(JobTitle));
+            bowTieCaseFile.GetTypeDescriptionObject(typeof(Hazard));
+            bowTieCaseFile.GetTypeDescriptionObject(typeof(JobTitle));
             #endregion  // TypeDescriptions
 
 

@@ -157,7 +157,7 @@ namespace ActionEnumeration
 			xh.NudgeCellWidthFactor = 1.5;
 
 			//Open the document
-			SpreadsheetGear.IWorkbook wb = xh.OpenDocument(true);
+			xh.OpenDocument(true);
 
 			//Create the table structure
 			int[] visibleColumns = new int[0];

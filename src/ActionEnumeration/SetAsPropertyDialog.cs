@@ -189,7 +189,7 @@ namespace ActionEnumeration
             PropertyList.Items[0].Selected = true;
             // Every row starts with no property, so this disables OK and shows the error hint
             // until all rows are assigned.
-            bool fs = ValidateAssignments();
+            ValidateAssignments();
         }
 
         /// <summary>
@@ -329,7 +329,7 @@ namespace ActionEnumeration
 
 
             propertyComboBox.Items.Clear();
-            int placeholderIndex = propertyComboBox.Items.Add(
+            propertyComboBox.Items.Add(
                 PropertyOption.Placeholder);
             // The row's own property is never excluded, because its row is skipped above, so it
             // can always be reselected.

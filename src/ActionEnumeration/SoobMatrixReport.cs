@@ -162,13 +162,13 @@ namespace ActionEnumeration
 		private void CreateSpreadSheetAtomReport(SoobMatrix pSoobMatrix, Tordaza.Windows.Forms.ClvListView pClvListView, bool pIncludeMatrixPage, int pColumnIndexOfEntityToExclude)
 		{
 			string l_FileName;
-			TypeDescription l_SoobMatrixTypeDescription = pSoobMatrix.OwningBowTieCaseFile.GetTypeDescriptionObject(typeof(SoobMatrix));
-			TypeDescription l_OperationTypeDescription = pSoobMatrix.OwningBowTieCaseFile.GetTypeDescriptionObject(typeof(Operation));
+			pSoobMatrix.OwningBowTieCaseFile.GetTypeDescriptionObject(typeof(SoobMatrix));
+			pSoobMatrix.OwningBowTieCaseFile.GetTypeDescriptionObject(typeof(Operation));
 
 			XLHelper x = new XLHelper();
 
 			//Add the MatrixPage
-			IWorkbook l_Workbook = x.OpenDocument(true);
+			x.OpenDocument(true);
 			l_FileName = BowTieReportSectionBase.GenerateOutputFileName() + x.FileExtension;
 			if (pIncludeMatrixPage)
 			{
@@ -309,7 +309,7 @@ namespace ActionEnumeration
 			if (x.CommentsClippedDuringExport)
 			{
 				string l_MessageText = ReportStrings.RptSoobMatrix_NoteSomeCellCommentsInTheResultingSpreadSheetHadToBeClippedToTheMaximumCellCommentLength;
-				DialogResult l_DialogResult = System.Windows.Forms.MessageBox.Show(l_MessageText,ReportStrings.RptSoobMatrix_ExportLimitationsEncountered,
+				System.Windows.Forms.MessageBox.Show(l_MessageText,ReportStrings.RptSoobMatrix_ExportLimitationsEncountered,
 					MessageBoxButtons.OK,MessageBoxIcon.Asterisk);
 			}
 

@@ -131,7 +131,7 @@ namespace ActionEnumeration {
                     new InsertWorksheetsCommand(workbookView, insertedSheets,
                         e.Index);
 
-                bool executed = workbookView.ActiveCommandManager.Execute(command);
+                workbookView.ActiveCommandManager.Execute(command);
             }
             finally
             {
@@ -172,7 +172,7 @@ namespace ActionEnumeration {
                     // removed from the list before the workbook deletes it.
                     if (worksheets.Contains(worksheet))
                     {
-                        bool removed = worksheets.Remove(worksheet);
+                        worksheets.Remove(worksheet);
                     }
                     worksheet.Delete();
                 }
@@ -251,8 +251,8 @@ namespace ActionEnumeration {
                 SpreadsheetGear.IWorksheet previousSheet = worksheets[index - 1];
                 // The workbook order changes first, then the list is reordered to match. Removing
                 // at index does not shift index - 1, so [A,B,C] with C active becomes [A,C,B].
-                SpreadsheetGear.ISheet movedSheet = activeSheet.MoveBefore(previousSheet);
-                bool removed = worksheets.Remove(activeSheet);
+                activeSheet.MoveBefore(previousSheet);
+                worksheets.Remove(activeSheet);
                 worksheets.Insert(index - 1, activeSheet);
             }
             finally
@@ -277,8 +277,8 @@ namespace ActionEnumeration {
                 SpreadsheetGear.IWorksheet nextSheet = worksheets[index + 1];
                 // After the remove, the next sheet sits at index, so inserting at index + 1 puts
                 // the active sheet after it. [A,B,C] with B active becomes [A,C,B].
-                SpreadsheetGear.ISheet movedSheet = activeSheet.MoveAfter(nextSheet);
-                bool removed = worksheets.Remove(activeSheet);
+                activeSheet.MoveAfter(nextSheet);
+                worksheets.Remove(activeSheet);
                 worksheets.Insert(index + 1, activeSheet);
             }
             finally

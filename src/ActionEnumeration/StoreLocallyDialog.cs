@@ -25,7 +25,7 @@ namespace ActionEnumeration
       DpiTools.PatchDpi(this);
       InitializeComponent();
       // Validating here disables OK while the box is still empty.
-      bool isValid = ValidateInput();
+      ValidateInput();
       UpdateDpi(this.GetDeviceDpi(), this.GetDeviceDpi());
     }
 
@@ -85,7 +85,7 @@ namespace ActionEnumeration
 
     void OkButton_Click(object sender, EventArgs e) => DialogResult = DialogResult.OK;
     void CancelButton_Click(object sender, EventArgs e) => DialogResult = DialogResult.Cancel;
-    void FileNameTextBox_TextChanged(object sender, EventArgs e) { bool isValid = ValidateInput(); }
+    void FileNameTextBox_TextChanged(object sender, EventArgs e) { ValidateInput(); }
     public string FileName
     {
       // Trimmed so the caller gets the string that was validated.

@@ -344,7 +344,7 @@ namespace ActionEnumeration
         private bool AddNewFailureEvent(Entity formEntity, IBowTieList myList, int ignoreParam, bool ignoreOverrideParam)
         {
             // Appends at the end, and the add is always reported as accepted.
-            int index = myList.Add(formEntity);
+            myList.Add(formEntity);
             return true;
         }
         private void EditControlButton2Click(object sender, EventArgs e)

@@ -404,7 +404,7 @@ namespace BowTieReports
     private void CreateLevel3TdHelper(BowTieCaseFile casefile, XLHelper helper, BowTieControl control, int level)
     {
       TypeDescription controlTd = casefile.GetTypeDescriptionObject(typeof(BowTieControl));
-      TypeDescription activityTd = casefile.GetTypeDescriptionObject(typeof(Activity));
+      casefile.GetTypeDescriptionObject(typeof(Activity));
 
       Cell[] cc = helper.GetNewCells(_cColumns);
 

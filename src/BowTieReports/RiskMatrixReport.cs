@@ -159,7 +159,7 @@ namespace BowTieReports
                 // index 1 and rank 12, so Ordinal is 1 * 4096 + 12 = 4108. Ranks must stay below
                 // 4096 (0x1000) or they spill into the next matrix's range.
                 Ordinal.Expression = "(Prematrixindex * 4096) + PreassessmentIndex";
-                DataColumn consequences = rows.Columns.Add("Consequence", typeof(Consequence));
+                rows.Columns.Add("Consequence", typeof(Consequence));
                 rows.Columns.Add("RiskMatrixData", typeof(RiskMatrixData));
 
                 foreach (Consequence consequence in hazard.Consequences)

@@ -515,7 +515,7 @@ namespace Tordaza.BowTieXP.Data
                         {
                             var parentFillOut = (FillOut)qa.Parent;
                             parentFillOut.BeginEdit();
-                            bool success = parentFillOut.Answers.Remove(qa);
+                            parentFillOut.Answers.Remove(qa);
                             parentFillOut.EndEdit();
                         }
                     }
@@ -556,7 +556,7 @@ namespace Tordaza.BowTieXP.Data
                     questionare.BeginEdit();
                     // The old question leaves the questionnaire only after its answers have been
                     // handled.
-                    bool ok = questionare.Questions.Remove(this);
+                    questionare.Questions.Remove(this);
                     questionare.EndEdit();
                 }
             }

@@ -167,8 +167,8 @@ namespace Tordaza.BowTieXP.Data
          if (equalQuestion == null || equalQuestion.IsNullValue)
             return false;
          BowTieCaseFile file = fillout.OwningBowTieCaseFile;
-         BowTieControl bowtieNull = file.GetNullValue<BowTieControl>();
-         Activity activityNull = file.GetNullValue<Activity>();
+         file.GetNullValue<BowTieControl>();
+         file.GetNullValue<Activity>();
 
          QuestionAnswer newQuestionAnswer = new QuestionAnswer(fillout.OwningBowTieCaseFile)
          {

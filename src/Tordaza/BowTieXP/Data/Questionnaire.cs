@@ -77,7 +77,7 @@ namespace Tordaza.BowTieXP.Data
         }
         foreach (var qa in answersToRemove)
         {
-          bool removed = fillOut.Answers.Remove(qa);
+          fillOut.Answers.Remove(qa);
         }
       }
     }

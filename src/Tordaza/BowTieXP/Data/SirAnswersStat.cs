@@ -48,12 +48,12 @@ namespace Tordaza.BowTieXP.Data
             SirAnswerStat[] stats = GetSirAnswStats((new List<IHasSirAnswers>() { causation }));
             foreach (SirAnswerStat stat in stats)
             {
-                StringBuilder strF2 = strF.AppendLine();
-                StringBuilder strF3 = strF.AppendLine(stat.QuestionText);
-                StringBuilder strF4 = strF.AppendLine();
+                strF.AppendLine();
+                strF.AppendLine(stat.QuestionText);
+                strF.AppendLine();
                 foreach (string answ in stat.Answers.Keys)
                 {
-                    StringBuilder strF5 = strF.AppendLine("·"+answ);
+                    strF.AppendLine("·"+answ);
                 }
             }
             // Trim drops the final line break. For "Cause", "Q?" and "Yes", the result is "Cause",

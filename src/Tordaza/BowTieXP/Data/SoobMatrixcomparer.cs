@@ -138,8 +138,8 @@ namespace Tordaza.BowTieXP.Data
                     }
                     else
                     {
-                        var aidx = equalleftrows.Add(le);
-                        var bidx = equalrightrows.Add(re);
+                        equalleftrows.Add(le);
+                        equalrightrows.Add(re);
                         // Entities matched by name get an entry of their own only when
                         // reportChanges is set and Entity.GetPropertyDiffs finds something.
                         // Otherwise they appear only in the equal lists. Except for the
@@ -665,7 +665,7 @@ namespace Tordaza.BowTieXP.Data
             {
                 ci = FindOrCreateCompareInfoForEntity(contextSoobDifferences, lsv, true);
                 ci.Modification = CompareInfo.Modifications.MissingInRight;
-                var aidx = ci.PropertyDiffs.Add(string.Format("{0}", lsv.Category.Text));
+                ci.PropertyDiffs.Add(string.Format("{0}", lsv.Category.Text));
             }
             else
             {
@@ -708,16 +708,16 @@ namespace Tordaza.BowTieXP.Data
                 // entity, and from the right cell otherwise.
                 if (ci.EntityLeft != null)
                 {
-                    var aidx = ci.EntityDetails.Add(string.Format(
+                    ci.EntityDetails.Add(string.Format(
                         LocalizedStrings.SoobMatrixComparer_Column0, GetPathFromEntity(lsv.X)));
-                    aidx = ci.EntityDetails.Add(string.Format(
+                    ci.EntityDetails.Add(string.Format(
                         LocalizedStrings.SoobMatrixComparer_Row0, GetPathFromEntity(lsv.Y)));
                 }
                 else if (ci.EntityRight != null)
                 {
-                    var aidx = ci.EntityDetails.Add(string.Format(
+                    ci.EntityDetails.Add(string.Format(
                         LocalizedStrings.SoobMatrixComparer_Column0, GetPathFromEntity(rsv.X)));
-                    aidx = ci.EntityDetails.Add(string.Format(
+                    ci.EntityDetails.Add(string.Format(
                         LocalizedStrings.SoobMatrixComparer_Row0, GetPathFromEntity(rsv.Y)));
                 }
             }

@@ -26,7 +26,7 @@ namespace Tordaza.BowTieXP.Notifications
         }
         public override bool Redo()
         {
-            int index = this.myFile.RegisterUserDataKey(this.myKey, this.myTypeOrdinal);
+            this.myFile.RegisterUserDataKey(this.myKey, this.myTypeOrdinal);
             return true;
         }
 

@@ -168,7 +168,7 @@ namespace Tordaza.BowTieXP.Notifications
                 if (unregisterRemovedItems)
                     UnregisterItemEvents(remove);
 
-                bool result = SelectedEntities.Remove(remove);
+                SelectedEntities.Remove(remove);
             }
         }
 
@@ -232,7 +232,7 @@ namespace Tordaza.BowTieXP.Notifications
             {
                 UnregisterItemEvents(remove);
 
-                bool result = SelectedEntities.Remove(remove);
+                SelectedEntities.Remove(remove);
             }
         }
 
@@ -328,7 +328,7 @@ namespace Tordaza.BowTieXP.Notifications
                 if (childCollection.Contains(itemToMove.Entity) == false)
                 {
                     // add, can have forced a failure, must have thrown exception then... so no check on result necessary?
-                    var pos = childCollection.Add(itemToMove.Entity);
+                    childCollection.Add(itemToMove.Entity);
                     returnPasteResult = new EntityClipboard.PasteResult(itemToMove.Entity, childCollection, EntityClipboard.PasteResultType.Linked);
                 }
 

@@ -125,7 +125,7 @@ namespace Tordaza.BowTieXP.Notifications {
 				if(createError != 0) return false; // Return false, means we failed to lock/nor create shared memory
 				if(fileMappingHandle != IntPtr.Zero && createError == NativeMethods.ErrorAlreadyExists){
 					// an instance of the shared memory already exists, this is considered a failure because the shared memory already belongs to another instance
-					bool closed = NativeMethods.CloseHandle(fileMappingHandle);
+					NativeMethods.CloseHandle(fileMappingHandle);
 					throw new BowTieException("Shared memory segment already in use");
 					}
 			}
@@ -156,10 +156,10 @@ namespace Tordaza.BowTieXP.Notifications {
 				0);
 			
 			if(viewPointer == IntPtr.Zero){
-				uint mapError = NativeMethods.GetLastError();					
+				NativeMethods.GetLastError();					
 				// The handle is closed and zeroed here, so Dispose does not close it a second
 				// time.
-				bool closed = NativeMethods.CloseHandle(fileMappingHandle);
+				NativeMethods.CloseHandle(fileMappingHandle);
 				fileMappingHandle = IntPtr.Zero;
 				return false;
 				}
@@ -188,7 +188,7 @@ namespace Tordaza.BowTieXP.Notifications {
 			// Dispose only releases what Initialize obtained. Each handle is checked against zero
 			// first, so a segment that failed part way still disposes.
 			if(fileMappingHandle != IntPtr.Zero) {
-				bool closed = NativeMethods.CloseHandle(fileMappingHandle);
+				NativeMethods.CloseHandle(fileMappingHandle);
 				}
 			}
 

@@ -43,7 +43,7 @@ namespace Tordaza.BowTieXP.Diagram.Svg
                 {
                     defsNodes.AddRange(child.Defs);
                 }
-                var x=xmlElement.AppendChild(child.GetXmlNode(xmlDoc, textHelper));
+                xmlElement.AppendChild(child.GetXmlNode(xmlDoc, textHelper));
             }
             if (defsNodes.Any())
             {

@@ -595,7 +595,7 @@ namespace Tordaza.BowTieXP.Diagram.Svg
                 a.ShowInNew = HrefShowInNew;
                 var aNode = a.GetXmlNode(xmlDoc, textHelper);
 
-                var att = aNode.AppendChild(xmlNode);
+                aNode.AppendChild(xmlNode);
                 return aNode;
             }
             else
