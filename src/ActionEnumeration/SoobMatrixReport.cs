@@ -335,7 +335,7 @@ namespace ActionEnumeration
             // Matches the exact type only, so a derived helper gets no row grouping.
             if (pXLHelper.GetType().Equals(typeof(XLHelper)))
             {
-                lOutlinerHelper = (XLHelper)pXLHelper;
+                lOutlinerHelper = pXLHelper;
             }
 
             // Top-level items are written with level -1, so they and their direct children get no

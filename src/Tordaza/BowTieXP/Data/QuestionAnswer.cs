@@ -215,7 +215,7 @@ namespace Tordaza.BowTieXP.Data
       {
          foreach (Question equalQuestion in questions)
          {
-            Question foundQuestion = (Question)equalQuestion;
+            Question foundQuestion = equalQuestion;
             // First search the list itself, before searching the nested questions.
             if (foundQuestion.Text == questionToCatch.Text)
                return foundQuestion;

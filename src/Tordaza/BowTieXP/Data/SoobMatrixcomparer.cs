@@ -168,7 +168,7 @@ namespace Tordaza.BowTieXP.Data
                 }
                 if (indxleft < leftArray.Length && indxright >= rightArray.Length)
                 {
-                    Entity le = (Entity)leftArray[indxleft];
+                    Entity le = leftArray[indxleft];
                     var ci = FindOrCreateCompareInfoForEntity(cics, le, true); 
                     ci.Modification = CompareInfo.Modifications.MissingInRight;
                     indxleft++;
