@@ -268,11 +268,11 @@ namespace BowTieReports
                 {
                     foreach (var threat in hazard.Threats)
                     {
-                        ImplantControlEntities(entities, threat);
+                        AddBarriersFailingAcceptanceCriteria(entities, threat);
                     }
                     foreach (Consequence consequence in hazard.Consequences)
                     {
-                        ImplantControlEntities(entities, consequence);
+                        AddBarriersFailingAcceptanceCriteria(entities, consequence);
                     }
                 }
             }
@@ -282,7 +282,7 @@ namespace BowTieReports
         /// Serves threats, consequences and escalation factors; every child of the given entity
         /// must be a barrier, as the foreach casts it.
         /// </summary>
-        private void ImplantControlEntities(EntityList<Entity> entities, GraphableEntity graphableEntity)
+        private void AddBarriersFailingAcceptanceCriteria(EntityList<Entity> entities, GraphableEntity graphableEntity)
         {
             foreach (BowTieControl bowTieControl in graphableEntity.Children)
             {
@@ -297,7 +297,7 @@ namespace BowTieReports
                 {
                     foreach (EscalationFactor escalationFactor in bowTieControl.Children)
                     {
-                        ImplantControlEntities(entities, escalationFactor);
+                        AddBarriersFailingAcceptanceCriteria(entities, escalationFactor);
                     }
                 }
             }
@@ -407,11 +407,11 @@ namespace BowTieReports
                 {
                     foreach (var threat in hazard.Threats)
                     {
-                        AddEscalationFactorsNotMeetingCriteria(entities, threat);
+                        AddEscalationFactorsFailingAcceptanceCriteria(entities, threat);
                     }
                     foreach (var consequence in hazard.Consequences)
                     {
-                        AddEscalationFactorsNotMeetingCriteria(entities, consequence);
+                        AddEscalationFactorsFailingAcceptanceCriteria(entities, consequence);
                     }
                 }
             }
@@ -421,7 +421,7 @@ namespace BowTieReports
         /// Same barrier and escalation factor walk as the category check, with the acceptance flag
         /// as the test.
         /// </summary>
-        private void AddEscalationFactorsNotMeetingCriteria(EntityList<Entity> entities, GraphableEntity graphableEntity)
+        private void AddEscalationFactorsFailingAcceptanceCriteria(EntityList<Entity> entities, GraphableEntity graphableEntity)
         {
             foreach (BowTieControl bowTieControl in graphableEntity.Children)
             {
@@ -435,7 +435,7 @@ namespace BowTieReports
                         }
                         // Nested factors are visited even when this one passes, so a passing
                         // factor never hides a failing one below it.
-                        AddEscalationFactorsNotMeetingCriteria(entities, escalationFactor);
+                        AddEscalationFactorsFailingAcceptanceCriteria(entities, escalationFactor);
                     }
                 }
             }
