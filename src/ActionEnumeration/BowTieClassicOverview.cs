@@ -15,7 +15,7 @@ namespace ActionEnumeration
     /// </summary>
     internal sealed class BowTieClassicOverview : EntityOverviewBase
     {
-        private RiskMatrixColumnManager tvwFilter;
+        private RiskMatrixColumnManager columnManager;
         private System.ComponentModel.IContainer components = null;
         public BowTieClassicOverview()
         {
@@ -31,7 +31,7 @@ namespace ActionEnumeration
                 , typeof(Threat)
             };
             //----------
-            this.tvwFilter =
+            this.columnManager =
                 new RiskMatrixColumnManager(this, 1);
         }
 
@@ -81,11 +81,11 @@ namespace ActionEnumeration
             //--position 0
             ClvColumnHeader colSpace = this.ListView.Columns.Add("", 500);
             //--position 1 and 2
-            tvwFilter.UpdateMatrixFlags();
+            columnManager.UpdateMatrixFlags();
             // The three columns added next are addressed everywhere as ColumnEndIndex, +1 and +2,
             // so they must be added straight after the matrix headers and kept in this order:
             // category, build phase, description.
-            tvwFilter.AddColumnHeaders();
+            columnManager.AddColumnHeaders();
             //--position = 3, but calc it as it can move.  it should be right after the attention
             ClvColumnHeader colIcon = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
             //--position = 4
@@ -110,19 +110,19 @@ namespace ActionEnumeration
             //--select status has a fixed width
             int colStatus_Width = 95;
             //--set the selection width which takes into account the "rest of the columns" and the amount allocated to the minimum space left over
-            int colSelection_Width = this.ListView.Width - 30 - (colStatus_Width * tvwFilter.EnabledMatrixCount);
+            int colSelection_Width = this.ListView.Width - 30 - (colStatus_Width * columnManager.EnabledMatrixCount);
             //--when things get small, we keep shifting the widths, so we limit this by pushing them to the minimum allowable
             if (colSelection_Width < 400) colSelection_Width = 400;
             //--set the values
             this.ListView.Columns[0].Width = colSelection_Width;
             //--now set all the matrix widths
-            tvwFilter.SetColumnWidth(colStatus_Width);
+            columnManager.SetColumnWidth(colStatus_Width);
             //--now set the rest
-            this.ListView.Columns[tvwFilter.ColumnEndIndex].Width = colStatus_Width;
+            this.ListView.Columns[columnManager.ColumnEndIndex].Width = colStatus_Width;
             // The category, build phase and description columns all get the same fixed width as
             // the matrix columns.
-            this.ListView.Columns[tvwFilter.ColumnEndIndex + 1].Width = colStatus_Width;
-            this.ListView.Columns[tvwFilter.ColumnEndIndex + 2].Width = colStatus_Width;
+            this.ListView.Columns[columnManager.ColumnEndIndex + 1].Width = colStatus_Width;
+            this.ListView.Columns[columnManager.ColumnEndIndex + 2].Width = colStatus_Width;
         }
         //----------
         //this gets the list of orgunits to do the highlighting on the top level
@@ -150,12 +150,12 @@ namespace ActionEnumeration
             //--Setup the matrix and highlight setting
             PreparePopulate();
             //--Setup the matrix headers
-            tvwFilter.SetColumnTitles();
+            columnManager.SetColumnTitles();
             //--this is where the columns are set for the ClassicOverview
-            ListView.Columns[tvwFilter.ColumnEndIndex].Text = CaseFile.ToTerm(OverviewStrings.ClassicOverview_ColumnCaption);
+            ListView.Columns[columnManager.ColumnEndIndex].Text = CaseFile.ToTerm(OverviewStrings.ClassicOverview_ColumnCaption);
             // This header sits over the column that holds BuildPhase on hazard rows.
-            ListView.Columns[tvwFilter.ColumnEndIndex + 1].Text = CaseFile.ToTerm(StringTable.GetResourceString(185761));
-            ListView.Columns[tvwFilter.ColumnEndIndex + 2].Text = CaseFile.ToTerm(OverviewStrings.ClassicOverview_Description);
+            ListView.Columns[columnManager.ColumnEndIndex + 1].Text = CaseFile.ToTerm(StringTable.GetResourceString(185761));
+            ListView.Columns[columnManager.ColumnEndIndex + 2].Text = CaseFile.ToTerm(OverviewStrings.ClassicOverview_Description);
             
                 //------------ load -------------
             foreach (BowTieGroup bowTieGroup in CaseFile.BowTieGroupContainer.BowTieGroups)
@@ -213,10 +213,10 @@ namespace ActionEnumeration
                 tn.SetItemRowColors(Color.DarkBlue, Color.White);
 
                 //--now load the first column, which is the description
-                tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = StandardFont;
+                tn.SubItems[columnManager.ColumnEndIndex + 2].Font = StandardFont;
                 // A group row fills only the description cell; its category and phase cells stay
                 // empty.
-                tn.SubItems[tvwFilter.ColumnEndIndex + 2].Text = b.Description;
+                tn.SubItems[columnManager.ColumnEndIndex + 2].Text = b.Description;
 
                 //-------------------------- ok, get em in -----------------------------
                 //------- hazards -------------//
@@ -238,30 +238,30 @@ namespace ActionEnumeration
             //--color it
             tn.SetItemRowColors(Color.Black, SystemColors.Info);
             //--load up the matrix column
-            tvwFilter.PopulateRowItem(tn, CaseFile, itm);
+            columnManager.PopulateRowItem(tn, CaseFile, itm);
             //--and be done with it
             if (itm.Category.IsNullValue == false)
             {
                 // The category cell takes the category's own colours over the row colours, so it
                 // must be set after SetItemRowColors.
-                tn.SubItems[tvwFilter.ColumnEndIndex].BackColor = itm.Category.Color;
-                tn.SubItems[tvwFilter.ColumnEndIndex].ForeColor = itm.Category.TextColor;
-                tn.SubItems[tvwFilter.ColumnEndIndex].Text = itm.Category.Code;
+                tn.SubItems[columnManager.ColumnEndIndex].BackColor = itm.Category.Color;
+                tn.SubItems[columnManager.ColumnEndIndex].ForeColor = itm.Category.TextColor;
+                tn.SubItems[columnManager.ColumnEndIndex].Text = itm.Category.Code;
             }
             else
             {
                 // An uncategorised item copies the row colours so its cell blends in, and the text
                 // is cleared.
-                tn.SubItems[tvwFilter.ColumnEndIndex].BackColor = tn.BackColor;
-                tn.SubItems[tvwFilter.ColumnEndIndex].ForeColor = tn.ForeColor;
-                tn.SubItems[tvwFilter.ColumnEndIndex].Text = "";
+                tn.SubItems[columnManager.ColumnEndIndex].BackColor = tn.BackColor;
+                tn.SubItems[columnManager.ColumnEndIndex].ForeColor = tn.ForeColor;
+                tn.SubItems[columnManager.ColumnEndIndex].Text = "";
             }
             // Only hazards fill the build phase column; threat and consequence rows leave it
             // untouched.
-            tn.SubItems[tvwFilter.ColumnEndIndex + 1].Text = itm.BuildPhase.Text;
-            tn.SubItems[tvwFilter.ColumnEndIndex + 1].Font = StandardFont;
-            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Text = itm.Description;
-            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = StandardFont;
+            tn.SubItems[columnManager.ColumnEndIndex + 1].Text = itm.BuildPhase.Text;
+            tn.SubItems[columnManager.ColumnEndIndex + 1].Font = StandardFont;
+            tn.SubItems[columnManager.ColumnEndIndex + 2].Text = itm.Description;
+            tn.SubItems[columnManager.ColumnEndIndex + 2].Font = StandardFont;
             //--- now the threathorse --- //
             foreach (Threat itmThreat in itm.Threats) LoadThreatCom(tn, itmThreat);
             //--------- CONSEQUENCES------------//
@@ -286,24 +286,24 @@ namespace ActionEnumeration
             tn.SetItemRowColors(Color.Black, Color.White);
             if (itmThreat.Category.IsNullValue == false)
             {
-                tn.SubItems[tvwFilter.ColumnEndIndex].BackColor = itmThreat.Category.Color;
-                tn.SubItems[tvwFilter.ColumnEndIndex].ForeColor = itmThreat.Category.TextColor;
+                tn.SubItems[columnManager.ColumnEndIndex].BackColor = itmThreat.Category.Color;
+                tn.SubItems[columnManager.ColumnEndIndex].ForeColor = itmThreat.Category.TextColor;
                 // This sets the category cell to bold regardless of the style StandardFont
                 // already has, unlike the hazard row, which adds Bold to that style.
-                tn.SubItems[tvwFilter.ColumnEndIndex].Font = new Font(StandardFont, FontStyle.Bold);
-                tn.SubItems[tvwFilter.ColumnEndIndex].Text = itmThreat.Category.Code;
+                tn.SubItems[columnManager.ColumnEndIndex].Font = new Font(StandardFont, FontStyle.Bold);
+                tn.SubItems[columnManager.ColumnEndIndex].Text = itmThreat.Category.Code;
             }
             else
             {
-                tn.SubItems[tvwFilter.ColumnEndIndex].BackColor = tn.BackColor;
-                tn.SubItems[tvwFilter.ColumnEndIndex].ForeColor = tn.ForeColor;
+                tn.SubItems[columnManager.ColumnEndIndex].BackColor = tn.BackColor;
+                tn.SubItems[columnManager.ColumnEndIndex].ForeColor = tn.ForeColor;
                 // The cell takes the row font so it does not show up bold when there is no
                 // category.
-                tn.SubItems[tvwFilter.ColumnEndIndex].Font = tn.Font;
-                tn.SubItems[tvwFilter.ColumnEndIndex].Text = "";
+                tn.SubItems[columnManager.ColumnEndIndex].Font = tn.Font;
+                tn.SubItems[columnManager.ColumnEndIndex].Text = "";
             }
-            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = StandardFont;
-            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Text = itmThreat.Description;
+            tn.SubItems[columnManager.ColumnEndIndex + 2].Font = StandardFont;
+            tn.SubItems[columnManager.ColumnEndIndex + 2].Text = itmThreat.Description;
         } //--eom: LoadThreatCom
         //----------
         //----------
@@ -319,25 +319,25 @@ namespace ActionEnumeration
             //--color it
             tn.SetItemRowColors(Color.Black, Color.White);
             //--build out the matrix column
-            tvwFilter.PopulateRowItem(tn, CaseFile, itmConsequence);
+            columnManager.PopulateRowItem(tn, CaseFile, itmConsequence);
             if (itmConsequence.Category.IsNullValue == false)
             {
-                tn.SubItems[tvwFilter.ColumnEndIndex].BackColor = itmConsequence.Category.Color;
-                tn.SubItems[tvwFilter.ColumnEndIndex].ForeColor = itmConsequence.Category.TextColor;
+                tn.SubItems[columnManager.ColumnEndIndex].BackColor = itmConsequence.Category.Color;
+                tn.SubItems[columnManager.ColumnEndIndex].ForeColor = itmConsequence.Category.TextColor;
                 // Consequences use the same category cell layout as threats, but they also get
                 // matrix values from PopulateRowItem above.
-                tn.SubItems[tvwFilter.ColumnEndIndex].Font = new Font(StandardFont, FontStyle.Bold);
-                tn.SubItems[tvwFilter.ColumnEndIndex].Text = itmConsequence.Category.Code;
+                tn.SubItems[columnManager.ColumnEndIndex].Font = new Font(StandardFont, FontStyle.Bold);
+                tn.SubItems[columnManager.ColumnEndIndex].Text = itmConsequence.Category.Code;
             }
             else
             {
-                tn.SubItems[tvwFilter.ColumnEndIndex].BackColor = tn.BackColor;
-                tn.SubItems[tvwFilter.ColumnEndIndex].ForeColor = tn.ForeColor;
-                tn.SubItems[tvwFilter.ColumnEndIndex].Font = tn.Font;
-                tn.SubItems[tvwFilter.ColumnEndIndex].Text = "";
+                tn.SubItems[columnManager.ColumnEndIndex].BackColor = tn.BackColor;
+                tn.SubItems[columnManager.ColumnEndIndex].ForeColor = tn.ForeColor;
+                tn.SubItems[columnManager.ColumnEndIndex].Font = tn.Font;
+                tn.SubItems[columnManager.ColumnEndIndex].Text = "";
             }
-            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Font = StandardFont;
-            tn.SubItems[tvwFilter.ColumnEndIndex + 2].Text = itmConsequence.Description;
+            tn.SubItems[columnManager.ColumnEndIndex + 2].Font = StandardFont;
+            tn.SubItems[columnManager.ColumnEndIndex + 2].Text = itmConsequence.Description;
         } //--eom: load consequence
         //----------
         //----------
