@@ -11,7 +11,7 @@ namespace ActionEnumeration
 {
     internal sealed class ConsequenceTreeView : EntityOverviewBase
     {
-        private RiskMatrixColumnManager _rae;
+        private RiskMatrixColumnManager _columnManager;
 
         /// <summary>
         /// Index of the first risk-matrix column, after the name column (0) and the
@@ -44,7 +44,7 @@ namespace ActionEnumeration
                 typeof(Hazard),
                 typeof(BowTieGroup)
             };
-            this._rae = new RiskMatrixColumnManager(this, this.lastColumnIndex);
+            this._columnManager = new RiskMatrixColumnManager(this, this.lastColumnIndex);
         }
 
         public override int DisplayOrder
@@ -106,8 +106,8 @@ namespace ActionEnumeration
             item.SortDataType = SortDataType.Integer;
             // The matrix flags are refreshed before the headers are added, so the number of matrix
             // columns matches the current case file.
-            this._rae.UpdateMatrixFlags();
-            this._rae.AddColumnHeaders();
+            this._columnManager.UpdateMatrixFlags();
+            this._columnManager.AddColumnHeaders();
             item = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
             item = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
             item = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
@@ -137,12 +137,12 @@ namespace ActionEnumeration
             }
             this.ListView.Columns[0].Width = num2;
             this.ListView.Columns[1].Width = 35;
-            this._rae.SetColumnWidth(num);
+            this._columnManager.SetColumnWidth(num);
             // ColumnEndIndex is the first column after the matrix columns. The trailing category,
             // type, acceptance and description columns follow it in that order.
-            this.ListView.Columns[this._rae.ColumnEndIndex].Width = num;
-            this.ListView.Columns[this._rae.ColumnEndIndex + 1].Width = num;
-            this.ListView.Columns[this._rae.ColumnEndIndex + 2].Width = num2;
+            this.ListView.Columns[this._columnManager.ColumnEndIndex].Width = num;
+            this.ListView.Columns[this._columnManager.ColumnEndIndex + 1].Width = num;
+            this.ListView.Columns[this._columnManager.ColumnEndIndex + 2].Width = num2;
         }
 
         /// <summary>
@@ -184,13 +184,13 @@ namespace ActionEnumeration
                 return;
             }
             this.FillOrgUnitHighlightList();
-            this._rae.SetColumnTitles();
+            this._columnManager.SetColumnTitles();
             this.ListView.Columns[0].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(3420));
             this.ListView.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
-            this.ListView.Columns[this._rae.ColumnEndIndex].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189412));
-            this.ListView.Columns[this._rae.ColumnEndIndex + 1].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189461));
-            this.ListView.Columns[this._rae.ColumnEndIndex + 2].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189502));
-            this.ListView.Columns[this._rae.ColumnEndIndex + 3].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189577));
+            this.ListView.Columns[this._columnManager.ColumnEndIndex].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189412));
+            this.ListView.Columns[this._columnManager.ColumnEndIndex + 1].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189461));
+            this.ListView.Columns[this._columnManager.ColumnEndIndex + 2].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189502));
+            this.ListView.Columns[this._columnManager.ColumnEndIndex + 3].Text = this.CaseFile.ToTerm(StringTable.GetResourceString(189577));
             this.ResizeColumns();
             List<string> list = new List<string>();
             this._consIdToConsArray.Clear();
@@ -598,9 +598,9 @@ namespace ActionEnumeration
             // The row is filled from the snapshot first, and SetRiskAssessments then resets the
             // cells whose values differ among occurrences. Reversing the two calls would let
             // PopulateRowItem repaint those cells.
-            this._rae.PopulateRowItem(nodeConsequence, this.CaseFile, snapshot);
+            this._columnManager.PopulateRowItem(nodeConsequence, this.CaseFile, snapshot);
             this.SetRiskAssessments(nodeConsequence, snapshot);
-            nodeConsequence.SubItems[this._rae.ColumnEndIndex].Text = "";
+            nodeConsequence.SubItems[this._columnManager.ColumnEndIndex].Text = "";
             // A null category means the occurrences differ and gets the default back color. A
             // category that is the null value gets the risk back color with empty text. Any other
             // category shows its code in bold in its own colors.
@@ -608,56 +608,56 @@ namespace ActionEnumeration
             {
                 if (!consequenceCategory.IsNullValue)
                 {
-                    nodeConsequence.SubItems[this._rae.ColumnEndIndex].BackColor = consequenceCategory.Color;
-                    nodeConsequence.SubItems[this._rae.ColumnEndIndex].ForeColor = consequenceCategory.TextColor;
-                    nodeConsequence.SubItems[this._rae.ColumnEndIndex].Font = new Font(this.StandardFont, FontStyle.Bold);
-                    nodeConsequence.SubItems[this._rae.ColumnEndIndex].Text = consequenceCategory.Code;
+                    nodeConsequence.SubItems[this._columnManager.ColumnEndIndex].BackColor = consequenceCategory.Color;
+                    nodeConsequence.SubItems[this._columnManager.ColumnEndIndex].ForeColor = consequenceCategory.TextColor;
+                    nodeConsequence.SubItems[this._columnManager.ColumnEndIndex].Font = new Font(this.StandardFont, FontStyle.Bold);
+                    nodeConsequence.SubItems[this._columnManager.ColumnEndIndex].Text = consequenceCategory.Code;
                 }
                 else
                 {
-                    this.SetNullValueSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex]);
+                    this.SetNullValueSubItem(nodeConsequence.SubItems[this._columnManager.ColumnEndIndex]);
                 }
             }
             else
             {
-                this.ClearSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex]);
+                this.ClearSubItem(nodeConsequence.SubItems[this._columnManager.ColumnEndIndex]);
             }
             if (consequenceType != null)
             {
                 if (!consequenceType.IsNullValue)
                 {
-                    nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].BackColor = consequenceType.Color;
-                    nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].ForeColor = consequenceType.TextColor;
-                    nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].Font = new Font(this.StandardFont, FontStyle.Bold);
-                    nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1].Text = consequenceType.Code;
+                    nodeConsequence.SubItems[this._columnManager.ColumnEndIndex + 1].BackColor = consequenceType.Color;
+                    nodeConsequence.SubItems[this._columnManager.ColumnEndIndex + 1].ForeColor = consequenceType.TextColor;
+                    nodeConsequence.SubItems[this._columnManager.ColumnEndIndex + 1].Font = new Font(this.StandardFont, FontStyle.Bold);
+                    nodeConsequence.SubItems[this._columnManager.ColumnEndIndex + 1].Text = consequenceType.Code;
                 }
                 else
                 {
-                    this.SetNullValueSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1]);
+                    this.SetNullValueSubItem(nodeConsequence.SubItems[this._columnManager.ColumnEndIndex + 1]);
                 }
             }
             else
             {
-                this.ClearSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 1]);
+                this.ClearSubItem(nodeConsequence.SubItems[this._columnManager.ColumnEndIndex + 1]);
             }
             // Acceptance and description stay null when the occurrences differ, which leaves their
             // cells with the default back color and no text.
             if (text2 != null)
             {
-                nodeConsequence.SubItems[this._rae.ColumnEndIndex + 2].Font = this.StandardFont;
-                nodeConsequence.SubItems[this._rae.ColumnEndIndex + 2].Text = text2;
+                nodeConsequence.SubItems[this._columnManager.ColumnEndIndex + 2].Font = this.StandardFont;
+                nodeConsequence.SubItems[this._columnManager.ColumnEndIndex + 2].Text = text2;
             }
             else
             {
-                this.ClearSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 2]);
+                this.ClearSubItem(nodeConsequence.SubItems[this._columnManager.ColumnEndIndex + 2]);
             }
             if (text != null)
             {
-                nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3].Font = this.StandardFont;
-                nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3].Text = text;
+                nodeConsequence.SubItems[this._columnManager.ColumnEndIndex + 3].Font = this.StandardFont;
+                nodeConsequence.SubItems[this._columnManager.ColumnEndIndex + 3].Text = text;
                 return;
             }
-            this.ClearSubItem(nodeConsequence.SubItems[this._rae.ColumnEndIndex + 3]);
+            this.ClearSubItem(nodeConsequence.SubItems[this._columnManager.ColumnEndIndex + 3]);
         }
 
         /// <summary>
@@ -670,7 +670,7 @@ namespace ActionEnumeration
         private void SetRiskAssessments(ClvItem nodeConsequence, ConsequenceTreeView.RiskAssessmentSnapshot ce)
         {
             int num = this.lastColumnIndex - 1;
-            if (this._rae.IsMatrixEnabled(1))
+            if (this._columnManager.IsMatrixEnabled(1))
             {
                 num++;
                 if (ce.RiskAssessment1MultipleValues)
@@ -683,7 +683,7 @@ namespace ActionEnumeration
                     this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
-            if (this._rae.IsMatrixEnabled(2))
+            if (this._columnManager.IsMatrixEnabled(2))
             {
                 num++;
                 if (ce.RiskAssessment2MultipleValues)
@@ -696,7 +696,7 @@ namespace ActionEnumeration
                     this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
-            if (this._rae.IsMatrixEnabled(3))
+            if (this._columnManager.IsMatrixEnabled(3))
             {
                 num++;
                 if (ce.RiskAssessment3MultipleValues)
@@ -709,7 +709,7 @@ namespace ActionEnumeration
                     this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
-            if (this._rae.IsMatrixEnabled(4))
+            if (this._columnManager.IsMatrixEnabled(4))
             {
                 num++;
                 if (ce.RiskAssessment4MultipleValues)
@@ -722,7 +722,7 @@ namespace ActionEnumeration
                     this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
-            if (this._rae.IsMatrixEnabled(5))
+            if (this._columnManager.IsMatrixEnabled(5))
             {
                 num++;
                 if (ce.RiskAssessment5MultipleValues)
@@ -735,7 +735,7 @@ namespace ActionEnumeration
                     this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
-            if (this._rae.IsMatrixEnabled(6))
+            if (this._columnManager.IsMatrixEnabled(6))
             {
                 num++;
                 if (ce.RiskAssessment6MultipleValues)
@@ -748,7 +748,7 @@ namespace ActionEnumeration
                     this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
-            if (this._rae.IsMatrixEnabled(7))
+            if (this._columnManager.IsMatrixEnabled(7))
             {
                 num++;
                 if (ce.RiskAssessment7MultipleValues)
@@ -761,7 +761,7 @@ namespace ActionEnumeration
                     this.ClearSubItem(nodeConsequence.SubItems[num]);
                 }
             }
-            if (this._rae.IsMatrixEnabled(8))
+            if (this._columnManager.IsMatrixEnabled(8))
             {
                 num++;
                 if (ce.RiskAssessment8MultipleValues)
