@@ -92,7 +92,7 @@ namespace ActionEnumeration
         /// <summary>
         /// 取得 ToolStrip 中（或下拉選單中）多餘的分隔符。
         /// </summary>
-        public static IEnumerable<ToolStripSeparator> EnumerateSeparatorsRecursive(System.Collections.IEnumerable items, bool isFinitial)
+        public static IEnumerable<ToolStripSeparator> EnumerateSeparatorsRecursive(System.Collections.IEnumerable items, bool availableOnly)
         {
             var separators = new List<ToolStripSeparator>();
 
@@ -110,7 +110,7 @@ namespace ActionEnumeration
                     continue;
                 }
 
-                if (isFinitial)
+                if (availableOnly)
                 {
                     // Unavailable items are skipped, so adjacency is judged between available
                     // items only.
@@ -136,7 +136,7 @@ namespace ActionEnumeration
             {
                 if (item is ToolStripMenuItem menu)
                 {
-                    foreach (var subSep in EnumerateSeparatorsRecursive(menu.DropDownItems, isFinitial)) yield return subSep;
+                    foreach (var subSep in EnumerateSeparatorsRecursive(menu.DropDownItems, availableOnly)) yield return subSep;
                 }
             }
         }
