@@ -2,8 +2,6 @@ using Tordaza.Windows.Forms;
 using Northwoods.Go;
 using Tordaza.BowTieXP;
 using System.Windows.Forms.DataVisualization.Charting;
-using ss = SpreadsheetGear;
-using ssshapes = SpreadsheetGear.Shapes;
 using System.IO.Compression;
 
 using System;
