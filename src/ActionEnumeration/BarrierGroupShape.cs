@@ -1092,16 +1092,16 @@ namespace ActionEnumeration
 
             if (performances.Any())
             {
-                ProfileBar filterStackContext = new ProfileBar()
+                ProfileBar profileBar = new ProfileBar()
                                                                   {
                                                                       DefaultBarColor =
                                                                           caseFile.DisplayOptions.
                                                                           DefaultExtraInfoFont.Color
                                                                   };
-                bool found = filterStackContext.SetData(
+                bool found = profileBar.SetData(
                     Entities[0], stylingPropertyInfo, performances, caseFile.ToTerm("Effectiveness"));
                 ExtraInfoItem2 ei = AddToExtraInformation();
-                ei.SetProfileBar(this, WashOutColors, filterStackContext);
+                ei.SetProfileBar(this, WashOutColors, profileBar);
             }
         }
 
