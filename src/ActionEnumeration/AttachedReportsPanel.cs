@@ -267,9 +267,9 @@ namespace ActionEnumeration
             // Column order is fixed by index across the panel: 0 edit/open, 1 settings, 2 update,
             // 3 path or file name, 4 diagram, 5 modified. HandleListClick, HandleListMouseMove,
             // the paint handlers and SizeColumns all rely on it.
-            ClvColumnHeader firstColumn = reportList.Columns.Add("", iconColumnWidth, ContentAlignment.MiddleCenter);
             reportList.Columns.Add("", iconColumnWidth, ContentAlignment.MiddleCenter);
-            ClvColumnHeader thirdColumn = reportList.Columns.Add("", iconColumnWidth, ContentAlignment.MiddleCenter);
+            reportList.Columns.Add("", iconColumnWidth, ContentAlignment.MiddleCenter);
+            reportList.Columns.Add("", iconColumnWidth, ContentAlignment.MiddleCenter);
             int pathWidth = Tordaza.Windows.Forms.DpiControlExtensions.From96Dpi(this, 275);
             ClvColumnHeader column = reportList.Columns.Add("", pathWidth);
             column.SortDataType = Tordaza.Windows.Forms.SortDataType.String;
@@ -533,7 +533,7 @@ namespace ActionEnumeration
         /// </summary>
         void SaveReportPath(MruTracker.PathEntry entry)
         {
-            var added = MruTracker.Instance.AddPath("Report", incident.Guid, entry);
+            MruTracker.Instance.AddPath("Report", incident.Guid, entry);
         }
 
         void RemoveReportPath(String path)
@@ -925,7 +925,7 @@ namespace ActionEnumeration
                     if (item.File.Parms.ContainsKey(Attachment.pfd.RestoreCutups))
                     {
                         reportRequest.RestoreCutups = true;
-                        Boolean removed = item.File.Parms.Remove(Attachment.pfd.RestoreCutups);
+                        item.File.Parms.Remove(Attachment.pfd.RestoreCutups);
                     }
 
                     Cursor previousCursor = Cursor.Current;
@@ -1202,7 +1202,7 @@ namespace ActionEnumeration
                 else if (report.Attachment != null)
                 {
                     #region Remove Server
-                    Boolean removed = Incident.Attachments.Remove(report.Attachment);
+                    Incident.Attachments.Remove(report.Attachment);
                     #endregion
                 }
             }

@@ -79,7 +79,7 @@ namespace ActionEnumeration
             //------------ add the columns ---------------
             //--this is where the columns are set for the ClassicOverview
             //--position 0
-            ClvColumnHeader colSpace = this.ListView.Columns.Add("", 500);
+            this.ListView.Columns.Add("", 500);
             //--position 1 and 2
             columnManager.UpdateMatrixFlags();
             // The three columns added next are addressed everywhere as ColumnEndIndex, +1 and +2,
@@ -87,7 +87,7 @@ namespace ActionEnumeration
             // category, build phase, description.
             columnManager.AddColumnHeaders();
             //--position = 3, but calc it as it can move.  it should be right after the attention
-            ClvColumnHeader colIcon = this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
+            this.ListView.Columns.Add("", 100, ContentAlignment.MiddleCenter);
             //--position = 4
             this.ListView.Columns.Add("", 150, ContentAlignment.MiddleLeft);
             //--position = 5, but it is resized in local resize

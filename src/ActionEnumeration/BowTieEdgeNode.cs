@@ -192,8 +192,8 @@ namespace ActionEnumeration
                 maximumX = minimumX;
 
             // The line runs horizontally at 25, half the fixed 50 height, below Position.Y.
-            int l1 = this.Stroke.AddPoint(minimumX, this.Position.Y + height / 2);
-            int l2 = this.Stroke.AddPoint(maximumX, this.Position.Y + height / 2);
+            this.Stroke.AddPoint(minimumX, this.Position.Y + height / 2);
+            this.Stroke.AddPoint(maximumX, this.Position.Y + height / 2);
 
         }
 

@@ -53,8 +53,8 @@ namespace ActionEnumeration
             base.InitializeShape();
 
             // The node has no title text, so only the body frame and the extra-info lines remain.
-            bool removed = ShapeGroup.Remove(TextBlock);
-            removed = ShapeGroup.Remove(TextFrame);
+            ShapeGroup.Remove(TextBlock);
+            ShapeGroup.Remove(TextFrame);
         }
 
         protected override bool HasVisibleChildren() =>

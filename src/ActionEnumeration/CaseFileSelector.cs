@@ -146,7 +146,7 @@ namespace ActionEnumeration
             if (caseFiles.ContainsKey(caseFile))
             {
                 // Remove from our internal list
-                bool removedFromList = caseFiles.Remove(caseFile);
+                caseFiles.Remove(caseFile);
 
                 // And remove from the tree
                 foreach (Tordaza.Windows.Forms.ClvItem cfi in this.clvCaseFiles.Items)
@@ -157,7 +157,7 @@ namespace ActionEnumeration
                         // enumerator on its next step, so the loop must stop right after the
                         // removal. Only top-level rows are searched, matched by their Tag
                         // reference.
-                        bool removedFromTree = this.clvCaseFiles.Items.Remove(cfi);
+                        this.clvCaseFiles.Items.Remove(cfi);
                         break;
                     }
                 }

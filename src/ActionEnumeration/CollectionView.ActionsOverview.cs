@@ -117,7 +117,7 @@ namespace ActionEnumeration
             // direction.
             if (this.ListView.Items.IndexOf(this.miCompletedRoot) < this.ListView.Items.IndexOf(this.miOpenRoot))
             {
-                var lRemove = this.ListView.Items.Remove(this.miOpenRoot);
+                this.ListView.Items.Remove(this.miOpenRoot);
                 this.ListView.Items.Insert(0, this.miOpenRoot);
             }
         }

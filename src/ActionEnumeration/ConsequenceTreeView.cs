@@ -209,7 +209,7 @@ namespace ActionEnumeration
                 if (!list.Contains(key))
                 {
                     this._hashKeyToChildNode.Remove(key);
-                    int i = arrayList.Add(clvItem);
+                    arrayList.Add(clvItem);
                 }
             }
             base.RemoveItemsFromTree((ClvItem[])arrayList.ToArray(typeof(ClvItem)));
@@ -288,14 +288,14 @@ namespace ActionEnumeration
                 // removing from list3 while enumerating it would throw.
                 foreach (Consequence item in list2)
                 {
-                    bool flag = list3.Remove(item);
+                    list3.Remove(item);
                 }
                 // An id whose occurrences were all filtered out is dropped from both the
                 // dictionary and the id list, so no merged row is created or kept for it.
                 if (!list3.Any<Consequence>())
                 {
                     listOfCons.Remove(text);
-                    bool flag2 = listOfIds.Remove(text);
+                    listOfIds.Remove(text);
                 }
             }
         }

@@ -153,7 +153,7 @@ namespace ActionEnumeration
             container.AutoSize = false;
             container.Size = control.Size;
             control.SizeChanged += (s, e) => container.Size = control.Size;
-            var index = item.DropDownItems.Add(container);
+            item.DropDownItems.Add(container);
             CompactDropDownMenu(item, patchDropDownShadow);
             return container;
         }

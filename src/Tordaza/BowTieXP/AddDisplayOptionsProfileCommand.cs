@@ -36,7 +36,7 @@ namespace Tordaza.BowTieXP {
         /// </summary>
         public override bool Undo() {
             if(file != null) {
-                bool b = file.DisplayOptionsProfiles.Remove(prof);
+                file.DisplayOptionsProfiles.Remove(prof);
                 file.OnDisplayOptionsProfilesChanged();
             } else if(bg != null) {
                 bg.DisplayOptionsProfiles.Remove(prof);

@@ -88,7 +88,7 @@ namespace Tordaza.BowTieXP.Data
         {
             if(_objects.Contains(ce))
             {
-                bool removed = _objects.Remove(ce);
+                _objects.Remove(ce);
                 return true;
             };
 

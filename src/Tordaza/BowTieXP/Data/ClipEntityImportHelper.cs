@@ -382,7 +382,7 @@ namespace Tordaza.BowTieXP.Data
                         // holds only the top-level nodes.
                         if (hiItems.Contains(child))
                         {
-                            bool bRemove = hiItems.Remove(child);
+                            hiItems.Remove(child);
                         }
                     }
                 }
@@ -603,7 +603,7 @@ namespace Tordaza.BowTieXP.Data
             }
             foreach (ClipEntity child in removeItems)
             {
-                bool bRemoved = start.Children.Remove(child);
+                start.Children.Remove(child);
             }
 
             removeItems = new List<ClipEntity>();
@@ -619,7 +619,7 @@ namespace Tordaza.BowTieXP.Data
             }
             foreach (ClipEntity child in removeItems)
             {
-                bool bRemoved = start.Links.Remove(child);
+                start.Links.Remove(child);
             }
 
             return true;

@@ -54,7 +54,7 @@ namespace Tordaza.BowTieXP.Diagram.Svg
                 begin + " " +  "translate(0,-1) rotate(90)");
             // Tip at 10,5 and the notch at 3,5 give the head a concave back.
             polygonNode.AppendAttribute("points", "0,0 10,5 0,10 3,5");
-            var child = node.AppendChild(polygonNode);
+            node.AppendChild(polygonNode);
 
             return node;
         }
