@@ -957,7 +957,7 @@ namespace ActionEnumeration
                     if (qa != null)
                     {
                         _detailsForm.LoadQuestionAnswerDetails(qa, _excludedLinks);
-                        var result = _detailsForm.ShowDialog(this);
+                        _detailsForm.ShowDialog(this);
                     }
                 }
             }

@@ -760,7 +760,7 @@ namespace ActionEnumeration
                     Cursor.Current = previousCursor;
                     if (reportRequest.Result != null)
                     {
-                        DialogResult messageResult = MessageBox.Show(this, reportRequest.Result.Message, UiText.EntityEditorl_Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                        MessageBox.Show(this, reportRequest.Result.Message, UiText.EntityEditorl_Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                     }
                 }
             }
@@ -886,11 +886,11 @@ namespace ActionEnumeration
         {
             if (succeeded)
             {
-                DialogResult result = MessageBox.Show(this, UiText.PanelReport_SuccessfullyUpdatedReportContents, UiText.PanelReport_Success, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+                MessageBox.Show(this, UiText.PanelReport_SuccessfullyUpdatedReportContents, UiText.PanelReport_Success, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
             }
             else
             {
-                DialogResult result = MessageBox.Show(this, UiText.PanelReport_ErrorsEncounteredWhileUpdatingOneOrMoreReports, UiText.EntityEditorl_Error, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                MessageBox.Show(this, UiText.PanelReport_ErrorsEncounteredWhileUpdatingOneOrMoreReports, UiText.EntityEditorl_Error, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
             }
         }
 
@@ -1265,7 +1265,7 @@ namespace ActionEnumeration
         void HandleSettingsClick(Object sender, EventArgs e)
         {
             GlobalSettingsDialog dialog = new GlobalSettingsDialog();
-            DialogResult result = dialog.ShowDialog(this);
+            dialog.ShowDialog(this);
         }
 
         /// <summary>

@@ -427,7 +427,7 @@ namespace ActionEnumeration
                 string error;
                 if (!Attachment.AddAttachmentFromFilePath(this.incident.Attachments, fileNames[0], out error))
                 {
-                    DialogResult result = MessageBox.Show(this, string.Format(UiText.AttCollectionEditorControl_CouldNotAdd0, fileNames[0]) + "\r\n" + error, UiText.EntityEditorl_Error, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show(this, string.Format(UiText.AttCollectionEditorControl_CouldNotAdd0, fileNames[0]) + "\r\n" + error, UiText.EntityEditorl_Error, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
             }
             else if (fileNames.Length > 1)
@@ -441,7 +441,7 @@ namespace ActionEnumeration
 
                 if (failed)
                 {
-                    DialogResult result = MessageBox.Show(this, string.Format(UiText.AttachmentCollectionEditorControl_SomeFilesHaveNotBeenAdded, fileNames[0]), UiText.EntityEditorl_Error, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show(this, string.Format(UiText.AttachmentCollectionEditorControl_SomeFilesHaveNotBeenAdded, fileNames[0]), UiText.EntityEditorl_Error, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
             }
         }

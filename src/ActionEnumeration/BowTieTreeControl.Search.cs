@@ -770,7 +770,7 @@ namespace ActionEnumeration
             using (ReplaceCategoriesDialog dialog = new ReplaceCategoriesDialog())
             {
                 dialog.Matrix = matrix;
-                DialogResult result = dialog.ShowDialog(this);
+                dialog.ShowDialog(this);
             }
             RebuildTree2();
         }
