@@ -88,7 +88,7 @@ namespace ActionEnumeration
 
         private void BuildPriorityReport(BowTieCaseFile caseFile, string caseFileTitle)
         {
-            TypeDescription typeDescriptionObject = caseFile.GetTypeDescriptionObject(typeof(Tordaza.BowTieXP.Data.Action));
+            caseFile.GetTypeDescriptionObject(typeof(Tordaza.BowTieXP.Data.Action));
             Ralnono.OpenXml.Docx.DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
             string caseFileReportDownloadPath = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
             docxHelper.CaseFileName = caseFileTitle;

@@ -103,7 +103,7 @@ namespace ActionEnumeration
         }
         private void WritePartyReport(BowTieCaseFile caseFile, string caseFileTitle, Tordaza.BowTieXP.Data.JobTitle actionParty)
         {
-            TypeDescription typeDescriptionObject = caseFile.GetTypeDescriptionObject(typeof(Tordaza.BowTieXP.Data.Action));
+            caseFile.GetTypeDescriptionObject(typeof(Tordaza.BowTieXP.Data.Action));
             Ralnono.OpenXml.Docx.DocxHelper docxHelper = DocxHelperFactory.CreateDocxHelper();
             string caseFileReportDownloadPath = BowTieReportSectionBase.GenerateOutputFileName() + docxHelper.FileExtension;
             docxHelper.CaseFileName = caseFileTitle;

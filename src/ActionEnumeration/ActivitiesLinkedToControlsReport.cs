@@ -87,7 +87,7 @@ public void WriteReport(BowTieCaseFile caseFile, string caseFileName)
 {if(caseFileName == null) caseFileName = "";
 // A null case file produces no workbook, and a null name becomes an empty string.
 if(caseFile==null)return;
-var controlDescription = caseFile.GetTypeDescriptionObject(typeof(BowTieControl));
+caseFile.GetTypeDescriptionObject(typeof(BowTieControl));
 var activityDescription = caseFile.GetTypeDescriptionObject(typeof(Activity));
 var xlHelper = new XLHelper();
 var fileName = BowTieReportSectionBase.GenerateOutputFileName() + xlHelper.FileExtension;

@@ -76,7 +76,7 @@ namespace ActionEnumeration
             var open = new XLHelper();
             open.SetFontBaseProperties(8F);
 
-            IWorkbook workbook = open.OpenDocument(true);
+            open.OpenDocument(true);
 
             var asFileName = GenerateOutputFileName() + open.FileExtension;
 

@@ -84,7 +84,7 @@ namespace ActionEnumeration
                                         string CaseFileTitle,
                                         bool IncludeiInfo )
         {
-            TypeDescription us2 = us.GetTypeDescriptionObject ( typeof ( Activity ));
+            us.GetTypeDescriptionObject ( typeof ( Activity ));
             string subTitle = ReportStrings.RptActivities_AllActivitySpecifications;
             // Generate always passes true, so the full-specification subtitle is used there.
             if (IncludeiInfo)
@@ -120,7 +120,7 @@ namespace ActionEnumeration
         private void Report_02_OneActivity(DocxHelper docHelper, Activity obj , bool IncludeiInfo )
         {
           string v1 = obj.OwningBowTieCaseFile.GetTypeDescription(typeof(Activity));
-          string v2 = obj.OwningBowTieCaseFile.GetPluralTypeDescription(typeof(Activity));
+          obj.OwningBowTieCaseFile.GetPluralTypeDescription(typeof(Activity));
           string v3 = obj.OwningBowTieCaseFile.GetPluralTypeDescription(typeof(Competency));
           docHelper.SetFont ( docHelper.FontHeader2 );
           // The heading reads as type name, colon separator, code, dash separator, then name.

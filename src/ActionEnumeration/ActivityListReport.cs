@@ -116,7 +116,7 @@ namespace ActionEnumeration
 
             if (caseFile == null) return;
             // Get TypeDescription, which contains the custom labels for the Excel column headers.
-            TypeDescription controlDescription = caseFile.GetTypeDescriptionObject(typeof(BowTieControl));
+            caseFile.GetTypeDescriptionObject(typeof(BowTieControl));
             TypeDescription activityDescription = caseFile.GetTypeDescriptionObject(typeof(Activity));
 
             // Set settings for the good old XL helper
@@ -128,7 +128,7 @@ namespace ActionEnumeration
             excel.SetFontBaseProperties(8);
 
             // Open (new) document, fully formatted & ready to use.
-            SpreadsheetGear.IWorkbook workbook = excel.OpenDocument(true);
+            excel.OpenDocument(true);
 
             #region Initialize table headers
 

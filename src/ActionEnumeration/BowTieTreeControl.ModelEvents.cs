@@ -104,10 +104,10 @@ namespace ActionEnumeration
                     bool bHasDocLinks = sv.DocumentLinks.Count > 0;
                     if (bHasDescription || bHasDocLinks)
                     {
-                        TypeDescription tdDocLink = Matrix.OwningBowTieCaseFile.
+                        Matrix.OwningBowTieCaseFile.
                                                         GetTypeDescriptionObject(typeof (DocumentLink));
 
-                        TypeDescription tdSoobVal = Matrix.OwningBowTieCaseFile.
+                        Matrix.OwningBowTieCaseFile.
                                                         GetTypeDescriptionObject(typeof (SoobValue));
 
                         string sMessage;

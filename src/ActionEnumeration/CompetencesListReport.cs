@@ -126,7 +126,7 @@ namespace ActionEnumeration
 
             // Opened without setting a base font first, unlike the activities list, which sets 8
             // point.
-            IWorkbook workbook = open.OpenDocument();
+            open.OpenDocument();
 
             // The report path plus the helper's own extension, so the saved name matches the
             // workbook format.

@@ -113,7 +113,7 @@ namespace BowTieReports
 
         private void WriteReport(BowTieCaseFile caseFile, string title)
         {
-            var type = caseFile.GetTypeDescriptionObject(typeof (Hazard));
+            caseFile.GetTypeDescriptionObject(typeof (Hazard));
             var subtitle = Title;
             // A blank or whitespace-only title is replaced so the document always has a heading.
             if (title.Trim().Length == 0) title = ReportStrings.Report_Untitled;

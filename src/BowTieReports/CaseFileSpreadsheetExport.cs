@@ -135,7 +135,7 @@ namespace BowTieReports
             helper.SubTitle = Title;
             helper.SetFontBaseProperties(9f);
             helper.UseCellTextWrapping = true;
-            SpreadsheetGear.IWorkbook workbook = helper.OpenDocument(true);
+            helper.OpenDocument(true);
             // With nothing preselected, every questionnaire and fill-out of every audit is taken.
             // If only fill-outs are given, their parent questionnaires are used.
             if (SelectedQuestionnaires == null && SelectedFillOuts == null)
