@@ -677,12 +677,12 @@ namespace Tordaza.BowTieXP.Data
                     // Every field is read even though only the indicator name is kept, so that the
                     // reader ends on the item's end tag.
                     string name = loader1.ReadStringElement("Indicator");
-                    string critera = loader1.ReadStringElement("Criteria");
-                    string data1 = loader1.ReadStringElement("MeasurementSource1");
-                    string data2 = loader1.ReadStringElement("MeasurementSource2");
-                    string data3 = loader1.ReadStringElement("MeasurementSource3");
-                    string data4 = loader1.ReadStringElement("MeasurementSource4");
-                    string data5 = loader1.ReadStringElement("MeasurementSource5");
+                    loader1.ReadStringElement("Criteria");
+                    loader1.ReadStringElement("MeasurementSource1");
+                    loader1.ReadStringElement("MeasurementSource2");
+                    loader1.ReadStringElement("MeasurementSource3");
+                    loader1.ReadStringElement("MeasurementSource4");
+                    loader1.ReadStringElement("MeasurementSource5");
                     return name;
                 });
         }

@@ -295,7 +295,7 @@ namespace Tordaza.BowTieXP.Data
             if (reader.fileVersion >= FileVersion.GuidsAdded)
             {
                 // Read only to advance the reader. The value is discarded.
-                Guid readerguid = reader.ReadGuidElement("Guid");
+                reader.ReadGuidElement("Guid");
             }
 
             if (reader.fileVersion >= FileVersion.UserDataAdded)

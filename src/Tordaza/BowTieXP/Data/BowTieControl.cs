@@ -820,7 +820,7 @@ namespace Tordaza.BowTieXP.Data {
           // Justification exists only in these two file versions. It is read and discarded to
           // advance the reader.
           if (cr.fileVersion == FileVersion.PositionsAdded || cr.fileVersion == FileVersion.PerformanceBrfControl) {
-            string compFor = cr.ReadStringElement("Justification");
+            cr.ReadStringElement("Justification");
             //compliance not used anymore
           }
 
@@ -887,15 +887,15 @@ namespace Tordaza.BowTieXP.Data {
             // Obsolete availability rules are read and discarded so the reader stays aligned with
             // the elements that follow.
             if (cr.fileVersion < FileVersion.LongDescriptionAdded) {
-              bool d1 = cr.ReadBoolElement("AtLeastOnlineRuleActive");
-              bool d2 = cr.ReadBoolElement("AtLeastOnlineIsPercentage");
-              decimal d3 = cr.ReadDecimalElement("AtLeastOnline");
-              bool d5 = cr.ReadBoolElement("NoMoreThanOfflineRuleActive");
-              bool d6 = cr.ReadBoolElement("NoMoreThanOfflineIsPercentage");
-              decimal d7 = cr.ReadDecimalElement("NoMoreThanOffline");
-              string d8 = cr.ReadStringElement("CombiningRule");
+              cr.ReadBoolElement("AtLeastOnlineRuleActive");
+              cr.ReadBoolElement("AtLeastOnlineIsPercentage");
+              cr.ReadDecimalElement("AtLeastOnline");
+              cr.ReadBoolElement("NoMoreThanOfflineRuleActive");
+              cr.ReadBoolElement("NoMoreThanOfflineIsPercentage");
+              cr.ReadDecimalElement("NoMoreThanOffline");
+              cr.ReadStringElement("CombiningRule");
               if (cr.fileVersion >= FileVersion.ControlBrfData) {
-                bool d9 = cr.ReadBoolElement("IsAvailable");
+                cr.ReadBoolElement("IsAvailable");
               }
             }
           }

@@ -252,7 +252,7 @@ namespace Tordaza.BowTieXP.Data
                     inputStream.Password = GetPassword();
                     // Only the first zip entry is read, and the XML is parsed straight from its
                     // stream.
-                    ZipEntry entry = inputStream.GetNextEntry();
+                    inputStream.GetNextEntry();
                     
                     using(XmlTextReader reader = new XmlTextReader(inputStream))
                     {
@@ -371,7 +371,7 @@ namespace Tordaza.BowTieXP.Data
                     bytes = new byte[bytesCount];
                     // The position is reset to 0 so that Read copies the whole buffer from the
                     // start.
-                    int bytesRead = ms.Read(bytes, 0, Convert.ToInt32(bytesCount));
+                    ms.Read(bytes, 0, Convert.ToInt32(bytesCount));
                 }
 
                 return true;

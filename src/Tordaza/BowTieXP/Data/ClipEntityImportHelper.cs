@@ -664,8 +664,8 @@ namespace Tordaza.BowTieXP.Data
                 byte[] header = new byte[4];
                 using (FileStream fs = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
-                    int retval = fs.Read(header, 0, header.Length);
-                    long offset = fs.Seek(0, SeekOrigin.Begin);
+                    fs.Read(header, 0, header.Length);
+                    fs.Seek(0, SeekOrigin.Begin);
                 }
                 if ((header[0] == 0xAF) && (header[1] == 0xB4) && (header[2] == 0xFC) && (header[3] == 0xFB))
                     return true;
