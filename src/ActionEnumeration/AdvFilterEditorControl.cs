@@ -264,7 +264,7 @@ namespace ActionEnumeration
             CriteriumEditor ctrl = sender as CriteriumEditor;
             if (ctrl != null)
             {
-                bool retVal = Settings.RemoveCriterium(ctrl.Criterium);
+                Settings.RemoveCriterium(ctrl.Criterium);
             }
         }
 
@@ -494,7 +494,7 @@ namespace ActionEnumeration
             DialogResult result = chkMessageBox.Show(this);
             if (result == DialogResult.Yes)
             {
-                bool retVal = AdvancedDiagramFilter.DeleteSettings(name);
+                AdvancedDiagramFilter.DeleteSettings(name);
                 // The list reloads even if deletion failed. Removing the last preset disables the
                 // drop-down.
                 this.LoadFilterSettingsEnabled();

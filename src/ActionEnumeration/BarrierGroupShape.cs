@@ -1098,7 +1098,7 @@ namespace ActionEnumeration
                                                                           caseFile.DisplayOptions.
                                                                           DefaultExtraInfoFont.Color
                                                                   };
-                bool found = profileBar.SetData(
+                profileBar.SetData(
                     Entities[0], stylingPropertyInfo, performances, caseFile.ToTerm("Effectiveness"));
                 ExtraInfoItem2 ei = AddToExtraInformation();
                 ei.SetProfileBar(this, WashOutColors, profileBar);

@@ -166,7 +166,7 @@ namespace ActionEnumeration
         {
             //if we don't remove the handles first the link will be 'double' painted 
             sel.RemoveHandles(this);
-            IGoHandle handle = sel.CreateBoundingHandle(this, selectedObj);
+            sel.CreateBoundingHandle(this, selectedObj);
         }
 
         /// <summary>

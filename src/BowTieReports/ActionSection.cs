@@ -24,7 +24,7 @@ namespace BowTieReports
             // With no actions the appendix is skipped entirely, heading included.
             if (!actions.Any()) return;
 
-            bool gotNewPage = doc.NewPageConditionally(false);
+            doc.NewPageConditionally(false);
 
             doc.SetFont(doc.FontHeader2);
             doc.Write(bcf.ToTerm(StringTable.GetResourceString(4264)));

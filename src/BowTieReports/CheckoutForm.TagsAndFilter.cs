@@ -275,7 +275,7 @@ namespace ActionEnumeration
                         tes = true;
                         if (t == typeof(BowTieSystemGroupItem))
                         {
-                            var stringBuilder2 = stringBuilder.AppendLine(caseFile.ToTerm(StringTable.GetResourceString(157298)));
+                            stringBuilder.AppendLine(caseFile.ToTerm(StringTable.GetResourceString(157298)));
                             continue;
                         }
 
@@ -293,14 +293,14 @@ namespace ActionEnumeration
 
                         if (t == typeof(ManagementSystemItem))
                         {
-                            var stringBuilder2 = stringBuilder.AppendLine(caseFile.ToTerm(StringTable.GetResourceString(157443)));
+                            stringBuilder.AppendLine(caseFile.ToTerm(StringTable.GetResourceString(157443)));
                             continue;
 
                         }
 
                         if (t == typeof(WikiGroupItem))
                         {
-                            var stringBuilder2 = stringBuilder.AppendLine(caseFile.ToTerm(StringTable.GetResourceString(157488)));
+                            stringBuilder.AppendLine(caseFile.ToTerm(StringTable.GetResourceString(157488)));
                             continue;
 
                         }
@@ -320,7 +320,7 @@ namespace ActionEnumeration
 
                         if (t == typeof(BowTieGroupItem))
                         {
-                            var stringBuilder2 = stringBuilder.AppendLine(caseFile.ToTerm(StringTable.GetResourceString(157571)));
+                            stringBuilder.AppendLine(caseFile.ToTerm(StringTable.GetResourceString(157571)));
                             continue;
                         }
 

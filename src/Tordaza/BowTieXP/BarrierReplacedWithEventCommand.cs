@@ -79,7 +79,7 @@ namespace Tordaza.BowTieXP {
         /// </summary>
         public void Execute() {
             CommandManager.Inst.DisableUndoTracking();
-            bool b = Redo();
+            Redo();
             CommandManager.Inst.EnableUndoTracking();
         }
         public override bool Redo() {

@@ -399,7 +399,7 @@ namespace Tordaza.BowTieXP
 
             // The newest entry leaves the undo stack and becomes the last child of the entry below
             // it.
-            Command c0 = m_undoStack.Pop();
+            m_undoStack.Pop();
 
             t1.AddCommand(t0);
 

@@ -729,7 +729,7 @@ namespace Tordaza.BowTieXP.Data {
         protected override bool TryGetPropertyValueAsStringSpecialized(string propName, object value, ref string valueString) {
           if (value != null && value is double) {
             PropertyCategory cat;
-            string description = GetPropertyDescription(propName, out cat);
+            GetPropertyDescription(propName, out cat);
             if (cat == PropertyCategory.Lopa) {
               bool useCommas = true;
               bool useEponential = false;

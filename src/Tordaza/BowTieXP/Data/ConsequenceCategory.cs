@@ -184,7 +184,7 @@ namespace Tordaza.BowTieXP.Data
             if (value != null && value is double)
             {
                 PropertyCategory pc;
-                string descr = GetPropertyDescription(propName, out pc);
+                GetPropertyDescription(propName, out pc);
                 if (pc == PropertyCategory.Lopa)
                 {
                     // The format comes from the owning case file per type and property, so this

@@ -29,7 +29,7 @@ namespace Tordaza.BowTieXP.Notifications {
         public override bool Undo() {
             while (UndoStack.Count > 0) {
                 Command c = UndoStack.Pop();
-                bool executed = c.Undo();
+                c.Undo();
                 // Each undone command moves to RedoStack, so Redo replays them oldest first, in
                 // the original order.
                 RedoStack.Push(c);
@@ -39,7 +39,7 @@ namespace Tordaza.BowTieXP.Notifications {
         public override bool Redo() {
             while (RedoStack.Count > 0) {
                 Command c = RedoStack.Pop();
-                bool executed = c.Redo();
+                c.Redo();
                 // Moving back to UndoStack lets the group be undone again after a redo.
                 UndoStack.Push(c);
             }
