@@ -183,8 +183,8 @@ namespace ActionEnumeration
 
             // With a 16x16 selector the half sizes are 8. A link at (100,50) sized 40x20 gets a
             // handle at (92,42) sized 56x36.
-            int halfSelectorWidth = (int)selectorSize.Width / 2;
-            int halfSelectorHeight = (int)selectorSize.Height / 2;
+            int halfSelectorWidth = selectorSize.Width / 2;
+            int halfSelectorHeight = selectorSize.Height / 2;
 
             fh.Bounds = new RectangleF(Position.X - halfSelectorWidth, Position.Y - halfSelectorHeight, Size.Width + selectorWidth, Size.Height + selectorHeight);
 

@@ -274,7 +274,7 @@ namespace BowTieReports
         public static Entity[] GetBackLinkEntities(Entity entity)
         {
             List<Entity> path = new List<Entity>();
-            for (Entity e = entity; e != null && !(e is BowTieGroup) && !(e is BowTieCaseFile); e = e.Parent as Entity)
+            for (Entity e = entity; e != null && !(e is BowTieGroup) && !(e is BowTieCaseFile); e = e.Parent)
             {
                 path.Insert(0, e);
             }

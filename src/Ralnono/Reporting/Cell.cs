@@ -317,7 +317,7 @@ namespace Ralnono.Reporting {
 
             for (int i = 0; i < arr.Length; i++) {
                 Cell c = new Cell();      //Default Cell
-                c.WidthPerc = (int)(arr[i]); //In percentage
+                c.WidthPerc = arr[i]; //In percentage
                 cells[i] = c;
             }
 

@@ -465,7 +465,7 @@ namespace Tordaza.BowTieXP.Data
         {
             if (this.CanMoveUp(collection))
             {
-                IBowTieList list = (IBowTieList)collection;
+                IBowTieList list = collection;
                 int index = list.IndexOf(this);
                 int[] newOrder = new int[list.Count];
                 for (int i = 0; i < list.Count; i++)
@@ -495,7 +495,7 @@ namespace Tordaza.BowTieXP.Data
         {
             if (this.CanMoveDown(collection))
             {
-                IBowTieList list = (IBowTieList)collection;
+                IBowTieList list = collection;
                 int index = list.IndexOf(this);
                 int[] newOrder = new int[list.Count];
                 for (int i = 0; i < list.Count; i++)
