@@ -68,7 +68,7 @@ namespace ActionEnumeration
             }
         }
 
-        public void Draw(Graphics aheGraphics, Rectangle clipRect, PointF aPosition)
+        public void Draw(Graphics graphics, Rectangle clipRect, PointF aPosition)
         {
             float s = _unitSize*Scale;
 
@@ -80,9 +80,9 @@ namespace ActionEnumeration
                  {
                 // White is laid down first so a translucent Color tints white rather than the
                 // background. The gray outline goes last so it sits on top of both fills.
-                aheGraphics.FillEllipse(radialBrushWhite, rt);
-                aheGraphics.FillEllipse(radialBrush, rt);
-                aheGraphics.DrawEllipse(rectanglePen, rt);
+                graphics.FillEllipse(radialBrushWhite, rt);
+                graphics.FillEllipse(radialBrush, rt);
+                graphics.DrawEllipse(rectanglePen, rt);
                  }
         }
     }
