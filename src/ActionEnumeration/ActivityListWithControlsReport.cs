@@ -95,7 +95,7 @@ namespace ActionEnumeration
 
         public override void GenerateReport()
         {
-            GetNewDocumentTsLastWasSaved(
+            WriteReport(
                 CaseContext,
                 CaseFileTitle
                 );
@@ -133,7 +133,7 @@ namespace ActionEnumeration
         /// We save the generated file name, rather than the opened XLHelper instance, due to it's transient (unmanaged) nature.
         /// </para>
         /// </summary>
-        private void GetNewDocumentTsLastWasSaved(BowTieCaseFile c, string CaseFileTitle)
+        private void WriteReport(BowTieCaseFile c, string CaseFileTitle)
         {
             // 9.7.4
             List<Hazard> hazards = SelectedHazards;
