@@ -59,7 +59,7 @@ namespace ActionEnumeration
 
             // The button is always created. expandControl exists only when risk assessments are
             // enabled, so every use of it is guarded by the same flag.
-            bowTieButton = new ActionHandle(DiagramView, Entity, delegate() { this.HasIncidentsAction(); }, typeof(BowTieControl));
+            bowTieButton = new ActionHandle(DiagramView, Entity, delegate() { this.AddControlClicked(); }, typeof(BowTieControl));
 
             adornments.Add(bowTieButton);
 
@@ -104,7 +104,7 @@ namespace ActionEnumeration
             #endregion
 
 
-        private void HasIncidentsAction()
+        private void AddControlClicked()
         {
             // Nav to or create
 
