@@ -325,27 +325,27 @@ namespace ActionEnumeration
 
         #region Commands
 
-        private void ExecuteFirstCommand()
+        private void ExecuteUndo()
         {
             EndCurrentEdit();
             CommandManager.Inst.Undo();
         }
 
-        private void ExecuteSecondCommand()
+        private void ExecuteRedo()
         {
             EndCurrentEdit();
             CommandManager.Inst.Redo();
         }
 
         /// <summary>Adds a threat to the hazard.</summary>
-        private void ExecuteThirdCommand()
+        private void ExecuteAddThreat()
         {
             if (!CanEdit) return;
             ShowNewEntity(EntityEditor2.Instance.AddThreat(hazard, Config.Inst.UseInPlaceEditing));
         }
 
         /// <summary>Adds a barrier to the selected threat.</summary>
-        private void ExecuteFourthCommand()
+        private void ExecuteAddThreatBarrier()
         {
             Threat threat = SelectedEntity as Threat;
             if (!CanEdit || threat == null) return;
@@ -353,7 +353,7 @@ namespace ActionEnumeration
         }
 
         /// <summary>Adds a barrier to the selected consequence.</summary>
-        private void PrepareSelection()
+        private void ExecuteAddConsequenceBarrier()
         {
             Consequence consequence = SelectedEntity as Consequence;
             if (!CanEdit || consequence == null) return;
@@ -361,7 +361,7 @@ namespace ActionEnumeration
         }
 
         /// <summary>Inserts a barrier after the selected barrier.</summary>
-        private void ExecuteFifthCommand()
+        private void ExecuteInsertBarrier()
         {
             BowTieControl control = SelectedEntity as BowTieControl;
             if (!CanEdit || control == null) return;
@@ -369,7 +369,7 @@ namespace ActionEnumeration
         }
 
         /// <summary>Adds an escalation factor to the selected barrier.</summary>
-        private void ExecuteSixthCommand()
+        private void ExecuteAddEscalationFactor()
         {
             BowTieControl control = SelectedEntity as BowTieControl;
             if (!CanEdit || control == null) return;

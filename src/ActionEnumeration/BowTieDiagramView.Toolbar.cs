@@ -174,37 +174,37 @@ namespace ActionEnumeration
 			// The event is logged before the command runs, so it is recorded even if the command
 			// fails.
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247409));
-			ExecuteFirstCommand();
+			ExecuteUndo();
 		}
 
 		private void OnSecondCommandClicked(object sender, EventArgs e)
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247422));
-			ExecuteSecondCommand();
+			ExecuteRedo();
 		}
 
 		private void OnThirdCommandClicked(object sender, EventArgs e)
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247437));
-			ExecuteThirdCommand();
+			ExecuteAddThreat();
 		}
 
 		private void OnFourthCommandClicked(object sender, EventArgs e)
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247450));
-			ExecuteFourthCommand();
+			ExecuteAddThreatBarrier();
 		}
 
 		private void OnFifthCommandClicked(object sender, EventArgs e)
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247463));
-			ExecuteFifthCommand();
+			ExecuteInsertBarrier();
 		}
 
 		private void OnSelectDiagramNode(object sender, EventArgs e)
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247478));
-			PrepareSelection();
+			ExecuteAddConsequenceBarrier();
 			// Only the first DiagramItem in the selection is revealed.
 			foreach (GoObject obj in View.Selection)
 			{
@@ -219,7 +219,7 @@ namespace ActionEnumeration
 		private void OnSixthCommandClicked(object sender, EventArgs e)
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247493));
-			ExecuteSixthCommand();
+			ExecuteAddEscalationFactor();
 		}
 
 		private void OnEditCommandClicked(object sender, EventArgs e)
