@@ -397,49 +397,49 @@ namespace ActionEnumeration
             resources.ApplyResources(this.fitButton, "fitButton");
             this.fitButton.Name = "fitButton";
             this.fitButton.Tag = "v4|reply_v1|Undo";
-            this.fitButton.Click += new System.EventHandler(this.OnFirstCommandClicked);
+            this.fitButton.Click += new System.EventHandler(this.OnUndoClicked);
             // 
             // overviewButton
             // 
             resources.ApplyResources(this.overviewButton, "overviewButton");
             this.overviewButton.Name = "overviewButton";
             this.overviewButton.Tag = "v4|repeat_v1|Redo";
-            this.overviewButton.Click += new System.EventHandler(this.OnSecondCommandClicked);
+            this.overviewButton.Click += new System.EventHandler(this.OnRedoClicked);
             // 
             // alignCenterButton
             // 
             resources.ApplyResources(this.alignCenterButton, "alignCenterButton");
             this.alignCenterButton.Name = "alignCenterButton";
             this.alignCenterButton.Tag = "v4|add_v1|Insert New Process Tool";
-            this.alignCenterButton.Click += new System.EventHandler(this.OnThirdCommandClicked);
+            this.alignCenterButton.Click += new System.EventHandler(this.OnAddThreatClicked);
             // 
             // distributeHorizontalButton
             // 
             resources.ApplyResources(this.distributeHorizontalButton, "distributeHorizontalButton");
             this.distributeHorizontalButton.Name = "distributeHorizontalButton";
             this.distributeHorizontalButton.Tag = "v4|add_v1|Insert New Safety Function";
-            this.distributeHorizontalButton.Click += new System.EventHandler(this.OnFourthCommandClicked);
+            this.distributeHorizontalButton.Click += new System.EventHandler(this.OnAddThreatBarrierClicked);
             // 
             // gridButton
             // 
             resources.ApplyResources(this.gridButton, "gridButton");
             this.gridButton.Name = "gridButton";
             this.gridButton.Tag = "v4|add_v1|Insert New Mitigation Function";
-            this.gridButton.Click += new System.EventHandler(this.OnSelectDiagramNode);
+            this.gridButton.Click += new System.EventHandler(this.OnAddConsequenceBarrierClicked);
             // 
             // zoomToFitButton
             // 
             resources.ApplyResources(this.zoomToFitButton, "zoomToFitButton");
             this.zoomToFitButton.Name = "zoomToFitButton";
             this.zoomToFitButton.Tag = "v4|add_v1|Insert New Barrier";
-            this.zoomToFitButton.Click += new System.EventHandler(this.OnFifthCommandClicked);
+            this.zoomToFitButton.Click += new System.EventHandler(this.OnInsertBarrierClicked);
             // 
             // snapButton
             // 
             resources.ApplyResources(this.snapButton, "snapButton");
             this.snapButton.Name = "snapButton";
             this.snapButton.Tag = "v4|add_v1|Insert New Escalation Factor";
-            this.snapButton.Click += new System.EventHandler(this.OnSixthCommandClicked);
+            this.snapButton.Click += new System.EventHandler(this.OnAddEscalationFactorClicked);
             // 
             // insertSeparator
             // 

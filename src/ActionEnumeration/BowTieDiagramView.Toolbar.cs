@@ -169,7 +169,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		private void OnFirstCommandClicked(object sender, EventArgs e)
+		private void OnUndoClicked(object sender, EventArgs e)
 		{
 			// The event is logged before the command runs, so it is recorded even if the command
 			// fails.
@@ -177,31 +177,31 @@ namespace ActionEnumeration
 			ExecuteUndo();
 		}
 
-		private void OnSecondCommandClicked(object sender, EventArgs e)
+		private void OnRedoClicked(object sender, EventArgs e)
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247422));
 			ExecuteRedo();
 		}
 
-		private void OnThirdCommandClicked(object sender, EventArgs e)
+		private void OnAddThreatClicked(object sender, EventArgs e)
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247437));
 			ExecuteAddThreat();
 		}
 
-		private void OnFourthCommandClicked(object sender, EventArgs e)
+		private void OnAddThreatBarrierClicked(object sender, EventArgs e)
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247450));
 			ExecuteAddThreatBarrier();
 		}
 
-		private void OnFifthCommandClicked(object sender, EventArgs e)
+		private void OnInsertBarrierClicked(object sender, EventArgs e)
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247463));
 			ExecuteInsertBarrier();
 		}
 
-		private void OnSelectDiagramNode(object sender, EventArgs e)
+		private void OnAddConsequenceBarrierClicked(object sender, EventArgs e)
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247478));
 			ExecuteAddConsequenceBarrier();
@@ -216,7 +216,7 @@ namespace ActionEnumeration
 			}
 		}
 
-		private void OnSixthCommandClicked(object sender, EventArgs e)
+		private void OnAddEscalationFactorClicked(object sender, EventArgs e)
 		{
 			Analytics.Instance.TrackEvent(StringTable.GetResourceString(246799), StringTable.GetResourceString(247493));
 			ExecuteAddEscalationFactor();
