@@ -19,7 +19,7 @@ using Tordaza.BowTieXP.Data.Incidents;
         private int Y2 = -1;
         private int Y1Hole = -1;
         private int X1Hole = -1;
-        private int Width1Hole = -1;
+        private int Height1Hole = -1;
         private Point WhereTemp = new Point();
         private float GivenWidth=0;
         private float GivenX = 0;
@@ -118,7 +118,7 @@ using Tordaza.BowTieXP.Data.Incidents;
         {
             Size aSize = _tl.GridSize;
 
-            int gzih = aSize.Height - 1;
+            int lastRow = aSize.Height - 1;
 
 
             int XHole = WhereTemp.X;
@@ -132,7 +132,7 @@ using Tordaza.BowTieXP.Data.Incidents;
             if (Y1 == -1)
                 Y1 = 0;
             else if (Y1 == -2)
-                Y1 = gzih;
+                Y1 = lastRow;
 
             TargetX = X1;
             TargetY = Y1;
@@ -140,10 +140,10 @@ using Tordaza.BowTieXP.Data.Incidents;
             Y1Hole = (Int32)_tl.GetRowTop(Y1);
             X1Hole = (Int32)_tl.RowHeaderWidth;
             Y2 = (Int32)Math.Round((Double)_tl.ColumnHeaderHeight);
-            Width1Hole = (Int32)_tl.GetRowHeight(Y1);
+            Height1Hole = (Int32)_tl.GetRowHeight(Y1);
 
             int holeTop = Y1Hole;
-            int holeBottom = Y1Hole + Width1Hole;
+            int holeBottom = Y1Hole + Height1Hole;
 
             // see what we are pointing at. Set the status
             _markerType = TimelineDiagramControl.DropPlacement.None;
