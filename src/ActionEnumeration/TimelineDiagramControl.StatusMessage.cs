@@ -60,10 +60,10 @@ namespace ActionEnumeration
             _statusMessageLabel.ForeColor = color;
             _statusMessageLabel.Tag = title;
             _statusMessageLabel.Visible = !string.IsNullOrEmpty(message);
-            UpdateToolbarStatusMessagerLocation();
+            UpdateStatusMessageLocation();
         }
 
-        private void UpdateToolbarStatusMessagerLocation()
+        private void UpdateStatusMessageLocation()
         {
             if (_statusMessageLabel == null || !_statusMessageLabel.Visible) return;
             _statusMessageLabel.Location = new Point(

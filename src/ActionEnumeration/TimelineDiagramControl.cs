@@ -1134,12 +1134,12 @@ namespace ActionEnumeration
         /// </summary>
         private void OnLinkCollectionAdded(IBowTieList collection)
         {
-            bool needToUpatetediagram = false;
+            bool needToUpdateDiagram = false;
 
             DiagramDisplayOptions displayOptions = collection.Owner.OwningBowTieCaseFile.DisplayOptions;
-            needToUpatetediagram |= displayOptions.IsShowingAsExtraInfo(collection.Owner.GetType(), collection.ItemType);
+            needToUpdateDiagram |= displayOptions.IsShowingAsExtraInfo(collection.Owner.GetType(), collection.ItemType);
 
-            if (needToUpatetediagram)
+            if (needToUpdateDiagram)
             {
                 DiagramItem item = Grid.HitTest(collection.Owner);
                 if (item != null)
@@ -1524,7 +1524,7 @@ namespace ActionEnumeration
             if (newDocumentPosition.Y < top) newDocumentPosition.Y = top;
             View.DocPosition = newDocumentPosition;
   
-            UpdateToolbarStatusMessagerLocation();
+            UpdateStatusMessageLocation();
         }
 
         /// <summary>
@@ -2180,8 +2180,8 @@ namespace ActionEnumeration
         /// </summary>
         void cbtnAddAction_Click(object sender, EventArgs e)
         {
-            Entity getSelectedEntity = GetCurrentSelectionContext().SelectedEntity.Entity;
-            EntityEditor2.Instance.AddNewEntity(((GraphableEntity)getSelectedEntity).Actions, null);
+            Entity selectedEntity = GetCurrentSelectionContext().SelectedEntity.Entity;
+            EntityEditor2.Instance.AddNewEntity(((GraphableEntity)selectedEntity).Actions, null);
         }
 
         void cbtnImportTimelineEventsFromExcel_Click(object sender, EventArgs e)
