@@ -14,7 +14,7 @@ namespace ActionEnumeration
 	internal sealed class ThreatIncidentBadge : DiagramItem
 	{
 		/// <summary>Collector that supplies the filters</summary>
-		private readonly ActionCollector mConsequenceTemplate;
+		private readonly ActionCollector mCollector;
 		/// <summary>Button to add a control</summary>
 		protected ActionHandle incidentLabel;
 		/// <summary>Edit group indicator</summary>
@@ -31,13 +31,13 @@ namespace ActionEnumeration
 
 		public ThreatIncidentBadge(GraphableEntity node, IBowTieList bowTieList, ActionCollector parent) : base(node, bowTieList, parent)
 		{
-			mConsequenceTemplate = parent;
+			mCollector = parent;
 		}
 
 		/// <summary>
 		/// Without a collector the empty stack is used, so Filters is never null.
 		/// </summary>
-		private FilterStack Filters => mConsequenceTemplate != null ? mConsequenceTemplate.DiagramFilter : FilterStack.EmptyStack; 
+		private FilterStack Filters => mCollector != null ? mCollector.DiagramFilter : FilterStack.EmptyStack; 
 
 		protected override ColorsAndPattern DefaultColors => new ColorsAndPattern(Color.Blue, (HatchStyle)(-1), Color.White); 
 
@@ -124,7 +124,7 @@ namespace ActionEnumeration
 		{
 			base.CreateAdornments();
 
-			incidentLabel = new ActionHandle(DiagramView, Entity, new System.Action(this.DoOnEditing), typeof(BowTieControl));
+			incidentLabel = new ActionHandle(DiagramView, Entity, new System.Action(this.AddControlClicked), typeof(BowTieControl));
 			adornments.Add(incidentLabel);
 
 			if (FeatureFlags.Options.EditGroupsEnabled)
@@ -175,7 +175,7 @@ namespace ActionEnumeration
 		/// <summary>
 		/// Callback function for the add control button
 		/// </summary>
-		private void DoOnEditing()
+		private void AddControlClicked()
 		{
 			GraphableEntity node = EntityEditor2.Instance.AddBowTieControl((Threat)Entity, Tordaza.BowTieXP.Config.Inst.UseInPlaceEditing) as GraphableEntity;
 			// A null node skips expanding parents.
