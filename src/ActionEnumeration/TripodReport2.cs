@@ -13,7 +13,7 @@ namespace ActionEnumeration
 		public TripodReport2(Tordaza.BowTieXP.Data.BowTieCaseFile caseFile) : base(caseFile) { this.InList = true; }
 
 		//these are in column cells
-		const int importanceColumnCellPadding = 40;
+		const int cellPadding = 40;
 
 		/// <summary>
 		/// Hidden from the debugger; the SelectedIncidentDiagrams property still shows the value.
@@ -121,7 +121,7 @@ namespace ActionEnumeration
 					if (firstIncidentDiagram) firstIncidentDiagram = false;
 					else docx.NewPage();
 
-					this.CreateNarrative(docx, caseFile, incidentDiagram);
+					this.GenerateDiagramReport(docx, caseFile, incidentDiagram);
 				}
 			}
 			// The file is saved and opened only once, after every diagram is written. If any
@@ -130,7 +130,7 @@ namespace ActionEnumeration
 			FinishReport(filePath);
 		}
 
-		private void CreateNarrative(Ralnono.OpenXml.Docx.DocxHelper docx, Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, Tordaza.BowTieXP.Data.Incidents.IncidentDiagram incidentDiagram)
+		private void GenerateDiagramReport(Ralnono.OpenXml.Docx.DocxHelper docx, Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, Tordaza.BowTieXP.Data.Incidents.IncidentDiagram incidentDiagram)
 		{
 			docx.SetFont(docx.FontHeader1);
 			docx.Write(incidentDiagram.Incident.Text);
@@ -281,7 +281,7 @@ namespace ActionEnumeration
 		{
 			int[] columnWidths = new int[] { 15, 85 };
 			Ralnono.Reporting.Cell[] cells = docx.GetNewCells(columnWidths);
-			Ralnono.Reporting.Cell.SetCellPadding(cells, importanceColumnCellPadding);
+			Ralnono.Reporting.Cell.SetCellPadding(cells, cellPadding);
 			Ralnono.Reporting.Cell.SetFont(cells, docx.FontHeader2a);
 			cells[0].ForegroundColor = docx.ColorHeader;
 
@@ -311,7 +311,7 @@ namespace ActionEnumeration
 			cells[0].ForegroundColor = docx.ColorHeader;
 			cells[0].HorizontalAlign = Ralnono.Reporting.HorizontalAlignment.Right;
 			cells[0].Font = docx.FontNormalItalic;
-			Ralnono.Reporting.Cell.SetCellPadding(cells, importanceColumnCellPadding);
+			Ralnono.Reporting.Cell.SetCellPadding(cells, cellPadding);
 			string event1Description1 = actionEdge.ToIncidentEvent.CurrentAppearanceDescription + StringTable.GetResourceString(83244);
 			cells[0].Value = event1Description1;
 
@@ -373,7 +373,7 @@ namespace ActionEnumeration
 			{
 				Ralnono.Reporting.Cell[] actionCells = docx.GetNewCells(columnWidths);
 				Ralnono.Reporting.Cell.SetFont(actionCells, docx.FontTableColumnData);
-				Ralnono.Reporting.Cell.SetCellPadding(actionCells, importanceColumnCellPadding);
+				Ralnono.Reporting.Cell.SetCellPadding(actionCells, cellPadding);
 				Ralnono.Reporting.Cell.SetBorders(actionCells, true);
 				actionCells[0].Value = action.Text;
 				// The Detail column holds the abbreviated type of the action's parent, a
@@ -394,7 +394,7 @@ namespace ActionEnumeration
 		private void DoActionTableHeaders(Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, Ralnono.OpenXml.Docx.DocxHelper docx, int[] columnWidths)
 		{
 			Ralnono.Reporting.Cell[] actionCells = docx.GetNewCells(columnWidths);
-			Ralnono.Reporting.Cell.SetCellPadding(actionCells, importanceColumnCellPadding);
+			Ralnono.Reporting.Cell.SetCellPadding(actionCells, cellPadding);
 			Ralnono.Reporting.Cell.SetBorders(actionCells, true);
 			Ralnono.Reporting.Cell.SetColors(actionCells, System.Drawing.Color.White, System.Drawing.Color.Maroon);
 			Ralnono.Reporting.Cell.SetFont(actionCells, docx.FontTableColumnHeader);
@@ -466,12 +466,12 @@ namespace ActionEnumeration
 				Ralnono.Reporting.Cell.SetFont(incidentEventCells, docx.FontTableColumnHeader);
 				Ralnono.Reporting.Cell.SetColors(incidentEventCells, System.Drawing.Color.Black, superLightYellow);
 				Ralnono.Reporting.Cell.SetBorders(incidentEventCells, true);
-				Ralnono.Reporting.Cell.SetCellPadding(incidentEventCells, importanceColumnCellPadding);
+				Ralnono.Reporting.Cell.SetCellPadding(incidentEventCells, cellPadding);
 				incidentEventCells[0].Value = factorEdge.ToIncidentEvent.Text;
 				docx.WriteTableRow(incidentEventCells);
 			}
 			Ralnono.Reporting.Cell[] cells = docx.GetNewCells(columnWidths);
-			Ralnono.Reporting.Cell.SetCellPadding(cells, importanceColumnCellPadding);
+			Ralnono.Reporting.Cell.SetCellPadding(cells, cellPadding);
 			Ralnono.Reporting.Cell.SetBorders(cells, true);
 
 			List<Tordaza.BowTieXP.Data.Incidents.IHasLevel1CauseLinks> level1CauseItems = new List<Tordaza.BowTieXP.Data.Incidents.IHasLevel1CauseLinks>();
@@ -515,7 +515,7 @@ namespace ActionEnumeration
 				// A row is skipped when the free text is blank and there are no links.
 				if (description.Trim() == "" && linksCount == 0) continue;
 				cells = docx.GetNewCells(columnWidths);
-				Ralnono.Reporting.Cell.SetCellPadding(cells, importanceColumnCellPadding);
+				Ralnono.Reporting.Cell.SetCellPadding(cells, cellPadding);
 				Ralnono.Reporting.Cell.SetBorders(cells, true);
 				cells[0].BorderTop = false;
 				// The first column joins visually down the table: its top border is always
@@ -547,7 +547,7 @@ namespace ActionEnumeration
 				int linksCount = level2CauseItem.Level2Causes.Count();
 				if (description.Trim() == "" && linksCount == 0) continue;
 				cells = docx.GetNewCells(columnWidths);
-				Ralnono.Reporting.Cell.SetCellPadding(cells, importanceColumnCellPadding);
+				Ralnono.Reporting.Cell.SetCellPadding(cells, cellPadding);
 				Ralnono.Reporting.Cell.SetBorders(cells, true);
 				cells[0].BorderTop = false;
 				if (!(((linkType == typeof(Tordaza.BowTieXP.Data.Incidents.Level2Cause)) && ((object)level2CauseItem == effectiveLinkType)))) cells[0].BorderBottom = false;
@@ -597,7 +597,7 @@ namespace ActionEnumeration
 				int linksCount = level3CauseItem.Level3Causes.Count();
 				if (description.Trim() == "" && linksCount == 0) continue;
 				cells = docx.GetNewCells(columnWidths);
-				Ralnono.Reporting.Cell.SetCellPadding(cells, importanceColumnCellPadding);
+				Ralnono.Reporting.Cell.SetCellPadding(cells, cellPadding);
 				Ralnono.Reporting.Cell.SetBorders(cells, true);
 				cells[0].BorderTop = false;
 				if (!(((linkType == typeof(Tordaza.BowTieXP.Data.Incidents.Level3Cause)) && ((object)level3CauseItem == effectiveLinkType)))) cells[0].BorderBottom = false;
@@ -712,7 +712,7 @@ namespace ActionEnumeration
 		private void DoFactorTableHeaders(Tordaza.BowTieXP.Data.BowTieCaseFile caseFile, Ralnono.OpenXml.Docx.DocxHelper docx, int[] columnWidths)
 		{
 			Ralnono.Reporting.Cell[] cells = docx.GetNewCells(columnWidths);
-			Ralnono.Reporting.Cell.SetCellPadding(cells, importanceColumnCellPadding);
+			Ralnono.Reporting.Cell.SetCellPadding(cells, cellPadding);
 			Ralnono.Reporting.Cell.SetBorders(cells, true);
 			Ralnono.Reporting.Cell.SetColors(cells, System.Drawing.Color.White, System.Drawing.Color.SteelBlue);
 			Ralnono.Reporting.Cell.SetFont(cells, docx.FontTableColumnHeader);
