@@ -129,7 +129,7 @@ namespace ActionEnumeration
 			ListView.Columns[1].Text = CaseFile.ToTerm(StringTable.GetResourceString(185804));
 			
 			// show overall counts
-			SummarizeOverallStructures();
+			ShowGroupAndPageCounts();
 
 			foreach (WikiGroup group in CaseFile.WikiGroupContainer.WikiGroups)
 			{

@@ -5,7 +5,7 @@ namespace ActionEnumeration
 	internal sealed partial class WikiPageTreeControl
 	{
 		/// <summary>Shows the case file's numbers of wiki groups and pages after the first column's caption.</summary>
-		private void SummarizeOverallStructures()
+		private void ShowGroupAndPageCounts()
 		{
 			int pages = 0;
 			foreach (WikiGroup group in CaseFile.WikiGroupContainer.WikiGroups)
