@@ -497,13 +497,13 @@ namespace ActionEnumeration {
     /// <param name="selectLength">The length of text to select.</param>
     /// <exception cref="ArgumentOutOfRangeException">If the selection range is wrong.</exception>
     public void SelectValueText(string keyName, int selectStart, int selectLength) {
-      foreach (Tordaza.Windows.Forms.ClvItem d9 in this.lstUserData.Items) {
-        if (d9.SubItems[0].Text == keyName) {
-          this.lstUserData.EnsureVisible(d9);
-          d9.Selected = true;
+      foreach (Tordaza.Windows.Forms.ClvItem item in this.lstUserData.Items) {
+        if (item.SubItems[0].Text == keyName) {
+          this.lstUserData.EnsureVisible(item);
+          item.Selected = true;
 
           if (!this.IsReadOnly) {
-            System.Windows.Forms.TextBox tb = this.BeginEdit(d9.SubItems[1], false); // edit this key's value!
+            System.Windows.Forms.TextBox tb = this.BeginEdit(item.SubItems[1], false); // edit this key's value!
             if (tb != null) tb.Select(selectStart, selectLength);
           }
         }
