@@ -452,13 +452,13 @@ namespace ActionEnumeration
         //
 
         public static List<TreeNode2<Entity>> BuildEntityTree(
-            IEnumerable<EntityUtility.EntityItem> MotherListOfEntityItems,
+            IEnumerable<EntityUtility.EntityItem> ItemList,
             Func<Entity, string> TextFunc = null)
         {
             // This will be our returned list of TreeItems.
             var treeItems = new List<TreeNode2<Entity>>();
 
-            foreach (EntityUtility.EntityItem item in MotherListOfEntityItems)
+            foreach (EntityUtility.EntityItem item in ItemList)
             {
                 Entity entity = item.Tag;
                 // An entity with Guid.Empty is skipped together with its nested Items, so its
