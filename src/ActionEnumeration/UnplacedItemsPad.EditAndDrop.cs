@@ -19,11 +19,11 @@ namespace ActionEnumeration
 void RemoveItemTree(ClvItem li)
 {
 	// Recursively remove all this item's contained items, depth-first
-	List<ClvItem> itemsMungingBuffer = new List<ClvItem>();
+	List<ClvItem> itemsToRemove = new List<ClvItem>();
 	foreach(ClvItem chld in li.Items) {
-		itemsMungingBuffer.Add(chld);
+		itemsToRemove.Add(chld);
 	}
-	foreach(ClvItem chld in itemsMungingBuffer) RemoveItemTree(chld);
+	foreach(ClvItem chld in itemsToRemove) RemoveItemTree(chld);
 	
 	// An open editor on this item is closed without committing before the item leaves the list.
 	if ( inputTextBox.Tag != null )
@@ -39,10 +39,10 @@ void RemoveItemTree(ClvItem li)
  
 private void RemoveSelectedItems()
 {
-	List<ClvItem> itemsMungingBuffer = new List<ClvItem>();
+	List<ClvItem> itemsToRemove = new List<ClvItem>();
 	// copy them to a buffer before deleting to avoid modifying the collection we are iterating
-	foreach ( ClvItem li in itemList.SelectedItems ) itemsMungingBuffer.Add(li);
-	foreach ( ClvItem li in itemsMungingBuffer ) RemoveItemTree(li);
+	foreach ( ClvItem li in itemList.SelectedItems ) itemsToRemove.Add(li);
+	foreach ( ClvItem li in itemsToRemove ) RemoveItemTree(li);
 
 	ReLayoutItems();
 	UpdateToolStripState();
@@ -50,10 +50,10 @@ private void RemoveSelectedItems()
 
 private void RemoveAllItems()
 {
-	List<ClvItem> itemsMungingBuffer = new List<ClvItem>();
+	List<ClvItem> itemsToRemove = new List<ClvItem>();
 	// copy them to a buffer before deleting to avoid modifying the collection we are iterating
-	foreach ( ClvItem li in itemList.Items ) itemsMungingBuffer.Add(li);
-	foreach ( ClvItem li in itemsMungingBuffer ) RemoveItemTree(li);
+	foreach ( ClvItem li in itemList.Items ) itemsToRemove.Add(li);
+	foreach ( ClvItem li in itemsToRemove ) RemoveItemTree(li);
 }
 
 private void OnRemoveSelectedClick(object sender, EventArgs e)
