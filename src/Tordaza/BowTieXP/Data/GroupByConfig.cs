@@ -439,21 +439,21 @@ namespace Tordaza.BowTieXP.Data
         {
             public static void SetChildText(XmlElement elem, string tagname, string dat)
             {
-                var lel = AppendChildElement(elem, tagname);
-                lel.InnerText = dat;
+                var child = AppendChildElement(elem, tagname);
+                child.InnerText = dat;
             }
 
             public static XmlElement AppendChildElement(XmlElement elem, string tagname)
             {
-                var lel = elem.OwnerDocument.CreateElement(tagname);
-                elem.AppendChild(lel);
-                return lel;
+                var child = elem.OwnerDocument.CreateElement(tagname);
+                elem.AppendChild(child);
+                return child;
             }
 
             public static string GetChildText(XmlElement elem, string tagname)
             {
-                var lel = GetChildElement(elem, tagname);
-                return lel.InnerText;
+                var child = GetChildElement(elem, tagname);
+                return child.InnerText;
             }
 
             /// <summary>
@@ -462,9 +462,9 @@ namespace Tordaza.BowTieXP.Data
             /// </summary>
             public static IEnumerable<XmlElement> GetChildElements(XmlElement elem, string tagname)
             {
-                foreach (var lel in elem.ChildNodes)
+                foreach (var node in elem.ChildNodes)
                 {
-                    var el = lel as XmlElement;
+                    var el = node as XmlElement;
                     if (el == null) continue;
                     var tname = el.Name;
                     if (tname != tagname) continue;
