@@ -86,8 +86,7 @@ namespace ActionEnumeration {
       // Null-value entities show no adornments.
       if (Entity != null && Entity.IsNullValue) {
         foreach (EntityShape subObj in adornments) {
-          EntityShape o = subObj;
-          o.Visible = false;
+          subObj.Visible = false;
         }
       } else
         base.UpdateAdornmentVisibility();
