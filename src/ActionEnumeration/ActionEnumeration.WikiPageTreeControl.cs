@@ -268,7 +268,7 @@ namespace ActionEnumeration
                 // own foreach.
                 foreach (Tordaza.Windows.Forms.ClvItem lvTop in delayList)
                 {
-                    bool removed = wikiPageItem.Items.Remove(lvTop);
+                    wikiPageItem.Items.Remove(lvTop);
                 }
                 // End second pass - find any subordinates that are not used
             }

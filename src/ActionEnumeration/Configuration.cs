@@ -541,7 +541,7 @@ from: " + btftemplatepath +
 
             // Count must be present. Any items beyond Count cause ReadEndElement to fail.
             int count = XmlConvert.ToInt32(reader.GetAttribute("Count"));
-            bool haveReturned = reader.MoveToElement();
+            reader.MoveToElement();
             // An empty collection is written self-closing, as <TemplatePaths Count="0" />, and
             // ReadStartElement consumes that whole element, so there is no end tag to read when
             // count is zero.

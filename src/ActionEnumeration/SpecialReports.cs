@@ -116,7 +116,7 @@ namespace ActionEnumeration {
             xlHelper.UseCellWidthPercentages       = false;
 
             // Must run before the sheet writing, which works through xlHelper.Workbook.
-            var workbook = xlHelper.OpenDocument(true);
+            xlHelper.OpenDocument(true);
 
             WriteReport(xlHelper, caseFile);
 

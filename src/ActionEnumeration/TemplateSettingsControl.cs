@@ -57,7 +57,7 @@ namespace ActionEnumeration {
             this.paperSizeComboBox.Items.Clear();
             foreach (var f in Enum.GetValues(typeof(PaperSizeValue)))
             {
-                var index = this.paperSizeComboBox.Items.Add(f);
+                this.paperSizeComboBox.Items.Add(f);
             }
         }
 

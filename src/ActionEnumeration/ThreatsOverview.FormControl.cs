@@ -95,16 +95,16 @@ namespace ActionEnumeration
 
             // Seven columns are added; indexes 0 to 6 must match the headers set in RefreshTree
             // and the SubItems indexes used in SetLineBowTieLabels.
-            column = ListView.Columns.Add("", 500);
+            ListView.Columns.Add("", 500);
             column = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             // The count column sorts numerically, so "10" sorts after "9".
             column.SortDataType = SortDataType.Integer;
             
             ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            column = ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
             ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
-            column = ListView.Columns.Add("", 800, ContentAlignment.MiddleLeft); //Description
+            ListView.Columns.Add("", 100, ContentAlignment.MiddleLeft);
+            ListView.Columns.Add("", 800, ContentAlignment.MiddleLeft); //Description
 
             // Any column without an explicit sort type sorts as text.
             foreach (ClvColumnHeader c in ListView.Columns)

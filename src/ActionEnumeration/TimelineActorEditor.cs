@@ -126,7 +126,7 @@ namespace ActionEnumeration
         /// </summary>
         public void LoadEntities(List<Entity> entities, IBowTieList imageList)
         {
-            EntityPropertyInfo[] commonValues = Entity.GetCommonEntityPropertyValues(entities);
+            Entity.GetCommonEntityPropertyValues(entities);
 
             // NA
         }

@@ -113,7 +113,7 @@ namespace ActionEnumeration
 
          helper.SetFontBaseProperties(8);
 
-         IWorkbook workbook = helper.OpenDocument(false);
+         helper.OpenDocument(false);
 
          // Widths are given in absolute sheet units below rather than as percentages. Wrapping
          // lets cells holding several events grow in height.

@@ -112,7 +112,7 @@ namespace ActionEnumeration
 
         public void LoadEntities(List<Entity> EntityList, IBowTieList LibraryGateway)
         {
-            EntityPropertyInfo[] CommonEntityProperties = Entity.GetCommonEntityPropertyValues(EntityList);
+            Entity.GetCommonEntityPropertyValues(EntityList);
         }
         #endregion
 

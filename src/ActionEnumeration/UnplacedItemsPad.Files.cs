@@ -186,7 +186,7 @@ namespace ActionEnumeration
             if (contentTruncated)
             {
                 // This is a warning only. The export always continues.
-                DialogResult result = MessageBox.Show(this, Resources2.UnplacedItemsPadControl_SomeContentInTheReportMayHaveBeenTruncated, Resources2.UnplacedItemsPadControl_Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
+                MessageBox.Show(this, Resources2.UnplacedItemsPadControl_SomeContentInTheReportMayHaveBeenTruncated, Resources2.UnplacedItemsPadControl_Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
             }
 
             // The file is written to a fresh temporary name with a .csv extension and then opened

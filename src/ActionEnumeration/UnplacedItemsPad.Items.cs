@@ -84,7 +84,7 @@ namespace ActionEnumeration
 
       //  Determine The methodology type of the Incident control Root
       IncidentDiagram.MethodologyTypes? incidentControlRootMethodology = GetItemMethodology(bowTieCaseFile, parentItem);
-      bool itemParentIsDiagramType = TryGetMethodologyType(itemClipData.ClipEntity.EntityType, out IncidentDiagram.MethodologyTypes? itemParentMethodology);
+      TryGetMethodologyType(itemClipData.ClipEntity.EntityType, out IncidentDiagram.MethodologyTypes? itemParentMethodology);
       // A null item methodology never equals a known root methodology, so an item type with no
       // methodology is flagged as a mismatch.
       if (incidentControlRootMethodology.HasValue)
@@ -483,14 +483,14 @@ namespace ActionEnumeration
           {
             foreach (Entity itemObject in collectionInfo.Collection)
             {
-              ClvItem newItem = this.AddEntity(item, itemObject);
+              this.AddEntity(item, itemObject);
             }
           }
           else
           {
             foreach (Entity itemObject in collectionInfo.Collection)
             {
-              ClvItem newItem = this.AddEntity(item, -1, itemObject, false);
+              this.AddEntity(item, -1, itemObject, false);
             }
           }
         }

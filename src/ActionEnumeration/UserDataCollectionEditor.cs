@@ -479,7 +479,7 @@ namespace ActionEnumeration {
     public bool HasOverriddenValues {
       get {
         if (this.entities == null) return false;
-        Dictionary<string, string> commonUserData = Tordaza.BowTieXP.Data.Entity.GetCommonEntityUserData(this.entities);
+        Tordaza.BowTieXP.Data.Entity.GetCommonEntityUserData(this.entities);
         foreach (var item in this.lstUserData.Items) {
           // This returns true as soon as any row has been edited and not yet written to the
           // entities.
@@ -869,7 +869,7 @@ namespace ActionEnumeration {
     private void picDetails_Click(object sender, System.EventArgs e) {
       GuidDisplayForm f = new GuidDisplayForm();
       f.ShowEntity(this.entities[0]);
-      DialogResult dr = f.ShowDialog(this);
+      f.ShowDialog(this);
     }
     #endregion
 

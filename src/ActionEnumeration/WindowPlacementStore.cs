@@ -214,7 +214,7 @@ namespace ActionEnumeration
             if( r.Name == StringTable.GetResourceString( 233905 ) )
             {
                 int count = System.Xml.XmlConvert.ToInt32( r.GetAttribute( StringTable.GetResourceString( 148295 ) ) );
-                bool b = r.MoveToElement();
+                r.MoveToElement();
                 r.ReadStartElement();
 
                 for( int i = 0; i < count; i++ )

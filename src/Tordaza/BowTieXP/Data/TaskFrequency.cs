@@ -246,7 +246,7 @@ namespace Tordaza.BowTieXP.Data
 				// reading it moves the reader past it, and the value is dropped.
 				if (o.fileVersion < FileVersion.FILEVERSION_15)
 				{
-					string oldname = o.ReadStringElement("Name");
+					o.ReadStringElement("Name");
 				}
 
 				// Elements are read in the same order SaveState writes them, so changing one

@@ -477,7 +477,7 @@ namespace Tordaza.BowTieXP.Data
             if ((value != null) && (value.GetType() == typeof(double)))
             {
                 PropertyCategory cat;
-                string desc = this.GetPropertyDescription(propName, out cat);
+                this.GetPropertyDescription(propName, out cat);
                 if (cat == PropertyCategory.Lopa)
                 {
                     string[] arr = new string[] { "LP_CurThreatFrequency", "LP_FutThreatFrequency" };

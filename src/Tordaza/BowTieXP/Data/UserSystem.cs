@@ -281,14 +281,14 @@ namespace Tordaza.BowTieXP.Data
 					reader.ReadDecimalElement("AtLeastOnline"); // legacy
 
 					reader.ReadBoolElement("NoMoreThanOfflineRuleActive"); // legacy
-					bool isPercentage = reader.ReadBoolElement("NoMoreThanOfflineIsPercentage"); // legacy
-					decimal number = reader.ReadDecimalElement("NoMoreThanOffline"); // legacy
+					reader.ReadBoolElement("NoMoreThanOfflineIsPercentage"); // legacy
+					reader.ReadDecimalElement("NoMoreThanOffline"); // legacy
 
-					string combiningRule = reader.ReadStringElement("CombiningRule"); // legacy
+					reader.ReadStringElement("CombiningRule"); // legacy
 					// IsAvailable is only present from AvailabilityAdded onward.
 					if (reader.fileVersion >= FileVersion.AvailabilityAdded)
 					{
-                        bool dont = reader.ReadBoolElement("IsAvailable");
+                        reader.ReadBoolElement("IsAvailable");
 					}
 				}
 			}

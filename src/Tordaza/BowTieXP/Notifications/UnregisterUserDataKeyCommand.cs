@@ -23,7 +23,7 @@ namespace Tordaza.BowTieXP.Notifications
             // The type ordinal taken at construction puts the definition back under its type. The
             // same definition instance is registered again, so its name and settings come back
             // unchanged.
-            int index = this.myFile.RegisterUserDataKey(this.myKey, this.myTypeOrdinal);
+            this.myFile.RegisterUserDataKey(this.myKey, this.myTypeOrdinal);
             return true;
         }
         public override bool Redo()
