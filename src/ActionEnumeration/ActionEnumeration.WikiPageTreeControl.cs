@@ -403,13 +403,13 @@ namespace ActionEnumeration
             }
             else if (back.Parent.GetType() == typeof(Consequence))
             {
-                AddConsequenceNode(lviChild, (Entity)back.Parent);
+                AddConsequenceNode(lviChild, back.Parent);
             }
             else if (back.Parent.GetType() == typeof(Threat))
             {
                 // Threats go through AddConsequenceNode as well, because it handles both Threat
                 // and Consequence and adds their Hazard parent.
-                AddConsequenceNode(lviChild, (Entity)back.Parent);
+                AddConsequenceNode(lviChild, back.Parent);
             }
             else if (back.Parent.GetType() == typeof(EscalationFactor))
             {

@@ -169,7 +169,7 @@ namespace ActionEnumeration
 
             // A never-updated MinValue is always expired. For example, with LastUpdated on March 1
             // and CacheDays 14, a refresh is due after March 15.
-            if (LastUpdated.AddDays((double)CacheDays) < DateTime.Now)
+            if (LastUpdated.AddDays(CacheDays) < DateTime.Now)
                 return true;
 
             List<string> localBtfFiles = new List<string>(Directory.GetFiles(btftemplatepath));

@@ -139,7 +139,7 @@ using Tordaza.BowTieXP.Data.Incidents;
 
             Y1Hole = (Int32)_tl.GetRowTop(Y1);
             X1Hole = (Int32)_tl.RowHeaderWidth;
-            Y2 = (Int32)Math.Round((Double)_tl.ColumnHeaderHeight);
+            Y2 = (Int32)Math.Round(_tl.ColumnHeaderHeight);
             Height1Hole = (Int32)_tl.GetRowHeight(Y1);
 
             int holeTop = Y1Hole;

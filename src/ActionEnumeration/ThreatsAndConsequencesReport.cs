@@ -80,7 +80,7 @@ namespace ActionEnumeration
 				rptGenerator.NewLine();
 				foreach (Hazard h in g.Hazards)
 				{
-					Hazard hz = h as Hazard;
+					Hazard hz = h;
 					rptGenerator.NewLine();
 					// Every width array here sums to 100 and starts with a 5-wide column, so the
 					// left margin lines up across all the tables.

@@ -25,7 +25,7 @@ namespace ActionEnumeration {
 
     ColumnLayout owningColumn;
 
-    public TimelineActorShape(Entity entity, IBowTieList owningList, ColumnLayout owningColumn) : base(entity, owningList, (ICollapsibleDiagramView)owningColumn) {
+    public TimelineActorShape(Entity entity, IBowTieList owningList, ColumnLayout owningColumn) : base(entity, owningList, owningColumn) {
       this.owningColumn = owningColumn;
     }
 

@@ -746,9 +746,9 @@ namespace ActionEnumeration
 					level3CauseType = typeof(Tordaza.BowTieXP.Data.Incidents.Bscat.BscatLevel3Cause);
 					foreach (Tordaza.BowTieXP.Data.Incidents.Bscat.BscatCausation causation in incidentControl.BscatCausations)
 					{
-						level1CauseItems.Add((Tordaza.BowTieXP.Data.Incidents.IHasLevel1CauseLinks)causation);
-						level2CauseItems.Add((Tordaza.BowTieXP.Data.Incidents.IHasLevel2CauseLinks)causation);
-						level3CauseItems.Add((Tordaza.BowTieXP.Data.Incidents.IHasLevel3CauseLinks)causation);
+						level1CauseItems.Add(causation);
+						level2CauseItems.Add(causation);
+						level3CauseItems.Add(causation);
 					}
 					break;
 				case Tordaza.BowTieXP.Data.Incidents.IncidentDiagram.MethodologyTypes.Bfa:
@@ -757,9 +757,9 @@ namespace ActionEnumeration
 					level3CauseType = typeof(Tordaza.BowTieXP.Data.Incidents.Bfa.BfaLevel3Cause);
 					foreach (Tordaza.BowTieXP.Data.Incidents.Bfa.BfaCausation causation in incidentControl.BfaCausations)
 					{
-						level1CauseItems.Add((Tordaza.BowTieXP.Data.Incidents.IHasLevel1CauseLinks)causation);
-						level2CauseItems.Add((Tordaza.BowTieXP.Data.Incidents.IHasLevel2CauseLinks)causation);
-						level3CauseItems.Add((Tordaza.BowTieXP.Data.Incidents.IHasLevel3CauseLinks)causation);
+						level1CauseItems.Add(causation);
+						level2CauseItems.Add(causation);
+						level3CauseItems.Add(causation);
 					}
 					break;
 				case Tordaza.BowTieXP.Data.Incidents.IncidentDiagram.MethodologyTypes.Tripod:
@@ -771,15 +771,15 @@ namespace ActionEnumeration
 					// order and the item GetSingularTypes picks. Nothing here removes an item
 					// reached by more than one path.
 					foreach (Tordaza.BowTieXP.Data.Incidents.Tripod.LatentFailure latentFailure in incidentControl.GetLinkedLatentFailures())
-						level3CauseItems.Add((Tordaza.BowTieXP.Data.Incidents.IHasLevel3CauseLinks)latentFailure);
+						level3CauseItems.Add(latentFailure);
 					foreach (Tordaza.BowTieXP.Data.Incidents.Tripod.ActiveFailure activeFailure in incidentControl.GetLinkedActiveFailures())
 					{
-						level1CauseItems.Add((Tordaza.BowTieXP.Data.Incidents.IHasLevel1CauseLinks)activeFailure);
+						level1CauseItems.Add(activeFailure);
 						foreach (Tordaza.BowTieXP.Data.Incidents.Tripod.Precondition precondition in activeFailure.GetLinkedPreconditions())
 						{
-							level2CauseItems.Add((Tordaza.BowTieXP.Data.Incidents.IHasLevel2CauseLinks)precondition);
+							level2CauseItems.Add(precondition);
 							foreach (Tordaza.BowTieXP.Data.Incidents.Tripod.LatentFailure latentFailure in precondition.GetLinkedLatentFailures())
-								level3CauseItems.Add((Tordaza.BowTieXP.Data.Incidents.IHasLevel3CauseLinks)latentFailure);
+								level3CauseItems.Add(latentFailure);
 						}
 					}
 					break;

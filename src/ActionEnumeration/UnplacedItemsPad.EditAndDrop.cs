@@ -520,7 +520,7 @@ public void DropOnTimeline(
 		foreach ( ClipEntity clip in entities )
 		{
 			// Every clip targets the column's event list.
-			clipTargets.Add(clip, (IBowTieList)theTargetTimelineColumn.TimelineEvents);
+			clipTargets.Add(clip, theTargetTimelineColumn.TimelineEvents);
 		}
 
 		List<string> outInvalidReferences = new List<string>();

@@ -744,7 +744,7 @@ namespace Tordaza.BowTieXP.Data.Incidents
                 reader.SkipElement("ID");
                 reader.SkipElement("UserDataCollection");
 
-                reader.ReadEntityList((IBowTieList)entries, "Entries");
+                reader.ReadEntityList(entries, "Entries");
                 reader.EndElement();
             }
         }
