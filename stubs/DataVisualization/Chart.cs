@@ -26,8 +26,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
     public class DataPoint
     {
         /// <summary>The x value is not kept: the callers give each point its position, and the bars follow the points' order.</summary>
-        public DataPoint(double xValue, double yValue) { YValue = yValue; }
-        public double YValue { get; }
+        public DataPoint(double xValue, double yValue) { YValues = new[] { yValue }; }
+        public double[] YValues { get; set; }
         public Color Color { get; set; }
         public string AxisLabel { get; set; } = "";
         public string Label { get; set; } = "";
@@ -67,7 +67,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
                 RectangleF area = new RectangleF(20, top + 10, Size.Width - 40, Size.Height - top - 50);
                 foreach (Series series in Series)
                 {
-                    double largest = series.Points.Select(point => point.YValue).DefaultIfEmpty().Max(), total = series.Points.Sum(point => point.YValue);
+                    double largest = series.Points.Select(point => point.YValues[0]).DefaultIfEmpty().Max(), total = series.Points.Sum(point => point.YValues[0]);
                     float slot = area.Width / Math.Max(1, series.Points.Count), side = Math.Min(area.Width, area.Height), start = -90f;
                     RectangleF pie = new RectangleF(area.X + (area.Width - side) / 2, area.Y, side, side);
                     foreach (DataPoint point in series.Points)
@@ -76,7 +76,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
                             string label = string.IsNullOrEmpty(point.AxisLabel) ? point.Label : point.AxisLabel;
                             if (series.ChartType == SeriesChartType.Pie)
                             {
-                                float sweep = total > 0 ? (float)(360 * point.YValue / total) : 0f;
+                                float sweep = total > 0 ? (float)(360 * point.YValues[0] / total) : 0f;
                                 graphics.FillPie(brush, pie.X, pie.Y, pie.Width, pie.Height, start, sweep);
                                 graphics.DrawPie(Pens.Gray, pie.X, pie.Y, pie.Width, pie.Height, start, sweep);
                                 double middle = (start + sweep / 2) * Math.PI / 180;
@@ -85,7 +85,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
                             }
                             else
                             {
-                                float x = area.X + series.Points.IndexOf(point) * slot, height = largest > 0 ? (float)(area.Height * point.YValue / largest) : 0f;
+                                float x = area.X + series.Points.IndexOf(point) * slot, height = largest > 0 ? (float)(area.Height * point.YValues[0] / largest) : 0f;
                                 graphics.FillRectangle(brush, x + slot * 0.15f, area.Bottom - height, slot * 0.7f, height);
                                 graphics.DrawRectangle(Pens.Gray, x + slot * 0.15f, area.Bottom - height, slot * 0.7f, height);
                                 graphics.DrawString(label, font, Brushes.Black, new RectangleF(x, area.Bottom + 4, slot, 24), centred);
