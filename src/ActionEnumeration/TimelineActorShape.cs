@@ -40,7 +40,7 @@ namespace ActionEnumeration {
         // while initializing.
         base.Bounds = value;
         if (!Initializing)
-          RefreshHorizLineAndAdditionPanel();
+          RefreshGradientBrushes();
       }
     }
 
@@ -155,7 +155,7 @@ namespace ActionEnumeration {
       BodyFrame.Pen = new Pen(Color.Gray, 1);
     }
 
-    private void RefreshHorizLineAndAdditionPanel() {
+    private void RefreshGradientBrushes() {
       TimelineActor actor = this.Entity as TimelineActor;
       if (actor != null) {
         PointF topPoint = new PointF(0, 0);
