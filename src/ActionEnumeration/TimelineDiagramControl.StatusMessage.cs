@@ -75,7 +75,7 @@ namespace ActionEnumeration
         /// Takes the hover handles and the drop markers out of sight, so the document's bounds
         /// hold the diagram only.
         /// </summary>
-        private void PruneDrawings()
+        private void HideHandlesAndMarkers()
         {
             HideAddEventHandle();
             HideAddColumnHandle();

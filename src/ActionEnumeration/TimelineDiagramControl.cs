@@ -1507,7 +1507,7 @@ namespace ActionEnumeration
         /// </summary>
         internal override void FitToContent()
         {
-            PruneDrawings();
+            HideHandlesAndMarkers();
             System.Drawing.RectangleF rectangle = View.Document.ComputeBounds();
 
             float rightWidthStart = 50;
