@@ -445,9 +445,9 @@ namespace ActionEnumeration
                 throw new ArgumentException("CppFile: entityCopy: Source entity MAY NOT BE NULL!");
             if (target == null)
                 throw new ArgumentException("CppFile: entityCopy: Target entity MAY NOT BE NULL!");
-            var tipo = source.GetType();
+            var type = source.GetType();
             // The runtime types must match exactly; a derived type is rejected too.
-            if (target.GetType() != tipo)
+            if (target.GetType() != type)
                 throw new ArgumentException("CppFile: entityCopy: Target entity and source entity"
                                             + " HAVE A DIFFERENT TYPES!");
 
@@ -474,9 +474,9 @@ namespace ActionEnumeration
                 throw new ArgumentException("UnplacedItemsPadControl: entityCopyOverride: Source entity MAY NOT BE NULL!");
             if (target == null)
                 throw new ArgumentException("UnplacedItemsPadControl: entityCopyOverride: Target entity MAY NOT BE NULL!");
-            var tipo = source.GetType();
+            var type = source.GetType();
             // As in CopyUserData, the source and target must have exactly the same runtime type.
-            if (target.GetType() != tipo)
+            if (target.GetType() != type)
                 throw new ArgumentException("UnplacedItemsPadControl: entityCopyOverride: Target entity and source entity HAVE A DIFFERENT TYPES!");
 
             var dataSource = new Dictionary<string, EntityPropertyInfo>();
