@@ -699,7 +699,7 @@ namespace ActionEnumeration {
 			this._ProfilesListView.VerticalScrollBarValue = 0;
 			this._ProfilesListView.SelectedItemsChanged += new System.EventHandler(this.ListView_SelectedItemChanged);
 			// 
-			// _GiantColumnHeader
+			// _ProfileNameColumnHeader
 			// 
 			this._ProfileNameColumnHeader.BackColor = System.Drawing.SystemColors.Control;
 			this._ProfileNameColumnHeader.Tag = null;

@@ -1115,7 +1115,7 @@ namespace ActionEnumeration
             this.guiEnvironmentalCondition.Touched = false;
             this.guiEnvironmentalCondition.Value = null;
             // 
-            // guiGeoristDropdown
+            // guiOrgUnitDropdown
             // 
             this.guiOrgUnitDropdown.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.guiOrgUnitDropdown.Button1Enabled = false;
@@ -1146,7 +1146,7 @@ namespace ActionEnumeration
             this.guiOrgUnitDropdown.Touched = false;
             this.guiOrgUnitDropdown.Value = null;
             // 
-            // guiGeoristPanel
+            // guiOrgUnitPanel
             // 
             this.guiOrgUnitPanel.Controls.Add(this.guiOrgUnitDropdown);
             this.guiOrgUnitPanel.Controls.Add(this.guiSetLatLongButton);
@@ -1311,7 +1311,7 @@ namespace ActionEnumeration
             this.guiDiagramTypeDropdown.Touched = false;
             this.guiDiagramTypeDropdown.Value = null;
             // 
-            // guiPPXYLIL
+            // guiPlotPlanLocationEditor
             // 
             this.guiPlotPlanLocationEditor.Location = new Point(179, 3);
             this.guiPlotPlanLocationEditor.ButtonEnabled = false;

@@ -266,7 +266,7 @@ namespace ActionEnumeration {
 			PrintPreview.UseAntiAlias = true;
 			PrintPreview.StartPageChanged += new System.EventHandler(PrintPreview_StartPageChanged);
 			// 
-			// toolStrop
+			// toolStrip
 			// 
 			toolStrip.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
 			toolStrip.ImageScalingSize = new System.Drawing.Size(24, 24);
