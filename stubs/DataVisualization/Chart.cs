@@ -27,7 +27,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
     {
         /// <summary>The x value is not kept: the callers give each point its position, and the bars follow the points' order.</summary>
         public DataPoint(double xValue, double yValue) { YValues = new[] { yValue }; }
-        public double[] YValues { get; set; }
+        public double[] YValues { get; }
         public Color Color { get; set; }
         public string AxisLabel { get; set; } = "";
         public string Label { get; set; } = "";
