@@ -58,7 +58,7 @@ namespace ActionEnumeration {
 
 
 		/// <summary>
-		/// Determines whether or not the editor is currently in edit mode.
+		/// Determines whether or not the editor's controls are read-only.
 		/// </summary>
 		public bool IsReadOnly {
             get { return editingFlag; }
