@@ -50,9 +50,9 @@ namespace ActionEnumeration
             HighlightWhenSelected = true;
 
             diagramView = view;
+            this.owningEntity = entity;
             Pen = new System.Drawing.Pen(Color.DarkBlue, LineThickness);
 
-            this.owningEntity = entity;
             this.linkList = linkList;
         }
 

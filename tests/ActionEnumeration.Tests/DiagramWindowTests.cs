@@ -69,6 +69,17 @@ namespace ActionEnumeration.Tests
             Assert.Single(DiagramHost.Instance.DiagramView.Document.Layers.SelectMany(layer => layer).OfType<StyledLink>());
         }
 
+        [Fact]
+        public void AnEntityLinkIsDrawnAsThickAsItsCaseFilesDiagramLines()
+        {
+            Hazard hazard = StartTests.OpenFileWithAHazard();
+            hazard.OwningBowTieCaseFile.DisplayOptions.DiagramLineThickness = 5;
+
+            BowTieEntityLink link = new BowTieEntityLink(null, hazard, hazard.Operations);
+
+            Assert.Equal(5f, link.Pen.Width);
+        }
+
         private static void ClickInTheBowTie(Entity selected, string menuItem)
         {
             StartTests.ClickWithSelection(BowTieDiagramView.Instance, () => BowTieDiagramView.Instance.SelectEntity(selected), menuItem);
