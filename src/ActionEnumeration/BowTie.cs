@@ -191,20 +191,20 @@ namespace ActionEnumeration
             if (InTransaction)
             {
                 // Record the change but don't do any UI updating
-                if (affectsOrgUnits)
-                    ReloadIncidentsPending = true;
                 if (affectsIncidents)
-                    ReloadDocumentsPending = true;
+                    ReloadIncidentsPending = true;
                 if (affectsDocuments)
+                    ReloadDocumentsPending = true;
+                if (affectsOrgUnits)
                     ReloadAuditTrailsPending = true;
                 return;
             }
             // Not in a transaction; update all interested editors
-            if (affectsOrgUnits)
-                ReloadIncidents?.Invoke();
             if (affectsIncidents)
-                ReloadDocuments?.Invoke();
+                ReloadIncidents?.Invoke();
             if (affectsDocuments)
+                ReloadDocuments?.Invoke();
+            if (affectsOrgUnits)
                 ReloadAuditTrails?.Invoke();
         }
 

@@ -220,5 +220,22 @@ namespace ActionEnumeration.Tests
 
             Assert.False(EntityClipboard.Inst.CanPaste(sub, sub.Objectives));
         }
+
+        [Fact]
+        public void AnIncidentAddedToTheWatchedFileReloadsTheIncidentsAndAnAuditTheDocuments()
+        {
+            BowTieCaseFile file = new BowTieCaseFile();
+            List<string> reloads = new List<string>();
+            using (ActionEnumeration.CaseFileWatcher watcher = new ActionEnumeration.CaseFileWatcher())
+            {
+                watcher.SetCaseFile(file);
+                watcher.SetChangeHandlers(() => reloads.Add("incidents"), () => reloads.Add("documents"), () => reloads.Add("audit trails"));
+
+                file.Incidents.Incidents.Add(new Incident(file));
+                file.Audits.Audits.Add(new Audit(file));
+            }
+
+            Assert.Equal(new[] { "incidents", "documents" }, reloads);
+        }
     }
 }
