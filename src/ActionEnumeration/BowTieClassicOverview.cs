@@ -119,10 +119,10 @@ namespace ActionEnumeration
             columnManager.SetColumnWidth(colStatus_Width);
             //--now set the rest
             this.ListView.Columns[columnManager.ColumnEndIndex].Width = colStatus_Width;
-            // The category, build phase and description columns all get the same fixed width as
-            // the matrix columns.
+            // The category and build phase columns get the same fixed width as the matrix columns;
+            // the description column gets the selection width.
             this.ListView.Columns[columnManager.ColumnEndIndex + 1].Width = colStatus_Width;
-            this.ListView.Columns[columnManager.ColumnEndIndex + 2].Width = colStatus_Width;
+            this.ListView.Columns[columnManager.ColumnEndIndex + 2].Width = colSelection_Width;
         }
         //----------
         //this gets the list of orgunits to do the highlighting on the top level

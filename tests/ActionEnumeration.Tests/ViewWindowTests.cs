@@ -144,6 +144,18 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void TheClassicOverviewsDescriptionColumnIsWiderThanItsMatrixColumns()
+        {
+            Open(NewFile());
+            ComboBox choice = (ComboBox)Private(GraphPanel.Instance, "overviewChoice");
+
+            choice.SelectedItem = choice.Items.Cast<object>().Single(item => item.ToString() == OverviewStrings.ClassicOverview_Title);
+
+            ClvListView list = ((EntityOverviewBase)Private(GraphPanel.Instance, "shown")).ListView;
+            Assert.True(list.Columns[list.Columns.Count - 1].Width >= 400);
+        }
+
+        [Fact]
         public void AThreatAddedWithAddThreatAppearsInTheTreeAtOnce()
         {
             BowTieCaseFile made = NewFile();
