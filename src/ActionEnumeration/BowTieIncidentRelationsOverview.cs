@@ -882,7 +882,7 @@ namespace ActionEnumeration
 
         /// <summary>
         /// Edges get no row of their own; their unlinked incident controls are placed directly
-        /// under the diagram row, and rows of fully linked edges are removed.
+        /// under the diagram row, and the control rows of fully linked edges are removed.
         /// </summary>
         private void AddEntityEdgesNode(ClvItem parentNode, IncidentDiagram entity)
         {
@@ -902,10 +902,7 @@ namespace ActionEnumeration
                     AddIncidentControlToClvItem(thisDiag, myEdge);
                 else
                 {
-                    var newNode = FindItem(thisDiag, myEdge);
-
-                    if (newNode != null)
-                        toAdd.Add(newNode);
+                    toAdd.AddRange(myEdge.IncidentControls.Select(ctrl => FindItem(thisDiag, ctrl)).Where(node => node != null));
                 }
             }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ActionEnumeration;
 using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.Incidents;
 using Tordaza.Windows.Forms;
 using Xunit;
 
@@ -120,6 +121,41 @@ namespace ActionEnumeration.Tests
                 Assert.Equal(shown.Width / 2f, unit.PPL_X * shown.CurrentScale() + shown.CurrentTX(), 0);
                 Assert.Equal(shown.Height / 2f, unit.PPL_Y * shown.CurrentScale() + shown.CurrentTY(), 0);
                 Assert.NotNull(shown.GetCurrentImage());
+            }
+        }
+
+        [Fact]
+        public void AnIncidentControlLinkedToABarrierLeavesTheIncidentRelationsOverviewsUnrelatedControls()
+        {
+            BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXPAndIncidentXP | BowTieCaseFile.LicenseEnum.Bscat };
+            Incident incident = new Incident(file) { Description = "Leak at flange" };
+            file.Incidents.Incidents.Add(incident);
+            IncidentDiagram diagram = new IncidentDiagram(file) { Name = "Analysis", MethodologyType = IncidentDiagram.MethodologyTypes.Bscat };
+            incident.IncidentDiagrams.Add(diagram);
+            BbmEvent cause = new BbmEvent(file) { Name = "Corroded flange" };
+            BbmEvent leak = new BbmEvent(file) { Name = "Gas release" };
+            diagram.BbmEvents.Add(cause);
+            diagram.BbmEvents.Add(leak);
+            // Two edges with one barrier each; the diagram is completed.
+            IncidentControl[] barriers = { new IncidentControl(file) { Name = "Gas alarm" }, new IncidentControl(file) { Name = "Inspection" } };
+            foreach (IncidentControl barrier in barriers)
+            {
+                diagram.BbmEdges.Add(new BbmEdge(file) { FromIncidentEvent = cause, ToIncidentEvent = leak });
+                diagram.BbmEdges.Last().IncidentControls.Add(barrier);
+            }
+            diagram.DiagramStatus = IncidentDiagram.DiagramStatuses.Completed;
+
+            using (BowTieIncidentRelationsOverview overview = new BowTieIncidentRelationsOverview())
+            {
+                overview.CaseFile = file;
+                // The barrier rows listed under the diagram's rows of the sections.
+                System.Func<object[]> listed = () => overview.ListView.Items.Cast<ClvItem>().SelectMany(section => section.Items.Cast<ClvItem>())
+                    .Where(row => row.Tag == diagram).SelectMany(row => row.Items.Cast<ClvItem>()).Select(row => row.Tag).OfType<IncidentControl>().ToArray();
+                Assert.Equal(barriers, listed());
+
+                barriers[1].EquivalentBowTieControls.Add(new BowTieControl(file) { Name = "Coating" });
+
+                Assert.Equal(new[] { barriers[0] }, listed());
             }
         }
 
