@@ -178,7 +178,8 @@ namespace ActionEnumeration
         void SetButtonToolTips()
         {
             // Tooltip text goes through the case file's ToTerm after formatting the methodology
-            // name into it.
+            // name into it. A row without a diagram keeps its tooltips.
+            if (m_incidentDiagram == null) return;
             var caseFile = m_incidentDiagram.OwningBowTieCaseFile;
             string diagramType = IncidentDiagram.GetMethodologyText(m_incidentDiagram.MethodologyType);
             //
@@ -205,9 +206,9 @@ namespace ActionEnumeration
             var colorNowBack = colorStatusBarBackERM_Done;
             var colorNowFore = colorStatusBarForeERM_Done;
             //
-            labelStatus.Text = m_incidentDiagram.CompletedStatusDescription;
+            labelStatus.Text = m_incidentDiagram?.CompletedStatusDescription ?? "";
             //
-            if (m_incidentDiagram.DiagramStatus == IncidentDiagram.DiagramStatuses.WorkingDraft)
+            if (m_incidentDiagram?.DiagramStatus == IncidentDiagram.DiagramStatuses.WorkingDraft)
             {
                 colorNowBack = colorStatusBarBackERM_Draft;
                 colorNowFore = colorStatusBarForeERM_Draft;

@@ -434,5 +434,16 @@ namespace ActionEnumeration.Tests
 
             Assert.True(release.PositionY > 100);
         }
+
+        [Fact]
+        public void ADiagramRowWithoutADiagramShowsAnEmptyRow()
+        {
+            using (IncidentDiagramRowControl row = new IncidentDiagramRowControl())
+            {
+                row.RefreshContent();
+
+                Assert.All(row.Controls.Cast<Control>(), control => Assert.Equal("", control.Text));
+            }
+        }
     }
 }
