@@ -62,7 +62,7 @@ public sealed partial class MainForm2 : Form
 
     /// <summary>
     /// Each separator's Tag caches the visibility this method last applied. A null Tag is seeded
-    /// from the current Visible, so the first pass over a separator never changes it.
+    /// from Available (Visible reads false while the menu is closed).
     /// </summary>
     private void UpdateSeparators(IEnumerable items)
     {
@@ -76,14 +76,14 @@ public sealed partial class MainForm2 : Form
             var newVisible = !visibleItems.Contains(allItem);
             if (allItem.Tag == null)
             {
-                allItem.Tag = allItem.Visible;
+                allItem.Tag = allItem.Available;
             }
 
             var oldVisible = (bool)allItem.Tag;
 
-            // Only separators whose Visible no longer matches the cached Tag are rewritten, and
-            // the cache is updated with them.
-            if (allItem.Visible != oldVisible)
+            // Only separators whose computed visibility no longer matches the cached Tag are
+            // rewritten, and the cache is updated with them.
+            if (newVisible != oldVisible)
             {
                 allItem.Visible = newVisible;
                 allItem.Tag = newVisible;

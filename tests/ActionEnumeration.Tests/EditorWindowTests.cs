@@ -175,5 +175,29 @@ namespace ActionEnumeration.Tests
                 Assert.Equal("", risks.RiskAssessment1);
             }
         }
+
+        [Fact]
+        public void OpeningTheEditMenuHidesASeparatorWithNothingShownAfterItAndShowsItAgainOnceThereIs()
+        {
+            OpenFileWithABarrier();
+            ToolStripMenuItem editMenu = StartTests.Field<ToolStripMenuItem>("editMenu");
+            ToolStripSeparator separator = new ToolStripSeparator();
+            ToolStripMenuItem last = new ToolStripMenuItem("Last") { Visible = false };
+            editMenu.DropDownItems.AddRange(new ToolStripItem[] { separator, last });
+            try
+            {
+                StartTests.Handle("OnMenuOpening", editMenu, EventArgs.Empty);
+                Assert.False(separator.Available);
+
+                last.Visible = true;
+                StartTests.Handle("OnMenuOpening", editMenu, EventArgs.Empty);
+                Assert.True(separator.Available);
+            }
+            finally
+            {
+                editMenu.DropDownItems.Remove(separator);
+                editMenu.DropDownItems.Remove(last);
+            }
+        }
     }
 }
