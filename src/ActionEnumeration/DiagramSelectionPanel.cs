@@ -830,17 +830,17 @@ namespace ActionEnumeration
 
         public bool DefaultReportEnabled
         {
-            get { return Config.Inst.GetValue(Config.Settings.CFG_DO_DISPLAY_INC_PRED_EMPTY_ROW_IN_ICM, "YES") == "YES"; }
+            get { return Config.Inst.GetValue(Incidentmanager_useDefaultReportingTemplate, "YES") == "YES"; }
         }
 
         public string CustomReportTemplatePath
         {
-            get { return Config.Inst.GetValue(Config.Settings.CFG_INCIDENT_REPORT_IM_DEFAULT_TIME_ZONE_CODE, ""); }
+            get { return Config.Inst.GetValue(Incidentmanager_custom_report_template_path, ""); }
         }
 
         public bool CreateBackupsBeforeUpdating
         {
-            get { return Config.Inst.GetValue(Config.Settings.CFG_INCIDENT_REPORT_IM_DISPLAY_TIME_ZONE, "YES") == "YES"; }
+            get { return Config.Inst.GetValue(Incidentmanager_CreateBackupsBeforeUpdating, "YES") == "YES"; }
         }
 
         public event EventHandler ContextChanged;

@@ -12,6 +12,7 @@ using Tordaza.BowTieXP.Data.Incidents.Tripod;
 using Tordaza.Windows.Forms;
 using BowTieReports;
 using Xunit;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace ActionEnumeration.Tests
 {
@@ -147,6 +148,40 @@ namespace ActionEnumeration.Tests
 
             Assert.Contains("Control room operator", text);
             Assert.Contains("Alarm sounds", text);
+        }
+
+        [Fact]
+        public void ReportTemplatesWriteOnTheIncidentManagersCustomTemplateWhenItsDefaultReportIsOff()
+        {
+            OpenSample();
+
+            string text = ReadIncidentReportOnCustomTemplate("IncidentXPTimeline");
+
+            Assert.StartsWith("Custom template", text);
+        }
+
+        /// <summary>Runs the incident report on a custom template of the incident manager (its default report off): the built-in one after "Custom template", its timeline control tagged timelineTag.</summary>
+        private static string ReadIncidentReportOnCustomTemplate(string timelineTag)
+        {
+            string template = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
+            File.Copy(Path.Combine(Config.ExeFolder, IncidentDiagramWriter.DefaultReportCode), template);
+            using (WordprocessingDocument document = WordprocessingDocument.Open(template, true))
+            {
+                document.MainDocumentPart.Document.Body.PrependChild(new W.Paragraph(new W.Run(new W.Text("Custom template"))));
+                document.MainDocumentPart.Document.Body.Descendants<W.Tag>().Single(t => t.Val == "IncidentXPTimeline").Val = timelineTag;
+            }
+            Config.Inst.SetValue(DiagramSelectionPanel.Incidentmanager_useDefaultReportingTemplate, "NO");
+            Config.Inst.SetValue(DiagramSelectionPanel.Incidentmanager_custom_report_template_path, template);
+            try
+            {
+                return ReadReport(StartTests.Field<ToolStripMenuItem>("reportTemplatesItem").PerformClick);
+            }
+            finally
+            {
+                Config.Inst.XmlFragmentDictionary.Remove(DiagramSelectionPanel.Incidentmanager_useDefaultReportingTemplate);
+                Config.Inst.XmlFragmentDictionary.Remove(DiagramSelectionPanel.Incidentmanager_custom_report_template_path);
+                File.Delete(template);
+            }
         }
 
         /// <summary>Runs the report from the chooser (its row, then OK), the picker it shows answered, and gives the text of its file.</summary>
