@@ -98,7 +98,7 @@ namespace ActionEnumeration
       },{ /*IncidentXPTimeline*/ "IncidentXPTimeline",
           new CauseHandler(WriteTimeline)
       } ,{ /*IncidentXPTimelineHideDetails*/ "IncidentXPTimelineHideDetails",
-          new CauseHandler(WriteMethodologyContent)
+          new CauseHandler(WriteTimelineHideDetails)
       },{ /*IncidentXPTimelineHideDiagrams*/ "IncidentXPTimelineHideDiagrams",
           new CauseHandler(WriteTimelineHideDiagrams)
       },{ /*IncidentXPTimelineInLandscape*/ "IncidentXPTimelineInLandscape",

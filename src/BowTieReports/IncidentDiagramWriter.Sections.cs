@@ -152,6 +152,11 @@ public sealed partial class IncidentDiagramWriter
 		WriteTimelines(docx, writer, control, true, null);
 	}
 
+	private static void WriteTimelineHideDetails(DocxHelper docx, IncidentDiagramWriter writer, SdtElement control, string[] options)
+	{
+		WriteTimelines(docx, writer, control, true, null, false);
+	}
+
 	private static void WriteTimelineHideDiagrams(DocxHelper docx, IncidentDiagramWriter writer, SdtElement control, string[] options)
 	{
 		WriteTimelines(docx, writer, control, false, null);
@@ -168,10 +173,10 @@ public sealed partial class IncidentDiagramWriter
 	}
 
 	/// <summary>
-	/// Each timeline of the report: its name, with pictures its diagram, and its events column by
-	/// column. With landscape set, the section starts on a new page of that orientation.
+	/// Each timeline of the report: its name, with pictures its diagram, and with details its events
+	/// column by column. With landscape set, the section starts on a new page of that orientation.
 	/// </summary>
-	private static void WriteTimelines(DocxHelper docx, IncidentDiagramWriter writer, SdtElement control, bool withPictures, bool? landscape)
+	private static void WriteTimelines(DocxHelper docx, IncidentDiagramWriter writer, SdtElement control, bool withPictures, bool? landscape, bool withDetails = true)
 	{
 		docx.SdtSetWritingContext(control);
 		List<IncidentDiagram> timelines = writer.diagramContext.TimelineDiagrams;
@@ -186,6 +191,7 @@ public sealed partial class IncidentDiagramWriter
 				new ColumnLayout().Build(document, timeline);
 				InsertPicture(docx, document);
 			}
+			if (!withDetails) { docx.NewLine(); continue; }
 			int[] cellPercents = { 20, 20, 30, 30 };
 			foreach (TimelineColumn column in timeline.TimelineColumns)
 			{

@@ -160,6 +160,22 @@ namespace ActionEnumeration.Tests
             Assert.StartsWith("Custom template", text);
         }
 
+        [Fact]
+        public void ATimelineControlThatHidesTheDetailsWritesTheTimelineWithoutItsEvents()
+        {
+            BowTieCaseFile file = OpenSample();
+            IncidentDiagram timeline = new IncidentDiagram(file) { Name = "Shift log", MethodologyType = IncidentDiagram.MethodologyTypes.Timeline };
+            file.Incidents.Incidents[0].IncidentDiagrams.Add(timeline);
+            TimelineColumn column = new TimelineColumn(file) { Description = "08:00" };
+            timeline.TimelineColumns.Add(column);
+            column.TimelineEvents.Add(new TimelineEvent(file) { Name = "Alarm sounds" });
+
+            string text = ReadIncidentReportOnCustomTemplate("IncidentXPTimeline;HideDetails");
+
+            Assert.Contains("Shift log", text);
+            Assert.DoesNotContain("Alarm sounds", text);
+        }
+
         /// <summary>Runs the incident report on a custom template of the incident manager (its default report off): the built-in one after "Custom template", its timeline control tagged timelineTag.</summary>
         private static string ReadIncidentReportOnCustomTemplate(string timelineTag)
         {
