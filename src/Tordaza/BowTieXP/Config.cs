@@ -223,16 +223,6 @@ namespace Tordaza.BowTieXP
             return reader;
         }
 
-        /// <summary>
-        /// Keys of settings read by name.
-        /// </summary>
-        public static class Settings
-        {
-            public const string CFG_DO_DISPLAY_INC_PRED_EMPTY_ROW_IN_ICM = "CFG_DO_DISPLAY_INC_PRED_EMPTY_ROW_IN_ICM";
-            public const string CFG_INCIDENT_REPORT_IM_DEFAULT_TIME_ZONE_CODE = "CFG_INCIDENT_REPORT_IM_DEFAULT_TIME_ZONE_CODE";
-            public const string CFG_INCIDENT_REPORT_IM_DISPLAY_TIME_ZONE = "CFG_INCIDENT_REPORT_IM_DISPLAY_TIME_ZONE";
-        }
-
         #endregion
 
         #region Values by key
