@@ -131,8 +131,8 @@ namespace ActionEnumeration
         void LoadSettings()
         {
             Tordaza.BowTieXP.Config.Inst.LoadSettings(this, this.Name);
-            ViewStateStore.Instance.SaveColumnWidths(_lvErrors, this.Name, "ListView1");
-            ViewStateStore.Instance.CaptureSort(_lvErrors, this.Name, "ListView1");
+            ViewStateStore.Instance.TryRestoreColumnWidths(_lvErrors, this.Name, "ListView1");
+            ViewStateStore.Instance.RestoreSort(_lvErrors, this.Name, "ListView1");
         }
 
         /// <summary>
@@ -141,8 +141,8 @@ namespace ActionEnumeration
         void SaveSettings()
         {
             Tordaza.BowTieXP.Config.Inst.SaveSettings(this, this.Name);
-            ViewStateStore.Instance.TryRestoreColumnWidths(_lvErrors, this.Name, "ListView1");
-            ViewStateStore.Instance.RestoreSort(_lvErrors, this.Name, "ListView1");
+            ViewStateStore.Instance.SaveColumnWidths(_lvErrors, this.Name, "ListView1");
+            ViewStateStore.Instance.CaptureSort(_lvErrors, this.Name, "ListView1");
         }
 
         protected override void Dispose(bool disposing)

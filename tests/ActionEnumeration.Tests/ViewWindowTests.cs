@@ -101,6 +101,22 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void TheScrapBooksResolveErrorsOpenWithTheColumnWidthTheyWereClosedWith()
+        {
+            StartTests.Window();
+            UnplacedItemsPad pad = UnplacedItemsPad.Instance;
+            pad.GetType().GetProperty("LastResolveErrors", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(pad, new System.Collections.Generic.List<string> { "System 'Cathodic protection' not found" });
+            ToolStripItem view = (ToolStripItem)Private(pad, "viewMenuItem");
+            int width = 0;
+
+            // The column is narrowed and the dialog closed, then it is opened again from the scrap book's menu.
+            StartTests.Answering(view.PerformClick, dialog => { ((ClvListView)Private(dialog, "_lvErrors")).Columns[0].Width = 200; dialog.Close(); });
+            StartTests.Answering(view.PerformClick, dialog => { width = ((ClvListView)Private(dialog, "_lvErrors")).Columns[0].Width; dialog.Close(); });
+
+            Assert.Equal(200, width);
+        }
+
+        [Fact]
         public void TheSpreadsheetHasARowPerHazardAndACellEditRenamesTheHazard()
         {
             BowTieCaseFile made = NewFile();
