@@ -821,6 +821,7 @@ namespace ActionEnumeration {
 			this.Name = "c7a29f2323fb38b1966aff2ecf62a0d04";
 			this.ShowIcon = false;
 			this.ShowInTaskbar = false;
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.Form_Closing);
 			this.groupBoxResults.ResumeLayout(false);
 			this.groupBoxResults.PerformLayout();
 			this.groupBoxFile.ResumeLayout(false);

@@ -88,6 +88,26 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void TheImportFormStaysOpenWhenClosedWhileItsUpdateRuns()
+        {
+            StartTests.OpenFileWithAHazard();
+
+            bool closedMidRun = true;
+            StartTests.Answering(StartTests.Field<ToolStripItem>("excelImportItem").PerformClick, form =>
+            {
+                PropertyInfo running = form.GetType().GetProperty("UpdateInProgress", BindingFlags.NonPublic | BindingFlags.Instance);
+                // Closed from the title bar while an update runs, as its log's DoEvents lets the close through.
+                running.SetValue(form, true);
+                form.Close();
+                closedMidRun = !form.Visible;
+                running.SetValue(form, false);
+                form.Close();
+            });
+
+            Assert.False(closedMidRun);
+        }
+
+        [Fact]
         public void EmailHandsTheMailProgramAMailtoAddressForTheCaseFile()
         {
             const string MailKey = @"Software\Microsoft\Windows NT\CurrentVersion\Windows Mail";
