@@ -38,7 +38,7 @@ namespace ActionEnumeration {
         void LoadMailCommand ()
         {
             if (!isInitialized) {
-                string command = ReadRegistryDefault ( "Software\\Microsoft\\Windows NT\\CurrentVersion\\Windows Mail");
+                string command = ReadRegistryDefault (MailtoCommandKey);
                 if (string.IsNullOrEmpty (command))
                     throw new System.ApplicationException ( "Unable to get the mail program/client currently set. Please set a default mail program.");
                 if ( command.LastIndexOf ( "%1") < 0)
@@ -60,7 +60,7 @@ namespace ActionEnumeration {
 
         public static bool IsMailtoRegistered()
         {
-            string command = ReadRegistryDefault ( "Software\\Microsoft\\Windows NT\\CurrentVersion\\Windows Mail");
+            string command = ReadRegistryDefault (MailtoCommandKey);
             // This is the same check LoadMailCommand applies, but it returns false instead of
             // throwing.
             return !string.IsNullOrEmpty (command) && !(command.LastIndexOf ( "%1") < 0);

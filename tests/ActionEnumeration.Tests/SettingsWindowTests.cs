@@ -110,7 +110,7 @@ namespace ActionEnumeration.Tests
         [Fact]
         public void EmailHandsTheMailProgramAMailtoAddressForTheCaseFile()
         {
-            const string MailKey = @"Software\Microsoft\Windows NT\CurrentVersion\Windows Mail";
+            const string MailKey = @"Software\Classes\mailto\shell\open\command";
             Hazard hazard = StartTests.OpenFileWithAHazard();
             hazard.OwningBowTieCaseFile.AuthorEmail = "author@example.com";
             string fileName = Config.Inst.CurrentFileName;
