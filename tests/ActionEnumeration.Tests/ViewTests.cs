@@ -127,22 +127,14 @@ namespace ActionEnumeration.Tests
         [Fact]
         public void AnIncidentControlLinkedToABarrierLeavesTheIncidentRelationsOverviewsUnrelatedControls()
         {
-            BowTieCaseFile file = new BowTieCaseFile { License = BowTieCaseFile.LicenseEnum.BowTieXPAndIncidentXP | BowTieCaseFile.LicenseEnum.Bscat };
-            Incident incident = new Incident(file) { Description = "Leak at flange" };
-            file.Incidents.Incidents.Add(incident);
-            IncidentDiagram diagram = new IncidentDiagram(file) { Name = "Analysis", MethodologyType = IncidentDiagram.MethodologyTypes.Bscat };
-            incident.IncidentDiagrams.Add(diagram);
-            BbmEvent cause = new BbmEvent(file) { Name = "Corroded flange" };
-            BbmEvent leak = new BbmEvent(file) { Name = "Gas release" };
-            diagram.BbmEvents.Add(cause);
-            diagram.BbmEvents.Add(leak);
-            // Two edges with one barrier each; the diagram is completed.
-            IncidentControl[] barriers = { new IncidentControl(file) { Name = "Gas alarm" }, new IncidentControl(file) { Name = "Inspection" } };
-            foreach (IncidentControl barrier in barriers)
-            {
-                diagram.BbmEdges.Add(new BbmEdge(file) { FromIncidentEvent = cause, ToIncidentEvent = leak });
-                diagram.BbmEdges.Last().IncidentControls.Add(barrier);
-            }
+            BowTieCaseFile file = CaseFileTests.BuildCaseFile();
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXPAndIncidentXP | BowTieCaseFile.LicenseEnum.Bscat;
+            IncidentDiagram diagram = file.Incidents.Incidents[0].IncidentDiagrams[0];
+            // A second edge with one barrier beside the first; the diagram is completed.
+            BbmEdge edge = diagram.BbmEdges[0];
+            diagram.BbmEdges.Add(new BbmEdge(file) { FromIncidentEvent = edge.FromIncidentEvent, ToIncidentEvent = edge.ToIncidentEvent });
+            diagram.BbmEdges[1].IncidentControls.Add(new IncidentControl(file) { Name = "Gas alarm" });
+            IncidentControl[] barriers = diagram.BbmEdges.Select(each => each.IncidentControls[0]).ToArray();
             diagram.DiagramStatus = IncidentDiagram.DiagramStatuses.Completed;
 
             using (BowTieIncidentRelationsOverview overview = new BowTieIncidentRelationsOverview())
