@@ -56,7 +56,7 @@ namespace ActionEnumeration
 
 
     /// <summary>
-    /// Gets or sets whether the editor is active; switches the read-only
+    /// Gets or sets whether the editor is read-only; switches the read-only
     /// state of the edit controls.
     /// </summary>
     public bool IsReadOnly
