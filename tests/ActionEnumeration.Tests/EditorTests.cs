@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Tordaza.BowTieXP;
 using Tordaza.BowTieXP.Controls;
 using Tordaza.BowTieXP.Data;
+using Tordaza.BowTieXP.Data.Incidents;
 using Xunit;
 
 namespace ActionEnumeration.Tests
@@ -104,6 +105,32 @@ namespace ActionEnumeration.Tests
             Assert.Equal("Inspection", control.Name);
             Assert.Equal("Inspection", editor.NameEdit.Value);
             hazard.SetReadOnly(null);
+        }
+
+        [Fact]
+        public void ReorderingTheActorsKeepsTheActorChosenInTheTimelineEventEditor()
+        {
+            BowTieCaseFile file = new BowTieCaseFile();
+            IncidentDiagram diagram = new IncidentDiagram(file) { Name = "Timeline", MethodologyType = IncidentDiagram.MethodologyTypes.Timeline };
+            TimelineActor operatorActor = new TimelineActor(file) { Code = "Operator" };
+            TimelineActor alarm = new TimelineActor(file) { Code = "Alarm" };
+            diagram.TimelineActors.Add(operatorActor);
+            diagram.TimelineActors.Add(alarm);
+            TimelineColumn column = new TimelineColumn(file) { Description = "08:00" };
+            diagram.TimelineColumns.Add(column);
+            TimelineEvent sounded = new TimelineEvent(file) { Name = "Alarm sounds" };
+            column.TimelineEvents.Add(sounded);
+
+            var editor = new IncidentTimelineEditor();
+            var helper = new EditorHelper(new Panel(), editor, false);
+            helper.LoadEntities(new List<Entity> { sounded }, column.TimelineEvents);
+            var actorEdit = (DropDownEdit)typeof(IncidentTimelineEditor).GetField("actorEdit", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
+            // The user picks the alarm, then opens the actors' reorder dialog and clicks OK.
+            ComboBox actors = (ComboBox)actorEdit.ValueControl;
+            actors.SelectedIndex = actorEdit.DropDownItems.ToList().IndexOf(alarm);
+            StartTests.Answering(actorEdit.OnButton2Click, dialog => dialog.AcceptButton.PerformClick());
+
+            Assert.Same(alarm, actorEdit.Value);
         }
     }
 }

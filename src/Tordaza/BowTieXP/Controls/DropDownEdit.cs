@@ -200,8 +200,6 @@ namespace Tordaza.BowTieXP.Controls
             var reenableUIEvents = handleUIEvents;
             handleUIEvents = false;
 
-            this.Clear();
-
             // Determine if the property type is an entity.
 
             if (pType.IsSubclassOf(typeof(Tordaza.BowTieXP.Data.Entity)) &&
@@ -220,6 +218,7 @@ namespace Tordaza.BowTieXP.Controls
                 var tuples = items.Select(e => (e, e.ToString()));
                 Fill(tuples, restorevalue);
             }
+            else this.Clear();
 
             handleUIEvents = reenableUIEvents;
         }
@@ -228,11 +227,11 @@ namespace Tordaza.BowTieXP.Controls
         {
             var reenableUIEvents = handleUIEvents;
             handleUIEvents = false;
-            this.Clear();
             var cb = this.cbValue;
             ComboItem saveItem = null;
             if (restorevalue && (cb.SelectedItem is ComboItem))
                 saveItem = (ComboItem)cb.SelectedItem;
+            this.Clear();
             Tordaza.BowTieXP.Data.Entity firstEntity;
             var citems = ComboItem.FromObjects(entities, out firstEntity);
             cb.DataSource = null;
@@ -257,11 +256,11 @@ namespace Tordaza.BowTieXP.Controls
         {
             var reenableUIEvents = handleUIEvents;
             handleUIEvents = false;
-            this.Clear();
             var cb = this.cbValue;
             ComboItem saveItem = null;
             if (restorevalue && (cb.SelectedItem is ComboItem))
                 saveItem = (ComboItem)cb.SelectedItem;
+            this.Clear();
             var citems = ComboItem.JustValues(values);
             cb.DataSource = null;
             cb.Items.Clear();
@@ -278,11 +277,11 @@ namespace Tordaza.BowTieXP.Controls
         {
             var reenableUIEvents = handleUIEvents;
             handleUIEvents = false;
-            this.Clear();
             var cb = this.cbValue;
             ComboItem saveItem = null;
             if (restorevalue && (cb.SelectedItem is ComboItem))
                 saveItem = (ComboItem)cb.SelectedItem;
+            this.Clear();
             var citems = ComboItem.JustValues(values);
             cb.DataSource = null;
             cb.Items.Clear();
@@ -301,11 +300,11 @@ namespace Tordaza.BowTieXP.Controls
             if (values == null) values = new string[] { };
             var reenableUIEvents = handleUIEvents;
             handleUIEvents = false;
-            this.Clear();
             var cb = this.cbValue;
             ComboItem saveItem = null;
             if (restorevalue && (cb.SelectedItem is ComboItem))
                 saveItem = (ComboItem)cb.SelectedItem;
+            this.Clear();
             Tordaza.BowTieXP.Data.Entity firstEntity;
             var citems = ComboItem.FromObjects(values, out firstEntity);
             cb.DataSource = null;
@@ -323,11 +322,11 @@ namespace Tordaza.BowTieXP.Controls
         {
             var reenableUIEvents = handleUIEvents;
             handleUIEvents = false;
-            this.Clear();
             var cb = this.cbValue;
             ComboItem saveItem = null;
             if (restorevalue && (cb.SelectedItem is ComboItem))
                 saveItem = (ComboItem)cb.SelectedItem;
+            this.Clear();
             var citems = ComboItem.TryFromTuples(tuples);
             cb.DataSource = null;
             cb.Items.Clear();
