@@ -200,7 +200,7 @@ namespace Tordaza.BowTieXP.Data {
 	}
 	public interface IReadsAndWritesXml {
 		void ReadXml(System.Xml.XmlReader reader);
-		void WriteXml(System.Xml.XmlReader writer);
+		void WriteXml(System.Xml.XmlWriter writer);
 	}
 	public enum OnlineCriteriaCombiningRuleEnum : int {
 		And = 0,
