@@ -221,6 +221,29 @@ namespace ActionEnumeration.Tests
             Assert.False(EntityClipboard.Inst.CanPaste(sub, sub.Objectives));
         }
 
+        private static string UserDataXml(string key, string value)
+        {
+            return "<UserDataCollection><Dictionary><Count>1</Count><e><k>" + key + "</k><v>" + value + "</v></e></Dictionary></UserDataCollection>";
+        }
+
+        [Fact]
+        public void OldProductsBecomeDocumentLinksThatKeepTheirOwnUserData()
+        {
+            BowTieCaseFile file = new BowTieCaseFile();
+            string xml = "<BowTieCaseFile><ProductContainer><ID>1</ID>" + UserDataXml("Owner", "Plant")
+                + "<Products Count=\"1\"><Product><ID>2</ID>" + UserDataXml("Supplier", "Acme")
+                + "<Description>Valve</Description><DocumentLinks Count=\"0\" /></Product></Products></ProductContainer></BowTieCaseFile>";
+            XmlCaseReader reader = new XmlCaseReader(new StringReader(xml), file);
+            reader.fileVersion = FileVersion.UserDataAdded;
+
+            file.DocumentLinkGroupContainer.ReadProducts(reader);
+
+            DocumentLink product = Assert.Single(file.DocumentLinkGroupContainer.DocumentLinkGroups.Single(g => g.Name == "Products Group").DocumentLinks);
+            Assert.Equal("(Product) Valve", product.Name);
+            Assert.Equal("Acme", product.UserData["Supplier"]);
+            Assert.Equal("Plant", file.DocumentLinkGroupContainer.UserData["Owner"]);
+        }
+
         [Fact]
         public void AnIncidentAddedToTheWatchedFileReloadsTheIncidentsAndAnAuditTheDocuments()
         {

@@ -211,7 +211,7 @@ namespace Tordaza.BowTieXP.Data
 						reader.BeginElement("Product");
                         DocumentLink document = new DocumentLink(reader.CaseFile);
 						document.UniqueID = reader.ReadOptionalInt("ID");
-						if (reader.fileVersion >= FileVersion.UserDataAdded) UserData.Deserialize(reader);
+						if (reader.fileVersion >= FileVersion.UserDataAdded) document.UserData.Deserialize(reader);
 						// For example, description "Valve" gives the name "(Product) Valve".
 						document.Name = "(Product) " + reader.ReadStringElement("Description");
 
