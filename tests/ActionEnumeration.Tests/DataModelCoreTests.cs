@@ -103,6 +103,26 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void LockedLookupTablesRefuseEditsOfIncidentTiers()
+        {
+            BowTieCaseFile file = new BowTieCaseFile();
+            Tordaza.BowTieXP.Data.Incidents.IncidentTier tier = new Tordaza.BowTieXP.Data.Incidents.IncidentTier(file) { Code = "T1" };
+            file.IncidentTierContainer.IncidentTiers.Add(tier);
+
+            file.LookupTableContainer.SetReadOnly(true);
+
+            Assert.Throws<EntityReadOnlyException>(() => tier.Code = "T2");
+            Assert.Throws<EntityReadOnlyException>(() => tier.Description = "Major");
+            Assert.Throws<EntityReadOnlyException>(() => tier.Color = System.Drawing.Color.Red);
+            Assert.Throws<EntityReadOnlyException>(() => tier.Pattern = System.Drawing.Drawing2D.HatchStyle.Cross);
+            Assert.Equal("T1", tier.Code);
+
+            file.LookupTableContainer.SetReadOnly(null);
+            tier.Code = "T2";
+            Assert.Equal("T2", tier.Code);
+        }
+
+        [Fact]
         public void ListAddAndRemoveRaiseEventsAndKeepParentAndBackLinks()
         {
             BowTieCaseFile file = new BowTieCaseFile();

@@ -7,8 +7,8 @@ using Tordaza.BowTieXP.Notifications;
 
 namespace Tordaza.BowTieXP.Data.Incidents {
 	/// <summary>
-	/// Lookup item with code, name, description, colours and fill pattern. Unlike IncidentType, its
-	/// setters raise no change notification before assigning.
+	/// Lookup item with code, name, description, colours and fill pattern. Like IncidentType, its
+	/// setters call EnsureWritable before assigning.
 	/// </summary>
 	[TypeDescription("Incident Tier", "Incident Tiers", "Tier.")]
 	public class IncidentTier : Entity, ILookupItem, IHasCode, IHasDescription, IHasLongDescription, IHasColors {
@@ -19,7 +19,7 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		[PropertyDescription("Code", PropertyCategory.None)]
 		public string Code { 
 			get { return code; }
-			set { code = value; }
+			set { EnsureWritable(); code = value; }
 		}
 
 		private string description = "";
@@ -27,7 +27,7 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		[Searchable(UseAutoComplete=true, UseInSpellCheck=true, UseInTextSearch=true)]
 		public string Description { 
 			get { return description; }
-			set { description = value; }
+			set { EnsureWritable(); description = value; }
 		}
 
 		private string longDescription = "";
@@ -35,7 +35,7 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		[PropertyDescription("Description", PropertyCategory.None)]
 		public string LongDescription { 
 			get { return longDescription; }
-			set { longDescription = value; }
+			set { EnsureWritable(); longDescription = value; }
 		}
 
 		Color color = Color.White;
@@ -43,9 +43,8 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		[Searchable(UseAutoComplete=false, UseInSpellCheck=false, UseInTextSearch=false)]
 		public Color Color { 
 			get { return color; }
-			set { 
-				// The field is assigned only when the value differs. Nothing else happens here, so
-				// an equal value is a no-op.
+			set { EnsureWritable();
+				// The field is assigned only when the value differs.
 				if ((value != color)) {
 					color = value;
 				}
@@ -57,7 +56,7 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		[PropertyDescription("Text Color", PropertyCategory.None)]
 		public Color TextColor { 
 			get { return textColor; }
-			set { 
+			set { EnsureWritable();
 				if ((value != textColor)) {
 					textColor = value;
 				}
@@ -70,7 +69,7 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		[PropertyDescription("Pattern color", PropertyCategory.None)]
 		public Color PatternColor { 
 			get { return hatchColor; }
-			set { 
+			set { EnsureWritable();
 				if (value != hatchColor) {
 					hatchColor = value;
 				}
@@ -86,7 +85,7 @@ namespace Tordaza.BowTieXP.Data.Incidents {
 		[Searchable(UseAutoComplete=false, UseInSpellCheck=false, UseInTextSearch=false)]
 		public HatchStyle Pattern { 
 			get { return pattern; }
-			set { 
+			set { EnsureWritable();
 				if (value != pattern) {
 					pattern = value;
 				}
