@@ -205,7 +205,7 @@ namespace ActionEnumeration
             // is selected and the plot plan collection is writable.
             bool isEnabled = false;
             if (!IsReadOnly &&
-                multipleSelectedEntities.Count > 0)
+                multipleSelectedEntities?.Count > 0)
                 isEnabled = !EntityEditorHelper.CaseFile.PlotPlans.IsReadOnly;
             cbPlotPlan.Button1Enabled = isEnabled;
             cbPlotPlan.Button2Enabled = isEnabled;
@@ -226,7 +226,7 @@ namespace ActionEnumeration
 
             vbLocation.SetLocation(toLocate);
 
-            if (multipleSelectedEntities.Count > 0)
+            if (multipleSelectedEntities?.Count > 0)
             {
 
                 // The label joins two property descriptions with a separator text. Both

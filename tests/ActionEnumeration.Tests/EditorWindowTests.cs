@@ -199,5 +199,26 @@ namespace ActionEnumeration.Tests
                 editMenu.DropDownItems.Remove(last);
             }
         }
+
+        private static object Private(object owner, string field)
+        {
+            return owner.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+        }
+
+        [Fact]
+        public void TheOrgUnitEditorGivenNoSelectionEmptiesItselfAndTurnsOffItsPlotPlanButtons()
+        {
+            using (PlotPlanEditor2 editor = new PlotPlanEditor2())
+            {
+                var plotPlan = (Tordaza.BowTieXP.Controls.DropDownEdit)Private(editor, "cbPlotPlan");
+                Assert.True(plotPlan.Button1Enabled);
+
+                // A null selection is taken as none: nothing loaded, nothing to add or reorder for.
+                editor.LoadEntities(null, null);
+
+                Assert.Null(Private(editor, "parentOU"));
+                Assert.False(plotPlan.Button1Enabled);
+            }
+        }
     }
 }
