@@ -112,6 +112,7 @@ namespace ActionEnumeration {
             // Assigns a new list so that the list the caller passed to LoadEntities is left
             // unchanged.
             this.entities = new List<Entity>();
+            this.serverDetailsLink.Visible = false;
         }
         
         public TabControl Tabs {

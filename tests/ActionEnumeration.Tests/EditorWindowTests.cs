@@ -220,5 +220,29 @@ namespace ActionEnumeration.Tests
                 Assert.False(plotPlan.Button1Enabled);
             }
         }
+
+        [Fact]
+        public void ClearingTheEditorOfAServerLinkedItemHidesItsServerDetailsLink()
+        {
+            BowTieCaseFile file = CaseFileTests.BuildCaseFile();
+            file.Server = "server";
+            file.ServerCheckOutSpec = "project";
+            Incident incident = file.Incidents.Incidents[0];
+            using (Form form = new Form())
+            {
+                Panel host = new Panel();
+                form.Controls.Add(host);
+                form.Show();
+                var helper = new EditorHelper(host, new EntityEditorControl5(), false);
+                helper.LoadEntities(new List<Entity> { incident }, file.Incidents.Incidents);
+                var link = (LinkLabel)Private(helper.CurrentEditor, "serverDetailsLink");
+                Assert.True(link.Visible);
+
+                // The editor stays shown, emptied: its link would open the details of no item.
+                helper.Clear();
+
+                Assert.False(link.Visible);
+            }
+        }
     }
 }
