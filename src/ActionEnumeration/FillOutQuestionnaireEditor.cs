@@ -173,7 +173,8 @@ namespace ActionEnumeration
         /// </summary>
         private readonly bool _isDesignTime = LicenseManager.UsageMode == LicenseUsageMode.Designtime;
         /// <summary>
-        /// True once any answer or remark has been changed.
+        /// True once any answer or remark has been changed since the FillOut was loaded or the
+        /// answers were last committed.
         /// </summary>
         private bool _isDirty = false;
         /// <summary>
@@ -470,6 +471,7 @@ namespace ActionEnumeration
             AuditContext = null;
             UnInstrumentFillOut();
             _fillOut = null;
+            _isDirty = false;
         }
         #endregion
         #region _ClearToolTip, _ClearItems
@@ -1105,6 +1107,7 @@ namespace ActionEnumeration
             CommandManager.Inst.BeginTransaction(AuditContext.ToTerm(UiText.FillOutQuestionnaireControl_EditQuestionAnswerM));
             CommitItems(_clvCompare.Items);
             CommandManager.Inst.EndTransaction();
+            _isDirty = false;
         }
 
         /// <summary>

@@ -244,5 +244,43 @@ namespace ActionEnumeration.Tests
                 Assert.False(link.Visible);
             }
         }
+
+        [Fact]
+        public void AFillOutsAnswersNoLongerCountAsChangedOnceCommittedOrWhenAnotherFillOutIsLoaded()
+        {
+            BowTieCaseFile file = new BowTieCaseFile();
+            Audit audit = new Audit(file) { Name = "Site audit" };
+            file.Audits.Audits.Add(audit);
+            Questionnaire questionnaire = ReportTests.AddQuestionnaire(audit, "Is the flange inspected");
+            questionnaire.Questions[0].OrdinalAnswerValuesList = "Yes\nNo";
+            foreach (string month in new[] { "March", "April" }) questionnaire.FillOuts.Add(new FillOut(file) { Description = month });
+            using (Form form = new Form())
+            {
+                var answers = new FillOutQuestionnaireEditor();
+                form.Controls.Add(answers);
+                form.Show();
+                var helper = new EditorHelper(new Panel(), null, false);
+                answers.EditSession = helper;
+                Action<int> pick = index =>
+                {
+                    // The answer picked as the user picks it: in the drop-down shown on the answer.
+                    var row = ((Tordaza.Windows.Forms.ClvListView)Private(answers, "_clvCompare")).Items[0];
+                    typeof(FillOutQuestionnaireEditor).GetMethod("_ShowComboBox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(answers, new object[] { row.SubItems[1] });
+                    ((ComboBox)Private(answers, "_cboComboBox")).SelectedIndex = index;
+                };
+
+                answers.LoadFillOut(new List<Entity> { questionnaire.FillOuts[0] }, questionnaire.FillOuts);
+                pick(1);
+                Assert.True(answers.IsDirty());
+                helper.ApplyChanges();
+                Assert.Equal("Yes", questionnaire.FillOuts[0].Answers[0].AnswerValue);
+                Assert.False(answers.IsDirty());
+
+                pick(2);
+                Assert.True(answers.IsDirty());
+                answers.LoadFillOut(new List<Entity> { questionnaire.FillOuts[1] }, questionnaire.FillOuts);
+                Assert.False(answers.IsDirty());
+            }
+        }
     }
 }
