@@ -168,8 +168,8 @@ namespace ActionEnumeration
             ListView.Columns[0].Text = CaseFile.ToTerm(OverviewStrings.ThreatsOverview_Undesiredevent);
             ListView.Columns[1].Text = OverviewStrings.BowTieControlsOverview_NrOfTimesOccuringIfGreaterThan1;
             ListView.Columns[2].Text = CaseFile.ToTerm(OverviewStrings.MajorHazard);
-            ListView.Columns[3].Text = CaseFile.ToTerm(OverviewStrings.CommonThreatType);
-            ListView.Columns[4].Text = CaseFile.ToTerm(OverviewStrings.TaskFrequency);
+            ListView.Columns[3].Text = CaseFile.ToTerm(OverviewStrings.TaskFrequency);
+            ListView.Columns[4].Text = CaseFile.ToTerm(OverviewStrings.CommonThreatType);
             ListView.Columns[5].Text = CaseFile.ToTerm(OverviewStrings.ThreatAcceptanceCriteriaMet);
             ListView.Columns[6].Text = CaseFile.ToTerm(OverviewStrings.ThreatDescription);
 

@@ -172,6 +172,27 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void TheThreatsOverviewShowsAThreatsFrequencyAndTypeUnderTheirOwnHeaders()
+        {
+            BowTieCaseFile made = NewFile();
+            TaskFrequency monthly = new TaskFrequency(made) { Description = "Monthly" };
+            made.TaskFrequencies.TaskFrequencies.Add(monthly);
+            ThreatType wear = new ThreatType(made) { Description = "Wear" };
+            made.ThreatTypes.ThreatTypes.Add(wear);
+            AddHazard(made, "Gas under pressure").Threats.Add(new Threat(made) { Name = "Corrosion", Frequency = monthly, Type = wear });
+            Open(made);
+            ComboBox choice = (ComboBox)Private(GraphPanel.Instance, "overviewChoice");
+
+            choice.SelectedItem = choice.Items.Cast<object>().Single(item => item.ToString() == OverviewStrings.ThreatsOverview_Title);
+
+            ClvListView list = ((EntityOverviewBase)Private(GraphPanel.Instance, "shown")).ListView;
+            ClvItem row = list.Items.Cast<ClvItem>().Single(item => item.Text == "Corrosion");
+            Func<string, string> under = header => row.SubItems[Enumerable.Range(0, list.Columns.Count).Single(i => list.Columns[i].Text == header)].Text;
+            Assert.Equal("Monthly", under(OverviewStrings.TaskFrequency));
+            Assert.Equal("Wear", under(OverviewStrings.CommonThreatType));
+        }
+
+        [Fact]
         public void AThreatAddedWithAddThreatAppearsInTheTreeAtOnce()
         {
             BowTieCaseFile made = NewFile();
