@@ -43,7 +43,7 @@ namespace ActionEnumeration {
         private WebPnBarData BuildFromProfile(QuestionAnswerProfileData profile) {
             float pos0ve = 0;
             float negve = 0;
-            int answter0Selected = -1;
+            int answter0Selected = profile.PnBarGraphIndexOfSingleAnswer;
             int n = profile.N;
             bool noAnswerSelected = n == 0;
             string answerText = "";

@@ -193,6 +193,40 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void ABarriersSurveyBarWithOneAnswerNamesTheAnswerGiven()
+        {
+            BowTieCaseFile made = NewFile();
+            Threat corrosion = new Threat(made) { Name = "Corrosion" };
+            AddHazard(made, "Gas under pressure").Threats.Add(corrosion);
+            BowTieControl coating = new BowTieControl(made) { Name = "Coating" };
+            corrosion.BowTieControls.Add(coating);
+            Audit audit = new Audit(made) { Name = "Site audit" };
+            made.Audits.Audits.Add(audit);
+            Questionnaire questionnaire = ReportTests.AddQuestionnaire(audit, "Is the coating intact");
+            questionnaire.Questions[0].OrdinalAnswerValuesList = "Yes\nNo";
+            coating.Questions.Add(questionnaire.Questions[0]);
+            FillOut march = new FillOut(made) { Description = "March" };
+            questionnaire.FillOuts.Add(march);
+            march.Answers.Add(new QuestionAnswer(made) { Question = questionnaire.Questions[0], AnswerValue = "No" });
+            Hazard hazard = Open(made).BowTieGroupContainer.BowTieGroups.Single().Hazards.Single();
+            BowTieDiagramView view = BowTieDiagramView.Instance;
+            // An in-place edit another test left open holds the view's filters; it is ended as leaving its box ends it.
+            typeof(BowTieDiagramView).GetMethod("EndCurrentEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null);
+            view.CurrentHazard = hazard;
+            // The view's reset-layout button loads its fill-out list; the fill-out checked there puts the survey
+            // filter among the current filters.
+            typeof(BowTieDiagramView).GetMethod("ResetLayout", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new[] { Private(view, "lockButton"), EventArgs.Empty });
+            var fillOuts = (TreeSelectorControl)Private(view, "fillOutTree");
+            fillOuts.SetCheckedIds(hazard.OwningBowTieCaseFile.Audits.Audits[0].Questionnaires[0].FillOuts.Select(fillOut => fillOut.Guid).ToArray(), true);
+
+            // The diagram's node data, built with the current filters as its serializer builds it.
+            BowTieServer.Shared.HazardNode node = new BowTieDiagramBuilder(hazard).CreateHazardNode(null, FilterRegistry.Instance.CurrentFilter);
+
+            fillOuts.SetCheckedIds(new Guid[0], true);
+            Assert.Equal("No", node.Threats.Single().BowTieControls.Single().AuditItems.Single().AnswerText);
+        }
+
+        [Fact]
         public void AThreatAddedWithAddThreatAppearsInTheTreeAtOnce()
         {
             BowTieCaseFile made = NewFile();
