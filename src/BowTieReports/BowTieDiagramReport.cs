@@ -341,9 +341,9 @@ namespace BowTieReports
                     {
                         float minValue,maxValue;
                         filter.GetRangeFilter(out minValue, out maxValue);
-                        // When the profile lies inside the filter's range, the row is still
+                        // When the profile lies outside the filter's range, the row is still
                         // written, but with empty question columns.
-                        if (!profile.IsInRange(minValue, maxValue))
+                        if (profile.IsInRange(minValue, maxValue))
                         {
                             this.FillQuestionCells(cells, qn, filterStack, profile);
                         }

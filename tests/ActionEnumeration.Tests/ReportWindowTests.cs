@@ -341,6 +341,62 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void BowTieDiagramReportWithARangeSetInTheBowTieViewFillsOnlyTheActivityQuestionsInsideIt()
+        {
+            BowTieCaseFile file = OpenSample();
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXPAndIncidentXP | BowTieCaseFile.LicenseEnum.Audit;
+            Hazard hazard = file.BowTieGroupContainer.BowTieGroups[0].Hazards[0];
+            BowTieControl inspection = hazard.Threats[0].BowTieControls[0];
+            Audit audit = new Audit(file) { Name = "Site audit" };
+            file.Audits.Audits.Add(audit);
+            Questionnaire questionnaire = ReportTests.AddQuestionnaire(audit, "Is the wall measured");
+            inspection.Questions.Add(questionnaire.Questions[0]);
+            ManagementSystem system = new ManagementSystem(file);
+            file.ManagementSystemContainer.ManagementSystems.Add(system);
+            Activity permit = new Activity(file) { Name = "Issue permit" };
+            system.Activities.Add(permit);
+            inspection.Activities.Add(permit);
+            foreach (string asked in new[] { "Is the permit signed", "Is the gas tested" })
+            {
+                Question question = new Question(file) { Description = asked };
+                audit.Questions.Add(question);
+                questionnaire.Questions.Add(question);
+                permit.Questions.Add(question);
+            }
+            // One fill-out answers Yes (+1) to all but the gas test, which it answers No (-1).
+            FillOut march = new FillOut(file) { Description = "March" };
+            questionnaire.FillOuts.Add(march);
+            foreach (Question question in questionnaire.Questions)
+            {
+                question.OrdinalAnswerValuesList = "Yes\nNo";
+                march.Answers.Add(new QuestionAnswer(file) { Question = question, AnswerValue = question.Description == "Is the gas tested" ? "No" : "Yes" });
+            }
+            BowTieDiagramView view = BowTieDiagramView.Instance;
+            System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            // An in-place edit another test left open holds the view's filters; it is ended as leaving its box ends it.
+            typeof(BowTieDiagramView).GetMethod("EndCurrentEdit", hidden).Invoke(view, null);
+            view.CurrentHazard = hazard;
+            typeof(BowTieDiagramView).GetMethod("ResetLayout", hidden).Invoke(view, new object[] { typeof(BowTieDiagramView).GetField("lockButton", hidden).GetValue(view), EventArgs.Empty });
+            var list = (TreeSelectorControl)typeof(BowTieDiagramView).GetField("fillOutTree", hidden).GetValue(view);
+            list.SetCheckedIds(new[] { march.Guid }, true);
+            // The view's range slider is narrowed to the positive half, 0 to 1.
+            var range = (RangeFilterPanel)typeof(BowTieDiagramView).GetField("rangeSlider", hidden).GetValue(view);
+            range.SelectedMinimum = 0f;
+
+            string text = RunFromChooser(typeof(BowTieDiagramReport), form =>
+            {
+                form.Controls.OfType<BowTieView>().Single().SelectEntities(new[] { hazard });
+                ((Button)form.AcceptButton).PerformClick();
+            });
+
+            range.SelectedMinimum = -1f;
+            list.SetCheckedIds(new Guid[0], true);
+            // The activity's rows follow its name (the barrier's rows before it list its activity's questions too).
+            Assert.Contains("Is the permit signed", text.Substring(text.IndexOf("Issue permit")));
+            Assert.DoesNotContain("Is the gas tested", text);
+        }
+
+        [Fact]
         public void BowTieMethodOverallRowsWithoutBarriersShowNoValuesOfTheRowBefore()
         {
             BowTieCaseFile file = OpenSample();
