@@ -106,9 +106,9 @@ namespace ActionEnumeration
             }
             // With no hazards, only the operation and its responsible party are drawn.
             if (hazardList.Count == 0) return;
-            // ArrayList.Sort uses each element's IComparable implementation, so the left-to-right
-            // order of hazards is Hazard's own ordering, not collection order.
-            hazardList.Sort();
+            // Sorted with Entity's CompareTo (by text), so the left-to-right order of hazards is
+            // Hazard's own ordering, not collection order.
+            hazardList.Sort(Comparer<Entity>.Default);
 
             // create new ArrayList sorted list of hazard nodes
             foreach (Hazard hazard in hazardList)

@@ -69,6 +69,41 @@ namespace ActionEnumeration.Tests
             Assert.Single(DiagramHost.Instance.DiagramView.Document.Layers.SelectMany(layer => layer).OfType<StyledLink>());
         }
 
+        /// <summary>An open file's operation over its hazard "Gas under pressure" and a later-added "Ammonia release".</summary>
+        private static Operation OperationOverTwoHazards(out Hazard ammonia)
+        {
+            Hazard gas = StartTests.OpenFileWithAHazard();
+            BowTieCaseFile file = gas.OwningBowTieCaseFile;
+            // The licence the operation's models ask for.
+            file.License = BowTieCaseFile.LicenseEnum.BowTieXPAndIncidentXP | BowTieCaseFile.LicenseEnum.Advanced;
+            ammonia = new Hazard(file) { Name = "Ammonia release" };
+            ((BowTieGroup)gas.Parent).Hazards.Add(ammonia);
+            Operation drilling = new Operation(file) { Description = "Drilling" };
+            file.OperationContainer.Operations.Add(drilling);
+            gas.Operations.Add(drilling);
+            ammonia.Operations.Add(drilling);
+            return drilling;
+        }
+
+        /// <summary>Draws the operation's simple job-titles model, the last of its models' menu items; gives where an entity's node lies.</summary>
+        private static Func<Entity, RectangleF> DrawOperationModel(Operation operation)
+        {
+            DiagramHost.Instance.ListItemsAvailableForDrawingRelationshipModel(operation, false).Last().PerformClick();
+            DiagramItem[] nodes = DiagramHost.Instance.DiagramView.Document.OfType<DiagramItem>().ToArray();
+            return entity => nodes.Single(node => node.UserTag == entity).Bounds;
+        }
+
+        [Fact]
+        public void TheOperationModelDrawsTheOperationsHazardsInARowInNameOrder()
+        {
+            Operation drilling = OperationOverTwoHazards(out Hazard ammonia);
+            Hazard gas = ((BowTieGroup)ammonia.Parent).Hazards[0];
+
+            Func<Entity, RectangleF> drawn = DrawOperationModel(drilling);
+
+            Assert.True(drawn(ammonia).Right < drawn(gas).Left);
+        }
+
         [Fact]
         public void AnEntityLinkIsDrawnAsThickAsItsCaseFilesDiagramLines()
         {
