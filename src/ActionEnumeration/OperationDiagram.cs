@@ -165,8 +165,9 @@ namespace ActionEnumeration
                     jobTitles = this.jobTitlesPerHazard[hazard];
                 }
 
-                // Any job titles push the hazard one slot to the right before it is placed.
-                if (jobTitles.Count > 0)
+                // More than one job title pushes the hazard one slot to the right before it is
+                // placed; a single one goes to the right only.
+                if (jobTitles.Count > 1)
                 {
                     currentX += BowTieDiagramBase.LargeShapeSize.Width + HorizontalSpacing;
                 }
@@ -188,10 +189,10 @@ namespace ActionEnumeration
                 CreateJobTitleNodes(hazardNode, jobTitles);
 
                 // increment position
-                if (jobTitles.Count > 1)
+                if (jobTitles.Count > 0)
                 {
-                    // With more than one job title, the right-hand group also needs a slot before
-                    // the next hazard starts.
+                    // With any job title, the right-hand group also needs a slot before the next
+                    // hazard starts.
                     currentX += BowTieDiagramBase.LargeShapeSize.Width + HorizontalSpacing;
                 }
 

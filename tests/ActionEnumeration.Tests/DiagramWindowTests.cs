@@ -105,6 +105,24 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void TheOperationModelPutsAHazardsSingleJobTitleOnItsRightClearOfTheNextHazard()
+        {
+            Operation drilling = OperationOverTwoHazards(out Hazard ammonia);
+            BowTieCaseFile file = ammonia.OwningBowTieCaseFile;
+            JobTitle operatorTitle = new JobTitle(file) { Description = "Operator" };
+            file.JobTitles.JobTitles.Add(operatorTitle);
+            Threat leak = new Threat(file) { Name = "Valve leak" };
+            ammonia.Threats.Add(leak);
+            leak.BowTieControls.Add(new BowTieControl(file) { Name = "Valve inspection", Accountable = operatorTitle });
+
+            Func<Entity, RectangleF> drawn = DrawOperationModel(drilling);
+
+            // Below the hazard, between it and the next hazard "Gas under pressure".
+            RectangleF title = drawn(operatorTitle);
+            Assert.True(drawn(ammonia).Right < title.Left && title.Right < drawn(((BowTieGroup)ammonia.Parent).Hazards[0]).Left);
+        }
+
+        [Fact]
         public void AnEntityLinkIsDrawnAsThickAsItsCaseFilesDiagramLines()
         {
             Hazard hazard = StartTests.OpenFileWithAHazard();
