@@ -146,10 +146,11 @@ namespace ActionEnumeration
 					// The arrow is drawn after the circle and its lines so that it lies over them.
 					// Its tip, at x 10.38, reaches inside the circle, which spans x 6.725 to
 					// 15.575.
-					graphics.FillPolygon(arrowBrush, points);
-					// The white outline, 1.3 × scale wide, is drawn after the fill. It separates
-					// the black arrow from the black circle lines it overlaps.
+					// The white outline, 1.3 × scale wide, is drawn before the fill, so the fill
+					// covers its inner half. It separates the black arrow from the black circle
+					// lines it overlaps.
 					graphics.DrawPolygon(arrowOutline, points);
+					graphics.FillPolygon(arrowBrush, points);
 					graphics.SmoothingMode = previousMode;
 				}
 		}

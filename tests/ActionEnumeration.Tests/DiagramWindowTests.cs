@@ -123,6 +123,23 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void TheGlobalHazardMarkersArrowIsPaintedBlackWithinItsWhiteOutline()
+        {
+            using (Bitmap image = new Bitmap(140, 100))
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.Clear(Color.Gray);
+                // A view zoomed to 400 %: the marker draws its icon at scale 2, so an icon unit is 8 pixels.
+                graphics.ScaleTransform(4, 4);
+                new MarkerShape2 { Mode = MarkerShape2.MarkerMode.Detailed }.Paint(graphics, null);
+
+                // Inside the arrow's shaft (y 5.576 to 7.576, 44.6 to 60.6 pixels), within half a unit of its edges.
+                Assert.True(image.GetPixel(19, 47).GetBrightness() < 0.3f);
+                Assert.True(image.GetPixel(19, 57).GetBrightness() < 0.3f);
+            }
+        }
+
+        [Fact]
         public void AnEntityLinkIsDrawnAsThickAsItsCaseFilesDiagramLines()
         {
             Hazard hazard = StartTests.OpenFileWithAHazard();
