@@ -162,7 +162,7 @@ namespace ActionEnumeration
 		/// <returns>Layout size of the icon.</returns>
 		public SizeF GetIconSize(float resolution)
 		{
-			return new SizeF((CellSize * (resolution)), (CellSize * (resolution)));
+			return new SizeF(16f * (CellSize * (resolution)), 10f * (CellSize * (resolution)));
 		}
 	}
 }

@@ -140,6 +140,25 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void TheSpeakerIconsLayoutSizeHoldsAllItDraws()
+        {
+            SpeakerIcon icon = new SpeakerIcon();
+            using (Bitmap image = new Bitmap(60, 40))
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.Clear(Color.White);
+                icon.DrawIcon(graphics, PointF.Empty, 1);
+
+                SizeF size = icon.GetIconSize(1);
+                // Every pixel its black strokes darken; smoothing's faint fringe and the arrow's white outline are left out.
+                for (int x = 0; x < image.Width; x++)
+                    for (int y = 0; y < image.Height; y++)
+                        if (image.GetPixel(x, y).GetBrightness() < 0.8f)
+                            Assert.True(x < size.Width && y < size.Height, x + ", " + y + " lies outside " + size);
+            }
+        }
+
+        [Fact]
         public void AnEntityLinkIsDrawnAsThickAsItsCaseFilesDiagramLines()
         {
             Hazard hazard = StartTests.OpenFileWithAHazard();
