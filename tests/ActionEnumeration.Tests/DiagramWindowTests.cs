@@ -331,6 +331,11 @@ namespace ActionEnumeration.Tests
             string[] captions = BowTieDiagramView.Instance.View.Document.OfType<DiagramItem>().Where(item => item.Entity != null).Select(item => item.Caption).ToArray();
             Assert.Contains("Coating", captions);
             Assert.All(captions, caption => Assert.Contains(caption, drawing));
+            // Each box carries its area in the custom namespace the drawing declares.
+            string custom = document.DocumentElement.GetNamespaceOfPrefix("ralnono");
+            System.Xml.XmlElement[] boxes = document.GetElementsByTagName("g").Cast<System.Xml.XmlElement>().Where(g => g.GetAttribute("class") == "Box").ToArray();
+            Assert.NotEmpty(boxes);
+            Assert.All(boxes, box => Assert.NotEmpty(box.GetAttribute("custom_area", custom)));
             Directory.Delete(folder, true);
         }
 

@@ -64,7 +64,7 @@ namespace Tordaza.BowTieXP.Diagram.Svg
                 var val = this.CustomData[key];
                 if (string.IsNullOrEmpty(val))
                     continue;
-                XmlAttribute attribute = el.OwnerDocument.CreateAttribute(key.Trim().ToLower(), "ralnono");
+                XmlAttribute attribute = el.OwnerDocument.CreateAttribute("ralnono", key.Trim().ToLower(), el.OwnerDocument.DocumentElement.GetNamespaceOfPrefix("ralnono"));
                 attribute.Value = val;
                 el.Attributes.Append(attribute);
             }
