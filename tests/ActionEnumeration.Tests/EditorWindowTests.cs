@@ -200,23 +200,18 @@ namespace ActionEnumeration.Tests
             }
         }
 
-        private static object Private(object owner, string field)
-        {
-            return owner.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
-        }
-
         [Fact]
         public void TheOrgUnitEditorGivenNoSelectionEmptiesItselfAndTurnsOffItsPlotPlanButtons()
         {
             using (PlotPlanEditor2 editor = new PlotPlanEditor2())
             {
-                var plotPlan = (Tordaza.BowTieXP.Controls.DropDownEdit)Private(editor, "cbPlotPlan");
+                var plotPlan = (Tordaza.BowTieXP.Controls.DropDownEdit)ViewWindowTests.Private(editor, "cbPlotPlan");
                 Assert.True(plotPlan.Button1Enabled);
 
                 // A null selection is taken as none: nothing loaded, nothing to add or reorder for.
                 editor.LoadEntities(null, null);
 
-                Assert.Null(Private(editor, "parentOU"));
+                Assert.Null(ViewWindowTests.Private(editor, "parentOU"));
                 Assert.False(plotPlan.Button1Enabled);
             }
         }
@@ -235,7 +230,7 @@ namespace ActionEnumeration.Tests
                 form.Show();
                 var helper = new EditorHelper(host, new EntityEditorControl5(), false);
                 helper.LoadEntities(new List<Entity> { incident }, file.Incidents.Incidents);
-                var link = (LinkLabel)Private(helper.CurrentEditor, "serverDetailsLink");
+                var link = (LinkLabel)ViewWindowTests.Private(helper.CurrentEditor, "serverDetailsLink");
                 Assert.True(link.Visible);
 
                 // The editor stays shown, emptied: its link would open the details of no item.
@@ -264,9 +259,9 @@ namespace ActionEnumeration.Tests
                 Action<int> pick = index =>
                 {
                     // The answer picked as the user picks it: in the drop-down shown on the answer.
-                    var row = ((Tordaza.Windows.Forms.ClvListView)Private(answers, "_clvCompare")).Items[0];
+                    var row = ((Tordaza.Windows.Forms.ClvListView)ViewWindowTests.Private(answers, "_clvCompare")).Items[0];
                     typeof(FillOutQuestionnaireEditor).GetMethod("_ShowComboBox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(answers, new object[] { row.SubItems[1] });
-                    ((ComboBox)Private(answers, "_cboComboBox")).SelectedIndex = index;
+                    ((ComboBox)ViewWindowTests.Private(answers, "_cboComboBox")).SelectedIndex = index;
                 };
 
                 answers.LoadFillOut(new List<Entity> { questionnaire.FillOuts[0] }, questionnaire.FillOuts);

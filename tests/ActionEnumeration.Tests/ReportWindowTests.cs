@@ -319,13 +319,8 @@ namespace ActionEnumeration.Tests
             hazard.Threats[0].BowTieControls[0].Questions.Add(questionnaire.Questions[0]);
             FillOut[] fillOuts = { new FillOut(file) { Description = "March" }, new FillOut(file) { Description = "April" } };
             foreach (FillOut fillOut in fillOuts) questionnaire.FillOuts.Add(fillOut);
-            BowTieDiagramView view = BowTieDiagramView.Instance;
-            view.CurrentHazard = hazard;
-            System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            // The view's reset-layout button loads its fill-out list; the two fill-outs are checked there.
-            typeof(BowTieDiagramView).GetMethod("ResetLayout", hidden).Invoke(view, new object[] { typeof(BowTieDiagramView).GetField("lockButton", hidden).GetValue(view), EventArgs.Empty });
-            var list = (TreeSelectorControl)typeof(BowTieDiagramView).GetField("fillOutTree", hidden).GetValue(view);
-            list.SetCheckedIds(fillOuts.Select(fillOut => fillOut.Guid).ToArray(), true);
+            // The two fill-outs are checked in the bow-tie view.
+            TreeSelectorControl list = ViewWindowTests.CheckFillOutsInTheBowTieView(hazard, fillOuts.Select(fillOut => fillOut.Guid).ToArray());
 
             // The hazard picker is answered with the hazard checked, then OK.
             string text = RunFromChooser(typeof(BowTieDiagramReport), form =>
@@ -371,16 +366,9 @@ namespace ActionEnumeration.Tests
                 question.OrdinalAnswerValuesList = "Yes\nNo";
                 march.Answers.Add(new QuestionAnswer(file) { Question = question, AnswerValue = question.Description == "Is the gas tested" ? "No" : "Yes" });
             }
-            BowTieDiagramView view = BowTieDiagramView.Instance;
-            System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            // An in-place edit another test left open holds the view's filters; it is ended as leaving its box ends it.
-            typeof(BowTieDiagramView).GetMethod("EndCurrentEdit", hidden).Invoke(view, null);
-            view.CurrentHazard = hazard;
-            typeof(BowTieDiagramView).GetMethod("ResetLayout", hidden).Invoke(view, new object[] { typeof(BowTieDiagramView).GetField("lockButton", hidden).GetValue(view), EventArgs.Empty });
-            var list = (TreeSelectorControl)typeof(BowTieDiagramView).GetField("fillOutTree", hidden).GetValue(view);
-            list.SetCheckedIds(new[] { march.Guid }, true);
+            TreeSelectorControl list = ViewWindowTests.CheckFillOutsInTheBowTieView(hazard, new[] { march.Guid });
             // The view's range slider is narrowed to the positive half, 0 to 1.
-            var range = (RangeFilterPanel)typeof(BowTieDiagramView).GetField("rangeSlider", hidden).GetValue(view);
+            var range = (RangeFilterPanel)ViewWindowTests.Private(BowTieDiagramView.Instance, "rangeSlider");
             range.SelectedMinimum = 0f;
 
             string text = RunFromChooser(typeof(BowTieDiagramReport), form =>

@@ -209,16 +209,7 @@ namespace ActionEnumeration.Tests
             questionnaire.FillOuts.Add(march);
             march.Answers.Add(new QuestionAnswer(made) { Question = questionnaire.Questions[0], AnswerValue = "No" });
             Hazard hazard = Open(made).BowTieGroupContainer.BowTieGroups.Single().Hazards.Single();
-            BowTieDiagramView view = BowTieDiagramView.Instance;
-            // An in-place edit another test left open holds the view's filters; it is ended as leaving its box ends it.
-            typeof(BowTieDiagramView).GetMethod("EndCurrentEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null);
-            view.CurrentHazard = hazard;
-            // The view's reset-layout button loads its fill-out list; the fill-out checked there puts the survey
-            // filter among the current filters.
-            typeof(BowTieDiagramView).GetMethod("ResetLayout", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new[] { Private(view, "lockButton"), EventArgs.Empty });
-            var fillOuts = (TreeSelectorControl)Private(view, "fillOutTree");
-            fillOuts.SetCheckedIds(hazard.OwningBowTieCaseFile.Audits.Audits[0].Questionnaires[0].FillOuts.Select(fillOut => fillOut.Guid).ToArray(), true);
-
+            TreeSelectorControl fillOuts = CheckFillOutsInTheBowTieView(hazard, hazard.OwningBowTieCaseFile.Audits.Audits[0].Questionnaires[0].FillOuts.Select(fillOut => fillOut.Guid).ToArray());
             // The diagram's node data, built with the current filters as its serializer builds it.
             BowTieServer.Shared.HazardNode node = new BowTieDiagramBuilder(hazard).CreateHazardNode(null, FilterRegistry.Instance.CurrentFilter);
 
@@ -375,7 +366,22 @@ namespace ActionEnumeration.Tests
             }
         }
 
-        private static object Private(object owner, string field)
+        /// <summary>Shows the hazard in the bow-tie view and checks the fill-outs in its list, which puts the survey filter
+        /// among the current filters; gives the list, to be cleared after.</summary>
+        internal static TreeSelectorControl CheckFillOutsInTheBowTieView(Hazard hazard, Guid[] fillOuts)
+        {
+            BowTieDiagramView view = BowTieDiagramView.Instance;
+            // An in-place edit another test left open holds the view's filters; it is ended as leaving its box ends it.
+            typeof(BowTieDiagramView).GetMethod("EndCurrentEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null);
+            view.CurrentHazard = hazard;
+            // The view's reset-layout button loads its fill-out list.
+            typeof(BowTieDiagramView).GetMethod("ResetLayout", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new[] { Private(view, "lockButton"), EventArgs.Empty });
+            var list = (TreeSelectorControl)Private(view, "fillOutTree");
+            list.SetCheckedIds(fillOuts, true);
+            return list;
+        }
+
+        internal static object Private(object owner, string field)
         {
             return owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
