@@ -42,11 +42,11 @@ namespace ActionEnumeration
 			CheckToggleOne.Text = caseFile.ToTerm(DiagramStrings.ShowBackLinkedEquivalentTopEvents);
 			RadioModeOne.Text = DiagramStrings.ChooseEntityControl_None;
 			RadioModeTwo.Text = DiagramStrings.FormDiagramDisplaySwitchboard_All;
-			CheckUnderline.Text = caseFile.GetPropertyDescription(typeof(Consequence), "ProgressFactor");
-			CheckItalic.Text = caseFile.GetPropertyDescription(typeof(Consequence), "PlanningFactor");
+			CheckUnderline.Text = caseFile.GetPropertyDescription(typeof(Consequence), "InitialRiskAssessmentDescription");
+			CheckItalic.Text = caseFile.GetPropertyDescription(typeof(Consequence), "ResidualRiskAssessmentDescription");
 			CheckBold.Text = DiagramStrings.FormDiagramDisplaySwitchboard_ShowUnassessed;
-			CheckShowNotes.Text = caseFile.GetPropertyDescription(typeof(Hazard), "ProgressFactor");
-			CheckShowLinks.Text = caseFile.GetPropertyDescription(typeof(Hazard), "PlanningFactor");
+			CheckShowNotes.Text = caseFile.GetPropertyDescription(typeof(Hazard), "InitialRiskAssessmentDescription");
+			CheckShowLinks.Text = caseFile.GetPropertyDescription(typeof(Hazard), "ResidualRiskAssessmentDescription");
 			CheckShowLabels.Text = DiagramStrings.FormDiagramDisplaySwitchboard_ShowUnassessed;
 			RadioLayoutRight.Text = DiagramStrings.ChooseEntityControl_None;
 			RadioLayoutLeft.Text = DiagramStrings.FormDiagramDisplaySwitchboard_Uncompleted;

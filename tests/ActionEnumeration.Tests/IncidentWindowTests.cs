@@ -138,6 +138,27 @@ namespace ActionEnumeration.Tests
         }
 
         [Fact]
+        public void TimelinesDisplaySettingsButtonOpensTheDisplayOptionsThatApplyToTheFile()
+        {
+            IncidentDiagram diagram = OpenDiagram(IncidentDiagram.MethodologyTypes.Timeline);
+            BowTieCaseFile file = diagram.OwningBowTieCaseFile;
+            TimelineDiagramControl view = TimelineDiagramControl.Instance;
+            view.Diagram = diagram;
+
+            ((ToolStripButton)ViewWindowTests.Private(view, "cbtnChangeDisplaySettings")).PerformClick();
+
+            DisplayOptionsDialog dialog = Application.OpenForms.OfType<DisplayOptionsDialog>().Single();
+            try
+            {
+                CheckBox initialOnHazards = (CheckBox)ViewWindowTests.Private(ViewWindowTests.Private(dialog, "diagramDisplayOptionsControl1"), "CheckShowNotes");
+                initialOnHazards.Checked = !initialOnHazards.Checked;
+                ((Button)ViewWindowTests.Private(dialog, "buttonApply")).PerformClick();
+                Assert.Equal(initialOnHazards.Checked, (file.DisplayOptions.RiskAssessmentsOnHazardDisplayMode & DiagramDisplayOptions.RiskAssessmentsDisplayModeEnum.Initial) != 0);
+            }
+            finally { dialog.Close(); }
+        }
+
+        [Fact]
         public void TripodItemsAreLinkedToWhatTheyAreAddedOnAndDrawnWhereAsked()
         {
             IncidentControl inspection = OpenDiagramWithABarrierOnALink(IncidentDiagram.MethodologyTypes.Tripod);
