@@ -34,7 +34,7 @@ namespace Tordaza.BowTieXP.Data
             writer.BeginElement("HazardCategories");
 
             base.Serialize(writer);
-            // Saved as HazardCategories with an Entries list. LoadFrom expects exactly these
+            // Saved as HazardCategories with an Entries list. Deserialize expects exactly these
             // element names.
             writer.WriteEntityList(HazardCategories, "Entries");
 
